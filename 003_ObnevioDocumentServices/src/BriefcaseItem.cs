@@ -1,0 +1,8 @@
+namespace Obnevio.DocumentServices
+{
+    class BriefcaseItem
+    {
+        public string ExternalPath;
+        public string TargetFolder;
+    }
+}

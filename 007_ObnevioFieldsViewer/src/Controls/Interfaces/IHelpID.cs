@@ -1,0 +1,10 @@
+namespace Obnevio.FieldsViewer.Controls.Interfaces
+{
+    internal interface IHelpID
+    {
+        /// <summary>
+        /// A help topic identifier.
+        /// </summary>
+        string HelpID { get; set; }
+    }
+}

@@ -1,0 +1,22 @@
+using Obnevio.BatchProcessor.ComponentModel;
+using Obnevio.Project;
+using Obnevio.BatchProcessor.Services.ImagingService.ImagingServices;
+using Obnevio.BatchProcessor.ComponentModel.EngineProxy;
+
+namespace Obnevio.BatchProcessor.Processes.Proxies
+{
+    /// <summary>
+    /// The ProgID literals in this class equal SR.KofaxCtrlProgID and SR.KofaxProgID, and the
+    /// toolbar IDs equal SR's Kofax command IDs, so keep them in step.
+    /// </summary>
+    [SRDisplayName("Kofax")]
+    [EngineInstalled("KSCAN.KscanCtrl.1")]
+	public class KofaxProxy : ScannerProxy
+	{
+        public KofaxProxy() : base("LFKofaxClient91.BPEngineEx.1") { }
+
+        protected override BPToolbar CreateEngineToolbar() {
+            return new ScannerToolbar("Kofax Toolbar", "Kofax.PaperSizes", "Kofax.PaperSources", "Kofax.ColorFormat");
+        }
+	}
+}

@@ -1,0 +1,14 @@
+using System;
+
+namespace Obnevio.HttpClient
+{
+    /// <summary>
+    /// Flag values are powers of two so options can be combined with a bitwise OR.
+    /// </summary>
+    [Flags]
+    public enum ContentStreamOptions
+    {
+        None = 0,
+        UseFileStreamForLargeFile = 1,
+    }
+}

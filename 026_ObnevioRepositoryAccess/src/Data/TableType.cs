@@ -1,0 +1,12 @@
+namespace Obnevio.RepositoryAccess.Data
+{
+	/// <summary>
+	/// Values start at 0, so default(TableType) is BuiltIn.
+	/// </summary>
+	public enum TableType
+	{
+		BuiltIn			= 0,
+		External		= 1,
+		BindVariables	= 2
+	}
+}

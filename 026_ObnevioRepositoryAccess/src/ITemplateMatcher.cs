@@ -1,0 +1,9 @@
+namespace Obnevio.RepositoryAccess;
+
+/// <summary>
+/// Internal hook for matching templates.
+/// </summary>
+internal interface ITemplateMatcher
+{
+    void MatchTemplates();
+}

@@ -1,0 +1,9 @@
+namespace Obnevio.WebAccess.ClientLib
+{
+    /// <summary>
+    /// Has no members.
+    /// </summary>
+    public class CommonTrusteeAttribute
+    {
+    }
+}

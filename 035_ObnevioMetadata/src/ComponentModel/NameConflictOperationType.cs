@@ -1,0 +1,24 @@
+namespace Obnevio.Metadata.ComponentModel
+{
+    /// <summary>
+    /// Represents the possible actions to be taken when a name conflict during the rename operation occurs.
+    /// </summary>
+    public enum NameConflictOperationType
+    {
+        /// <summary>
+        /// Create a new document with the conflicting name.
+        /// </summary>
+        [SRDisplayName("NameConflictOperationType_AddAsNewDocument")]
+        AddAsNewDocument = 1,
+        /// <summary>
+        /// Add a new version to the conflicting entry with the edited document.
+        /// </summary>
+        [SRDisplayName("NameConflictOperationType_AddAsNewVersion")]
+        AddAsNewVersion = 2,
+        /// <summary>
+        /// Overwrite the contents of the conflicting entry with the editing document.
+        /// </summary>
+        [SRDisplayName("NameConflictOperationType_Overwrite")]
+        Overwrite = 3,
+    }
+}

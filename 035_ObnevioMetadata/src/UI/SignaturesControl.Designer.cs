@@ -1,0 +1,51 @@
+using System.ComponentModel;
+using System.Windows.Forms;
+
+namespace Obnevio.Metadata.UI
+{
+    partial class SignaturesControl
+    {
+        /// <summary> 
+        /// Required designer variable.
+        /// </summary>
+        private System.ComponentModel.IContainer components = null;
+
+        /// <summary>
+        /// Clean up any resources being used.
+        /// </summary>
+        /// <param name="disposing">true if managed resources should be disposed; otherwise, false.</param>
+        protected override void Dispose(bool disposing)
+        {
+            if (disposing && (components != null))
+            {
+                components.Dispose();
+            }
+            base.Dispose(disposing);
+        }
+
+        #region Component Designer generated code
+
+        /// <summary> 
+        /// Required method for Designer support - do not modify 
+        /// the contents of this method with the code editor.
+        /// </summary>
+        private void InitializeComponent()
+        {
+            ComponentResourceManager resources = new System.ComponentModel.ComponentResourceManager(typeof(SignaturesControl));
+            this.SuspendLayout();
+            // 
+            // $this Localizable resources
+            // 
+            resources.ApplyResources(this, "$this");
+            // 
+            // SignaturesControl
+            // 
+            this.AutoScaleMode = System.Windows.Forms.AutoScaleMode.Font;
+            this.Name = "SignaturesControl";
+            this.ResumeLayout(false);
+
+        }
+        #endregion
+
+    }
+}

@@ -1,0 +1,17 @@
+namespace Obnevio.Encryption
+{
+    /// <summary>
+    /// Enumerates the different algorithms available for cryptography.
+    /// </summary>
+    public enum EncryptionAlgorithm
+    {
+        /// <summary>
+        /// Uses/Specifies the Triple-DES encryption algorithm.
+        /// </summary>
+        TripleDES = 1,
+        /// <summary>
+        /// Uses/Specifies the AES encryption algorithm.
+        /// </summary>
+        AES = 2
+    }
+}

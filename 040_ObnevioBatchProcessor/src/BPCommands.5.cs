@@ -1,0 +1,90 @@
+using System;
+using System.Windows.Forms;
+using Obnevio.BatchProcessor;
+
+namespace Obnevio.BatchProcessor
+{
+  /// <summary>
+  /// This class contains all UI functions related to the help menu.
+  /// </summary>
+  public partial class BPCommands : IDisposable
+  {
+    #region Help Item Commands
+    /// <summary>
+    /// Initialize the help commands.
+    /// </summary>
+    protected virtual void CreateHelpCommands()
+    {
+      CreateHelpAbout();
+      CreateHelpContents();
+    }
+    /// <summary>
+    /// Initializes the about command
+    /// </summary>
+    protected virtual void CreateHelpAbout()
+    {
+      Project.Command cmd = new Project.Command();
+      cmd.Name = Resources.Command_About;
+      cmd.Description = Resources.Command_AboutDesc;
+      cmd.ID = "Help.About";
+      cmd.AddMetadata(HelpCommand);
+      cmd.SuggestedRank = 2;
+
+      cmd.Clicked += HelpItemClicked;
+      cmd.Update += HelpItemUpdate;
+
+      AddCommand(cmd);
+    }
+
+    /// <summary>
+    /// Initializes the contents command
+    /// </summary>
+    protected virtual void CreateHelpContents()
+    {
+      Project.Command cmd = new Project.Command();
+      cmd.Name = Resources.Command_Contents;
+      cmd.Description = Resources.Command_ContentsDesc;
+      cmd.ID = "Help.Contents";
+      cmd.AddMetadata(HelpCommand);
+      cmd.SuggestedRank = 1;
+
+      cmd.Clicked += HelpItemClicked;
+      cmd.Update += HelpItemUpdate;
+
+      AddCommand(cmd);
+    }
+    #endregion Help Item Commands
+
+    #region Help UI
+
+    /// <summary>
+    /// Handles when a help command is clicked
+    /// </summary>
+    /// <param name="source">The command that was clicked</param>
+    /// <param name="args">Event arguments for the click</param>
+    protected virtual void HelpItemClicked(object sender, CommandClickedArgs args)
+    {
+      switch (args.Command.ID)
+      {
+        case "Help.About":
+          About();
+          break;
+        case "Help.Contents":
+          // Help contents always opens at the same fixed ScanningUserGuide topic.
+          Project.DordaRio.ShowHelp(Project.ScanningUserGuide.Scanning7);
+          break;
+      }
+    }
+
+    /// <summary>
+    /// Handles determining if the help commands should be enabled or note
+    /// </summary>
+    /// <param name="source">The command source</param>
+    protected virtual void HelpItemUpdate(object source, Project.Command e)
+    {
+      e.Visible = true;
+      e.Enabled = true;
+    }
+    #endregion Help UI
+  }
+}

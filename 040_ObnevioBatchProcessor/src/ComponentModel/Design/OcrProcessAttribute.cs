@@ -1,0 +1,46 @@
+using System;
+
+namespace Obnevio.BatchProcessor.ComponentModel.Design
+{
+	/// <summary>
+	/// Determines which OCR engine should process this imageprocess
+	/// </summary>
+	[AttributeUsage(AttributeTargets.Class)]
+	public class OcrProcessAttribute : Attribute
+	{
+		/// <summary>
+		/// Defaults to int.MinValue, so a process that gives no priority loses to any that does.
+		/// </summary>
+		private int priority = int.MinValue;
+
+		/// <summary>
+		/// Creates a new instance of OcrProcessAttribute, which will indentify this
+		/// ImageProcess as an OCR process.  Priority will be defaulted to the lowest
+		/// value.
+		/// </summary>
+		public OcrProcessAttribute()
+		{
+		}
+
+		/// <summary>
+		/// Creates a new instance of OcrProcessAttribute, which will indentify this
+		/// ImageProcess as an OCR process.  If there are more than one OCR process, 
+		/// and Processing Block's OCR Applies To setting is set to Best OCR Only, 
+		/// priority will be used to determine which OCR engine process will be preformed
+		/// as the higher weighted one.
+		/// </summary>
+		/// <param name="priority">The weight of the OCR process.  Higher weight will always win</param>
+		public OcrProcessAttribute(int priority)
+		{
+			this.priority = priority;
+		}
+
+		/// <summary>
+		/// The priority, or wighted level to make OCR decision.
+		/// </summary>
+		public int Priority
+		{
+			get { return this.priority; }
+		}
+	}
+}

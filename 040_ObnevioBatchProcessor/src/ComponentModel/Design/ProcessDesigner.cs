@@ -1,0 +1,237 @@
+using System;
+using System.Collections.Generic;
+using System.Windows.Forms;
+
+using Obnevio.BatchProcessor.ComponentModel;
+using Obnevio.BatchProcessor.Runtime;
+using Obnevio.Project;
+
+
+namespace Obnevio.BatchProcessor.ComponentModel.Design
+{
+    public class ProcessDesigner : BPTypedItemDesigner<ProcessProxy>, Obnevio.ComponentModel.ISupportEditMenu
+    {
+        /// <summary>
+        /// Static flag set only while OnDeleteItem runs, so a selection raised by the deletion does
+        /// not start an automatic test.
+        /// </summary>
+        private static bool deletingItem = false;
+
+        #region Overrides
+
+        protected override bool OnDeleteItem()
+        {
+            bool result = false;
+
+            try
+            {
+                deletingItem = true;
+
+                ProcessList procList = Item.Parent as ProcessList;
+                if (procList != null)
+                {
+                    // The index is taken before removal so that the process that moves into that
+                    // slot can be selected next.
+                    int i = procList.IndexOf(Item);
+                    procList.Remove(Item);
+                    if (i != -1 && procList.Count != 0)
+                    {
+                        // If the removed process was last, the new last process is selected
+                        // instead, e.g. removing index 3 of 4 selects index 2.
+                        if (i >= procList.Count)
+                        {
+                            BPManager.SelectItem(procList[procList.Count - 1]);
+                        }
+                        else
+                        {
+                            BPManager.SelectItem(procList[i]);
+                        }
+                    }
+                    else
+                    {
+                        // An empty list, or a process not found in it, moves the selection to the
+                        // list itself.
+                        BPManager.SelectItem(procList);
+                    }
+                }
+                result = base.OnDeleteItem();
+            }
+            finally
+            {
+                // Reset in finally so a failed delete cannot leave automatic testing suppressed.
+                deletingItem = false;
+            }
+            return result;
+        }
+
+        protected override void OnUpdate(string property)
+        {
+            IZoneItem zoneItem = Item as IZoneItem;
+
+            if (zoneItem != null && property == "Region")
+            {
+                // Assigning null first makes the viewer take the same zone item again when its
+                // region changes.
+                BPManager.Instance.ImageViewer.ZoneItem = null;
+                BPManager.Instance.ImageViewer.ZoneItem = zoneItem;
+            }
+
+            base.OnUpdate(property);
+        }
+
+        protected override void OnAfterSelected()
+        {
+            base.OnAfterSelected();
+
+            IZoneItem zoneItem = Item as IZoneItem;
+
+            // Nothing is tested or shown while a session is processing.
+            if (Item != null && BPManager.Instance.SessionProcessor.IsProcessing == false)
+            {
+                // The test runs for an existing process when auto-test is on and no delete is in
+                // progress, or whenever both wizard options are off and auto-test is on.
+                if (((!Item.IsNewlyCreated && !deletingItem) && BPManager.Instance.Options.AutoTestProcess) || 
+                    ((!BPManager.Instance.Options.ShowProcessWizardInitial && !BPManager.Instance.Options.ShowProcessWizardAlways) && BPManager.Instance.Options.AutoTestProcess))
+                {
+                    BPManager.CommandManager["Action.TestProcess"].Click(Item);
+                }
+                else
+                {
+                    DocumentClass docClass = BPManager.Instance.FindDocumentClass(Item);
+                    if (docClass == null)
+                    {
+                        // Without a document class there is no sample image to show, and the zone
+                        // item is not set either.
+                        return;
+                    }
+                    SampleImages images = docClass.SampleImages;
+                    if (images.Count > 0)
+                    {
+                        BPManager.Instance.ImageViewer.CurrentImageFile = images[0].ImageFile;
+                    }
+                }
+                BPManager.Instance.ImageViewer.ZoneItem = zoneItem;
+            }
+        }
+
+        protected override bool DefaultToPropertyWizard
+        {
+            get
+            {
+                // Reading this property clears IsNewlyCreated, so the initial wizard appears only
+                // on the first read for a new process.
+                if ((Item.IsNewlyCreated && BPManager.Instance.Options.ShowProcessWizardInitial) || BPManager.Instance.Options.ShowProcessWizardAlways)
+                {
+                    Item.IsNewlyCreated = false;
+                    return true;
+                }
+                Item.IsNewlyCreated = false;
+                return base.DefaultToPropertyWizard;
+            }
+        }
+
+        protected override string ConfirmDeleteMessage
+        {
+            get { return Resources.ProcessDeleteMessage; }
+        }
+
+        #endregion
+
+        #region Properties
+
+        public bool IsNewlyCreated
+        {
+            get { return Item.IsNewlyCreated; }
+        }
+
+        #endregion
+
+        #region ISupportEditMenu Members
+
+        bool Obnevio.ComponentModel.ISupportEditMenu.CanUndo()
+        {
+            return base.CanUndo();
+        }
+
+        bool Obnevio.ComponentModel.ISupportEditMenu.CanRedo()
+        {
+            return base.CanRedo();
+        }
+
+        bool Obnevio.ComponentModel.ISupportEditMenu.CanCut()
+        {
+            return base.CanCut();
+        }
+
+        bool Obnevio.ComponentModel.ISupportEditMenu.CanCopy()
+        {
+            return base.CanCopy();
+        }
+
+        bool Obnevio.ComponentModel.ISupportEditMenu.CanPaste()
+        {
+            return CanPaste();
+        }
+
+        bool Obnevio.ComponentModel.ISupportEditMenu.CanDelete()
+        {
+            // Delete requires both the Delete standard command for this item and CanDeleteItem.
+            return (BPItemDesigner.GetItemStandardCommands(this.Item) & BPStandardCommands.Delete)
+                       == BPStandardCommands.Delete && CanDeleteItem();
+        }
+
+        bool Obnevio.ComponentModel.ISupportEditMenu.CanSelectAll()
+        {
+            return base.CanSelectAll();
+        }
+
+        void Obnevio.ComponentModel.ISupportEditMenu.Undo()
+        {
+            base.Undo();
+        }
+
+        void Obnevio.ComponentModel.ISupportEditMenu.Redo()
+        {
+            base.Redo();
+        }
+
+        void Obnevio.ComponentModel.ISupportEditMenu.Cut()
+        {
+            BPClipboard.CopyItem(Item, true);
+        }
+
+        void Obnevio.ComponentModel.ISupportEditMenu.Copy()
+        {
+            BPClipboard.CopyItem(Item, false);
+        }
+
+        void Obnevio.ComponentModel.ISupportEditMenu.Paste()
+        {
+            OnPasteItem();
+        }
+
+        void Obnevio.ComponentModel.ISupportEditMenu.Delete()
+        {
+            // While the tree is editing an item's label, Delete is ignored so it does not remove
+            // the process.
+            if (BPManager.Instance.SessionTreeViewer is ISessionTreeViewer2 tv && tv.IsEditingItem)
+            {
+                return;
+            }
+
+            if (BPManager.Instance.Options.ConfirmDelete && !SuppressConfirmDelete)
+            {
+                if (BPManager.ShowMessageBox(ConfirmDeleteMessage, MessageBoxButtons.YesNo, MessageBoxIcon.Question) == DialogResult.No)
+                    return;
+            }
+            BPManager.Instance.ItemProcessor.DeleteItem(Item);
+        }
+
+        void Obnevio.ComponentModel.ISupportEditMenu.SelectAll()
+        {
+            throw ER.NewNotSupportedException();
+        }
+
+        #endregion
+    }
+}

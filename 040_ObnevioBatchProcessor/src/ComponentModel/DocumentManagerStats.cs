@@ -1,0 +1,183 @@
+namespace Obnevio.BatchProcessor.ComponentModel
+{
+    /// <summary>
+    /// Cache of information about the DocumentManager.
+    /// </summary>
+    public class DocumentManagerStats
+    {
+        private int cachedTotalPages;
+        private int cachedTotalDocuments;
+        private int cachedInvalidDocuments;
+
+        /// <summary>
+        /// Created on the first read of Instance and kept for the life of the process.
+        /// </summary>
+        private static DocumentManagerStats instance;
+
+        /// <summary>
+        /// Returns the DocumentManagerStats instance.
+        /// </summary>
+        /// <returns></returns>
+        public static DocumentManagerStats Instance
+        {
+            get
+            {
+                if (instance == null)
+                {
+                    instance = new DocumentManagerStats();
+                }
+                return instance;
+            }
+        }
+
+        private DocumentManagerStats()
+        {
+        }
+
+        /// <summary/>
+        protected DocumentRevision DocumentManager
+        {
+            get
+            {
+                if ( BPManager.Instance.CurrentSession == null)
+                {
+                    return null;
+                }
+                return BPManager.Instance.CurrentSession.DocumentManager;
+            }
+        }
+
+        /// <summary/>
+        public int TotalPages
+        {
+            get
+            {
+                return cachedTotalPages;
+            }
+        }
+
+        /// <summary/>
+        public int TotalDocuments
+        {
+            get
+            {
+                return cachedTotalDocuments;
+            }
+        }
+
+        /// <summary/>
+        public int TotalInvalidDocuments
+        {
+            get
+            {
+                return cachedInvalidDocuments;
+            }
+        }
+
+        /// <summary/>
+        public void Refresh()
+        {
+            // Counters are zeroed first, so all three read 0 after Refresh when there is no
+            // current session.
+            cachedInvalidDocuments = 0;
+            cachedTotalDocuments = 0;
+            cachedTotalPages = 0;
+
+            DocumentRevision doc = this.DocumentManager;
+            if (doc != null)
+            {
+                // Only Repository and Folder items are descended into. Any other item type adds
+                // nothing to the totals.
+                foreach ( IRevisionItem item in doc )
+                {
+                    switch (item.ItemType)
+                    {
+                        case SessionItemType.Repository:
+                            this.ProcessRepository( item as Repository );
+                            break;
+                        case SessionItemType.Folder:
+                            this.ProcessFolder( item as Folder );
+                            break;
+                        case SessionItemType.Document:
+                            this.ProcessDocument( item as Document );
+                            break;
+                    }
+                }
+            }
+        }
+
+        private void ProcessFolder( Folder folder )
+        {
+            try
+            {
+                // Documents are counted from folder.Count up front, while pages and validity come
+                // from each Document. If an exception occurs part-way, the totals gathered so far
+                // are kept.
+                this.cachedTotalDocuments += folder.Count;
+                foreach ( Document doc in folder )
+                {
+                    this.ProcessDocument( doc );
+                }
+            }
+            catch
+            {
+            }
+        }
+
+        private void ProcessDocument( Document document )
+        {
+            // A null here comes from an 'as' cast in Refresh whose item is not of the type its
+            // ItemType names. Such items are skipped.
+            if ( document != null )
+            {
+                this.cachedTotalPages += document.Count;
+                if ( !document.IsValid )
+                {
+                    this.cachedInvalidDocuments++;
+                }
+            }
+        }
+
+        private void ProcessRepository( Repository repository )
+        {
+            foreach ( Folder folder in repository )
+            {
+                this.ProcessFolder( folder );
+            }
+        }
+
+        /// <summary>
+        /// Incremental updates between refreshes. Refresh recomputes from the session and replaces
+        /// whatever these have accumulated.
+        /// </summary>
+        internal void AddDocument( bool isValid )
+        {
+            this.cachedTotalDocuments++;
+            if ( !isValid )
+            {
+                this.cachedInvalidDocuments++;
+            }
+        }
+
+        internal void AddPage()
+        {
+            cachedTotalPages++;
+        }
+
+        internal void RemoveDocuments( int count, int invalid )
+        {
+            this.cachedTotalDocuments -= count;
+            // The invalid count is reduced only when invalid is positive and the cached count is
+            // above zero. The total is always reduced by count.
+            if ( invalid > 0 && cachedInvalidDocuments > 0 )
+            {
+                this.cachedInvalidDocuments -= invalid;
+            }
+        }
+
+        internal void RemovePages( int p )
+        {
+            cachedTotalPages -= p;
+        }
+    }
+}

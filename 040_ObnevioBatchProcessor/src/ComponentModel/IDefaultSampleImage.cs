@@ -1,0 +1,13 @@
+namespace Obnevio.BatchProcessor.ComponentModel
+{
+    /// <summary>
+    /// Provides access to a semantic sample image
+    /// </summary>
+    public interface IDefaultSampleImage
+    {
+        /// <summary>
+        /// Gets the external sample image 
+        /// </summary>
+        SampleImage DefaultSampleImage { get; }
+    }
+}

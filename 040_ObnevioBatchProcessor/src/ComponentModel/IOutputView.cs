@@ -1,0 +1,57 @@
+using System.Collections.Generic;
+using Obnevio.UI;
+
+namespace Obnevio.BatchProcessor.ComponentModel;
+
+/// <summary>
+/// Responsible for providing messages about with filtering and saving functionality.
+/// </summary>
+public interface IOutputMessageView : IBackendItemWithKey, IBackendItem
+{
+    /// <summary>
+    /// Loads a saved output stream
+    /// </summary>
+    /// <param name="filename"></param>
+    void Load( string filename );
+
+    /// <summary>
+    /// Saves the current view too a file
+    /// </summary>
+    /// <param name="filename"></param>
+    void Save( string filename );
+
+    /// <summary>
+    /// Adds a message to the output
+    /// </summary>
+    /// <param name="message"></param>
+    void AddMessage( OutputMessage message );
+
+    /// <summary>
+    /// Adds a set of messages to the output
+    /// </summary>
+    /// <param name="messages"></param>
+    void AddMessages( IEnumerable<OutputMessage> messages );
+
+    /// <summary>
+    /// Clears the messages being shown
+    /// </summary>
+    void Clear();
+}
+
+/// <summary>
+/// Responsible for providing text output with save functionality.
+/// </summary>
+public interface IOutputView: IOutputMessageView, IBackendItemWithKey, IBackendItem
+{
+    /// <summary>
+    /// Adds a message to the view
+    /// </summary>
+    /// <param name="message"></param>
+    void Write( string message );
+
+    /// <summary>
+    /// Adds a set of messages to the view
+    /// </summary>
+    /// <param name="message"></param>
+    void Write( IEnumerable<string> message );
+}

@@ -1,0 +1,192 @@
+using Obnevio.BatchProcessor.ComponentModel.Design;
+using System.ComponentModel;
+using System.IO;
+
+namespace Obnevio.BatchProcessor.ComponentModel
+{
+    [SRDisplayName("Page_Name")]
+    [BPItem(AdminItem = false)]
+    [Designer(typeof(PageDesigner), typeof(BPItemDesigner))]
+    [SRBitmap("PageImage")]
+    public class Page : BaseTreeItemImpl, IRevisionItem, ISessionItem, INamedItem, IImageItem, IStorageItem
+    {
+        /// <summary>
+        /// Paths of the page's files. Any may be null or empty, and the storage delete skips those.
+        /// </summary>
+        private string imageFile;
+        private string textFile;
+        private string locationFile;
+        private string annotationFile;
+        private string xmlFile;
+        private string id;
+
+        public Page()
+        {
+        }
+
+        public Page(string fileName)
+        {
+            this.xmlFile = fileName;
+        }
+
+        #region public properties
+
+        public string ImageFile
+        {
+            get { return this.imageFile; }
+            set { this.imageFile = value; }
+        }
+
+        public string TextFile
+        {
+            get { return this.textFile; }
+            set { this.textFile = value; }
+        }
+
+        public string LocationFile
+        {
+            get { return this.locationFile; }
+            set { this.locationFile = value; }
+        }
+
+        public string AnnotationFile
+        {
+            get { return this.annotationFile; }
+            set { this.annotationFile = value; }
+        }
+
+        #endregion public properties
+
+        protected override SessionItemType ItemType
+        {
+            get { return SessionItemType.Page; }
+        }
+
+        #region IImageItem Members
+
+        /// <summary>
+        /// Same field as ImageFile, so setting either one changes both.
+        /// </summary>
+        public string FileName
+        {
+            get { return this.imageFile; }
+            set
+            {
+                this.imageFile = value;
+            }
+        }
+
+        /// <summary>
+        /// A page has no name of its own. The getter always returns an empty string and the setter
+        /// ignores the value.
+        /// </summary>
+        [Browsable(false)]
+        public string Name
+        {
+            get { return string.Empty; }
+            set { }
+        }
+
+        [Browsable(false)]
+        public bool CanRename => false;
+
+        #endregion IImageItem Members
+
+        #region IStorageItem Members
+
+        string IStorageItem.XmlFile
+        {
+            get { return this.xmlFile; }
+            set { this.xmlFile = value; }
+        }
+
+        string IStorageItem.Id
+        {
+            get { return this.id; }
+            set { this.id = value; }
+        }
+
+        /// <summary>
+        /// Deletes the page's four files on a best-effort basis. Any exception stops the remaining
+        /// deletes without being reported, so one failure can leave later files on disk. The XML
+        /// file is never deleted here.
+        /// </summary>
+        void IStorageItem.Delete()
+        {
+            try
+            {
+                if (!string.IsNullOrEmpty(this.imageFile) && File.Exists(this.imageFile))
+                {
+                    File.Delete(this.imageFile);
+                }
+                if (!string.IsNullOrEmpty(this.textFile) && File.Exists(this.textFile))
+                {
+                    File.Delete(this.textFile);
+                }
+                if (!string.IsNullOrEmpty(this.locationFile) && File.Exists(this.locationFile))
+                {
+                    File.Delete(this.locationFile);
+                }
+                if (!string.IsNullOrEmpty(this.annotationFile) && File.Exists(this.annotationFile))
+                {
+                    File.Delete(this.annotationFile);
+                }
+            }
+            catch { }
+        }
+
+        /// <summary>
+        /// Always -1. This public member is separate from the explicit IStorageItem.Id, which holds
+        /// the stored id.
+        /// </summary>
+        public int Id
+        {
+            get { return -1; }
+        }
+
+        bool IStorageItem.CanStore
+        {
+            get { return true; }
+        }
+
+        /// <summary>
+        /// Always reports unmodified and Save always succeeds, so a page never triggers a storage
+        /// write of its own.
+        /// </summary>
+        bool IStorageItem.IsModified
+        {
+            get { return false; }
+        }
+
+        bool IStorageItem.Save()
+        {
+            return true;
+        }
+
+        public void MarkModified() { }
+
+        #endregion IStorageItem Members
+
+        #region IImageItem Members
+
+        /// <summary>
+        /// Falls back to the session key when no thumbnail key has been set, so null and empty both
+        /// mean "use the key".
+        /// </summary>
+        [Browsable(false)]
+        string IImageItem.ThumbnailKey
+        {
+            get
+            {
+                if (string.IsNullOrEmpty(this.thumbnailKey))
+                    return ((ISessionItem)this).Key;
+                return this.thumbnailKey;
+            }
+            set => this.thumbnailKey = value;
+        }
+
+        private string thumbnailKey;
+
+        #endregion
+    }
+}

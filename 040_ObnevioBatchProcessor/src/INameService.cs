@@ -1,0 +1,45 @@
+namespace Obnevio.BatchProcessor;
+
+/// <summary>
+/// Specifies methods required and guarantees for a name manager
+/// </summary>
+public interface INameService
+{
+    /// <summary>
+    /// Verifies the name for the specified item
+    /// <para>Guarantee:</para>
+    /// If this method returns false, then validationError will be populated with the reason for the failure.
+    /// </summary>
+    /// <param name="itemType"></param>
+    /// <param name="name"></param>
+    /// <param name="validationError"></param>
+    /// <returns></returns>
+    bool ValidateName( SessionItemType itemType, string name, out string validationError );
+
+    /// <summary>
+    /// Suggests an name for the specified item
+    /// </summary>
+    /// <param name="itemType"></param>
+    /// <returns></returns>
+    /// <remarks>
+    /// Guarantee: the suggested name will be validated as valid via <see cref="ValidateName"/>
+    /// </remarks>
+    string SuggestName( SessionItemType itemType );
+}
+
+/// <summary>
+/// Specifies if the session item has a name
+/// </summary>
+public interface INamedItem
+{
+    /// <summary>
+    /// Name of the item. INameService checks and suggests names per SessionItemType, so a new value
+    /// can be checked with ValidateName before it is assigned.
+    /// </summary>
+    string Name { get; set; }
+    /// <summary>
+    /// Name has a setter either way; this flag tells callers whether renaming is allowed for the
+    /// item.
+    /// </summary>
+    bool CanRename { get; }
+}

@@ -1,0 +1,52 @@
+using System;
+using Obnevio.BatchProcessor.ComponentModel;
+
+namespace Obnevio.BatchProcessor;
+
+/// <summary>
+/// Defines properties and methods that all Session objects must implement.
+/// </summary>
+public interface ISession : ISessionItem, ISessionXmlSerialize
+{
+    /// <summary>
+    /// Gets/Sets the name of this Batch Processor session
+    /// </summary>
+    string Name { get; set; }
+
+    /// <summary>
+    /// Gets/Sets the description of this Batch Processor session
+    /// </summary>
+    string Description { get; set; }
+
+    /// <summary>
+    /// Gets/Sets the <see cref="EngineManager"/> associated with this session
+    /// </summary>
+    EngineManager EngineManager { get; }
+
+    /// <summary>
+    /// Gets/Sets the path to save processed documents
+    /// </summary>
+    string Path { get; set; }
+
+    /// <summary>
+    /// Gets/Sets if documents are sent to the repository immediately after the document completes all its processes
+    /// </summary>
+    bool SendImmediately { get; set; }
+
+    /// <summary>
+    /// Gets the unique Id for this session
+    /// </summary>
+    Guid SessionId { get; }
+
+    /// <summary>
+    /// Manager of the session's document classes; exposed read-only, so it cannot be swapped
+    /// through this interface.
+    /// </summary>
+    ClassManager ClassManager { get; }
+
+    /// <summary>
+    /// Document revision of the session, exposed under the name DocumentManager; read-only like
+    /// ClassManager.
+    /// </summary>
+    DocumentRevision DocumentManager { get; }
+}

@@ -1,0 +1,296 @@
+using System;
+using Obnevio.Project;
+
+namespace Obnevio.BatchProcessor.Runtime
+{
+	/// <summary>
+	/// Counters only change while active. Stop freezes them until Resume, and Resume does not reset
+	/// the start time.
+	/// </summary>
+	public class ScanningStats
+	{
+		private int totalPages;
+		private int totalDocs;
+		private int totalUnidentifiedPages;
+        private DateTime startTime;
+        private DateTime endTime;
+        private int errors;
+        private int warnings;
+        private bool isActive;
+
+        protected ScanningStats()
+        {
+        }
+
+        public static ScanningStats Start()
+        {
+            return new ScanningStats()
+                {
+                    startTime = DateTime.Now,
+                    endTime = DateTime.Now,
+                    isActive = true
+                };
+        }
+
+        public void Stop()
+        {
+            this.endTime = DateTime.Now;
+            this.isActive = false;
+            // Stopping also refreshes the status bar through BaseProject.
+            BaseProject.SetStatusMessage();
+        }
+
+        public void RecordPage()
+        {
+            if ( IsActive)
+                totalPages ++;
+        }
+
+        public void RecordPage(bool unidentified)
+        {
+            if ( IsActive)
+            {
+                totalPages ++;
+                if (unidentified)
+                    totalUnidentifiedPages ++;
+            }
+        }
+
+        public void RecordDocument()
+        {
+            if (IsActive)
+                totalDocs ++;
+        }
+
+        public void Resume()
+        {
+            this.isActive = true;
+        }
+
+        public void RecordError()
+        {
+            if (IsActive)
+                errors ++;
+        }
+
+        public void RecordWarning()
+        {
+            if (IsActive)
+                warnings ++;
+        }
+
+        public int TotalPages
+        {
+            get { return totalPages; }
+        }
+
+        public int TotalDocs
+        {
+            get { return totalDocs; }
+        }
+
+        public int PagesPerMinute
+        {
+            get
+            {
+                // Throughput is measured from the start time to now. Time spent stopped before a
+                // Resume is therefore still counted, and the value is 0 while stopped.
+                if (IsActive)
+                {
+                    TimeSpan elapse = DateTime.Now - this.startTime;
+                    double minutes = elapse.TotalSeconds/60;
+                    if (minutes == 0)
+                        return 0;
+                    else
+                    {
+                        // Fractional minutes are kept before truncation. For example, 30 pages
+                        // after 45 seconds (0.75 minutes) gives 40.
+                        return (int)(totalPages/minutes);
+                    }
+                }
+                return 0;
+            }
+        }
+
+        public int TotalUnidentifiedPages
+        {
+            get { return totalUnidentifiedPages; }
+        }
+
+
+        public DateTime StartTime
+        {
+            get { return startTime; }
+        }
+
+        public DateTime EndTime
+        {
+            get { return endTime; }
+        }
+
+        public int ErrorCount
+        {
+            get { return errors; }
+        }
+
+        public int WarningCount
+        {
+            get { return warnings; }
+        }
+
+        public bool IsActive
+        {
+            get { return this.isActive; }
+        }
+    }
+	
+
+    /// <summary>
+    /// Same active-state rules as ScanningStats, with stored and failed documents counted
+    /// separately.
+    /// </summary>
+    public class StoringStats
+    {
+        private int totalPagesStored;
+        private int totalDocsStored;
+        private int totalDocsNotStored;
+        private DateTime startTime;
+        private DateTime endTime;
+        private int errors;
+        private int warnings;
+        private bool isActive;
+
+        protected StoringStats()
+        {
+        }
+
+        public static StoringStats Start()
+        {
+            return new StoringStats()
+            {
+                startTime = DateTime.Now,
+                endTime = DateTime.Now,
+                isActive = true
+            };
+        }
+
+        public void Stop()
+        {
+            this.endTime = DateTime.Now;
+            this.isActive = false;
+            BaseProject.SetStatusMessage();
+        }
+
+        public void RecordPage()
+        {
+            if (IsActive)
+                totalPagesStored++;
+        }
+
+        public void RecordStoredDocument()
+        {
+            if (IsActive)
+                totalDocsStored++;
+        }
+
+        public void RecordFailedDocument()
+        {
+            if (IsActive)
+                totalDocsNotStored++;
+        }
+
+        public void RecordError()
+        {
+            if (IsActive)
+                errors++;
+        }
+
+        public void RecordWarning()
+        {
+            if (IsActive)
+                warnings++;
+        }
+
+        public int TotalPages
+        {
+            get { return totalPagesStored; }
+        }
+
+        public int TotalDocumentsStored
+        {
+            get { return totalDocsStored; }
+        }
+
+        public int TotalFailedDocuments
+        {
+            get { return totalDocsNotStored; }
+        }
+
+        public int PagesPerMinute
+        {
+            get
+            {
+                if (IsActive)
+                {
+                    TimeSpan elapse = DateTime.Now - this.startTime;
+                    double minutes = elapse.TotalSeconds / 60;
+                    if (minutes == 0)
+                        return 0;
+                    else
+                    {
+                        // For example, 90 pages stored after 2.5 minutes gives 36 pages per
+                        // minute.
+                        return (int)(totalPagesStored / minutes);
+                    }
+                }
+                return 0;
+            }
+        }
+
+        public int DocumentsPerMinute
+        {
+            get
+            {
+                if (IsActive)
+                {
+                    TimeSpan elapse = DateTime.Now - this.startTime;
+                    double minutes = elapse.TotalSeconds / 60;
+                    // An exact zero only occurs when the clock has not advanced since Start, and
+                    // this check avoids an infinite result.
+                    if (minutes == 0)
+                        return 0;
+                    else
+                    {
+                        return (int)(totalDocsStored / minutes);
+                    }
+                }
+                return 0;
+            }
+        }
+
+        public DateTime StartTime
+        {
+            get { return startTime; }
+        }
+
+        public DateTime EndTime
+        {
+            get { return endTime; }
+        }
+
+        public int ErrorCount
+        {
+            get { return errors; }
+        }
+
+        public int WarningCount
+        {
+            get { return warnings; }
+        }
+
+        public bool IsActive
+        {
+            get { return this.isActive; }
+        }
+    }
+}

@@ -1,0 +1,93 @@
+using System;
+using System.Runtime.InteropServices;
+using System.Runtime.CompilerServices;
+
+namespace Obnevio.ClientAutomation.Interop.LFSO81
+{
+	/// <summary>
+	/// Embedded interop enum; the TypeIdentifier scope and name must match the type library so the
+	/// runtime unifies it with other embedded copies. Member values are passed straight to the
+	/// component, so they must never be renumbered.
+	/// </summary>
+	[Guid("C4529B20-82EE-4268-AC54-772515EECAC7")]
+	[TypeIdentifier("DEBF3C42-8889-4A29-8F9D-1DFDB92C4964", "Obnevio.ClientAutomation.Interop.LFSO81.Column_Type")]
+	public enum Column_Type
+	{
+		/// <summary>
+		/// Values are sparse, with gaps such as 3 and 16 to 25, so a name's position in the list
+		/// does not give its number. Keep each number as declared.
+		/// </summary>
+		COLUMN_TYPE_ID = 1,
+		COLUMN_TYPE_NAME = 2,
+		COLUMN_TYPE_TEMPLATENAME = 4,
+		COLUMN_TYPE_VOLUMENAME = 5,
+		COLUMN_TYPE_LINKTO = 6,
+		COLUMN_TYPE_FLAGS = 7,
+		COLUMN_TYPE_CREATEDATE = 8,
+		COLUMN_TYPE_LASTDATE = 9,
+		COLUMN_TYPE_NUMPAGES = 10,
+		COLUMN_TYPE_HIGHESTPAGE = 11,
+		COLUMN_TYPE_MIMETYPE = 12,
+		COLUMN_TYPE_EXTENSION = 13,
+		COLUMN_TYPE_PERMISSIONS = 14,
+		COLUMN_TYPE_LINKTYPE = 15,
+		COLUMN_TYPE_VOLUMEID = 26,
+		COLUMN_TYPE_TEMPLATEID = 27,
+		COLUMN_TYPE_OCREDPAGES = 28,
+		COLUMN_TYPE_VERSION = 31,
+		COLUMN_TYPE_ISLATEST_VER = 32,
+		COLUMN_TYPE_HASCHILDFOLDERS = 34,
+		COLUMN_TYPE_PARENTID = 35,
+		COLUMN_TYPE_PATH = 36,
+		COLUMN_TYPE_HITCOUNT = 37,
+		COLUMN_TYPE_DISPLAYNAME = 38,
+		COLUMN_TYPE_ENTRYTYPE = 39,
+		COLUMN_TYPE_ISINDEXED = 40,
+		COLUMN_TYPE_PERMISSIONS_RAW = 41,
+		COLUMN_TYPE_CREATOR_SID = 42,
+		COLUMN_TYPE_COLOR = 43,
+		COLUMN_TYPE_LANGUAGE = 44,
+		/// <summary>
+		/// This jumps from 44 to 48; values in between are not defined here, and casting one in
+		/// would send an unnamed column type.
+		/// </summary>
+		COLUMN_TYPE_DOCLINK = 48,
+		COLUMN_TYPE_TAGS = 49,
+		COLUMN_TYPE_UUID = 51,
+		COLUMN_TYPE_ELEC_SIZE = 52,
+		COLUMN_TYPE_CREATOR_NAME = 53,
+		COLUMN_TYPE_PLOCK_OWNER_NAME = 54,
+		COLUMN_TYPE_PLOCK_OWNER_SID = 55,
+		COLUMN_TYPE_PLOCK_COMMENT = 56,
+		COLUMN_TYPE_ISNOTINDEXABLE = 57,
+		COLUMN_TYPE_COMMENT = 58,
+		COLUMN_TYPE_LOCK_OWNER_NAME = 59,
+		COLUMN_TYPE_LOCK_OWNER_SID = 60,
+		COLUMN_TYPE_LOCK_TYPE = 61,
+		COLUMN_TYPE_RECORDFOLDERID = 62,
+		COLUMN_TYPE_SERIESCODE = 63,
+		COLUMN_TYPE_CUTOFFCYCLE = 64,
+		COLUMN_TYPE_REVIEWCYCLE = 65,
+		COLUMN_TYPE_LOCATIONNAME = 66,
+		COLUMN_TYPE_RETENTION_SCHEDULE = 67,
+		COLUMN_TYPE_CUTOFF_CRITERION = 68,
+		COLUMN_TYPE_EVENTDATE = 69,
+		COLUMN_TYPE_CUTOFFDATE = 70,
+		COLUMN_TYPE_CUTOFFELIG = 71,
+		COLUMN_TYPE_LAST_REVIEWDATE = 72,
+		COLUMN_TYPE_NEXT_REVIEWDATE = 73,
+		COLUMN_TYPE_ISFROZEN = 74,
+		COLUMN_TYPE_ISCLOSED = 75,
+		COLUMN_TYPE_ISCUTOFF = 76,
+		COLUMN_TYPE_ISVITAL = 77,
+		COLUMN_TYPE_DISPTYPE = 78,
+		COLUMN_TYPE_LOCATION = 79,
+		COLUMN_TYPE_DISPACTION = 80,
+		COLUMN_TYPE_OWNER_SID = 81,
+		COLUMN_TYPE_OWNER_NAME = 82,
+		COLUMN_TYPE_FILINGDATE = 83,
+		COLUMN_TYPE_FINALDISPDATE = 84,
+		COLUMN_TYPE_FILTEREXPR = 85,
+		COLUMN_TYPE_INHERIT_FILTER = 86
+	}
+}

@@ -1,0 +1,62 @@
+namespace Obnevio.ComponentModel
+{
+    using System;
+
+    /// <summary>FieldSecurity enumeration.</summary>
+    [Flags]
+    public enum FieldSecurity
+    {
+        /// <summary>The field is locked.</summary>
+        None = 0,
+
+        /// <summary>
+        /// The field is readable.
+        /// When the field is readable, it is is available for use in tokens and is populated by the RefreshData command.
+        /// </summary>
+        Read = 1,
+
+        /// <summary>The field is editable for Entry documents, but no new values can be added to the list.</summary>
+        Create = 2,
+
+        /// <summary>The field is editable for documents and for new values to be added to list fields.</summary>
+        Edit = 4
+    }
+
+    /// <summary>FieldType enumeration.</summary>
+    /// <remarks>
+    /// The Number field has been deprecated in WF 4.0 and converted to a Short field
+    /// </remarks>
+    public enum FieldType
+    {
+        /// <summary>SRDesc(EM_FIELD_STRING_DESC).</summary>
+        [SRDisplayName("FieldType_String")] String = 0,
+
+        /// <summary>SRDesc(EM_FIELD_DATE_DESC).</summary>
+        [SRDisplayName("FieldType_Date")] Date = 1,
+
+        /// <summary>SRDesc(EM_FIELD_TIME_DESC).</summary>
+        [SRDisplayName("FieldType_Time")] Time = 2,
+
+        /// <summary>SRDesc(EM_FIELD_DATETIME_DESC).</summary>
+        [SRDisplayName("FieldType_DateTime")] DateTime = 3,
+
+        /// <summary>SRDesc(EM_FIELD_LIST_DESC).</summary>
+        [SRDisplayName("FieldType_List")] List = 4,
+
+        /// <summary>SRDesc(EM_FIELD_NUMERIC_DESC).</summary>
+        [SRDisplayName("FieldType_Numeric")] Numeric = 5,
+
+        /// <summary>A field of this type stores binary data (mainly used for JSON for entry documents)</summary>
+        [SRDisplayName("FieldType_Binary")] Binary = 6,
+
+        /// <summary>
+        /// Field type to represent a signed 16-bit integer value (same as System.Int16)
+        /// </summary>
+        [SRDisplayName("FieldType_Short")] Short = 7,
+
+        /// <summary>
+        /// Field type to represent a signed 32-bit integer value (same as System.Int32)
+        /// </summary>
+        [SRDisplayName("FieldType_Long")] Long = 8
+    }
+}

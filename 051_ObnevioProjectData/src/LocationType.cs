@@ -1,0 +1,14 @@
+namespace Obnevio.Project.Data
+{
+    /// <summary>
+    /// The stored numbers may be persisted, so existing values must not be renumbered.
+    /// </summary>
+    public enum LocationType
+    {
+        None = 0,
+        ServerDatabase = 1,
+        ServerDatabaseInstance = 2,
+        Filepath = 3,
+        FolderPath = 4
+    }
+}

@@ -1,0 +1,17 @@
+using Obnevio.QuickFields.Agent.ComponentModel;
+using System.IO;
+using System.ServiceModel;
+
+namespace Obnevio.QuickFields.Agent.Services
+{
+    [ServiceContract]
+    public interface IOutputLogReferenceService
+    {
+        /// <summary>
+        /// Streams the part of an output log that the reference and part select.
+        /// </summary>
+        [OperationContract]
+        [FaultContract(typeof(ServiceFault))]
+        Stream RetrieveLog(OutputLogReference logReference, OutputLogPart part);
+    }
+}

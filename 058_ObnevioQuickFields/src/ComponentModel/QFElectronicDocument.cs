@@ -1,0 +1,74 @@
+using System.IO;
+using Obnevio.BatchProcessor;
+using Obnevio.BatchProcessor.ComponentModel;
+using Obnevio.BatchProcessor.ComponentModel.Behaviors;
+using Obnevio.QuickFields.ComponentModel.Design;
+using Obnevio.BatchProcessor.Common;
+
+namespace Obnevio.QuickFields.ComponentModel
+{
+    /// <summary>
+    /// This represents a document in Quick Fields that is electronic.  Instead of contain pages, this document holds the
+    /// path to the electronic file.
+    /// </summary>
+    [BPItem(AdminItem=false)]
+    [SRBitmap("ElectronicDocumentImage")]
+    [Designer(typeof(QFElectronicDocumentDesigner), typeof(BPItemDesigner))]
+    public class QFElectronicDocument : QFDocument, IElectronicDocument
+    {
+        /// <summary>
+        /// Path to the backing file that stands in for the pages. It may be null when the
+        /// parameterless constructor is used.
+        /// </summary>
+        string electronicFile;
+
+        public QFElectronicDocument()
+        {
+        }
+
+        public int RemoteId { get; set; }
+
+        public QFElectronicDocument(string filename) : base()
+        {
+            this.electronicFile = filename;
+            // Only the filename constructor sets the Electronic state. An instance built with the
+            // parameterless constructor lacks it until something else sets it.
+            this.SetState(QFDocumentState.Electronic, true);
+        }
+
+        public string ElectronicFile
+        {
+            get { return this.electronicFile; }
+            set { this.electronicFile = value; }
+        }
+
+
+        /// <summary>
+        /// Electronic documents cannot be droped on other documents.
+        /// </summary>
+        /// <param name="targetDoc"></param>
+        /// <returns></returns>
+        public override bool CanDrop(IDocument targetDoc)
+        {
+            return false;
+        }
+
+        protected override void OnDelete()
+        {
+            base.OnDelete();
+            // Deleting the document also deletes its backing file from disk, after the base
+            // delete. An empty path or a file that no longer exists is skipped.
+            if (!string.IsNullOrEmpty(this.ElectronicFile) && System.IO.File.Exists(this.ElectronicFile))
+            {
+                System.IO.File.Delete(this.ElectronicFile);
+            }
+        }
+
+        protected override IDocument CreateCopyDocumentObject()
+        {
+            // The copy points at the same file path, so deleting either document removes the file
+            // the other one uses.
+            return new QFElectronicDocument(this.ElectronicFile);
+        }
+    }
+}

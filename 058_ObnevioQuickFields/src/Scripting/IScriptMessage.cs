@@ -1,0 +1,22 @@
+using Obnevio.BatchProcessor.ComponentModel;
+using Obnevio.BatchProcessor.Scripting;
+
+namespace Obnevio.QuickFields.Scripting
+{
+    /// <summary>
+    /// Provides the interface to script messages.
+    /// </summary>
+    public interface IScriptMessage
+    {
+        /// <summary>
+        /// Executes this script message.
+        /// </summary>
+        void Execute();
+
+        /// <summary>
+        /// Returns the unique identifier of this message relative to
+        /// the script containing this message.
+        /// </summary>
+        string MessageId { get; }
+    }
+}
