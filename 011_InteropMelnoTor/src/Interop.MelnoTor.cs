@@ -723,7 +723,7 @@ namespace Interop.MelnoTor {
         /// </summary>
         public void Dispose()
         {
-            Finalize();
+            ReleaseConnectionPoint();
             System.GC.SuppressFinalize(this);
         }
     }
