@@ -800,7 +800,8 @@ namespace CommandHandler_1_1
 		}
         private static String GetLicenseHTTPAddress(String serialNum)
         {
-            return "http://activation.example/sharescan" + "/" + serialNum + ".lcx";
+            // The download host is the host's setting "LicenseDownloadAddress" (app.config points it at this machine).
+            return System.Configuration.ConfigurationManager.AppSettings["LicenseDownloadAddress"] + "/" + serialNum + ".lcx";
         }
         private String DownloadLicenseFromServer(String originalSerial, String sUrl)
         {
