@@ -83,7 +83,7 @@ namespace Obnevio.OfficeAppsAPI.Controllers
                 }
 
                 // this is server URL which Office is hosted. This may be external or internal server URL depending on where this server resides.
-                string hostUrl = $"{GetRequestServerUrlAsync(Request)}/{Url.Content("~").Trim('/')}".TrimEnd('/');
+                string hostUrl = $"{await GetRequestServerUrlAsync(Request)}/{Url.Content("~").Trim('/')}".TrimEnd('/');
                 string wopiSrc = $"{hostUrl}/wopi/files/{fileId}";
                 // The editor's action URL may already carry a query, so WOPISrc is appended with
                 // whichever separator keeps the URL valid.
@@ -259,7 +259,7 @@ namespace Obnevio.OfficeAppsAPI.Controllers
             Session session;
             try
             {
-                session = Session.Create(regInfo, ticket);
+                session = Obnevio.RepositoryAccess.Session.Create(regInfo, ticket);
             }
             catch (ObnevioRepositoryException ex)
             {
@@ -269,7 +269,7 @@ namespace Obnevio.OfficeAppsAPI.Controllers
                     try
                     {
                         ticket = new Ticket(ClaimsUtils.GetSAMLToken(claimsIdentity, true));
-                        session = Session.Create(regInfo, ticket);
+                        session = Obnevio.RepositoryAccess.Session.Create(regInfo, ticket);
                     }
                     catch (Exception e)
                     {

@@ -22,7 +22,7 @@ namespace Obnevio.OfficeAppsAPI.Controllers
       stopWatch.Start();
 
       Exception exceptionToLog = null;
-      var context = HttpContext.Current;
+      var context = System.Web.HttpContext.Current;
       var logger = new ControllerLogger(this);
 
       try

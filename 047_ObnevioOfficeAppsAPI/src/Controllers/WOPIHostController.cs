@@ -30,7 +30,7 @@ namespace Obnevio.OfficeAppsAPI.Controllers
       stopWatch.Start();
 
       Exception exceptionToLog = null;
-      var context = HttpContext.Current;
+      var context = System.Web.HttpContext.Current;
       ControllerLogger logger = new ControllerLogger(this);
 
       OfficeActionListModel model = null;
@@ -173,7 +173,7 @@ namespace Obnevio.OfficeAppsAPI.Controllers
       stopWatch.Start();
 
       Exception exceptionToLog = null;
-      var context = HttpContext.Current;
+      var context = System.Web.HttpContext.Current;
       ControllerLogger logger = new ControllerLogger(this);
 
       List<OfficeActionModel> actions = null;
@@ -233,7 +233,7 @@ namespace Obnevio.OfficeAppsAPI.Controllers
       stopWatch.Start();
 
       Exception exceptionToLog = null;
-      var context = HttpContext.Current;
+      var context = System.Web.HttpContext.Current;
       ControllerLogger logger = new ControllerLogger(this);
 
       OfficeActionListModel model = null;
