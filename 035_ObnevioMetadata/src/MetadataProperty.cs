@@ -1,5 +1,6 @@
 using Obnevio.Metadata.ComponentModel;
 using Obnevio.Metadata.UI;
+using Obnevio.Metadata.UI.EditPanel;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Windows.Forms;

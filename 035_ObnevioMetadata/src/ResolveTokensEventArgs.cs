@@ -1,6 +1,6 @@
 using Obnevio.Metadata;
 using Obnevio.Metadata.UI;
-using Obnevio.Metadata.UI.ControlWithTokens;
+using static Obnevio.Metadata.UI.ControlWithTokens;
 using System;
 using System.Collections.Generic;
 

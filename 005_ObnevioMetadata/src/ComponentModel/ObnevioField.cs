@@ -58,7 +58,11 @@ namespace Obnevio.Metadata.ComponentModel
         /// <summary>
         /// Scientific.
         /// </summary>
-        Scientific
+        Scientific,
+        /// <summary>
+        /// A number shown without the user's locale.
+        /// </summary>
+        NonLocalize
     }
 
     /// <summary>
@@ -125,7 +129,23 @@ namespace Obnevio.Metadata.ComponentModel
         /// <summary>
         /// Long field.
         /// </summary>
-        Long
+        Long,
+        // Names the metadata UI uses for the same types.
+        ShortInteger = Short,
+        LongInteger = Long,
+        Number = Numeric,
+        StringFieldType = String,
+        DateFieldType = Date,
+        TimeFieldType = Time,
+        DateTimeFieldType = DateTime,
+        ListFieldType = List,
+        NumericFieldType = Numeric,
+        ShortIntegerFieldType = Short,
+        LongIntegerFieldType = Long,
+        /// <summary>
+        /// A web link field.
+        /// </summary>
+        WeblinkFieldType
     }
 
     /// <summary>

@@ -60,5 +60,19 @@ namespace Obnevio.Metadata.ComponentModel
         /// Document name page.
         /// </summary>
         PAGE_DOCUMENTNAME = 0x1000,
+        // Names the metadata UI uses for the same pages.
+        GENERAL = PAGE_GENERAL,
+        TEMPLATEFIELDS = PAGE_TEMPLATEFIELDS,
+        ATTACHMENTS = PAGE_ATTACHMENTS,
+        DISTRIBUTES = PAGE_DISTRIBUTES,
+        TAGS = PAGE_TAGS,
+        LINKS = PAGE_LINKS,
+        LINKGRP = PAGE_LINKGRP,
+        VERHISTORY = PAGE_VERHISTORY,
+        VERDETAILS = PAGE_VERDETAILS,
+        SIGNATURES = PAGE_SIGNATURES,
+        SIGNING = PAGE_SIGNING,
+        SIGDETAILS = PAGE_SIGDETAILS,
+        DOCUMENTNAME = PAGE_DOCUMENTNAME
     } //ObnevioMetadataPages
 } //Obnevio.Metadata.ComponentModel

@@ -80,7 +80,22 @@ namespace Obnevio.Metadata.ComponentModel
         /// <summary>
         /// MultiValued.
         /// </summary>
-        MultiValued = 0x10000
+        MultiValued = 0x10000,
+        // Names the field editors use.
+        Multivalue = MultiValued,
+        Number = Numeric,
+        /// <summary>
+        /// A literal value that fits every field.
+        /// </summary>
+        Literal = 0x80,
+        /// <summary>
+        /// A sequence number.
+        /// </summary>
+        Sequence = 0x100,
+        /// <summary>
+        /// The step of a sequence.
+        /// </summary>
+        SequenceStep = 0x200
     }
 
     /// <summary>

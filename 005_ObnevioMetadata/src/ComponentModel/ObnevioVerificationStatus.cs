@@ -34,5 +34,13 @@ namespace Obnevio.Metadata.ComponentModel
         /// </summary>
         [SRDisplayName("Metadata_Signature_Document_Valid")]
         Success = 5,
+        // Names the metadata UI uses for the same states.
+        [SRDisplayName("Metadata_Signature_Document_Valid")]
+        Valid = Success,
+        [SRDisplayName("Metadata_Signature_Document_Valid")]
+        IsValid = Success,
+        [SRDisplayName("Metadata_Signature_Document_Valid")]
+        SIGNATURE_STATUS_VALID = Success,
+        SIGNATURE_STATUS_UNKNOWN = Unknown
     } //ObnevioVerificationStatus
 } //Obnevio.Metadata.ComponentModel

@@ -81,5 +81,22 @@ namespace Obnevio.Metadata.ComponentModel
         /// Attach an electronic file.
         /// </summary>
         AttachElectFile = 18,
+        // Names the metadata UI uses for the same commands.
+        OpenVersion = Open,
+        OpenVersionPages = OpenPages,
+        OpenVersionEdoc = OpenElectFile,
+        OpenVersionFields = OpenFields,
+        CompareVersions = Compare,
+        EditVersionDetails = EditCommentLabel,
+        ExportVersion = Export,
+        ExportVersionImages = ExportImage,
+        ExportVersionText = ExportText,
+        ExportVersionEdoc = ExportElectFile,
+        RevertToVersion = Revert,
+        EditVersionSigntures = DigitalSignature,
+        SignVersion = Sign,
+        ViewVersionSigntures = ViewSignatures,
+        AttachVersionAsShortcuts = AttachShortcut,
+        AttachVersionAsEelectronicFile = AttachElectFile
     } //ObnevioVersionCommand
 } //Obnevio.Metadata.ComponentModel

@@ -13,5 +13,9 @@ namespace Obnevio.Metadata.ComponentModel
         /// Show counter signatures.
         /// </summary>
         CounterSignatures = 1,
+        /// <summary>
+        /// Shows the signatures that countersign the selected one.
+        /// </summary>
+        CountersignedBy = 2
     } //SignatureDetailsDisplayOptions
 } //Obnevio.Metadata.ComponentModel

@@ -42,6 +42,14 @@ namespace Obnevio.Metadata.Services
         /// Edit index pages operation.
         /// </summary>
         EditIndexPages,
+        // Names the metadata UI uses for the same operations.
+        ChangeEntryName = EditDocumentName,
+        FolderPath = EditParentFolder,
+        Volume = EditVolume,
+        ClassificationLevel = EditClassification,
+        GenerateText = EditGenerateText,
+        GenerateLFPages = EditGeneratePages,
+        IndexPages = EditIndexPages
     }
 
     /// <summary>

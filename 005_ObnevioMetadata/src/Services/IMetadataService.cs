@@ -48,6 +48,12 @@ namespace Obnevio.Metadata.Services
         /// Get a value indicating whether display tag watermark.
         /// </summary>
         ShowTagWatermark,
+        // Names the metadata UI uses for the same operations.
+        SetTag = EditTag,
+        TagTagComments = ShowTagComment,
+        TagWatermarkText = ShowTagWatermark,
+        VersionCommentSet = EditVersionComment,
+        VersionLabelsTitle = EditVersionLabel
     }
 
     /// <summary>

@@ -13,7 +13,8 @@ namespace Obnevio.Metadata.Services
         /// <summary>
         /// Gets a value indicating whether bring this file under version control.
         /// </summary>
-        PutUnderVersionControl
+        PutUnderVersionControl,
+        StartVersionControl = PutUnderVersionControl
     }
 
     /// <summary>
@@ -46,6 +47,14 @@ namespace Obnevio.Metadata.Services
         /// Gets a value indicating whether hide the version label.
         /// </summary>
         HideVersionLabel = 0x8,
+        // Names the metadata UI uses for the same flags.
+        AllowSignatures = ShowDigitalSignature,
+        ShowAttachAsVersionsOptions = OutlookVersion,
+        HideLabelsColumns = HideVersionLabel,
+        /// <summary>
+        /// Gets a value indicating whether versions may be deleted and reverted to.
+        /// </summary>
+        AllowDeleteAndRevert = 0x10
     } //VersionTabFlags
 
     /// <summary>

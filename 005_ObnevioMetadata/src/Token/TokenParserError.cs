@@ -36,6 +36,7 @@ namespace Obnevio.Metadata.Token
         /// <summary>
         /// Unclosed token index.
         /// </summary>
-        UnclosedToken = 0x10
+        UnclosedToken = 0x10,
+        None = NoError
     } //TokenParserError
 } //namespace Obnevio.Metadata.Token

@@ -34,12 +34,12 @@ namespace Obnevio.Metadata.UI
                             ContextMenuStrip.Opening += new CancelEventHandler(ContextMenuStrip_Opening);
                             ContextMenuStrip.ItemClicked += new ToolStripItemClickedEventHandler(ContextMenuStrip_ItemClicked);
 
-                            ContextMenuStrip.Items.Add(Properties.Resources.Cut);
-                            ContextMenuStrip.Items.Add(Properties.Resources.Copy);
-                            ContextMenuStrip.Items.Add(Properties.Resources.Paste);
-                            ContextMenuStrip.Items.Add(Properties.Resources.Delete);
+                            ContextMenuStrip.Items.Add(Metadata.Properties.Resources.Cut);
+                            ContextMenuStrip.Items.Add(Metadata.Properties.Resources.Copy);
+                            ContextMenuStrip.Items.Add(Metadata.Properties.Resources.Paste);
+                            ContextMenuStrip.Items.Add(Metadata.Properties.Resources.Delete);
                             ContextMenuStrip.Items.Add(new ToolStripSeparator());
-                            ContextMenuStrip.Items.Add(Properties.Resources.SelectAll);
+                            ContextMenuStrip.Items.Add(Metadata.Properties.Resources.SelectAll);
                         }
                     }
                     else
@@ -102,15 +102,15 @@ namespace Obnevio.Metadata.UI
                 {
                     // Items are matched by their resource text, so two edit commands with the same
                     // localized text would be indistinguishable.
-                    if (tsitem.Text == Properties.Resources.Cut)
+                    if (tsitem.Text == Metadata.Properties.Resources.Cut)
                         tsitem.Enabled = CanCut();
-                    else if (tsitem.Text == Properties.Resources.Copy)
+                    else if (tsitem.Text == Metadata.Properties.Resources.Copy)
                         tsitem.Enabled = CanCopy();
-                    else if (tsitem.Text == Properties.Resources.Paste)
+                    else if (tsitem.Text == Metadata.Properties.Resources.Paste)
                         tsitem.Enabled = CanPaste();
-                    else if (tsitem.Text == Properties.Resources.Delete)
+                    else if (tsitem.Text == Metadata.Properties.Resources.Delete)
                         tsitem.Enabled = CanDelete();
-                    else if (tsitem.Text == Properties.Resources.SelectAll)
+                    else if (tsitem.Text == Metadata.Properties.Resources.SelectAll)
                         tsitem.Enabled = CanSelectAll();
                 }
             }
@@ -118,15 +118,15 @@ namespace Obnevio.Metadata.UI
 
         private void ContextMenuStrip_ItemClicked(object sender, ToolStripItemClickedEventArgs e)
         {
-            if (e.ClickedItem.Text == Properties.Resources.Cut)
+            if (e.ClickedItem.Text == Metadata.Properties.Resources.Cut)
                 Cut();
-            else if (e.ClickedItem.Text == Properties.Resources.Copy)
+            else if (e.ClickedItem.Text == Metadata.Properties.Resources.Copy)
                 Copy();
-            else if (e.ClickedItem.Text == Properties.Resources.Paste)
+            else if (e.ClickedItem.Text == Metadata.Properties.Resources.Paste)
                 Paste();
-            else if (e.ClickedItem.Text == Properties.Resources.Delete)
+            else if (e.ClickedItem.Text == Metadata.Properties.Resources.Delete)
                 Delete();
-            else if (e.ClickedItem.Text == Properties.Resources.SelectAll)
+            else if (e.ClickedItem.Text == Metadata.Properties.Resources.SelectAll)
                 SelectAll();
         }
 

@@ -64,6 +64,21 @@ namespace Obnevio.Metadata.UI
         /// <summary>
         /// CUSTOM
         /// </summary>
-        CUSTOM = 0x0001_000E
+        CUSTOM = 0x0001_000E,
+        // The mask slots of LfMaskedField, by the class each one accepts.
+        C = ALNUM,
+        A = ALPHA,
+        P = BLANK,
+        Ampersthing = CONTROL,
+        D = DIGIT,
+        GraphThing = GRAPH,
+        L = LOWER,
+        PrintThing = PRINT,
+        Exclaim = PUNCT,
+        Space = SPACE,
+        U = UPPER,
+        N = XDIGIT,
+        Nine = WORD,
+        OtherThing = CUSTOM
     } //MaskChars
 } //Obnevio.Metadata.UI

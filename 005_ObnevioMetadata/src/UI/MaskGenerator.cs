@@ -137,8 +137,8 @@ namespace Obnevio.Metadata.UI
     {
       m_Mask.Clear();
 
-      // An empty pattern fails, and the mask is left empty.
-      if ( regularExpression.Length == 0 )
+      // An empty or missing pattern fails, and the mask is left empty.
+      if ( string.IsNullOrEmpty( regularExpression ) )
         return false;
 
       int regularExpressionLength = regularExpression.Length;

@@ -49,7 +49,7 @@ namespace Obnevio.Metadata.ComponentModel
             : this(control, null)
         { }
 
-        public EditControlAttribute(Type control, Type[] ctrls)
+        public EditControlAttribute(Type control, params Type[] ctrls)
             : this(control, ctrls, null)
         {
         }

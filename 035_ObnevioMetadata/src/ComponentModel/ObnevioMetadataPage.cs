@@ -58,6 +58,9 @@ namespace Obnevio.Metadata.ComponentModel
         [SRDisplayName("Category_Links")]
         [MetadataPageRank(6)]
         LINKGRP,
+        // Names LinkGroupEditControl uses for the two link pages.
+        Links = LINKS,
+        LinkGroup = LINKGRP,
         /// <summary>
         /// A version history page that is extracted from the metadata editor.
         /// </summary>

@@ -9,7 +9,7 @@ using System.Runtime.CompilerServices;
 using System.Text;
 using System.Windows.Forms;
 using Obnevio.Metadata.ComponentModel;
-using Obnevio.Metadata.Resources;
+using Obnevio.Metadata.Properties;
 using Obnevio.Metadata.Token;
 
 #endregion Using Directives
@@ -201,7 +201,7 @@ namespace Obnevio.Metadata.UI
 			}
 		}
 
-        [DefaultValue(ObnevioFieldFormat.NotSpecified)]
+        [DefaultValue(ObnevioFieldFormat.None)]
 		public ObnevioFieldFormat FieldFormat
 		{
 			[DebuggerStepThrough]

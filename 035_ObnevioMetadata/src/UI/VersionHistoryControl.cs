@@ -86,7 +86,7 @@ namespace Obnevio.Metadata.UI
 
       this.uxFilter.Width = this.Width - this.uxFilter.Left - this.uxFilter.Margin.Right;
 
-      this.uxFilter.AccessibleName = this.uxFilter.Text = Resources.Version_SearchHit;
+      this.uxFilter.AccessibleName = this.uxFilter.HintText = Resources.Version_SearchHit;
 
       this.uxFilterTitle.AccessibleName = this.uxFilterTitle.Text = Resources.Metadata_VersionHist_Filter;
 
