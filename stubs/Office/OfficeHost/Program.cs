@@ -1,0 +1,295 @@
+// Stand-in for the Office host: plays Office's part for one add-in, with the stand-in applications of the interop
+// projects (a document is a file on disk). It creates the add-in class as Office would, connects it, asks for its
+// ribbon, loads the ribbon (onLoad), opens the document, asks every ribbon callback about each control, clicks the
+// controls named on the command line, saves and closes the document, and disconnects the add-in. No rendering.
+//
+//   OfficeHost <Word|Excel|PowerPoint|Outlook> <add-in.dll> <add-in class> [document] [control id to click ...]
+//
+// An add-in is either a COM add-in (Extensibility.IDTExtensibility2, ribbon through IRibbonExtensibility) or a bridge
+// with the same calls taking the host alone (OnConnection(object), GetCustomUI(string), ...), called by name.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Xml.Linq;
+using Extensibility;
+using Microsoft.Office.Core;
+using Excel = Microsoft.Office.Interop.Excel;
+using Outlook = Microsoft.Office.Interop.Outlook;
+using PowerPoint = Microsoft.Office.Interop.PowerPoint;
+using Word = Microsoft.Office.Interop.Word;
+
+namespace OfficeHost
+{
+    public static class Program
+    {
+        private static readonly string[] QueryCallbacks = { "getLabel", "getEnabled", "getVisible", "getSupertip", "getDescription", "getContent", "getImage" };
+
+        public static int Main(string[] args)
+        {
+            if (args.Length < 3)
+            {
+                Console.Error.WriteLine("usage: OfficeHost <Word|Excel|PowerPoint|Outlook> <add-in.dll> <add-in class> [document] [control id to click ...]");
+                return 2;
+            }
+            HostApplication host = HostApplication.Create(args[0]);
+            string document = args.Length > 3 ? args[3] : null;
+
+            Assembly assembly = Assembly.LoadFrom(Path.GetFullPath(args[1]));
+            Type type = assembly.GetType(args[2], true);
+            object addIn = Activator.CreateInstance(type);
+            AddIn connected = new AddIn(addIn, type.FullName);
+
+            connected.Connect(host.Application);
+            Console.WriteLine("connected: " + type.FullName + " in " + host.Name);
+
+            string ribbonXml = connected.GetCustomUI(host.RibbonId);
+            Console.WriteLine("ribbon: " + (ribbonXml == null ? "none" : ribbonXml.Length + " characters"));
+            OfficeRibbonUI ribbonUI = new OfficeRibbonUI();
+            XElement ribbon = string.IsNullOrEmpty(ribbonXml) ? null : XElement.Parse(ribbonXml);
+            string onLoad = (string)ribbon?.Attribute("onLoad");
+            if (onLoad != null)
+                connected.Call(onLoad, ribbonUI);
+
+            object context = document == null ? null : host.Open(document);
+            Console.WriteLine("document: " + (context == null ? "none" : host.FullName(context)));
+            object window = host.Active(context);
+
+            List<XElement> controls = ribbon == null ? new List<XElement>()
+                : ribbon.Descendants().Where(e => e.Attribute("id") != null).ToList();
+            foreach (XElement control in controls)
+            {
+                OfficeRibbonControl ribbonControl = new OfficeRibbonControl((string)control.Attribute("id"), window, (string)control.Attribute("tag"));
+                foreach (string callback in QueryCallbacks)
+                {
+                    string method = (string)control.Attribute(callback);
+                    if (method != null)
+                        Console.WriteLine("  " + ribbonControl.Id + " " + callback + ": " + Show(connected.Call(method, ribbonControl)));
+                }
+            }
+
+            for (int i = 4; i < args.Length; i++)
+            {
+                XElement control = controls.FirstOrDefault(c => (string)c.Attribute("id") == args[i]);
+                string method = (string)control?.Attribute("onAction");
+                if (method == null)
+                {
+                    Console.WriteLine("click " + args[i] + ": no such control with onAction");
+                    continue;
+                }
+                connected.Call(method, new OfficeRibbonControl(args[i], window, (string)control.Attribute("tag")));
+                Console.WriteLine("click " + args[i] + ": done");
+            }
+            Console.WriteLine("ribbon invalidated " + ribbonUI.InvalidateCount + " time(s)");
+
+            if (context != null)
+            {
+                foreach (string line in host.Properties(context))
+                    Console.WriteLine("  property " + line);
+                host.Close(context);
+            }
+            connected.Disconnect();
+            host.Quit();
+            Console.WriteLine("disconnected");
+            return 0;
+        }
+
+        private static string Show(object value)
+        {
+            return value == null ? "(null)" : value is string || value is bool ? value.ToString() : value.GetType().Name;
+        }
+    }
+
+    /// <summary>The add-in as Office sees it: a COM add-in, or a bridge whose calls are made by name.</summary>
+    internal class AddIn
+    {
+        private readonly object instance;
+        private readonly string progId;
+        private Array custom = new object[0];
+
+        public AddIn(object instance, string progId)
+        {
+            this.instance = instance;
+            this.progId = progId;
+        }
+
+        public void Connect(object application)
+        {
+            if (instance is IDTExtensibility2 addIn)
+            {
+                addIn.OnConnection(application, ext_ConnectMode.ext_cm_Startup, new OfficeCOMAddIn(progId) { Connect = true }, ref custom);
+                addIn.OnAddInsUpdate(ref custom);
+                addIn.OnStartupComplete(ref custom);
+            }
+            else
+            {
+                Call("OnConnection", application);
+                Call("OnStartupComplete");
+            }
+        }
+
+        public string GetCustomUI(string ribbonId)
+        {
+            if (instance is IRibbonExtensibility ribbon)
+                return ribbon.GetCustomUI(ribbonId);
+            return Find("GetCustomUI") == null ? null : (string)Call("GetCustomUI", ribbonId);
+        }
+
+        public void Disconnect()
+        {
+            if (instance is IDTExtensibility2 addIn)
+            {
+                addIn.OnBeginShutdown(ref custom);
+                addIn.OnDisconnection(ext_DisconnectMode.ext_dm_HostShutdown, ref custom);
+            }
+            else
+            {
+                Call("OnBeginShutdown");
+                Call("OnDisconnection");
+            }
+        }
+
+        /// <summary>Calls a public method by name; a ribbon onAction taking (control, pressed) gets pressed = true.</summary>
+        public object Call(string name, params object[] args)
+        {
+            MethodInfo method = Find(name) ?? throw new MissingMethodException(instance.GetType().FullName, name);
+            object[] values = method.GetParameters().Length == args.Length + 1 ? args.Concat(new object[] { true }).ToArray() : args;
+            return method.Invoke(instance, values);
+        }
+
+        private MethodInfo Find(string name)
+        {
+            return instance.GetType().GetMethods(BindingFlags.Public | BindingFlags.Instance).FirstOrDefault(m => m.Name == name);
+        }
+    }
+
+    /// <summary>One stand-in Office application, with the document calls the host makes on it.</summary>
+    internal abstract class HostApplication
+    {
+        public abstract object Application { get; }
+        public abstract string Name { get; }
+        public abstract string RibbonId { get; }
+        public abstract object Open(string path);
+        public abstract string FullName(object document);
+        public abstract object Properties(object document, bool custom);
+        public abstract void Close(object document);
+        public virtual object Active(object document) { return document; }
+        public virtual void Quit() { }
+
+        public IEnumerable<string> Properties(object document)
+        {
+            foreach (DocumentProperty p in (DocumentProperties)Properties(document, true))
+                yield return p.Name + " = " + p.Value;
+        }
+
+        public static HostApplication Create(string name)
+        {
+            switch (name.ToLowerInvariant())
+            {
+                case "word": return new WordHost();
+                case "excel": return new ExcelHost();
+                case "powerpoint": return new PowerPointHost();
+                case "outlook": return new OutlookHost();
+                default: throw new ArgumentException("Unknown Office application: " + name);
+            }
+        }
+    }
+
+    internal class WordHost : HostApplication
+    {
+        private readonly Word.ApplicationClass app = new Word.ApplicationClass { Visible = true };
+        public override object Application { get { return app; } }
+        public override string Name { get { return app.Name; } }
+        public override string RibbonId { get { return "Microsoft.Word.Document"; } }
+
+        public override object Open(string path)
+        {
+            object file = path;
+            return app.Documents.Open(ref file);
+        }
+
+        public override string FullName(object document) { return ((Word.Document)document).FullName; }
+        public override object Properties(object document, bool custom) { return ((Word.Document)document).CustomDocumentProperties; }
+        public override object Active(object document) { return document == null ? null : app.ActiveWindow; }
+
+        public override void Close(object document)
+        {
+            Word.Document doc = (Word.Document)document;
+            if (app.Documents.Cast<object>().Contains(doc))
+            {
+                object save = false;
+                doc.Close(ref save);
+            }
+        }
+
+        public override void Quit()
+        {
+            ((Word._Application)app).Quit();
+        }
+    }
+
+    internal class ExcelHost : HostApplication
+    {
+        private readonly Excel.ApplicationClass app = new Excel.ApplicationClass { Visible = true };
+        public override object Application { get { return app; } }
+        public override string Name { get { return app.Name; } }
+        public override string RibbonId { get { return "Microsoft.Excel.Workbook"; } }
+        public override object Open(string path) { return app.Workbooks.Open(path); }
+        public override string FullName(object document) { return ((Excel.Workbook)document).FullName; }
+        public override object Properties(object document, bool custom) { return ((Excel.Workbook)document).CustomDocumentProperties; }
+
+        public override void Close(object document)
+        {
+            if (app.Workbooks.Cast<object>().Contains(document))
+                ((Excel.Workbook)document).Close(false);
+        }
+    }
+
+    internal class PowerPointHost : HostApplication
+    {
+        private readonly PowerPoint.ApplicationClass app = new PowerPoint.ApplicationClass { Visible = MsoTriState.msoTrue };
+        public override object Application { get { return app; } }
+        public override string Name { get { return app.Name; } }
+        public override string RibbonId { get { return "Microsoft.PowerPoint.Presentation"; } }
+        public override object Open(string path) { return app.Presentations.Open(path); }
+        public override string FullName(object document) { return ((PowerPoint.Presentation)document).FullName; }
+        public override object Properties(object document, bool custom) { return ((PowerPoint.Presentation)document).CustomDocumentProperties; }
+
+        public override void Close(object document)
+        {
+            if (app.Presentations.Cast<object>().Contains(document))
+                ((PowerPoint.Presentation)document).Close();
+        }
+    }
+
+    /// <summary>Outlook: the document is a text file whose first line is the subject and the rest the body; the e-mail is selected in the explorer.</summary>
+    internal class OutlookHost : HostApplication
+    {
+        private readonly Outlook.ApplicationClass app = new Outlook.ApplicationClass();
+        public override object Application { get { return app; } }
+        public override string Name { get { return app.Name; } }
+        public override string RibbonId { get { return "Microsoft.Outlook.Explorer"; } }
+
+        public override object Open(string path)
+        {
+            string[] lines = File.ReadAllLines(path);
+            Outlook.MailItemClass mail = new Outlook.MailItemClass(app)
+            {
+                Subject = lines.FirstOrDefault(),
+                Body = string.Join(Environment.NewLine, lines.Skip(1)),
+                SenderName = Environment.UserName,
+                To = Environment.UserName
+            };
+            app.Inbox.Add(mail);
+            app.Selected.Add(mail);
+            return mail;
+        }
+
+        public override string FullName(object document) { return ((Outlook.MailItem)document).Subject; }
+        public override object Properties(object document, bool custom) { return new OfficeDocumentProperties(); }
+        public override object Active(object document) { return document == null ? null : app.ActiveExplorer(); }
+        public override void Close(object document) { }
+        public override void Quit() { app.Exit(); }
+    }
+}
