@@ -136,6 +136,70 @@ namespace Obnevio
         /// Thrown when a '/' token is missing after a regex expression.
         /// </summary>
         internal const int TokenNotCompletedRegex = 979;
+
+        // Codes of the project half of the assembly (part 050). Their codes 100-102, 105 and 110
+        // repeat codes above, so those five have no map entry and show the DefaultError text.
+        internal const int ScrollbarManager_FailedToScroll = 0100;
+        internal const int ButtonListBox_UniqueKeyRequired = 0101;
+        internal const int LinkedControl_TextExtendsTooFar = 0102;
+        internal const int LinkedControl_SubstringNotFound = 0103;
+        internal const int LinkedControl_NewLine = 0104;
+        internal const int LinkedControl_Contains = 0105;
+        internal const int EditControl_TypeMustImplement = 0106;
+        internal const int EditControl_TypeMustHavePublicDefaultConstructor = 0107;
+        internal const int EditControl_MustDeriveFromControl = 0108;
+        internal const int EditControl_NotInitialized = 0109;
+        internal const int EditControl_HeaderFooterImpl = 0110;
+        internal const int ResourceManager_ResolveString = 0111;
+        internal const int OptionsDialog_ShowError = 0112;
+        internal const int LfToolbar_ToolbarUpdateError = 0200;
+        internal const int OptionsDialog_FailedtoLoad = 0201;
+        internal const int OptionsDialog_Failed = 0202;
+        internal const int Toolbox_RemoveFailed = 0203;
+        internal const int Toolbox_LoadingDefault = 0204;
+        internal const int Toolbox_LoadingItem = 0205;
+        internal const int Toolbox_LoadFailed = 0206;
+        internal const int Toolbox_LoadFailedMore = 0207;
+        internal const int Toolbox_RefreshFailed = 0208;
+        internal const int Toolbox_CleanupFailed = 0209;
+        internal const int Toolbox_RemoveDefaultItem = 0210;
+        internal const int Toolbox_PasteItem = 0211;
+        internal const int Toolbox_ConstructingContextMenu = 0212;
+        internal const int Toolbox_ConstructingHotKeys = 0213;
+        internal const int Toolbox_AssemblyLoadFailed = 0214;
+        internal const int Toolbox_TypesLoadFailed = 0215;
+        internal const int Toolbox_TypeLoadFailed = 0216;
+        internal const int Wizard_PageNotFound = 0220;
+        internal const int Undo_Error = 0230;
+        internal const int Command_AlreadyAssigned = 0240;
+        internal const int PropertyAlreadyInitialized = 0250;
+        internal const int InvalidDateType = 0251;
+        internal const int DuplicateTaskWarning = 0260;
+        internal const int UnsupportedPriorityLevel = 0261;
+        internal const int TaskDataNotSerializable = 0262;
+        internal const int NoPropertyPages = 0263;
+        internal const int PropertySheetFailed = 0264;
+        internal const int FailedToPrint = 0301;
+        internal const int FailedToPrintPreview = 0302;
+        internal const int FailedToGeneratePrintDocument = 0303;
+        internal const int FailedToShowPageSetup = 0304;
+        internal const int FailedToUsePageSettings = 0305;
+        internal const int FailedToSetPrintMargins = 0306;
+        internal const int PropertyEditPanelFactory_EditControlUnresolvedType = 0401;
+        internal const int PropertyEditPanelFactory_EditControl = 0402;
+        internal const int PropertyEditPanelFactory_TypeConverterUnresolvedType = 0403;
+        internal const int PropertyEditPanelFactory_TypeConverter = 0404;
+        internal const int PropertyEditPanelFactory_UITypeEditorUnresolvedType = 0405;
+        internal const int PropertyEditPanelFactory_UITypeEditor = 0406;
+        internal const int PropertyEditPanelFactory_TypeConverterException = 0407;
+
+        // Names the print manager and property panel use for codes above.
+        internal const int PrintManager_CannotPrintObject = FailedToPrint;
+        internal const int PrinterNotFoundByDocument = FailedToUsePageSettings;
+        internal const int PrinterIsNotValid = FailedToSetPrintMargins;
+        internal const int PrintManager_CannotShowPageSetupDialog = FailedToShowPageSetup;
+        internal const int PrintManager_InvalidPrintObject = FailedToGeneratePrintDocument;
+        internal const int SetterOnlyWorksForConstructorCall = PropertyAlreadyInitialized;
         
         /// <summary>
         /// Type of error.
@@ -388,7 +452,7 @@ namespace Obnevio
         {
             // A literal null binds as the params array itself rather than as one element, so this
             // takes the unformatted branch below.
-            return ER.NewInvalidOperationException(errorCode, null);
+            return ER.NewInvalidOperationException(errorCode, (object[])null);
         }
 
         /// <summary>
@@ -567,7 +631,7 @@ namespace Obnevio
         /// </summary>
         /// <param name="param">Name of the argument.</param>
         /// <returns>An argument null exception.</returns>
-        internal static Exception NewArgumentNullException(string param)
+        internal static ArgumentNullException NewArgumentNullException(string param)
         {
             return new ArgumentNullException(ER.FormatErrorMessage(ER.ErrorType.Argument, ER.ArgumentNull, param));
         }
@@ -629,6 +693,52 @@ namespace Obnevio
             return new Win32Exception(error, AppendErrorCode(messageOnly.Message, ER.ErrorType.Windows, ER.Windows32Exception));
         }
 
+        /// <summary>
+        /// An invalid operation with a message already made (see ST).
+        /// </summary>
+        internal static Exception NewInvalidOperationException(string message)
+        {
+            return new InvalidOperationException(message);
+        }
+
+        /// <summary>
+        /// The text of a string-table key: the Errors resource of that name, or else the key
+        /// itself with its underscores as spaces; formatted with the arguments.
+        /// </summary>
+        internal static string ST(string key, params object[] args)
+        {
+            string text = Errors.ResourceManager.GetString(key, Errors.Culture);
+            if (string.IsNullOrEmpty(text))
+            {
+                text = key.Replace('_', ' ');
+            }
+            return (args == null || args.Length == 0) ? text : string.Format(CultureInfo.CurrentCulture, text, args);
+        }
+
+        internal static Exception NewInvalidOperationException(int errorCode, Exception inner, params object[] args)
+        {
+            if (args == null)
+            {
+                return new InvalidOperationException(FormatErrorMessage(ErrorType.InvalidOperation,
+                    errorCode), inner);
+            }
+            else
+            {
+                return new InvalidOperationException(FormatErrorMessage(ErrorType.InvalidOperation,
+                    errorCode, args), inner);
+            }
+        }
+
+        internal static Exception NewArgumentException(string param, int error)
+        {
+            return new ArgumentException(FormatErrorMessage(ErrorType.Argument, error), param);
+        }
+
+        internal static Exception NewArgumentException(string param, int error, params object[] args)
+        {
+            return new ArgumentException(FormatErrorMessage(ErrorType.Argument, error, args), param);
+        }
+
         #endregion
 
         /// <summary>
@@ -663,6 +773,53 @@ namespace Obnevio
             this.errorMapping.Add(TokenPredicateNotCompleted, Errors.TokenPredicateNotCompleted);
             this.errorMapping.Add(TokenUnknownFunction, Errors.TokenUnknownFunction);
             this.errorMapping.Add(TokenNotCompletedFunction, Errors.TokenNotCompletedFunction);
+
+            this.errorMapping.Add(LfToolbar_ToolbarUpdateError, Errors.LfToolbar_ToolbarUpdateError);
+            this.errorMapping.Add(LinkedControl_SubstringNotFound, Errors.LinkedRichTextBox_SubstringNotFound);
+            this.errorMapping.Add(LinkedControl_NewLine, Errors.LinkedControl_NewLine);
+            this.errorMapping.Add(EditControl_TypeMustImplement, Errors.EditControl_TypeMustImplement);
+            this.errorMapping.Add(EditControl_TypeMustHavePublicDefaultConstructor, Errors.EditControl_TypeMustHavePublicDefaultConstructor);
+            this.errorMapping.Add(EditControl_MustDeriveFromControl, Errors.EditControl_MustDeriveFromControl);
+            this.errorMapping.Add(EditControl_NotInitialized, Errors.EditControl_NotInitialized);
+            this.errorMapping.Add(ResourceManager_ResolveString, Errors.ResourceManager_ResolveString);
+            this.errorMapping.Add(OptionsDialog_ShowError, Errors.OptionsDialog_ShowError);
+            this.errorMapping.Add(OptionsDialog_FailedtoLoad, Errors.OptionsDialog_FailedtoLoad);
+            this.errorMapping.Add(OptionsDialog_Failed, Errors.OptionsDialog_Failed);
+            this.errorMapping.Add(Toolbox_RemoveFailed, Errors.Toolbox_RemoveFailed);
+            this.errorMapping.Add(Toolbox_LoadingDefault, Errors.Toolbox_LoadingDefault);
+            this.errorMapping.Add(Toolbox_LoadingItem, Errors.Toolbox_LoadingItem);
+            this.errorMapping.Add(Toolbox_LoadFailed, Errors.Toolbox_LoadFailed);
+            this.errorMapping.Add(Toolbox_LoadFailedMore, Errors.Toolbox_LoadFailedMore);
+            this.errorMapping.Add(Toolbox_RefreshFailed, Errors.Toolbox_RefreshFailed);
+            this.errorMapping.Add(Toolbox_CleanupFailed, Errors.Toolbox_CleanupFailed);
+            this.errorMapping.Add(Toolbox_RemoveDefaultItem, Errors.Toolbox_RemoveDefaultItem);
+            this.errorMapping.Add(Toolbox_PasteItem, Errors.Toolbox_PasteItem);
+            this.errorMapping.Add(Toolbox_AssemblyLoadFailed, Errors.Toolbox_AssemblyLoadFailed);
+            this.errorMapping.Add(Toolbox_TypesLoadFailed, Errors.Toolbox_TypesLoadFailed);
+            this.errorMapping.Add(Toolbox_TypeLoadFailed, Errors.Toolbox_TypeLoadFailed);
+            this.errorMapping.Add(Wizard_PageNotFound, Errors.Wizard_PageNotFound);
+            this.errorMapping.Add(Toolbox_ConstructingContextMenu, Errors.Toolbox_ConstructingContextMenu);
+            this.errorMapping.Add(Toolbox_ConstructingHotKeys, Errors.Toolbox_ConstructingHotKeys);
+            this.errorMapping.Add(Undo_Error, Errors.Undo_Error);
+            this.errorMapping.Add(Command_AlreadyAssigned, Errors.Commad_AlreadyAssigned);
+            this.errorMapping.Add(DuplicateTaskWarning, Errors.DuplicateTaskWarning);
+            this.errorMapping.Add(UnsupportedPriorityLevel, Errors.UnsupportedPriorityLevel);
+            this.errorMapping.Add(TaskDataNotSerializable, Errors.TaskDataNotSerializable);
+            this.errorMapping.Add(NoPropertyPages, Errors.NoPropertyPages);
+            this.errorMapping.Add(PropertySheetFailed, Errors.PropertySheetFailed);
+            this.errorMapping.Add(FailedToPrint, Errors.FailedToPrint);
+            this.errorMapping.Add(FailedToPrintPreview, Errors.FailedToPrintPreview);
+            this.errorMapping.Add(FailedToGeneratePrintDocument, Errors.FailedToGeneratePrintDocument);
+            this.errorMapping.Add(FailedToShowPageSetup, Errors.FailedToShowPageSetup);
+            this.errorMapping.Add(FailedToUsePageSettings, Errors.FailedToUsePageSettings);
+            this.errorMapping.Add(FailedToSetPrintMargins, Errors.FailedToSetPrintMargins);
+            this.errorMapping.Add(PropertyEditPanelFactory_EditControlUnresolvedType, Errors.PropertyEditPanelFactory_EditControlUnresolvedType);
+            this.errorMapping.Add(PropertyEditPanelFactory_EditControl, Errors.PropertyEditPanelFactory_EditControl);
+            this.errorMapping.Add(PropertyEditPanelFactory_TypeConverterUnresolvedType, Errors.PropertyEditPanelFactory_TypeConverterUnresolvedType);
+            this.errorMapping.Add(PropertyEditPanelFactory_TypeConverter, Errors.PropertyEditPanelFactory_TypeConverter);
+            this.errorMapping.Add(PropertyEditPanelFactory_UITypeEditorUnresolvedType, Errors.PropertyEditPanelFactory_UITypeEditorUnresolvedType);
+            this.errorMapping.Add(PropertyEditPanelFactory_UITypeEditor, Errors.PropertyEditPanelFactory_UITypeEditor);
+            this.errorMapping.Add(PropertyEditPanelFactory_TypeConverterException, Errors.PropertyEditPanelFactory_TypeConverterException);
         }
     }
 }

@@ -340,5 +340,484 @@ namespace Obnevio
                 return ResourceManager.GetString("TokenUnknownFunction", resourceCulture);
             }
         }
+
+        /// <summary>
+        ///   Looks up a localized string similar to The key being added to the collection is not unique..
+        /// </summary>
+        internal static string ButtonListBox_UniqueKeyRequired {
+            get {
+                return ResourceManager.GetString("ButtonListBox_UniqueKeyRequired", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to This command has already been assigned a global command manager..
+        /// </summary>
+        internal static string Commad_AlreadyAssigned {
+            get {
+                return ResourceManager.GetString("Commad_AlreadyAssigned", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to A task with the same name already exists..
+        /// </summary>
+        internal static string DuplicateTaskWarning {
+            get {
+                return ResourceManager.GetString("DuplicateTaskWarning", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to Header and footer cannot be implemented in control.
+        ///Parent: {0}
+        ///Child: {1}.
+        /// </summary>
+        internal static string EditControl_HeaderFooterImpl {
+            get {
+                return ResourceManager.GetString("EditControl_HeaderFooterImpl", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to Controls must derive from System.Windows.Forms.Control..
+        /// </summary>
+        internal static string EditControl_MustDeriveFromControl {
+            get {
+                return ResourceManager.GetString("EditControl_MustDeriveFromControl", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to EditControl has not been initialized..
+        /// </summary>
+        internal static string EditControl_NotInitialized {
+            get {
+                return ResourceManager.GetString("EditControl_NotInitialized", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to The type specified in the attribute needs a default constructor..
+        /// </summary>
+        internal static string EditControl_TypeMustHavePublicDefaultConstructor {
+            get {
+                return ResourceManager.GetString("EditControl_TypeMustHavePublicDefaultConstructor", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to The type specified in the attribute does not implement the correct interface..
+        /// </summary>
+        internal static string EditControl_TypeMustImplement {
+            get {
+                return ResourceManager.GetString("EditControl_TypeMustImplement", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to Failed to generate print document.
+        /// </summary>
+        internal static string FailedToGeneratePrintDocument {
+            get {
+                return ResourceManager.GetString("FailedToGeneratePrintDocument", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to Failed to print document.
+        /// </summary>
+        internal static string FailedToPrint {
+            get {
+                return ResourceManager.GetString("FailedToPrint", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to Failed to show print preview.
+        /// </summary>
+        internal static string FailedToPrintPreview {
+            get {
+                return ResourceManager.GetString("FailedToPrintPreview", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to Failed to set document&apos;s margins to printer&apos;s page settings.
+        /// </summary>
+        internal static string FailedToSetPrintMargins {
+            get {
+                return ResourceManager.GetString("FailedToSetPrintMargins", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to Failed to show the page setup dialog.
+        /// </summary>
+        internal static string FailedToShowPageSetup {
+            get {
+                return ResourceManager.GetString("FailedToShowPageSetup", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to Attempted to use page settings before it has been set.
+        /// </summary>
+        internal static string FailedToUsePageSettings {
+            get {
+                return ResourceManager.GetString("FailedToUsePageSettings", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to Error updating toolbar settings..
+        /// </summary>
+        internal static string LfToolbar_ToolbarUpdateError {
+            get {
+                return ResourceManager.GetString("LfToolbar_ToolbarUpdateError", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to Expected {0} to contain a {2}, but got {1}..
+        /// </summary>
+        internal static string LinkedControl_Contains {
+            get {
+                return ResourceManager.GetString("LinkedControl_Contains", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to Expected new line character.
+        ///Got {0}.
+        /// </summary>
+        internal static string LinkedControl_NewLine {
+            get {
+                return ResourceManager.GetString("LinkedControl_NewLine", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to Substring {0} not found.
+        /// </summary>
+        internal static string LinkedRichTextBox_SubstringNotFound {
+            get {
+                return ResourceManager.GetString("LinkedRichTextBox_SubstringNotFound", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to Text extends too far.
+        ///Expected end: {0}
+        ///Got: {1}
+        ///Difference: {2} character(s).
+        /// </summary>
+        internal static string LinkedRichTextBox_TextExtendsTooFar {
+            get {
+                return ResourceManager.GetString("LinkedRichTextBox_TextExtendsTooFar", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to Object cannot be empty..
+        /// </summary>
+        internal static string NoPropertyPages {
+            get {
+                return ResourceManager.GetString("NoPropertyPages", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to An error occurred while attempting to set the options for the {0} object..
+        /// </summary>
+        internal static string OptionsDialog_Failed {
+            get {
+                return ResourceManager.GetString("OptionsDialog_Failed", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to An error occurred while attempting to initialize the options dialog..
+        /// </summary>
+        internal static string OptionsDialog_FailedtoLoad {
+            get {
+                return ResourceManager.GetString("OptionsDialog_FailedtoLoad", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to The options for the dialog could not be loaded. They may have been reset..
+        /// </summary>
+        internal static string OptionsDialog_ShowError {
+            get {
+                return ResourceManager.GetString("OptionsDialog_ShowError", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to Property has already been initialized..
+        /// </summary>
+        internal static string PropertyAlreadyInitialized {
+            get {
+                return ResourceManager.GetString("PropertyAlreadyInitialized", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to Control type {0} must derive from System.Windows.Forms.Control.
+        /// </summary>
+        internal static string PropertyEditPanelFactory_EditControl {
+            get {
+                return ResourceManager.GetString("PropertyEditPanelFactory_EditControl", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to Unable to resolve edit control type {0}. EditorAttribute.TypeName not set..
+        /// </summary>
+        internal static string PropertyEditPanelFactory_EditControlUnresolvedType {
+            get {
+                return ResourceManager.GetString("PropertyEditPanelFactory_EditControlUnresolvedType", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to Type {0} must derive from System.ComponentModel.TypeConverter.
+        /// </summary>
+        internal static string PropertyEditPanelFactory_TypeConverter {
+            get {
+                return ResourceManager.GetString("PropertyEditPanelFactory_TypeConverter", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to {0} raised an exception while creating a type converter for member {1}. {2}.
+        /// </summary>
+        internal static string PropertyEditPanelFactory_TypeConverterException {
+            get {
+                return ResourceManager.GetString("PropertyEditPanelFactory_TypeConverterException", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to Unable to resolve type converter type {0}. {1}..
+        /// </summary>
+        internal static string PropertyEditPanelFactory_TypeConverterUnresolvedType {
+            get {
+                return ResourceManager.GetString("PropertyEditPanelFactory_TypeConverterUnresolvedType", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to Type {0} must derive from System.Drawing.Design.UITypeEditor.
+        /// </summary>
+        internal static string PropertyEditPanelFactory_UITypeEditor {
+            get {
+                return ResourceManager.GetString("PropertyEditPanelFactory_UITypeEditor", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to Unable to resolve UITypeEditor type {0}. {1}.
+        /// </summary>
+        internal static string PropertyEditPanelFactory_UITypeEditorUnresolvedType {
+            get {
+                return ResourceManager.GetString("PropertyEditPanelFactory_UITypeEditorUnresolvedType", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to Failed to generate property sheet.
+        /// </summary>
+        internal static string PropertySheetFailed {
+            get {
+                return ResourceManager.GetString("PropertySheetFailed", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to Unknown resource {0}.
+        /// </summary>
+        internal static string ResourceManager_ResolveString {
+            get {
+                return ResourceManager.GetString("ResourceManager_ResolveString", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to Failed to scroll content..
+        /// </summary>
+        internal static string ScrollbarManager_FailedToScroll {
+            get {
+                return ResourceManager.GetString("ScrollbarManager_FailedToScroll", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to Unable to serialize task data..
+        /// </summary>
+        internal static string TaskDataNotSerializable {
+            get {
+                return ResourceManager.GetString("TaskDataNotSerializable", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to Failed to scan the specified path : {0} for toolbox item providers. {1}.
+        /// </summary>
+        internal static string Toolbox_AssemblyLoadFailed {
+            get {
+                return ResourceManager.GetString("Toolbox_AssemblyLoadFailed", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to A problem occurred while cleaning up the toolbox.
+        ///Some resources may not have been released properly..
+        /// </summary>
+        internal static string Toolbox_CleanupFailed {
+            get {
+                return ResourceManager.GetString("Toolbox_CleanupFailed", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to Constructing context menu. If application quits responding here, toolbox could not construct context menu..
+        /// </summary>
+        internal static string Toolbox_ConstructingContextMenu {
+            get {
+                return ResourceManager.GetString("Toolbox_ConstructingContextMenu", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to Preparing key handlers. If application rquit responding here, hotkey handlers could not be constructed..
+        /// </summary>
+        internal static string Toolbox_ConstructingHotKeys {
+            get {
+                return ResourceManager.GetString("Toolbox_ConstructingHotKeys", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to Failed to load assembly: {0} file path: {1}, class: {2}. The toolbox item could not be connected so it will not be available..
+        /// </summary>
+        internal static string Toolbox_LoadFailed {
+            get {
+                return ResourceManager.GetString("Toolbox_LoadFailed", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to No type(s) could be loaded from the assembly: {0},{1},{2}. This assembly will not be available..
+        /// </summary>
+        internal static string Toolbox_LoadFailedMore {
+            get {
+                return ResourceManager.GetString("Toolbox_LoadFailedMore", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to Loading default toolbox items..
+        /// </summary>
+        internal static string Toolbox_LoadingDefault {
+            get {
+                return ResourceManager.GetString("Toolbox_LoadingDefault", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to Loading toolbox item.
+        ///Assembly: {0}
+        ///Type: {1}.
+        /// </summary>
+        internal static string Toolbox_LoadingItem {
+            get {
+                return ResourceManager.GetString("Toolbox_LoadingItem", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to Failed to paste the toolbox item..
+        /// </summary>
+        internal static string Toolbox_PasteItem {
+            get {
+                return ResourceManager.GetString("Toolbox_PasteItem", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to A problem occurred while refreshing the toolbox.
+        ///
+        ///The toolbox item providers might be unavailable..
+        /// </summary>
+        internal static string Toolbox_RefreshFailed {
+            get {
+                return ResourceManager.GetString("Toolbox_RefreshFailed", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to Unable to delete built-in item. Default items cannot be deleted..
+        /// </summary>
+        internal static string Toolbox_RemoveDefaultItem {
+            get {
+                return ResourceManager.GetString("Toolbox_RemoveDefaultItem", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to Failed to remove the toolbox item..
+        /// </summary>
+        internal static string Toolbox_RemoveFailed {
+            get {
+                return ResourceManager.GetString("Toolbox_RemoveFailed", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to Toolbox could not get the type:{0}. This type will be invalid in the toolbox..
+        /// </summary>
+        internal static string Toolbox_TypeLoadFailed {
+            get {
+                return ResourceManager.GetString("Toolbox_TypeLoadFailed", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to Failed to load the menu item providers..
+        /// </summary>
+        internal static string Toolbox_TypesLoadFailed {
+            get {
+                return ResourceManager.GetString("Toolbox_TypesLoadFailed", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to An error occurred while executing the undo history..
+        /// </summary>
+        internal static string Undo_Error {
+            get {
+                return ResourceManager.GetString("Undo_Error", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to Unsupported priority level. {0}.
+        /// </summary>
+        internal static string UnsupportedPriorityLevel {
+            get {
+                return ResourceManager.GetString("UnsupportedPriorityLevel", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to Page not found..
+        /// </summary>
+        internal static string Wizard_PageNotFound {
+            get {
+                return ResourceManager.GetString("Wizard_PageNotFound", resourceCulture);
+            }
+        }
     }
 }

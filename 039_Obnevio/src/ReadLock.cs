@@ -1,4 +1,4 @@
-namespace Obnevio
+namespace Obnevio.Threading
 {
     using System;
     using System.Threading;

@@ -263,6 +263,43 @@ namespace Obnevio {
             }
         }
         
+        internal static global::System.Drawing.Icon CheckBoxIcon {
+            get {
+                object obj = ResourceManager.GetObject("CheckBoxIcon", resourceCulture);
+                return ((global::System.Drawing.Icon)(obj));
+            }
+        }
+        
+        internal static string RegExpBeginDelimiter {
+            get {
+                return ResourceManager.GetString("RegExpBeginDelimiter", resourceCulture);
+            }
+        }
+        
+        internal static string RegExpCharClasses35 {
+            get {
+                return ResourceManager.GetString("RegExpCharClasses35", resourceCulture);
+            }
+        }
+        
+        internal static string RegExpCharEscapes2 {
+            get {
+                return ResourceManager.GetString("RegExpCharEscapes2", resourceCulture);
+            }
+        }
+        
+        internal static string TokenDelimiterEnd {
+            get {
+                return ResourceManager.GetString("TokenDelimiterEnd", resourceCulture);
+            }
+        }
+        
+        internal static string RegExpEndDelimiter {
+            get {
+                return ResourceManager.GetString("RegExpEndDelimiter", resourceCulture);
+            }
+        }
+        
         internal static global::System.Drawing.Icon AdvancedOptions {
             get {
                 object obj = ResourceManager.GetObject("AdvancedOptions", resourceCulture);

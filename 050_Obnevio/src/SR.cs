@@ -15,6 +15,16 @@ namespace Obnevio
   /// </summary>
   internal sealed class SR
   {
+    /// <summary>
+    /// The layout properties the options page designer hides: the options dialog places and
+    /// sizes its pages itself.
+    /// </summary>
+    internal static readonly string[] UID_OptionsPageDesigner_PropertyFilterString = new string[]
+    {
+      "Anchor", "Dock", "Location", "Margin", "AutoScroll", "AutoScrollMargin", "AutoScrollMinSize",
+      "AutoSize", "AutoSizeMode", "MaximumSize", "MinimumSize"
+    };
+
 
     /// <summary>
     /// Private so that the only instance is the one made by Instance.

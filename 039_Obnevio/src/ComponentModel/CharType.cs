@@ -12,6 +12,8 @@ namespace Obnevio.ComponentModel
 		Punctuation = 4,
 		Control = 5,
 		Symbol = 6,
-		NotWhitespace = 7
+		NotWhitespace = 7,
+		WhiteSpace = Whitespace,
+		NonWhiteSpace = NotWhitespace
 	}
 }

@@ -5,6 +5,7 @@ using System.Threading;
 using System.Reflection;
 using System.Security.Cryptography;
 using Microsoft.Win32;
+using Obnevio.Threading;
 
 /// <summary>
 /// Lets decryption run with the machine's FIPS-only crypto policy lifted, under registry control.

@@ -89,7 +89,51 @@ namespace Obnevio.Project
         /// <summary>
         /// Unknown source.
         /// </summary>
-        Unknown
+        Unknown,
+        /// <summary>
+        /// The help button of a dialog.
+        /// </summary>
+        HelpButton,
+        /// <summary>
+        /// The title bar help button of a form.
+        /// </summary>
+        FormHelpButton,
+        /// <summary>
+        /// A click on a button.
+        /// </summary>
+        ButtonClick,
+        /// <summary>
+        /// The HelpRequested event of a control.
+        /// </summary>
+        HelpRequested,
+        /// <summary>
+        /// F1 or the help client.
+        /// </summary>
+        F1OrHelpClient,
+        /// <summary>
+        /// A key other than F1.
+        /// </summary>
+        Keyboard,
+        /// <summary>
+        /// The mouse.
+        /// </summary>
+        Mouse,
+        /// <summary>
+        /// A control of the library.
+        /// </summary>
+        GenericControl,
+        /// <summary>
+        /// A control of the application.
+        /// </summary>
+        ControlSpecific,
+        /// <summary>
+        /// The help link of a control.
+        /// </summary>
+        ControlHelpLink,
+        /// <summary>
+        /// Any other source.
+        /// </summary>
+        Other
     }
 
     /// <summary>

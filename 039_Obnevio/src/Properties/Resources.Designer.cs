@@ -187,6 +187,15 @@ namespace Obnevio.Properties {
         }
         
         /// <summary>
+        ///   Looks up a localized string similar to Active Directory.
+        /// </summary>
+        internal static string ActiveDirectoryDisplayName {
+            get {
+                return ResourceManager.GetString("ActiveDirectoryDisplayName", resourceCulture);
+            }
+        }
+        
+        /// <summary>
         ///   Looks up a localized string similar to other.
         /// </summary>
         internal static string Other {

@@ -216,42 +216,42 @@ namespace Obnevio.UI
 
 					// ToBitmap produces a separate bitmap, so the icon can be disposed once the
 					// item is built.
-					using (Icon undoIcon = new Icon(Properties.Resources.UndoIcon, new Size(16, 16)))
+					using (Icon undoIcon = new Icon(Obnevio.Properties.Resources.UndoIcon, new Size(16, 16)))
 					{
-						uxUndo = new ToolStripMenuItem(Properties.Resources.Undo, undoIcon.ToBitmap());
+						uxUndo = new ToolStripMenuItem(Obnevio.Properties.Resources.Undo, undoIcon.ToBitmap());
 					}
 
-					using (Icon redoIcon = new Icon(Properties.Resources.RedoIcon, new Size(16, 16)))
+					using (Icon redoIcon = new Icon(Obnevio.Properties.Resources.RedoIcon, new Size(16, 16)))
 					{
-						uxRedo = new ToolStripMenuItem(Properties.Resources.Redo, redoIcon.ToBitmap());
+						uxRedo = new ToolStripMenuItem(Obnevio.Properties.Resources.Redo, redoIcon.ToBitmap());
 					}
 
 					uxSeparatorForUndo = new ToolStripSeparator();
 
-					using (Icon cutIcon = new Icon(Properties.Resources.CutIcon, new Size(16, 16)))
+					using (Icon cutIcon = new Icon(Obnevio.Properties.Resources.CutIcon, new Size(16, 16)))
 					{
-						uxCut = new ToolStripMenuItem(Properties.Resources.Cut, cutIcon.ToBitmap());
+						uxCut = new ToolStripMenuItem(Obnevio.Properties.Resources.Cut, cutIcon.ToBitmap());
 					}
 
-					using (Icon copyIcon = new Icon(Properties.Resources.CopyIcon, new Size(16, 16)))
+					using (Icon copyIcon = new Icon(Obnevio.Properties.Resources.CopyIcon, new Size(16, 16)))
 					{
-						uxCopy = new ToolStripMenuItem(Properties.Resources.Copy, copyIcon.ToBitmap());
+						uxCopy = new ToolStripMenuItem(Obnevio.Properties.Resources.Copy, copyIcon.ToBitmap());
 					}
 
-					using (Icon pasteIcon = new Icon(Properties.Resources.PasteIcon, new Size(16, 16)))
+					using (Icon pasteIcon = new Icon(Obnevio.Properties.Resources.PasteIcon, new Size(16, 16)))
 					{
-						uxPaste = new ToolStripMenuItem(Properties.Resources.Paste, pasteIcon.ToBitmap());
+						uxPaste = new ToolStripMenuItem(Obnevio.Properties.Resources.Paste, pasteIcon.ToBitmap());
 					}
 
-					using (Icon deleteIcon = new Icon(Properties.Resources.DeleteIcon, new Size(16, 16)))
+					using (Icon deleteIcon = new Icon(Obnevio.Properties.Resources.DeleteIcon, new Size(16, 16)))
 					{
-						uxDelete = new ToolStripMenuItem(Properties.Resources.Delete, deleteIcon.ToBitmap());
+						uxDelete = new ToolStripMenuItem(Obnevio.Properties.Resources.Delete, deleteIcon.ToBitmap());
 					}
 
 					uxSeparatorForSelectAll = new ToolStripSeparator();
 
 					// No icon for select all (that I can find) so no image is placed.
-					uxSelectAll = new ToolStripMenuItem(Properties.Resources.SelectAll);
+					uxSelectAll = new ToolStripMenuItem(Obnevio.Properties.Resources.SelectAll);
 
 					// This order sets the layout: undo block, separator, clipboard block,
 					// separator, select all.

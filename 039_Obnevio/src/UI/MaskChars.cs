@@ -23,7 +23,23 @@ namespace Obnevio.UI
         UPPER = 0x1000B,
         XDIGIT = 0x1000C,
         WORD = 0x1000D,
-        CUSTOM = 0x1000E
+        CUSTOM = 0x1000E,
+
+        // The names the masked field uses for the same character classes.
+        cLetterOrDigit = ALNUM,
+        cLetter = ALPHA,
+        cSpaceLimited = BLANK,
+        cControl = CONTROL,
+        cDigit = DIGIT,
+        cPrintable = GRAPH,
+        cLowerCase = LOWER,
+        cSpacePrintable = PRINT,
+        cPunctuation = PUNCT,
+        cSpace = SPACE,
+        cUpperCase = UPPER,
+        cNumber = XDIGIT,
+        cZeroOrLetterOrDigit = WORD,
+        cOptionalChar = CUSTOM
     }
 
     internal struct StringChecks

@@ -183,7 +183,7 @@ namespace Obnevio.UI
 				}
 				else
 				{
-					return Properties.Resources.NotImplemented;
+					return Obnevio.Properties.Resources.NotImplemented;
 				}
 			}
 

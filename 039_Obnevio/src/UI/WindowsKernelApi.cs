@@ -160,6 +160,8 @@ namespace Obnevio.UI
 			/// No implicit directionality. For example, format characters or control characters. 
 			/// </summary>
 			NOTAPPLICABLE = 0x0000,
+			DIRECTIONALITY_LEFT_TO_RIGHT = LEFTTORIGHT,
+			DIRECTIONALITY_RIGHT_TO_LEFT = RIGHTTOLEFT
 		}
 
 		/// <summary>

@@ -14,6 +14,11 @@ namespace Obnevio.Project {
     public class LfMenu : IXmlSerializable
 	{
 		/// <summary>
+		/// How the menu is drawn and opened (a drop-down, a toolbar or home tab menu ...).
+		/// </summary>
+		public Obnevio.Base.Menu.MenuItemCategory MenuCategory { get; set; }
+
+		/// <summary>
 		/// Static, so it applies to every menu in the process at once.
 		/// </summary>
 		private static bool supressToolTipInStatus = false;

@@ -1,7 +1,7 @@
 using System;
 using System.Windows.Forms;
 using Obnevio.Project;
-using Obnevio.Project.CommandManager;
+using static Obnevio.Project.CommandManager;
 
 namespace Obnevio.UI
 {

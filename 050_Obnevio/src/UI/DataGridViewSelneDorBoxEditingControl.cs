@@ -15,7 +15,7 @@ namespace Obnevio.UI
 		private int rowIndex = -1;
 		private bool valueChanged;
 		private SelneDorBox uxTextbox;
-        private ToolTip uxErrorTooltip;
+        private System.Windows.Forms.ToolTip uxErrorTooltip;
         private System.ComponentModel.IContainer components;
         private PictureBox uxError;
 

@@ -10,6 +10,10 @@ namespace Obnevio.UI
         /// </summary>
         None = 0,
         /// <summary>
+        /// No style chosen (the name the drop-down uses for None).
+        /// </summary>
+        Default = None,
+        /// <summary>
         /// Since today began.
         /// </summary>
         [SRDisplayName("DateTime_Today")]

@@ -11,6 +11,10 @@ namespace Obnevio.UI
         [SRDisplayName("DateTime_Milliseconds")]
         Milliseconds = 0,
         /// <summary>
+        /// The unit of a value given without one (milliseconds); not offered in the lists.
+        /// </summary>
+        Default = Milliseconds,
+        /// <summary>
         /// Seconds
         /// </summary>
         [SRDisplayName("DateTime_Seconds")]

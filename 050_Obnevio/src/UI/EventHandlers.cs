@@ -48,10 +48,4 @@ namespace Obnevio.UI
     /// <param name="sender"></param>
     /// <param name="e"></param>
     public delegate void SelectedDocumentChangedEventHandler( object sender, SelectedDocumentChangedEventArgs e );
-
-    /// <summary>
-    /// Handles the processing of a command.
-    /// </summary>
-    /// <param name="args"></param>
-    public delegate void ProcessCommandHandler( ProcessCommandArgs args );
 }

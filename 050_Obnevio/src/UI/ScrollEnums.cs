@@ -33,6 +33,10 @@ namespace Obnevio.UI
         /// </summary>
         Default = 0,
         /// <summary>
+        /// The arrow keys scroll (the name older callers use for Default).
+        /// </summary>
+        Always = Default,
+        /// <summary>
         /// The arrow keys scroll while Ctrl is held.
         /// </summary>
         Ctrl = 1,

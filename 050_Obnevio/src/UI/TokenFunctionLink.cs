@@ -4,7 +4,7 @@ using System.Linq;
 using System.Text;
 using System.Windows.Forms;
 using System.Collections.ObjectModel;
-using ControlWithTokens;
+using static Obnevio.UI.ControlWithTokens;
 
 namespace Obnevio.UI
 {

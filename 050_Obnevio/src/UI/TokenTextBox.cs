@@ -5,7 +5,7 @@ using System.ComponentModel;
 using System.Drawing;
 using System.Text.RegularExpressions;
 using System.Windows.Forms;
-using ControlWithTokens;
+using static Obnevio.UI.ControlWithTokens;
 using Obnevio.Collections;
 
 namespace Obnevio.UI

@@ -1,6 +1,7 @@
 using System;
 using System.Windows.Forms;
 using Obnevio.Windows.Forms;
+using Obnevio.UI.Tokens;
 using System.Collections.Generic;
 using Obnevio.ComponentModel;
 

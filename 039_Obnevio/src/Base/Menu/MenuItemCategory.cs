@@ -27,6 +27,10 @@ namespace Obnevio.Base.Menu
         /// Category of the sub level menu that is always included in menu modification.
         /// Example: target dropdown menus such as Train button dropdown menu
         /// </summary>
-        CommonSubMenu
+        CommonSubMenu,
+        DropdownMenu,
+        ToolbarMenu,
+        HomeTabMenu,
+        Document
     }
 }

@@ -655,7 +655,7 @@ namespace Obnevio.UI.EditPanel
             System.ComponentModel.ComponentResourceManager resources = new System.ComponentModel.ComponentResourceManager(typeof(DisplayControl));
             this.textBox = new DragDropTextBox();
             this.EditButton = new System.Windows.Forms.Button();
-            this.dropDownButton1 = new Obnevio.UI.EditPanel.DropDownButton();
+            this.dropDownButton1 = new Obnevio.UI.DropDownButton();
             this.SuspendLayout();
             // 
             // textBox

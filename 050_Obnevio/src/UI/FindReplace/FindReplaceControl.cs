@@ -770,7 +770,7 @@ namespace Obnevio.UI.FindReplace
         private void InitializeComponent()
         {
             System.ComponentModel.ComponentResourceManager resources = new System.ComponentModel.ComponentResourceManager(typeof(FindReplaceControl));
-            this.uxContainer = new Obnevio.UI.FindReplace.RtlPanel();
+            this.uxContainer = new Obnevio.UI.RtlPanel();
             this.uxFindOptions = new Obnevio.UI.FindReplace.FindOptionsControl();
             this.uxFindNext = new System.Windows.Forms.Button();
             this.uxScope = new System.Windows.Forms.ComboBox();
@@ -784,7 +784,7 @@ namespace Obnevio.UI.FindReplace
             this.uxReplace = new System.Windows.Forms.Button();
             this.uxBookmarkAll = new System.Windows.Forms.Button();
             this.uxFindAll = new System.Windows.Forms.Button();
-            this.uxReplaceOptions = new Obnevio.UI.FindReplace.RtlGroupBox();
+            this.uxReplaceOptions = new Obnevio.UI.RtlGroupBox();
             this.uxOpenBeforeReplace = new System.Windows.Forms.CheckBox();
             this.uxToolStrip = new Obnevio.UI.FindReplace.FindReplaceControl.FindReplaceToolStrip();
             this.uxFindMode = new System.Windows.Forms.ToolStripButton();

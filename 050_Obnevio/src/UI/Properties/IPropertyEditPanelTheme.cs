@@ -9,6 +9,10 @@ namespace Obnevio.UI.Properties
     public enum PropertyDependencyRequirement
     {
         NotNull = 0,
+        /// <summary>
+        /// The watched property must have a value (the same as NotNull).
+        /// </summary>
+        IsSet = NotNull,
         IsValid = 1,
         None = 2
     }

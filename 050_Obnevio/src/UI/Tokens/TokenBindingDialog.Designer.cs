@@ -47,8 +47,8 @@ namespace Obnevio.UI.Tokens
             this.uxHelp = new System.Windows.Forms.Button();
             this.uxText = new TokenRichTextBox();
             this.uxTokenTree = new Obnevio.UI.Tokens.FilteredTokenTreeView();
-            this.uxTestControl = new Obnevio.UI.Tokens.MultivaluedTestControlDuo();
-            this.uxTokenEditor = new Obnevio.UI.Tokens.TokenEditorControl();
+            this.uxTestControl = new Obnevio.UI.MultivaluedTestControlDuo();
+            this.uxTokenEditor = new Obnevio.UI.TokenEditorControl();
             this.uxShowTesting = new Obnevio.UI.EvsaTroLabel();
             (( System.ComponentModel.ISupportInitialize )(this.uxEditorSplitContainer)).BeginInit();
             this.uxEditorSplitContainer.Panel1.SuspendLayout();

@@ -109,6 +109,10 @@ namespace Obnevio.UI.Toolbox2
         /// Tabs wrap within a category
         /// </summary>
         WrapWithinCategory = 0,
+        /// <summary>
+        /// Tabs wrap within a category (the name older callers use for WrapWithinCategory).
+        /// </summary>
+        Categorized = WrapWithinCategory,
 
         /// <summary>
         /// Tabs wrap within the entire Toolbox

@@ -115,8 +115,8 @@ namespace Obnevio.UI.Wizard
         private void InitializeComponent()
         {
             this.uxTableOfContents = new System.Windows.Forms.TreeView();
-            this.panel2 = new Obnevio.UI.Wizard.RtlPanel();
-            this.panel1 = new Obnevio.UI.Wizard.RtlPanel();
+            this.panel2 = new Obnevio.UI.RtlPanel();
+            this.panel1 = new Obnevio.UI.RtlPanel();
             this.SuspendLayout();
             //
             // uxTableOfContents

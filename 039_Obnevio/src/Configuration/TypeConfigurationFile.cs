@@ -1,0 +1,141 @@
+using System;
+using System.Collections.Generic;
+using System.Xml;
+
+namespace Obnevio.Configuration
+{
+    /// <summary>
+    /// A configured type: its key and category, the assembly-qualified name of the type to
+    /// create, any other attributes of its element, and the XML it carries for the created
+    /// object (IInitConfig).
+    /// </summary>
+    public class TypeConfigurationFile : ICloneable, IObjectWithKey
+    {
+        private Dictionary<string, string> otherAttributes = new Dictionary<string, string>();
+
+        public string Key { get; set; }
+
+        public string Category { get; set; }
+
+        /// <summary>
+        /// The assembly-qualified name of the configured type.
+        /// </summary>
+        public string Type { get; set; }
+
+        /// <summary>
+        /// Where the file was found.
+        /// </summary>
+        public TypeConfigurationLocation Location { get; set; }
+
+        /// <summary>
+        /// The attributes of the element other than Key, Category and Type.
+        /// </summary>
+        public Dictionary<string, string> OtherAttributes
+        {
+            get { return otherAttributes; }
+        }
+
+        /// <summary>
+        /// The content of the element, handed to the created object.
+        /// </summary>
+        public string AdditionalXml { get; set; }
+
+        /// <summary>
+        /// Creates the configured type; an object that takes its configuration (IInitConfig) is
+        /// given this file.
+        /// </summary>
+        public T CreateInstance<T>()
+        {
+            object instance = Activator.CreateInstance(System.Type.GetType(Type, true));
+            IInitConfig init = instance as IInitConfig;
+            if (init != null)
+            {
+                init.Initialize(this);
+            }
+            return (T)instance;
+        }
+
+        public TypeConfigurationFile Clone()
+        {
+            TypeConfigurationFile clone = (TypeConfigurationFile)MemberwiseClone();
+            clone.otherAttributes = new Dictionary<string, string>(otherAttributes);
+            return clone;
+        }
+
+        object ICloneable.Clone()
+        {
+            return Clone();
+        }
+
+        /// <summary>
+        /// Reads a Type element at the reader and moves past it.
+        /// </summary>
+        public void ReadXml(XmlReader reader, string version)
+        {
+            reader.MoveToContent();
+            otherAttributes.Clear();
+            if (reader.MoveToFirstAttribute())
+            {
+                do
+                {
+                    switch (reader.Name)
+                    {
+                        case "Key":
+                            Key = reader.Value;
+                            break;
+                        case "Category":
+                            Category = reader.Value;
+                            break;
+                        case "Type":
+                            Type = reader.Value;
+                            break;
+                        default:
+                            otherAttributes[reader.Name] = reader.Value;
+                            break;
+                    }
+                }
+                while (reader.MoveToNextAttribute());
+                reader.MoveToElement();
+            }
+
+            if (reader.IsEmptyElement)
+            {
+                AdditionalXml = null;
+                reader.Read();
+            }
+            else
+            {
+                AdditionalXml = reader.ReadInnerXml();
+            }
+        }
+
+        /// <summary>
+        /// Writes the file as a Type element.
+        /// </summary>
+        public void WriteXml(XmlWriter writer, IServiceProvider provider)
+        {
+            writer.WriteStartElement("Type");
+            if (Key != null)
+            {
+                writer.WriteAttributeString("Key", Key);
+            }
+            if (Category != null)
+            {
+                writer.WriteAttributeString("Category", Category);
+            }
+            if (Type != null)
+            {
+                writer.WriteAttributeString("Type", Type);
+            }
+            foreach (KeyValuePair<string, string> attribute in otherAttributes)
+            {
+                writer.WriteAttributeString(attribute.Key, attribute.Value);
+            }
+            if (!string.IsNullOrEmpty(AdditionalXml))
+            {
+                writer.WriteRaw(AdditionalXml);
+            }
+            writer.WriteEndElement();
+        }
+    }
+}

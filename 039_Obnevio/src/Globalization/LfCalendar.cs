@@ -1,0 +1,40 @@
+using System;
+using System.Globalization;
+
+namespace Obnevio.Globalization
+{
+    /// <summary>
+    /// The calendar dates are entered and shown in: the calendar of the current culture.
+    /// </summary>
+    public static class LfCalendar
+    {
+        public static Calendar CurrentCalendar
+        {
+            get { return CultureInfo.CurrentCulture.Calendar; }
+        }
+
+        /// <summary>
+        /// The current local date and time.
+        /// </summary>
+        public static DateTime CurrentCalendarNow
+        {
+            get { return DateTime.Now; }
+        }
+
+        /// <summary>
+        /// The date part of a date and time text written by the masked field.
+        /// </summary>
+        public static string ExtractDatePart(string text)
+        {
+            return DateTimeUtility.ExtractDatePart(text);
+        }
+
+        /// <summary>
+        /// The time part of a date and time text written by the masked field.
+        /// </summary>
+        public static string ExtractTimePart(string text)
+        {
+            return DateTimeUtility.ExtractTimePart(text);
+        }
+    }
+}

@@ -1,0 +1,459 @@
+using System;
+using System.Drawing;
+using System.Windows.Forms;
+using Obnevio.Collections;
+using Obnevio.UI;
+
+namespace Obnevio.Project
+{
+    /// <summary>
+    /// A command that opens a menu (a drop-down or split button).
+    /// </summary>
+    public class CommandGroup : Command
+    {
+        private LfMenu menu;
+
+        public event EventHandler MenuChanged;
+
+        public LfMenu Menu
+        {
+            get { return menu; }
+            set
+            {
+                if (menu != value)
+                {
+                    menu = value;
+                    if (MenuChanged != null)
+                    {
+                        MenuChanged(this, EventArgs.Empty);
+                    }
+                }
+            }
+        }
+    }
+
+    /// <summary>
+    /// A toolbar drop-down or split button that shows the menu of its command group.
+    /// </summary>
+    public class LfToolbarGroupItem : LfToolbarItem
+    {
+        public event EventHandler MenuChanged;
+
+        public LfToolbarGroupItem(CommandGroup group)
+            : base(group)
+        {
+            ItemType = LfToolbarItemType.DropDown;
+            if (group != null)
+            {
+                group.MenuChanged += new EventHandler(Group_MenuChanged);
+            }
+        }
+
+        public CommandGroup CommandGroup
+        {
+            get { return Command as CommandGroup; }
+        }
+
+        public new LfMenu Menu
+        {
+            get { return CommandGroup != null ? CommandGroup.Menu : base.Menu; }
+            set
+            {
+                if (CommandGroup != null)
+                {
+                    CommandGroup.Menu = value;
+                }
+                else
+                {
+                    base.Menu = value;
+                    Group_MenuChanged(this, EventArgs.Empty);
+                }
+            }
+        }
+
+        private void Group_MenuChanged(object sender, EventArgs e)
+        {
+            if (MenuChanged != null)
+            {
+                MenuChanged(this, EventArgs.Empty);
+            }
+        }
+    }
+
+    /// <summary>
+    /// A toolbar combo box over the choices of its command; choices may be loaded only when the
+    /// box is first opened (DelayLoad).
+    /// </summary>
+    public class LfToolbarComboBoxItem : LfToolbarItem
+    {
+        private readonly NoisyList<object> ownChoices = new NoisyList<object>();
+
+        public event EventHandler RefreshChoiceList;
+
+        public event EventHandler SelectionChanged;
+
+        public event EventHandler TextChanged;
+
+        /// <summary>
+        /// Raised when the box is opened with DelayLoad set; the handler fills Choices.
+        /// </summary>
+        public event EventHandler DelayLoadChoices;
+
+        public LfToolbarComboBoxItem(CommandChoice choice)
+            : base(choice)
+        {
+            ItemType = LfToolbarItemType.ComboBox;
+            Choices.ContentsChanged += new NoisyList<object>.ContentsChangedEventHandler(Choices_ContentsChanged);
+            if (choice != null)
+            {
+                choice.SelectionChanged += new EventHandler(Choice_SelectionChanged);
+                choice.TextChanged += new EventHandler(Choice_TextChanged);
+            }
+        }
+
+        public CommandChoice CommandChoice
+        {
+            get { return Command as CommandChoice; }
+        }
+
+        public NoisyList<object> Choices
+        {
+            get { return CommandChoice != null ? CommandChoice.Choices : ownChoices; }
+        }
+
+        public object SelectedItem
+        {
+            get { return CommandChoice != null ? CommandChoice.SelectedObject : null; }
+            set
+            {
+                if (CommandChoice != null)
+                {
+                    CommandChoice.SelectedObject = value;
+                }
+            }
+        }
+
+        public string SelectedText
+        {
+            get { return CommandChoice != null ? CommandChoice.SelectedText : null; }
+            set
+            {
+                if (CommandChoice != null)
+                {
+                    CommandChoice.SelectedText = value;
+                }
+            }
+        }
+
+        public bool AllowUserEdit
+        {
+            get { return CommandChoice != null && CommandChoice.AllowCustomEdit; }
+            set
+            {
+                if (CommandChoice != null)
+                {
+                    CommandChoice.AllowCustomEdit = value;
+                }
+            }
+        }
+
+        /// <summary>
+        /// The width of the box; 0 sizes it to its content.
+        /// </summary>
+        public int Size { get; set; }
+
+        /// <summary>
+        /// Whether the choices are still to be loaded when the box is first opened.
+        /// </summary>
+        public bool DelayLoad { get; set; }
+
+        public void RequestDelayLoad()
+        {
+            if (DelayLoadChoices != null)
+            {
+                DelayLoadChoices(this, EventArgs.Empty);
+            }
+        }
+
+        private void Choices_ContentsChanged(object sender, EventArgs e)
+        {
+            if (RefreshChoiceList != null)
+            {
+                RefreshChoiceList(this, EventArgs.Empty);
+            }
+        }
+
+        private void Choice_SelectionChanged(object sender, EventArgs e)
+        {
+            if (SelectionChanged != null)
+            {
+                SelectionChanged(this, EventArgs.Empty);
+            }
+        }
+
+        private void Choice_TextChanged(object sender, EventArgs e)
+        {
+            if (TextChanged != null)
+            {
+                TextChanged(this, EventArgs.Empty);
+            }
+        }
+    }
+
+    /// <summary>
+    /// A toolbar text box whose text is the selected text of its command.
+    /// </summary>
+    public class LfToolbarTextBoxItem : LfToolbarItem
+    {
+        private string selectedText;
+
+        public event EventHandler TextChanged;
+
+        public LfToolbarTextBoxItem(Command command)
+            : base(command)
+        {
+            ItemType = LfToolbarItemType.EditBox;
+            CommandText text = command as CommandText;
+            if (text != null)
+            {
+                text.TextChanged += new EventHandler(Command_TextChanged);
+            }
+        }
+
+        /// <summary>
+        /// The width of the box.
+        /// </summary>
+        public int Size { get; set; }
+
+        public string SelectedText
+        {
+            get
+            {
+                CommandText text = Command as CommandText;
+                return text != null ? text.SelectedText : selectedText;
+            }
+            set
+            {
+                CommandText text = Command as CommandText;
+                if (text != null)
+                {
+                    text.SelectedText = value;
+                }
+                else if (selectedText != value)
+                {
+                    selectedText = value;
+                    Command_TextChanged(this, EventArgs.Empty);
+                }
+            }
+        }
+
+        private void Command_TextChanged(object sender, EventArgs e)
+        {
+            if (TextChanged != null)
+            {
+                TextChanged(this, EventArgs.Empty);
+            }
+        }
+    }
+
+    /// <summary>
+    /// The search box of a toolbar.
+    /// </summary>
+    public class LFToolbarSearchBoxItem : LfToolbarTextBoxItem
+    {
+        public LFToolbarSearchBoxItem()
+            : base(null)
+        {
+            ItemType = LfToolbarItemType.SearchBox;
+        }
+    }
+
+    /// <summary>
+    /// A label of a status bar; IdleUpdate lets its owner refresh the text while the
+    /// application is idle.
+    /// </summary>
+    public class LfToolbarStatusItem : LfToolbarItem
+    {
+        public event EventHandler IdleUpdate;
+
+        public LfToolbarStatusItem()
+            : base(new Command())
+        {
+            ItemType = LfToolbarItemType.StatusLabel;
+        }
+
+        /// <summary>
+        /// Whether the label takes the free width of the status bar.
+        /// </summary>
+        public bool Spring { get; set; }
+
+        /// <summary>
+        /// Whether the label has a border on its right.
+        /// </summary>
+        public bool ShowRightBorder { get; set; }
+
+        public override void Update()
+        {
+            base.Update();
+            if (IdleUpdate != null)
+            {
+                IdleUpdate(this, EventArgs.Empty);
+            }
+        }
+
+        /// <summary>
+        /// Builds the status strip label of the item.
+        /// </summary>
+        public static ToolStripItem GenereteStatusBarItem(LfToolbarStatusItem item)
+        {
+            ToolStripStatusLabel label = new ToolStripStatusLabel();
+            label.Spring = item.Spring;
+            label.BorderSides = item.ShowRightBorder ? ToolStripStatusLabelBorderSides.Right : ToolStripStatusLabelBorderSides.None;
+            label.TextAlign = item.TextAlignment;
+            label.Text = item.ShowText ? item.Text : string.Empty;
+            if (!string.IsNullOrEmpty(item.Tooltip))
+            {
+                label.ToolTipText = item.Tooltip;
+            }
+            return label;
+        }
+
+        /// <summary>
+        /// Builds the status strip progress bar of the item.
+        /// </summary>
+        public static ToolStripItem GenerateStatusProgressItem(LfToolbarProgressItem item)
+        {
+            ToolStripProgressBar bar = new ToolStripProgressBar();
+            bar.Style = item.Marquee ? ProgressBarStyle.Marquee : ProgressBarStyle.Blocks;
+            bar.Minimum = item.Min;
+            bar.Maximum = item.Max;
+            bar.Value = Math.Max(item.Min, Math.Min(item.Max, item.Position));
+            return bar;
+        }
+
+        /// <summary>
+        /// Shows the state of the item (sender) on its status strip item.
+        /// </summary>
+        public static void UpdateStatusBarItem(object sender, EventArgs e)
+        {
+            LfToolbarItem item = sender as LfToolbarItem;
+            if (item == null || item.InterfaceItem == null)
+            {
+                return;
+            }
+            ToolStripItem ui = item.InterfaceItem;
+            LfToolbarProgressItem progress = item as LfToolbarProgressItem;
+            if (progress != null && ui is ToolStripProgressBar)
+            {
+                ToolStripProgressBar bar = (ToolStripProgressBar)ui;
+                bar.Style = progress.Marquee ? ProgressBarStyle.Marquee : ProgressBarStyle.Blocks;
+                bar.Minimum = progress.Min;
+                bar.Maximum = progress.Max;
+                bar.Value = Math.Max(progress.Min, Math.Min(progress.Max, progress.Position));
+            }
+            else
+            {
+                ui.Text = item.ShowText ? item.Text : string.Empty;
+                ui.Image = item.Icon;
+                ui.ToolTipText = item.Tooltip;
+            }
+            ui.Enabled = item.Enabled;
+            ui.Visible = item.IsVisibleEffective;
+        }
+
+        /// <summary>
+        /// Shows or hides the status strip item of the item (sender).
+        /// </summary>
+        public static void UpdateStatusBarItemVisible(object sender, EventArgs e)
+        {
+            LfToolbarItem item = sender as LfToolbarItem;
+            if (item != null && item.InterfaceItem != null)
+            {
+                item.InterfaceItem.Visible = item.IsVisibleEffective;
+            }
+        }
+    }
+
+    /// <summary>
+    /// A progress bar of a status bar.
+    /// </summary>
+    public class LfToolbarProgressItem : LfToolbarStatusItem
+    {
+        private int min;
+        private int max = 100;
+        private int step = 1;
+        private int position;
+        private string description;
+
+        /// <summary>
+        /// The description given to Initialize, else the item's own tool tip.
+        /// </summary>
+        public override string Tooltip
+        {
+            get { return string.IsNullOrEmpty(description) ? base.Tooltip : description; }
+        }
+
+        public delegate void InitializeHandler(int min, int max, int step, string description);
+
+        public delegate void SetPositionHandler(int position);
+
+        public LfToolbarProgressItem()
+        {
+            ItemType = LfToolbarItemType.ProgressBar;
+        }
+
+        public bool Marquee { get; set; }
+
+        public int Min
+        {
+            get { return min; }
+            set { min = value; Dirty = true; }
+        }
+
+        public int Max
+        {
+            get { return max; }
+            set { max = value; Dirty = true; }
+        }
+
+        public int Position
+        {
+            get { return position; }
+        }
+
+        /// <summary>
+        /// Sets the range and step, puts the bar at its start and shows it.
+        /// </summary>
+        public void Initialize(int min, int max, int step, string description)
+        {
+            this.min = min;
+            this.max = max;
+            this.step = step;
+            this.position = min;
+            this.description = description;
+            Visible = true;
+            Dirty = true;
+        }
+
+        public void SetPosition(int position)
+        {
+            this.position = Math.Max(min, Math.Min(max, position));
+            Dirty = true;
+        }
+
+        /// <summary>
+        /// Moves the bar on by one step.
+        /// </summary>
+        public void Increment()
+        {
+            SetPosition(position + step);
+        }
+    }
+
+    /// <summary>
+    /// The combo box a toolbar shows for a combo box item.
+    /// </summary>
+    public class LfToolStripComboBox : ToolStripComboBox
+    {
+    }
+}

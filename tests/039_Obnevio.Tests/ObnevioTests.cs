@@ -1,0 +1,196 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Text;
+using System.Windows.Forms;
+using System.Xml;
+using Obnevio;
+using Obnevio.Collections;
+using Obnevio.Project;
+using Obnevio.Serialization;
+using Obnevio.UI;
+using Xunit;
+
+public class TokenEngineTests
+{
+    private static TokenResolver Resolver()
+    {
+        return new TokenResolver(new Dictionary<string, object>
+        {
+            { "Name", "a,b,c" },
+            { "N", 7 },
+            { "Nums", new List<object> { "2", "4", "x" } },
+        });
+    }
+
+    [Fact]
+    public void CreatedTokenWithFunctionsParsesAndResolves()
+    {
+        string functions = TokenParser.JoinTokenFunctions(TokenParser.DelimitFunction("Split", ","), "Count");
+        string token = TokenParser.CreateToken("Name", null, null, null, null, true, System.Globalization.CultureInfo.CurrentUICulture, false, functions, true);
+
+        List<TokenParserMatch> matches = TokenParser.RetrieveTokens("n=" + token);
+        Assert.Single(matches);
+        Assert.Equal("Split,Count", string.Join(",", matches[0].TokenFunctions.Select(f => f.Function.ToString())));
+        Assert.Equal(",", matches[0].TokenFunctions[0].Arguments[0].ParameterString);
+
+        Assert.Equal("n=3", Resolver().ResolveTokens("n=" + token));
+    }
+
+    [Theory]
+    [InlineData("%(Name#@ToUpper@#)", "A,B,C")]
+    [InlineData("%(Name#@Split(/,);SortDescending@#)", "c|b|a")]
+    [InlineData("%(Nums#@Sum@#)", "6")]
+    [InlineData("%(Nums#@Avg@#)", "3")]
+    [InlineData("%(Nums#@Sum(4)@#)", "10")]
+    [InlineData("%(N#\"D4\"#)", "0007")]
+    [InlineData("%(Name#<b>#)", "b")]
+    public void FunctionsFormatsAndExpressionsResolve(string text, string expected)
+    {
+        Assert.Equal(expected, string.Join("|", Resolver().ResolveTokensToArray(text)));
+    }
+
+    [Fact]
+    public void UnfinishedTokenIsLeftAsTextAndReportsCodedErrors()
+    {
+        Assert.Equal("%(Name#@ToUpper", Resolver().ResolveTokens("%(Name#@ToUpper"));
+
+        TokenParserMatch match = TokenParser.RetrieveTokens("%(Name#@ToUpper", true).Single();
+        Assert.True(match.HasError);
+        Exception[] errors = TokenParserMatch.CreateParseErrors(match);
+        Exception function = errors.Single(e => e.Message.EndsWith("(1-B-0981)"));
+        Assert.IsType<InvalidOperationException>(function);
+        Assert.StartsWith("Expecting ')' token after target name in %(Name#@ToUpper", function.Message);
+    }
+}
+
+public class SerializationTests
+{
+    [Fact]
+    public void XmlUtilityListsAndCompressedDataRoundTrip()
+    {
+        byte[] data = Encoding.UTF8.GetBytes(new string('z', 500) + "end");
+        StringWriter text = new StringWriter();
+        using (XmlWriter writer = XmlWriter.Create(text))
+        {
+            writer.WriteStartElement("Root");
+            writer.WriteStringList(new[] { "one", "two <&>", "" }, "Names", "Name", null);
+            writer.WriteCompressedBase64(data, "Blob");
+            writer.WriteEndElement();
+        }
+
+        using (XmlReader reader = XmlReader.Create(new StringReader(text.ToString())))
+        {
+            reader.ReadStartElement("Root");
+            Assert.Equal(new[] { "one", "two <&>", "" }, reader.ReadStringList("Names", new Version(1, 0), null));
+            Assert.Equal(data, reader.ReadCompressedBase64("Blob"));
+        }
+    }
+
+    [Fact]
+    public void SecureStringEncryptsAndDecryptsThroughXml()
+    {
+        SecureString secret = new SecureString("pa55 word");
+        Assert.NotEqual("pa55 word", secret.Cipher);
+        Assert.Equal("pa55 word", secret.Decrypt());
+
+        StringWriter text = new StringWriter();
+        using (XmlWriter writer = XmlWriter.Create(text))
+        {
+            secret.WriteXml(writer);
+        }
+        SecureString read = new SecureString();
+        using (XmlReader reader = XmlReader.Create(new StringReader(text.ToString())))
+        {
+            reader.MoveToContent();
+            read.ReadXml(reader);
+        }
+        Assert.Equal(secret.Cipher, read.Cipher);
+        Assert.Equal("pa55 word", read.Decrypt());
+        Assert.NotEqual(secret.Cipher, new SecureString("pa55 word").Cipher);
+    }
+}
+
+public class CollectionAndUndoTests
+{
+    [Theory]
+    [InlineData(PriorityQueueOrder.LowestToHighest, "two,five,nine")]
+    [InlineData(PriorityQueueOrder.HighestToLowest, "nine,five,two")]
+    public void PriorityQueuePopsInPriorityOrder(PriorityQueueOrder order, string expected)
+    {
+        PriorityQueueCollection<int, string> queue = new PriorityQueueCollection<int, string>();
+        queue.PriorityOrder = order;
+        queue.Enqueue(5, "five");
+        queue.Enqueue(2, "two");
+        queue.Enqueue(9, "nine");
+
+        Assert.Equal(expected, string.Join(",", queue.Pop(), queue.Pop(), queue.Pop()));
+        Assert.True(queue.IsEmpty);
+        Assert.Null(queue.Pop());
+    }
+
+    [Fact]
+    public void UndoRunsTheHandlerAndRedoRunsItsReverse()
+    {
+        List<string> text = new List<string>();
+        UndoSystem<string> undo = new UndoSystem<string>(true);
+        undo.Register<string>("Append", delegate (string removed)
+        {
+            // Undoing an append removes the word and records the append again for redo.
+            if (text.Count > 0 && text[text.Count - 1] == removed)
+            {
+                text.RemoveAt(text.Count - 1);
+            }
+            else
+            {
+                text.Add(removed);
+            }
+            undo.Add("Append", removed);
+        });
+
+        text.Add("hello");
+        undo.Add("Append", "hello", "Type hello");
+        text.Add("world");
+        undo.Add("Append", "world", "Type world");
+        Assert.True(undo.CanUndo());
+        Assert.False(undo.CanRedo());
+
+        undo.Undo();
+        Assert.Equal(new[] { "hello" }, text);
+        Assert.True(undo.CanRedo());
+
+        undo.Redo();
+        Assert.Equal(new[] { "hello", "world" }, text);
+
+        undo.Undo();
+        undo.Undo();
+        Assert.Empty(text);
+        Assert.False(undo.CanUndo());
+    }
+}
+
+public class DialogTests
+{
+    [Fact]
+    public void ScrollableMessageBoxShowsItsMessage()
+    {
+        using (ScrollableMessageBox box = new ScrollableMessageBox())
+        {
+            box.Title = "Report";
+            box.Message = "line one\r\nline two";
+            box.Show();
+            Application.DoEvents();
+
+            SelneDorBox message = box.Controls.OfType<SelneDorBox>().Single();
+            Assert.Equal("line one\r\nline two", message.Text);
+            Assert.True(message.Multiline);
+            Assert.Equal("Report", box.Text);
+            Assert.True(box.Visible);
+
+            box.Close();
+            Application.DoEvents();
+            Assert.False(box.Visible);
+        }
+    }
+}
