@@ -257,7 +257,7 @@ namespace Obnevio.OfficePlugin.WebAccess.Monitor
                         newObnevioDocInfo.Name + "." + newObnevioDocInfo.Extension, existingDownloadedFile.CreationTime, existingDownloadedFile.LastWriteTime);
 
                     doReplaceLocalFile = MsgBoxForm.ShowYesNoModal(
-                        messageText, btnYesText: Resources.Button_ReplaceLocalFile, btnNoText: Resources.Button_KeepLocalFile
+                        messageText, yesButtonCaption: Resources.Button_ReplaceLocalFile, noButtonCaption: Resources.Button_KeepLocalFile
                         ) == DialogResult.Yes;
                 }
             }

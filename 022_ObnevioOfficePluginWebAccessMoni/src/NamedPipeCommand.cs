@@ -88,7 +88,6 @@ namespace Obnevio.OfficePlugin.WebAccess.Monitor
                 EntryId = args.EntryId,
                 Version1 = args.Version1,
                 ReadOnly = args.OpenMode == WebServiceOpenMode.ReadOnly,
-                LanguageCode = args.LanguageCode,
                 SharingKey = args.SharingKey ?? throw new ArgumentNullException(nameof(args.SharingKey))
             };
         }

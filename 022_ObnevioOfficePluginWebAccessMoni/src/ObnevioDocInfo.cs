@@ -74,6 +74,7 @@ namespace Obnevio.OfficePlugin.WebAccess.Monitor
             File.WriteAllText(filePath, json);
 
             // Hide the file after saving
+            fileInfo.Refresh();
             fileInfo.Attributes = FileAttributes.Hidden | FileAttributes.Normal | FileAttributes.NotContentIndexed;
         }
 
@@ -216,12 +217,12 @@ namespace Obnevio.OfficePlugin.WebAccess.Monitor
         public static string GetLocalDocumentsFolderPath()
         {
             // Determine the base directory for storing the Obnevio temporary files
-            var localAppDataPath = Environment.GetEnvironmentVariable(System.Runtime.InteropServices.RuntimeInformation.IsOSPlatform(System.Runtime.InteropServices.OSPlatform.Windows) ? "LocalAppData" : "Home");
-            // The Windows check chooses between LocalAppData and Home. An empty or unset variable
+            var localAppDataPath = Environment.GetEnvironmentVariable(System.Runtime.InteropServices.RuntimeInformation.IsOSPlatform(System.Runtime.InteropServices.OSPlatform.Windows) ? "LocalAppData" : "HOME");
+            // The Windows check chooses between LocalAppData and HOME. An empty or unset variable
             // throws instead of falling back to a relative path.
             if (string.IsNullOrEmpty(localAppDataPath))
             {
-                throw new InvalidOperationException("LocalAppData or Home environment variable is not set.");
+                throw new InvalidOperationException("LocalAppData or HOME environment variable is not set.");
             }
 
             // Construct the full path for storing the Obnevio temporary files

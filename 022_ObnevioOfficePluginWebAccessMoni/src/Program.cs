@@ -14,8 +14,8 @@ namespace Obnevio.OfficePlugin.WebAccess.Monitor
         public static readonly string ApplicationName;
 
         /// <summary>
-        /// MainModule.FileName is the full executable path, which is later used to start a new copy
-        /// of this program.
+        /// The entry assembly's location is the full executable path, which is later used to start
+        /// a new copy of this program (MainModule.FileName names the runtime under Mono).
         /// </summary>
         static Program()
         {
@@ -23,7 +23,7 @@ namespace Obnevio.OfficePlugin.WebAccess.Monitor
             {
                 CurrentProcessSessionId = currentProcess.SessionId;
                 CurrentProcessId = currentProcess.Id;
-                ProcessName = currentProcess.MainModule.FileName;
+                ProcessName = System.Reflection.Assembly.GetEntryAssembly().Location;
                 ApplicationName = currentProcess.ProcessName;
             }
         }

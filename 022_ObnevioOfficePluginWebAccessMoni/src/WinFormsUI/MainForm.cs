@@ -367,8 +367,8 @@ namespace Obnevio.OfficePlugin.WebAccess.Monitor.WinFormsUI
             // upload.
             var toastForm = ToastForm.Show(Properties.Resources.SavingDocumentToObnevio, 5, cancelAction: () => { cts.Cancel(); });
             await DocumentOperations.CheckInObnevioAndDeleteLocalCopyAsync(Logger, officeIntegrationServiceClient, localObnevioDocumentState, entry,
-                progressCallback: toastForm.SetProgressBarPercent,
-                cancellationToken: cts.Token);
+                handleProgressPercentUpdated: toastForm.SetProgressBarPercent,
+                cancel: cts.Token);
         }
 
         private async Task SaveToObnevioAndKeepCheckedOutAsync(
@@ -407,11 +407,11 @@ namespace Obnevio.OfficePlugin.WebAccess.Monitor.WinFormsUI
             var entry = await officeIntegrationServiceClient.GetEntryByIdAsync(namedPipeCommand.EntryId);
             string comment;
             var manualCheckout = namedPipeCommand.OperType == OperTypes.ManualDownloadAndCheckOut;
-            // Only a manual checkout asks for a comment and passes checkOutAfterDownload as true.
+            // Only a manual checkout asks for a comment and passes requiresExplicitUserCheckIn as true.
             // The automatic path sends a null comment and false.
             if (manualCheckout)
             {
-                using var form = new CheckInOutCommentForm(isCheckOutForm: true, entry.Name);
+                using var form = new CheckInOutCommentForm(isCheckOut: true, entry.Name);
                 var dialogResult = form.ShowDialog();
                 comment = form.CheckInOutComment;
                 if (dialogResult != System.Windows.Forms.DialogResult.OK)
@@ -429,13 +429,13 @@ namespace Obnevio.OfficePlugin.WebAccess.Monitor.WinFormsUI
                 logger: Logger,
                 officeIntegrationServiceClient: officeIntegrationServiceClient,
                 sharingKey: namedPipeCommand.SharingKey,
-                entry: entry,
-                version1: namedPipeCommand.Version1,
+                opEntry: entry,
+                version: namedPipeCommand.Version1,
                 readOnly: namedPipeCommand.ReadOnly,
-                comment: comment,
-                checkOutAfterDownload: manualCheckout,
-                progressCallback: toastForm.SetProgressBarPercent,
-                cancellationToken: cts.Token);
+                userCheckoutComment: comment,
+                requiresExplicitUserCheckIn: manualCheckout,
+                handleProgressPercentUpdated: toastForm.SetProgressBarPercent,
+                cancel: cts.Token);
         }
 
         private void InitializeComponent()
