@@ -317,7 +317,7 @@ namespace Obnevio.FieldsViewer.Controls
             {
                 if (toolTip == null)
                 {
-                    toolTip = new ToolTip();
+                    toolTip = new ToolTip(RightToLeft == RightToLeft.Yes);
                 }
 
                 return toolTip;

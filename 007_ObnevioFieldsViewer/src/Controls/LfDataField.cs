@@ -5,7 +5,7 @@ using Obnevio.FieldsViewer.Properties;
 
 namespace Obnevio.FieldsViewer.Controls
 {
-    internal partial class LfDataField : RtlUserControl, IInsertToken, IFieldControl, ICustomSelectionFocus
+    internal partial class LfDataField : RtlUserControl, IInsertToken, Interfaces.IFieldControl, ICustomSelectionFocus
     {
         private byte[] data = new byte[0];
 
@@ -96,7 +96,7 @@ namespace Obnevio.FieldsViewer.Controls
         //
         void uxEditLink_LinkClicked(object sender, LinkLabelLinkClickedEventArgs e)
         {
-            using (var dialog = new DataFieldEditor())
+            using (var dialog = new Obnevio.UI.DataFieldEditor())
             {
                 dialog.RightToLeftLayout = true;
                 dialog.RightToLeft = RightToLeft;

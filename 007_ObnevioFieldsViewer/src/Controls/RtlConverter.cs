@@ -123,7 +123,7 @@ namespace Obnevio.FieldsViewer.Controls
                 bool skipControl = (controlsToIgnore != null) && controlsToIgnore.Contains(control);
                 // ICustomRtl controls and ToolStrips lay out their own children, so the method
                 // does not descend into them.
-                if (!(control is Interfaces.ICustomRtl) && !(control is ToolStrip) && !skipControl)
+                if (!(control is Obnevio.UI.ICustomRtl) && !(control is ToolStrip) && !skipControl)
                 {
                     ConvertChildren(control, recurse, controlsToIgnore);
                 }

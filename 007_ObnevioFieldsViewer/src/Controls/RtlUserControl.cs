@@ -8,7 +8,7 @@ namespace Obnevio.FieldsViewer.Controls
     /// A UserControl that supports layout mirroring for right-to-left.
     /// </summary>
     [System.ComponentModel.Designer("System.Windows.Forms.Design.ParentControlDesigner, System.Design, Version=2.0.0.0, Culture=neutral, PublicKeyToken=b03f5f7f11d50a3a")]
-    internal class RtlUserControl : UserControl, Obnevio.FieldsViewer.Controls.Interfaces.ICustomRtl
+    internal class RtlUserControl : UserControl, Obnevio.UI.ICustomRtl
     {
         #region Implements ICustomRtl
 

@@ -1,4 +1,5 @@
 using System;
+using Obnevio.Project.Tokens;
 
 namespace Obnevio.FieldsViewer.Controls
 {
@@ -19,7 +20,7 @@ namespace Obnevio.FieldsViewer.Controls
         #region Methods
 
         public override TokenFunctionResult Evaluate(
-            TokenParserMatch token,
+            Obnevio.TokenParserMatch token,
             TokenFunctionMatch function,
             object value
         )
@@ -59,7 +60,7 @@ namespace Obnevio.FieldsViewer.Controls
             {
                 // Any function other than Sum is treated as Average. For example, 2, 4 and "x"
                 // give 6 as a sum and 3 as an average.
-                result.Result = (function.Function == TokenFunction.Sum) ? total : total / numOperations;
+                result.Result = (function.Function == Obnevio.TokenFunction.Sum) ? total : total / numOperations;
             }
 
             return result;

@@ -10,7 +10,7 @@ namespace Obnevio.FieldsViewer.Controls
     /// Combo box whose list can take one extra token value. The token is added as an item and
     /// selected, then dropped again when focus leaves while another item is selected.
     /// </summary>
-    internal class TokenComboBox : ComboBoxEx, Obnevio.FieldsViewer.Controls.Interfaces.IInsertToken, Obnevio.FieldsViewer.Controls.Interfaces.IFieldControl
+    internal class TokenComboBox : Obnevio.UI.ComboBoxEx, Obnevio.FieldsViewer.Controls.Interfaces.IInsertToken, Obnevio.FieldsViewer.Controls.Interfaces.IFieldControl
     {
         private string insertedToken = null;
         private bool isInitializingItems;

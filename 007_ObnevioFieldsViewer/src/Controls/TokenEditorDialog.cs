@@ -204,7 +204,7 @@ namespace Obnevio.FieldsViewer.Controls
             {
                 // Expects the value to contain at least one token, and only the first one is
                 // loaded.
-                TokenParserMatch parsedToken = TokenParser.RetrieveTokens(token)[0];
+                TokenParserMatch parsedToken = TokenParserMatch.FromCore(TokenParser.RetrieveTokens(token)[0]);
                 this.uxTokenName.Text = parsedToken.DisplayText;
                 // Each Checked and Text assignment fires its handler, which rebuilds the token
                 // from the partly loaded fields. Assigning the token at the end leaves the loaded

@@ -8,7 +8,7 @@ namespace Obnevio.FieldsViewer.Controls
     /// means that part is absent.
     /// </summary>
     [global::System.Serializable]
-    internal class TokenParserMatch : global::System.IComparable<TokenParserMatch>
+    internal partial class TokenParserMatch : global::System.IComparable<TokenParserMatch>
     {
         #region Private members
 
@@ -309,7 +309,7 @@ namespace Obnevio.FieldsViewer.Controls
         /// </summary>
         public bool HasWarning
         {
-            get { return tokenParserError != TokenParserError.None && tokenParserError != TokenParserError.UnclosedToken; }
+            get { return tokenParserError != TokenParserError.NoError && tokenParserError != TokenParserError.UnclosedToken; }
         }
 
         /// <summary>

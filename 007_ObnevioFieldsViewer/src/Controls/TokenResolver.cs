@@ -202,7 +202,7 @@ namespace Obnevio.FieldsViewer.Controls
                 return inputData;
             }
 
-            List<TokenParserMatch> matches = TokenParser.RetrieveTokens(inputData);
+            List<TokenParserMatch> matches = TokenParserMatch.FromCore(TokenParser.RetrieveTokens(inputData));
             matchesFromLastResolve = new List<TokenParserMatch>(matches);
             if (matches.Count == 0)
             {
@@ -221,7 +221,7 @@ namespace Obnevio.FieldsViewer.Controls
                 return emptyTokenArray;
             }
 
-            List<TokenParserMatch> matches = TokenParser.RetrieveTokens(inputData);
+            List<TokenParserMatch> matches = TokenParserMatch.FromCore(TokenParser.RetrieveTokens(inputData));
             matchesFromLastResolve = new List<TokenParserMatch>(matches);
             if (matches.Count == 0)
             {

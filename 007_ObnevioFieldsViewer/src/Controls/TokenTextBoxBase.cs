@@ -508,7 +508,7 @@ namespace Obnevio.FieldsViewer.Controls
 
             try
             {
-                WinAPI.CTYPE2 correct_algo =  charactersShouldbeRightToLeft ? WinAPI.CTYPE2.C2_LEFTTORIGHT : WinAPI.CTYPE2.C2_RIGHTTOLEFT;
+                WinAPI.CTYPE2 correct_algo =  charactersShouldbeRightToLeft ? WinAPI.CTYPE2.LEFTTORIGHT : WinAPI.CTYPE2.RIGHTTOLEFT;
 
                 ushort[] algos;
                 if (WinAPI.GetStringTypeEx(WinAPI.Locale.LOCALE_SYSTEM_DEFAULT, WinAPI.InfoType.CTYPE2, str, out algos))
@@ -534,7 +534,7 @@ namespace Obnevio.FieldsViewer.Controls
         {            
             // Runs on a worker thread, so it is handed the text as its argument rather than
             // reading the control.
-            e.Result = TokenParser.RetrieveTokens((string)e.Argument, true);
+            e.Result = TokenParserMatch.FromCore(TokenParser.RetrieveTokens((string)e.Argument, true));
         }
 
         private void Tokenizer_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)

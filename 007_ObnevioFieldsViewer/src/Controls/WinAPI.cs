@@ -31,16 +31,22 @@ namespace Obnevio.FieldsViewer.Controls
         /// </summary>
         /// <param name="ch">Unicode integer value</param>
         /// <returns>Returns nonzero if a unicode character is a printable character (but not a space character) according to the current locale setting of category LC_ALL; otherwise, returns 0. </returns>
-        [DllImport("user32.dll", CharSet = CharSet.Auto)]
-        internal static extern int _iswgraph(ushort ch);
+        internal static int _iswgraph(ushort ch)
+        {
+            char c = (char)ch;
+            return (!char.IsControl(c) && !char.IsWhiteSpace(c)) ? 1 : 0;
+        }
 
         /// <summary>
         /// _istprint is defined to check character of wint_t type defined in Ctype.h
         /// </summary>
         /// <param name="ch">Unicode integer value</param>
         /// <returns>Returns nonzero printable character is a printable character (including a space character) according to the current locale setting of category LC_ALL; otherwise, returns 0 </returns>
-        [DllImport("user32.dll", CharSet = CharSet.Auto)]
-        internal static extern int _istprint(ushort ch);
+        internal static int _istprint(ushort ch)
+        {
+            char c = (char)ch;
+            return (!char.IsControl(c) && (c == ' ' || !char.IsWhiteSpace(c))) ? 1 : 0;
+        }
 
         /// <summary>
         /// ToUnicode translates the specified virtual-key code and keyboard state to the corresponding Unicode character or characters
@@ -52,9 +58,39 @@ namespace Obnevio.FieldsViewer.Controls
         /// <param name="cchBuff">Specifies the size of the buffer that pwszBuff points to</param>
         /// <param name="wFlags">Specifies whether to insert the character into the keyboard layout buffer. If bit 0 is set, a menu is active. Bits 1-31 are reserved </param>
         /// <returns>If writes translated character into the buffer length of the buffer in characters, or returns 0 for no translation and a negative value if the buffer is too small </returns>
-        [DllImport("user32.dll")]
-        internal static extern int ToUnicode(uint wVirtKey, uint wScanCode, byte[] lpKeyState,
-               [Out, MarshalAs(UnmanagedType.LPWStr)] System.Text.StringBuilder pwszBuff, int cchBuff, UInt32 wFlags);
+        internal static int ToUnicode(uint wVirtKey, uint wScanCode, byte[] lpKeyState,
+               System.Text.StringBuilder pwszBuff, int cchBuff, UInt32 wFlags)
+        {
+            // The key state entries read are Shift (high bit) and Caps Lock (low bit, toggled); the
+            // characters are those of a US keyboard layout.
+            bool shift = (lpKeyState[VK_SHIFT] & 0x80) != 0;
+            bool capital = (lpKeyState[VK_CAPITAL] & 1) != 0;
+            System.Windows.Forms.Keys key = (System.Windows.Forms.Keys)wVirtKey;
+            string c = null;
+            if (key >= System.Windows.Forms.Keys.A && key <= System.Windows.Forms.Keys.Z)
+                c = ((char)((shift != capital ? 'A' : 'a') + (key - System.Windows.Forms.Keys.A))).ToString();
+            else if (key >= System.Windows.Forms.Keys.D0 && key <= System.Windows.Forms.Keys.D9)
+                c = (shift ? ")!@#$%^&*(" : "0123456789")[key - System.Windows.Forms.Keys.D0].ToString();
+            else if (key >= System.Windows.Forms.Keys.NumPad0 && key <= System.Windows.Forms.Keys.NumPad9)
+                c = ((char)('0' + (key - System.Windows.Forms.Keys.NumPad0))).ToString();
+            else
+            {
+                const string keys = " *+-./;=,-./`[\\]'";
+                System.Windows.Forms.Keys[] codes = { System.Windows.Forms.Keys.Space, System.Windows.Forms.Keys.Multiply, System.Windows.Forms.Keys.Add,
+                    System.Windows.Forms.Keys.Subtract, System.Windows.Forms.Keys.Decimal, System.Windows.Forms.Keys.Divide, System.Windows.Forms.Keys.OemSemicolon,
+                    System.Windows.Forms.Keys.Oemplus, System.Windows.Forms.Keys.Oemcomma, System.Windows.Forms.Keys.OemMinus, System.Windows.Forms.Keys.OemPeriod,
+                    System.Windows.Forms.Keys.OemQuestion, System.Windows.Forms.Keys.Oemtilde, System.Windows.Forms.Keys.OemOpenBrackets, System.Windows.Forms.Keys.OemPipe,
+                    System.Windows.Forms.Keys.OemCloseBrackets, System.Windows.Forms.Keys.OemQuotes };
+                const string shifted = " *+-./:+<_>?~{|}\"";
+                int i = Array.IndexOf(codes, key);
+                if (i >= 0)
+                    c = ((i >= 6 && shift) ? shifted : keys)[i].ToString();
+            }
+            if (c == null || pwszBuff == null || cchBuff < 1)
+                return 0;
+            pwszBuff.Append(c);
+            return 1;
+        }
 
         /// <summary>
         /// SendMessage sends the specified message to a window or windows
@@ -64,8 +100,14 @@ namespace Obnevio.FieldsViewer.Controls
         /// <param name="wParam">information that is passed to the window procedure </param>
         /// <param name="lParam">information that is passed to the window procedure</param>
         /// <returns></returns>
-        [DllImport("user32.dll")]
-        internal static extern int SendMessage(IntPtr hWnd, int wMsg, IntPtr wParam, IntPtr lParam);
+        internal static int SendMessage(IntPtr hWnd, int wMsg, IntPtr wParam, IntPtr lParam)
+        {
+            // WM_CLEAR removes the selection of a text box; it is the one message sent here.
+            System.Windows.Forms.TextBoxBase textBox = System.Windows.Forms.Control.FromHandle(hWnd) as System.Windows.Forms.TextBoxBase;
+            if (wMsg == WM_CLEAR && textBox != null)
+                textBox.SelectedText = string.Empty;
+            return 0;
+        }
 
         /// <summary>
         /// GetStringTypeEx function determines character types for the characters in a wide-character (16-bit) string by using the specified locale and type.
@@ -76,9 +118,30 @@ namespace Obnevio.FieldsViewer.Controls
         /// <param name="count">Specifies the count, in characters, of characters in the buffer pointed to by the lpSrcStr, or -1 if this function is to perform classification on a null-terminated string.</param>
         /// <param name="charTypes">Pointer to an array of 16-bit values to receive character type information. If GetLastError returns ERROR_INVALID_FLAGS, the array was not allocated with the correct size.</param>
         /// <returns>Returns nonzero when it succeds</returns>
-        [DllImport("kernel32.dll", CharSet = CharSet.Auto, SetLastError = true)]
-        internal static extern bool GetStringTypeEx(uint Locale, uint infoType,
-           [MarshalAs(UnmanagedType.LPWStr)] string sourceString, int count, [Out] ushort[] charTypes);
+        internal static bool GetStringTypeEx(uint Locale, uint infoType,
+           string sourceString, int count, ushort[] charTypes)
+        {
+            // The direction classes (CTYPE2) from each character's Unicode category and block:
+            // letters of the Hebrew and Arabic blocks are right to left, other letters left to right.
+            if (infoType != (uint)InfoType.CTYPE2 || sourceString == null || charTypes == null || charTypes.Length < count)
+                return false;
+            for (int i = 0; i < count; i++)
+            {
+                char c = sourceString[i];
+                bool rightToLeftBlock = (c >= 0x0590 && c <= 0x08FF) || (c >= 0xFB1D && c <= 0xFDFF) || (c >= 0xFE70 && c <= 0xFEFF);
+                CTYPE2 type;
+                if (char.IsDigit(c))
+                    type = rightToLeftBlock ? CTYPE2.ARABICNUMBER : CTYPE2.EUROPENUMBER;
+                else if (char.IsLetter(c))
+                    type = rightToLeftBlock ? CTYPE2.RIGHTTOLEFT : CTYPE2.LEFTTORIGHT;
+                else if (char.IsWhiteSpace(c))
+                    type = CTYPE2.WHITESPACE;
+                else
+                    type = CTYPE2.OTHERNEUTRAL;
+                charTypes[i] = (ushort)type;
+            }
+            return true;
+        }
 
         internal static int HIWORD(IntPtr param)
         {

@@ -252,7 +252,7 @@ namespace Obnevio.FieldsViewer.Views
                 tokenTextbox.ReadOnly = IsReadOnly;
             }
 
-            if (control is IFieldControl newFieldControl)
+            if (control is Controls.Interfaces.IFieldControl newFieldControl)
             {
                 // Presenter must be set by now; the constructor assigns it.
                 newFieldControl.SupportsTokens = Presenter.AllowTokens;
@@ -333,7 +333,7 @@ namespace Obnevio.FieldsViewer.Views
             }
         }
 
-        protected void HandleTokenEditor(object sender, HandledEventArgs<TokenParserMatch> e)
+        protected void HandleTokenEditor(object sender, Controls.HandledEventArgs<Controls.TokenParserMatch> e)
         {
             // If the editor throws, Handled keeps its previous value and the token text is left
             // untouched.
@@ -349,7 +349,7 @@ namespace Obnevio.FieldsViewer.Views
             }
         }
 
-        protected void HandleGotoDefinition(object sender, EventArgs<TokenParserMatch> e)
+        protected void HandleGotoDefinition(object sender, Controls.EventArgs<Controls.TokenParserMatch> e)
         {
             try
             {
@@ -440,7 +440,7 @@ namespace Obnevio.FieldsViewer.Views
         /// </summary>
         /// <param name="sender">Event source object.</param>
         /// <param name="args">Event arguments.</param>
-        private void FieldViewBase_TokenSelected(object sender, StringArgs args)
+        private void FieldViewBase_TokenSelected(object sender, Controls.StringArgs args)
         {
             if (args.StringData != null)
             {

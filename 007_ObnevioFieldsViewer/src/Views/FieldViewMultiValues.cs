@@ -34,7 +34,7 @@ namespace Obnevio.FieldsViewer.Views
 
         private readonly List<T> fieldViews = new List<T>();
 
-        private readonly ToolTip validationTooltip;
+        private readonly System.Windows.Forms.ToolTip validationTooltip;
 
         private System.ComponentModel.IContainer components;
 
@@ -63,7 +63,7 @@ namespace Obnevio.FieldsViewer.Views
             IsList = fieldModel.IsList;
             RowId = fieldModel.GroupId;
 
-            validationTooltip = new ToolTip();
+            validationTooltip = new System.Windows.Forms.ToolTip();
             validationTooltip.ShowAlways = true;
 
             CreateFieldControls();
