@@ -9,6 +9,8 @@ namespace Obnevio.HttpClient
     public enum ContentStreamOptions
     {
         None = 0,
+        Default = None,
         UseFileStreamForLargeFile = 1,
+        Compressed = 2,
     }
 }

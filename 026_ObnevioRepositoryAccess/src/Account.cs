@@ -5,7 +5,7 @@ using Obnevio.HttpClient;
 using System.Xml;
 
 using System.Security.Principal;
-using TrusteeType = MileVia.Security.Principal.TrusteeType;
+using TrusteeType = Obnevio.RepositoryAccess.TrusteeType;
 using LFSecurityIdentifier = MileVia.Security.Principal.LFSecurityIdentifier;
 using IdentityReference = System.Security.Principal.IdentityReference;
 using IdentityReferenceCollection = MileVia.Security.Principal.IdentityReferenceCollection;

@@ -1392,6 +1392,10 @@ namespace Obnevio.RepositoryAccess
             /// User is cannot change their password
             /// </summary>
             CannotChangePassword = 0x0010,
+            // Other names of the same flags, and the flag of a user who may not use a password.
+            ChangePass = MustChangePassword,
+            NeverExpire = PasswordNeverExpires,
+            UsePass = 0x0008,
         }
     }
 }

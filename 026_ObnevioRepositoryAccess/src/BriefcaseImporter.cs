@@ -1382,7 +1382,15 @@ namespace Obnevio.RepositoryAccess
         void ProcessOperation(BriefcaseOperations operations, BriefCommands commands)
         {
             MethodTracer.GetMethodTracer().TraceMethod();
-            operations.ImportBriefcase(commands, commands, commands);
+            try
+            {
+                operations.ImportBriefcase(commands, commands, commands);
+                commands.Finish(null);
+            }
+            catch (Exception ex)
+            {
+                commands.Finish(ex);
+            }
         }
 
         /// <summary>
@@ -1644,7 +1652,7 @@ namespace Obnevio.RepositoryAccess
                                 }
                                 else if (reader.NodeType == XmlNodeType.Element && object.ReferenceEquals(namespaceURI, reader.NamespaceURI) && reader.LocalName == "defaultmapping")
                                 {
-                                    gsId = BriefcaseFieldInfo.GetPsetMapping(reader, out matchStrategy);
+                                    gsId = BriefcaseFieldInfo.GetPsetMapping(reader, ref matchStrategy);
                                     // A mapping ID of 0 or below means there is no default
                                     // template, which forces Create whatever strategy was parsed.
                                     if (gsId > 0)

@@ -6,7 +6,6 @@ using System.Linq;
 
 using MileVia.Security.Principal;
 
-using Obnevio.RepositoryAccess.Auditing;
 using Obnevio.RepositoryAccess;
 using Obnevio.RepositoryAccess.Upload;
 

@@ -72,7 +72,7 @@ namespace Obnevio.RepositoryAccess
                 {
                     // Only 207 Multi-Status counts as success for PROPFIND. Any other status,
                     // including 200, is turned into an exception by ProtocolUtil.DecodeError.
-                    if (response.StatusCode != System.Net.HttpStatusCode.MultiStatus) // 207
+                    if (response.StatusCode != (System.Net.HttpStatusCode)207) // 207
                         throw ProtocolUtil.DecodeError(response);
 
                     XmlReader r = XmlUtil.GetStdReader(response.GetResponseStream());

@@ -771,7 +771,7 @@ namespace Obnevio.RepositoryAccess
                 using (var res = SessionHelper.SendRequest(mySession, req))
                 {
                     // PROPFIND success is 207 Multi-Status, not 200.
-                    if (res.StatusCode != HttpStatusCode.MultiStatus)
+                    if (res.StatusCode != (HttpStatusCode)207)
                         throw ProtocolUtil.DecodeError(res);
 
                     XmlReader reader = XmlUtil.GetStdReader(res.GetResponseStream());

@@ -12,6 +12,7 @@ using System.Xml;
 using Obnevio.RepositoryAccess.Properties;
 using Obnevio.RepositoryAccess.Records;
 using MileVia.Security.Principal;
+using Obnevio.HttpClient;
 
 namespace Obnevio.RepositoryAccess
 {
@@ -24,6 +25,7 @@ namespace Obnevio.RepositoryAccess
     [SuppressMessage("Microsoft.Design", "CA1062:Validate arguments of public methods")]
     public abstract class EntryInfo : SecureObnevioObject, IDisposable, ISerializable, IEntryInfo
     {
+        internal const string XmlNamespace = "http://obnevio.com/namespaces/cr/";
         #region internal fields
 
         internal EntryLock entryLock;
@@ -1045,14 +1047,14 @@ namespace Obnevio.RepositoryAccess
             pageCount_ = newInfo.pageCount_;
             ETag = newInfo.ETag;
             name = newInfo.name;
-            path = newInfo.path;
+            this.path = newInfo.path;
             lockType = newInfo.lockType;
             IsMigrating = newInfo.IsMigrating;
             HasAltEdoc = newInfo.HasAltEdoc;
             // An existing lock follows the entry's new path, for example after a move.
             if (entryLock != null)
             {
-                entryLock.Path = path;
+                entryLock.Path = this.path;
             }
 
             // The base refresh runs after this class's state, so it sees the updated Id.
@@ -3573,6 +3575,9 @@ namespace Obnevio.RepositoryAccess
             /// <summary>
             /// All is 0x7FFF, bits 0 through 14. Bit 0x0100 is not assigned to any property.
             /// </summary>
+            // Properties a record series changes when it is made from a folder.
+            EntryType = 0x8000,
+            ParentId = 0x10000,
             All = 0x7FFF,
         }
 

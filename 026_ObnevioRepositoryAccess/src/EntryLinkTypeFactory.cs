@@ -30,7 +30,7 @@ namespace Obnevio.RepositoryAccess
         /// <summary>
         /// Returns the generated Service.PropResponse type directly; this member has no inheritdoc.
         /// </summary>
-        public List<Service.PropResponse> GetExtendedProperties(ISession session)
+        public List<PropResponse> GetExtendedProperties(ISession session)
         {
             return EntryLinkType.GetExtendedProperties(session);
         }
@@ -38,7 +38,7 @@ namespace Obnevio.RepositoryAccess
         /// <summary>
         /// propertyNames limits the request to the listed properties.
         /// </summary>
-        public List<Service.PropResponse> GetExtendedProperties(IList<Service.PropValue> propertyNames, ISession session)
+        public List<PropResponse> GetExtendedProperties(IList<PropValue> propertyNames, ISession session)
         {
             return EntryLinkType.GetExtendedProperties(propertyNames, session);
         }

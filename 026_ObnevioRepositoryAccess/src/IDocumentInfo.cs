@@ -91,7 +91,7 @@ namespace Obnevio.RepositoryAccess
         /// <summary>
         /// Gets the ObnevioSid that has this document checked out.
         /// </summary>
-        LFSecurityIdentifier LFCheckedOutBy { get; }
+        MileVia.Security.Principal.LFSecurityIdentifier LFCheckedOutBy { get; }
 
         /// <summary>
         /// Returns a bool indicating if a document is under version control.

@@ -68,7 +68,7 @@ namespace Obnevio.RepositoryAccess
     /// Provides logging for method calls
     /// The tracer needs to be initialized first before logging the methods that follow.
     /// </summary>
-    public static class MethodTracer
+    public partial class MethodTracer
     {
         private static MethodTracerBase RATracer = new MethodTracerBase(1, "Obnevio.RepositoryAccess");
         private static System.Diagnostics.TraceListener RAFileListener = null;
@@ -137,9 +137,9 @@ namespace Obnevio.RepositoryAccess
         }
 
         /// <summary/>
-        internal static MethodTracerBase GetMethodTracer()
+        internal static MethodTracer GetMethodTracer()
         {
-            return RATracer;
+            return Instance;
         }
     }
 
@@ -519,7 +519,7 @@ namespace Obnevio.RepositoryAccess
         private bool IsTracerClassMethod(StackFrame frame)
         {
             Type methodClass = frame.GetMethod().DeclaringType;
-            return (methodClass == typeof(MethodTracerBase)) || (methodClass == typeof(EndOfCallTracer));
+            return (methodClass == typeof(MethodTracerBase)) || (methodClass == typeof(EndOfCallTracer)) || (methodClass == typeof(MethodTracer));
         }
 
         private void WriteLine(string s)

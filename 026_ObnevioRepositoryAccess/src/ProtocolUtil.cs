@@ -14,7 +14,7 @@ namespace Obnevio.RepositoryAccess
 	using Obnevio.RepositoryAccess.Upload;
 
 	/// <summary>Provides protocol constants and utility methods.</summary>
-	internal static class ProtocolUtil
+	internal static partial class ProtocolUtil
 	{
 		public const int DEFAULT_PORT = 80;
 		public const int DEFAULT_SECURE_PORT = 443;
@@ -518,7 +518,7 @@ namespace Obnevio.RepositoryAccess
 				case HttpStatusCode.NotFound:
 					exception = new ObjectNotFoundException((int)errorCode);
 					break;
-				case HttpStatusCode.Locked:
+				case (HttpStatusCode)423:
 					exception = new LockedObjectException((int)errorCode);
 					break;
 				case HttpStatusCode.BadRequest:
@@ -609,7 +609,7 @@ namespace Obnevio.RepositoryAccess
 				case HttpStatusCode.NotFound:
 					exception = new ObjectNotFoundException();
 					break;
-				case HttpStatusCode.Locked:
+				case (HttpStatusCode)423:
 					exception = new LockedObjectException();
 					break;
 				default:

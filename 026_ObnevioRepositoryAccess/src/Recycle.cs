@@ -681,7 +681,7 @@ namespace Obnevio.RepositoryAccess
 
       // With the async flag set, the server returns a task id, which is wrapped in a LongOperation
       // that can be tracked.
-      int taskId = RecycleBin.SendRestoreRequest(GetUriPath(path, option, location), path, true, session);
+      Guid taskId = RecycleBin.SendRestoreRequest(GetUriPath(path, option, location), path, true, session);
       return new LongOperation(taskId, session);
     }
 

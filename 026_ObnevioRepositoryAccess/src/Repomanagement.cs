@@ -281,6 +281,14 @@ namespace Obnevio.RepositoryAccess
         /// to be changed as well.
         /// </summary>
         LF_Latest = 0x4B2,
+        // Other spellings of the same versions, as older code names them.
+        Unspecified = Unknown,
+        LF83 = LF_83,
+        LF830 = LF_83,
+        v830 = LF_83,
+        Power = LF_100,
+        LF_1030 = LF_103,
+        LF_12 = LF_120,
     }
     /// Describes which authentication type to use for simple LDAP binds.
 
@@ -356,6 +364,8 @@ namespace Obnevio.RepositoryAccess
         Add = 0x0,
         /// Set the given label, overriding the label on the existing field value if necessary.
         Set = 0x1,
+        // Other name of Add, as older code names it.
+        LeaveExisting = Add,
     }
     /// Represents an LDAP property's value
 
@@ -536,6 +546,8 @@ namespace Obnevio.RepositoryAccess
         ReadWrite = 0x2,
         /// The named user is in restricted mode.
         Restricted = 0x3,
+        // Other name of None, as older code names it.
+        Unknown = None,
     }
     /// Specifies whether a page has OCR applied to it.
 
@@ -1175,6 +1187,9 @@ namespace Obnevio.RepositoryAccess
         IsMigrating = 0x7F,
         /// $HasAltEdoc; column for whether the entry has an alternate electronic file attached.
         HasAltEdoc = 0x80,
+        // Other names: a template field's column, and no valid column.
+        FieldColumn = 0xFF,
+        Invalid = -1,
     }
     ///  Indicates particular kinds of data accessible from the server.
 
@@ -1284,6 +1299,8 @@ namespace Obnevio.RepositoryAccess
         LdapAccount = 0x4,
         /// <para>Specifies a LFDS account.</para>
         LfdsAccount = 0x5,
+        // Any kind of trustee.
+        Any = 0x0,
     }
     /// Verification Status of a Digitally Signed Document
 
@@ -1656,6 +1673,8 @@ namespace Obnevio.RepositoryAccess.Activity {
         DeleteEntryLink = 0x1F,
         /// Log entry created when an entry is locked.
         LockEntry = 0x20,
+        // Other name of Unknown, as older code names it.
+        None = Unknown,
     }
     /// Represents an activity log reader which allows you to read activity records from the repository's acitvity log.
 

@@ -68,7 +68,7 @@ namespace Obnevio.RepositoryAccess
 
         using (HttpResponse res = SessionHelper.SendRequest(session, req))
         {
-          if (res.StatusCode != System.Net.HttpStatusCode.OK && res.StatusCode != System.Net.HttpStatusCode.MultiStatus)
+          if (res.StatusCode != System.Net.HttpStatusCode.OK && res.StatusCode != (System.Net.HttpStatusCode)207)
             throw ProtocolUtil.DecodeError(res);
           using (XmlReader xr = XmlUtil.GetStdReader(res.GetResponseStream()))
           {
@@ -164,7 +164,7 @@ namespace Obnevio.RepositoryAccess
 
         using (HttpResponse res = SessionHelper.SendRequest(session, req))
         {
-          if (res.StatusCode != System.Net.HttpStatusCode.OK && res.StatusCode != System.Net.HttpStatusCode.MultiStatus)
+          if (res.StatusCode != System.Net.HttpStatusCode.OK && res.StatusCode != (System.Net.HttpStatusCode)207)
             throw ProtocolUtil.DecodeError(res);
           using (XmlReader xr = XmlUtil.GetStdReader(res.GetResponseStream()))
           {
@@ -317,7 +317,7 @@ namespace Obnevio.RepositoryAccess
         {
           // A 207 reply counts as success unless DecodeMultiStatusError finds a failure in it. Any
           // other status except 200 is decoded and thrown.
-          if (res.StatusCode == System.Net.HttpStatusCode.MultiStatus)
+          if (res.StatusCode == (System.Net.HttpStatusCode)207)
           {
             MultiStatusException mse = ProtocolUtil.DecodeMultiStatusError(res);
             if (mse != null)

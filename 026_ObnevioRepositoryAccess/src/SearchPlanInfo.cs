@@ -368,7 +368,7 @@ namespace Obnevio.RepositoryAccess
             writer.WriteEndElement();
         }
 
-        private HttpClient.HttpUrl GetUri()
+        private HttpUrl GetUri()
         {
             if (Id > 0)
             {

@@ -134,13 +134,13 @@ namespace Obnevio.RepositoryAccess
             return new ContextHitListing(search.Id, false, GetIdOfRow(rowNumber), rowsToPreload, this.Session);
         }
 
-        private HttpClient.HttpUrl GetUriString()
+        private HttpUrl GetUriString()
         {
             // Rows can only be requested for a search that has an id. The URL itself is built from
             // SearchUuid.
             if (search.Id != Guid.Empty)
             {
-                return new HttpClient.HttpUrl("/+LF/search/result/" + search.SearchUuid);
+                return new HttpUrl("/+LF/search/result/" + search.SearchUuid);
             }
             throw new InvalidOperationException(Properties.Resources.EIC_OPERATION_NOT_RUNNING);
         }

@@ -258,7 +258,7 @@ namespace Obnevio.RepositoryAccess
 		/// <exception cref="ObnevioException">Thrown when an exception occurs while communicating with the server.</exception>
 		public override void Refresh(bool keepChanges)
 		{
-			EmsMethodTracer methodTracer = MethodTracer.GetMethodTracer();
+			MethodTracer methodTracer = MethodTracer.GetMethodTracer();
 			methodTracer.TraceMethod();
 			if (this.IsNew)
 			{
@@ -356,7 +356,7 @@ namespace Obnevio.RepositoryAccess
 		internal override void FromXml(System.Xml.XmlReader reader)
 		{
 
-			EmsMethodTracer methodTracer = MethodTracer.GetMethodTracer();
+			MethodTracer methodTracer = MethodTracer.GetMethodTracer();
 			methodTracer.TraceMethod();
 			if (reader.MoveToFirstAttribute())
 			{

@@ -1540,7 +1540,7 @@ namespace Obnevio.RepositoryAccess
       if (session == null)
         throw new ArgumentNullException("session");
 
-      HttpClient.HttpUrl uri = GetUri();
+      HttpUrl uri = GetUri();
       // preloadprops is sent as 1 or 0; the parameterless overload omits it and leaves the choice
       // to the server.
       uri.InsertQuery("preloadprops", preloadFields ? 1 : 0);
@@ -1711,7 +1711,7 @@ namespace Obnevio.RepositoryAccess
     // Convert from XML to a TemplateInfo instance
     internal static void GetFromServer(
       TemplateInfo info,
-      HttpClient.HttpUrl uri,
+      HttpUrl uri,
       ISession session)
     {
       MethodTracer.GetMethodTracer().TraceMethod();
@@ -1739,7 +1739,7 @@ namespace Obnevio.RepositoryAccess
     // Write the description of this template to the server
     internal static void SaveToServer(
         TemplateInfo info,
-        HttpClient.HttpUrl uri,
+        HttpUrl uri,
         bool create,
         ISession session)
     {
@@ -1781,7 +1781,7 @@ namespace Obnevio.RepositoryAccess
     }
 
     // Delete the item described by uri
-    internal static void DeleteFromServer(HttpClient.HttpUrl uri, ISession session)
+    internal static void DeleteFromServer(HttpUrl uri, ISession session)
     {
       MethodTracer.GetMethodTracer().TraceMethod();
       using (HttpClient.HttpRequest request = SessionHelper.CreateRequest(session, uri))
@@ -1802,21 +1802,21 @@ namespace Obnevio.RepositoryAccess
     // Uri helper functions
 
     // Returns the uri of all templates.
-    internal static HttpClient.HttpUrl GetUri()
+    internal static HttpUrl GetUri()
     {
       // Without an id or name this addresses the whole template collection; enumeration, extended
       // properties and multi-id batch rights calls use it.
-      HttpClient.HttpUrl uri = new HttpClient.HttpUrl("/+LF/pset");
+      HttpUrl uri = new HttpUrl("/+LF/pset");
       return uri;
     }
 
     // Returns the uri to a template identified by id.
-    internal static HttpClient.HttpUrl GetUri(int psetId)
+    internal static HttpUrl GetUri(int psetId)
     {
       // Id 0 is mapped to the literal "default", which is how the default-security methods below
       // address the default template; any other id is written in invariant culture so a user
       // locale cannot change the digits.
-      HttpClient.HttpUrl uri = new HttpClient.HttpUrl("/+LF/pset");
+      HttpUrl uri = new HttpUrl("/+LF/pset");
       uri.InsertQuery("id",
         psetId == 0 ? "default" : psetId.ToString(CultureInfo.InvariantCulture));
 
@@ -1824,9 +1824,9 @@ namespace Obnevio.RepositoryAccess
     }
 
     // Returns the uri to a template identified by name.
-    internal static HttpClient.HttpUrl GetUri(string psetName)
+    internal static HttpUrl GetUri(string psetName)
     {
-      HttpClient.HttpUrl uri = new HttpClient.HttpUrl("/+LF/pset");
+      HttpUrl uri = new HttpUrl("/+LF/pset");
       // Names go into the path rather than the query, so id and name lookups hit different forms
       // of the same "/+LF/pset" address.
       uri.AddPathComponent(psetName);

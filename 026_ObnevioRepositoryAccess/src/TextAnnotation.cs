@@ -192,7 +192,7 @@ namespace Obnevio.RepositoryAccess
 		/// <exception cref="ObnevioException">Thrown when an exception occurs while communicating with the server.</exception>
 		public override void Refresh(bool keepChanges)
 		{
-			EmsMethodTracer methodTracer = MethodTracer.GetMethodTracer();
+			MethodTracer methodTracer = MethodTracer.GetMethodTracer();
 			methodTracer.TraceMethod();
 			if (this.IsNew)
 			{
@@ -257,7 +257,7 @@ namespace Obnevio.RepositoryAccess
 		/// <exception cref="ArgumentNullException">info is null</exception>
 		public void LinkTextToImage(TextLinker info)
 		{
-			EmsMethodTracer methodTracer = MethodTracer.GetMethodTracer();
+			MethodTracer methodTracer = MethodTracer.GetMethodTracer();
 			methodTracer.TraceMethod();
 			if (info == null)
 				throw new ArgumentNullException("info");
@@ -273,7 +273,7 @@ namespace Obnevio.RepositoryAccess
 		/// <exception cref="ArgumentNullException">info is null</exception>
 		public void LinkImageToText(TextLinker info)
 		{
-			EmsMethodTracer methodTracer = MethodTracer.GetMethodTracer();
+			MethodTracer methodTracer = MethodTracer.GetMethodTracer();
 			methodTracer.TraceMethod();
 			if (info == null)
 				throw new ArgumentNullException("info");
@@ -338,7 +338,7 @@ namespace Obnevio.RepositoryAccess
 
 		internal override void FromXml(System.Xml.XmlReader reader)
 		{
-			EmsMethodTracer methodTracer = MethodTracer.GetMethodTracer();
+			MethodTracer methodTracer = MethodTracer.GetMethodTracer();
 			methodTracer.TraceMethod();
 			// Rectangles are cleared first so a reread does not append to the earlier list.
 			rects.Clear();

@@ -153,7 +153,7 @@ namespace Obnevio.RepositoryAccess {
         /// <param name="locations">The WordLocationsReader instance containing the Obnevio document text's location data.</param>
         public TextLinker(WordsReader text, WordLocationsReader locations)
         {
-            Common.MethodTracer.GetMethodTracer().TraceMethod();
+            MethodTracer.GetMethodTracer().TraceMethod();
 
             if (text == null)
                 throw new ArgumentNullException("text");
@@ -179,7 +179,7 @@ namespace Obnevio.RepositoryAccess {
         /// <param name="locationsReader">The WordLocationsReader to parse the rectangle of each word</param>
         private void CreateLink(WordsReader wordsReader, WordLocationsReader locationsReader)
         {
-            Common.MethodTracer.GetMethodTracer().TraceMethod();
+            MethodTracer.GetMethodTracer().TraceMethod();
             bool result = true;
             PageTextWord word = null;
             while(result)
@@ -210,7 +210,7 @@ namespace Obnevio.RepositoryAccess {
         /// <returns>a set of bounding boxes that include or exceed the portion of the page covered
         /// by the given range of text. This may be empty.</returns>
         public IList<LfRectangle> GetRectanglesInRange(int begin, int end) {
-            Common.MethodTracer.GetMethodTracer().TraceMethod();
+            MethodTracer.GetMethodTracer().TraceMethod();
             // The end is treated as exclusive here, so a word is included only if its start is
             // before end. The TextRange overload passes its inclusive end directly.
             List<LfRectangle> rectangles = new List<LfRectangle>(16);	// typical size
@@ -264,7 +264,7 @@ namespace Obnevio.RepositoryAccess {
         /// <param name="range">the range of text.</param>
         /// <returns>a set of bounding boxes covering the given range of text. This may be empty.</returns>
         public IList<LfRectangle> GetRectanglesInRange(TextRange range) {
-            Common.MethodTracer.GetMethodTracer().TraceMethod();
+            MethodTracer.GetMethodTracer().TraceMethod();
             return GetRectanglesInRange(range.StartPosition, range.EndPosition);
         }
 
@@ -275,7 +275,7 @@ namespace Obnevio.RepositoryAccess {
         /// <param name="rectangle">the rectangle</param>
         /// <returns>a list of text ranges that correspond to the text on the rectangle. </returns>
         public IList<TextRange> GetTextRanges(LfRectangle rectangle) {
-            Common.MethodTracer.GetMethodTracer().TraceMethod();
+            MethodTracer.GetMethodTracer().TraceMethod();
             return GetTextRanges(new LfRectangle[] { rectangle });
         }
         /// <summary>
@@ -285,7 +285,7 @@ namespace Obnevio.RepositoryAccess {
         /// <param name="rectangles">the list of rectangles</param>
         /// <returns>a list of text ranges that correspond to the text on the rectangles. </returns>
         public IList<TextRange> GetTextRanges(IEnumerable<LfRectangle> rectangles) {
-            Common.MethodTracer.GetMethodTracer().TraceMethod();
+            MethodTracer.GetMethodTracer().TraceMethod();
             if (rectangles == null) {
                 throw new ArgumentNullException("rectangles");
             }
@@ -329,7 +329,7 @@ namespace Obnevio.RepositoryAccess {
         /// <param name="startPos">The starting character of the text overlapped by the rectangle.</param>
         /// <param name="endPos">The ending character of the text overlapped by the rectangle.</param>
         public void GetSpanningTextRange(int rectangleNumber, out int startPos, out int endPos) {
-            Common.MethodTracer.GetMethodTracer().TraceMethod();
+            MethodTracer.GetMethodTracer().TraceMethod();
             GetSpanningTextRange(rectangleNumber, rectangleNumber, out startPos, out endPos);
         }
 
@@ -339,7 +339,7 @@ namespace Obnevio.RepositoryAccess {
         /// <param name="rectangleNumber">Which rectangle -- number from 0 to WordCount - 1</param>
         /// <returns>The text range overlapped by the rectangle.</returns>
         public TextRange GetSpanningTextRange(int rectangleNumber) {
-            Common.MethodTracer.GetMethodTracer().TraceMethod();
+            MethodTracer.GetMethodTracer().TraceMethod();
             int start, end;
             GetSpanningTextRange(rectangleNumber, rectangleNumber, out start, out end);
             return new TextRange(start, end);
@@ -353,7 +353,7 @@ namespace Obnevio.RepositoryAccess {
         /// <param name="startPos">The starting character of the text overlapped by the rectangles.</param>
         /// <param name="endPos">The ending character of the text overlapped by the rectangles.</param>
         public void GetSpanningTextRange(int startingRectNumber, int endingRectNumber, out int startPos, out int endPos) {
-            Common.MethodTracer.GetMethodTracer().TraceMethod();
+            MethodTracer.GetMethodTracer().TraceMethod();
             if (startingRectNumber < 0) {
                 throw new ArgumentOutOfRangeException("startRectNumber");
             }
@@ -372,7 +372,7 @@ namespace Obnevio.RepositoryAccess {
         /// <param name="endingRectNumber">The last rectangle -- number from 0 to WordCount - 1</param>
         /// <returns>The text range overlapped by the rectangles.</returns>
         public TextRange GetSpanningTextRange(int startingRectNumber, int endingRectNumber) {
-            Common.MethodTracer.GetMethodTracer().TraceMethod();
+            MethodTracer.GetMethodTracer().TraceMethod();
             int start, end;
             GetSpanningTextRange(startingRectNumber, endingRectNumber, out start, out end);
             return new TextRange(start, end);

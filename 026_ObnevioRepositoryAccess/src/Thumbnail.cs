@@ -69,7 +69,7 @@ namespace Obnevio.RepositoryAccess {
         /// <param name="documentId">the id of the document containing the page(s) this thumbnail represents.</param>
         /// <param name="input">the stream containing the data encoding this instance.</param>
         public Thumbnail(int documentId, long pageId, Stream input) {
-            Common.MethodTracer.GetMethodTracer().TraceMethod();
+            MethodTracer.GetMethodTracer().TraceMethod();
             if (documentId < 1) {
                 throw new ArgumentOutOfRangeException("documentId");
             }
@@ -93,7 +93,7 @@ namespace Obnevio.RepositoryAccess {
         /// Encoding members of the instance.</remarks>
         /// <param name="input">the stream containing the data encoding this instance.</param>
         public Thumbnail(Stream input) {
-            Common.MethodTracer.GetMethodTracer().TraceMethod();
+            MethodTracer.GetMethodTracer().TraceMethod();
             if (input == null) {
                 throw new ArgumentNullException("input");
             }
@@ -109,7 +109,7 @@ namespace Obnevio.RepositoryAccess {
         /// <param name="pageId">the page number for this thumbnail</param>
         /// <param name="reader">the reader containing the thumbnail data</param>
         public Thumbnail(int documentId, long pageId, BinaryReader reader) {
-            Common.MethodTracer.GetMethodTracer().TraceMethod();
+            MethodTracer.GetMethodTracer().TraceMethod();
             if (documentId < 1) {
                 throw new ArgumentOutOfRangeException("documentId");
             }
@@ -127,7 +127,7 @@ namespace Obnevio.RepositoryAccess {
         /// <summary>Constructs a Thumbnail instance from data read by <paramref name="reader"/>.</summary>
         /// <param name="reader">the reader containing the thumbnail data</param>
         public Thumbnail(BinaryReader reader) {
-            Common.MethodTracer.GetMethodTracer().TraceMethod();
+            MethodTracer.GetMethodTracer().TraceMethod();
             if (reader == null) {
                 throw new ArgumentNullException("reader");
             }
@@ -136,7 +136,7 @@ namespace Obnevio.RepositoryAccess {
 
         /// <summary>Constructs a Thumbnail instance from a byte array of thumbnail encoded data.</summary>
         public Thumbnail(byte[] thumbnailData) {
-            Common.MethodTracer.GetMethodTracer().TraceMethod();
+            MethodTracer.GetMethodTracer().TraceMethod();
             if (thumbnailData == null) {
                 throw new ArgumentNullException("thumbnailData");
             }
@@ -194,7 +194,7 @@ namespace Obnevio.RepositoryAccess {
         /// Reads from the underlying stream to fill in the thumbnail metadata.
         /// </summary>
         private void Read(BinaryReader reader) {
-            Common.MethodTracer.GetMethodTracer().TraceMethod();
+            MethodTracer.GetMethodTracer().TraceMethod();
             byte[] bytes = new byte[HEADER_SIZE];
             StreamUtil.SafeRead(reader.BaseStream, bytes, 0, HEADER_SIZE);
             ItemId = BitConverter.ToInt32(bytes, 0);               // offset
@@ -239,7 +239,7 @@ namespace Obnevio.RepositoryAccess {
         /// example, ranges 1-3 and 7 produce four pagenum elements.
         /// </summary>
         internal ThumbnailReader(HttpUrl url, PageSet pages, ISession session) {
-            Common.MethodTracer.GetMethodTracer().TraceMethod();
+            MethodTracer.GetMethodTracer().TraceMethod();
             this.session = session;
             bool disposeOnError = true;
             try {
@@ -275,7 +275,7 @@ namespace Obnevio.RepositoryAccess {
 
         /// <summary>Closes the object - <see cref="IsClosed"/> returns true, others throw.</summary>
         public override void Close() {
-            Common.MethodTracer.GetMethodTracer().TraceMethod();
+            MethodTracer.GetMethodTracer().TraceMethod();
             if (!IsClosed) {
                 current = null;
                 response.Close();
@@ -289,7 +289,7 @@ namespace Obnevio.RepositoryAccess {
         /// <summary>Reads the next page with thumbnail data in the requested document.</summary>
         /// <returns>True if there is another page of the document and the instance was successfully populated. False when there are no more pages.</returns>
         public override bool Read() {
-            Common.MethodTracer.GetMethodTracer().TraceMethod();
+            MethodTracer.GetMethodTracer().TraceMethod();
             if (IsClosed) {
                 throw new InvalidOperationException(Properties.Resources.EIC_OPERATION_NOT_RUNNING);
             }
@@ -316,7 +316,7 @@ namespace Obnevio.RepositoryAccess {
 
         /// <summary>Rewinds the key enumeration of <see cref="ObnevioObjectReader"/> to the beginning.</summary>
         public override void Reset() {
-            Common.MethodTracer.GetMethodTracer().TraceMethod();
+            MethodTracer.GetMethodTracer().TraceMethod();
             if (IsClosed) {
                 throw new InvalidOperationException(Properties.Resources.EIC_OPERATION_NOT_RUNNING);
             }
@@ -345,7 +345,7 @@ namespace Obnevio.RepositoryAccess {
         /// Reads an individual thumbnail from the stream and decodes it.
         /// </summary>
         private bool ParseThumbnail(out Thumbnail thumbnail, out bool eof) {
-            Common.MethodTracer.GetMethodTracer().TraceMethod();
+            MethodTracer.GetMethodTracer().TraceMethod();
             string sDocId, sWidth, sHeight, sDataLen;
             // Each record starts with four CRLF-terminated lines: document id, width, page number
             // and data length. An empty or missing line is taken as the end.
@@ -390,7 +390,7 @@ namespace Obnevio.RepositoryAccess {
         /// <summary>Reads one CRLF-terminated header line of the thumbnail data stream.</summary>
         /// <param name="strVal">The string received from the server, or an empty string if at the end of the internal data stream.</param>
         private bool ReadString(out string strVal) {
-            Common.MethodTracer.GetMethodTracer().TraceMethod();
+            MethodTracer.GetMethodTracer().TraceMethod();
             System.Text.StringBuilder sb = new System.Text.StringBuilder();
             int ch = -1;
             while ((ch = dataReader.ReadByte()) != -1) {

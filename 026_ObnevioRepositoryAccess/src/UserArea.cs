@@ -385,14 +385,14 @@ namespace Obnevio.RepositoryAccess
                     // Check the status
                     else if (res.StatusCode != System.Net.HttpStatusCode.NoContent &&
                              res.StatusCode != System.Net.HttpStatusCode.OK &&
-                                res.StatusCode != System.Net.HttpStatusCode.MultiStatus)
+                                res.StatusCode != (System.Net.HttpStatusCode)207)
                     {
                         throw ProtocolUtil.DecodeError(res);
                     }
                     // A 207 passes the status check above, but its body can still report failures,
                     // so it is inspected separately. On the create path this branch cannot run,
                     // because anything other than 201 has already thrown.
-                    if (res.StatusCode == System.Net.HttpStatusCode.MultiStatus)
+                    if (res.StatusCode == (System.Net.HttpStatusCode)207)
                     {
                         ProtocolUtil.CheckMultiStatusError(res);
                     }
@@ -509,11 +509,11 @@ namespace Obnevio.RepositoryAccess
                     // Check the status
                     else if (res.StatusCode != System.Net.HttpStatusCode.NoContent &&
                              res.StatusCode != System.Net.HttpStatusCode.OK &&
-                             res.StatusCode != System.Net.HttpStatusCode.MultiStatus)
+                             res.StatusCode != (System.Net.HttpStatusCode)207)
                     {
                         throw ProtocolUtil.DecodeError(res);
                     }
-                    if (res.StatusCode == System.Net.HttpStatusCode.MultiStatus)
+                    if (res.StatusCode == (System.Net.HttpStatusCode)207)
                     {
                         ProtocolUtil.CheckMultiStatusError(res);
                     }

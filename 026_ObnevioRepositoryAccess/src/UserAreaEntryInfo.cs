@@ -302,12 +302,12 @@ namespace Obnevio.RepositoryAccess
                     // Check the status
                     if (res.StatusCode != System.Net.HttpStatusCode.NoContent &&
                              res.StatusCode != System.Net.HttpStatusCode.OK &&
-                             res.StatusCode != System.Net.HttpStatusCode.MultiStatus)
+                             res.StatusCode != (System.Net.HttpStatusCode)207)
                     {
                         throw ProtocolUtil.DecodeError(res);
 
                     }
-                    if (res.StatusCode == System.Net.HttpStatusCode.MultiStatus)
+                    if (res.StatusCode == (System.Net.HttpStatusCode)207)
                     {
                         ProtocolUtil.CheckMultiStatusError(res);
                     }
@@ -340,11 +340,11 @@ namespace Obnevio.RepositoryAccess
 
                     if (res.StatusCode != System.Net.HttpStatusCode.NoContent &&
                              res.StatusCode != System.Net.HttpStatusCode.OK &&
-                             res.StatusCode != System.Net.HttpStatusCode.MultiStatus)
+                             res.StatusCode != (System.Net.HttpStatusCode)207)
                     {
                         throw ProtocolUtil.DecodeError(res);
                     }
-                    if (res.StatusCode == System.Net.HttpStatusCode.MultiStatus)
+                    if (res.StatusCode == (System.Net.HttpStatusCode)207)
                     {
                         ProtocolUtil.CheckMultiStatusError(res);
                     }
@@ -376,12 +376,12 @@ namespace Obnevio.RepositoryAccess
 
                     if (res.StatusCode != System.Net.HttpStatusCode.NoContent &&
                              res.StatusCode != System.Net.HttpStatusCode.OK &&
-                             res.StatusCode != System.Net.HttpStatusCode.MultiStatus)
+                             res.StatusCode != (System.Net.HttpStatusCode)207)
                     {
                         throw ProtocolUtil.DecodeError(res);
 
                     }
-                    if (res.StatusCode == System.Net.HttpStatusCode.MultiStatus)
+                    if (res.StatusCode == (System.Net.HttpStatusCode)207)
                     {
                         ProtocolUtil.CheckMultiStatusError(res);
                     }

@@ -53,9 +53,9 @@ namespace Obnevio.RepositoryAccess
         }
         #endregion
 
-        private HttpClient.HttpUrl GetUriString()
+        private HttpUrl GetUriString()
         {
-            var uri = new HttpClient.HttpUrl("/+LF/uarea");
+            var uri = new HttpUrl("/+LF/uarea");
             // Listing uses the id form of the area URI, so the area must already have a
             // server-assigned id.
             uri.InsertQuery("id", this.UserArea.Id);

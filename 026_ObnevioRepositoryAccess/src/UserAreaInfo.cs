@@ -741,12 +741,12 @@ namespace Obnevio.RepositoryAccess
             // 200 and 204 count as success. A 207 multistatus is success only after its body is
             // checked for per-item errors.
             if (rep.StatusCode != HttpStatusCode.NoContent && rep.StatusCode != HttpStatusCode.OK
-                && rep.StatusCode != HttpStatusCode.MultiStatus)
+                && rep.StatusCode != (HttpStatusCode)207)
             {
                 throw ProtocolUtil.DecodeError(rep);
             }
 
-            if (rep.StatusCode == HttpStatusCode.MultiStatus)
+            if (rep.StatusCode == (HttpStatusCode)207)
             {
                 ProtocolUtil.CheckMultiStatusError(rep);
             }

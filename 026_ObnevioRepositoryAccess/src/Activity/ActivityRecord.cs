@@ -13,6 +13,8 @@ namespace Obnevio.RepositoryAccess.Activity
   [Serializable()]
   public class ActivityRecord
   {
+    internal const string BasicNs = "http://obnevio.com/namespaces/cr/";
+
     internal ActivityRecord()
     {
       // Records built for the activity log start with this source. ParseFromNotification

@@ -11,7 +11,7 @@ namespace Obnevio.RepositoryAccess.Activity {
   /// Activity message for the case when metadata is modified on an entry.
   /// </summary>
   public sealed class ModifyPropvalActivityMessage : pb::IMessage<ModifyPropvalActivityMessage>
-      , pb::IDeepCloneable<ModifyPropvalActivityMessage>, pb::IEquatable<ModifyPropvalActivityMessage> {
+      , pb::IDeepCloneable<ModifyPropvalActivityMessage>, global::System.IEquatable<ModifyPropvalActivityMessage> {
     /// <summary>
     /// Shared parser. Its factory yields an empty message that MergeFrom then fills, so every parse
     /// starts from all-default fields.

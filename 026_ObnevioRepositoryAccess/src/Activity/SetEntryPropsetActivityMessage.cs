@@ -11,7 +11,7 @@ namespace Obnevio.RepositoryAccess.Activity {
   /// Activity message for the case where an entry's template is changed.
   /// </summary>
   public sealed class SetEntryPropsetActivityMessage : pb::IMessage<SetEntryPropsetActivityMessage>
-      , pb::IDeepCloneable<SetEntryPropsetActivityMessage>, pb::IEquatable<SetEntryPropsetActivityMessage> {
+      , pb::IDeepCloneable<SetEntryPropsetActivityMessage>, global::System.IEquatable<SetEntryPropsetActivityMessage> {
     /// <summary>
     /// The parser factory creates an empty instance, so fields missing from the input stay at 0 or
     /// empty.

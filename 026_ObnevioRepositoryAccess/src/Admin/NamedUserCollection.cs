@@ -1,4 +1,3 @@
-using Obnevio.RepositoryAccess.Resources;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
@@ -8,19 +7,19 @@ using System.Linq;
 namespace Obnevio.RepositoryAccess.Admin
 {
     /// <summary>
-    /// Represents a read-only collection of NamedUser.
+    /// Represents a read-only collection of ObnevioNamedUser.
     /// </summary>
     [Serializable]
-    public sealed class NamedUserCollection : ReadOnlyCollection<NamedUser>
+    public sealed class NamedUserCollection : ReadOnlyCollection<ObnevioNamedUser>
     {
-        internal NamedUserCollection(IList<NamedUser> namedUsers) : base(namedUsers) {}
+        internal NamedUserCollection(IList<ObnevioNamedUser> namedUsers) : base(namedUsers) {}
 
         /// <summary>
         /// Copies the entire NamedUserCollection to a one-dimensional array.
         /// </summary>
         /// <param name="array">The one-dimensional System.Array that is the destination of the elements copied from NamedUserCollection. 
         /// The array must have zero-based indexing.</param>
-        public void CopyTo(NamedUser[] array)
+        public void CopyTo(ObnevioNamedUser[] array)
         {
             base.CopyTo(array, 0);
         }
@@ -33,7 +32,7 @@ namespace Obnevio.RepositoryAccess.Admin
         /// The array must have zero-based indexing.</param>
         /// <param name="arrayIndex">The zero-based index in array at which copying begins.</param>
         /// <param name="count">The number to copy</param>
-        public void CopyTo(int index, NamedUser[] array, int arrayIndex, int count)
+        public void CopyTo(int index, ObnevioNamedUser[] array, int arrayIndex, int count)
         {
             // Checks run in this order, so a negative count is reported before a null array or a
             // bad index.

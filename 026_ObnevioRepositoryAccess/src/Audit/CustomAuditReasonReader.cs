@@ -39,7 +39,7 @@ namespace Obnevio.RepositoryAccess.Audit
             try
             {
                 // Create request
-                request = SessionHelper.CreateRequest(session, new HttpClient.HttpUrl("/+LF/customaudit"));
+                request = SessionHelper.CreateRequest(session, new HttpUrl("/+LF/customaudit"));
 
                 // The first request is sent here, so a failing server surfaces as an exception
                 // from the constructor rather than from the first Read.

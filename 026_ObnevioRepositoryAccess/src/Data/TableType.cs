@@ -7,6 +7,9 @@ namespace Obnevio.RepositoryAccess.Data
 	{
 		BuiltIn			= 0,
 		External		= 1,
-		BindVariables	= 2
+		BindVariables	= 2,
+		// Other names of the built-in query tables, as older code names them.
+		Default			= BuiltIn,
+		Query			= BuiltIn
 	}
 }

@@ -9,6 +9,8 @@ namespace Obnevio.RepositoryAccess.Records
 	public enum CalendarCycleType
 	{
 		Annual	= 0,
-		Weekly	= 1
+		Weekly	= 1,
+		// Other name of Annual, as older code names it.
+		Yearly	= Annual
 	}
 }

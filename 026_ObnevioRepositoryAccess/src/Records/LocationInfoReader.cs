@@ -150,7 +150,7 @@ namespace Obnevio.RepositoryAccess.Records
 
             // Any status other than OK is turned into an exception, after the response has been
             // closed.
-            if (response.StatusCode != Obnevio.HttpClient.HttpStatusCode.OK)
+            if (response.StatusCode != System.Net.HttpStatusCode.OK)
             {
                 response.Close();
                 throw ProtocolUtil.DecodeError(response);

@@ -1211,7 +1211,7 @@ namespace Obnevio.RepositoryAccess.Records
 				{
 					// A PROPPATCH succeeds with 207 Multi-Status. The per-property results inside
 					// it are checked as well.
-					if (resp.StatusCode != System.Net.HttpStatusCode.MultiStatus)
+					if (resp.StatusCode != (System.Net.HttpStatusCode)207)
 						throw ProtocolUtil.DecodeError(resp);
 					ProtocolUtil.CheckMultiStatusError(resp);
 				}
@@ -1244,7 +1244,7 @@ namespace Obnevio.RepositoryAccess.Records
 
 				using (HttpResponse resp = SessionHelper.SendRequest(this.Session, req))
 				{
-					if (resp.StatusCode != System.Net.HttpStatusCode.MultiStatus)
+					if (resp.StatusCode != (System.Net.HttpStatusCode)207)
 						throw ProtocolUtil.DecodeError(resp);
 
 					XmlReader xmlreader = XmlUtil.GetStdReader(resp.GetResponseStream());

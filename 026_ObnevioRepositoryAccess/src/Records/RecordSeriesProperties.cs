@@ -478,7 +478,7 @@ namespace Obnevio.RepositoryAccess.Records
 
                 using (var response = SessionHelper.SendRequest(Session, request))
                 {
-                    if (response.StatusCode != HttpStatusCode.MultiStatus)
+                    if (response.StatusCode != (HttpStatusCode)207)
                     {
                         throw ProtocolUtil.DecodeError(response);
                     }
@@ -509,7 +509,7 @@ namespace Obnevio.RepositoryAccess.Records
 
                 using (var response = SessionHelper.SendRequest(session, request))
                 {
-                    if (response.StatusCode != HttpStatusCode.MultiStatus)
+                    if (response.StatusCode != (HttpStatusCode)207)
                     {
                         throw ProtocolUtil.DecodeError(response);
                     }

@@ -51,7 +51,7 @@ namespace Obnevio.RepositoryAccess.Spatial
         /// <param name="y"></param>
         /// <param name="z"></param>
         /// <param name="m"></param>
-        public GeoPoint(double x, double y, double? z, double? m) : this(x, y)
+        public GeoPoint(double x, double y, double? z, double? m = null) : this(x, y)
         {
             // Each optional value is set on its own, so a point can carry Z without M, M without
             // Z, both or neither.

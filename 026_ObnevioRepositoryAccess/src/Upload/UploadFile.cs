@@ -253,7 +253,7 @@ namespace Obnevio.RepositoryAccess.Upload
                     {
                         // 200 Ok - This means that the content has successfully been created with no errors or warnings.
                         // 207 Multi-Status - This means that the content has been created, but some errors or warnings may have occured.
-                        if (response.StatusCode != System.Net.HttpStatusCode.OK && response.StatusCode != System.Net.HttpStatusCode.MultiStatus)
+                        if (response.StatusCode != System.Net.HttpStatusCode.OK && response.StatusCode != (System.Net.HttpStatusCode)207)
                             throw ProtocolUtil.DecodeError(response);
 
                         // The response header returns the ID of the created entry and is required.  If it does not exist,
