@@ -2,6 +2,7 @@ using System;
 using System.Data;
 using System.Xml;
 using Obnevio.Collections;
+using Obnevio.Project.Collections;
 using Obnevio.Serialization;
 
 namespace Obnevio.Project.Data

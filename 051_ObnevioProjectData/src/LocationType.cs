@@ -9,6 +9,11 @@ namespace Obnevio.Project.Data
         ServerDatabase = 1,
         ServerDatabaseInstance = 2,
         Filepath = 3,
-        FolderPath = 4
+        FolderPath = 4,
+        // names used by the data-source UI (053) and the Runtime adapters (052)
+        Local = 5,
+        Server = ServerDatabase,
+        Filesystem = Filepath,
+        MicrosoftOffice = Filepath
     }
 }

@@ -1,4 +1,5 @@
 using Obnevio.Collections;
+using Obnevio.Project.Collections;
 using Microsoft.Win32;
 using System;
 

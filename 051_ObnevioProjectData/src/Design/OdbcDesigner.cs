@@ -48,7 +48,14 @@ namespace Obnevio.Project.Data.Design
         Odbc,
 
         [SRDisplayName("DataSourceType_Direct")]
-        Direct
+        Direct,
+
+        // names used by the data-source UI (053): a DSN from the source list, a manual connection string
+        [SRDisplayName("DataSourceType_Dsn")]
+        SourceList = Dsn,
+
+        [SRDisplayName("DataSourceType_None")]
+        Manual = None
     };
 
     /// <summary>

@@ -8,7 +8,7 @@ namespace Obnevio.Project.Data.Runtime.Odbc
     /// The Access class provides the data layer to connect with Microsoft Access .mdb files.
     /// </summary>
     [SRDialogBrowse(BrowseType.Database, Filter = "AccessDatabaseFilter", Caption = "DatabaseBrowse")]
-    [DataSourceDesigner(true, Design.LocationType.Filepath)]
+    [DataSourceDesigner(true, LocationType.Filepath)]
     [DataSourceInstallCheckByType("Microsoft Access Driver (*.mdb)", "ODBCDriverNotInstalled")]
     [DriverErrorCode(100)]
     [System.ComponentModel.Designer(typeof(DataSourceOdbcInstallDesigner), typeof(DataSourceInstallDesigner))]

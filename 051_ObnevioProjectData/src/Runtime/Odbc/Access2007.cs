@@ -8,7 +8,7 @@ namespace Obnevio.Project.Data.Runtime.Odbc
     /// The Access2007 class provides the data layer to connect with Microsoft Access 2007 .mdb and .accdb files.
     /// </summary>
     [SRDialogBrowse(BrowseType.Database, Filter = "AccessDatabaseFilter", Caption = "DatabaseBrowse")]
-    [DataSourceDesigner(true, Design.LocationType.Filepath)]
+    [DataSourceDesigner(true, LocationType.Filepath)]
     [DataSourceInstallCheckByType("Microsoft Access Driver (*.mdb, *.accdb)", "ODBCDriverNotInstalled")]
     [DriverErrorCode(100)]
     [System.ComponentModel.Designer(typeof(DataSourceOdbcInstallDesigner), typeof(DataSourceInstallDesigner))]

@@ -8,7 +8,7 @@ namespace Obnevio.Project.Data.Runtime.Odbc
     /// The Csv class provides the data layer to connect with Csv files.
     /// </summary>
     [SRDialogBrowse(BrowseType.Database, Caption = "DatabaseBrowse", DialogType = typeof(FolderBrowserDialog))]
-    [DataSourceDesigner(false, Design.LocationType.FolderPath)]
+    [DataSourceDesigner(false, LocationType.FolderPath)]
     [DataSourceInstallCheckByType("Microsoft Text Driver (*.txt; *.csv)", "ODBCDriverNotInstalled")]
     [DriverErrorCode(101)]
     [System.ComponentModel.Designer(typeof(DataSourceOdbcInstallDesigner), typeof(DataSourceInstallDesigner))]

@@ -9,7 +9,7 @@ namespace Obnevio.Project.Data.Runtime.Odbc
     /// The Excel2007 class provides the data layer to connect with Microsoft Excel spreadsheets.
     /// </summary>
     [SRDialogBrowse(BrowseType.Database, Filter = "ExcelDatabaseFilter", Caption = "ExcelCaption")]
-    [DataSourceDesigner(false, Design.LocationType.Filepath)]
+    [DataSourceDesigner(false, LocationType.Filepath)]
     [DataSourceInstallCheckByType("Microsoft Excel Driver (*.xls, *.xlsx, *.xlsm, *.xlsb)", "ODBCDriverNotInstalled")]
     [DriverErrorCode(102)]
     [System.ComponentModel.Designer(typeof(DataSourceOdbcInstallDesigner), typeof(DataSourceInstallDesigner))]

@@ -10,7 +10,7 @@ namespace Obnevio.Project.Data.Runtime.Odbc
     /// The FoxPro class provides the data layer to connect with FoxPro .dbf files.
     /// </summary>
     [SRDialogBrowse(BrowseType.Database, Filter = "FoxproFilter", Caption = "DatabaseBrowse")]
-    [DataSourceDesigner(false, Design.LocationType.Filepath)]
+    [DataSourceDesigner(false, LocationType.Filepath)]
     [DataSourceInstallCheckByType("Microsoft Visual FoxPro Driver", "ODBCDriverNotInstalled")]
     [DriverErrorCode(103)]
     [System.ComponentModel.Designer(typeof(DataSourceOdbcInstallDesigner), typeof(DataSourceInstallDesigner))]

@@ -8,7 +8,7 @@ namespace Obnevio.Project.Data.Runtime.OleDb
     /// The Access class provides the data layer to connect with Microsoft Access .mdb files.
     /// </summary>
     [SRDialogBrowse(BrowseType.Database, Filter = "AccessDatabaseFilter", Caption = "DatabaseBrowse")]
-    [DataSourceDesigner(true, Design.LocationType.Filepath)]
+    [DataSourceDesigner(true, LocationType.Filepath)]
     [DataSourceInstallCheckByType("Microsoft.Jet.OLEDB.4.0", "OLEDriverNotInstalled")]
     [System.ComponentModel.Designer(typeof(DataSourceOleInstallDesigner), typeof(DataSourceInstallDesigner))]
     public class Access : OleDbBase

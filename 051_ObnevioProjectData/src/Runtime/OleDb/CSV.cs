@@ -8,7 +8,7 @@ namespace Obnevio.Project.Data.Runtime.OleDb
     /// The Csv class provides the data layer to connect with Csv files.
     /// </summary>
     [SRDialogBrowse(BrowseType.Database, Caption = "DatabaseBrowse", DialogType = typeof(FolderBrowserDialog))]
-    [DataSourceDesigner(false, Design.LocationType.FolderPath)]
+    [DataSourceDesigner(false, LocationType.FolderPath)]
     [DataSourceInstallCheckByType("Microsoft.Jet.OLEDB.4.0", "OLEDriverNotInstalled")]
     [System.ComponentModel.Designer(typeof(DataSourceOleInstallDesigner), typeof(DataSourceInstallDesigner))]
     public class CSV : OleDbBase

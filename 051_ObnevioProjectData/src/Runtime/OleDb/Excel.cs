@@ -8,7 +8,7 @@ namespace Obnevio.Project.Data.Runtime.OleDb
     /// The Excel class provides the data layer to connect with Microsoft Excel spreadsheets.
     /// </summary>
     [SRDialogBrowse(BrowseType.Database, Filter = "ExcelDatabaseFilter", Caption = "ExcelCaption")]
-    [DataSourceDesigner(false, Design.LocationType.Filepath, ServerLocationVisible = false)]
+    [DataSourceDesigner(false, LocationType.Filepath, ServerLocationVisible = false)]
     [DataSourceInstallCheckByType("Microsoft.Jet.OLEDB.4.0", "OLEDriverNotInstalled")]
     [System.ComponentModel.Designer(typeof(DataSourceOleInstallDesigner), typeof(DataSourceInstallDesigner))]
     public class Excel : OleDbBase

@@ -8,7 +8,7 @@ namespace Obnevio.Project.Data.Runtime.OleDb
     /// The FoxPro class provides the data layer to connect with FoxPro .dbf files.
     /// </summary>
     [SRDialogBrowse(BrowseType.Database, Filter = "FoxproFilter", Caption = "DatabaseBrowse")]
-    [DataSourceDesigner(false, Design.LocationType.Filepath, ServerLocationVisible = false)]
+    [DataSourceDesigner(false, LocationType.Filepath, ServerLocationVisible = false)]
     [DataSourceInstallCheckByType("vfpoledb.1", "OLEDriverNotInstalled")]
     [System.ComponentModel.Designer(typeof(DataSourceOleInstallDesigner), typeof(DataSourceInstallDesigner))]
     public class FoxPro : OleDbBase
