@@ -356,7 +356,7 @@ namespace Obnevio.Project.Data.UI
 		{
 			// The topic defaults to an empty string until HelpTopic is set. The source flag tells
 			// F1 apart from the Help button.
-			DordaRio.ShowHelp(this, HelpNavigator.Topic, this.helpTopic, true, (fromButton) ? HelpEventSource.HelpButton : HelpEventSource.F1Key, null);
+			DordaRio.ShowHelp(this, HelpNavigator.Topic, this.helpTopic, true, (fromButton) ? HelpEventSource.HelpButton : HelpEventSource.F1, null);
 		}
 
 		/// <summary>

@@ -9,7 +9,7 @@ using Obnevio.UI;
 
 namespace Obnevio.Project.Data.UI
 {
-    public partial class CriteriaEditControl : EditPanel.EditPanelControlBase, ICustomRtl, ICustomSelectionFocus
+    public partial class CriteriaEditControl : Obnevio.UI.EditPanel.EditPanelControlBase, ICustomRtl, ICustomSelectionFocus
     {
         private enum LookupType
         {

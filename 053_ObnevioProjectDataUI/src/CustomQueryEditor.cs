@@ -6,8 +6,8 @@ using System.Windows.Forms;
 using Obnevio.Collections;
 using Obnevio.Project;
 using Obnevio.UI;
-using Obnevio.UI.ControlWithTokens;
-using Obnevio.UI.TokenTextBox;
+using static Obnevio.UI.ControlWithTokens;
+using static Obnevio.UI.TokenTextBox;
 
 namespace Obnevio.Project.Data.UI
 {
