@@ -12,6 +12,7 @@ using System.Globalization;
 
 namespace Obnevio.QuickFields.Agent.Runtime
 {
+    using Stream = System.IO.Stream; // the core library's Obnevio.Stream namespace would hide System.IO.Stream here
     /// <summary>
     /// Builds an XML report of session errors per schedule from monitor and exception log files,
     /// stopping at about 4 MB.

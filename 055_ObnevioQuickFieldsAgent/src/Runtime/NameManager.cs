@@ -7,6 +7,7 @@ using System.IO;
 
 namespace Obnevio.QuickFields.Agent.Runtime
 {
+    using AgentService = Obnevio.QuickFields.Agent.Services.AgentService; // the WCF service class, not the Windows service of the same name
     /// <summary>
     /// Reserves unique item names per transfer category so concurrent transfers cannot pick the
     /// same name before the file exists. Each category has its own lock and list.

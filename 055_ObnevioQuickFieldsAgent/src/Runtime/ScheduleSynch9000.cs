@@ -435,14 +435,14 @@ namespace Obnevio.QuickFields.Agent.Runtime
             // chooses between day-of-month and day-of-week.
             switch (trigger.TriggerType)
             {
-                case TriggerType.Once:
+                case TriggerType.RunOnce:
                     return CreateRunOnceTrigger((RunOnceTrigger)trigger);
-                case TriggerType.Daily:
+                case TriggerType.RunDaily:
                     return CreateRunDailyTrigger((DailyTrigger)trigger);
-                case TriggerType.Weekly:
+                case TriggerType.RunWeekly:
                     return CreateRunWeeklyTrigger((WeeklyTrigger)trigger);
-                case TriggerType.Monthly:
-                case TriggerType.MonthlyDOW:
+                case TriggerType.RunMonthly:
+                case TriggerType.RunMonthlyDOW:
                     return CreateRunMonthlyTrigger((MonthlyTrigger)trigger, trigger.TriggerType);
             }
 
@@ -456,7 +456,7 @@ namespace Obnevio.QuickFields.Agent.Runtime
         /// </summary>
         private static WindowsTrigger CreateRunMonthlyTrigger(MonthlyTrigger monthlyTrigger, TriggerType triggerType)
         {
-            if (triggerType == TriggerType.Monthly)
+            if (triggerType == TriggerType.RunMonthly)
             {
                 // Only one day of month is passed to the Windows trigger.
                 MonthlyWindowsTrigger winTrigger = new MonthlyWindowsTrigger(new int[] { monthlyTrigger.DayOfMonth });

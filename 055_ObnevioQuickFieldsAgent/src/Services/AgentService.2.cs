@@ -10,6 +10,7 @@ using Obnevio.QuickFields.Agent.ComponentModel;
 
 namespace Obnevio.QuickFields.Agent.Services
 {
+    using Stream = System.IO.Stream; // the core library's Obnevio.Stream namespace would hide System.IO.Stream here
   [DataContract()]
   [Serializable]
   public class ServiceFault : IExtensibleDataObject
@@ -159,13 +160,13 @@ namespace Obnevio.QuickFields.Agent.Services
       return generatedException;
     }
 
-    internal static void Throw(ServiceFaultCode serviceFaultCode, string trace, Exception innerException)
+    internal static void Throw(ServiceFaultCode serviceFaultCode, string trace, Exception innerException = null)
     {
       ServiceFault fault = new ServiceFault(serviceFaultCode, trace);
       fault.Throw(innerException);
     }
 
-    internal static Exception Generate(ServiceFaultCode serviceFaultCode, string trace, Exception innerException)
+    internal static Exception Generate(ServiceFaultCode serviceFaultCode, string trace, Exception innerException = null)
     {
       ServiceFault fault = new ServiceFault(serviceFaultCode, trace);
       return fault.Generate(innerException);
@@ -403,6 +404,9 @@ namespace Obnevio.QuickFields.Agent.Services
 
   [Serializable]
   [DataContract]
+  // the items a transfer carries; Mono's client does not apply the contract's ServiceKnownType list to this object member
+  [KnownType(typeof(Schedule)), KnownType(typeof(SessionReference)), KnownType(typeof(Results)), KnownType(typeof(OutputLogReference))]
+  [KnownType(typeof(Settings)), KnownType(typeof(CurrentScheduleSnapshot)), KnownType(typeof(InstanceDetails)), KnownType(typeof(Runtime.InstanceStatus))]
   public class GenericTransferItem : IExtensibleDataObject
   {
     [DataMember]

@@ -14,6 +14,7 @@ using System.ServiceModel.Description;
 
 namespace Obnevio.QuickFields.Agent.Services
 {
+    using Stream = System.IO.Stream; // the core library's Obnevio.Stream namespace would hide System.IO.Stream here
     [ServiceBehavior(InstanceContextMode = InstanceContextMode.Single, IncludeExceptionDetailInFaults = true)]
     public class AgentService : IAgentService, IResultsService, IOutputLogReferenceService, ISessionReferenceImportService
     {

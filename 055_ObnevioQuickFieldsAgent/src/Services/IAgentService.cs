@@ -5,6 +5,7 @@ using System.ServiceModel;
 
 namespace Obnevio.QuickFields.Agent.Services
 {
+    using Stream = System.IO.Stream; // the core library's Obnevio.Stream namespace would hide System.IO.Stream here
     /// <summary>
     /// IAgentService is the service interface for the service.
     /// </summary>

@@ -4,6 +4,7 @@ using System.ServiceModel;
 
 namespace Obnevio.QuickFields.Agent.Services
 {
+    using Stream = System.IO.Stream; // the core library's Obnevio.Stream namespace would hide System.IO.Stream here
     [ServiceContract]
     public interface IOutputLogReferenceService
     {

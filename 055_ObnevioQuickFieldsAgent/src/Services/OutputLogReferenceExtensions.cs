@@ -3,6 +3,7 @@ using System.IO;
 
 namespace Obnevio.QuickFields.Agent.Services
 {
+	using Stream = System.IO.Stream; // the core library's Obnevio.Stream namespace would hide System.IO.Stream here
 	internal static class OutputLogReferenceExtensions
 	{
 		internal static bool Delete(this ComponentModel.OutputLogReference reference)

@@ -5,7 +5,6 @@ using Obnevio.QuickFields.Agent.ComponentModel;
 using Obnevio.QuickFields.Agent.Runtime;
 using System.Threading;
 using System.Collections.Generic;
-using Obnevio.QuickFields.Agent.Resources;
 
 namespace Obnevio.QuickFields.Agent.Services
 {
