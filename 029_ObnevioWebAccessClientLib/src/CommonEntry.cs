@@ -1,3 +1,5 @@
+using Obnevio.OfficePlugin.Connector.LFSOWrapper;
+
 namespace Obnevio.WebAccess.ClientLib
 {
     /// <summary>

@@ -1,5 +1,6 @@
 using System;
 using System.Linq;
+using Obnevio.OfficePlugin.Connector.LFSOWrapper;
 
 namespace Obnevio.WebAccess.ClientLib
 {

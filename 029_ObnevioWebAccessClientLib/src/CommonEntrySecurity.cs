@@ -1,4 +1,5 @@
 using System;
+using Obnevio.OfficePlugin.Connector.LFSOWrapper;
 
 namespace Obnevio.WebAccess.ClientLib
 {

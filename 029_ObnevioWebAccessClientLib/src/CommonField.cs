@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using Obnevio.OfficePlugin.Connector.LFSOWrapper;
 
 namespace Obnevio.WebAccess.ClientLib
 {

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using Obnevio.OfficePlugin.Connector.LFSOWrapper;
 
 namespace Obnevio.WebAccess.ClientLib
 {

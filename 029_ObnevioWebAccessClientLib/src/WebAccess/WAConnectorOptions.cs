@@ -8,7 +8,7 @@ namespace Obnevio.WebAccess.ClientLib.WebAccess
     /// constructor, and the read-only ones keep those values for the object's life. Only a few
     /// setters write back through SaveSetting.
     /// </summary>
-    internal sealed class WAConnectorOptions : Obnevio.OfficePluginBase.CommonConnectorOptions
+    internal sealed class WAConnectorOptions : CommonConnectorOptions
     {
         private WebAccessClientLib connector;
         private string importCertificateThumbprint = string.Empty;
@@ -64,7 +64,7 @@ namespace Obnevio.WebAccess.ClientLib.WebAccess
         private int importNameConflictOption;
         private int importNameConflictVersionControlOption;
         private string ocrEngineProgId = string.Empty;
-        private string ocrLanguage = Obnevio.OfficePluginBase.CommonConnectorOptions.DefaultOCRLanguage;
+        private string ocrLanguage = CommonConnectorOptions.DefaultOCRLanguage;
         private int ocrOptimization = 1;
         private bool ocrDecolumnize;
         private bool ocrAutoRotate = true;
@@ -73,9 +73,9 @@ namespace Obnevio.WebAccess.ClientLib.WebAccess
         private bool autoApplyEmailFields;
         private bool fileDistribution;
         private string emailDefaultTemplate = string.Empty;
-        private Obnevio.OfficePluginBase.CommonLinkType emailLinkType = Obnevio.OfficePluginBase.CommonLinkType.Original;
+        private CommonLinkType emailLinkType;
         private Dictionary<string, int> emailFieldMap = new Dictionary<string, int>();
-        private List<Obnevio.OfficePluginBase.CommonLinkType> emailLinkTypes = new List<Obnevio.OfficePluginBase.CommonLinkType>();
+        private List<CommonLinkType> emailLinkTypes = new List<CommonLinkType>();
 
         private string deleteOnCheckin = string.Empty;
         private string deleteOnUndoCheckout = string.Empty;
@@ -784,7 +784,7 @@ namespace Obnevio.WebAccess.ClientLib.WebAccess
             }
         }
 
-        public override Obnevio.OfficePluginBase.CommonLinkType EmailLinkType
+        public override CommonLinkType EmailLinkType
         {
             get
             {
@@ -792,7 +792,7 @@ namespace Obnevio.WebAccess.ClientLib.WebAccess
             }
         }
 
-        public override IList<Obnevio.OfficePluginBase.CommonLinkType> EmailLinkTypes
+        public override IList<CommonLinkType> EmailLinkTypes
         {
             get
             {

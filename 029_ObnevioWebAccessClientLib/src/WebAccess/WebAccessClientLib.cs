@@ -10,6 +10,7 @@ using System.Text;
 using System.Linq;
 using Obnevio.Metadata.ComponentModel;
 using Obnevio.OfficePlugin.Base;
+using Obnevio.OfficePlugin.Connector.LFSOWrapper;
 
 namespace Obnevio.WebAccess.ClientLib.WebAccess
 {

@@ -1,8 +1,8 @@
 using Obnevio.Metadata.ComponentModel;
-using OfficePlugin;
 using System;
 using System.Collections.Generic;
 using System.Globalization;
+using Obnevio.OfficePlugin.Connector.LFSOWrapper;
 
 namespace Obnevio.WebAccess.ClientLib.WebAccess
 {
@@ -465,7 +465,7 @@ namespace Obnevio.WebAccess.ClientLib.WebAccess
     /// </summary>
     public static ObnevioVersionChanges From(OPVersionChanges changes)
     {
-      return changes;
+      return (ObnevioVersionChanges)changes;
     }
 
     /// <summary>
@@ -875,7 +875,7 @@ namespace Obnevio.WebAccess.ClientLib.WebAccess
     /// A failed authentication yields null instead of a session object, so callers must check for
     /// null.
     /// </summary>
-    public static CommonSessionInfo From(OfficePlugin.AuthenticationResult result)
+    public static CommonSessionInfo From(AuthenticationResult result)
     {
       if (!result.Success)
       {
@@ -902,7 +902,7 @@ namespace Obnevio.WebAccess.ClientLib.WebAccess
       };
     }
 
-    public static WAConnectorOptions From(OfficePlugin.ConnectionSettingsResult result, WebAccessClientLib connector)
+    public static WAConnectorOptions From(ConnectionSettingsResult result, WebAccessClientLib connector)
     {
       return new WAConnectorOptions(result, connector);
     }
@@ -910,7 +910,7 @@ namespace Obnevio.WebAccess.ClientLib.WebAccess
     /// <summary>
     /// A null array throws when the loop starts.
     /// </summary>
-    public static List<CommonLinkType> From(OfficePlugin.OPLinkType[] opLinks)
+    public static List<CommonLinkType> From(OPLinkType[] opLinks)
     {
       var result = new List<CommonLinkType>();
       foreach (var link in opLinks)
@@ -923,7 +923,7 @@ namespace Obnevio.WebAccess.ClientLib.WebAccess
     /// <summary>
     /// A repeated field name throws. A null array also throws.
     /// </summary>
-    public static Dictionary<string, int> From(OfficePlugin.OPOutlookFieldMap[] maps)
+    public static Dictionary<string, int> From(OPOutlookFieldMap[] maps)
     {
       var result = new Dictionary<string, int>();
       foreach (var map in maps)

@@ -1,7 +1,6 @@
 using System;
 using System.Xml.Serialization;
 using Obnevio.Metadata;
-using Obnevio.OfficePluginBase;
 
 namespace Obnevio.WebAccess.ClientLib.WebAccess
 {

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using Obnevio.Metadata.ComponentModel;
 using Obnevio.OfficePlugin.Base;
+using Obnevio.OfficePlugin.Connector.LFSOWrapper;
 
 namespace Obnevio.WebAccess.ClientLib.WebAccess {
    public class WebAccessService : OfficeIntegrationService {
@@ -290,7 +291,7 @@ namespace Obnevio.WebAccess.ClientLib.WebAccess {
             FieldId = updatedFieldId,
             FieldValue = fieldValue
          };
-         OPFieldValue[] results = ((OPDataResultOfArrayOfOPFieldValue)ExecuteWebServiceOperation("GetFormFieldsNeedUpdate", repository, templateId, opValues.ToArray(), updatedOpValue).Result).Result;
+         OPFieldValue[] results = ((OPDataResultOfArrayOfOPFieldValue)ExecuteWebServiceOperation("GetFormFieldsNeedUpdate", repository, templateId, false, opValues.ToArray(), updatedOpValue).Result).Result;
          Dictionary<int, IList<string>> retValues = new Dictionary<int, IList<string>>();
          foreach (OPFieldValue result in results) {
             List<string> fieldValues2 = new List<string>();
