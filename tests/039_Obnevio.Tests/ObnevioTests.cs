@@ -194,3 +194,73 @@ public class DialogTests
         }
     }
 }
+
+public class WizardTests
+{
+    private class RecordingPage : Obnevio.UI.Wizard.WizardPage
+    {
+        private readonly List<string> calls;
+
+        public RecordingPage(string name, List<string> calls)
+        {
+            Name = name;
+            this.calls = calls;
+        }
+
+        protected override void OnShownForFirstTime()
+        {
+            calls.Add(Name + " first");
+        }
+
+        protected override void OnPageShown(Obnevio.UI.Wizard.Wizard wizard, bool fromNext)
+        {
+            calls.Add(Name + (fromNext ? " next" : " back"));
+        }
+    }
+
+    [Fact]
+    public void PagesShowInOrderAndEachIsToldOnceOfItsFirstShowing()
+    {
+        List<string> calls = new List<string>();
+        using (Obnevio.UI.Wizard.Wizard wizard = new Obnevio.UI.Wizard.Wizard())
+        {
+            wizard.Pages.AddRange(new[] { new RecordingPage("a", calls), new RecordingPage("b", calls) });
+            Assert.True(wizard.Next());
+            Assert.True(wizard.Next());
+            Assert.False(wizard.Next());
+            Assert.True(wizard.Back());
+            Assert.False(wizard.Back());
+            Assert.True(wizard.Next());
+            Assert.Equal("b", wizard.Page.Name);
+        }
+        Assert.Equal(new[] { "a first", "a next", "b first", "b next", "a back", "b next" }, calls);
+    }
+}
+
+public class TokenEditorTests
+{
+    [Fact]
+    public void TokenEditorsOpenWithTheirToken()
+    {
+        using (Form form = new Form())
+        {
+            Control[] controls = { new SpecifyDateControl(), new SpecifyTimeControl(), new TokenEditorControl() };
+            form.Controls.AddRange(controls);
+            form.Show();
+            Application.DoEvents();
+            Assert.All(controls, control => Assert.True(control.Visible));
+        }
+        using (TokenEditorDialog editor = new TokenEditorDialog())
+        using (Obnevio.UI.Tokens.TokenBindingDialog binding = new Obnevio.UI.Tokens.TokenBindingDialog())
+        {
+            editor.Show();
+            binding.Show();
+            editor.TokenValue = "%(Date)";
+            binding.TokenValue = "%(Date)";
+            Application.DoEvents();
+            Assert.Equal("%(Date)", editor.TokenValue);
+            Assert.Equal("%(Date)", binding.TokenValue);
+            Assert.True(editor.Visible && binding.Visible);
+        }
+    }
+}

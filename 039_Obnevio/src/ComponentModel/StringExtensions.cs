@@ -44,7 +44,7 @@ namespace Obnevio.ComponentModel
             WindowsKernelApi.CTYPE2 testrtlness =
                 charactersShouldbeRightToLeft ? WindowsKernelApi.CTYPE2.DIRECTIONALITY_LEFT_TO_RIGHT : WindowsKernelApi.CTYPE2.DIRECTIONALITY_RIGHT_TO_LEFT;
 
-            if (WindowsKernelApi.GetStringTypeEx(WindowsKernelApi.Locale.LOCALE_SYSTEM_DEFAULT, WindowsKernelApi.InfoType.CTYPE2, str, out res))
+            if (WinAPI.GetStringTypeEx(WinAPI.Locale.LOCALE_SYSTEM_DEFAULT, WinAPI.InfoType.CTYPE2, str, out res))
             {
                 for (int j = 0; j < res.Length && j < str.Length; ++j)
                 {

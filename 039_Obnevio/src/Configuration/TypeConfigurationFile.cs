@@ -18,6 +18,26 @@ namespace Obnevio.Configuration
         public string Category { get; set; }
 
         /// <summary>
+        /// The name shown for the configured type: the DisplayName attribute of its element, or
+        /// null.
+        /// </summary>
+        public string DisplayName
+        {
+            get
+            {
+                string displayName;
+                return otherAttributes.TryGetValue("DisplayName", out displayName) ? displayName : null;
+            }
+            set
+            {
+                if (value == null)
+                    otherAttributes.Remove("DisplayName");
+                else
+                    otherAttributes["DisplayName"] = value;
+            }
+        }
+
+        /// <summary>
         /// The assembly-qualified name of the configured type.
         /// </summary>
         public string Type { get; set; }

@@ -8,7 +8,7 @@ using Obnevio.Project;
 
 namespace Obnevio.UI
 {
-    public class ComboBoxEx : ComboBox
+    public class ComboBoxEx : LfComboBox
     {
         #region Nested Types
 
@@ -163,6 +163,8 @@ namespace Obnevio.UI
         private DateTime lastKeyStrike;
         private bool showDelayLoadExceptionsInMessageBox = true;
         private string instructionText = String.Empty;
+        private Color instructionTextColor = SystemColors.GrayText;
+        private bool useDisplayNameAttributeToDisplay = true;
         private TimeSpan keyStrikeTimeout = TimeSpan.FromSeconds( 3 );
         private int selectedIndexBeforeDropDownClose = -1;
         private Timer valueChangedTimer;
@@ -312,6 +314,48 @@ namespace Obnevio.UI
                 if (instructionText != value)
                 {
                     instructionText = value;
+                    Invalidate();
+                }
+            }
+        }
+
+        [Browsable(true)]
+        [DisplayName("Instruction Text Color")]
+        [Description("The color of the instruction text.")]
+        [Category("Appearance")]
+        [DefaultValue(typeof(Color), "GrayText")]
+        public Color InstructionTextColor
+        {
+            get
+            {
+                return instructionTextColor;
+            }
+            set
+            {
+                if (instructionTextColor != value)
+                {
+                    instructionTextColor = value;
+                    Invalidate();
+                }
+            }
+        }
+
+        [Browsable(true)]
+        [DisplayName("Use Display Name Attribute")]
+        [Description("Show an enum item by the display name of its value.")]
+        [Category("Appearance")]
+        [DefaultValue(true)]
+        public bool UseDisplayNameAttributeToDisplay
+        {
+            get
+            {
+                return useDisplayNameAttributeToDisplay;
+            }
+            set
+            {
+                if (useDisplayNameAttributeToDisplay != value)
+                {
+                    useDisplayNameAttributeToDisplay = value;
                     Invalidate();
                 }
             }
@@ -619,14 +663,14 @@ namespace Obnevio.UI
         }
 
         /// <summary>
-        /// With no selection, the edit area shows InstructionText as a hint in place of an item,
+        /// With no selection, the edit area shows InstructionText in InstructionTextColor in place of an item,
         /// painted in gray on a control-colored background when disabled.
         /// </summary>
         protected override void OnDrawItem( DrawItemEventArgs e )
         {
             if (e.Index == -1 && SelectedItem == null)
             {
-                Color foreColor = e.ForeColor;
+                Color foreColor = instructionTextColor;
                 Color backColor = e.BackColor;
 
                 if( !Enabled )
@@ -652,7 +696,7 @@ namespace Obnevio.UI
             }
             else if( e.Index != -1 )
             {
-                string itemText = GetItemText( Items[ e.Index ] );
+                string itemText = GetDisplayText( Items[ e.Index ] );
                 e.DrawBackground();
 
                 TextFormatFlags flags = TextFormatFlags.EndEllipsis | TextFormatFlags.NoPrefix | TextFormatFlags.VerticalCenter;
@@ -662,6 +706,19 @@ namespace Obnevio.UI
 
                 TextRenderer.DrawText( e.Graphics, itemText, e.Font, e.Bounds, e.ForeColor, flags );
             }
+        }
+
+        /// <summary>
+        /// The text an item is drawn with: an enum value's display name when
+        /// UseDisplayNameAttributeToDisplay is set, else the item's text.
+        /// </summary>
+        private string GetDisplayText( object item )
+        {
+            if( useDisplayNameAttributeToDisplay && item is Enum )
+            {
+                return AttributeHelper.GetDisplayName( item );
+            }
+            return GetItemText( item );
         }
 
         protected virtual bool OnAdvancedKeyNavigationKeyPressed( char keyPressed )

@@ -66,6 +66,19 @@ namespace Obnevio.UI
         public event HandledEventHandler ShowTokenDialog;
 
         /// <summary>
+        /// Raised before the token menu is built; a handler that sets Value gives the tokens of
+        /// the menu.
+        /// </summary>
+        public event EventHandler<RequestEventArgs<TokenListMenuItem[]>> GetAvailableTokens;
+
+        /// <summary>
+        /// The disabled item the token menu shows when it has no tokens; none when empty.
+        /// </summary>
+        [Localizable(true)]
+        [DefaultValue(null)]
+        public string NoTokensAvailableMessage { get; set; }
+
+        /// <summary>
         /// The tokens of the menu.
         /// </summary>
         [Browsable(false)]
@@ -708,6 +721,7 @@ namespace Obnevio.UI
                 cm.Closed += new ToolStripDropDownClosedEventHandler(Menu_Closed);
                 if (this.TokenList == null || this.TokenList.Count == 0)
                 {
+                    this.OnGetAvailableTokens();
                     if (this.MenuTokenList != null)
                     {
                         BuildTokenMenuList(cm);
@@ -748,9 +762,26 @@ namespace Obnevio.UI
             }
         }
 
+        /// <summary>
+        /// Asks the GetAvailableTokens handlers for the tokens; an answer replaces the tokens of
+        /// the menu.
+        /// </summary>
+        protected virtual void OnGetAvailableTokens()
+        {
+            if (this.GetAvailableTokens != null)
+            {
+                RequestEventArgs<TokenListMenuItem[]> args = new RequestEventArgs<TokenListMenuItem[]>();
+                this.GetAvailableTokens(this, args);
+                if (args.Handled)
+                    this.menuTokenList = args.Value == null ? new List<TokenListMenuItem>() : new List<TokenListMenuItem>(args.Value);
+            }
+        }
+
         protected virtual void BuildTokenMenuList(ContextMenuStrip menu)
         {
             this.BuildTokenItems(menu);
+            if (menu.Items.Count == 0 && !string.IsNullOrEmpty(this.NoTokensAvailableMessage))
+                menu.Items.Add(new ToolStripMenuItem(this.NoTokensAvailableMessage) { Enabled = false });
             if (this.showTokenDialogItem)
             {
                 if (menu.Items.Count > 0)

@@ -31,16 +31,22 @@ namespace Obnevio.UI
         /// </summary>
         /// <param name="ch">Unicode integer value</param>
         /// <returns>Returns nonzero if a unicode character is a printable character (but not a space character) according to the current locale setting of category LC_ALL; otherwise, returns 0. </returns>
-        [DllImport("user32.dll", CharSet = CharSet.Auto)]
-        internal static extern int _iswgraph(ushort ch);
+        internal static int _iswgraph(ushort ch)
+        {
+            char c = (char)ch;
+            return (!char.IsControl(c) && !char.IsWhiteSpace(c)) ? 1 : 0;
+        }
 
         /// <summary>
         /// _istprint is defined to check character of wint_t type defined in Ctype.h
         /// </summary>
         /// <param name="ch">Unicode integer value</param>
         /// <returns>Returns nonzero printable character is a printable character (including a space character) according to the current locale setting of category LC_ALL; otherwise, returns 0 </returns>
-        [DllImport("user32.dll", CharSet = CharSet.Auto)]
-        internal static extern int _istprint(ushort ch);
+        internal static int _istprint(ushort ch)
+        {
+            char c = (char)ch;
+            return (!char.IsControl(c) && (c == ' ' || !char.IsWhiteSpace(c))) ? 1 : 0;
+        }
 
         /// <summary>
         /// ToUnicode translates the specified virtual-key code and keyboard state to the corresponding Unicode character or characters
@@ -76,9 +82,30 @@ namespace Obnevio.UI
         /// <param name="count">Specifies the count, in characters, of characters in the buffer pointed to by the lpSrcStr, or -1 if this function is to perform classification on a null-terminated string.</param>
         /// <param name="charTypes">Pointer to an array of 16-bit values to receive character type information. If GetLastError returns ERROR_INVALID_FLAGS, the array was not allocated with the correct size.</param>
         /// <returns>Returns nonzero when it succeds</returns>
-        [DllImport("kernel32.dll", CharSet = CharSet.Auto, SetLastError = true)]
-        internal static extern bool GetStringTypeEx(uint Locale, uint infoType,
-           [MarshalAs(UnmanagedType.LPWStr)] string sourceString, int count, [Out] ushort[] charTypes);
+        internal static bool GetStringTypeEx(uint Locale, uint infoType,
+           string sourceString, int count, ushort[] charTypes)
+        {
+            // The direction classes (CTYPE2) from each character's Unicode category and block:
+            // letters of the Hebrew and Arabic blocks are right to left, other letters left to right.
+            if (infoType != (uint)InfoType.CTYPE2 || sourceString == null || charTypes == null || charTypes.Length < count)
+                return false;
+            for (int i = 0; i < count; i++)
+            {
+                char c = sourceString[i];
+                bool rightToLeftBlock = (c >= 0x0590 && c <= 0x08FF) || (c >= 0xFB1D && c <= 0xFDFF) || (c >= 0xFE70 && c <= 0xFEFF);
+                CTYPE2 type;
+                if (char.IsDigit(c))
+                    type = rightToLeftBlock ? CTYPE2.ARABICNUMBER : CTYPE2.EUROPENUMBER;
+                else if (char.IsLetter(c))
+                    type = rightToLeftBlock ? CTYPE2.RIGHTTOLEFT : CTYPE2.LEFTTORIGHT;
+                else if (char.IsWhiteSpace(c))
+                    type = CTYPE2.WHITESPACE;
+                else
+                    type = CTYPE2.OTHERNEUTRAL;
+                charTypes[i] = (ushort)type;
+            }
+            return true;
+        }
 
         internal static int HIWORD(IntPtr param)
         {

@@ -519,14 +519,15 @@ namespace Obnevio.UI
         {
             if (!IsDisposed)
             {
-                // For empty text this gets the line of index -1; the loop still covers line 0.
-                var lastLine = this.GetLineFromCharIndex(this.Text.Length - 1);
+                // Empty text counts as line 0, so the loop still covers line 0.
+                var lastLine = this.GetLineFromCharIndex(Math.Max(this.Text.Length - 1, 0));
 
                 for (var lineNumber = 0; lineNumber <= lastLine; lineNumber++)
                 {
                     var beginningOfLine = base.GetFirstCharIndexFromLine(lineNumber);
-                    // Bottom of the line's text, where the 2-pixel underline strip sits.
-                    var lineHeight = this.GetPositionFromCharIndex(beginningOfLine).Y + Font.Height;
+                    // Bottom of the line's text, where the 2-pixel underline strip sits. Empty text
+                    // has no character there, so its line 0 is at the top, as .NET gives it.
+                    var lineHeight = (this.Text.Length == 0 ? Point.Empty : this.GetPositionFromCharIndex(beginningOfLine)).Y + Font.Height;
 
                     // A multiline box taller than its preferred height puts the strip one pixel
                     // higher than otherwise.

@@ -132,6 +132,22 @@ namespace Obnevio.UI.Properties
         }
 
         /// <summary>
+        /// Shows the named property's value anew from the selected object, also when the value
+        /// object itself was changed in place.
+        /// </summary>
+        public void UpdatePropertyValue(string name)
+        {
+            PropertyEditPanel panel = GetProperty(name);
+            if (panel == null)
+            {
+                return;
+            }
+            panel.EditControl.Value = panel.Context.PropertyDescriptor.GetValue(panel.Context.Instance);
+            // The same object is no new Value, so the control loads it again itself.
+            panel.EditControl.RefreshValue();
+        }
+
+        /// <summary>
         /// Whether the property is read-only: when the container is, when it already is, or
         /// when a QueryPropertyReadOnly handler says so.
         /// </summary>

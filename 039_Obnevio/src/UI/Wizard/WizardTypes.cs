@@ -93,7 +93,14 @@ namespace Obnevio.UI.Wizard
                 }
                 page.Visible = true;
                 page.BringToFront();
-                page.NotifyShown(this, fromNext);
+                if (fromNext)
+                {
+                    page.FireShowPageFromNext(this);
+                }
+                else
+                {
+                    page.FireShowPageFromBack(this);
+                }
                 foreach (WizardPage p in pages)
                 {
                     p.OnActivated(this);
@@ -112,9 +119,52 @@ namespace Obnevio.UI.Wizard
     [Designer(typeof(WizardPageDesigner))]
     public class WizardPage : UserControl
     {
+        private Image image;
+        private bool shownBefore;
+
+        /// <summary>
+        /// The image of the page; pages with a header show it there.
+        /// </summary>
+        [DefaultValue(null)]
+        public virtual Image Image
+        {
+            get { return image; }
+            set { image = value; }
+        }
+
+        /// <summary>
+        /// Called by the wizard when it shows this page after Next.
+        /// </summary>
+        public virtual void FireShowPageFromNext(Wizard wizard)
+        {
+            NotifyShown(wizard, true);
+        }
+
+        /// <summary>
+        /// Called by the wizard when it shows this page after Back.
+        /// </summary>
+        public virtual void FireShowPageFromBack(Wizard wizard)
+        {
+            NotifyShown(wizard, false);
+        }
+
         internal void NotifyShown(Wizard wizard, bool fromNext)
         {
+            // The first showing, whichever way the wizard came, calls OnShownForFirstTime once
+            // before OnPageShown.
+            if (!shownBefore)
+            {
+                shownBefore = true;
+                OnShownForFirstTime();
+            }
             OnPageShown(wizard, fromNext);
+        }
+
+        /// <summary>
+        /// Called the first time the wizard shows this page, before OnPageShown.
+        /// </summary>
+        protected virtual void OnShownForFirstTime()
+        {
         }
 
         /// <summary>
