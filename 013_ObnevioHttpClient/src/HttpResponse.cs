@@ -76,14 +76,14 @@ namespace Obnevio.HttpClient
         /// <summary>Content-Type of the body, or an empty string.</summary>
         public string ContentType
         {
-            get { return GetResponseHeader("Content-Type"); }
+            get { return GetResponseHeader("Content-Type") ?? string.Empty; }
         }
 
-        /// <summary>Value of one header, or an empty string when the response has none.</summary>
+        /// <summary>Value of one header, or null when the response has none.</summary>
         public string GetResponseHeader(string headerName)
         {
             string value;
-            return Headers.TryGetValue(headerName, out value) ? value : string.Empty;
+            return Headers.TryGetValue(headerName, out value) ? value : null;
         }
 
         /// <summary>Stream of the body.</summary>

@@ -1187,8 +1187,9 @@ namespace Obnevio.RepositoryAccess
         IsMigrating = 0x7F,
         /// $HasAltEdoc; column for whether the entry has an alternate electronic file attached.
         HasAltEdoc = 0x80,
-        // Other names: a template field's column, and no valid column.
-        FieldColumn = 0xFF,
+        // Other names: a template field's column (a field's ColumnSpecifier keeps the type None,
+        // as the server's Property column maps to None), and no valid column.
+        FieldColumn = None,
         Invalid = -1,
     }
     ///  Indicates particular kinds of data accessible from the server.

@@ -427,7 +427,7 @@ namespace RepositoryServer
 
         #region persistent locks
 
-        /// <summary>"/lf/+LF/plock/{id}": the persistent lock of an entry (GET) or its removal (DELETE).</summary>
+        /// <summary>"/lf/+LF/plock/{id}": the persistent locks of an entry (GET, zero or one) or its removal (DELETE).</summary>
         public static void HandlePersistentLocks(Context c, List<string> rest)
         {
             if (rest.Count == 0)
@@ -436,9 +436,8 @@ namespace RepositoryServer
             switch (c.Method)
             {
                 case "GET":
-                    if (entry.PLockToken == null)
-                        throw new ServerError(404, ServerError.LockNotFound, "The entry has no persistent lock.");
-                    c.SendXml(200, new XElement(Ns.Cr + "plocks", Ns.Declarations(), PersistentLockXml(entry)));
+                    // No persistent lock is an empty list.
+                    c.SendXml(200, new XElement(Ns.Cr + "plocks", Ns.Declarations(), entry.PLockToken == null ? null : PersistentLockXml(entry)));
                     return;
                 case "DELETE":
                 case "UNLOCK":

@@ -65,7 +65,7 @@ namespace Obnevio.HttpClient.Tests
                         Assert.True(response.StatusCode == HttpStatus.MultiStatus);
                         Assert.True(response.StatusCode == 207);
                         Assert.Equal("42", response.GetResponseHeader("x-lf-id"));
-                        Assert.Equal(string.Empty, response.GetResponseHeader("X-LF-ErrorCode"));
+                        Assert.Null(response.GetResponseHeader("X-LF-ErrorCode"));
                         Assert.Equal(14, response.ContentLength);
                         using (StreamReader r = new StreamReader(response.GetResponseStream()))
                             Assert.Equal("<multistatus/>", r.ReadToEnd());

@@ -17,7 +17,7 @@ namespace Obnevio.RepositoryAccess
     /// <remarks>
     /// Protocol: "XREPORT /lf/+LF/entry/{id}?pageid={pageid}" (or, for a version,
     /// "/+LF/version/{id}/{version}") answers a report whose XML is a "page" element with the
-    /// children id, number, imagesize, textsize, locsize, thumbsize, width, height, xres, yres,
+    /// attributes id, number, imagesize, textsize, locsize, thumbsize, width, height, xres, yres,
     /// bpp, rotation and annotations (count); a page list ("pg" query) answers a "pages" element of
     /// such "page" elements.
     /// </remarks>
@@ -153,25 +153,16 @@ namespace Obnevio.RepositoryAccess
             Document.GetFromServer(GetUri(), this, Session);
         }
 
-        /// <summary>Reads a "page" element; the reader may be before it or on it.</summary>
+        /// <summary>Reads the attributes of a "page" element; the reader may be before it or on it.</summary>
         internal void FromXml(XmlReader reader)
         {
             if (!(reader.NodeType == XmlNodeType.Element && reader.LocalName == "page") &&
                 !reader.ReadToFollowing("page", ProtocolUtil.NAMESPACE_CR))
                 throw new MalformedDataException(Resources.EIC_BAD_RESPONSE);
-            if (reader.IsEmptyElement)
-                return;
-            int depth = reader.Depth;
-            reader.Read();
-            while (!reader.EOF && reader.Depth > depth)
+            while (reader.MoveToNextAttribute())
             {
-                if (reader.NodeType != XmlNodeType.Element)
-                {
-                    reader.Read();
-                    continue;
-                }
                 string name = reader.LocalName;
-                string value = reader.ReadElementContentAsString();
+                string value = reader.Value;
                 switch (name)
                 {
                     case "id": PageId = long.Parse(value, CultureInfo.InvariantCulture); break;
