@@ -225,7 +225,7 @@ namespace Obnevio.DistributedComputingCluster.Common.Modules
             }
             catch
             {
-                var server = new RepositoryAccess.Server( serverHostName, port, isSecure );
+                var server = new RepositoryAccess.Server( serverHostName, port, port ) { IsConnectionSecure = isSecure };
                 server.Refresh();
                 return SanitizeServerSerial( server.Serial );
             }

@@ -1,6 +1,6 @@
 using System;
 using System.IO;
-
+using Obnevio.DistributedComputingCluster.Common.Modules;
 using Obnevio.DistributedProcessing.Common.FileShare;
 using Obnevio.DistributedProcessing.Common.Logging;
 using Obnevio.DistributedProcessing.Common.ModuleHost;

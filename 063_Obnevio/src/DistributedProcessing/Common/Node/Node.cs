@@ -193,9 +193,9 @@ namespace Obnevio.DistributedProcessing.Common.Node
                     if (registerSchedulerArgs.SchedulerNodeAddress.NodeId != this.SchedulerNodeAddress.NodeId)
                     {
                         return new RegisterSchedulerResponse(
-                                    registeredSchedScheduler: false,
-                                    existingSchedulerAddress: this.SchedulerNodeAddress,
-                                    isScheduler: true);
+                                    schedulerLocationSetToGivenAddress: false,
+                                    currentNodeSchedulerAddress: this.SchedulerNodeAddress,
+                                    nodeIsAScheduler: true);
                     }
                 }
             }
@@ -206,9 +206,9 @@ namespace Obnevio.DistributedProcessing.Common.Node
             // which may be the earlier scheduler's.
             bool schedulerRegistered = this.SystemConfig.NodeConfig.TryUpdateSchedulerAddressAndWorkerLicense(schedulerNodeAddress, overridePreviouslyRegisteredScheduler, out nodeAddress);
 
-            return new RegisterSchedulerResponse(registeredSchedScheduler: schedulerRegistered, 
-                                                    existingSchedulerAddress: nodeAddress, 
-                                                    isScheduler: this.IsScheduler);
+            return new RegisterSchedulerResponse(schedulerLocationSetToGivenAddress: schedulerRegistered, 
+                                                    currentNodeSchedulerAddress: nodeAddress, 
+                                                    nodeIsAScheduler: this.IsScheduler);
         }
 
         public void DumpDebugState()

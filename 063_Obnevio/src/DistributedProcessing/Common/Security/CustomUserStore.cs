@@ -7,7 +7,6 @@ using Obnevio.DistributedProcessing.Common.Config;
 using Obnevio.DistributedProcessing.Common.Config.SecurityConfigFile;
 using Obnevio.DistributedProcessing.Common.Logging;
 using Obnevio.DistributedProcessing.Common.Utilities;
-using Obnevio.Util;
 
 namespace Obnevio.DistributedProcessing.Common.Security
 {

@@ -1,8 +1,6 @@
 using System;
 using System.Threading;
 using Obnevio.DistributedProcessing.Common.Logging;
-using Obnevio.DistributedProcessing.Common.ServiceLocation;
-using Obnevio.Util;
 
 namespace Obnevio.DistributedProcessing.Common.Utilities
 {
