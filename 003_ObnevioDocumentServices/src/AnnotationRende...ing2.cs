@@ -1183,7 +1183,7 @@ namespace Obnevio.DocumentServices
 
         private void AddBitmapToImage(BitmapSource annotImage, BitmapSource maskImage, Rect rectDest)
         {
-            AddBitmapToImage(annotImage, maskImage, rectDest, PageRotation.RotateNoRotate);
+            AddBitmapToImage(annotImage, maskImage, rectDest, PageRotation.None);
         }
 
         /// <summary>
@@ -1447,7 +1447,7 @@ namespace Obnevio.DocumentServices
 
         private void DrawArrow(AnnotationBase annot)
         {
-            DrawArrow(annot, PageRotation.RotateNoRotate);
+            DrawArrow(annot, PageRotation.None);
         }
 
         /// <summary>
@@ -1701,7 +1701,7 @@ namespace Obnevio.DocumentServices
 
             // Under a quarter turn, the X resolution governs instead, so the thinning applies when
             // DpiX is the larger value.
-            if (rotation == PageRotation.Rotate90 || rotation == PageRotation.Rotate270)
+            if (rotation == PageRotation.Clockwise || rotation == PageRotation.Counterclockwise)
             {
                 // Both X & Y has the factor in X.
                 if (image.DpiX > image.DpiY)
@@ -1709,7 +1709,7 @@ namespace Obnevio.DocumentServices
                     adjustedThickness = (int)(adjustedThickness * image.DpiY / image.DpiX);
                 }
             }
-            else if (rotation == PageRotation.RotateNoRotate || rotation == PageRotation.Rotate180)
+            else if (rotation == PageRotation.None || rotation == PageRotation.UpsideDown)
             {
                 // Both X & Y has the factor in Y.
                 if (image.DpiX < image.DpiY)
@@ -1742,15 +1742,15 @@ namespace Obnevio.DocumentServices
 
             switch (rotation)
             {
-                case PageRotation.Rotate270:
+                case PageRotation.Counterclockwise:
                     // For 270 degrees, the page width is rescaled by DpiY / DpiX, because the
                     // incoming Y is already in rescaled units.
                     return new Point((int)(image.PixelWidth * heightFactor - pt.Y), pt.X);
 
-                case PageRotation.Rotate180:
+                case PageRotation.UpsideDown:
                     return new Point(image.PixelWidth - pt.X, (int)(image.PixelHeight * widthFactor - pt.Y));
 
-                case PageRotation.Rotate90:
+                case PageRotation.Clockwise:
                     return new Point(pt.Y, image.PixelHeight - pt.X);
 
                 default:
@@ -1768,13 +1768,13 @@ namespace Obnevio.DocumentServices
         {
             switch (rotation)
             {
-                case PageRotation.Rotate270:
+                case PageRotation.Counterclockwise:
                     return new Rect(image.PixelWidth * image.DpiY / image.DpiX - rect.Y - rect.Height, rect.X, rect.Height, rect.Width);
 
-                case PageRotation.Rotate180:
+                case PageRotation.UpsideDown:
                     return new Rect(image.PixelWidth - rect.X - rect.Width, image.PixelHeight * image.DpiX / image.DpiY - rect.Y - rect.Height, rect.Width, rect.Height);
 
-                case PageRotation.Rotate90:
+                case PageRotation.Clockwise:
                     return new Rect(rect.Y, image.PixelHeight - rect.X - rect.Width, rect.Height, rect.Width);
 
                 default:
@@ -1793,12 +1793,12 @@ namespace Obnevio.DocumentServices
             {
                 if (image.DpiX > 0 && image.DpiY > 0)
                 {
-                    if (rotation == PageRotation.RotateNoRotate || rotation == PageRotation.Rotate180)
+                    if (rotation == PageRotation.None || rotation == PageRotation.UpsideDown)
                     {
                         return new Rect(rect.X, (int)(rect.Y * image.DpiY / image.DpiX),
                             rect.Width, (int)(rect.Height * image.DpiY / image.DpiX));
                     }
-                    else if (rotation == PageRotation.Rotate270 || rotation == PageRotation.Rotate90)
+                    else if (rotation == PageRotation.Counterclockwise || rotation == PageRotation.Clockwise)
                     {
                         return new Rect((int)(rect.X * image.DpiX / image.DpiY), rect.Y,
                             (int)(rect.Width * image.DpiX / image.DpiY), rect.Height);
@@ -1821,11 +1821,11 @@ namespace Obnevio.DocumentServices
 
             switch (rotation)
             {
-                case PageRotation.RotateNoRotate:
-                case PageRotation.Rotate180:
+                case PageRotation.None:
+                case PageRotation.UpsideDown:
                     return new Point(point.X, (int)(point.Y * image.DpiY / image.DpiX));
-                case PageRotation.Rotate90:
-                case PageRotation.Rotate270:
+                case PageRotation.Clockwise:
+                case PageRotation.Counterclockwise:
                     return new Point(point.X, (int)(point.Y * image.DpiX / image.DpiY));
                 default:
                     throw new ArgumentOutOfRangeException("rotation");
@@ -1840,11 +1840,11 @@ namespace Obnevio.DocumentServices
             }
             switch (rotation)
             {
-                case PageRotation.RotateNoRotate:
-                case PageRotation.Rotate180:
+                case PageRotation.None:
+                case PageRotation.UpsideDown:
                     return new Size(size.Width, (int)(size.Height * image.DpiY / image.DpiX));
-                case PageRotation.Rotate90:
-                case PageRotation.Rotate270:
+                case PageRotation.Clockwise:
+                case PageRotation.Counterclockwise:
                     return new Size(size.Width, (int)(size.Height * image.DpiX / image.DpiY));
                 default:
                     throw new ArgumentOutOfRangeException("rotation");
@@ -1877,7 +1877,7 @@ namespace Obnevio.DocumentServices
 
         private Rect LfRectangleToRect(LfRectangle lfRect)
         {
-            return LfRectangleToRect(lfRect, PageRotation.RotateNoRotate);
+            return LfRectangleToRect(lfRect, PageRotation.None);
         }
         private Rect LfRectangleToRect(LfRectangle lfRect, PageRotation rotation)
         {
@@ -1888,7 +1888,7 @@ namespace Obnevio.DocumentServices
         }
         private Int32Rect LfRectangleToInt32Rect(LfRectangle lfRect)
         {
-            return LfRectangleToInt32Rect(lfRect, PageRotation.RotateNoRotate);
+            return LfRectangleToInt32Rect(lfRect, PageRotation.None);
         }
         private Int32Rect LfRectangleToInt32Rect(LfRectangle lfRect, PageRotation rotation)
         {
@@ -1900,7 +1900,7 @@ namespace Obnevio.DocumentServices
 
         private Size LfSizeToSize(LfSize lfSize)
         {
-            return LfSizeToSize(lfSize, PageRotation.RotateNoRotate);
+            return LfSizeToSize(lfSize, PageRotation.None);
         }
         private Size LfSizeToSize(LfSize lfSize, PageRotation rotation)
         {
@@ -1914,8 +1914,8 @@ namespace Obnevio.DocumentServices
         {
             switch (lineStyle)
             {
-                case LineStyle.Dash: return DashStyles.Dash;
-                case LineStyle.Dot: return DashStyles.Dot;
+                case LineStyle.Dashes: return DashStyles.Dash;
+                case LineStyle.Dots: return DashStyles.Dot;
                 case LineStyle.DashDot: return DashStyles.DashDot;
                 case LineStyle.DashDotDot: return DashStyles.DashDotDot;
                 // Any style not listed, including Solid, draws a solid line.
@@ -2010,14 +2010,14 @@ namespace Obnevio.DocumentServices
 
             switch (style)
             {
-                case LineEndingStyle.ThinBar:
+                case LineEndingStyle.Butt:
                     {
                         imageContext.DrawLine(pen, new Point(end.X + dpuKy, end.Y - dpuKx),
                                               new Point(end.X - dpuKy, end.Y + dpuKx));
                         break;
                     }
 
-                case LineEndingStyle.OpenArrow:
+                case LineEndingStyle.Closed:
                     {
                         // 1.732 is about the square root of 3. The two barb points sit at plus and
                         // minus 30 degrees off the line axis, on the from side of end.
@@ -2030,7 +2030,7 @@ namespace Obnevio.DocumentServices
                         points.Add(end);
                         break;
                     }
-                case LineEndingStyle.SolidArrow:
+                case LineEndingStyle.ClosedReversed:
                     {
                         // The same barbs pointing the other way, so the solid arrow's tip lies at
                         // end and it opens beyond the end.
@@ -2043,7 +2043,7 @@ namespace Obnevio.DocumentServices
                         points.Add(end);
                         break;
                     }
-                case LineEndingStyle.ThickArrow:
+                case LineEndingStyle.Diamond:
                     {
                         // ThickArrow is a diamond centered on end, with half-diagonals of size.
                         points.Add(new Point(end.X + dpuKy, end.Y - dpuKx));
@@ -2052,7 +2052,7 @@ namespace Obnevio.DocumentServices
                         points.Add(new Point(end.X + dpuKx, end.Y + dpuKy));
                         break;
                     }
-                case LineEndingStyle.OpenArrowOutline:
+                case LineEndingStyle.Open:
                     {
                         double arrow1X = end.X + (dpuKy - dpuKx * 1.732);
                         double arrow1Y = end.Y - (dpuKy * 1.732 + dpuKx);
@@ -2062,7 +2062,7 @@ namespace Obnevio.DocumentServices
                         imageContext.DrawLine(pen, new Point(arrow2X, arrow2Y), end);
                         break;
                     }
-                case LineEndingStyle.OpenArrowInline:
+                case LineEndingStyle.OpenReversed:
                     {
                         double arrow1X = end.X + (dpuKy + dpuKx * 1.732);
                         double arrow1Y = end.Y + (dpuKy * 1.732 - dpuKx);
@@ -2072,7 +2072,7 @@ namespace Obnevio.DocumentServices
                         imageContext.DrawLine(pen, new Point(arrow2X, arrow2Y), end);
                         break;
                     }
-                case LineEndingStyle.Tail:
+                case LineEndingStyle.Slash:
                     {
                         // 0.866 and 0.5 are cos 30 and sin 30. The tail is a single stroke through
                         // end, tilted 30 degrees off the perpendicular and mirrored about end.
@@ -2083,7 +2083,7 @@ namespace Obnevio.DocumentServices
 
                         break;
                     }
-                case LineEndingStyle.Box:
+                case LineEndingStyle.Round:
                     {
                         double xCenter = end.X;
                         double yCenter = end.Y;
@@ -2091,7 +2091,7 @@ namespace Obnevio.DocumentServices
                         imageContext.DrawEllipse(fillBrush, pen, new Point(xCenter, yCenter), size, size);
                         break;
                     }
-                case LineEndingStyle.Bar:
+                case LineEndingStyle.Square:
                     {
                         // Bar is a square of side 2 * size, centered on end and aligned with the
                         // line.
@@ -2192,16 +2192,16 @@ namespace Obnevio.DocumentServices
 
             switch (rotation)
             {
-                case PageRotation.Rotate90:
+                case PageRotation.Clockwise:
                     angle = 90;
                     break;
-                case PageRotation.Rotate180:
+                case PageRotation.UpsideDown:
                     angle = 180;
                     break;
-                case PageRotation.Rotate270:
+                case PageRotation.Counterclockwise:
                     angle = 270;
                     break;
-                case PageRotation.RotateNoRotate:
+                case PageRotation.None:
                 default:
                     angle = 0;
                     break;
@@ -2209,16 +2209,16 @@ namespace Obnevio.DocumentServices
 
             switch (direction)
             {
-                case TextDirection.Down:
+                case TextDirection.TopToBottom:
                     angle += 90;
                     break;
-                case TextDirection.Left:
+                case TextDirection.RightToLeft:
                     angle += 180;
                     break;
-                case TextDirection.Up:
+                case TextDirection.BottomToTop:
                     angle += 270;
                     break;
-                case TextDirection.Right:
+                case TextDirection.LeftToRight:
                 default:
                     break;
             }

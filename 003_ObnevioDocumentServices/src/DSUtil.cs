@@ -395,13 +395,13 @@ namespace Obnevio.DocumentServices
         {
             switch (pagePart)
             {
-                case PagePart.PageImage:
+                case PagePart.Image:
                     return basePath + ".tif";
-                case PagePart.Locator:
+                case PagePart.Locations:
                     return basePath + ".loc";
                 case PagePart.Text:
                     return basePath + ".txt";
-                case PagePart.Transcript:
+                case PagePart.Thumbnail:
                     return basePath + ".lft";
                 default:
                     throw new NotSupportedException();
@@ -440,7 +440,7 @@ namespace Obnevio.DocumentServices
                         yPos = 1;
                         break;
                     }
-                case WatermarkPosition.MiddleCenter:
+                case WatermarkPosition.DeadCenter:
                     {
                         xPos = 1;
                         yPos = 1;

@@ -1056,7 +1056,7 @@ namespace Obnevio.DocumentServices
 			StringBuilder chData = new StringBuilder(cchData);
 			// A return of zero or less means the call failed, and Letter is used in that case. The
 			// buffer holds 16 characters, enough for the short numeric paper code.
-			if (NativeMethods.GetLocaleInfo(LOCALE_USER_DEFAULT, (UInt32)NativeMethods.LocaleInfo.LOCALE_IPAPERSIZE, chData, cchData) <= 0)
+			if (NativeMethods.GetLocaleInfo(LOCALE_USER_DEFAULT, (UInt32)NativeMethods.LCTYPE.LOCALE_IPAPERSIZE, chData, cchData) <= 0)
 				tmpPageSize = PdfPageSize.Letter;
 			else
 			{

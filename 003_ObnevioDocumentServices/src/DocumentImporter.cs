@@ -861,7 +861,7 @@ namespace Obnevio.DocumentServices
             // Assumes stream is seekable.
             imageStream.Seek(0, SeekOrigin.Begin);
 
-            using (Stream destImage = page.WritePagePart(PagePart.RawImage, size))
+            using (Stream destImage = page.WritePagePart(PagePart.Image, size))
             {
                 byte[] buffer = new byte[Constants.BufferSize8K * 16];
                 int bytesRead = 0;

@@ -74,7 +74,7 @@ namespace Obnevio.DocumentServices
             ocrUtility.Load(tableManager.SelectSingleNode(root, "child::LF:ocrsettings"), OcrEngineSettingLevel.Default);
 
             // initialize entryMapping from the source file
-            foreach (var n in tableManager.SelectNodes(root, "//LF:document[@id] | //LF:folder[@id] | //LF:shortcut[@id]"))
+            foreach (XmlNode n in tableManager.SelectNodes(root, "//LF:document[@id] | //LF:folder[@id] | //LF:shortcut[@id]"))
             {
                 // Every id on a document, folder or shortcut anywhere in the source gets its GUID
                 // before any conversion starts, so links and shortcuts can point to entries that

@@ -335,7 +335,7 @@ namespace Obnevio.DocumentServices
                 }
 
                 // The order matters here. Annotations are drawn first, in unrotated page
-                // coordinates, which is why the renderer is always given PageRotation.Normal. Then
+                // coordinates, which is why the renderer is always given PageRotation.None. Then
                 // comes the page's stored rotation, and then watermarks, so they sit upright and
                 // positioned relative to the rotated page. Crop, free rotation and scaling follow.
                 // The bit-depth change comes last so it is not undone by the 24 bpp promotion that
@@ -416,7 +416,7 @@ namespace Obnevio.DocumentServices
                 return true;
             }
 
-            if (page.Rotation != RepositoryAccess.PageRotation.Normal)
+            if (page.Rotation != RepositoryAccess.PageRotation.None)
             {
                 return true;
             }
@@ -652,7 +652,7 @@ namespace Obnevio.DocumentServices
             }
 
             // collect like watermark text at the same spot all into one watermark.
-            for (RepositoryAccess.WatermarkPosition position = RepositoryAccess.WatermarkPosition.UpperLeft; position <= RepositoryAccess.WatermarkPosition.LowerRight; position++)
+            for (RepositoryAccess.WatermarkPosition position = RepositoryAccess.WatermarkPosition.TopLeft; position <= RepositoryAccess.WatermarkPosition.BottomRight; position++)
             {
                 WatermarkSpecification combinedWatermark = new WatermarkSpecification();
                 combinedWatermark.Position = position;
@@ -982,39 +982,39 @@ namespace Obnevio.DocumentServices
 
                 switch (watermark.Position)
                 {
-                    case RepositoryAccess.WatermarkPosition.UpperLeft:
+                    case RepositoryAccess.WatermarkPosition.TopLeft:
                         watermarkPlacement.X = drawingOffsetWidth;
                         watermarkPlacement.Y = drawingOffsetHeight;
                         break;
-                    case RepositoryAccess.WatermarkPosition.UpperCenter:
+                    case RepositoryAccess.WatermarkPosition.TopCenter:
                         watermarkPlacement.X = image.PixelWidth / 2 - bmpWatermark.PixelWidth / 2;
                         watermarkPlacement.Y = drawingOffsetHeight;
                         break;
-                    case RepositoryAccess.WatermarkPosition.UpperRight:
+                    case RepositoryAccess.WatermarkPosition.TopRight:
                         watermarkPlacement.X = image.PixelWidth - drawingOffsetWidth - bmpWatermark.PixelWidth;
                         watermarkPlacement.Y = drawingOffsetHeight;
                         break;
-                    case RepositoryAccess.WatermarkPosition.Left:
+                    case RepositoryAccess.WatermarkPosition.MiddleLeft:
                         watermarkPlacement.X = drawingOffsetWidth;
                         watermarkPlacement.Y = image.PixelHeight / 2 - bmpWatermark.PixelHeight / 2;
                         break;
-                    case RepositoryAccess.WatermarkPosition.Center:
+                    case RepositoryAccess.WatermarkPosition.DeadCenter:
                         watermarkPlacement.X = image.PixelWidth / 2 - bmpWatermark.PixelWidth / 2;
                         watermarkPlacement.Y = image.PixelHeight / 2 - bmpWatermark.PixelHeight / 2;
                         break;
-                    case RepositoryAccess.WatermarkPosition.Right:
+                    case RepositoryAccess.WatermarkPosition.MiddleRight:
                         watermarkPlacement.X = image.PixelWidth - drawingOffsetWidth - bmpWatermark.PixelWidth;
                         watermarkPlacement.Y = image.PixelHeight / 2 - bmpWatermark.PixelHeight / 2;
                         break;
-                    case RepositoryAccess.WatermarkPosition.LowerLeft:
+                    case RepositoryAccess.WatermarkPosition.BottomLeft:
                         watermarkPlacement.X = drawingOffsetWidth;
                         watermarkPlacement.Y = image.PixelHeight - drawingOffsetHeight - bmpWatermark.PixelHeight;
                         break;
-                    case RepositoryAccess.WatermarkPosition.LowerCenter:
+                    case RepositoryAccess.WatermarkPosition.BottomCenter:
                         watermarkPlacement.X = image.PixelWidth / 2 - bmpWatermark.PixelWidth / 2;
                         watermarkPlacement.Y = image.PixelHeight - drawingOffsetHeight - bmpWatermark.PixelHeight;
                         break;
-                    case RepositoryAccess.WatermarkPosition.LowerRight:
+                    case RepositoryAccess.WatermarkPosition.BottomRight:
                         watermarkPlacement.X = image.PixelWidth - drawingOffsetWidth - bmpWatermark.PixelWidth;
                         watermarkPlacement.Y = image.PixelHeight - drawingOffsetHeight - bmpWatermark.PixelHeight;
                         break;
@@ -1121,16 +1121,16 @@ namespace Obnevio.DocumentServices
                             renderer.DrawFreeHandAnnotation((RepositoryAccess.FreeHandAnnotation)ann);
                             break;
                         case RepositoryAccess.AnnotationType.TextEdit:
-                            renderer.DrawTextBoxAnnotation((RepositoryAccess.TextBoxAnnotation)ann, RepositoryAccess.PageRotation.Normal);
+                            renderer.DrawTextBoxAnnotation((RepositoryAccess.TextBoxAnnotation)ann, RepositoryAccess.PageRotation.None);
                             break;
                         case RepositoryAccess.AnnotationType.Callout:
-                            renderer.DrawCalloutAnnotation((RepositoryAccess.CalloutAnnotation)ann, RepositoryAccess.PageRotation.Normal);
+                            renderer.DrawCalloutAnnotation((RepositoryAccess.CalloutAnnotation)ann, RepositoryAccess.PageRotation.None);
                             break;
                         case RepositoryAccess.AnnotationType.Strikeout:
-                            renderer.DrawStrikeoutAnnotation((RepositoryAccess.StrikeoutAnnotation)ann, RepositoryAccess.PageRotation.Normal);
+                            renderer.DrawStrikeoutAnnotation((RepositoryAccess.StrikeoutAnnotation)ann, RepositoryAccess.PageRotation.None);
                             break;
                         case RepositoryAccess.AnnotationType.Underline:
-                            renderer.DrawUnderlineAnnotation((RepositoryAccess.UnderlineAnnotation)ann, RepositoryAccess.PageRotation.Normal);
+                            renderer.DrawUnderlineAnnotation((RepositoryAccess.UnderlineAnnotation)ann, RepositoryAccess.PageRotation.None);
                             break;
                         case RepositoryAccess.AnnotationType.Note:
                             // Note numbering counts only the notes that are actually drawn, so
@@ -1224,13 +1224,13 @@ namespace Obnevio.DocumentServices
 
             switch (rotation)
             {
-                case RepositoryAccess.PageRotation.RotationCw90:
+                case RepositoryAccess.PageRotation.Clockwise:
                     angle = 90;
                     break;
-                case RepositoryAccess.PageRotation.RotationCw180:
+                case RepositoryAccess.PageRotation.UpsideDown:
                     angle = 180;
                     break;
-                case RepositoryAccess.PageRotation.RotationCw270:
+                case RepositoryAccess.PageRotation.Counterclockwise:
                     angle = 270;
                     break;
                 default:

@@ -134,6 +134,14 @@ namespace Obnevio.DocumentServices {
             get;
             private set;
         }
+
+        // ILongOperation is an IObnevioObject: the operation is bound to the engine's session and lives on the client only.
+        ISession IObnevioObject.Session { get { return Session; } set { Session = (Session)value; } }
+        bool IObnevioObject.IsConnected { get { return Session != null; } }
+        bool IObnevioObject.IsModified { get { return false; } }
+        bool IObnevioObject.IsNew { get { return false; } }
+        void IObnevioObject.Refresh(bool keepChanges) { Refresh(); }
+        void IObnevioObject.Save() { }
         /// <summary>
         /// Gets the current phase of the import operation.
         /// </summary>

@@ -7,6 +7,7 @@ using System.Reflection;
 using System.Text;
 using Obnevio.RepositoryAccess;
 using Obnevio.RepositoryAccess.Common;
+using FieldInfo = Obnevio.RepositoryAccess.FieldInfo;
 using Microsoft.Win32;
 using Obnevio.Imaging;
 using System.Text.RegularExpressions;
@@ -905,7 +906,7 @@ namespace Obnevio.DocumentServices
 
                             case BriefcaseRequestType.MatchTemplates:
                                 // Get the client to run the template detection here, we don't need to do anything until FinishedMatchingTemplates
-                                ICollection<TemplateCreationParameters> templates = request.MatchTemplates;
+                                ICollection<BriefcaseTemplateInfo> templates = request.MatchTemplates;
 
                                 // Templates are not matched on the client. The request is only
                                 // acknowledged.
@@ -1037,7 +1038,7 @@ namespace Obnevio.DocumentServices
         {
             // Empty strings, not nulls, mean "not given". Callers test with IsNullOrEmpty.
             imagePath = ""; textPath = ""; locationPath = "";
-            rotation = PageRotation.RotateAngle0;
+            rotation = PageRotation.None;
 
             // The order is image, text, rotation, location, all comma separated. For example,
             // "a.tif,a.txt,1,a.loc" gives a 90-degree rotation.
@@ -1065,13 +1066,13 @@ namespace Obnevio.DocumentServices
                 switch (pageRotation)
                 {
                     case 1:
-                        rotation = PageRotation.Rotate90;
+                        rotation = PageRotation.Clockwise;
                         break;
                     case 2:
-                        rotation = PageRotation.Rotate180;
+                        rotation = PageRotation.UpsideDown;
                         break;
                     case 3:
-                        rotation = PageRotation.Rotate270;
+                        rotation = PageRotation.Counterclockwise;
                         break;
                 }
             }
@@ -1144,8 +1145,8 @@ namespace Obnevio.DocumentServices
 
                 // The old text and locations are cleared first, so the page never holds a mix of
                 // old and new parts.
-                curPage.ClearPagePart(PagePart.TextPart);
-                curPage.ClearPagePart(PagePart.LocationPart);
+                curPage.ClearPagePart(PagePart.Text);
+                curPage.ClearPagePart(PagePart.Locations);
 
                 using (TextWriter writer = curPage.WriteTextPagePart())
                 {
@@ -1651,7 +1652,7 @@ namespace Obnevio.DocumentServices
 
         private void RenameEntry(EntryInfo entry, string newName)
         {
-            entry.MoveTo(entry.GetParentFolder(), newName);
+            entry.MoveTo(entry.GetParentFolder(), newName, EntryNameOption.None);
         }
 
         /// <summary>
@@ -1905,7 +1906,7 @@ namespace Obnevio.DocumentServices
 
                         // The part length must be known before writing, so the temporary file is
                         // written completely before this point.
-                        using (Stream pagestream = pageinfo.WritePagePart(PagePart.ImagePart, (int)tempPageStream.Length))
+                        using (Stream pagestream = pageinfo.WritePagePart(PagePart.Image, (int)tempPageStream.Length))
                         {
                             tempPageStream.CopyTo(pagestream);
                         }
@@ -1914,8 +1915,8 @@ namespace Obnevio.DocumentServices
                     // Add OCR to the page
                     if (!string.IsNullOrEmpty(textPath))
                     {
-                        pageinfo.ClearPagePart(PagePart.TextPart);
-                        pageinfo.ClearPagePart(PagePart.LocationPart);
+                        pageinfo.ClearPagePart(PagePart.Text);
+                        pageinfo.ClearPagePart(PagePart.Locations);
 
                         using (TextWriter writer = pageinfo.WriteTextPagePart())
                         {

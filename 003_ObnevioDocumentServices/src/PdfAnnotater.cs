@@ -31,7 +31,7 @@ namespace Obnevio.DocumentServices
             this.includeRedactions = includeRedactions;
             // Only PDF/A-1a and 1b switch on PDF/A handling. Every other conformance level counts
             // as plain PDF.
-            isPdfAConformant = pdfWriter.PDFXConformance == PdfWriter.PDFA1A || pdfWriter.PDFXConformance == PdfWriter.PDFA1B;
+            isPdfAConformant = pdfWriter.PdfxConformance == PdfWriter.PDFA1A || pdfWriter.PdfxConformance == PdfWriter.PDFA1B;
             this.Fonts = preferredFonts;
             // PDF/A needs embedded fonts for DA strings, so a default selector is supplied when
             // the caller passes none. In plain PDF, Fonts may stay null.
@@ -68,9 +68,9 @@ namespace Obnevio.DocumentServices
             // transform.
             Rectangle rect = coords.TransformToPdf(new LfRectangle(attachAnn.Position, new LfSize(24, 30)));
             PdfAnnotation annot = new PdfAnnotation(pdfWriter, rect);
-            annot.Put(PdfName.SUBTYPE, PdfName.FILEATTACHMENT);
+            annot.Put(PdfName.Subtype, PdfName.Fileattachment);
             if (attachAnn.Creator != null)
-                annot.Put(PdfName.T, new PdfString(GetCreatorName(attachAnn.Creator, attachAnn.Session), PdfObject.UNICODE));
+                annot.Put(PdfName.T, new PdfString(GetCreatorName(attachAnn.Creator, attachAnn.Session), PdfObject.TEXT_UNICODE));
             // The attachment is exported to a temporary file only so it can be embedded. The
             // finally block deletes the file whether or not embedding succeeded.
             string tmpPath = DSUtil.GetTempFile();
@@ -78,7 +78,7 @@ namespace Obnevio.DocumentServices
             {
                 Exporter.ExportAttachment(attachAnn, tmpPath);
                 PdfFileSpecification fs = PdfFileSpecification.FileEmbedded(pdfWriter, tmpPath, attachAnn.FileName, null);
-                annot.Put(PdfName.FS, fs);
+                annot.Put(PdfName.Fs, fs);
                 annot.Put(PdfName.M, new PdfDate(attachAnn.LastModified));
                 annot.Put(LfAnnId, new PdfNumber(attachAnn.ItemId)); // for Q&A annotation callback retrieval
                 pdfWriter.AddAnnotation(annot);
@@ -152,11 +152,11 @@ namespace Obnevio.DocumentServices
             annot.Flags = 132;
             annot.SetAppearance(PdfName.N, appear);
             if (bitmapAnn.Creator != null)
-                annot.Put(PdfName.T, new PdfString(GetCreatorName(bitmapAnn.Creator, bitmapAnn.Session), PdfObject.UNICODE));
+                annot.Put(PdfName.T, new PdfString(GetCreatorName(bitmapAnn.Creator, bitmapAnn.Session), PdfObject.TEXT_UNICODE));
             annot.Put(PdfName.M, new PdfDate(bitmapAnn.LastModified));
             annot.Put(LfAnnId, new PdfNumber(bitmapAnn.ItemId));
             // Records the same counter-clockwise angle that was used for the appearance matrix.
-            annot.Put(PdfName.ROTATE, new PdfNumber(rot));
+            annot.Put(PdfName.Rotate, new PdfNumber(rot));
             pdfWriter.AddAnnotation(annot);
         }
 
@@ -165,16 +165,16 @@ namespace Obnevio.DocumentServices
             Rectangle rect = coords.TransformToPdf(calloutAnn.BoxCoordinates);
             PdfAnnotation annot = new PdfAnnotation(pdfWriter, rect);
             annot.Flags = PdfAnnotation.FLAGS_PRINT;
-            annot.Put(PdfName.SUBTYPE, new PdfName("FreeText"));
+            annot.Put(PdfName.Subtype, new PdfName("FreeText"));
             annot.Put(new PdfName("IT"), new PdfName("FreeTextCallout"));
-            annot.Put(PdfName.BS, GetDashDictionary(calloutAnn.BorderStyle, calloutAnn.BorderThickness));
+            annot.Put(PdfName.Bs, GetDashDictionary(calloutAnn.BorderStyle, calloutAnn.BorderThickness));
             // Cloudy borders also need a border-effect dictionary. Intensity 0 is used for Cloudy
             // and 1 for CloudyReverse.
-            if (calloutAnn.BorderStyle == LineStyle.Cloudy || calloutAnn.BorderStyle == LineStyle.CloudyReverse)
+            if (calloutAnn.BorderStyle == LineStyle.Cloud1 || calloutAnn.BorderStyle == LineStyle.Cloud2)
             {
                 PdfDictionary beDict = new PdfDictionary();
                 beDict.Put(PdfName.S, PdfName.C);
-                beDict.Put(PdfName.I, new PdfNumber(calloutAnn.BorderStyle == LineStyle.Cloudy ? 0 : 1));
+                beDict.Put(PdfName.I, new PdfNumber(calloutAnn.BorderStyle == LineStyle.Cloud1 ? 0 : 1));
                 annot.Put(new PdfName("BE"), beDict);
             }
             var borderColorFloats = ColorToFloat(calloutAnn.BorderColor);
@@ -188,14 +188,14 @@ namespace Obnevio.DocumentServices
                 var baseFont = GetBaseFont(calloutAnn.Text);
                 pdfContent.SetFontAndSize(baseFont, calloutAnn.TextSize);
                 pdfContent.FormatText(calloutAnn.Text);
-                annot.Put(PdfName.DA, new PdfString(pdfContent.ToString()));
+                annot.Put(PdfName.Da, new PdfString(pdfContent.ToString()));
             }
             else
             {
-                annot.Put(PdfName.DA, new PdfString(String.Format(CultureInfo.InvariantCulture,
+                annot.Put(PdfName.Da, new PdfString(String.Format(CultureInfo.InvariantCulture,
                     "{0} {1} {2} rg /Helv {3} Tf", borderColorFloats.ArrayList[0],
                     borderColorFloats.ArrayList[1], borderColorFloats.ArrayList[2], calloutAnn.TextSize)));
-                annot.Put(PdfName.DS, new PdfString(String.Format(CultureInfo.InvariantCulture,
+                annot.Put(PdfName.Ds, new PdfString(String.Format(CultureInfo.InvariantCulture,
                     "font:Helvetica sans-serif, {0}pt; text-align:left; color:#000000", calloutAnn.TextSize)));
             }
             // The text direction adds to the page rotation. The sum is not reduced modulo 360
@@ -203,26 +203,26 @@ namespace Obnevio.DocumentServices
             int rotation = coords.RotationAngle;
             switch (calloutAnn.Direction)
             {
-                case TextDirection.Ltr:
+                case TextDirection.LeftToRight:
                     rotation += 0;
                     break;
-                case TextDirection.Btt:
+                case TextDirection.BottomToTop:
                     rotation += 90;
                     break;
-                case TextDirection.Rtl:
+                case TextDirection.RightToLeft:
                     rotation += 180;
                     break;
-                case TextDirection.Ttb:
+                case TextDirection.TopToBottom:
                     rotation += 270;
                     break;
             }
-            annot.Put(PdfName.ROTATE, new PdfNumber(rotation));
-            annot.Put(PdfName.CONTENTS, new PdfString(calloutAnn.Text, PdfObject.UNICODE));
+            annot.Put(PdfName.Rotate, new PdfNumber(rotation));
+            annot.Put(PdfName.Contents, new PdfString(calloutAnn.Text, PdfObject.TEXT_UNICODE));
             // Rich content is added only when the text holds right-to-left characters.
             var rtl = MakeRtlAnnotationContent(calloutAnn.Text, calloutAnn.FillColor, calloutAnn.TextSize);
             if (null != rtl)
             {
-                annot.Put(PdfName.RC, rtl);
+                annot.Put(PdfName.Rc, rtl);
             }
             annot.Put(PdfName.C, ColorToFloat(calloutAnn.FillColor));
             annot.Put(PdfName.CA, new PdfNumber(GetOpacity(calloutAnn.Opacity)));
@@ -238,7 +238,7 @@ namespace Obnevio.DocumentServices
             array.Add(new PdfNumber(srcPt.Y));
             annot.Put(new PdfName("CL"), array);
             if (calloutAnn.Creator != null)
-                annot.Put(PdfName.T, new PdfString(GetCreatorName(calloutAnn.Creator, calloutAnn.Session), PdfObject.UNICODE));
+                annot.Put(PdfName.T, new PdfString(GetCreatorName(calloutAnn.Creator, calloutAnn.Session), PdfObject.TEXT_UNICODE));
             annot.Put(PdfName.M, new PdfDate(calloutAnn.LastModified));
             annot.Put(LfAnnId, new PdfNumber(calloutAnn.ItemId)); // for Q&A annotation callback retrieval
             pdfWriter.AddAnnotation(annot);
@@ -298,7 +298,7 @@ namespace Obnevio.DocumentServices
                 creator = GetCreatorName(highlightAnn.Creator, highlightAnn.Session);
             if (PdfAConformance)
                 WriteMarkup(highlightAnn.ItemId, PdfAnnotation.MARKUP_HIGHLIGHT, highlightAnn.Color, creator, highlightAnn.Comment, highlightAnn.LastModified,
-                    highlightAnn.ImageRectangles, coords, pdfWriter, TextDirection.Ltr);
+                    highlightAnn.ImageRectangles, coords, pdfWriter, TextDirection.LeftToRight);
             else
                 WriteRectangles(highlightAnn.ItemId, highlightAnn.Color, creator, highlightAnn.Comment, highlightAnn.LastModified, highlightAnn.ImageRectangles, coords, pdfWriter, 50);
         }
@@ -336,12 +336,12 @@ namespace Obnevio.DocumentServices
             annot.Put(PdfName.C, ColorToFloat(lineAnn.Color));
             annot.Put(new PdfName("IC"), ColorToFloat(lineAnn.EndColor));
             annot.Put(PdfName.CA, new PdfNumber(GetOpacity(lineAnn.Opacity)));
-            annot.Put(PdfName.BS, GetDashDictionary(lineAnn.Style, lineAnn.Thickness));
-            if (lineAnn.Style == LineStyle.Cloudy || lineAnn.Style == LineStyle.CloudyReverse)
+            annot.Put(PdfName.Bs, GetDashDictionary(lineAnn.Style, lineAnn.Thickness));
+            if (lineAnn.Style == LineStyle.Cloud1 || lineAnn.Style == LineStyle.Cloud2)
             {
                 PdfDictionary beDict = new PdfDictionary();
                 beDict.Put(PdfName.S, PdfName.C);
-                beDict.Put(PdfName.I, new PdfNumber(lineAnn.Style == LineStyle.Cloudy ? 0 : 1));
+                beDict.Put(PdfName.I, new PdfNumber(lineAnn.Style == LineStyle.Cloud1 ? 0 : 1));
                 annot.Put(new PdfName("BE"), beDict);
             }
             PdfArray lnEndingStyle = new PdfArray();
@@ -349,7 +349,7 @@ namespace Obnevio.DocumentServices
             lnEndingStyle.Add(GetLineEndingStyleName(lineAnn.EndStyle));
             annot.Put(new PdfName("LE"), lnEndingStyle);
             if (lineAnn.Creator != null)
-                annot.Put(PdfName.T, new PdfString(GetCreatorName(lineAnn.Creator, lineAnn.Session), PdfObject.UNICODE));
+                annot.Put(PdfName.T, new PdfString(GetCreatorName(lineAnn.Creator, lineAnn.Session), PdfObject.TEXT_UNICODE));
             annot.Put(PdfName.M, new PdfDate(lineAnn.LastModified));
             annot.Put(LfAnnId, new PdfNumber(lineAnn.ItemId)); // for Q&A annotation callback retrieval
             pdfWriter.AddAnnotation(annot);
@@ -376,7 +376,7 @@ namespace Obnevio.DocumentServices
             PdfString rtl = MakeRtlAnnotationContent(noteAnn.Text, noteAnn.Color, 12);
             if (null != rtl)
             {
-                annot.Put(PdfName.RC, rtl);
+                annot.Put(PdfName.Rc, rtl);
             }
         }
 
@@ -420,12 +420,12 @@ namespace Obnevio.DocumentServices
             PdfAnnotation annot = PdfAnnotation.CreateSquareCircle(pdfWriter, rect, rectAnn.Comment,
                 rectAnn.Style != BoxStyle.Oval);
             annot.Flags = PdfAnnotation.FLAGS_PRINT;
-            annot.Put(PdfName.BS, GetDashDictionary(rectAnn.BorderStyle, rectAnn.BorderThickness));
-            if (rectAnn.BorderStyle == LineStyle.Cloudy || rectAnn.BorderStyle == LineStyle.CloudyReverse)
+            annot.Put(PdfName.Bs, GetDashDictionary(rectAnn.BorderStyle, rectAnn.BorderThickness));
+            if (rectAnn.BorderStyle == LineStyle.Cloud1 || rectAnn.BorderStyle == LineStyle.Cloud2)
             {
                 PdfDictionary beDict = new PdfDictionary();
                 beDict.Put(PdfName.S, PdfName.C);
-                beDict.Put(PdfName.I, new PdfNumber(rectAnn.BorderStyle == LineStyle.Cloudy ? 0 : 1));
+                beDict.Put(PdfName.I, new PdfNumber(rectAnn.BorderStyle == LineStyle.Cloud1 ? 0 : 1));
                 annot.Put(new PdfName("BE"), beDict);
             }
             annot.Put(PdfName.C, ColorToFloat(rectAnn.BorderColor));
@@ -433,7 +433,7 @@ namespace Obnevio.DocumentServices
             annot.Put(PdfName.CA, new PdfNumber(GetOpacity(rectAnn.Opacity)));
 
             if (rectAnn.Creator != null)
-                annot.Put(PdfName.T, new PdfString(GetCreatorName(rectAnn.Creator, rectAnn.Session), PdfObject.UNICODE));
+                annot.Put(PdfName.T, new PdfString(GetCreatorName(rectAnn.Creator, rectAnn.Session), PdfObject.TEXT_UNICODE));
             annot.Put(PdfName.M, new PdfDate(rectAnn.LastModified));
             annot.Put(LfAnnId, new PdfNumber(rectAnn.ItemId)); // for Q&A annotation callback retrieval
             pdfWriter.AddAnnotation(annot);
@@ -508,10 +508,10 @@ namespace Obnevio.DocumentServices
             annot.Flags = 132;
             annot.SetAppearance(PdfName.N, appear);
             if (stampAnn.Creator != null)
-                annot.Put(PdfName.T, new PdfString(GetCreatorName(stampAnn.Creator, stampAnn.Session), PdfObject.UNICODE));
+                annot.Put(PdfName.T, new PdfString(GetCreatorName(stampAnn.Creator, stampAnn.Session), PdfObject.TEXT_UNICODE));
             annot.Put(PdfName.M, new PdfDate(stampAnn.LastModified));
             annot.Put(LfAnnId, new PdfNumber(stampAnn.ItemId)); // for Q&A annotation callback retrieval
-            annot.Put(PdfName.ROTATE, new PdfNumber(rot));
+            annot.Put(PdfName.Rotate, new PdfNumber(rot));
             pdfWriter.AddAnnotation(annot);
         }
 
@@ -600,7 +600,7 @@ namespace Obnevio.DocumentServices
         {
             Rectangle rect = coords.TransformToPdf(textboxAnn.Coordinates);
             PdfAnnotation annot = new PdfAnnotation(pdfWriter, rect);
-            annot.Put(PdfName.SUBTYPE, PdfName.FREETEXT);
+            annot.Put(PdfName.Subtype, PdfName.Freetext);
             annot.Flags = PdfAnnotation.FLAGS_PRINT;
             PdfArray borderColorFloats = ColorToFloat(textboxAnn.BorderColor);
             if (PdfAConformance)
@@ -610,52 +610,52 @@ namespace Obnevio.DocumentServices
                 var baseFont = GetBaseFont(textboxAnn.Text);
                 pdfContent.SetFontAndSize(baseFont, textboxAnn.TextSize);
                 pdfContent.FormatText(textboxAnn.Text);
-                annot.Put(PdfName.DA, new PdfString(pdfContent.ToString()));
+                annot.Put(PdfName.Da, new PdfString(pdfContent.ToString()));
             }
             else
             {
-                annot.Put(PdfName.DA, new PdfString(String.Format(CultureInfo.InvariantCulture,
+                annot.Put(PdfName.Da, new PdfString(String.Format(CultureInfo.InvariantCulture,
                     "{0} {1} {2} rg /Helv {3} Tf", borderColorFloats.ArrayList[0],
                     borderColorFloats.ArrayList[1], borderColorFloats.ArrayList[2], textboxAnn.TextSize)));
-                annot.Put(PdfName.DS, new PdfString(String.Format(CultureInfo.InvariantCulture,
+                annot.Put(PdfName.Ds, new PdfString(String.Format(CultureInfo.InvariantCulture,
                     "font: Helvetica, sans-serif {0}pt; text-align:left; color:#000000", textboxAnn.TextSize)));
             }
             int rotation = coords.RotationAngle;
             switch (textboxAnn.Direction)
             {
-                case TextDirection.Ltr:
+                case TextDirection.LeftToRight:
                     rotation += 0;
                     break;
-                case TextDirection.Btt:
+                case TextDirection.BottomToTop:
                     rotation += 90;
                     break;
-                case TextDirection.Rtl:
+                case TextDirection.RightToLeft:
                     rotation += 180;
                     break;
-                case TextDirection.Ttb:
+                case TextDirection.TopToBottom:
                     rotation += 270;
                     break;
             }
-            annot.Put(PdfName.ROTATE, new PdfNumber(rotation));
-            annot.Put(PdfName.CONTENTS, new PdfString(textboxAnn.Text, PdfObject.UNICODE));
+            annot.Put(PdfName.Rotate, new PdfNumber(rotation));
+            annot.Put(PdfName.Contents, new PdfString(textboxAnn.Text, PdfObject.TEXT_UNICODE));
             var rtl = MakeRtlAnnotationContent(textboxAnn.Text, textboxAnn.FillColor, textboxAnn.TextSize);
             if (null != rtl)
             {
-                annot.Put(PdfName.RC, rtl);
+                annot.Put(PdfName.Rc, rtl);
             }
-            annot.Put(PdfName.BS, GetDashDictionary(textboxAnn.BorderStyle, textboxAnn.BorderThickness));
-            if (textboxAnn.BorderStyle == LineStyle.Cloudy || textboxAnn.BorderStyle == LineStyle.CloudyReverse)
+            annot.Put(PdfName.Bs, GetDashDictionary(textboxAnn.BorderStyle, textboxAnn.BorderThickness));
+            if (textboxAnn.BorderStyle == LineStyle.Cloud1 || textboxAnn.BorderStyle == LineStyle.Cloud2)
             {
                 PdfDictionary beDict = new PdfDictionary();
                 beDict.Put(PdfName.S, PdfName.C);
-                beDict.Put(PdfName.I, new PdfNumber(textboxAnn.BorderStyle == LineStyle.Cloudy ? 0 : 1));
+                beDict.Put(PdfName.I, new PdfNumber(textboxAnn.BorderStyle == LineStyle.Cloud1 ? 0 : 1));
                 annot.Put(new PdfName("BE"), beDict);
             }
             annot.Put(PdfName.C, ColorToFloat(textboxAnn.FillColor));
             annot.Put(PdfName.CA, new PdfNumber(GetOpacity(textboxAnn.Opacity)));
 
             if (textboxAnn.Creator != null)
-                annot.Put(PdfName.T, new PdfString(GetCreatorName(textboxAnn.Creator, textboxAnn.Session), PdfObject.UNICODE));
+                annot.Put(PdfName.T, new PdfString(GetCreatorName(textboxAnn.Creator, textboxAnn.Session), PdfObject.TEXT_UNICODE));
             annot.Put(PdfName.M, new PdfDate(textboxAnn.LastModified));
             annot.Put(LfAnnId, new PdfNumber(textboxAnn.ItemId)); // for Q&A annotation callback retrieval
             pdfWriter.AddAnnotation(annot);
@@ -714,26 +714,26 @@ namespace Obnevio.DocumentServices
             annot.Flags = PdfAnnotation.FLAGS_PRINT;
             if (polyAnn.FillStyle != FillStyle.NoFill)
             {
-                annot.Put(PdfName.SUBTYPE, Polygon);
+                annot.Put(PdfName.Subtype, Polygon);
                 annot.Put(new PdfName("IC"), ColorToFloat(polyAnn.FillColor));
             }
             else
-                annot.Put(PdfName.SUBTYPE, PolyLine);
+                annot.Put(PdfName.Subtype, PolyLine);
             annot.Put(Vertices, vertices);
             PdfArray arrColors = ColorToFloat(polyAnn.Color);
             annot.Put(PdfName.C, arrColors);
             annot.Put(PdfName.CA, new PdfNumber(GetOpacity(polyAnn.Opacity)));
-            annot.Put(PdfName.BS, GetDashDictionary(polyAnn.Style, polyAnn.Thickness));
-            if (polyAnn.Style == LineStyle.Cloudy || polyAnn.Style == LineStyle.CloudyReverse)
+            annot.Put(PdfName.Bs, GetDashDictionary(polyAnn.Style, polyAnn.Thickness));
+            if (polyAnn.Style == LineStyle.Cloud1 || polyAnn.Style == LineStyle.Cloud2)
             {
                 PdfDictionary beDict = new PdfDictionary();
                 beDict.Put(PdfName.S, PdfName.C);
-                beDict.Put(PdfName.I, new PdfNumber(polyAnn.Style == LineStyle.Cloudy ? 0 : 1));
+                beDict.Put(PdfName.I, new PdfNumber(polyAnn.Style == LineStyle.Cloud1 ? 0 : 1));
                 annot.Put(new PdfName("BE"), beDict);
             }
 
             if (polyAnn.Creator != null)
-                annot.Put(PdfName.T, new PdfString(GetCreatorName(polyAnn.Creator, polyAnn.Session), PdfObject.UNICODE));
+                annot.Put(PdfName.T, new PdfString(GetCreatorName(polyAnn.Creator, polyAnn.Session), PdfObject.TEXT_UNICODE));
             annot.Put(PdfName.M, new PdfDate(polyAnn.LastModified));
             annot.Put(LfAnnId, new PdfNumber(polyAnn.ItemId)); // for Q&A annotation callback retrieval
             pdfWriter.AddAnnotation(annot);
@@ -779,8 +779,8 @@ namespace Obnevio.DocumentServices
             Rectangle rect = new Rectangle(left, top, right, bottom);
             PdfAnnotation annot = new PdfAnnotation(pdfWriter, rect);
             annot.Flags = PdfAnnotation.FLAGS_PRINT;
-            annot.Put(PdfName.SUBTYPE, PdfName.INK);
-            annot.Put(PdfName.INKLIST, vertices);
+            annot.Put(PdfName.Subtype, PdfName.Ink);
+            annot.Put(PdfName.Inklist, vertices);
             PdfArray arrColors = ColorToFloat(freehandAnn.Color);
             annot.Put(PdfName.C, arrColors);
             annot.Put(new PdfName("IC"), arrColors);
@@ -791,10 +791,10 @@ namespace Obnevio.DocumentServices
             // Thickness is scaled by 0.25 into PDF border width, the same scale as
             // GetDashDictionary. For example, thickness 8 gives a width of 2.
             borders.Add(new PdfNumber(freehandAnn.Thickness * 0.25f));
-            annot.Put(PdfName.BORDER, borders);
+            annot.Put(PdfName.Border, borders);
 
             if (freehandAnn.Creator != null)
-                annot.Put(PdfName.T, new PdfString(GetCreatorName(freehandAnn.Creator, freehandAnn.Session), PdfObject.UNICODE));
+                annot.Put(PdfName.T, new PdfString(GetCreatorName(freehandAnn.Creator, freehandAnn.Session), PdfObject.TEXT_UNICODE));
             annot.Put(PdfName.M, new PdfDate(freehandAnn.LastModified));
             annot.Put(LfAnnId, new PdfNumber(freehandAnn.ItemId)); // for Q&A annotation callback retrieval
             pdfWriter.AddAnnotation(annot);
@@ -861,7 +861,7 @@ namespace Obnevio.DocumentServices
 
             return new PdfString(
      $@"<?xml version=""1.0""?><body xmlns=""http://www.w3.org/1999/xhtml"" xmlns:xfa=""http://www.xfa.org/schema/xfa-data/1.0/"" xfa:APIVersion=""Acrobat:11.0.10"" xfa:spec=""2.0.2"" style=""font-size:{textSize}.0pt;text-align:left;color:{textColor};font-weight:normal;font-style:normal;font-family:Helvetica,sans-serif;font-stretch:normal""><p dir=""rtl""><span style=""font-family:Helvetica;text-align:right"">{escaped.ToString()}</span></p></body>",
-     PdfObject.UNICODE);
+     PdfObject.TEXT_UNICODE);
         }
 
         private float GetOpacity(int raw)
@@ -933,7 +933,7 @@ namespace Obnevio.DocumentServices
             // These PDF objects are created once and shared by every rectangle's annotation.
             var oidF = new PdfNumber(itemId);
             var colorF = ColorToFloat(color);
-            var creatorF = creator is null ? null : new PdfString(creator, PdfObject.UNICODE);
+            var creatorF = creator is null ? null : new PdfString(creator, PdfObject.TEXT_UNICODE);
             var lastModifiedF = new PdfDate(lastModified);
             foreach (var r in rects)
             {
@@ -986,27 +986,27 @@ namespace Obnevio.DocumentServices
             dict.Put(PdfName.W, new PdfNumber(borW));
             // Every style other than None is written with style D. Solid or unlisted styles get an
             // empty dash array, which draws a solid line.
-            if (style != LineStyle.None)
+            if (style != LineStyle.Solid)
             {
                 dict.Put(PdfName.S, PdfName.D);
                 PdfArray arr = new PdfArray();
                 switch (style)
                 {
-                    case LineStyle.Dashed:
+                    case LineStyle.Dashes:
                         arr.Add(new PdfNumber(3 * borW));
                         arr.Add(new PdfNumber(1 * borW));
                         break;
-                    case LineStyle.Dotted:
+                    case LineStyle.Dots:
                         arr.Add(new PdfNumber(1 * borW));
                         arr.Add(new PdfNumber(1 * borW));
                         break;
-                    case LineStyle.Dash_Dot:
+                    case LineStyle.DashDot:
                         arr.Add(new PdfNumber(3 * borW));
                         arr.Add(new PdfNumber(1 * borW));
                         arr.Add(new PdfNumber(1 * borW));
                         arr.Add(new PdfNumber(1 * borW));
                         break;
-                    case LineStyle.Dash_2Dots:
+                    case LineStyle.DashDotDot:
                         arr.Add(new PdfNumber(3 * borW));
                         arr.Add(new PdfNumber(1 * borW));
                         arr.Add(new PdfNumber(1 * borW));
@@ -1034,25 +1034,25 @@ namespace Obnevio.DocumentServices
             {
                 case LineEndingStyle.Butt:
                     return ButtStyle;
-                case LineEndingStyle.FilledArrow:
+                case LineEndingStyle.Closed:
                     return ClosedArrowStyle;
-                case LineEndingStyle.FilledDiamond:
+                case LineEndingStyle.Diamond:
                     return DiamondStyle;
-                case LineEndingStyle.OpenArrow:
+                case LineEndingStyle.Open:
                     return OpenArrowStyle;
-                case LineEndingStyle.OpenReversedArrow:
+                case LineEndingStyle.OpenReversed:
                     return OpenReversedStyle;
-                case LineEndingStyle.Oval:
-                    return PdfName.CIRCLE;
-                case LineEndingStyle.Rectangle:
-                    return PdfName.SQUARE;
+                case LineEndingStyle.Round:
+                    return PdfName.Circle;
+                case LineEndingStyle.Square:
+                    return PdfName.Square;
                 case LineEndingStyle.Slash:
                     return SlashStyle;
-                case LineEndingStyle.UnfilledReversedArrow:
+                case LineEndingStyle.ClosedReversed:
                     return CloseReversedStyle;
             }
             // Unmapped ending styles fall back to None.
-            return PdfName.NONE;
+            return PdfName.None;
         }
 
         static PdfName PolyLine = new PdfName("PolyLine");
@@ -1079,16 +1079,16 @@ namespace Obnevio.DocumentServices
             int rotation = coords.RotationAngle;
             switch (direct)
             {
-                case TextDirection.Ltr:
+                case TextDirection.LeftToRight:
                     rotation += 0;
                     break;
-                case TextDirection.Btt:
+                case TextDirection.BottomToTop:
                     rotation += 90;
                     break;
-                case TextDirection.Rtl:
+                case TextDirection.RightToLeft:
                     rotation += 180;
                     break;
-                case TextDirection.Ttb:
+                case TextDirection.TopToBottom:
                     rotation += 270;
                     break;
             }

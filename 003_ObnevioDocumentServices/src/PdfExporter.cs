@@ -117,7 +117,7 @@ internal sealed class PdfExporter
     // leaves the stream open for the caller to use or dispose.
     p1.CloseStream = false;
     if (this.isPdfAConformant)
-      p1.PDFXConformance = 4;
+      p1.PdfxConformance = 4;
     else
       p1.PdfVersion = '6';
     if (this.IsEncrypted)
@@ -150,15 +150,15 @@ internal sealed class PdfExporter
     {
       // PDF/A requires an output intent with an embedded ICC profile. The bundled sRGB profile
       // describes the colour space of every page image.
-      PdfDictionary pdfDictionary = new PdfDictionary(PdfName.OUTPUTINTENT);
+      PdfDictionary pdfDictionary = new PdfDictionary(PdfName.Outputintent);
       PdfString pdfString = new PdfString("sRGB IEC61966-2.1");
-      pdfDictionary.Put(PdfName.OUTPUTCONDITIONIDENTIFIER, (PdfObject) pdfString);
-      pdfDictionary.Put(PdfName.INFO, (PdfObject) pdfString);
-      pdfDictionary.Put(PdfName.S, (PdfObject) PdfName.GTS_PDFA1);
+      pdfDictionary.Put(PdfName.Outputconditionidentifier, (PdfObject) pdfString);
+      pdfDictionary.Put(PdfName.Info, (PdfObject) pdfString);
+      pdfDictionary.Put(PdfName.S, (PdfObject) PdfName.GtsPdfa1);
       PdfICCBased pdfIccBased = new PdfICCBased(ICC_Profile.GetInstance(Obnevio.DocumentServices.Properties.Resources.srgb));
-      ((PdfDictionary) pdfIccBased).Remove(PdfName.ALTERNATE);
-      pdfDictionary.Put(PdfName.DESTOUTPUTPROFILE, (PdfObject) p1.AddToBody((PdfObject) pdfIccBased).IndirectReference);
-      p1.ExtraCatalog.Put(PdfName.OUTPUTINTENTS, (PdfObject) new PdfArray((PdfObject) pdfDictionary));
+      ((PdfDictionary) pdfIccBased).Remove(PdfName.Alternate);
+      pdfDictionary.Put(PdfName.Destoutputprofile, (PdfObject) p1.AddToBody((PdfObject) pdfIccBased).IndirectReference);
+      p1.ExtraCatalog.Put(PdfName.Outputintents, (PdfObject) new PdfArray((PdfObject) pdfDictionary));
     }
     int num1 = (this.Options & PdfExportOptions.IncludeText) != 0 ? 1 : 0;
     bool flag = false;
@@ -596,7 +596,7 @@ internal sealed class PdfExporter
       retryAttempts = 1;
     ImageExporter pdfPageImageExporter = this.ConfigurePdfPageImageExporter(pageInfo);
     // The buffer starts at the stored image size so it rarely needs to grow.
-    using (MemoryStream output = new MemoryStream(pageInfo.ImageDataSize))
+    using (MemoryStream output = new MemoryStream((int) pageInfo.ImageDataSize))
     {
       for (int index = 0; index < retryAttempts; ++index)
       {
@@ -689,19 +689,19 @@ internal sealed class PdfExporter
     switch (pageSize)
     {
       case PdfPageSize.Letter:
-        return PageSize.LETTER;
+        return PageSize.Letter;
       case PdfPageSize.Legal:
-        return PageSize.LEGAL;
+        return PageSize.Legal;
       case PdfPageSize.Ledger:
-        return PageSize.LEDGER;
+        return PageSize.Ledger;
       case PdfPageSize.Tabloid:
-        return PageSize.TABLOID;
+        return PageSize.Tabloid;
       case PdfPageSize.Halfletter:
-        return PageSize.HALFLETTER;
+        return PageSize.Halfletter;
       case PdfPageSize.Folio:
-        return PageSize.FLSA;
+        return PageSize.Flsa;
       case PdfPageSize.Executive:
-        return PageSize.EXECUTIVE;
+        return PageSize.Executive;
       case PdfPageSize.Quarto:
         // These sizes are given in points (1/72 inch). For example, 648 x 792 is 9 x 11 inches.
         return new iTextSharp.text.Rectangle(648f, 792f);
@@ -756,15 +756,15 @@ internal sealed class PdfExporter
       case PdfPageSize.B10:
         return PageSize.B10;
       case PdfPageSize.ArchA:
-        return PageSize.ARCH_A;
+        return PageSize.ArchA;
       case PdfPageSize.ArchB:
-        return PageSize.ARCH_B;
+        return PageSize.ArchB;
       case PdfPageSize.ArchC:
-        return PageSize.ARCH_C;
+        return PageSize.ArchC;
       case PdfPageSize.ArchD:
-        return PageSize.ARCH_D;
+        return PageSize.ArchD;
       case PdfPageSize.ArchE:
-        return PageSize.ARCH_E;
+        return PageSize.ArchE;
       case PdfPageSize.ArchE1:
         return new iTextSharp.text.Rectangle(2160f, 3024f);
       case PdfPageSize.JisB4:
@@ -779,7 +779,7 @@ internal sealed class PdfExporter
         return new iTextSharp.text.Rectangle(396f, 612f);
       // Any unknown value falls back to Letter.
       default:
-        return PageSize.LETTER;
+        return PageSize.Letter;
     }
   }
 
@@ -795,7 +795,7 @@ internal sealed class PdfExporter
       MultiColumnText multiColumnText = new MultiColumnText();
       Paragraph paragraph = new Paragraph();
       paragraph.Alignment = 0;
-      ((Phrase) paragraph).Add((object) this.GetPhase(" "));
+      ((Phrase) paragraph).Add(this.GetPhase(" "));
       multiColumnText.AddSimpleColumn(48f /*0x30*/, PdfExporter.GetPageSize(this.PdfPageSize).Width - 48f /*0x30*/);
       multiColumnText.AddElement((IElement) paragraph);
       pdfDocument.Add((IElement) multiColumnText);
@@ -841,18 +841,18 @@ internal sealed class PdfExporter
             multiColumnText.RunDirection = runDirection;
             num1 = runDirection;
           }
-          ((Phrase) paragraph).Add((object) this.GetPhase(text));
+          ((Phrase) paragraph).Add(this.GetPhase(text));
         }
         // With no text lines, multiColumnText is still null here. This branch relies on the reader
         // yielding at least one line.
-        if (((ArrayList) paragraph).Count > 0)
+        if (paragraph.Count > 0)
         {
           multiColumnText.AddElement((IElement) paragraph);
         }
         else
         {
           multiColumnText.AddSimpleColumn(72f, PdfExporter.GetPageSize(this.PdfPageSize).Width - 72f);
-          ((Phrase) paragraph).Add((object) this.GetPhase(" "));
+          ((Phrase) paragraph).Add(this.GetPhase(" "));
         }
         pdfDocument.Add((IElement) multiColumnText);
       }
@@ -879,7 +879,7 @@ internal sealed class PdfExporter
         num1 = 1f;
       else if ((double) num1 < 0.0)
         num1 = 0.0f;
-      Color color = new Color(num1, num1, num1);
+      BaseColor color = new BaseColor(num1, num1, num1);
       if (watermark.Span > 0 && !string.IsNullOrWhiteSpace(watermark.Text))
       {
         // Span is the percentage of the page box the rotated text may fill, with a floor of 5%.
@@ -932,39 +932,39 @@ internal sealed class PdfExporter
         // so the tilted text stays inside the page.
         switch (watermark.Position)
         {
-          case WatermarkPosition.Left:
+          case WatermarkPosition.TopLeft:
             num12 = 4f + ((double) val1_1 < 0.0 ? (float) ((double) num6 * (double) num8 / 2.0) : num10 / 2f);
             num13 = (float) ((double) pageSize.Height - (double) num11 / 2.0 - 4.0);
             break;
-          case WatermarkPosition.Top:
+          case WatermarkPosition.TopCenter:
             num12 = (double) val1_1 < 0.0 ? (float) ((double) pageSize.Width / 2.0 - (double) num7 * (double) num9 / 4.0) : (float) ((double) pageSize.Width / 2.0 + (double) num7 * (double) num9 / 4.0);
             num13 = (float) ((double) pageSize.Height - (double) num11 / 2.0 - 4.0);
             break;
-          case WatermarkPosition.Right:
+          case WatermarkPosition.TopRight:
             num12 = (double) val1_1 < 0.0 ? (float) ((double) pageSize.Width - (double) num10 / 2.0 - 4.0) : (float) ((double) pageSize.Width - (double) num10 / 2.0 + (double) num7 * (double) num9 / 2.0 - 4.0);
             num13 = (float) ((double) pageSize.Height - (double) num11 / 2.0 - 4.0);
             break;
-          case WatermarkPosition.LeftMiddle:
+          case WatermarkPosition.MiddleLeft:
             num12 = 4f + ((double) val1_1 < 0.0 ? (float) ((double) num6 * (double) num8 / 2.0) : num10 / 2f);
             num13 = pageSize.Height / 2f;
             break;
-          case WatermarkPosition.Center:
+          case WatermarkPosition.DeadCenter:
             num12 = (double) val1_1 < 0.0 ? (float) ((double) pageSize.Width / 2.0 - (double) num7 * (double) num9 / 4.0) : (float) ((double) pageSize.Width / 2.0 + (double) num7 * (double) num9 / 4.0);
             num13 = pageSize.Height / 2f;
             break;
-          case WatermarkPosition.RightMiddle:
+          case WatermarkPosition.MiddleRight:
             num12 = (double) val1_1 < 0.0 ? (float) ((double) pageSize.Width - (double) num10 / 2.0 - 4.0) : (float) ((double) pageSize.Width - (double) num10 / 2.0 + (double) num7 * (double) num9 / 2.0 - 4.0);
             num13 = pageSize.Height / 2f;
             break;
-          case WatermarkPosition.LeftBottom:
+          case WatermarkPosition.BottomLeft:
             num12 = 4f + ((double) val1_1 < 0.0 ? (float) ((double) num6 * (double) num8 / 2.0) : num10 / 2f);
             num13 = (float) ((double) num7 * (double) num8 / 2.0) + 4f;
             break;
-          case WatermarkPosition.Bottom:
+          case WatermarkPosition.BottomCenter:
             num12 = (double) val1_1 < 0.0 ? (float) ((double) pageSize.Width / 2.0 - (double) num7 * (double) num9 / 4.0) : (float) ((double) pageSize.Width / 2.0 + (double) num7 * (double) num9 / 4.0);
             num13 = (float) ((double) num7 * (double) num8 / 2.0) + 4f;
             break;
-          case WatermarkPosition.RightBottom:
+          case WatermarkPosition.BottomRight:
             num12 = (double) val1_1 < 0.0 ? (float) ((double) pageSize.Width - (double) num10 / 2.0 - 4.0) : (float) ((double) pageSize.Width - (double) num10 / 2.0 + (double) num7 * (double) num9 / 2.0 - 4.0);
             num13 = (float) ((double) num7 * (double) num8 / 2.0) + 4f;
             break;
@@ -1117,7 +1117,7 @@ internal sealed class PdfExporter
       redactions = TextExporter.GetRedactedPositions(list);
     }
     LfRectangle[] locations;
-    using (Stream stream = pageInfo.ReadPagePart(PagePart.WordsLocations))
+    using (Stream stream = pageInfo.ReadPagePart(PagePart.Locations))
     {
       // Each word location takes 8 bytes, so the count is the stream length divided by 8. A stream
       // that is too large to count in an int throws OverflowException.
@@ -1171,7 +1171,7 @@ internal sealed class PdfExporter
                 if (phrase.Chunks.Count == 0)
                 {
                   font = PdfExporter.GetDefaultFont(this.isPdfAConformant);
-                  phrase.Add((object) new Chunk(result.Text, font));
+                  phrase.Add(new Chunk(result.Text, font));
                 }
                 else
                   font = ((Chunk) phrase.Chunks[0]).Font;
@@ -1267,7 +1267,7 @@ internal sealed class PdfExporter
       // minus the old bottom, y becomes the old x, and width and height swap.
       switch (page.ImageRotation)
       {
-        case PageRotation.Rotate90:
+        case PageRotation.Clockwise:
           int num2 = locations[index].Bottom;
           locations[index].Y = locations[index].X;
           locations[index].X = lfSize.Height - num2;
@@ -1275,11 +1275,11 @@ internal sealed class PdfExporter
           locations[index].Width = locations[index].Height;
           locations[index].Height = num3;
           break;
-        case PageRotation.Rotate180:
+        case PageRotation.UpsideDown:
           locations[index].X = lfSize.Width - locations[index].Right;
           locations[index].Y = lfSize.Height - locations[index].Bottom;
           break;
-        case PageRotation.Rotate270:
+        case PageRotation.Counterclockwise:
           int num4 = locations[index].Right;
           locations[index].X = locations[index].Y;
           locations[index].Y = lfSize.Width - num4;

@@ -103,6 +103,12 @@ namespace Obnevio.DocumentServices
             root.Attributes.Append(attr);
         }
 
+        protected void AddAttribute(XmlElement root, XmlAttributeCollection attrs,
+            String importName, String exportName)
+        {
+            AddAttribute(root, attrs, importName, exportName, "");
+        }
+
         protected void AddAttributeIfExisting(XmlElement root,
             XmlAttributeCollection attrs, String importName, String exportName)
         {

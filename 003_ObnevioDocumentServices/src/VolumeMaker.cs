@@ -1239,18 +1239,18 @@ namespace Obnevio.DocumentServices
                 throw new ArgumentException("External resource not found.");
             }
 
-            // Text is converted into a server-compatible form and word locations are converted to
+            // The image is converted into a server-compatible form and the text is converted to
             // Unicode. All other parts are copied byte for byte, overwriting any existing file.
             switch (pagePart)
             {
-                case PagePart.Text:
+                case PagePart.Image:
                     {
                         DSUtil.ConvertToServerCompatible(externalResource, AddPagePart(pagePart));
                         break;
                     }
-                case PagePart.Locations:
+                case PagePart.Text:
                     {
-                        DSUtil.ConvertToUnicodeEncoding(externalResource, AddPagePart(pagePart));
+                        DSUtil.ConvertToUnicodeEncoding(externalResource, AddPagePart(pagePart), null);
                         break;
                     }
                 default:

@@ -187,7 +187,7 @@ namespace Obnevio.DocumentServices
             text = "";
             headerText = "";
             footerText = "";
-            position = WatermarkPosition.Center;
+            position = WatermarkPosition.DeadCenter;
         }
 
         /// <summary>
@@ -344,7 +344,7 @@ namespace Obnevio.DocumentServices
                         FooterText = "",
                         HeaderScale = 100,
                         HeaderText = "",
-                        Position = WatermarkPosition.Center,
+                        Position = WatermarkPosition.DeadCenter,
                         Span = 100,
                     });
                 }

@@ -9,6 +9,7 @@ using Obnevio.Imaging;
 using Obnevio.PdfServices.Compression;
 using Obnevio.PdfServices.Compression.Strategy;
 using Obnevio.RepositoryAccess;
+using Document = iTextSharp.text.Document;
 
 namespace Obnevio.PdfServices
 {

@@ -222,11 +222,11 @@ namespace Obnevio.PdfServices
       imgName = null;
 
       //Get /Resources
-      PdfDictionary resources = pg.GetAsDict(PdfName.RESOURCES);
+      PdfDictionary resources = pg.GetAsDict(PdfName.Resources);
       if (resources != null)
       {
         //Get /Resources/XObject
-        xobject = resources.GetAsDict(PdfName.XOBJECT);
+        xobject = resources.GetAsDict(PdfName.Xobject);
 
         // The count is shared with nested form resources, so an image found in a sub-dictionary
         // also counts toward the "exactly one image" rule.
@@ -259,11 +259,11 @@ namespace Obnevio.PdfServices
 
             if (img != null)
             {
-              PdfDictionary imgRes = img.GetAsDict(PdfName.RESOURCES);
+              PdfDictionary imgRes = img.GetAsDict(PdfName.Resources);
 
               if (imgRes != null)
               {
-                PdfDictionary xobj2 = imgRes.GetAsDict(PdfName.XOBJECT);
+                PdfDictionary xobj2 = imgRes.GetAsDict(PdfName.Xobject);
                 // A form whose own XObject dictionary is the same object as its parent's would
                 // make the recursion go on forever, so such a form is skipped.
                 if (xobj == xobj2)
@@ -276,8 +276,8 @@ namespace Obnevio.PdfServices
               }
 
               //Check whether this object is an image
-              PdfName subType = img.GetAsName(PdfName.SUBTYPE);
-              if (PdfName.IMAGE.Equals(subType))
+              PdfName subType = img.GetAsName(PdfName.Subtype);
+              if (PdfName.Image.Equals(subType))
               {
                 count++;
                 imgName = key;
@@ -370,12 +370,12 @@ namespace Obnevio.PdfServices
         colors = 1;
         pgImgType = iTextSharpImageType.PNG;
       }
-      else if (PdfName.DEVICEGRAY.Equals(colorspace))
+      else if (PdfName.Devicegray.Equals(colorspace))
       {
         colors = 1;
         pgImgType = iTextSharpImageType.PNG;
       }
-      else if (PdfName.DEFAULTRGB.Equals(colorspace) || PdfName.DEVICERGB.Equals(colorspace))
+      else if (PdfName.Defaultrgb.Equals(colorspace) || PdfName.Devicergb.Equals(colorspace))
       {
         // RGB counts as supported only at 8 or 16 bits per component. Other depths leave the type
         // UNKNOWN, and the Flate path then writes no file.
@@ -390,12 +390,12 @@ namespace Obnevio.PdfServices
         PdfArray ca = (PdfArray)colorspace;
         PdfObject type = ca.GetDirectObject(0);
 
-        if (PdfName.CALGRAY.Equals(type))
+        if (PdfName.Calgray.Equals(type))
         {
           colors = 1;
           pgImgType = iTextSharpImageType.PNG;
         }
-        else if (PdfName.CALRGB.Equals(type))
+        else if (PdfName.Calrgb.Equals(type))
         {
           if (bpp == 8 || bpp == 16)
           {
@@ -403,12 +403,12 @@ namespace Obnevio.PdfServices
             pgImgType = iTextSharpImageType.JPEG;
           }
         }
-        else if (PdfName.ICCBASED.Equals(type))
+        else if (PdfName.Iccbased.Equals(type))
         {
           // An ICCBased array holds the profile stream at index 1, and its /N entry gives the
           // component count. Only 1 or 3 components are mapped; values such as 4 for CMYK stay
           // UNKNOWN.
-          PRStream pr = (PRStream)ca.GetDirectObject(1);
+          PrStream pr = (PrStream)ca.GetDirectObject(1);
           int n = pr.GetAsNumber(PdfName.N).IntValue;
           if (n == 1)
           {
@@ -421,7 +421,7 @@ namespace Obnevio.PdfServices
             pgImgType = iTextSharpImageType.JPEG;
           }
         }
-        else if (PdfName.SEPARATION.Equals(type))
+        else if (PdfName.Separation.Equals(type))
         {
           if (bpp == 8)
           {
@@ -449,7 +449,7 @@ namespace Obnevio.PdfServices
           }
         }
         // Indexed color: decode the base color space and read the lookup table
-        else if (allowIndexed && PdfName.INDEXED.Equals(type))
+        else if (allowIndexed && PdfName.Indexed.Equals(type))
         {
           byte[] mtable = null;
           // Indexed may not recurse into another Indexed, so allowIndexed is passed as false. Only
@@ -464,9 +464,9 @@ namespace Obnevio.PdfServices
             {
               palette = ((PdfString)ref2).GetBytes();
             }
-            else if (ref2 is PRStream)
+            else if (ref2 is PrStream)
             {
-              palette = PdfReader.GetStreamBytes((PRStream)ref2);
+              palette = PdfReader.GetStreamBytes((PrStream)ref2);
             }
 
             // The index is a single sample, so the pixel depth stays equal to bpc after
@@ -484,10 +484,10 @@ namespace Obnevio.PdfServices
     // Check contains font
     private static bool CheckFont(iTextSharp.text.pdf.PdfDictionary pg)
     {
-      PdfDictionary resources = pg.GetAsDict(PdfName.RESOURCES);
+      PdfDictionary resources = pg.GetAsDict(PdfName.Resources);
       if (resources != null)
       {
-        PdfDictionary resFont = resources.GetAsDict(PdfName.FONT);
+        PdfDictionary resFont = resources.GetAsDict(PdfName.Font);
         if (resFont != null)
           return true;
       }
@@ -498,10 +498,10 @@ namespace Obnevio.PdfServices
     // Check contains extended graphics state
     private static bool CheckExtGState(iTextSharp.text.pdf.PdfDictionary pg)
     {
-      PdfDictionary resources = pg.GetAsDict(PdfName.RESOURCES);
+      PdfDictionary resources = pg.GetAsDict(PdfName.Resources);
       if (resources != null)
       {
-        PdfDictionary resFont = resources.GetAsDict(PdfName.EXTGSTATE);
+        PdfDictionary resFont = resources.GetAsDict(PdfName.Extgstate);
         if (resFont != null)
           return true;
       }
@@ -512,10 +512,10 @@ namespace Obnevio.PdfServices
     // Check contains form XObject
     private static bool CheckFormXObject(iTextSharp.text.pdf.PdfDictionary pg)
     {
-      PdfDictionary resources = pg.GetAsDict(PdfName.RESOURCES);
+      PdfDictionary resources = pg.GetAsDict(PdfName.Resources);
       if (resources != null)
       {
-        PdfDictionary resXObject = resources.GetAsDict(PdfName.XOBJECT);
+        PdfDictionary resXObject = resources.GetAsDict(PdfName.Xobject);
         if (resXObject != null)
         {
           foreach (PdfName key in resXObject.Keys)
@@ -526,8 +526,8 @@ namespace Obnevio.PdfServices
               PdfDictionary img = PdfReader.GetPdfObject(indRef) as PdfDictionary;
               if (img != null)
               {
-                PdfName subType = img.GetAsName(PdfName.SUBTYPE);
-                if (subType != null && PdfName.FORM.Equals(subType))
+                PdfName subType = img.GetAsName(PdfName.Subtype);
+                if (subType != null && PdfName.Form.Equals(subType))
                   return true;
               }
             }
@@ -594,7 +594,7 @@ namespace Obnevio.PdfServices
     // Parse page content to get CTM info
     private static iTextSharpPageGraphicStateCTM ParseCTM(byte[] contentBytes, PdfName imgName)
     {
-      PdfContentParser ps = new PdfContentParser(new PRTokeniser(contentBytes));
+      PdfContentParser ps = new PdfContentParser(new PrTokeniser(contentBytes));
       PdfObject tok = null;
       // Operands are collected until the next operator. Only a "cm" with exactly six operands
       // updates the matrix, and any other count is ignored.
@@ -602,7 +602,7 @@ namespace Obnevio.PdfServices
       Stack<iTextSharpPageGraphicStateCTM> gsStack = new Stack<iTextSharpPageGraphicStateCTM>();
       gsStack.Push(new iTextSharpPageGraphicStateCTM());
 
-      while ((tok = ps.ReadPRObject()) != null)
+      while ((tok = ps.ReadPrObject()) != null)
       {
         if (tok.Type == PdfContentParser.COMMAND_TYPE)
         {
@@ -870,9 +870,9 @@ namespace Obnevio.PdfServices
       bool hasPathPainting = false;
       try
       {
-        PdfContentParser ps = new PdfContentParser(new PRTokeniser(contentsBytes));
+        PdfContentParser ps = new PdfContentParser(new PrTokeniser(contentsBytes));
         PdfObject tok = null;
-        while ((tok = ps.ReadPRObject()) != null)
+        while ((tok = ps.ReadPrObject()) != null)
         {
           if (tok.Type == PdfContentParser.COMMAND_TYPE)
           {
@@ -910,8 +910,8 @@ namespace Obnevio.PdfServices
       if (cropBox == null)
         return false;
 
-      PdfNumber imageWidthPN = imgDic.GetAsNumber(PdfName.WIDTH);
-      PdfNumber imageHeightPN = imgDic.GetAsNumber(PdfName.HEIGHT);
+      PdfNumber imageWidthPN = imgDic.GetAsNumber(PdfName.Width);
+      PdfNumber imageHeightPN = imgDic.GetAsNumber(PdfName.Height);
       if (imageWidthPN == null || imageHeightPN == null)
         return false;
 
@@ -986,20 +986,20 @@ namespace Obnevio.PdfServices
     public static bool ImageEquals(PdfDictionary imgOneDic, PdfDictionary imgTwoDic)
     {
       #region ImgOne
-      PdfName filter = imgOneDic.GetAsName(PdfName.FILTER);
-      PdfNumber pgImgOneWidth = imgOneDic.GetAsNumber(PdfName.WIDTH);
-      PdfNumber pgImgOneHeight = imgOneDic.GetAsNumber(PdfName.HEIGHT);
-      PdfNumber bpc = imgOneDic.GetAsNumber(PdfName.BITSPERCOMPONENT);
+      PdfName filter = imgOneDic.GetAsName(PdfName.Filter);
+      PdfNumber pgImgOneWidth = imgOneDic.GetAsNumber(PdfName.Width);
+      PdfNumber pgImgOneHeight = imgOneDic.GetAsNumber(PdfName.Height);
+      PdfNumber bpc = imgOneDic.GetAsNumber(PdfName.Bitspercomponent);
 
       if (pgImgOneWidth == null || pgImgOneHeight == null || bpc == null)
         return false;
       #endregion
 
       #region ImgTwo
-      imgTwoDic.GetAsName(PdfName.FILTER);
-      PdfNumber pgImgTwoWidth = imgTwoDic.GetAsNumber(PdfName.WIDTH);
-      PdfNumber pgImgTwoHeight = imgTwoDic.GetAsNumber(PdfName.HEIGHT);
-      PdfNumber bpc2 = imgTwoDic.GetAsNumber(PdfName.BITSPERCOMPONENT);
+      imgTwoDic.GetAsName(PdfName.Filter);
+      PdfNumber pgImgTwoWidth = imgTwoDic.GetAsNumber(PdfName.Width);
+      PdfNumber pgImgTwoHeight = imgTwoDic.GetAsNumber(PdfName.Height);
+      PdfNumber bpc2 = imgTwoDic.GetAsNumber(PdfName.Bitspercomponent);
 
       if (pgImgTwoWidth == null || pgImgTwoHeight == null || bpc2 == null)
         return false;
@@ -1007,10 +1007,10 @@ namespace Obnevio.PdfServices
 
       // Images match only if the first one uses a filter this extractor can decode and both have
       // the same width, height and bits per component. The pixel data is never compared.
-      return (PdfName.FLATEDECODE.Equals(filter) ||
-          PdfName.LZWDECODE.Equals(filter) ||
-          PdfName.CCITTFAXDECODE.Equals(filter) ||
-          PdfName.DCTDECODE.Equals(filter)) &&
+      return (PdfName.Flatedecode.Equals(filter) ||
+          PdfName.Lzwdecode.Equals(filter) ||
+          PdfName.Ccittfaxdecode.Equals(filter) ||
+          PdfName.Dctdecode.Equals(filter)) &&
           (pgImgOneWidth.IntValue == pgImgTwoWidth.IntValue &&
           pgImgOneHeight.IntValue == pgImgTwoHeight.IntValue &&
           bpc.IntValue == bpc2.IntValue);
@@ -1168,10 +1168,10 @@ namespace Obnevio.PdfServices
             imgRotateType = gsCTM.RotateType;
         }
 
-        PdfName filter = imgDic.GetAsName(PdfName.FILTER);
-        PdfNumber pgImgWidth = imgDic.GetAsNumber(PdfName.WIDTH);
-        PdfNumber pgImgHeight = imgDic.GetAsNumber(PdfName.HEIGHT);
-        PdfNumber bpc = imgDic.GetAsNumber(PdfName.BITSPERCOMPONENT);
+        PdfName filter = imgDic.GetAsName(PdfName.Filter);
+        PdfNumber pgImgWidth = imgDic.GetAsNumber(PdfName.Width);
+        PdfNumber pgImgHeight = imgDic.GetAsNumber(PdfName.Height);
+        PdfNumber bpc = imgDic.GetAsNumber(PdfName.Bitspercomponent);
         // An image without Width, Height or BitsPerComponent cannot be laid out. Throwing here
         // skips the page, because ExtractPDFPages swallows the error.
         if (pgImgWidth == null || pgImgHeight == null || bpc == null)
@@ -1185,10 +1185,10 @@ namespace Obnevio.PdfServices
         byte[] imgData = null;
 
         bool inversed = false;
-        PdfDictionary decodeParam = imgDic.GetAsDict(PdfName.DECODEPARMS);
+        PdfDictionary decodeParam = imgDic.GetAsDict(PdfName.Decodeparms);
         if (decodeParam != null)
         {
-          PdfBoolean pgDetBoolean = decodeParam.GetAsBoolean(PdfName.BLACKIS1);
+          PdfBoolean pgDetBoolean = decodeParam.GetAsBoolean(PdfName.Blackis1);
           if (pgDetBoolean != null)
           {
             inversed = pgDetBoolean.BooleanValue;
@@ -1200,13 +1200,13 @@ namespace Obnevio.PdfServices
         string tmpExt = "tmp";
 
         //Decoded images are not encoded...
-        if (PdfName.FLATEDECODE.Equals(filter) ||
-            PdfName.LZWDECODE.Equals(filter) ||
-            PdfName.CCITTFAXDECODE.Equals(filter))
+        if (PdfName.Flatedecode.Equals(filter) ||
+            PdfName.Lzwdecode.Equals(filter) ||
+            PdfName.Ccittfaxdecode.Equals(filter))
         {
           // DecodeBytes applies the stream's /Filter chain and returns raw samples, so the bitmap
           // is built from uncompressed data.
-          imgData = PdfReader.DecodeBytes(PdfReader.GetStreamBytesRaw((PRStream)imgDic), imgDic);
+          imgData = PdfReader.GetStreamBytes((PrStream)imgDic);
           if (imgData != null)
           {
             bool decodeInversed = false;
@@ -1214,7 +1214,7 @@ namespace Obnevio.PdfServices
             // their samples as they are.
             if (bitsperpixel <= 2)
             {
-              PdfArray decodeArray = imgDic.GetAsArray(PdfName.DECODE);
+              PdfArray decodeArray = imgDic.GetAsArray(PdfName.Decode);
               if (decodeArray != null)
               {
                 // The array is read with GetAsNumber, so a Decode array whose first two entries
@@ -1234,7 +1234,7 @@ namespace Obnevio.PdfServices
                 imgData[idx] = (byte)~imgData[idx];
             }
             // CCITT data without BlackIs1 uses 0 for black
-            else if (PdfName.CCITTFAXDECODE.Equals(filter))
+            else if (PdfName.Ccittfaxdecode.Equals(filter))
             {
               // CCITT output uses 1 for black unless BlackIs1 is true. Bitwise inversion maps it
               // onto the black-at-0 palette used by the 1-bit bitmap.
@@ -1248,7 +1248,7 @@ namespace Obnevio.PdfServices
 
             int entries = 1;
             byte[] palTable = null;
-            iTextSharpImageType color = FindColorspace(imgDic.GetDirectObject(PdfName.COLORSPACE), bitsperpixel, true, ref entries, ref palTable);
+            iTextSharpImageType color = FindColorspace(imgDic.GetDirectObject(PdfName.Colorspace), bitsperpixel, true, ref entries, ref palTable);
             // After this, bitsperpixel holds bits per pixel. For example, 8 bpc with 3 colors
             // gives 24.
             bitsperpixel *= entries;
@@ -1268,7 +1268,7 @@ namespace Obnevio.PdfServices
             // The encoder follows the source filter. Flate chooses by color type, and an UNKNOWN
             // color writes nothing and returns false. LZW data becomes LZW TIFF and CCITT data
             // becomes G4 TIFF.
-            if (PdfName.FLATEDECODE.Equals(filter))
+            if (PdfName.Flatedecode.Equals(filter))
             {
               switch (color)
               {
@@ -1294,14 +1294,14 @@ namespace Obnevio.PdfServices
                   break;
               }
             }
-            else if (PdfName.LZWDECODE.Equals(filter))
+            else if (PdfName.Lzwdecode.Equals(filter))
             {
               enc = new TiffBitmapEncoder();
               (enc as TiffBitmapEncoder).Compression = TiffCompressOption.Lzw;
               enc.Frames.Add(BitmapFrame.Create(bmpSrc));
               tmpExt = "tif";
             }
-            else if (PdfName.CCITTFAXDECODE.Equals(filter))
+            else if (PdfName.Ccittfaxdecode.Equals(filter))
             {
               enc = new TiffBitmapEncoder();
               (enc as TiffBitmapEncoder).Compression = TiffCompressOption.Ccitt4;
@@ -1311,17 +1311,17 @@ namespace Obnevio.PdfServices
           }
         }
         //Just write raw data out to a file (jpeg)
-        else if (PdfName.DCTDECODE.Equals(filter))
+        else if (PdfName.Dctdecode.Equals(filter))
         {
-          PdfObject os = imgDic.GetDirectObject(PdfName.COLORSPACE);
+          PdfObject os = imgDic.GetDirectObject(PdfName.Colorspace);
           // This is a reference comparison with the static name object. A CMYK name given as a
           // different instance passes this test.
-          if (os == PdfName.DEVICECMYK)
+          if (os == PdfName.Devicecmyk)
             return false; // CMYK JPEG images are not extracted
 
           // DCT data stays compressed here. WPF decodes the JPEG, and the result is re-encoded
           // after the transform.
-          imgData = PdfReader.GetStreamBytesRaw((PRStream)imgDic);
+          imgData = PdfReader.GetStreamBytesRaw((PrStream)imgDic);
           if (imgData != null)
           {
             //Create BitmapSource for further transform
@@ -1349,7 +1349,7 @@ namespace Obnevio.PdfServices
           }
 
           //Have to re-set photometric interpretation to 1
-          if (!inversed && PdfName.CCITTFAXDECODE.Equals(filter))
+          if (!inversed && PdfName.Ccittfaxdecode.Equals(filter))
           {
             // The photometric tag (262) written for the G4 TIFF is forced from WhiteIsZero (0) to
             // BlackIsZero (1) to match the inverted data. TrySave can fail silently when there is

@@ -2,6 +2,7 @@ using System;
 using Obnevio.RepositoryAccess;
 using iTextSharp.text;
 using iTextSharp.text.pdf;
+using Document = iTextSharp.text.Document;
 
 namespace Obnevio.DocumentServices.Interfaces
 {

@@ -1,5 +1,6 @@
 using iTextSharp.text;
 using iTextSharp.text.pdf;
+using Color = iTextSharp.text.BaseColor;
 
 namespace Obnevio.PdfServices.Compression.ImageWriters
 {

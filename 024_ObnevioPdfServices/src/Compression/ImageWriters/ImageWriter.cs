@@ -163,13 +163,13 @@ namespace Obnevio.PdfServices.Compression.ImageWriters
     internal class StencilWriter : ImageWriterBase
     {
         public Image MaskImage { get; private set; }
-        public iTextSharp.text.Color Color { get; private set; }
+        public iTextSharp.text.BaseColor Color { get; private set; }
 
         /// <summary>
         /// A stencil paints the current fill colour wherever the mask lets it through, so a bitonal
         /// mask plus a colour is all it needs.
         /// </summary>
-        public StencilWriter(PositionRect position, LfBitmapSource mask, iTextSharp.text.Color color, MaskPolarity maskPolarity) : base(position)
+        public StencilWriter(PositionRect position, LfBitmapSource mask, iTextSharp.text.BaseColor color, MaskPolarity maskPolarity) : base(position)
         {
             this.ThrowIfMaskNotBitonal(mask);
             this.MaskImage = PdfImageUtility.CreateCcittForPdf(mask);
@@ -195,7 +195,7 @@ namespace Obnevio.PdfServices.Compression.ImageWriters
             {
                 // An image mask takes the current fill colour, so the colour must be set before
                 // AddImage.
-                pdfContent.SetRGBColorFill(this.Color.R, this.Color.G, this.Color.B);
+                pdfContent.SetRgbColorFill(this.Color.R, this.Color.G, this.Color.B);
                 pdfContent.AddImage(this.MaskImage);
             }
             finally

@@ -130,7 +130,7 @@ namespace Obnevio.PdfServices.Compression.Strategy
         protected void AddLayer(ColorLayer layer)
         {
             var positionRect = FromPixelRectToPositionRect(layer.Rect);
-            var color = new iTextSharp.text.Color(layer.Color);
+            var color = new iTextSharp.text.BaseColor(layer.Color);
             m_pageParts.Add(new ColorRectWriter(positionRect, color));
         }
 
@@ -160,7 +160,7 @@ namespace Obnevio.PdfServices.Compression.Strategy
         {
             var positionRect = FromPixelRectToPositionRect(layer.Rect);
 
-            var color = new iTextSharp.text.Color(layer.Color);
+            var color = new iTextSharp.text.BaseColor(layer.Color);
 
             using (var maskImage = CopyToLfBitmap(layer.MaskImage))
             using (var bitonalMaskImage = MakeBitonal(maskImage))

@@ -1,0 +1,117 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.Net;
+using System.Net.Sockets;
+using System.Text;
+using Obnevio.DocumentServices;
+using Obnevio.RepositoryAccess;
+using Xunit;
+
+namespace Obnevio.DocumentServices.Tests
+{
+    /// <summary>The repository server stand-in (stubs/RepositoryServer) on a free port with an empty store in a temp folder.</summary>
+    public sealed class RepositoryServerProcess : IDisposable
+    {
+        readonly Process process;
+        readonly string dataDirectory = Path.Combine(Path.GetTempPath(), "ds-repository-" + Guid.NewGuid().ToString("N"));
+
+        public RepositoryServerProcess()
+        {
+            var probe = new TcpListener(IPAddress.Loopback, 0);
+            probe.Start();
+            Port = ((IPEndPoint)probe.LocalEndpoint).Port;
+            probe.Stop();
+            var dir = new DirectoryInfo(Path.GetDirectoryName(typeof(RepositoryServerProcess).Assembly.Location));
+            while (!File.Exists(Path.Combine(dir.FullName, "stubs/RepositoryServer/bin/Debug/RepositoryServer.exe")))
+                dir = dir.Parent;
+            process = Process.Start(new ProcessStartInfo("mono", string.Format("\"{0}\" -port {1} -data \"{2}\"",
+                Path.Combine(dir.FullName, "stubs/RepositoryServer/bin/Debug/RepositoryServer.exe"), Port, dataDirectory))
+                { UseShellExecute = false, RedirectStandardOutput = true });
+            var listening = new System.Threading.ManualResetEventSlim();
+            process.OutputDataReceived += (sender, e) => listening.Set();
+            process.BeginOutputReadLine();
+            listening.Wait(TimeSpan.FromSeconds(60));
+        }
+
+        public int Port { get; private set; }
+
+        public Session LogIn()
+        {
+            var session = new Session();
+            session.LogIn("admin", "admin", new RepositoryRegistration("127.0.0.1:" + Port, "REPO"));
+            return session;
+        }
+
+        public void Dispose()
+        {
+            process.Kill();
+            process.WaitForExit();
+            Directory.Delete(dataDirectory, true);
+        }
+    }
+
+    /// <summary>Import into and export out of a repository document, through the library's public API.</summary>
+    public class RepositoryJobsTests : IClassFixture<RepositoryServerProcess>
+    {
+        readonly Session session;
+
+        public RepositoryJobsTests(RepositoryServerProcess server)
+        {
+            session = server.LogIn();
+        }
+
+        DocumentInfo NewDocument()
+        {
+            DocumentInfo document = Document.GetDocumentInfo(Document.Create(Folder.GetRootFolder(session), "D" + Guid.NewGuid().ToString("N"), EntryNameOption.None, session), session);
+            document.Lock(LockType.Exclusive);
+            return document;
+        }
+
+        [Fact]
+        public void ImportText_ThenExportText_GivesThePagesBack()
+        {
+            DocumentInfo document = NewDocument();
+            var importer = new DocumentImporter { Document = document, TextLinesPerPage = 2 };
+            int pages = importer.ImportText(new MemoryStream(Encoding.UTF8.GetBytes("one\ntwo\nthree")), Encoding.UTF8);
+            Assert.Equal(2, pages);
+
+            var exporter = new DocumentExporter { PageFormat = DocumentPageFormat.Text };
+            var output = new MemoryStream();
+            exporter.ExportPages(Document.GetDocumentInfo(document.Id, session), new PageSet(new PageRange(1, 2)), output);
+            Assert.Equal("one\r\ntwo\r\n\fthree\r\n", Encoding.UTF8.GetString(output.ToArray()).TrimStart('\uFEFF'));
+        }
+
+        [Fact]
+        public void ImportElectronicFile_ThenExportIt_GivesTheSameBytes()
+        {
+            DocumentInfo document = NewDocument();
+            byte[] data = Encoding.UTF8.GetBytes("electronic file");
+            new DocumentImporter { Document = document }.ImportEdoc("text/plain", new MemoryStream(data));
+
+            var output = new MemoryStream();
+            new DocumentExporter().ExportElecDoc(Document.GetDocumentInfo(document.Id, session), output);
+            Assert.Equal(data, output.ToArray());
+        }
+
+        [Fact]
+        public void ImportList_CreatesTheFolderAndTheElectronicDocument()
+        {
+            string dir = Path.Combine(Path.GetTempPath(), "ds-list-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(dir);
+            File.WriteAllText(Path.Combine(dir, "a.txt"), "listed file");
+            string folder = "L" + Guid.NewGuid().ToString("N").Substring(0, 8);
+            // a rooted file path: relative ones are joined to the working folder with a backslash
+            string list = "OBNEVIO IMPORT LIST\r\nFOLDERS (" + folder + ")\r\nELECTRONIC (\"" + Path.Combine(dir, "a.txt") + "\", \"Doc A\", txt, text/plain)\r\n";
+
+            new ListImporter(session) { RootPath = "\\" }.ImportListFile(new StringReader(list), dir);
+
+            DocumentInfo document = (DocumentInfo)Entry.GetEntryInfo("\\" + folder + "\\Doc A", session);
+            Assert.Equal("txt", document.Extension);
+            var output = new MemoryStream();
+            new DocumentExporter().ExportElecDoc(document, output);
+            Assert.Equal("listed file", Encoding.UTF8.GetString(output.ToArray()));
+            Directory.Delete(dir, true);
+        }
+    }
+}
