@@ -144,11 +144,11 @@ namespace Obnevio.BatchProcessor.Processes
 		/// <summary>
 		/// An empty example id makes Example return an empty string without a lookup.
 		/// </summary>
-		public HREditPanelHelpItemAttribute(string titleId, string textId) : base(titleId, textId, string.Empty )
+		public HREditPanelHelpItemAttribute(string titleId, string textId) : base(titleId, textId, string.Empty, int.MaxValue )
 		{
 		}
 
-		public HREditPanelHelpItemAttribute(string titleId, string textId, string exampleId ) :  base( titleId, textId, exampleId )
+		public HREditPanelHelpItemAttribute(string titleId, string textId, string exampleId ) :  base( titleId, textId, exampleId, int.MaxValue )
 		{
 		}
 

@@ -1,11 +1,11 @@
 using System;
+using static Obnevio.BatchProcessor.ComponentModel.EngineProxy;
 using System.Resources;
 using System.Diagnostics;
 using System.Diagnostics.CodeAnalysis;
 using System.ComponentModel;
 using Obnevio.ComponentModel;
 using Obnevio.BatchProcessor.ComponentModel;
-using Obnevio.BatchProcessor.ComponentModel.EngineProxy;
 using Obnevio.BatchProcessor.ComponentModel.Design;
 
 namespace Obnevio.BatchProcessor.Processes {

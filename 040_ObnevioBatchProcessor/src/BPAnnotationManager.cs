@@ -4,6 +4,7 @@ using System.Drawing;
 using Obnevio.BatchProcessor.ComponentModel;
 using System.Collections.ObjectModel;
 using Obnevio.BatchProcessor.ComponentModel.Design;
+using Obnevio.BatchProcessor.ComponentModel.Annotations;
 
 
 namespace Obnevio.BatchProcessor

@@ -1,4 +1,5 @@
 using System;
+using Obnevio.ComponentModel;
 using System.Collections.Generic;
 using System.Windows.Forms;
 using System.Linq;
@@ -38,11 +39,11 @@ namespace Obnevio.BatchProcessor
       // This command has no Update handler, so it is refreshed only when UpdateNavigation calls
       // NavigateItemUpdate directly.
       Project.Command cmd = new Project.Command();
-      cmd.Name = Resources.Command_ViewFirstPage;
+      cmd.DisplayName = Resources.Command_ViewFirstPage;
       cmd.Description = Resources.Command_ViewFirstPageDesc;
       cmd.ID = "Navigate.FirstPage";
       AssignIconToCommand(cmd, Resources.FirstPage);
-      cmd.AddMetadata(NavigateCommand);
+      cmd.Metadata.Add(new MetadataItem(NavigateCommand));
       cmd.SuggestedRank = 1;
       cmd.Clicked += NavigateItemClicked;
       AddCommand(cmd);
@@ -54,11 +55,11 @@ namespace Obnevio.BatchProcessor
     protected virtual void CreateLastPageCommand()
     {
       Project.Command cmd = new Project.Command();
-      cmd.Name = Resources.Command_ViewLastPage;
+      cmd.DisplayName = Resources.Command_ViewLastPage;
       cmd.Description = Resources.Command_ViewLastPageDesc;
       AssignIconToCommand(cmd, Resources.LastPage);
       cmd.ID = "Navigate.LastPage";
-      cmd.AddMetadata(NavigateCommand);
+      cmd.Metadata.Add(new MetadataItem(NavigateCommand));
       cmd.SuggestedRank = 1;
       cmd.Clicked += NavigateItemClicked;
       AddCommand(cmd);
@@ -70,13 +71,13 @@ namespace Obnevio.BatchProcessor
     protected virtual void CreateNextPageCommand()
     {
       Project.Command cmd = new Project.Command();
-      cmd.Name = Resources.Command_ViewNextPage;
+      cmd.DisplayName = Resources.Command_ViewNextPage;
       cmd.Description = Resources.Command_ViewNextPageDesc;
       // Back = {Back}, Space = {Space}, Alt = Alt
       cmd.ID = "Nagivate.NextPage";
       // In the Keys enum, Back (8) | Space (32) equals 40, which is Down, so this is Alt+Down.
-      cmd.DefaultKey = Keys.Back | Keys.Space | Keys.Alt;
-      cmd.AddMetadata(NavigateCommand);
+      cmd.Key = Keys.Back | Keys.Space | Keys.Alt;
+      cmd.Metadata.Add(new MetadataItem(NavigateCommand));
       cmd.SuggestedRank = 1;
       AssignIconToCommand(cmd, Resources.NextPage);
       cmd.Clicked += NavigateItemClicked;
@@ -89,13 +90,13 @@ namespace Obnevio.BatchProcessor
     protected virtual void CreatePreviousPageCommand()
     {
       Project.Command cmd = new Project.Command();
-      cmd.Name = Resources.Command_ViewPrevPage;
+      cmd.DisplayName = Resources.Command_ViewPrevPage;
       cmd.Description = Resources.Command_ViewPrevPageDesc;
       AssignIconToCommand(cmd, Resources.PreviousPage);
       cmd.ID = "Navigate.PreviousPage";
       // RButton = RButton, MButton = MButton, Space = {Space}, Alt = Alt
-      cmd.DefaultKey = Keys.RButton | Keys.MButton | Keys.Space | Keys.Alt;
-      cmd.AddMetadata(NavigateCommand);
+      cmd.Key = Keys.RButton | Keys.MButton | Keys.Space | Keys.Alt;
+      cmd.Metadata.Add(new MetadataItem(NavigateCommand));
       cmd.SuggestedRank = 1;
       cmd.Clicked += NavigateItemClicked;
       AddCommand(cmd);
@@ -107,13 +108,13 @@ namespace Obnevio.BatchProcessor
     protected virtual void CreateNextDocumentCommand()
     {
       Project.Command cmd = new Project.Command();
-      cmd.Name = Resources.Command_ViewNextDocument;
+      cmd.DisplayName = Resources.Command_ViewNextDocument;
       cmd.Description = Resources.Command_ViewNextDocumentDesc;
       cmd.ID = "Navigate.NextDocument";
       // LButton = LButton, RButton = RButton, MButton = MButton, Space = Space, Alt = Alt
-      cmd.DefaultKey = Keys.LButton | Keys.RButton | Keys.MButton | Keys.Space | Keys.Alt;
+      cmd.Key = Keys.LButton | Keys.RButton | Keys.MButton | Keys.Space | Keys.Alt;
       AssignIconToCommand(cmd, Resources.NextDocument);
-      cmd.AddMetadata(NavigateCommand);
+      cmd.Metadata.Add(new MetadataItem(NavigateCommand));
       cmd.SuggestedRank = 1;
       cmd.Clicked += NavigateItemClicked;
       AddCommand(cmd);
@@ -125,13 +126,13 @@ namespace Obnevio.BatchProcessor
     protected virtual void CreatePreviousDocumentCommand()
     {
       Project.Command cmd = new Project.Command();
-      cmd.Name = Resources.Command_ViewPrevDocument;
+      cmd.DisplayName = Resources.Command_ViewPrevDocument;
       cmd.Description = Resources.Command_ViewPrevDocumentDesc;
       cmd.ID = "Navigate.PrevDocument";
       // LButton = LButton, MButton = MButton, Space = Space, Alt = Alt
-      cmd.DefaultKey = Keys.LButton | Keys.MButton | Keys.Space | Keys.Alt;
+      cmd.Key = Keys.LButton | Keys.MButton | Keys.Space | Keys.Alt;
       AssignIconToCommand(cmd, Resources.LastDocument);
-      cmd.AddMetadata(NavigateCommand);
+      cmd.Metadata.Add(new MetadataItem(NavigateCommand));
       cmd.SuggestedRank = 1;
       cmd.Clicked += NavigateItemClicked;
       AddCommand(cmd);
@@ -143,13 +144,13 @@ namespace Obnevio.BatchProcessor
     protected virtual void CreateNextErrorCommand()
     {
       Project.Command cmd = new Project.Command();
-      cmd.Name = Resources.Command_ViewNextError;
+      cmd.DisplayName = Resources.Command_ViewNextError;
       cmd.Description = Resources.Command_ViewNextErrorDesc;
       cmd.ID = "Navigate.NextError";
       // LButton = LButton, RButton = RButton, MButton = MButton, Space = Space, Shift = Shift, Alt = Alt
-      cmd.DefaultKey = Keys.LButton | Keys.RButton | Keys.MButton | Keys.Space | Keys.Shift | Keys.Alt;
+      cmd.Key = Keys.LButton | Keys.RButton | Keys.MButton | Keys.Space | Keys.Shift | Keys.Alt;
       AssignIconToCommand(cmd, Resources.NextInvalidField);
-      cmd.AddMetadata(NavigateCommand);
+      cmd.Metadata.Add(new MetadataItem(NavigateCommand));
       cmd.SuggestedRank = 1;
       cmd.Clicked += NavigateItemClicked;
       AddCommand(cmd);
@@ -161,13 +162,13 @@ namespace Obnevio.BatchProcessor
     protected virtual void CreatePreviousErrorCommand()
     {
       Project.Command cmd = new Project.Command();
-      cmd.Name = Resources.Command_ViewPrevError;
+      cmd.DisplayName = Resources.Command_ViewPrevError;
       cmd.Description = Resources.Command_ViewPrevErrorDesc;
       cmd.ID = "Navigate.PrevError";
       // LButton = LButton, MButton = MButton, Space = Space, Shift = Shift, Alt = Alt
-      cmd.DefaultKey = Keys.LButton | Keys.MButton | Keys.Space | Keys.Shift | Keys.Alt;
+      cmd.Key = Keys.LButton | Keys.MButton | Keys.Space | Keys.Shift | Keys.Alt;
       AssignIconToCommand(cmd, Resources.LastInvalidField);
-      cmd.AddMetadata(NavigateCommand);
+      cmd.Metadata.Add(new MetadataItem(NavigateCommand));
       cmd.SuggestedRank = 1;
       cmd.Clicked += NavigateItemClicked;
       AddCommand(cmd);
@@ -181,15 +182,15 @@ namespace Obnevio.BatchProcessor
       // CommandText gives the command a text box; its TextChanged event drives
       // GotoPageTextChanged.
       Project.CommandText cmd = new Project.CommandText();
-      cmd.Name = Resources.Command_ViewGotoPage;
+      cmd.DisplayName = Resources.Command_ViewGotoPage;
       cmd.Description = Resources.Command_ViewGotoPageDesc;
       cmd.ID = "Navigate.GotoPage";
-      cmd.DefaultKey = Keys.G | Keys.Control;
+      cmd.Key = Keys.G | Keys.Control;
       cmd.IconFile = Resources.GoToPageIcon;
-      cmd.AddMetadata(NavigateCommand);
+      cmd.Metadata.Add(new MetadataItem(NavigateCommand));
       cmd.SuggestedRank = 1;
       cmd.Clicked += NavigateItemClicked;
-      cmd.Update += NavigateItemUpdate;
+      cmd.Update += (sender, args) => NavigateItemUpdate(sender, args.Command);
       cmd.TextChanged += GotoPageTextChanged;
       AddCommand(cmd);
     }

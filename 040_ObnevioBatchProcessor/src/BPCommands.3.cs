@@ -42,17 +42,17 @@ namespace Obnevio.BatchProcessor
     protected virtual void CreateEditCut()
     {
       Project.Command cutCmd = new Project.Command();
-      cutCmd.Name = Resources.Command_Cut;
+      cutCmd.DisplayName = Resources.Command_Cut;
       cutCmd.Description = Resources.Command_CutDesc;
       cutCmd.ID = "Edit.Cut";
 
       cutCmd.IconFile = Resources.Cut;
-      cutCmd.DefaultKey = Keys.X | Keys.Control;
+      cutCmd.Key = Keys.X | Keys.Control;
 
-      cutCmd.AddMetadata(EditCommand);
+      cutCmd.Metadata.Add(new MetadataItem(EditCommand));
       cutCmd.SuggestedRank = 5;
       cutCmd.Clicked += EditItemClicked;
-      cutCmd.Update += EditItemUpdate;
+      cutCmd.Update += (sender, args) => EditItemUpdate(sender, args.Command);
 
       AddCommand(cutCmd);
     }
@@ -63,17 +63,17 @@ namespace Obnevio.BatchProcessor
     protected virtual void CreateEditCopy()
     {
       Project.Command copyCmd = new Project.Command();
-      copyCmd.Name = Resources.Command_Copy;
+      copyCmd.DisplayName = Resources.Command_Copy;
       copyCmd.Description = Resources.Command_CopyDesc;
       copyCmd.ID = "Edit.Copy";
 
       copyCmd.IconFile = Resources.Copy;
-      copyCmd.DefaultKey = Keys.C | Keys.Control;
+      copyCmd.Key = Keys.C | Keys.Control;
 
-      copyCmd.AddMetadata(EditCommand);
+      copyCmd.Metadata.Add(new MetadataItem(EditCommand));
       copyCmd.SuggestedRank = 10;
       copyCmd.Clicked += EditItemClicked;
-      copyCmd.Update += EditItemUpdate;
+      copyCmd.Update += (sender, args) => EditItemUpdate(sender, args.Command);
 
       AddCommand(copyCmd);
     }
@@ -84,17 +84,17 @@ namespace Obnevio.BatchProcessor
     protected virtual void CreateEditPaste()
     {
       Project.Command pasteCmd = new Project.Command();
-      pasteCmd.Name = Resources.Command_Paste;
+      pasteCmd.DisplayName = Resources.Command_Paste;
       pasteCmd.Description = Resources.Command_PasteDesc;
       pasteCmd.ID = "Edit.Paste";
 
       pasteCmd.IconFile = Resources.Paste;
-      pasteCmd.DefaultKey = Keys.V | Keys.Control;
+      pasteCmd.Key = Keys.V | Keys.Control;
 
-      pasteCmd.AddMetadata(EditCommand);
+      pasteCmd.Metadata.Add(new MetadataItem(EditCommand));
       pasteCmd.SuggestedRank = 15;
       pasteCmd.Clicked += EditItemClicked;
-      pasteCmd.Update += EditItemUpdate;
+      pasteCmd.Update += (sender, args) => EditItemUpdate(sender, args.Command);
 
       AddCommand(pasteCmd);
     }
@@ -105,17 +105,17 @@ namespace Obnevio.BatchProcessor
     protected virtual void CreateEditDelete()
     {
       Project.Command deleteCmd = new Project.Command();
-      deleteCmd.Name = Resources.Command_Delete;
+      deleteCmd.DisplayName = Resources.Command_Delete;
       deleteCmd.Description = Resources.Command_DeleteDesc;
       deleteCmd.ID = "Edit.Delete";
 
       deleteCmd.IconFile = Resources.Delete;
-      deleteCmd.DefaultKey = Keys.Delete;
+      deleteCmd.Key = Keys.Delete;
 
-      deleteCmd.AddMetadata(EditCommand);
+      deleteCmd.Metadata.Add(new MetadataItem(EditCommand));
       deleteCmd.SuggestedRank = 20;
       deleteCmd.Clicked += EditItemClicked;
-      deleteCmd.Update += EditItemUpdate;
+      deleteCmd.Update += (sender, args) => EditItemUpdate(sender, args.Command);
 
       AddCommand(deleteCmd);
     }
@@ -126,17 +126,17 @@ namespace Obnevio.BatchProcessor
     protected virtual void CreateEditEnable()
     {
       Project.Command enableCmd = new Project.Command();
-      enableCmd.Name = Resources.Command_Enable;
+      enableCmd.DisplayName = Resources.Command_Enable;
       enableCmd.Description = Resources.Command_EnableDesc;
       enableCmd.ID = "Edit.Enable";
 
-      enableCmd.AddMetadata(EditCommand);
+      enableCmd.Metadata.Add(new MetadataItem(EditCommand));
       // HideIndicator is extra metadata, so it is assumed to keep this command out of the shortcut
       // key dialog.
-      enableCmd.AddMetadata(ShortcutKeyDialog.HideIndicator);
+      enableCmd.Metadata.Add(new MetadataItem(HideIndicator));
       enableCmd.SuggestedRank = 25;
       enableCmd.Clicked += EditItemClicked;
-      enableCmd.Update += EditItemUpdate;
+      enableCmd.Update += (sender, args) => EditItemUpdate(sender, args.Command);
 
       AddCommand(enableCmd);
     }
@@ -147,18 +147,18 @@ namespace Obnevio.BatchProcessor
     protected virtual void CreateEditRename()
     {
       Project.Command renameCmd = new Project.Command();
-      renameCmd.Name = Resources.Command_Rename;
+      renameCmd.DisplayName = Resources.Command_Rename;
       renameCmd.Description = Resources.Command_RenameDesc;
       renameCmd.ID = "Edit.Rename";
 
       // Icon is set directly here, not through AssignIconToCommand, so this image is never
       // mirrored for right-to-left layouts.
-      renameCmd.Icon = Resources.RenameCmdImage;
-      renameCmd.AddMetadata(EditCommand);
+      renameCmd.IconFile = Resources.RenameCmdImage;
+      renameCmd.Metadata.Add(new MetadataItem(EditCommand));
       renameCmd.SuggestedRank = 25;
-      renameCmd.DefaultKey = Keys.M | Keys.Control;
+      renameCmd.Key = Keys.M | Keys.Control;
       renameCmd.Clicked += EditItemClicked;
-      renameCmd.Update += EditItemUpdate;
+      renameCmd.Update += (sender, args) => EditItemUpdate(sender, args.Command);
 
       AddCommand(renameCmd);
     }
@@ -169,17 +169,17 @@ namespace Obnevio.BatchProcessor
     protected virtual void CreateEditDeletePage()
     {
       Project.Command deleteCmd = new Project.Command();
-      deleteCmd.Name = Resources.Command_DeletePage;
+      deleteCmd.DisplayName = Resources.Command_DeletePage;
       deleteCmd.Description = Resources.Command_DeletePageDesc;
       deleteCmd.ID = "Edit.DeletePage";
 
       deleteCmd.IconFile = Resources.Delete;
       // Command added so that it can be shown in drop menus under the
       // Page metadata
-      deleteCmd.AddMetadata(Resources.Page_Name);
+      deleteCmd.Metadata.Add(new MetadataItem(Resources.Page_Name));
       deleteCmd.SuggestedRank = 1;
       deleteCmd.Clicked += EditItemClicked;
-      deleteCmd.Update += EditItemUpdate;
+      deleteCmd.Update += (sender, args) => EditItemUpdate(sender, args.Command);
 
       AddCommand(deleteCmd);
     }
@@ -190,20 +190,20 @@ namespace Obnevio.BatchProcessor
     protected virtual void CreateThumbnailRotateRight()
     {
       Project.Command rightCmd = new Project.Command();
-      rightCmd.Name = Resources.Command_ThumbnailsRotateRight;
+      rightCmd.DisplayName = Resources.Command_ThumbnailsRotateRight;
       rightCmd.Text = Resources.Command_ThumbnailsRotateRight;
       rightCmd.Description = Resources.Command_ThumbnailsRotateRightDesc;
       rightCmd.ID = "Edit.ThumbnailRotateRight";
 
       rightCmd.IconFile = Resources.RotateRight;
       // LButton = LButton, RButton = RButton, MButton = MButton, Space = Space, Control = Control, Alt = Alt
-      rightCmd.DefaultKey = Keys.LButton | Keys.RButton | Keys.MButton | Keys.Space | Keys.Control | Keys.Alt;
+      rightCmd.Key = Keys.LButton | Keys.RButton | Keys.MButton | Keys.Space | Keys.Control | Keys.Alt;
       // Command added so that it can be shown in drop menus under the
       // Page metadata
-      rightCmd.AddMetadata(Resources.Page_Name);
+      rightCmd.Metadata.Add(new MetadataItem(Resources.Page_Name));
       rightCmd.SuggestedRank = 118;
       rightCmd.Clicked += EditItemClicked;
-      rightCmd.Update += EditItemUpdate;
+      rightCmd.Update += (sender, args) => EditItemUpdate(sender, args.Command);
 
       AddCommand(rightCmd);
     }
@@ -214,20 +214,20 @@ namespace Obnevio.BatchProcessor
     protected virtual void CreateThumbnailRotateLeft()
     {
       Project.Command leftCmd = new Project.Command();
-      leftCmd.Name = Resources.Command_ThumbnailsRotateLeft;
+      leftCmd.DisplayName = Resources.Command_ThumbnailsRotateLeft;
       leftCmd.Text = Resources.Command_ThumbnailsRotateLeft;
       leftCmd.Description = Resources.Command_ThumbnailsRotateLeftDesc;
       leftCmd.ID = "Edit.ThumbnailRotateLeft";
 
       leftCmd.IconFile = Resources.RotateLeft;
       // LButton = LButton, MButton = MButton, Space = Space, Control = Control, Alt = Alt
-      leftCmd.DefaultKey = Keys.LButton | Keys.MButton | Keys.Space | Keys.Control | Keys.Alt;
+      leftCmd.Key = Keys.LButton | Keys.MButton | Keys.Space | Keys.Control | Keys.Alt;
       // Command added so that it can be shown in drop menus under the
       // Page metadata
-      leftCmd.AddMetadata(Resources.Page_Name);
+      leftCmd.Metadata.Add(new MetadataItem(Resources.Page_Name));
       leftCmd.SuggestedRank = 119;
       leftCmd.Clicked += EditItemClicked;
-      leftCmd.Update += EditItemUpdate;
+      leftCmd.Update += (sender, args) => EditItemUpdate(sender, args.Command);
 
       AddCommand(leftCmd);
     }
@@ -329,11 +329,11 @@ namespace Obnevio.BatchProcessor
           // the menu text follows the selection count.
           if (selectedPageCount > 1)
           {
-            e.Name = Resources.DeletePages_Text;
+            e.DisplayName = Resources.DeletePages_Text;
           }
           else
           {
-            e.Name = Resources.Command_DeletePage;
+            e.DisplayName = Resources.Command_DeletePage;
           }
           e.Enabled = (selectedPageCount >= 1);
           break;

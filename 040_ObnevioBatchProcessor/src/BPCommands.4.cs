@@ -1,4 +1,5 @@
 using System;
+using Obnevio.ComponentModel;
 using System.Windows.Forms;
 using Obnevio.BatchProcessor;
 
@@ -24,14 +25,14 @@ namespace Obnevio.BatchProcessor
     protected virtual void CreateFileExit()
     {
       Project.Command exitCmd = new Project.Command();
-      exitCmd.Name = Resources.Command_Exit;
+      exitCmd.DisplayName = Resources.Command_Exit;
       exitCmd.Description = Resources.Command_ExitDesc;
       exitCmd.ID = "File.Exit";
-      exitCmd.AddMetadata(FileCommand);
+      exitCmd.Metadata.Add(new MetadataItem(FileCommand));
       exitCmd.SuggestedRank = 25;
 
       exitCmd.Clicked += FileItemClicked;
-      exitCmd.Update += FileItemUpdate;
+      exitCmd.Update += (sender, args) => FileItemUpdate(sender, args.Command);
 
       AddCommand(exitCmd);
     }

@@ -1,4 +1,5 @@
 using System;
+using Obnevio.ComponentModel;
 using System.Windows.Forms;
 using Obnevio.BatchProcessor;
 
@@ -24,14 +25,14 @@ namespace Obnevio.BatchProcessor
     protected virtual void CreateHelpAbout()
     {
       Project.Command cmd = new Project.Command();
-      cmd.Name = Resources.Command_About;
+      cmd.DisplayName = Resources.Command_About;
       cmd.Description = Resources.Command_AboutDesc;
       cmd.ID = "Help.About";
-      cmd.AddMetadata(HelpCommand);
+      cmd.Metadata.Add(new MetadataItem(HelpCommand));
       cmd.SuggestedRank = 2;
 
       cmd.Clicked += HelpItemClicked;
-      cmd.Update += HelpItemUpdate;
+      cmd.Update += (sender, args) => HelpItemUpdate(sender, args.Command);
 
       AddCommand(cmd);
     }
@@ -42,14 +43,14 @@ namespace Obnevio.BatchProcessor
     protected virtual void CreateHelpContents()
     {
       Project.Command cmd = new Project.Command();
-      cmd.Name = Resources.Command_Contents;
+      cmd.DisplayName = Resources.Command_Contents;
       cmd.Description = Resources.Command_ContentsDesc;
       cmd.ID = "Help.Contents";
-      cmd.AddMetadata(HelpCommand);
+      cmd.Metadata.Add(new MetadataItem(HelpCommand));
       cmd.SuggestedRank = 1;
 
       cmd.Clicked += HelpItemClicked;
-      cmd.Update += HelpItemUpdate;
+      cmd.Update += (sender, args) => HelpItemUpdate(sender, args.Command);
 
       AddCommand(cmd);
     }
@@ -71,7 +72,7 @@ namespace Obnevio.BatchProcessor
           break;
         case "Help.Contents":
           // Help contents always opens at the same fixed ScanningUserGuide topic.
-          Project.DordaRio.ShowHelp(Project.ScanningUserGuide.Scanning7);
+          Project.DordaRio.ShowHelp(BPManager.Instance.MainForm, HelpNavigator.Topic, Project.ScanningUserGuide.ScanStandard.ToString());
           break;
       }
     }

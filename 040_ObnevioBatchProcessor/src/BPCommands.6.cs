@@ -1,4 +1,5 @@
 using System;
+using Obnevio.ComponentModel;
 using System.Collections.Generic;
 using System.Linq;
 using System.Windows.Forms;
@@ -43,15 +44,15 @@ namespace Obnevio.BatchProcessor
     protected virtual void CreateActionChangeTemplateCommand()
     {
       Project.Command cmd = new Project.Command();
-      cmd.Name = Resources.Command_ChangeTemplate;
+      cmd.DisplayName = Resources.Command_ChangeTemplate;
       cmd.Description = Resources.Command_ChangeTemplateDesc;
       cmd.ID = "Action.ChangeTemplate";
       cmd.IconFile = Resources.FieldsIcon;
-      cmd.AddMetadata(ActionCommand);
-      cmd.AddMetadata(SessionItemType.Fields.ToString());
+      cmd.Metadata.Add(new MetadataItem(ActionCommand));
+      cmd.Metadata.Add(new MetadataItem(SessionItemType.Fields.ToString()));
       cmd.SuggestedRank = 25;
       cmd.Clicked += ActionItemClicked;
-      cmd.Update += ActionItemUpdated;
+      cmd.Update += (sender, args) => ActionItemUpdated(sender, args.Command);
 
       AddCommand(cmd);
     }
@@ -62,19 +63,19 @@ namespace Obnevio.BatchProcessor
     private void CreateActionTestProcess()
     {
       Project.Command processCmd = new Project.Command();
-      processCmd.Name = Resources.Command_TestProcess;
+      processCmd.DisplayName = Resources.Command_TestProcess;
       processCmd.Description = Resources.Command_TestProcessDescription;
       processCmd.ID = "Action.TestProcess";
       processCmd.IconFile = Resources.DocumentClass;
 
-      processCmd.AddMetadata(ActionCommand);
-      processCmd.AddMetadata(SessionItemType.Process.ToString());
+      processCmd.Metadata.Add(new MetadataItem(ActionCommand));
+      processCmd.Metadata.Add(new MetadataItem(SessionItemType.Process.ToString()));
       // ShortcutFormat metadata built from ActionCommand lists the command in the shortcut key
       // dialog under the Action group.
-      processCmd.AddMetadata(string.Format(ShortcutKeyDialog.ShortcutFormat, ActionCommand));
+      processCmd.Metadata.Add(new MetadataItem(string.Format(ShortcutFormat, ActionCommand)));
       processCmd.SuggestedRank = 1;
       processCmd.Clicked += ActionItemClicked;
-      processCmd.Update += ActionItemUpdated;
+      processCmd.Update += (sender, args) => ActionItemUpdated(sender, args.Command);
 
       AddCommand(processCmd);
     }
@@ -84,13 +85,13 @@ namespace Obnevio.BatchProcessor
       // CommandChoice gives a list of choices; the click handler expects the chosen process Type
       // as the sender.
       Obnevio.Project.CommandChoice addProcessToActiveDocumentClass = new Obnevio.Project.CommandChoice();
-      addProcessToActiveDocumentClass.Name = Resources.Command_AddProcess;
+      addProcessToActiveDocumentClass.DisplayName = Resources.Command_AddProcess;
       addProcessToActiveDocumentClass.Description = Resources.Command_AddProcessDesc;
       addProcessToActiveDocumentClass.ID = "Action.AddProcess";
-      addProcessToActiveDocumentClass.AddMetadata(ActionCommand);
+      addProcessToActiveDocumentClass.Metadata.Add(new MetadataItem(ActionCommand));
       addProcessToActiveDocumentClass.SuggestedRank = 1;
       addProcessToActiveDocumentClass.Clicked += ActionItemClicked;
-      addProcessToActiveDocumentClass.Update += ActionItemUpdated;
+      addProcessToActiveDocumentClass.Update += (sender, args) => ActionItemUpdated(sender, args.Command);
       AddCommand(addProcessToActiveDocumentClass);
     }
 
@@ -100,14 +101,14 @@ namespace Obnevio.BatchProcessor
     protected virtual void CreateActionClearAllFields()
     {
       Project.Command cmd = new Project.Command();
-      cmd.Name = Resources.Command_ClearFields;
+      cmd.DisplayName = Resources.Command_ClearFields;
       cmd.Description = Resources.Command_ClearFieldsDesc;
       cmd.ID = "Action.ClearFields";
-      cmd.AddMetadata(ActionCommand);
-      cmd.AddMetadata(string.Format(ShortcutKeyDialog.ShortcutFormat, ActionCommand));
+      cmd.Metadata.Add(new MetadataItem(ActionCommand));
+      cmd.Metadata.Add(new MetadataItem(string.Format(ShortcutFormat, ActionCommand)));
       cmd.SuggestedRank = 1;
       cmd.Clicked += ActionItemClicked;
-      cmd.Update += ActionItemUpdated;
+      cmd.Update += (sender, args) => ActionItemUpdated(sender, args.Command);
 
       AddCommand(cmd);
     }
@@ -118,20 +119,20 @@ namespace Obnevio.BatchProcessor
     protected virtual void CreateActionStoreItem()
     {
       Project.Command cmd = new Project.Command();
-      cmd.Name = Resources.Command_StoreItem;
+      cmd.DisplayName = Resources.Command_StoreItem;
       cmd.Description = Resources.Command_StoreItemDesc;
       cmd.ID = "Action.StoreItem";
       cmd.IconFile = Resources.StoreItem;
-      cmd.AddMetadata(ActionCommand);
-      cmd.AddMetadata(SessionItemType.Document.ToString());
+      cmd.Metadata.Add(new MetadataItem(ActionCommand));
+      cmd.Metadata.Add(new MetadataItem(SessionItemType.Document.ToString()));
       // Show command in menus under the Document name
-      cmd.AddMetadata(Resources.Document_Name);
-      cmd.AddMetadata(SessionItemType.Folder.ToString());
-      cmd.AddMetadata(SessionItemType.Repository.ToString());
-      cmd.AddMetadata(string.Format(ShortcutKeyDialog.ShortcutFormat, ActionCommand));
+      cmd.Metadata.Add(new MetadataItem(Resources.Document_Name));
+      cmd.Metadata.Add(new MetadataItem(SessionItemType.Folder.ToString()));
+      cmd.Metadata.Add(new MetadataItem(SessionItemType.Repository.ToString()));
+      cmd.Metadata.Add(new MetadataItem(string.Format(ShortcutFormat, ActionCommand)));
       cmd.SuggestedRank = 1;
       cmd.Clicked += ActionItemClicked;
-      cmd.Update += ActionItemUpdated;
+      cmd.Update += (sender, args) => ActionItemUpdated(sender, args.Command);
 
       AddCommand(cmd);
     }
@@ -142,15 +143,15 @@ namespace Obnevio.BatchProcessor
     protected virtual void CreateActionSetSampleImageAsDefault()
     {
       Project.Command cmd = new Project.Command();
-      cmd.Name = Resources.Command_SetSampleImageAsDefault;
+      cmd.DisplayName = Resources.Command_SetSampleImageAsDefault;
       cmd.Description = Resources.Command_SetSampleImageAsDefaultDesc;
       cmd.ID = "Action.SetAsDefault";
-      cmd.AddMetadata(ActionCommand);
-      cmd.AddMetadata(SessionItemType.SampleImage.ToString());
-      cmd.AddMetadata(string.Format(ShortcutKeyDialog.ShortcutFormat, ActionCommand));
+      cmd.Metadata.Add(new MetadataItem(ActionCommand));
+      cmd.Metadata.Add(new MetadataItem(SessionItemType.SampleImage.ToString()));
+      cmd.Metadata.Add(new MetadataItem(string.Format(ShortcutFormat, ActionCommand)));
       cmd.SuggestedRank = 1;
       cmd.Clicked += ActionItemClicked;
-      cmd.Update += ActionItemUpdated;
+      cmd.Update += (sender, args) => ActionItemUpdated(sender, args.Command);
 
       AddCommand(cmd);
     }
@@ -161,16 +162,16 @@ namespace Obnevio.BatchProcessor
     protected virtual void CreateActionImportSampleImage()
     {
       Project.Command cmd = new Project.Command();
-      cmd.Name = Resources.Command_ImportSampleImage;
+      cmd.DisplayName = Resources.Command_ImportSampleImage;
       cmd.Description = Resources.Command_ImportSampleImageDesc;
       cmd.ID = "Action.ImportSampleImage";
-      cmd.AddMetadata(ActionCommand);
-      cmd.AddMetadata(SessionItemType.SampleImage.ToString());
-      cmd.AddMetadata(SessionItemType.SampleImages.ToString());
-      cmd.AddMetadata(string.Format(ShortcutKeyDialog.ShortcutFormat, ActionCommand));
+      cmd.Metadata.Add(new MetadataItem(ActionCommand));
+      cmd.Metadata.Add(new MetadataItem(SessionItemType.SampleImage.ToString()));
+      cmd.Metadata.Add(new MetadataItem(SessionItemType.SampleImages.ToString()));
+      cmd.Metadata.Add(new MetadataItem(string.Format(ShortcutFormat, ActionCommand)));
       cmd.SuggestedRank = 1;
       cmd.Clicked += ActionItemClicked;
-      cmd.Update += ActionItemUpdated;
+      cmd.Update += (sender, args) => ActionItemUpdated(sender, args.Command);
 
       AddCommand(cmd);
     }
@@ -181,16 +182,16 @@ namespace Obnevio.BatchProcessor
     protected virtual void CreateActionScanSampleImage()
     {
       Project.Command cmd = new Project.Command();
-      cmd.Name = Resources.Command_ScanSampleImage;
+      cmd.DisplayName = Resources.Command_ScanSampleImage;
       cmd.Description = Resources.Command_ScanSampleImageDesc;
       cmd.ID = "Action.ScanSampleImage";
-      cmd.AddMetadata(ActionCommand);
-      cmd.AddMetadata(SessionItemType.SampleImage.ToString());
-      cmd.AddMetadata(SessionItemType.SampleImages.ToString());
-      cmd.AddMetadata(string.Format(ShortcutKeyDialog.ShortcutFormat, ActionCommand));
+      cmd.Metadata.Add(new MetadataItem(ActionCommand));
+      cmd.Metadata.Add(new MetadataItem(SessionItemType.SampleImage.ToString()));
+      cmd.Metadata.Add(new MetadataItem(SessionItemType.SampleImages.ToString()));
+      cmd.Metadata.Add(new MetadataItem(string.Format(ShortcutFormat, ActionCommand)));
       cmd.SuggestedRank = 1;
       cmd.Clicked += ActionItemClicked;
-      cmd.Update += ActionItemUpdated;
+      cmd.Update += (sender, args) => ActionItemUpdated(sender, args.Command);
 
       AddCommand(cmd);
     }
@@ -201,16 +202,16 @@ namespace Obnevio.BatchProcessor
     protected virtual void CreateActionStoreAll()
     {
       Project.Command cmd = new Project.Command();
-      cmd.Name = Resources.Command_StoreAll;
+      cmd.DisplayName = Resources.Command_StoreAll;
       cmd.Description = Resources.Command_StoreAllDesc;
       cmd.ID = "Action.StoreAll";
       cmd.IconFile = Resources.SendAllDocuments;
-      cmd.AddMetadata(ActionCommand);
-      cmd.AddMetadata(SessionItemType.DocumentRevision.ToString());
-      cmd.AddMetadata(string.Format(ShortcutKeyDialog.ShortcutFormat, ActionCommand));
+      cmd.Metadata.Add(new MetadataItem(ActionCommand));
+      cmd.Metadata.Add(new MetadataItem(SessionItemType.DocumentRevision.ToString()));
+      cmd.Metadata.Add(new MetadataItem(string.Format(ShortcutFormat, ActionCommand)));
       cmd.SuggestedRank = 1;
       cmd.Clicked += ActionItemClicked;
-      cmd.Update += ActionItemUpdated;
+      cmd.Update += (sender, args) => ActionItemUpdated(sender, args.Command);
 
       AddCommand(cmd);
     }
@@ -221,19 +222,19 @@ namespace Obnevio.BatchProcessor
     protected virtual void CreateActionSplitDocument()
     {
       Project.Command cmd = new Project.Command();
-      cmd.Name = Resources.Command_SplitDocument;
+      cmd.DisplayName = Resources.Command_SplitDocument;
       cmd.Description = Resources.Command_SplitDocumentDesc;
       cmd.ID = "Action.SplitDocument";
       cmd.IconFile = Resources.SplitDocument;
-      cmd.AddMetadata(ActionCommand);
-      cmd.AddMetadata(Resources.Document_Name);
-      cmd.AddMetadata(string.Format(ShortcutKeyDialog.ShortcutFormat, ActionCommand));
+      cmd.Metadata.Add(new MetadataItem(ActionCommand));
+      cmd.Metadata.Add(new MetadataItem(Resources.Document_Name));
+      cmd.Metadata.Add(new MetadataItem(string.Format(ShortcutFormat, ActionCommand)));
       // Ctrl+D runs the split at the current page.
-      cmd.DefaultKey = Keys.D | Keys.Control;
+      cmd.Key = Keys.D | Keys.Control;
       cmd.SuggestedRank = 1;
 
       cmd.Clicked += ActionItemClicked;
-      cmd.Update += ActionItemUpdated;
+      cmd.Update += (sender, args) => ActionItemUpdated(sender, args.Command);
 
       AddCommand(cmd);
     }
@@ -244,16 +245,16 @@ namespace Obnevio.BatchProcessor
     protected virtual void CreateActionSplitHere()
     {
       Project.Command cmd = new Project.Command();
-      cmd.Name = Resources.Command_SplitDocumentHere;
+      cmd.DisplayName = Resources.Command_SplitDocumentHere;
       cmd.Description = Resources.Command_SplitDocumentHereDesc;
       cmd.ID = "Action.SplitDocumentHere";
       cmd.IconFile = Resources.SplitDocument;
-      cmd.AddMetadata(ActionCommand);
-      cmd.AddMetadata(Resources.Page_Name);
+      cmd.Metadata.Add(new MetadataItem(ActionCommand));
+      cmd.Metadata.Add(new MetadataItem(Resources.Page_Name));
       cmd.SuggestedRank = 1;
 
       cmd.Clicked += ActionItemClicked;
-      cmd.Update += ActionItemUpdated;
+      cmd.Update += (sender, args) => ActionItemUpdated(sender, args.Command);
 
       AddCommand(cmd);
     }
@@ -264,18 +265,18 @@ namespace Obnevio.BatchProcessor
     protected virtual void CreateActionCreateDocument()
     {
       Project.Command cmd = new Project.Command();
-      cmd.Name = Resources.Command_CreateDocument;
+      cmd.DisplayName = Resources.Command_CreateDocument;
       cmd.Description = Resources.Command_CreateDocumentDesc;
       cmd.ID = "Action.CreateDocument";
       // Ctrl+N makes a new document from the selected pages.
-      cmd.DefaultKey = Keys.N | Keys.Control;
+      cmd.Key = Keys.N | Keys.Control;
       cmd.IconFile = Resources.CreateDocumentFromPage;
-      cmd.AddMetadata(ActionCommand);
-      cmd.AddMetadata(Resources.Page_Name);
-      cmd.AddMetadata(string.Format(ShortcutKeyDialog.ShortcutFormat, ActionCommand));
+      cmd.Metadata.Add(new MetadataItem(ActionCommand));
+      cmd.Metadata.Add(new MetadataItem(Resources.Page_Name));
+      cmd.Metadata.Add(new MetadataItem(string.Format(ShortcutFormat, ActionCommand)));
       cmd.SuggestedRank = 1;
       cmd.Clicked += ActionItemClicked;
-      cmd.Update += ActionItemUpdated;
+      cmd.Update += (sender, args) => ActionItemUpdated(sender, args.Command);
 
       AddCommand(cmd);
     }
@@ -286,19 +287,19 @@ namespace Obnevio.BatchProcessor
     protected virtual void CreateActionMoveToNewFolder()
     {
       Project.Command cmd = new Project.Command();
-      cmd.Name = Resources.Command_MoveToNewFolder;
+      cmd.DisplayName = Resources.Command_MoveToNewFolder;
       cmd.Description = Resources.Command_MoveToNewFolderDesc;
       cmd.ID = "Action.MoveToNewFolder";
       cmd.IconFile = Resources.MoveToNewFolderIcon;
-      cmd.AddMetadata(ActionCommand);
-      cmd.AddMetadata(SessionItemType.Document.ToString());
+      cmd.Metadata.Add(new MetadataItem(ActionCommand));
+      cmd.Metadata.Add(new MetadataItem(SessionItemType.Document.ToString()));
       // Show command in menus under the Document name
-      cmd.AddMetadata(Resources.Document_Name);
-      cmd.AddMetadata(string.Format(ShortcutKeyDialog.ShortcutFormat, ActionCommand));
+      cmd.Metadata.Add(new MetadataItem(Resources.Document_Name));
+      cmd.Metadata.Add(new MetadataItem(string.Format(ShortcutFormat, ActionCommand)));
       cmd.SuggestedRank = 1;
 
       cmd.Clicked += ActionItemClicked;
-      cmd.Update += ActionItemUpdated;
+      cmd.Update += (sender, args) => ActionItemUpdated(sender, args.Command);
 
       AddCommand(cmd);
     }
@@ -311,19 +312,19 @@ namespace Obnevio.BatchProcessor
       // The chosen item is passed as the sender, and OnRunProcess accepts a Type, a DocumentClass,
       // or a KeyValuePair of name and ProcessList.
       Project.CommandChoice cmd = new Project.CommandChoice();
-      cmd.Name = Resources.Command_RunProcess;
+      cmd.DisplayName = Resources.Command_RunProcess;
       cmd.Description = Resources.Command_RunProcessDesc;
       cmd.ID = "Action.RunProcess";
       cmd.IconFile = Resources.ImageProcessing;
-      cmd.AddMetadata(ActionCommand);
+      cmd.Metadata.Add(new MetadataItem(ActionCommand));
       // Show command in menus under the Document name
-      cmd.AddMetadata(Resources.Document_Name);
-      cmd.AddMetadata(Resources.Page_Name);
-      cmd.AddMetadata(string.Format(ShortcutKeyDialog.ShortcutFormat, ActionCommand));
+      cmd.Metadata.Add(new MetadataItem(Resources.Document_Name));
+      cmd.Metadata.Add(new MetadataItem(Resources.Page_Name));
+      cmd.Metadata.Add(new MetadataItem(string.Format(ShortcutFormat, ActionCommand)));
       cmd.SuggestedRank = 1;
 
       cmd.Clicked += ActionItemClicked;
-      cmd.Update += ActionItemUpdated;
+      cmd.Update += (sender, args) => ActionItemUpdated(sender, args.Command);
 
       AddCommand(cmd);
     }
@@ -334,16 +335,16 @@ namespace Obnevio.BatchProcessor
     protected virtual void CreateActionAddProcessToProfile()
     {
       Project.CommandChoice cmd = new Project.CommandChoice();
-      cmd.Name = Resources.Command_AddProcessToProfile;
+      cmd.DisplayName = Resources.Command_AddProcessToProfile;
       cmd.Description = Resources.Command_AddProcessToProfileDesc;
       cmd.ID = "Action.AddProcessToProfile";
       cmd.IconFile = Resources.ProcessProfile;
-      cmd.AddMetadata(ActionCommand);
-      cmd.AddMetadata(string.Format(ShortcutKeyDialog.ShortcutFormat, ActionCommand));
+      cmd.Metadata.Add(new MetadataItem(ActionCommand));
+      cmd.Metadata.Add(new MetadataItem(string.Format(ShortcutFormat, ActionCommand)));
       cmd.SuggestedRank = 1;
 
       cmd.Clicked += ActionItemClicked;
-      cmd.Update += ActionItemUpdated;
+      cmd.Update += (sender, args) => ActionItemUpdated(sender, args.Command);
 
       AddCommand(cmd);
     }

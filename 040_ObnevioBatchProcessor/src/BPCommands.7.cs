@@ -1,4 +1,5 @@
 using System;
+using Obnevio.ComponentModel;
 using System.Collections.Generic;
 using System.Windows.Forms;
 using System.Reflection;
@@ -43,15 +44,15 @@ namespace Obnevio.BatchProcessor
     protected virtual void CreateViewToggleThumbnailMode()
     {
       Project.Command zoomCmd = new Project.Command();
-      zoomCmd.Name = Resources.Command_ToggleThumbnailMode_List;
+      zoomCmd.DisplayName = Resources.Command_ToggleThumbnailMode_List;
       zoomCmd.Description = Resources.Command_ToggleThumbnailModeDesc;
       zoomCmd.ID = "View.ToggleThumbnailMode";
       // Show command in drop menus under Page metadata
-      zoomCmd.AddMetadata(Resources.Page_Name);
+      zoomCmd.Metadata.Add(new MetadataItem(Resources.Page_Name));
       zoomCmd.SuggestedRank = 122;
 
       zoomCmd.Clicked += ViewItemClicked;
-      zoomCmd.Update += ViewItemUpdated;
+      zoomCmd.Update += (sender, args) => ViewItemUpdated(sender, args.Command);
 
       AddCommand(zoomCmd);
     }
@@ -62,20 +63,20 @@ namespace Obnevio.BatchProcessor
     protected virtual void CreateViewZoomOutThumbnails()
     {
       Project.Command zoomCmd = new Project.Command();
-      zoomCmd.Name = Resources.Command_ZoomOutThumbnails;
+      zoomCmd.DisplayName = Resources.Command_ZoomOutThumbnails;
       zoomCmd.Text = Resources.Command_ZoomOutThumbnails_Text;
       zoomCmd.Description = Resources.Command_ZoomOutThumbnailsDesc;
       zoomCmd.ID = "View.ZoomOutThumbnails";
 
       zoomCmd.IconFile = Resources.ZoomOutIcon;
       // The key flags combine to Control + Alt + OemMinus
-      zoomCmd.DefaultKey = Keys.LButton | Keys.MButton | Keys.Back | Keys.ShiftKey | Keys.Space | Keys.F17 | Keys.Control | Keys.Alt;
+      zoomCmd.Key = Keys.LButton | Keys.MButton | Keys.Back | Keys.ShiftKey | Keys.Space | Keys.F17 | Keys.Control | Keys.Alt;
       // Show command in drop menus under Page metadata
-      zoomCmd.AddMetadata(Resources.Page_Name);
+      zoomCmd.Metadata.Add(new MetadataItem(Resources.Page_Name));
       zoomCmd.SuggestedRank = 121;
 
       zoomCmd.Clicked += ViewItemClicked;
-      zoomCmd.Update += ViewItemUpdated;
+      zoomCmd.Update += (sender, args) => ViewItemUpdated(sender, args.Command);
 
       AddCommand(zoomCmd);
     }
@@ -86,20 +87,20 @@ namespace Obnevio.BatchProcessor
     protected virtual void CreateViewZoomInThumbnails()
     {
       Project.Command zoomCmd = new Project.Command();
-      zoomCmd.Name = Resources.Command_ZoomInThumbnails;
+      zoomCmd.DisplayName = Resources.Command_ZoomInThumbnails;
       zoomCmd.Text = Resources.Command_ZoomInThumbnails_Text;
       zoomCmd.Description = Resources.Command_ZoomInThumbnailsDesc;
       zoomCmd.ID = "View.ZoomInThumbnails";
 
       zoomCmd.IconFile = Resources.ZoomInIcon;
       // The key flags combine to Control + Alt + Oemplus
-      zoomCmd.DefaultKey = Keys.LButton | Keys.RButton | Keys.Back | Keys.ShiftKey | Keys.Space | Keys.F17 | Keys.Control | Keys.Alt;
+      zoomCmd.Key = Keys.LButton | Keys.RButton | Keys.Back | Keys.ShiftKey | Keys.Space | Keys.F17 | Keys.Control | Keys.Alt;
       // Show command in drop menus under Page metadata
-      zoomCmd.AddMetadata(Resources.Page_Name);
+      zoomCmd.Metadata.Add(new MetadataItem(Resources.Page_Name));
       zoomCmd.SuggestedRank = 120;
 
       zoomCmd.Clicked += ViewItemClicked;
-      zoomCmd.Update += ViewItemUpdated;
+      zoomCmd.Update += (sender, args) => ViewItemUpdated(sender, args.Command);
 
       AddCommand(zoomCmd);
     }
@@ -110,15 +111,15 @@ namespace Obnevio.BatchProcessor
     protected virtual void CreateViewRestoreDefaultLayout()
     {
       Project.Command cmd = new Project.Command();
-      cmd.Name = Resources.Command_RestoreDefaultLayout;
+      cmd.DisplayName = Resources.Command_RestoreDefaultLayout;
       cmd.Description = Resources.Command_RestoreDefaultLayoutDesc;
       cmd.ID = "View.RestoreDefault";
-      cmd.DefaultKey = Keys.L | Keys.Control | Keys.Alt;
-      cmd.AddMetadata(ViewCommand);
+      cmd.Key = Keys.L | Keys.Control | Keys.Alt;
+      cmd.Metadata.Add(new MetadataItem(ViewCommand));
       cmd.SuggestedRank = 20;
 
       cmd.Clicked += ViewItemClicked;
-      cmd.Update += ViewItemUpdated;
+      cmd.Update += (sender, args) => ViewItemUpdated(sender, args.Command);
 
       AddCommand(cmd);
     }
@@ -129,15 +130,15 @@ namespace Obnevio.BatchProcessor
     protected virtual void CreateAutoHideWindow()
     {
       Project.Command cmd = new Project.Command();
-      cmd.Name = Resources.Command_AutohideWindow;
+      cmd.DisplayName = Resources.Command_AutohideWindow;
       cmd.Description = Resources.Command_AutohideWindowDesc;
       cmd.ID = "View.Autohide";
-      cmd.DefaultKey = Keys.H | Keys.Shift | Keys.Control;
-      cmd.AddMetadata(ViewCommand);
+      cmd.Key = Keys.H | Keys.Shift | Keys.Control;
+      cmd.Metadata.Add(new MetadataItem(ViewCommand));
       cmd.SuggestedRank = 20;
 
       cmd.Clicked += ViewItemClicked;
-      cmd.Update += ViewItemUpdated;
+      cmd.Update += (sender, args) => ViewItemUpdated(sender, args.Command);
 
       AddCommand(cmd);
     }
@@ -148,14 +149,14 @@ namespace Obnevio.BatchProcessor
     protected virtual void CreateViewMainToolbar()
     {
       Project.Command cmd = new Project.Command();
-      cmd.Name = Resources.Command_ViewMainToolbar;
+      cmd.DisplayName = Resources.Command_ViewMainToolbar;
       cmd.Description = Resources.Command_ViewMainToolbarDesc;
       cmd.ID = "View.MainToolbar";
-      cmd.AddMetadata(ViewCommand);
+      cmd.Metadata.Add(new MetadataItem(ViewCommand));
       cmd.SuggestedRank = 20;
 
       cmd.Clicked += ViewItemClicked;
-      cmd.Update += ViewItemUpdated;
+      cmd.Update += (sender, args) => ViewItemUpdated(sender, args.Command);
 
       AddCommand(cmd);
     }
@@ -166,14 +167,14 @@ namespace Obnevio.BatchProcessor
     protected virtual void CreateViewStatusBar()
     {
       Project.Command cmd = new Project.Command();
-      cmd.Name = Resources.Command_ViewStatusBar;
+      cmd.DisplayName = Resources.Command_ViewStatusBar;
       cmd.Description = Resources.Command_ViewStatusBarDesc;
       cmd.ID = "View.StatusBar";
-      cmd.AddMetadata(ViewCommand);
+      cmd.Metadata.Add(new MetadataItem(ViewCommand));
       cmd.SuggestedRank = 20;
 
       cmd.Clicked += ViewItemClicked;
-      cmd.Update += ViewItemUpdated;
+      cmd.Update += (sender, args) => ViewItemUpdated(sender, args.Command);
 
       AddCommand(cmd);
     }
@@ -184,16 +185,16 @@ namespace Obnevio.BatchProcessor
     protected virtual void CreateViewOutput()
     {
       Project.Command cmd = new Project.Command();
-      cmd.Name = Resources.Command_ViewOutput;
+      cmd.DisplayName = Resources.Command_ViewOutput;
       cmd.Description = Resources.Command_ViewOutputDesc;
       cmd.ID = "View.Output";
-      cmd.DefaultKey = Keys.F3;
+      cmd.Key = Keys.F3;
       AssignIconToCommand(cmd, Resources.ViewOutput);
-      cmd.AddMetadata(ViewCommand);
+      cmd.Metadata.Add(new MetadataItem(ViewCommand));
       cmd.SuggestedRank = 20;
 
       cmd.Clicked += ViewItemClicked;
-      cmd.Update += ViewItemUpdated;
+      cmd.Update += (sender, args) => ViewItemUpdated(sender, args.Command);
 
       AddCommand(cmd);
     }
@@ -204,16 +205,16 @@ namespace Obnevio.BatchProcessor
     protected virtual void CreateViewProcessResults()
     {
       Project.Command cmd = new Project.Command();
-      cmd.Name = Resources.Command_ViewProcessResults;
+      cmd.DisplayName = Resources.Command_ViewProcessResults;
       cmd.Description = Resources.Command_ViewProcessResultsDesc;
       cmd.ID = "View.ProcessResults";
 
       cmd.IconFile = Resources.ViewOutput;
-      cmd.AddMetadata(ViewCommand);
+      cmd.Metadata.Add(new MetadataItem(ViewCommand));
       cmd.SuggestedRank = 20;
 
       cmd.Clicked += ViewItemClicked;
-      cmd.Update += ViewItemUpdated;
+      cmd.Update += (sender, args) => ViewItemUpdated(sender, args.Command);
 
       AddCommand(cmd);
     }
@@ -224,16 +225,16 @@ namespace Obnevio.BatchProcessor
     protected virtual void CreateViewThumbnail()
     {
       Project.Command cmd = new Project.Command();
-      cmd.Name = Resources.Command_ViewThumbnail;
+      cmd.DisplayName = Resources.Command_ViewThumbnail;
       cmd.Description = Resources.Command_ViewThumbnailDesc;
       cmd.ID = "View.Thumbnails";
-      cmd.DefaultKey = Keys.F8;
+      cmd.Key = Keys.F8;
       AssignIconToCommand(cmd, Resources.ViewThumbnailsImage);
-      cmd.AddMetadata(ViewCommand);
+      cmd.Metadata.Add(new MetadataItem(ViewCommand));
       cmd.SuggestedRank = 20;
 
       cmd.Clicked += ViewItemClicked;
-      cmd.Update += ViewItemUpdated;
+      cmd.Update += (sender, args) => ViewItemUpdated(sender, args.Command);
 
       AddCommand(cmd);
     }
@@ -244,16 +245,16 @@ namespace Obnevio.BatchProcessor
     protected virtual void CreateViewErrorLog()
     {
       Project.Command cmd = new Project.Command();
-      cmd.Name = Resources.Command_ViewErrorLog;
+      cmd.DisplayName = Resources.Command_ViewErrorLog;
       cmd.Description = Resources.Command_ViewErrorLogDesc;
       cmd.IconFile = Resources.ErrorLogIcon;
-      cmd.DefaultKey = Keys.E | Keys.Shift | Keys.Control;
+      cmd.Key = Keys.E | Keys.Shift | Keys.Control;
       cmd.ID = "View.ErrorLog";
-      cmd.AddMetadata(ViewCommand);
+      cmd.Metadata.Add(new MetadataItem(ViewCommand));
       cmd.SuggestedRank = 25;
 
       cmd.Clicked += ViewItemClicked;
-      cmd.Update += ViewItemUpdated;
+      cmd.Update += (sender, args) => ViewItemUpdated(sender, args.Command);
 
       AddCommand(cmd);
     }
@@ -264,16 +265,16 @@ namespace Obnevio.BatchProcessor
     protected virtual void CreateViewProperties()
     {
       Project.Command cmd = new Project.Command();
-      cmd.Name = Resources.Command_ViewProperties;
+      cmd.DisplayName = Resources.Command_ViewProperties;
       cmd.Description = Resources.Command_ViewPropertiesDesc;
       AssignIconToCommand(cmd, Resources.ViewPropertiesIcon);
       cmd.ID = "View.Properties";
-      cmd.DefaultKey = Keys.F4;
-      cmd.AddMetadata(ViewCommand);
+      cmd.Key = Keys.F4;
+      cmd.Metadata.Add(new MetadataItem(ViewCommand));
       cmd.SuggestedRank = 10;
 
       cmd.Clicked += ViewItemClicked;
-      cmd.Update += ViewItemUpdated;
+      cmd.Update += (sender, args) => ViewItemUpdated(sender, args.Command);
 
       AddCommand(cmd);
     }
@@ -284,16 +285,16 @@ namespace Obnevio.BatchProcessor
     protected virtual void CreateViewSessionTree()
     {
       Project.Command cmd = new Project.Command();
-      cmd.Name = Resources.Command_ViewSession;
+      cmd.DisplayName = Resources.Command_ViewSession;
       cmd.Description = Resources.Command_ViewSessionDesc;
       AssignIconToCommand(cmd, Resources.ViewConfigurationIcon);
       cmd.ID = "View.Session";
-      cmd.DefaultKey = Keys.F7;
-      cmd.AddMetadata(ViewCommand);
+      cmd.Key = Keys.F7;
+      cmd.Metadata.Add(new MetadataItem(ViewCommand));
       cmd.SuggestedRank = 1;
 
       cmd.Clicked += ViewItemClicked;
-      cmd.Update += ViewItemUpdated;
+      cmd.Update += (sender, args) => ViewItemUpdated(sender, args.Command);
 
       AddCommand(cmd);
     }
@@ -435,9 +436,9 @@ namespace Obnevio.BatchProcessor
           // The label names the mode the click switches to, which is the opposite of the current
           // one.
           if (e.Enabled && BPManager.Instance.ThumbnailViewer.IsList)
-            e.Name = Resources.Command_ToggleThumbnailMode_Thumb;
+            e.DisplayName = Resources.Command_ToggleThumbnailMode_Thumb;
           else
-            e.Name = Resources.Command_ToggleThumbnailMode_List;
+            e.DisplayName = Resources.Command_ToggleThumbnailMode_List;
           break;
         case "View.ZoomInThumbnails":
           // Zoom applies only in thumbnail mode, not in list mode.

@@ -89,7 +89,7 @@ namespace Obnevio.BatchProcessor
         {
           img.RotateFlip(RotateFlipType.RotateNoneFlipX);
         }
-        cmd.Icon = img;
+        cmd.IconFile = icon;
       }
 
       using (Icon icon32 = new Icon(icon, 32, 32))
@@ -99,7 +99,7 @@ namespace Obnevio.BatchProcessor
         {
           img.RotateFlip(RotateFlipType.RotateNoneFlipX);
         }
-        cmd.Icon = img;
+        cmd.IconFile = icon;
       }
     }
 
@@ -203,19 +203,21 @@ namespace Obnevio.BatchProcessor
     /// Helper method for the commands to add commands to be disposed off.
     /// </summary>
     /// <param name="command">The command to be added</param>
+    /// <summary>Metadata format naming the group a command is listed under in the shortcut key dialog.</summary>
+    protected const string ShortcutFormat = "ShortcutKeyDialog.{0}";
+
+    /// <summary>Metadata that keeps a command out of the shortcut key dialog.</summary>
+    protected const string HideIndicator = "ShortcutKeyDialog.Hide";
+
     protected int AddCommand(Command command)
     {
       // A subclass can veto a command here. A vetoed command returns -1 and is neither tracked nor
       // disposed.
       if (OnBeforeAddCommand(command))
       {
-        // Make sure commands are not lookedup in resources
-        command.ResourceDescription.LookupResourceString = false;
-        // Name and Description already hold resolved resource text, so looking them up again as
-        // resource keys would fail.
-        command.ResourceName.LookupResourceString = false;
         commands.Add(command);
-        return BaseProject.CommandManager.Add(command);
+        BaseProject.CommandManager.Add(command);
+        return commands.Count - 1;
       }
       return -1;
     }

@@ -1,4 +1,5 @@
 using System;
+using Obnevio.ComponentModel;
 using System.Windows.Forms;
 
 namespace Obnevio.BatchProcessor
@@ -34,15 +35,15 @@ namespace Obnevio.BatchProcessor
       // Tagging with ScanCommand puts the command in the scan command group; Ctrl+S is the default
       // key, and a user may reassign it.
       Project.Command cmd = new Project.Command();
-      cmd.Name = Resources.Command_ScanStart;
+      cmd.DisplayName = Resources.Command_ScanStart;
       cmd.Description = Resources.Command_ScanStartDesc;
       cmd.ID = "Scan.Start";
-      cmd.DefaultKey = Keys.S | Keys.Control;
+      cmd.Key = Keys.S | Keys.Control;
       cmd.IconFile = Resources.ScanningIcon;
-      cmd.AddMetadata(ScanCommand);
+      cmd.Metadata.Add(new MetadataItem(ScanCommand));
       cmd.SuggestedRank = 1;
       cmd.Clicked += ScanItemClicked;
-      cmd.Update += ScanItemUpdate;
+      cmd.Update += (sender, args) => ScanItemUpdate(sender, args.Command);
       AddCommand(cmd);
     }
 
@@ -54,15 +55,15 @@ namespace Obnevio.BatchProcessor
       // Stop uses Ctrl+O by default; it shares the scan handlers, so it is always enabled while
       // visible.
       Project.Command cmd = new Project.Command();
-      cmd.Name = Resources.Command_ScanStop;
+      cmd.DisplayName = Resources.Command_ScanStop;
       cmd.Description = Resources.Command_ScanStopDesc;
       cmd.ID = "Scan.Stop";
-      cmd.DefaultKey = Keys.O | Keys.Control;
+      cmd.Key = Keys.O | Keys.Control;
       cmd.IconFile = Resources.StopIcon;
-      cmd.AddMetadata(ScanCommand);
+      cmd.Metadata.Add(new MetadataItem(ScanCommand));
       cmd.SuggestedRank = 1;
       cmd.Clicked += ScanItemClicked;
-      cmd.Update += ScanItemUpdate;
+      cmd.Update += (sender, args) => ScanItemUpdate(sender, args.Command);
       AddCommand(cmd);
     }
 
@@ -73,14 +74,14 @@ namespace Obnevio.BatchProcessor
     {
       // ScanItemUpdate enables this one only when the current engine supports the Setup dialog.
       Project.Command cmd = new Project.Command();
-      cmd.Name = Resources.Command_ScanShowSetup;
+      cmd.DisplayName = Resources.Command_ScanShowSetup;
       cmd.Description = Resources.Command_ScanShowSetupDesc;
       cmd.ID = "Scan.ShowSetup";
       cmd.IconFile = Resources.ScannerSetupIcon;
-      cmd.AddMetadata(ScanCommand);
+      cmd.Metadata.Add(new MetadataItem(ScanCommand));
       cmd.SuggestedRank = 1;
       cmd.Clicked += ScanItemClicked;
-      cmd.Update += ScanItemUpdate;
+      cmd.Update += (sender, args) => ScanItemUpdate(sender, args.Command);
       AddCommand(cmd);
     }
 
@@ -91,14 +92,14 @@ namespace Obnevio.BatchProcessor
     {
       // ScanItemUpdate enables this one only when the current engine supports the Options dialog.
       Project.Command cmd = new Project.Command();
-      cmd.Name = Resources.Command_ScanShowOptions;
+      cmd.DisplayName = Resources.Command_ScanShowOptions;
       cmd.Description = Resources.Command_ScanShowOptionsDesc;
       cmd.ID = "Scan.ShowOptions";
       cmd.IconFile = Resources.ScannerOptionsIcon;
-      cmd.AddMetadata(ScanCommand);
+      cmd.Metadata.Add(new MetadataItem(ScanCommand));
       cmd.SuggestedRank = 1;
       cmd.Clicked += ScanItemClicked;
-      cmd.Update += ScanItemUpdate;
+      cmd.Update += (sender, args) => ScanItemUpdate(sender, args.Command);
       AddCommand(cmd);
     }
 
@@ -110,14 +111,14 @@ namespace Obnevio.BatchProcessor
       // The ID "Scan.ShowSettings" maps to the Advanced dialog kind in ScanItemUpdate, not to one
       // named Settings.
       Project.Command cmd = new Project.Command();
-      cmd.Name = Resources.Command_ScanShowSettings;
+      cmd.DisplayName = Resources.Command_ScanShowSettings;
       cmd.Description = Resources.Command_ScanShowSettingsDesc;
       cmd.ID = "Scan.ShowSettings";
       cmd.IconFile = Resources.ScannerSettingsIcon;
-      cmd.AddMetadata(ScanCommand);
+      cmd.Metadata.Add(new MetadataItem(ScanCommand));
       cmd.SuggestedRank = 1;
       cmd.Clicked += ScanItemClicked;
-      cmd.Update += ScanItemUpdate;
+      cmd.Update += (sender, args) => ScanItemUpdate(sender, args.Command);
       AddCommand(cmd);
     }
 
@@ -128,14 +129,14 @@ namespace Obnevio.BatchProcessor
     {
       // Resume has no case in ScanItemUpdate, so it stays enabled whenever the handler runs.
       Project.Command cmd = new Project.Command();
-      cmd.Name = Resources.Command_Resume;
+      cmd.DisplayName = Resources.Command_Resume;
       cmd.Description = Resources.Command_ResumeDesc;
       cmd.ID = "Scan.Resume";
       cmd.IconFile = Resources.ResumeScanning;
-      cmd.AddMetadata(ScanCommand);
+      cmd.Metadata.Add(new MetadataItem(ScanCommand));
       cmd.SuggestedRank = 1;
       cmd.Clicked += ScanItemClicked;
-      cmd.Update += ScanItemUpdate;
+      cmd.Update += (sender, args) => ScanItemUpdate(sender, args.Command);
       AddCommand(cmd);
     }
 
@@ -146,14 +147,14 @@ namespace Obnevio.BatchProcessor
     {
       // Rescan has no default key and no case in ScanItemUpdate, so it stays enabled.
       Project.Command cmd = new Project.Command();
-      cmd.Name = Resources.Command_Rescan;
+      cmd.DisplayName = Resources.Command_Rescan;
       cmd.Description = Resources.Command_RescanDesc;
       cmd.ID = "Scan.Rescan";
       cmd.IconFile = Resources.Rescan;
-      cmd.AddMetadata(ScanCommand);
+      cmd.Metadata.Add(new MetadataItem(ScanCommand));
       cmd.SuggestedRank = 1;
       cmd.Clicked += ScanItemClicked;
-      cmd.Update += ScanItemUpdate;
+      cmd.Update += (sender, args) => ScanItemUpdate(sender, args.Command);
       AddCommand(cmd);
     }
 
@@ -165,15 +166,15 @@ namespace Obnevio.BatchProcessor
       // This reuses the Rescan name and description, so it looks the same as Scan.Rescan in menus;
       // only the ID and the Page metadata tell them apart.
       Project.Command cmd = new Project.Command();
-      cmd.Name = Resources.Command_Rescan;
+      cmd.DisplayName = Resources.Command_Rescan;
       cmd.Description = Resources.Command_RescanDesc;
       cmd.ID = "Scan.RescanCurrent";
       cmd.IconFile = Resources.Rescan;
       // Show command in drop menus under Page metadata
-      cmd.AddMetadata(Resources.Page_Name);
+      cmd.Metadata.Add(new MetadataItem(Resources.Page_Name));
       cmd.SuggestedRank = 1;
       cmd.Clicked += ScanItemClicked;
-      cmd.Update += ScanItemUpdate;
+      cmd.Update += (sender, args) => ScanItemUpdate(sender, args.Command);
       AddCommand(cmd);
     }
     #endregion Scanning Commands

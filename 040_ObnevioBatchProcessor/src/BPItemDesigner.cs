@@ -1,4 +1,5 @@
 using System;
+using Obnevio.BatchProcessor.UI;
 using System.Collections.Generic;
 using System.Text;
 using System.Drawing;
@@ -274,7 +275,7 @@ namespace Obnevio.BatchProcessor
                 if (BPManager.Instance.PropertyViewer != null)
                 {
                     BPManager.Instance.PropertyViewer.Item = item;
-                    ((IBackendItem)BPManager.Instance.PropertyViewer).Name = PropertyViewerTitle;
+                    ((IBackendItem)BPManager.Instance.PropertyViewer).Title = PropertyViewerTitle;
                 }
             }
         }
@@ -284,7 +285,7 @@ namespace Obnevio.BatchProcessor
         /// </summary>
         public void LostSelection()
         {
-            OnLostSelection();
+            OnLostSelection(null, SelectItemOptions.Default);
         }
 
         /// <summary>
@@ -1324,7 +1325,7 @@ namespace Obnevio.BatchProcessor
             BPStandardCommands supportedCmds = GetItemStandardCommands(Item);
             if ((supportedCmds & BPStandardCommands.Delete) == BPStandardCommands.Delete)
             {
-                return CanDeleteItem();
+                return CanDeleteItem(DeleteItemOptions.Default);
             }
             return false;
         }
@@ -1363,6 +1364,11 @@ namespace Obnevio.BatchProcessor
         }
 
         void ISupportEditMenu.Copy()
+        {
+            OnCopyItem();
+        }
+
+        protected virtual void OnCopyItem()
         {
             BatchProcessor.Runtime.BPClipboard.CopyItem(Item, false);
         }
@@ -1619,7 +1625,7 @@ namespace Obnevio.BatchProcessor
         /// <returns></returns>
         bool IBPDesigner.CanDeleteItem()
         {
-            return CanDeleteItem();
+            return CanDeleteItem(DeleteItemOptions.Default);
         }
 
         /// <summary>
@@ -1628,7 +1634,7 @@ namespace Obnevio.BatchProcessor
         /// <returns></returns>
         bool IBPDesigner.DeleteItem()
         {
-            return OnDeleteItem();
+            return OnDeleteItem(DeleteItemOptions.Default);
         }
 
         protected virtual bool OnDeleteItem()
@@ -1823,5 +1829,120 @@ namespace Obnevio.BatchProcessor
         /// documents.
         /// </summary>
         private static BPItemDesigner scannedDocumentDesigner;
+
+        #region Sample image, selection and delete members the designers override
+
+        static readonly Dictionary<ISessionItem, ISessionItem> userSelectedSampleImage = new Dictionary<ISessionItem, ISessionItem>();
+
+        /// <summary>The sample image the user picked for an item (a document class or process list), kept across reselection.</summary>
+        public static Dictionary<ISessionItem, ISessionItem> UserSelectedSampleImage
+        {
+            get { return userSelectedSampleImage; }
+        }
+
+        /// <summary>
+        /// Forgets the sample image remembered for an item when it is no longer one of the item's
+        /// samples: when <paramref name="samples"/> is a collection that lacks it, or when it was removed.
+        /// </summary>
+        protected static void SampleCheck(ISessionItem item, object samples)
+        {
+            ISessionItem remembered;
+            if (item == null || !userSelectedSampleImage.TryGetValue(item, out remembered))
+                return;
+            System.Collections.IEnumerable collection = samples as System.Collections.IEnumerable;
+            bool stillThere = false;
+            if (collection != null && !(samples is string))
+            {
+                foreach (object sample in collection)
+                    if (sample == remembered) { stillThere = true; break; }
+            }
+            else
+            {
+                stillThere = remembered != null && remembered.Parent != null;
+            }
+            if (!stillThere)
+                userSelectedSampleImage.Remove(item);
+        }
+
+        /// <summary>Finds the default sample image of the document class the item belongs to.</summary>
+        protected virtual ISampleImage FindDefaultSampleImage()
+        {
+            DocumentClass documentClass = BPManager.Instance.FindDocumentClass(Item) as DocumentClass;
+            if (documentClass == null)
+                return null;
+            return documentClass.SampleImages.DefaultSampleImage as ISampleImage;
+        }
+
+        /// <summary>
+        /// Gets whether a process on the clipboard may be pasted here: it must be a process that
+        /// converts to the given kind.
+        /// </summary>
+        protected virtual bool CanPasteProcess(SessionItemType sessionItemType, ISessionItem clipboardItem, ProcessCategoryTypes processType)
+        {
+            ProcessProxy process = clipboardItem as ProcessProxy;
+            if (sessionItemType != SessionItemType.Process || process == null)
+                return false;
+            ProcessTypeConversionAttribute conversions = AttributeHelper.GetAttribute<ProcessTypeConversionAttribute>(process);
+            return conversions == null || conversions.ContainsType(processType);
+        }
+
+        /// <summary>Lets the designer of the item set the options the viewer shows the item with.</summary>
+        public virtual void InitializeViewerOptions(BPViewerOptions options)
+        {
+        }
+
+        ISampleImage currentSampleImage;
+
+        /// <summary>
+        /// Gets or sets the sample image shown for the item; setting it calls <see cref="OnSetCurrentSampleImage"/>.
+        /// </summary>
+        public ISampleImage CurrentSampleImage
+        {
+            get { return currentSampleImage; }
+            set
+            {
+                currentSampleImage = value;
+                OnSetCurrentSampleImage();
+            }
+        }
+
+        protected virtual void OnSetCurrentSampleImage()
+        {
+        }
+
+        /// <summary>Gets whether sample images can be viewed while this item is selected.</summary>
+        public virtual bool SupportsSampleImageViewing
+        {
+            get { return false; }
+        }
+
+        /// <summary>Gets the item the viewer shows when this item is selected.</summary>
+        protected virtual ISessionItem DefaultViewerItem
+        {
+            get { return Item; }
+        }
+
+        /// <summary>Gets whether the context menu of the item may be kept between uses.</summary>
+        protected virtual bool CacheContextMenu
+        {
+            get { return true; }
+        }
+
+        protected virtual bool CanDeleteItem(DeleteItemOptions deleteOptions)
+        {
+            return CanDeleteItem();
+        }
+
+        protected virtual bool OnDeleteItem(DeleteItemOptions deleteOptions)
+        {
+            return OnDeleteItem();
+        }
+
+        protected virtual void OnLostSelection(ISessionItem newSelection, SelectItemOptions selectOptions)
+        {
+            OnLostSelection();
+        }
+
+        #endregion
     }
 }

@@ -101,6 +101,46 @@ namespace Obnevio.BatchProcessor
         {
             get { return BPApplication.IsInstanceCreated; }
         }
+
+        /// <summary>Gets or sets whether a modal window of the engine (scanner settings, scanning) is showing.</summary>
+        public static bool ModalWindowDisplaying { get; set; }
+
+        /// <summary>Gets whether the manager has been created (without creating it).</summary>
+        public static bool HasInstance
+        {
+            get { return instance != null; }
+        }
+
+        private BPAnnotationManager annotationManager;
+        private Obnevio.UI.Viewer.IViewer itemViewer;
+
+        /// <summary>Gets the manager of the annotations (and zones) shown on the current image; created on first use.</summary>
+        public BPAnnotationManager AnnotationManager
+        {
+            get
+            {
+                if (annotationManager == null)
+                    annotationManager = new BPAnnotationManager();
+                return annotationManager;
+            }
+        }
+
+        /// <summary>Gets or sets the viewer that shows the current item in its panels (image, text, ...); the program's UI sets it.</summary>
+        public Obnevio.UI.Viewer.IViewer ItemViewer
+        {
+            get { return itemViewer; }
+            set
+            {
+                if (itemViewer != value)
+                {
+                    if (itemViewer != null && uiItems.Contains(itemViewer))
+                        uiItems.Remove(itemViewer);
+                    itemViewer = value;
+                    if (itemViewer != null && !uiItems.Contains(itemViewer))
+                        uiItems.Add(itemViewer);
+                }
+            }
+        }
         #region methods help to redirect for compatible
 
         /// <summary>
@@ -290,9 +330,9 @@ namespace Obnevio.BatchProcessor
                         // RemoveToolbar rebuilds this same "View.Toolbar." + Id string to find and
                         // remove the command.
                         _viewToolbar.ID = "View.Toolbar." + addlToolbars[i].Id;
-                        _viewToolbar.Name = addlToolbars[i].Name;
+                        _viewToolbar.DisplayName = addlToolbars[i].Name;
                         _viewToolbar.Clicked += new CommandClickHandler(Commands.ViewItemClicked);
-                        _viewToolbar.Update += new CommandEventHandler(Commands.ViewItemUpdated);
+                        _viewToolbar.Update += (sender, args) => Commands.ViewItemUpdated(sender, args.Command);
                         BaseProject.CommandManager.Add(_viewToolbar);
                         // Throws if a toolbar with this Id was already added, either here or
                         // through AddToolbar.
@@ -301,7 +341,7 @@ namespace Obnevio.BatchProcessor
                 }
                 if (menu != null)
                 {
-                    BaseMenuStrip menustrip = menu.ConstructMenu();
+                    BaseMenuStrip menustrip = menu.ConstructMenu().CreateMenuStrip();
                     menustrip.Form = MainForm; // Display the menustrip attached to the Mdi parent.
                 }
                 if (uiStatusBar != null)
@@ -360,9 +400,9 @@ namespace Obnevio.BatchProcessor
             // Same command pattern as in InitializeUI; RemoveToolbar relies on it.
             Command _viewToolbar = new Command();
             _viewToolbar.ID = "View.Toolbar." + toolbar.Id;
-            _viewToolbar.Name = toolbar.Name;
+            _viewToolbar.DisplayName = toolbar.Name;
             _viewToolbar.Clicked += new CommandClickHandler(Commands.ViewItemClicked);
-            _viewToolbar.Update += new CommandEventHandler(Commands.ViewItemUpdated);
+            _viewToolbar.Update += (sender, args) => Commands.ViewItemUpdated(sender, args.Command);
             BaseProject.CommandManager.Add(_viewToolbar);
             Toolbars.Add(toolbar.Id, toolbar);
         }

@@ -40,6 +40,16 @@ namespace Obnevio.BatchProcessor
             Application.DoEvents();
         }
 
+        /// <summary>Ends the current status event: hides the progress bar and clears its text.</summary>
+        public void StopStatusEvent()
+        {
+            statusItem = String.Empty;
+            if ((BPManager.Instance.MainForm) != null && (BPManager.Instance.MainForm).InvokeRequired)
+                (BPManager.Instance.MainForm).BeginInvoke(new MethodInvoker(() => progressItem.Visible = false));
+            else
+                progressItem.Visible = false;
+        }
+
         public void UpdateStatusEvent(string description, int value)
         {
             statusItem = description;
@@ -70,6 +80,8 @@ namespace Obnevio.BatchProcessor
         }
         #endregion
 
+        static string defaultStatusMessage;
+
         #region constructors
         public BPStatusBar()
         {
@@ -86,10 +98,10 @@ namespace Obnevio.BatchProcessor
         {
             springItem = new LfToolbarStatusItem();
             springItem.IdleUpdate += new EventHandler(springItem_IdleUpdate);
-            springItem.Text = BaseProject.DefaultStatusMessage;
+            springItem.Text = DefaultStatusMessage;
             springItem.Spring = true;
             springItem.TextAlignment = ContentAlignment.MiddleLeft;
-            BaseProject.ApplicationStatusMessageChanged += new StringEventHandler(BaseProject_ApplicationStatusMessageChanged);
+            BaseProject.ApplicationStatusMessageChanged += (sender, e) => BaseProject_ApplicationStatusMessageChanged(sender, new StringArgs(e.Value));
             Items.Add(springItem);
 
             progressItem = new LfToolbarProgressItem();
@@ -144,7 +156,7 @@ namespace Obnevio.BatchProcessor
                         // breaks with no trailing one.
                         sb.AppendFormat("{0}({1})", d.Repository, d.User);
                     }
-                    connected.Command.Name = sb.ToString();
+                    connected.Command.DisplayName = sb.ToString();
                 }
             }
             catch { }
@@ -165,7 +177,7 @@ namespace Obnevio.BatchProcessor
                 else if (isScanning)
                 {
                     isScanning = false;
-                    springItem.Text = BaseProject.DefaultStatusMessage;
+                    springItem.Text = DefaultStatusMessage;
                 }
                 else if (!string.IsNullOrEmpty(statusItem))
                     springItem.Text = statusItem;
@@ -206,8 +218,8 @@ namespace Obnevio.BatchProcessor
 
         public string DefaultStatusMessage
         {
-            get { return BaseProject.DefaultStatusMessage; }
-            set { BaseProject.DefaultStatusMessage = value; }
+            get { return defaultStatusMessage; }
+            set { defaultStatusMessage = value; }
         }
 
         protected internal System.Windows.Forms.StatusStrip GenerateStatusStrip()

@@ -83,8 +83,8 @@ namespace Obnevio.BatchProcessor
             popup.FadeInterval = 400;
 
             // add the message to process result as a warning message
-            if (ShowInOutputPane && BPManager.Instance.ProcessResults != null)
-                BPManager.Instance.ProcessResults.AddMessage(new OutputMessage(message, OutputMessageType.Warning));
+            if (ShowInOutputPane && BPManager.Instance.OutputMessageViewer != null)
+                BPManager.Instance.OutputMessageViewer.AddMessage(new OutputMessage(message, OutputMessageType.Warning));
 
             // Show the popup.
             popup.ShowPopup(message);

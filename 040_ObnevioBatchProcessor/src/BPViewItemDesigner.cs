@@ -1,13 +1,11 @@
 using System;
 using System.Collections.Generic;
-using Obnevio.Drawing;
 using Obnevio.BatchProcessor.Runtime;
 using System.ComponentModel.Design;
 using Obnevio.UI.Viewer;
 using Obnevio.BatchProcessor.ComponentModel;
 using Obnevio.BatchProcessor.ComponentModel.Annotations;
 using Obnevio.BatchProcessor.ComponentModel.Design;
-using Obnevio.BatchProcessor.Runtime.SystemBuffer;
 using Obnevio.Project;
 
 namespace Obnevio.BatchProcessor

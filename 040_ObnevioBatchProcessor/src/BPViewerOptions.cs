@@ -87,7 +87,7 @@ namespace Obnevio.BatchProcessor
 				BPManager.Instance.CurrentItemDesigner.InitializeViewerOptions(options);
 			}
 
-			IImageViewerEx image = BPManager.Instance.ItemViewer.GetService(typeof(IImageViewerEx)) as IImageViewerEx;
+			IImageViewerEx image = BPManager.Instance.ItemViewer.GetPanelService<IImageViewerEx>();
 
 			if (image != null)
 			{

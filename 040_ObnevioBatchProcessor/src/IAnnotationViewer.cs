@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using Obnevio.BatchProcessor.ComponentModel;
 using System.Drawing;
+using Obnevio.BatchProcessor.ComponentModel.Annotations;
 
 namespace Obnevio.BatchProcessor
 {

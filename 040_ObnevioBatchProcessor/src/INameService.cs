@@ -17,6 +17,11 @@ public interface INameService
     bool ValidateName( SessionItemType itemType, string name, out string validationError );
 
     /// <summary>
+    /// Suggests a zone name not yet used by the zones of the owner, based on the original name.
+    /// </summary>
+    string SuggestZoneName( ISessionItem owner, string originalName );
+
+    /// <summary>
     /// Suggests an name for the specified item
     /// </summary>
     /// <param name="itemType"></param>

@@ -61,4 +61,9 @@ public interface IPropertyViewer : IBackendItemWithKey, IBackendItem
     /// </summary>
     /// <param name="property"></param>
     void SelectProperty( string property );
+
+    /// <summary>
+    /// Re-reads the shown values of a property (all properties when null) from the item.
+    /// </summary>
+    void RefreshValues( string property );
 }

@@ -49,4 +49,24 @@ public interface ISession : ISessionItem, ISessionXmlSerialize
     /// ClassManager.
     /// </summary>
     DocumentRevision DocumentManager { get; }
+
+    /// <summary>
+    /// Gets the undo systems of the session: one global, one per item.
+    /// </summary>
+    IBPUndo UndoManager { get; }
+
+    /// <summary>
+    /// Gets the pre-processing applied to pages before they are identified.
+    /// </summary>
+    PreProcessing PreProcessing { get; }
+
+    /// <summary>
+    /// Gets whether the session has changed since it was loaded or saved.
+    /// </summary>
+    bool IsModified { get; set; }
+
+    /// <summary>
+    /// Records that an item of the session changed, so the session needs saving.
+    /// </summary>
+    void MarkModified(ISessionItem item);
 }

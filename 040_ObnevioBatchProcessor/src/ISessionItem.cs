@@ -57,5 +57,10 @@ public enum SessionItemType
     Page,
     UnidentifiedDocuments,
     MasterForm,
-    PreProcessing
+    PreProcessing,
+    ProcessProfile,
+    ProcessProfileClasses,
+    PublicProcessProfiles,
+    PersonalProcessProfiles,
+    Unknown
 }

@@ -17,4 +17,9 @@ public interface ITextViewer
     /// Gets/Sets the font of the text viewer
     /// </summary>
     Font TextFont { set; }
+
+    /// <summary>
+    /// Gets or sets whether the user may edit the text.
+    /// </summary>
+    bool IsReadOnly { get; set; }
 }

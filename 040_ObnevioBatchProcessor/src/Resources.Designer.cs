@@ -3566,5 +3566,44 @@ namespace Obnevio.BatchProcessor {
                 return ((System.Drawing.Icon)(obj));
             }
         }
+        
+        internal static string Command_SplitDocumentHere {
+            get {
+                return ResourceManager.GetString("Command_SplitDocumentHere", resourceCulture);
+            }
+        }
+        
+        internal static string Command_SplitDocumentHereDesc {
+            get {
+                return ResourceManager.GetString("Command_SplitDocumentHereDesc", resourceCulture);
+            }
+        }
+        
+        internal static System.Drawing.Icon DocumentClass {
+            get {
+                object obj = ResourceManager.GetObject("DocumentClass", resourceCulture);
+                return ((System.Drawing.Icon)(obj));
+            }
+        }
+        
+        internal static System.Drawing.Icon Connected {
+            get {
+                object obj = ResourceManager.GetObject("Connected", resourceCulture);
+                return ((System.Drawing.Icon)(obj));
+            }
+        }
+        
+        internal static System.Drawing.Icon RenameCmdImage {
+            get {
+                object obj = ResourceManager.GetObject("RenameCmdImage", resourceCulture);
+                return ((System.Drawing.Icon)(obj));
+            }
+        }
+        
+        internal static string ShuttingDownError {
+            get {
+                return ResourceManager.GetString("ShuttingDownError", resourceCulture);
+            }
+        }
     }
 }

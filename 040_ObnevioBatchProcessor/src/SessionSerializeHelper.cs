@@ -2,8 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Xml;
 using Obnevio.BatchProcessor.ComponentModel;
-using Obnevio.Commands;
-using Obnevio.BatchProcessor.Operations;
 using Obnevio.BatchProcessor.Runtime;
 
 namespace Obnevio.BatchProcessor

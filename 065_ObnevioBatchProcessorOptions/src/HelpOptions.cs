@@ -65,14 +65,14 @@ namespace Obnevio.BatchProcessor.Options
 		{
 			switch( ScanSettings.Current.HelpMethod )
 			{
-				// NotValidated and NotAvailable have no checked or cleared meaning, so both show
-				// as indeterminate.
-				case HelpProviderMethod.NotValidated:
+				// None (not yet validated or not available) has no checked or cleared meaning, so it
+				// shows as indeterminate.
+				case HelpProviderMethod.None:
 					this.uxOnlineHelp.ThreeState = true;
 					this.uxOnlineHelp.CheckState = CheckState.Indeterminate;
 					break;
 
-				case HelpProviderMethod.Offline:
+				case HelpProviderMethod.Chm:
 					this.uxOnlineHelp.Checked = true;
 					break;
 
@@ -80,10 +80,6 @@ namespace Obnevio.BatchProcessor.Options
 					this.uxOnlineHelp.Checked = false;
 					break;
 				
-				case HelpProviderMethod.NotAvailable:
-					this.uxOnlineHelp.ThreeState = true;
-					this.uxOnlineHelp.CheckState = CheckState.Indeterminate;
-					break;
 			}
 
 			this.uxCheckTheTubes.Checked = ScanSettings.Current.CanCheckForInternetHelpPing;
@@ -95,14 +91,14 @@ namespace Obnevio.BatchProcessor.Options
 			// has not clicked it, so in that case the stored HelpMethod is kept as it is.
 			if (!uxOnlineHelp.ThreeState)
 			{
-				// A checked box means Offline and a cleared box means Online.
+				// A checked box means offline help (the help file) and a cleared box online help (web).
 				if (this.uxOnlineHelp.Checked)
 				{
-					ScanSettings.Current.HelpMethod = HelpProviderMethod.Offline;
+					ScanSettings.Current.HelpMethod = HelpProviderMethod.Chm;
 				}
 				else
 				{
-					ScanSettings.Current.HelpMethod = HelpProviderMethod.Online;
+					ScanSettings.Current.HelpMethod = HelpProviderMethod.Web;
 				}
 			}
 			ScanSettings.Current.CanCheckForInternetHelpPing = this.uxCheckTheTubes.Checked;
@@ -117,8 +113,10 @@ namespace Obnevio.BatchProcessor.Options
 		private void HandleOnlineHelpCheckChanged( object sender, System.EventArgs e )
 		{
 			// Clicking the box ends the indeterminate state, so the next apply writes a definite
-			// help method.
-			this.uxOnlineHelp.ThreeState = false; 
+			// help method. Showing the indeterminate state (SetValuesToUI) changes Checked as well,
+			// and must not end it.
+			if (this.uxOnlineHelp.CheckState != CheckState.Indeterminate)
+				this.uxOnlineHelp.ThreeState = false; 
 			this.SetDirty();
 		}
 

@@ -7,9 +7,7 @@ using Obnevio.Project;
 using Obnevio.Collections;
 using Obnevio.ComponentModel;
 
-using Obnevio.BatchProcessor.Diagnostics;
 using Obnevio.BatchProcessor.ComponentModel;
-using Obnevio.BatchProcessor.Project;
 
 namespace Obnevio.BatchProcessor.Processes.Proxies
 {

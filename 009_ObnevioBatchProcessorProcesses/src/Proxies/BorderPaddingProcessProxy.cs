@@ -8,8 +8,6 @@ using System.ComponentModel;
 using Obnevio;
 using Obnevio.Project;
 using Obnevio.ComponentModel;
-using Obnevio.BatchProcessor.Project;
-using Obnevio.BatchProcessor.Diagnostics;
 using Obnevio.BatchProcessor.ComponentModel;
 
 namespace Obnevio.BatchProcessor.Processes.Proxies

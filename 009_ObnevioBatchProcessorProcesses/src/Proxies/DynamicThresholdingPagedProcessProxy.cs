@@ -132,7 +132,7 @@ namespace Obnevio.BatchProcessor.Processes.Proxies
             // Any other name falls through to the base for its display name.
             if (propertyName == "RegionType")
             {
-                return Properties.Resources.ThresholdingRegionDisplayName;
+                return Resources.ThresholdingRegionDisplayName;
             }
 
             return base.GetPropertyDisplayName(propertyName);

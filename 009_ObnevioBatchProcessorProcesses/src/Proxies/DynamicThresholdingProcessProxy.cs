@@ -39,7 +39,7 @@ namespace Obnevio.BatchProcessor.Processes.Proxies
             // ShowZones is cleared first, so RegionType reads as EntirePage when region is built
             // below.
             this.ShowZones = false;
-            Zone zone = new Zone(new Point(0, 0), new Size(100, 100), Properties.Resources.DynamicThresholdingProcessDisplayName);
+            Zone zone = new Zone(new Point(0, 0), new Size(100, 100), Resources.DynamicThresholdingProcessDisplayName);
             // Any zones the base class created are dropped, leaving exactly one. Region and
             // OnReadSessionXmlProperties rely on Zones[0] existing.
             if (this.Zones.Count > 0)
@@ -164,13 +164,13 @@ namespace Obnevio.BatchProcessor.Processes.Proxies
                         case ShadedBackgroundCompensation.None:
                             shadedBackgrounds.EnumData = 0;
                             break;
-                        case ShadedBackgroundCompensation.Small:
+                        case ShadedBackgroundCompensation.Low:
                             shadedBackgrounds.EnumData = 80;
                             break;
                         case ShadedBackgroundCompensation.Medium:
                             shadedBackgrounds.EnumData = 84;
                             break;
-                        case ShadedBackgroundCompensation.Large:
+                        case ShadedBackgroundCompensation.High:
                             shadedBackgrounds.EnumData = 94;
                             break;
                     }
@@ -250,12 +250,12 @@ namespace Obnevio.BatchProcessor.Processes.Proxies
             this.Zones.Clear();
             if (!entirePage)
             {
-                Zone zone = new Zone(new Point(left, top), rect.Size, Properties.Resources.DynamicThresholdingProcessDisplayName);
+                Zone zone = new Zone(new Point(left, top), rect.Size, Resources.DynamicThresholdingProcessDisplayName);
                 this.Zones.Add(zone);
             }
             else
             {
-                Zone zone = new Zone(new Point(0, 0), new Size(0, 0), Properties.Resources.DynamicThresholdingProcessDisplayName);
+                Zone zone = new Zone(new Point(0, 0), new Size(0, 0), Resources.DynamicThresholdingProcessDisplayName);
                 this.Zones.Add(zone);
             }
 

@@ -1,7 +1,6 @@
 using Obnevio.BatchProcessor.ComponentModel;
+using static Obnevio.BatchProcessor.ComponentModel.EngineProxy;
 using Obnevio.Project;
-using Obnevio.BatchProcessor.Services.ImagingService.ImagingServices;
-using Obnevio.BatchProcessor.ComponentModel.EngineProxy;
 
 namespace Obnevio.BatchProcessor.Processes.Proxies
 {

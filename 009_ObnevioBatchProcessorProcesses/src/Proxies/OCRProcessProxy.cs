@@ -27,7 +27,7 @@ namespace Obnevio.BatchProcessor.Processes.Proxies
 		private string currentLanguage;
 		private bool autoRotate;
 
-		private ReadOnlyCollection<Obnevio.Collections.Display<object>> comboBoxItems;
+		private ReadOnlyCollection<Obnevio.Display<object>> comboBoxItems;
 
 		#region Constructors
 
@@ -175,13 +175,13 @@ namespace Obnevio.BatchProcessor.Processes.Proxies
 		[SRInstructions("LanguageInstructions")]
 		[EditControl("Obnevio.BatchProcessor.UI.ComboBoxEditControl, Obnevio.BatchProcessor.UI", false, ShowInstructions = true)]
 		[HREditPanelHelpItem("OCRLanguage_Title", "OCRLanguage_Text")]
-		public Obnevio.Collections.Display<object> Language
+		public Obnevio.Display<object> Language
 		{
 			get
 			{
 				// The current language is held as its display text, and this looks it up among the
 				// combo items; when no item matches, the result is null.
-				foreach (Obnevio.Collections.Display<Object> item in ((ISupportComboBoxValues)this).ComboBoxItems)
+				foreach (Obnevio.Display<Object> item in ((ISupportComboBoxValues)this).ComboBoxItems)
 				{
 					if (item.DisplayValue == CurrentLanguage)
 						return item;
@@ -196,7 +196,7 @@ namespace Obnevio.BatchProcessor.Processes.Proxies
 				{
 					// The old item is looked up before CurrentLanguage changes so the notification
 					// carries the previous selection.
-					Obnevio.Collections.Display<object> old = this.Language;
+					Obnevio.Display<object> old = this.Language;
 					CurrentLanguage = value.DisplayValue;
 					this.OnPropertyChanged("Language", old, value);
 				}
@@ -392,7 +392,7 @@ namespace Obnevio.BatchProcessor.Processes.Proxies
 				case "Language":
 					// The cast throws if value is not a Display item, and a null value then fails
 					// in the Language setter.
-					Language = (Obnevio.Collections.Display<object>)value;
+					Language = (Obnevio.Display<object>)value;
 					break;
 				case "Decolumnize":
 					this.Decolumnize = (bool)value;
@@ -411,7 +411,7 @@ namespace Obnevio.BatchProcessor.Processes.Proxies
 
 		#region ISupportComboBoxValues Members
 
-		private int LanguageComparer(Obnevio.Collections.Display<object> first, Obnevio.Collections.Display<object> second)
+		private int LanguageComparer(Obnevio.Display<object> first, Obnevio.Display<object> second)
 		{
 			// Ordinal-style ordering is not used; String.CompareTo compares by the current
 			// culture, so the list order can differ between cultures.
@@ -419,7 +419,7 @@ namespace Obnevio.BatchProcessor.Processes.Proxies
 		}
 
 		[Browsable(false)]
-		ReadOnlyCollection<Obnevio.Collections.Display<object>> ISupportComboBoxValues.ComboBoxItems
+		ReadOnlyCollection<Obnevio.Display<object>> ISupportComboBoxValues.ComboBoxItems
 		{
 			get
 			{
@@ -427,18 +427,18 @@ namespace Obnevio.BatchProcessor.Processes.Proxies
 				// not show up in this list.
 				if (comboBoxItems is null)
 				{
-					List<Obnevio.Collections.Display<object>> modifiedList =
-						new List<Obnevio.Collections.Display<object>>();
+					List<Obnevio.Display<object>> modifiedList =
+						new List<Obnevio.Display<object>>();
 					
 					foreach (var supportedItem in SupportedLanguages)
 					{
-						modifiedList.Add(new Obnevio.Collections.Display<object>(supportedItem.Key, supportedItem.Value));
+						modifiedList.Add(new Obnevio.Display<object>(supportedItem.Key, supportedItem.Value));
 					}
 
 					// Sorted by display name so the combo box lists languages alphabetically,
 					// whatever order the resources came in.
 					modifiedList.Sort(this.LanguageComparer);
-					comboBoxItems = new ReadOnlyCollection<Obnevio.Collections.Display<object>>(modifiedList);
+					comboBoxItems = new ReadOnlyCollection<Obnevio.Display<object>>(modifiedList);
 				}
 				return comboBoxItems;
 			}

@@ -40,7 +40,7 @@ namespace Obnevio.BatchProcessor.Processes.Proxies
             : base("BPOCRClient.BPProcessEx")
         {
             CurrentLanguage = Obnevio.BatchProcessor.Processes.OmniLanguages.English;
-            OcrOptimization = OcrOptimization.AutoSelect;
+            OcrOptimization = OcrOptimization.Balanced;
             Decolumnize = false;
             AutoRotate = false;
         }

@@ -31,7 +31,7 @@ namespace Obnevio.BatchProcessor.Processes.Proxies
             : base("BPPageFixClient91.PageRemoval")
         {
             pageRemovalCriteria = new EnumWithData<RemovalCriteria, Pair<int, int>>(
-                RemovalCriteria.Page, new Pair<int, int>(1, 3000));
+                RemovalCriteria.PageNumber, new Pair<int, int>(1, 3000));
         }
 
         [Sortable(2)]
@@ -91,7 +91,7 @@ namespace Obnevio.BatchProcessor.Processes.Proxies
         {
             writer.WriteStartElement("PageRange");
             string range = string.Empty;
-            if(PageRemovalCriteria.EnumValue == RemovalCriteria.Page) 
+            if(PageRemovalCriteria.EnumValue == RemovalCriteria.PageNumber) 
             {
                 range = PageRemovalCriteria.EnumData.First.ToString();
             }
@@ -106,7 +106,7 @@ namespace Obnevio.BatchProcessor.Processes.Proxies
         protected override void OnPublishProperties(XmlWriter writer, IServiceProvider provider)
         {
             int size = 0;
-            if(PageRemovalCriteria.EnumValue == RemovalCriteria.Size)
+            if(PageRemovalCriteria.EnumValue == RemovalCriteria.PageSize)
             {
                 size = PageRemovalCriteria.EnumData.Second;
             }

@@ -170,7 +170,7 @@ namespace Obnevio.BatchProcessor.Processes.Proxies
                     width = ((Size)size.EnumData[0]).Width;
                     height = ((Size)size.EnumData[0]).Height;
                     break;
-                case ImageSizing.Percent:
+                case ImageSizing.Percentage:
                     mode = 1;
                     percentage = (int)size.EnumData[1];
                     break;

@@ -56,7 +56,7 @@ namespace Obnevio.BatchProcessor.Processes.Proxies
         {
             get
             {
-                if (Rotation == Rotation.AutoSelect)
+                if (Rotation == Rotation.Automatic)
                 {
                     return "BPAutoRotateClient.BPProcessEx";
                 }
@@ -86,7 +86,7 @@ namespace Obnevio.BatchProcessor.Processes.Proxies
         /// </summary>
         protected override void OnPublishProperties(XmlWriter writer, IServiceProvider provider)
         {
-            if (Rotation == Rotation.AutoSelect)
+            if (Rotation == Rotation.Automatic)
             {
                 // write CIS properties
                 BPPropertyBagHelper.WritePropertyBagStartElement(writer, 1);

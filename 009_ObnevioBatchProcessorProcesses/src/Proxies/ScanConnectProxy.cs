@@ -1,8 +1,8 @@
 using System;
+using static Obnevio.BatchProcessor.ComponentModel.EngineProxy;
 using System.Collections.ObjectModel;
 using System.Collections.Generic;
 using Obnevio.BatchProcessor.ComponentModel;
-using Obnevio.BatchProcessor.ComponentModel.EngineProxy;
 
 namespace Obnevio.BatchProcessor.Processes.Proxies
 {

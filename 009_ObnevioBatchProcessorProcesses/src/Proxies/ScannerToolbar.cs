@@ -3,7 +3,6 @@ using System.Diagnostics;
 
 using Obnevio.BatchProcessor.ComponentModel;
 using Obnevio.Project;
-using Obnevio.BatchProcessor.Services.ImagingService.ImagingServices;
 
 namespace Obnevio.BatchProcessor.Processes.Proxies {
     /// <summary>
@@ -67,7 +66,7 @@ namespace Obnevio.BatchProcessor.Processes.Proxies {
 
             // add label for EngineChoosePageSize command
             // and the combobox associated with the command
-            LfToolbarComboBoxItem paperSize = new LfToolbarComboBoxItem(EnginePaperSize, true);
+            LfToolbarComboBoxItem paperSize = new LfToolbarComboBoxItem(EnginePaperSize);
             // SelectionChanged is attached only after the initial selection is set, so loading the
             // engine's value does not pass through that handler back to the engine.
             paperSize.TextChanged += new EventHandler(paperSize_TextChanged);
@@ -96,7 +95,7 @@ namespace Obnevio.BatchProcessor.Processes.Proxies {
 
             // add label for EngineScanSource command
             // and the combobox associated with the command
-            LfToolbarComboBoxItem paperSource = new LfToolbarComboBoxItem(EnginePaperSource, true);
+            LfToolbarComboBoxItem paperSource = new LfToolbarComboBoxItem(EnginePaperSource);
             paperSource.TextChanged += new EventHandler(paperSources_TextChanged);
             paperSource.AllowUserEdit = false;
             UpdatePaperSourceChoices(paperSource);
@@ -121,7 +120,7 @@ namespace Obnevio.BatchProcessor.Processes.Proxies {
 
             // add label for EngineSelectColorFormat command
             // and the combobox associated with the command
-            LfToolbarComboBoxItem colorFormat = new LfToolbarComboBoxItem(EngineColorFormat, true);
+            LfToolbarComboBoxItem colorFormat = new LfToolbarComboBoxItem(EngineColorFormat);
             colorFormat.TextChanged += new EventHandler(colorFormats_TextChanged);
             colorFormat.AllowUserEdit = false;
             UpdateColorFormatChoices(colorFormat);
@@ -145,9 +144,9 @@ namespace Obnevio.BatchProcessor.Processes.Proxies {
         /// Unregisters the three commands that OnCommandCreated registered.
         /// </summary>
         protected override void Dispose(bool disposing) {
-            BaseProject.CommandManager.NotifyCommandRemoved(enginePaperSize);
-            BaseProject.CommandManager.NotifyCommandRemoved(enginePaperSource);
-            BaseProject.CommandManager.NotifyCommandRemoved(engineColorFormat);
+            BaseProject.CommandManager.Remove(enginePaperSize);
+            BaseProject.CommandManager.Remove(enginePaperSource);
+            BaseProject.CommandManager.Remove(engineColorFormat);
         }
 
         /// <summary>
@@ -156,24 +155,24 @@ namespace Obnevio.BatchProcessor.Processes.Proxies {
         /// </summary>
         protected virtual CommandChoice CreateChoosePaperSizesCommand() {
             CommandChoice cmd = new CommandChoice();
-            cmd.Update += new CommandEventHandler(SCEngineCommandUpdate);
-            cmd.Name = Resources.ChoosePaperSize;
+            cmd.Update += (sender, args) => SCEngineCommandUpdate(sender, args.Command);
+            cmd.DisplayName = Resources.ChoosePaperSize;
             cmd.ID = PaperSizeCommandID;
             OnCommandCreated(cmd);
             return cmd;
         }
         protected virtual CommandChoice CreateChoosePaperSourcesCommand() {
             CommandChoice cmd = new CommandChoice();
-            cmd.Update += new CommandEventHandler(SCEngineCommandUpdate);
-            cmd.Name = Resources.ChoosePaperSource;
+            cmd.Update += (sender, args) => SCEngineCommandUpdate(sender, args.Command);
+            cmd.DisplayName = Resources.ChoosePaperSource;
             cmd.ID = PaperSourceCommandID;
             OnCommandCreated(cmd);
             return cmd;
         }
         protected virtual CommandChoice CreateChooseColorFormatCommand() {
             CommandChoice cmd = new CommandChoice();
-            cmd.Update += new CommandEventHandler(SCEngineCommandUpdate);
-            cmd.Name = Resources.ChooseColorFormat;
+            cmd.Update += (sender, args) => SCEngineCommandUpdate(sender, args.Command);
+            cmd.DisplayName = Resources.ChooseColorFormat;
             cmd.ID = ColorFormatCommandID;
             OnCommandCreated(cmd);
             return cmd;
@@ -183,7 +182,7 @@ namespace Obnevio.BatchProcessor.Processes.Proxies {
         /// them.
         /// </summary>
         protected virtual void OnCommandCreated(Obnevio.Project.Command cmd) {
-            BaseProject.CommandManager.NotifyCommandAdded(cmd);
+            BaseProject.CommandManager.Add(cmd);
         }
 
         /// <summary>

@@ -1,6 +1,5 @@
 using Obnevio.BatchProcessor.ComponentModel;
 using Obnevio.Project;
-using Obnevio.BatchProcessor.Services.ImagingService.ImagingServices;
 
 namespace Obnevio.BatchProcessor.Processes.Proxies
 {

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using Obnevio;
 using Obnevio.BatchProcessor.ComponentModel;
-using Obnevio.BatchProcessor.Diagnostics;
 using Obnevio.ComponentModel;
 using Obnevio.Project;
 
@@ -34,10 +33,10 @@ namespace Obnevio.BatchProcessor.Processes.Proxies
     public UniversalCaptureProxy()
       : base("FileScanClient91.BPEngineEx.1")
     {
-      tokens.Add(new Token(Resources.UCNameToken, TokenType.Text, Resources.UniversalCapture));
-      tokens.Add(new Token(Resources.UCPathToken, TokenType.Text, Resources.UniversalCapture));
-      tokens.Add(new Token(Resources.UCDateCreated, TokenType.Timestamp, Resources.UniversalCapture));
-      tokens.Add(new Token(Resources.UCDateModified, TokenType.Timestamp, Resources.UniversalCapture));
+      tokens.Add(new Token(Resources.UCNameToken, TokenType.String, Resources.UniversalCapture));
+      tokens.Add(new Token(Resources.UCPathToken, TokenType.String, Resources.UniversalCapture));
+      tokens.Add(new Token(Resources.UCDateCreated, TokenType.DateTime, Resources.UniversalCapture));
+      tokens.Add(new Token(Resources.UCDateModified, TokenType.DateTime, Resources.UniversalCapture));
 
       // Sessions whose type name lacks "QFSession" hide the extended options and start with
       // subfolders off; a null session or a QFSession shows them.

@@ -5,7 +5,6 @@ using System.Windows.Forms;
 
 using Obnevio;
 using Obnevio.Project;
-using Obnevio.BatchProcessor.Diagnostics;
 using Obnevio.BatchProcessor.ComponentModel;
 
 namespace Obnevio.BatchProcessor.Processes.Proxies
@@ -31,7 +30,7 @@ namespace Obnevio.BatchProcessor.Processes.Proxies
       engineDirectory.AllowUserEdit = true;
       engineDirectory.DelayLoad = true;
       engineDirectory.Size = 260;
-      engineDirectory.DelayLoadRequested += new EventHandler(directory_DelayLoadRequested);
+      engineDirectory.DelayLoadChoices += new EventHandler(directory_DelayLoadRequested);
       LfToolbarLabel engineDirectoryLabel = new LfToolbarLabel(Resources.SearchDirectoryLabel, engineDirectory);
       engineDirectoryLabel.Command.Description = Resources.SearchDirectoryToolTip;
       Items.Add(engineDirectoryLabel);
@@ -46,7 +45,7 @@ namespace Obnevio.BatchProcessor.Processes.Proxies
       // straight after.
       UpdatePageFilterChoices(enginePageFilter);
       enginePageFilter.CommandChoice.SelectedObject = Engine.PageFilter;
-      enginePageFilter.DelayLoadRequested += new EventHandler(pageFilter_DelayLoadRequested);
+      enginePageFilter.DelayLoadChoices += new EventHandler(pageFilter_DelayLoadRequested);
       enginePageFilter.SelectionChanged += new EventHandler(pageFilter_SelectionChanged);
       enginePageFilter.DelayLoad = false;
       LfToolbarLabel enginePageFilterLabel = new LfToolbarLabel(Resources.PageFilterLabel, enginePageFilter);
@@ -62,14 +61,14 @@ namespace Obnevio.BatchProcessor.Processes.Proxies
 
     protected virtual void OnCommandCreated(Command cmd)
     {
-      BaseProject.CommandManager.NotifyCommandAdded(cmd);
+      BaseProject.CommandManager.Add(cmd);
     }
 
     protected virtual CommandChoice CreateEngineScanDirectoryCommand()
     {
       engineScanDirectory = new CommandChoice();
-      engineScanDirectory.Update += new CommandEventHandler(UCEngineCommandUpdate);
-      engineScanDirectory.Name = Resources.ChooseScanDirectory;
+      engineScanDirectory.Update += (sender, args) => UCEngineCommandUpdate(sender, args.Command);
+      engineScanDirectory.DisplayName = Resources.ChooseScanDirectory;
       engineScanDirectory.ID = "UC.ScanDirectory";
       OnCommandCreated(engineScanDirectory);
       return engineScanDirectory;
@@ -78,8 +77,8 @@ namespace Obnevio.BatchProcessor.Processes.Proxies
     protected virtual Command CreateEngineScanDirectoryBrowse()
     {
       Command cmd = new Command();
-      cmd.Update += new CommandEventHandler(UCEngineCommandUpdate);
-      cmd.Name = Resources.ChooseScanDirectoryBrowse;
+      cmd.Update += (sender, args) => UCEngineCommandUpdate(sender, args.Command);
+      cmd.DisplayName = Resources.ChooseScanDirectoryBrowse;
       cmd.ID = "UC.ScanDirectoryBrowse";
       cmd.IconFile = Resources.BrowseFolderIcon;
       cmd.Clicked += new CommandClickHandler(engineScanDirectoryBrowse_Clicked);
@@ -90,8 +89,8 @@ namespace Obnevio.BatchProcessor.Processes.Proxies
     protected virtual CommandChoice CreateChoosePageFilterCommand()
     {
       CommandChoice cmd = new CommandChoice();
-      cmd.Update += new CommandEventHandler(UCEngineCommandUpdate);
-      cmd.Name = Resources.ChoosePageFilter;
+      cmd.Update += (sender, args) => UCEngineCommandUpdate(sender, args.Command);
+      cmd.DisplayName = Resources.ChoosePageFilter;
       cmd.ID = "UC.ScanPageFilter";
       OnCommandCreated(cmd);
       return cmd;
@@ -101,9 +100,9 @@ namespace Obnevio.BatchProcessor.Processes.Proxies
     {
       // The commands were announced to the command manager when created, so they are withdrawn
       // here; any still null are passed as null.
-      BaseProject.CommandManager.NotifyCommandRemoved(engineScanDirectory);
-      BaseProject.CommandManager.NotifyCommandRemoved(engineScanDirectoryBrowse);
-      BaseProject.CommandManager.NotifyCommandRemoved(enginePageFilter);
+      BaseProject.CommandManager.Remove(engineScanDirectory);
+      BaseProject.CommandManager.Remove(engineScanDirectoryBrowse);
+      BaseProject.CommandManager.Remove(enginePageFilter);
       base.Dispose(disposing);
     }
 

@@ -23,10 +23,10 @@ namespace Obnevio.BatchProcessor.Processes.Proxies
 
     protected LfToolbarComboBoxItem InitializePaperSizesComboBox()
     {
-      LfToolbarComboBoxItem cbi = new LfToolbarComboBoxItem(EnginePaperSize, true);
+      LfToolbarComboBoxItem cbi = new LfToolbarComboBoxItem(EnginePaperSize);
       cbi.TextChanged += new EventHandler(paperSize_TextChanged);
       cbi.AllowUserEdit = false;
-      cbi.DelayLoadRequested += new EventHandler(paperSize_DelayLoadRequested);
+      cbi.DelayLoadChoices += new EventHandler(paperSize_DelayLoadRequested);
 
       UpdatePaperSizeChoices(cbi);
 
@@ -37,10 +37,10 @@ namespace Obnevio.BatchProcessor.Processes.Proxies
 
     protected LfToolbarComboBoxItem InitializePaperSourcesComboBox()
     {
-      LfToolbarComboBoxItem cbi = new LfToolbarComboBoxItem(EnginePaperSource, true);
+      LfToolbarComboBoxItem cbi = new LfToolbarComboBoxItem(EnginePaperSource);
       cbi.TextChanged += new EventHandler(paperSources_TextChanged);
       cbi.AllowUserEdit = false;
-      cbi.DelayLoadRequested += new EventHandler(paperSources_DelayLoadRequested);
+      cbi.DelayLoadChoices += new EventHandler(paperSources_DelayLoadRequested);
 
       UpdatePaperSourceChoices(cbi);
 
@@ -51,10 +51,10 @@ namespace Obnevio.BatchProcessor.Processes.Proxies
 
     protected LfToolbarComboBoxItem InitializeColorFormatsComboBox()
     {
-      LfToolbarComboBoxItem cbi = new LfToolbarComboBoxItem(EngineColorFormat, true);
+      LfToolbarComboBoxItem cbi = new LfToolbarComboBoxItem(EngineColorFormat);
       cbi.TextChanged += new EventHandler(colorFormats_TextChanged);
       cbi.AllowUserEdit = false;
-      cbi.DelayLoadRequested += new EventHandler(colorFormats_DelayLoadRequested);
+      cbi.DelayLoadChoices += new EventHandler(colorFormats_DelayLoadRequested);
 
       UpdateColorFormatChoices(cbi);
 

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Text;
 using System.Diagnostics;
 using Interop.BPINTERFACES10Lib;
-using Interop.BPOBJECTS10Lib;
 using System.Threading;
 using System.Globalization;
 using Obnevio.Project;
@@ -49,15 +48,15 @@ namespace Obnevio.BatchProcessor.ComponentModel
             // the type initializer failing here.
             try
             {
-                defaultXmlMarkupType = Type.GetTypeFromProgID("BPObjects10.BPXMLMarkup.1");
-                defaultZoneManagerType = Type.GetTypeFromProgID("BPObjects10.BPZoneManager.1");
-                defaultPageRangeType = Type.GetTypeFromProgID("BPObjects10.BPPageRange.1");
-                defaultStatusMessageType = Type.GetTypeFromProgID("BPObjects10.BPStatusMessage.1");
-                defaultAnnotationFileType = Type.GetTypeFromProgID("BPObjects10.BPAnnotationFile.1");
-                defaultTextFileType = Type.GetTypeFromProgID("BPObjects10.BPTextFile.1");
-                defaultLocationFileType = Type.GetTypeFromProgID("BPObjects10.BPLocFile.1");
-                defaultTokenType = Type.GetTypeFromProgID("BPObjects10.BPToken.1");
-                defaultTokenResolverType = Type.GetTypeFromProgID("BPObjects10.BPTokenResolver.1");
+                defaultXmlMarkupType = Obnevio.Project.LicensedCOMBuilder.GetTypeFromProgID("BPObjects10.BPXMLMarkup.1");
+                defaultZoneManagerType = Obnevio.Project.LicensedCOMBuilder.GetTypeFromProgID("BPObjects10.BPZoneManager.1");
+                defaultPageRangeType = Obnevio.Project.LicensedCOMBuilder.GetTypeFromProgID("BPObjects10.BPPageRange.1");
+                defaultStatusMessageType = Obnevio.Project.LicensedCOMBuilder.GetTypeFromProgID("BPObjects10.BPStatusMessage.1");
+                defaultAnnotationFileType = Obnevio.Project.LicensedCOMBuilder.GetTypeFromProgID("BPObjects10.BPAnnotationFile.1");
+                defaultTextFileType = Obnevio.Project.LicensedCOMBuilder.GetTypeFromProgID("BPObjects10.BPTextFile.1");
+                defaultLocationFileType = Obnevio.Project.LicensedCOMBuilder.GetTypeFromProgID("BPObjects10.BPLocFile.1");
+                defaultTokenType = Obnevio.Project.LicensedCOMBuilder.GetTypeFromProgID("BPObjects10.BPToken.1");
+                defaultTokenResolverType = Obnevio.Project.LicensedCOMBuilder.GetTypeFromProgID("BPObjects10.BPTokenResolver.1");
             }
             catch (Exception exc)
             {

@@ -1,6 +1,5 @@
 using Obnevio.Collections;
 using Obnevio.Serialization;
-using Obnevio.Serialization.Xml;
 using System;
 using System.Xml;
 
@@ -91,7 +90,7 @@ namespace Obnevio.BatchProcessor.ComponentModel
       else if (type == typeof(decimal))
         return "Currency";
       else
-        throw ER.NewException(LFResultException.BPInvalidPropBag, type.ToString());
+        throw ER.NewException(ER.InvalidPropertyBagType, type.ToString());
     }
 
     /// <summary>

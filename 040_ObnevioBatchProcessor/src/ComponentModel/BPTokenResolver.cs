@@ -483,12 +483,12 @@ namespace Obnevio.BatchProcessor.ComponentModel
                 this.customTokenCallback != null &&
                 this.customTokenCallback(match, invariantTokenName, this.userData, out tokenValue))
             {
-                resolvedValues = this.ConvertTokenValue(match, tokenValue, TokenResolverOptions.None);
+                resolvedValues = this.ConvertTokenValue(match, tokenValue, TokenResolverOptions.Default);
                 return true;
             }
             else if (this.IsStandardToken(invariantTokenName) && this.standardTokens[invariantTokenName](invariantTokenName, this.userData, out tokenValue))
             {
-                resolvedValues = this.ConvertTokenValue(match, tokenValue, TokenResolverOptions.None);
+                resolvedValues = this.ConvertTokenValue(match, tokenValue, TokenResolverOptions.Default);
                 return true;
             }
             else if (this.tokenManager != null)
@@ -498,8 +498,8 @@ namespace Obnevio.BatchProcessor.ComponentModel
                 // while a manager is set.
                 Interop.BPINTERFACES10Lib.IBPToken token = this.tokenManager.GetToken(match.TokenName);
                 // Boolean-typed manager tokens are converted with
-                // TokenResolverOptions.BooleanValue; all others use None.
-                resolvedValues = this.ConvertTokenValue(match, token.TokenValueEx, token.DataType == Interop.BPINTERFACES10Lib.BPTokenDataType.bpTokenDataTypeBoolean ? TokenResolverOptions.BooleanValue : TokenResolverOptions.None);
+                // TokenResolverOptions.FromBool; all others use None.
+                resolvedValues = this.ConvertTokenValue(match, token.TokenValueEx, token.DataType == Interop.BPINTERFACES10Lib.BPTokenDataType.bpTokenDataTypeBoolean ? TokenResolverOptions.FromBool : TokenResolverOptions.Default);
                 return true;
             }
             else if (this.tokenDictionary != null)
@@ -517,7 +517,7 @@ namespace Obnevio.BatchProcessor.ComponentModel
 
                 // This branch always returns true as well, so with a dictionary set the base
                 // resolver is never reached from here.
-                resolvedValues = this.ConvertTokenValue(match, value, isBooleanDataType ? TokenResolverOptions.BooleanValue : TokenResolverOptions.None);
+                resolvedValues = this.ConvertTokenValue(match, value, isBooleanDataType ? TokenResolverOptions.FromBool : TokenResolverOptions.Default);
                 return true;
             }
             else
@@ -599,7 +599,7 @@ namespace Obnevio.BatchProcessor.ComponentModel
             // decline.
             if (this.OnUnknownToken(invariantTokenName, out tokenValue))
             {
-                resolvedValues = this.ConvertTokenValue(match, tokenValue, TokenResolverOptions.None);
+                resolvedValues = this.ConvertTokenValue(match, tokenValue, TokenResolverOptions.Default);
                 return true;
             }
             else

@@ -13,7 +13,7 @@ namespace Obnevio.BatchProcessor.ComponentModel
 	[Guid("520093F3-576C-4179-A34C-F506AE44F3CB")]
     [ClassInterface(ClassInterfaceType.AutoDispatch)]
     [ProgId("BPObjects10.BPXMLMarkup.1")]
-    public class BPXMLMarkup : Interop.BPINTERFACES10Lib.IBPXMLMarkup, Interop.BPINTERFACES10Lib.IBPXmlReader
+    public class BPXMLMarkup : Interop.BPINTERFACES10Lib.IBPXMLMarkup, Interop.BPINTERFACES10Lib.IBPXmlReader, SelsaTo.IBPXMLMarkup
     {
         /// <summary>
         /// Holds the file path after OpenFile, or the document text after SetDocument. GetDocument

@@ -116,6 +116,12 @@ namespace Obnevio.BatchProcessor.ComponentModel
 			get { return m_Info; }
 			set { m_Info = value; }
 		}
+
+		/// <summary>Gets the kind of engine message, which the engine passes as the information value.</summary>
+		public int MessageType
+		{
+			get { return m_Info; }
+		}
 	}
 
 	public class ValueArgs : EventArgs
@@ -205,7 +211,7 @@ namespace Obnevio.BatchProcessor.ComponentModel
 
 	#region Lists
 
-    public abstract class BaseRevisionItem<T> :BaseTreeItemImpl, IRevisionItem, IList<T> where T : class, IRevisionItem
+    public abstract class BaseRevisionItem<T> :BaseTreeItemImpl, IRevisionItem, IList<T>, ICompositeTreeItem where T : class, IRevisionItem
     {
         private string name;
         private List<T> items = new List<T>();
@@ -695,7 +701,7 @@ namespace Obnevio.BatchProcessor.ComponentModel
         [Obnevio.ComponentModel.EditControl("Obnevio.BatchProcessor.UI.TemplateComboBox, Obnevio.BatchProcessor.UI", false, ShowInstructions = false)]
         [SRDisplayName("TemplateDisplayName")]
         [SRCategory("FieldsCategory")]
-        [EditPanelDisplayOptions(Border = 0, SelectionStyle = SelectionStyle.Inside, TitleBorderOnly = false, TitleBarHeight = 20, TitleFontSize = 8.0F, TitleFontStyle = FontStyle.Bold)]
+        [EditPanelDisplayOptions(Border = 0, SelectionStyle = SelectionStyle.Selected, TitleBorderOnly = false, TitleBarHeight = 20, TitleFontSize = 8.0F, TitleFontStyle = FontStyle.Bold)]
         [Sortable(1)]
         [RefreshProperties(RefreshProperties.All)]
         public TemplateProperties Template
@@ -1093,6 +1099,24 @@ namespace Obnevio.BatchProcessor.ComponentModel
             clonee.FieldValueStore.Assign(FieldValueStore);
             return clonee;
 
+        }
+
+        [NonSerialized]
+        Dictionary<string, BPFieldDesign> fieldDesigns = new Dictionary<string, BPFieldDesign>();
+
+        /// <summary>
+        /// Gets the design (rank, visibility, masks) of a field for these fields, created on first
+        /// request unless <paramref name="dontCreate"/> is set (then null until one exists).
+        /// </summary>
+        public BPFieldDesign GetFieldDesign(FieldProperties field, bool dontCreate)
+        {
+            BPFieldDesign design;
+            if (!fieldDesigns.TryGetValue(field.Name, out design) && !dontCreate)
+            {
+                design = (BPFieldDesign)Activator.CreateInstance(FieldDesignUtility.DefaultFieldDesignType ?? typeof(BPFieldDesign), field);
+                fieldDesigns[field.Name] = design;
+            }
+            return design;
         }
 
         public object[] GetFieldValue(FieldProperties field)

@@ -248,7 +248,7 @@ namespace Obnevio.BatchProcessor.ComponentModel
         {
             // Fills innerList directly rather than through Add, so OnDocumentClassAdded is not
             // raised for loaded classes.
-            SessionSerializeHelper.ReadDynamicList( this, this.innerList, "DocumentClass", reader, version, provider, ReflectType.Engine );
+            SessionSerializeHelper.ReadDynamicList( this, this.innerList, "DocumentClass", reader, version, provider, ReflectType.DocumentClass );
         }
 
         #region IBPPublisher Members

@@ -262,7 +262,7 @@ namespace Obnevio.BatchProcessor.ComponentModel
         // billion exceeds Int32.MaxValue and is rejected.
         if ((uint)(Width * Height * 4) > Int32.MaxValue)
         {
-          throw ER.NewException(LFResultException.StampOutOfRange);
+          throw ER.NewException(ER.BitmapTooBig);
         }
 
         Bitmap bmp = new Bitmap(Width, Height, PixelFormat.Format32bppArgb);

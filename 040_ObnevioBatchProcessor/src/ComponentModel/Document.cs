@@ -135,8 +135,8 @@ namespace Obnevio.BatchProcessor.ComponentModel
         }
 
         [SRInstructions( "DocumentNameInstructions" )]
-        [Obnevio.ComponentModel.EditControl( "Obnevio.BatchProcessor.UI.DocumentNameControl, Obnevio.BatchProcessor.UI", false, Location = Obnevio.ComponentModel.EditPanelLocation.Top )]
-        [Obnevio.ComponentModel.EditPanelDisplayOptions( TitleBarHeight = 0, Border = 0, SelectionStyle = Obnevio.ComponentModel.SelectionStyle.Full, TitleBorderOnly = false, TitleFontSize = 8, MarginTop = 7, MarginBottom = 15 )]
+        [Obnevio.ComponentModel.EditControl( "Obnevio.BatchProcessor.UI.DocumentNameControl, Obnevio.BatchProcessor.UI", false, Location = Obnevio.ComponentModel.EditPanelLocation.Header )]
+        [Obnevio.ComponentModel.EditPanelDisplayOptions( TitleBarHeight = 0, Border = 0, SelectionStyle = Obnevio.ComponentModel.SelectionStyle.Always, TitleBorderOnly = false, TitleFontSize = 8, MarginTop = 7, MarginBottom = 15 )]
         [Browsable( true )]
         public override string Name
         {
@@ -147,7 +147,7 @@ namespace Obnevio.BatchProcessor.ComponentModel
         [Obnevio.ComponentModel.EditControl( "Obnevio.BatchProcessor.UI.TemplateComboBox, Obnevio.BatchProcessor.UI", false, ShowInstructions = false )]
         [SRDisplayName( "TemplateDisplayName" )]
         [SRCategory( "FieldsCategory" )]
-        [Obnevio.ComponentModel.EditPanelDisplayOptions( Border = 0, SelectionStyle = Obnevio.ComponentModel.SelectionStyle.Full, TitleBorderOnly = false, TitleFontSize = 8 )]
+        [Obnevio.ComponentModel.EditPanelDisplayOptions( Border = 0, SelectionStyle = Obnevio.ComponentModel.SelectionStyle.Always, TitleBorderOnly = false, TitleFontSize = 8 )]
         [RefreshProperties( RefreshProperties.All )]
         [Obnevio.ComponentModel.Sortable( 1 )]
         public TemplateProperties Template
@@ -157,7 +157,7 @@ namespace Obnevio.BatchProcessor.ComponentModel
         }
 
         [Obnevio.ComponentModel.DesignerVisible( false )]
-        [Obnevio.ComponentModel.EditPanelDisplayOptions( Border = 0, SelectionStyle = Obnevio.ComponentModel.SelectionStyle.Full, TitleBorderOnly = false, TitleFontSize = 8, TitleBarHeight = 0, Offset = -8 )]
+        [Obnevio.ComponentModel.EditPanelDisplayOptions( Border = 0, SelectionStyle = Obnevio.ComponentModel.SelectionStyle.Always, TitleBorderOnly = false, TitleFontSize = 8, TitleBarHeight = 0, Offset = -8 )]
         [Obnevio.ComponentModel.EditControl( "Obnevio.BatchProcessor.UI.FieldViewerEditPanel, Obnevio.BatchProcessor.UI", false, ShowInstructions = false )]
         [SRCategory( "FieldsCategory" )]
         [Obnevio.ComponentModel.Sortable( 100 )]
@@ -173,7 +173,7 @@ namespace Obnevio.BatchProcessor.ComponentModel
         [SRInstructions( "TagsInstructions" )]
         [SRDisplayName( "TagsDisplayName" )]
         [Obnevio.ComponentModel.Sortable( 100 )]
-        [Obnevio.ComponentModel.EditPanelDisplayOptions( Border = 0, SelectionStyle = Obnevio.ComponentModel.SelectionStyle.Full, TitleBorderOnly = false, TitleFontSize = 8, TitleBarHeight = 0, Offset = -2 )]
+        [Obnevio.ComponentModel.EditPanelDisplayOptions( Border = 0, SelectionStyle = Obnevio.ComponentModel.SelectionStyle.Always, TitleBorderOnly = false, TitleFontSize = 8, TitleBarHeight = 0, Offset = -2 )]
         public Tags Tags
         {
             get { return tags; }
@@ -182,7 +182,7 @@ namespace Obnevio.BatchProcessor.ComponentModel
         [SRCategory( "SettingsCategory" )]
         [Obnevio.ComponentModel.EditControl( "Obnevio.BatchProcessor.UI.VolumeItemEditControl, Obnevio.BatchProcessor.UI", false, ShowInstructions = false )]
         [SRDisplayName( "VolumeDisplayName" )]
-        [Obnevio.ComponentModel.EditPanelDisplayOptions( Border = 0, SelectionStyle = Obnevio.ComponentModel.SelectionStyle.Full, TitleBorderOnly = false, TitleFontSize = 8 )]
+        [Obnevio.ComponentModel.EditPanelDisplayOptions( Border = 0, SelectionStyle = Obnevio.ComponentModel.SelectionStyle.Always, TitleBorderOnly = false, TitleFontSize = 8 )]
         public VolumeProperties Volume
         {
             get { return volume; }

@@ -206,6 +206,48 @@ namespace Obnevio.BatchProcessor.ComponentModel
             get { return identifications; }
         }
 
+        private PostProcesses postProcesses;
+        private EndIdentifications endIdentifications;
+        private bool enabled = true;
+
+        /// <summary>Gets the processes run on a document after it is complete; created on first access.</summary>
+        [Browsable( false )]
+        public virtual PostProcesses PostProcesses
+        {
+            get
+            {
+                if( postProcesses == null )
+                {
+                    postProcesses = new PostProcesses();
+                    SetItemParent( postProcesses );
+                }
+                return postProcesses;
+            }
+        }
+
+        /// <summary>Gets the identifications that end a document of this class; created on first access.</summary>
+        [Browsable( false )]
+        public virtual EndIdentifications EndIdentifications
+        {
+            get
+            {
+                if( endIdentifications == null )
+                {
+                    endIdentifications = new EndIdentifications();
+                    SetItemParent( endIdentifications );
+                }
+                return endIdentifications;
+            }
+        }
+
+        /// <summary>Gets or sets whether pages are identified as this class.</summary>
+        [Browsable( false )]
+        public virtual bool Enabled
+        {
+            get { return enabled; }
+            set { enabled = value; }
+        }
+
         [Browsable( false )]
         public virtual ImageProcesses ImageProcesses
         {

@@ -87,7 +87,7 @@ namespace Obnevio.BatchProcessor.ComponentModel
         }
 
         [Obnevio.ComponentModel.EditControl("Obnevio.BatchProcessor.UI.DocumentManagerStatsControl, Obnevio.BatchProcessor.UI", false, ShowInstructions = false)]
-        [Obnevio.ComponentModel.EditPanelDisplayOptions(Border = 0, TitleBarHeight = 0, SelectionStyle = Obnevio.ComponentModel.SelectionStyle.HighlightText)]
+        [Obnevio.ComponentModel.EditPanelDisplayOptions(Border = 0, TitleBarHeight = 0, SelectionStyle = Obnevio.ComponentModel.SelectionStyle.Selected)]
         public DocumentManagerStats Stats
         {
             get

@@ -74,7 +74,7 @@ namespace Obnevio.BatchProcessor.ComponentModel
 
                     // The result is null if the stored object is not an EngineProxy;
                     // InitializeEvents would then throw on the null proxy.
-                    engineProxy = SessionSerializeHelper.ReadDynamicObject(null, reader, version, provider) as EngineProxy;
+                    engineProxy = SessionSerializeHelper.ReadDynamicObject(null, reader, version, provider, ReflectType.Engine) as EngineProxy;
 
                     // Consumes the closing EngineManager tag so the caller's reader is positioned
                     // after this element.

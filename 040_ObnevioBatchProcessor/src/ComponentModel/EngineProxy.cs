@@ -31,7 +31,7 @@ namespace Obnevio.BatchProcessor.ComponentModel
                 this.progID = progID;
 
                 // get an instance of the engine via its type
-                Type engineType = Type.GetTypeFromProgID(progID);
+                Type engineType = Obnevio.Project.LicensedCOMBuilder.GetTypeFromProgID(progID);
                 if (engineType == null)
                     throw ER.NewException(204, string.Empty, progID);
 
@@ -121,14 +121,14 @@ namespace Obnevio.BatchProcessor.ComponentModel
             }
         }
 
-        private void OnMessage(object sender, MessageArgs e)
+        protected virtual void OnMessage(object sender, MessageArgs e)
         {
             OutputMessageType outputMessageType;
             switch (e.Message)
             {
                 // Help requests open the help topic and are not logged.
                 case Message.Help:
-                    DordaRio.ShowHelp(ScanningUserGuide.ScanningSettings);
+                    DordaRio.ShowHelp(BPManager.Instance.MainForm, HelpNavigator.Topic, ScanningUserGuide.ScanSources.ToString());
                     return;
                    
                 case Message.Warning:
@@ -375,7 +375,7 @@ namespace Obnevio.BatchProcessor.ComponentModel
                     {
                         System.Threading.Thread.Sleep(50);
                         timeWaited += 50;
-                        BaseProject.DoEvents();
+                        Application.DoEvents();
                         // Timeout is 60000 ms in 50 ms steps; the exact equality works only
                         // because both numbers are multiples of 50.
                         if (timeWaited == 60000)
@@ -739,7 +739,7 @@ namespace Obnevio.BatchProcessor.ComponentModel
                 {
                     // Marks a modal window for the duration of the engine call; the finally block
                     // always clears it.
-                    BaseProject.ModalWindowDisplaying = true;
+                    BPManager.ModalWindowDisplaying = true;
 
                     SelsaTo.IBPTokenManager tokenManager = this.BPEngineEx.GetEngineTokens();
 
@@ -763,7 +763,7 @@ namespace Obnevio.BatchProcessor.ComponentModel
                 }
                 finally
                 {
-                    BaseProject.ModalWindowDisplaying = false;
+                    BPManager.ModalWindowDisplaying = false;
                 }
             }
 
@@ -774,7 +774,7 @@ namespace Obnevio.BatchProcessor.ComponentModel
         {
             try
             {
-                BaseProject.ModalWindowDisplaying = true;
+                BPManager.ModalWindowDisplaying = true;
                 // Availability is checked against the Setup dialog whatever dialogType was asked
                 // for.
                 if (this.BPEngineEx != null && this.SupportsDialog(EngineDialogs.Setup))
@@ -830,7 +830,7 @@ namespace Obnevio.BatchProcessor.ComponentModel
             }
             finally
             {
-                BaseProject.ModalWindowDisplaying = false;
+                BPManager.ModalWindowDisplaying = false;
             }
         }
 

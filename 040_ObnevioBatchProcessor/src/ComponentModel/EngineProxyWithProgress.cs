@@ -1,5 +1,4 @@
 using Obnevio.BatchProcessor.Runtime;
-using Obnevio.RepositoryAccess.ClientServices;
 using System;
 
 namespace Obnevio.BatchProcessor.ComponentModel

@@ -2,7 +2,6 @@ using System;
 using System.ComponentModel.Design;
 using System.Xml;
 using Obnevio.BatchProcessor.ComponentModel.Design;
-using Obnevio.RepositoryAccess.ClientServices;
 using Obnevio.Serialization;
 
 namespace Obnevio.BatchProcessor.ComponentModel
@@ -15,7 +14,7 @@ namespace Obnevio.BatchProcessor.ComponentModel
     {
         int referencedId;
 
-        FieldDesign fieldDesign;
+        BPFieldDesign fieldDesign;
 
         /// <summary>
         /// Determines the value of the ReferenceType property.
@@ -41,7 +40,7 @@ namespace Obnevio.BatchProcessor.ComponentModel
         /// <returns>True if this field reference is pointing to the same group as the specified field properties.</returns>
         public abstract bool IsReferenceTo(FieldProperties fieldProperties);
 
-        public FieldDesign Design
+        public BPFieldDesign Design
         {
             get
             {
@@ -122,7 +121,7 @@ namespace Obnevio.BatchProcessor.ComponentModel
                 // A missing Id is read as -1. The field is then looked up by its Name attribute,
                 // and the id stays -1 if no match is found.
                 referencedId = XmlUtility.GetAttributeAsInt32(reader, "Id", -1);
-                string fieldName = XmlUtility.GetAttributeAsString(reader, "Name");
+                string fieldName = XmlUtility.GetAttributeAsString(reader, "Name", null);
                 if (referencedId == -1)
                 {
                     var properties = ResolveFieldByName(fieldName, provider);
@@ -164,9 +163,9 @@ namespace Obnevio.BatchProcessor.ComponentModel
         }
         #endregion
 
-        protected FieldDesign CreateFieldDesignObject()
+        protected BPFieldDesign CreateFieldDesignObject()
         {
-            return new FieldDesign();
+            return new BPFieldDesign();
         }
     }
 }

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Drawing.Design;
 using Obnevio.BatchProcessor.ComponentModel;
-using Obnevio.BatchProcessor.Utility;
 using Obnevio.ComponentModel;
 using Obnevio.BatchProcessor.ComponentModel.Design;
 

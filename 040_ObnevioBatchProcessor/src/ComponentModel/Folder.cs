@@ -56,7 +56,7 @@ namespace Obnevio.BatchProcessor.ComponentModel
         /// </summary>
         /// <value>The name.</value>
         [SRInstructions("FolderPath_Instructions")]
-        [Obnevio.ComponentModel.EditPanelDisplayOptions(TitleBarHeight = 0, Border = 0, SelectionStyle = Obnevio.ComponentModel.SelectionStyle.HighlightText, TitleBorderOnly = false, TitleFontSize = 8, MarginTop = 7, MarginBottom = 15)]
+        [Obnevio.ComponentModel.EditPanelDisplayOptions(TitleBarHeight = 0, Border = 0, SelectionStyle = Obnevio.ComponentModel.SelectionStyle.Selected, TitleBorderOnly = false, TitleFontSize = 8, MarginTop = 7, MarginBottom = 15)]
         [Obnevio.ComponentModel.EditControl("Obnevio.BatchProcessor.UI.FolderPathEditControl, Obnevio.BatchProcessor.UI", false)]
         [Browsable(true)]
         public override string Name

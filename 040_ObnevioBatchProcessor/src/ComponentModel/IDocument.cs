@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using Obnevio.BatchProcessor.Runtime;
 
 namespace Obnevio.BatchProcessor.ComponentModel
 {

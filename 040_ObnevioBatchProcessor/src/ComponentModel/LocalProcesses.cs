@@ -12,7 +12,7 @@ namespace Obnevio.BatchProcessor.ComponentModel
     [BPItem(false)]
     public class LocalProcesses : BaseTreeItemImpl,
         IList<ProcessProxy>,
-        ICompositeTreeItem
+        ICompositeTreeItem, IEnumerable<ISessionItem>
     {
         #region IList<ProcessProxy> Members
         private List<ProcessProxy> innerList = new List<ProcessProxy>();

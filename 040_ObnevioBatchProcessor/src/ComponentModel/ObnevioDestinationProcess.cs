@@ -246,7 +246,7 @@ namespace Obnevio.BatchProcessor.ComponentModel
                         return dlg.Profile;
             }
 
-            throw ER.NewInvalidOperationException(ErrorCode.FilesystemConnectionInvalid);
+            throw ER.NewInvalidOperationException(ER.ConnectionProfileCancelledByUser);
         }
 
         /// <summary>

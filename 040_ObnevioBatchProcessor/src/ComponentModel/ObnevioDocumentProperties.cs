@@ -80,7 +80,7 @@ namespace Obnevio.BatchProcessor.ComponentModel
         {
             // Fields are written before the base properties, the same order the reader expects;
             // swapping one without the other breaks loading.
-            Fields.WriteXml(writer, provider);
+            ((ISessionXmlSerialize)Fields).WriteXml(writer, provider);
             base.OnWriteSessionXmlProperties(writer, provider);
         }
         /// <summary>
@@ -95,7 +95,7 @@ namespace Obnevio.BatchProcessor.ComponentModel
         {
             // Reads through the Fields getter, so a null bpFields is replaced before reading
             // instead of throwing.
-            Fields.ReadXml(reader, version, provider);
+            ((ISessionXmlSerialize)Fields).ReadXml(reader, version, provider);
             base.OnReadSessionXmlProperties(reader, version, provider);
         }      
 

@@ -2,11 +2,8 @@ using System;
 using System.Xml;
 
 using Obnevio.ComponentModel;
-using Obnevio.ComponentModel.VersionSupport;
 using Obnevio.Base;
-using Obnevio.Base.WinForms.MRU;
-using Obnevio.BatchProcessor.Connection;
-using Scanning.Logging;
+using Obnevio.BatchProcessor.Scanning.Logging;
 
 namespace Obnevio.BatchProcessor.ComponentModel
 {

@@ -3,7 +3,6 @@ using System.ComponentModel;
 using System.Drawing;
 using System.Xml;
 using Obnevio.Project;
-using Obnevio.Base.ComponentModel;
 using Obnevio.ComponentModel;
 using Obnevio.BatchProcessor.ComponentModel.Design;
 using Obnevio.Serialization;

@@ -5,7 +5,6 @@ using System.Resources;
 
 using Obnevio.Base;
 using Obnevio.ComponentModel;
-using Obnevio.BatchProcessor.Connection;
 
 namespace Obnevio.BatchProcessor.ComponentModel
 {
@@ -17,6 +16,8 @@ namespace Obnevio.BatchProcessor.ComponentModel
 	public class PreProcessing : ProcessList, IBPPublisher, ISessionItem
 	{
         SampleImage sampleImage;
+
+        public override Design.ProcessCategoryTypes SupportedProcessTypes => Design.ProcessCategoryTypes.PreProcesses;
 
         #region ISessionItem Members
 

@@ -38,6 +38,44 @@ namespace Obnevio.BatchProcessor.ComponentModel
             return false;
         }
 
+        private string name;
+        private bool enabled = true;
+
+        public ProcessList()
+        {
+        }
+
+        /// <param name="name">The name of the list (for example "PostProcesses").</param>
+        public ProcessList(string name)
+        {
+            this.name = name;
+        }
+
+        /// <summary>Gets the name the list was created with.</summary>
+        [System.ComponentModel.Browsable(false)]
+        public string Name
+        {
+            get { return name; }
+        }
+
+        /// <summary>Gets or sets whether the processes of the list run.</summary>
+        [System.ComponentModel.Browsable(false)]
+        public virtual bool Enabled
+        {
+            get { return enabled; }
+            set { enabled = value; }
+        }
+
+        /// <summary>Gets the item that holds this list.</summary>
+        [System.ComponentModel.Browsable(false)]
+        public ISessionItem Parent
+        {
+            get { return ((ISessionItem)this).Parent; }
+        }
+
+        /// <summary>Gets the kinds of process this list takes (checked when a process is dropped on it).</summary>
+        public virtual Design.ProcessCategoryTypes SupportedProcessTypes => Design.ProcessCategoryTypes.Processes;
+
         #region IProcessFactory Members
 
         [System.ComponentModel.Browsable(false)]

@@ -25,7 +25,7 @@ namespace Obnevio.BatchProcessor.ComponentModel
     [StandardCommandSupport(SupportDelete=true, SupportRename=true, SupportPaste=true, SupportCopy=true, SupportCut=true)]
     [WizardIgnore(true)]
     public class ProcessProfile :
-        IList<ProcessProxy>, ICompositeTreeItem, ISessionXmlSerialize, ILfSerializable, INamedItem
+        IList<ProcessProxy>, ICompositeTreeItem, IEnumerable<ISessionItem>, ISessionXmlSerialize, ILfSerializable, INamedItem
     {
         /// <summary>
         /// Null until set or loaded from XML.
@@ -255,7 +255,7 @@ namespace Obnevio.BatchProcessor.ComponentModel
                             List<ProcessProxy> list = new List<ProcessProxy>();
                             // Loaded proxies are appended to any existing steps without Add, so no
                             // OnItemAdded fires while loading; their parent is passed as this.
-                            SessionSerializeHelper.ReadDynamicList<ProcessProxy>(this, list, "Process", reader, version, provider);
+                            SessionSerializeHelper.ReadDynamicList<ProcessProxy>(this, list, "Process", reader, version, provider, ReflectType.ProcessProxy);
                             this.innerList.AddRange(list);
                         }
                         if (reader.NodeType == XmlNodeType.EndElement)

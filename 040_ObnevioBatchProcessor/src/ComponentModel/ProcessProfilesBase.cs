@@ -11,7 +11,7 @@ namespace Obnevio.BatchProcessor.ComponentModel
     /// Represents the a collection of profiles
     /// </summary>
     public class ProcessProfilesBase
-: BaseTreeItemImpl, ICompositeTreeItem, IList<ProcessProfile>
+: BaseTreeItemImpl, ICompositeTreeItem, IList<ProcessProfile>, IEnumerable<ISessionItem>
     {
         /// <summary>
         /// Backing store for the profiles; every list member reads or writes this list.

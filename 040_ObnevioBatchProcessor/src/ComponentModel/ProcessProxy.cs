@@ -6,7 +6,7 @@ using System.ComponentModel;
 
 using Obnevio.BatchProcessor.ComponentModel.Design;
 using Obnevio.ComponentModel;
-using Interop.SelsaTo;
+using SelsaTo;
 
 namespace Obnevio.BatchProcessor.ComponentModel
 {
@@ -18,6 +18,20 @@ namespace Obnevio.BatchProcessor.ComponentModel
     [Designer(typeof(ProcessDesigner), typeof(BPItemDesigner))]
     public abstract class ProcessProxy : BaseTreeItemImpl, INamedItem, IBPPublisher
     {
+        /// <summary>Gets whether the process runs its child processes on a condition (a conditional process).</summary>
+        [System.ComponentModel.Browsable(false)]
+        public virtual bool IsConditional
+        {
+            get { return false; }
+        }
+
+        /// <summary>Gets the child processes a composite process runs, or null for a plain process.</summary>
+        [System.ComponentModel.Browsable(false)]
+        public virtual LocalProcesses LocalProcesses
+        {
+            get { return null; }
+        }
+
         private string processName;
         private string progID;
         private bool isOcrProcess;

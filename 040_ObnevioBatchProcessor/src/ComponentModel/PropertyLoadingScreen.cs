@@ -12,7 +12,7 @@ namespace Obnevio.BatchProcessor.ComponentModel
         private string key = "loadingScreen";
 
         [Obnevio.ComponentModel.EditControl("Obnevio.BatchProcessor.UI.LoadingEditControl, Obnevio.BatchProcessor.UI", ShowInstructions = false, UseDefaultEditControl = false)]
-        [Obnevio.ComponentModel.EditPanelDisplayOptions(SelectionStyle = Obnevio.ComponentModel.SelectionStyle.HighlightText, TitleBarHeight = 0, Border = 0)]
+        [Obnevio.ComponentModel.EditPanelDisplayOptions(SelectionStyle = Obnevio.ComponentModel.SelectionStyle.Selected, TitleBarHeight = 0, Border = 0)]
         public string Key
         {
             get { return key; }

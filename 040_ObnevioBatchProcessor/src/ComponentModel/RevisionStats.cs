@@ -113,7 +113,7 @@ namespace Obnevio.BatchProcessor.ComponentModel
 
                 for (int j = 0; j < docCount; j++)
                 {
-                    ProcessDocument(folder[j]);
+                    ProcessDocument(folder[j] as IDocument);
                 }
             }
             catch { }
@@ -123,7 +123,7 @@ namespace Obnevio.BatchProcessor.ComponentModel
         {
             if (document != null)
             {
-                cachedTotalPages += document.Count;
+                cachedTotalPages += ((System.Collections.Generic.ICollection<Page>)document).Count;
                 if (!document.IsValid)
                 {
                     cachedInvalidDocuments++;

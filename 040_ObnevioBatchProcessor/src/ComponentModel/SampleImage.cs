@@ -17,7 +17,7 @@ namespace Obnevio.BatchProcessor.ComponentModel
     [Designer(typeof(SampleImageDesigner), typeof(BPItemDesigner))]
     [StandardCommandSupport(SupportCopy=true,SupportCut=true,SupportPaste=true,SupportDelete=true)]
     [SRBitmap("SampleImageIcon")]
-    public class SampleImage : BaseTreeItemImpl, INamedItem, IDisposable,IImageItem
+    public class SampleImage : BaseTreeItemImpl, INamedItem, IDisposable,IImageItem, ISampleImage
     {
         private string thumbnailKey;
 
@@ -66,6 +66,38 @@ namespace Obnevio.BatchProcessor.ComponentModel
         public SampleImage(string file) : this()
         {
             ImageFile = file;
+        }
+
+        /// <summary>
+        /// Creates a sample image from an image file with the engine's OCR text and location files.
+        /// </summary>
+        public SampleImage(string imageFile, string textFile, string locFile, bool temporary) : this(temporary)
+        {
+            ImageFile = imageFile;
+            TextFile = textFile;
+            LocFile = locFile;
+        }
+
+        /// <summary>Gets or sets the OCR text file of the sample image.</summary>
+        [Browsable(false)]
+        public string TextFile { get; set; }
+
+        /// <summary>Gets or sets the location file (text positions) of the sample image.</summary>
+        [Browsable(false)]
+        public string LocFile { get; set; }
+
+        /// <summary>Gets the OCR text of the sample image; empty without a text file.</summary>
+        [Browsable(false)]
+        public string Text
+        {
+            get { return !String.IsNullOrEmpty(TextFile) && File.Exists(TextFile) ? File.ReadAllText(TextFile) : String.Empty; }
+        }
+
+        /// <summary>Gets whether the sample is an electronic document that is converted to an image; an image file is not.</summary>
+        [Browsable(false)]
+        public virtual bool IsConvertible
+        {
+            get { return false; }
         }
 
         [Obsolete]
@@ -273,6 +305,8 @@ namespace Obnevio.BatchProcessor.ComponentModel
         protected override void OnReadSessionXmlProperties(XmlReader reader, Version version, IServiceProvider provider)
         {
             byte[] data = new byte[1024];
+            // The writer leaves Image out when there are no image bytes.
+            if (reader.Name == "Image")
             using (MemoryStream ms = new MemoryStream())
             {
                 int got = reader.ReadElementContentAsBase64(data, 0, data.Length);

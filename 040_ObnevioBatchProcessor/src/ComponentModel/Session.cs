@@ -4,10 +4,8 @@ using System.Xml;
 using Obnevio.BatchProcessor.ComponentModel.Design;
 using System.Collections.ObjectModel;
 using Obnevio.BatchProcessor.Runtime;
-using Obnevio.BatchProcessor.Controller;
 using Obnevio.ComponentModel;
 using Obnevio.Collections;
-using Obnevio.BatchProcessor.ComponentModel.PublishForEdit;
 
 namespace Obnevio.BatchProcessor.ComponentModel
 {
@@ -28,7 +26,7 @@ namespace Obnevio.BatchProcessor.ComponentModel
 
         protected EngineManager engineManager;
         private readonly ClassManager classManager;
-        private readonly Obnevio.BatchProcessor.Controller.DocumentRevision docManager;
+        private readonly Obnevio.BatchProcessor.ComponentModel.DocumentRevision docManager;
         private bool sendImmediately = false;
         [NonSerialized]
         private string path;
@@ -60,6 +58,53 @@ namespace Obnevio.BatchProcessor.ComponentModel
         public Session(Guid sessionId)
         {
             this.sessionId = sessionId;
+        }
+
+        private IBPUndo undoManager;
+        private PreProcessing preProcessing;
+        private bool isModified;
+
+        /// <summary>Raised when the session is marked modified; the sender is the session, the value the changed item.</summary>
+        public event EventHandler<Obnevio.EventArgs<ISessionItem>> Modified;
+
+        /// <summary>Gets the undo systems of the session, created on first use.</summary>
+        [System.ComponentModel.Browsable(false)]
+        public virtual IBPUndo UndoManager
+        {
+            get
+            {
+                if (undoManager == null)
+                    undoManager = new BPUndo();
+                return undoManager;
+            }
+        }
+
+        /// <summary>Gets the pre-processing of the session, created on first use.</summary>
+        [System.ComponentModel.Browsable(false)]
+        public virtual PreProcessing PreProcessing
+        {
+            get
+            {
+                if (preProcessing == null)
+                {
+                    preProcessing = Obnevio.BatchProcessor.BPManager.Instance.SessionFactory.CreatePreProcessing();
+                    this.SetItemParent(preProcessing);
+                }
+                return preProcessing;
+            }
+        }
+
+        [System.ComponentModel.Browsable(false)]
+        public bool IsModified
+        {
+            get { return isModified; }
+            set { isModified = value; }
+        }
+
+        public virtual void MarkModified(ISessionItem item)
+        {
+            isModified = true;
+            Modified?.Invoke(this, new Obnevio.EventArgs<ISessionItem>(item));
         }
 
         #region Properties
@@ -152,7 +197,7 @@ namespace Obnevio.BatchProcessor.ComponentModel
         }
 
         [System.ComponentModel.Browsable(false)]
-        public virtual Obnevio.BatchProcessor.Controller.ClassManager ClassManager
+        public virtual Obnevio.BatchProcessor.ComponentModel.ClassManager ClassManager
         {
             [System.Diagnostics.DebuggerStepThrough]
             get
@@ -163,7 +208,7 @@ namespace Obnevio.BatchProcessor.ComponentModel
 
         [System.ComponentModel.Browsable(false)]
         [DesignerVisible(false)]
-        public Obnevio.BatchProcessor.Controller.DocumentRevision DocumentManager
+        public Obnevio.BatchProcessor.ComponentModel.DocumentRevision DocumentManager
         {
             get
             {

@@ -3,7 +3,6 @@ using System.Xml.Serialization;
 using System.Xml;
 using System.Xml.Schema;
 using Obnevio.Serialization;
-using Obnevio.Base.ComponentModel;
 
 namespace Obnevio.BatchProcessor.ComponentModel
 {
@@ -65,7 +64,7 @@ namespace Obnevio.BatchProcessor.ComponentModel
                 this.DocumentClass = reader.GetAttribute("DocumentClass");
                 // Moves past the Variable start tag to reach its Data content.
                 reader.Read();
-                variableValue = ObjectSerializer2.Instance.Deserialize(reader, "Data");
+                variableValue = ObjectSerializer.Instance.Deserialize<object>(reader, "Data");
             }
         }
 
@@ -76,7 +75,7 @@ namespace Obnevio.BatchProcessor.ComponentModel
             // A null document class is written as an empty attribute, so it reads back as empty,
             // not null.
             writer.WriteAttributeString("DocumentClass", DocumentClass);
-            ObjectSerializer2.Instance.Serialize(variableValue, writer, "Data");
+            ObjectSerializer.Instance.Serialize(variableValue, writer, "Data");
             writer.WriteEndElement();
         }
         

@@ -10,6 +10,9 @@ namespace Obnevio.BatchProcessor.ComponentModel
     private TokenType type;
     private string category;
 
+    /// <summary>Gets or sets the item (process, document class) the token belongs to.</summary>
+    public ISessionItem Parent { get; set; }
+
     /// <summary>
     /// DisplayName starts as the name but is stored separately, so setting Name later does not
     /// update it.

@@ -78,6 +78,12 @@ namespace Obnevio.BatchProcessor.ComponentModel
         /// When combined with <see cref="MultiValued"/> this states that collections of the specified type should be added together
         /// instead of replacing or ignoring collections that are already set in a given <see cref="System.IServiceProvider"/>.
         /// </summary>
-        AppendValues = 131072
+        AppendValues = 131072,
+
+        /// <summary>
+        /// When combined with <see cref="MultiValued"/> this states that the values of the collection are kept unique
+        /// by default.
+        /// </summary>
+        MultiValuedDefaultUnique = 262144
     }
 }

@@ -22,6 +22,7 @@ namespace Obnevio.BatchProcessor.ComponentModel
         /// </summary>
         public ZoneProcessProxy(string progID) : base(progID)
         {
+            zones = CreateZoneCollection();
             // Add at least one zone
             for (int n = minZones - zones.Count, i = 0; i < n; i++)
                 AddZone(new Zone(Point.Empty, new Size(100, 100),
@@ -317,6 +318,47 @@ namespace Obnevio.BatchProcessor.ComponentModel
         public void AddZone(Zone zone)
         {
             zones.Add(zone);
+        }
+
+        /// <summary>Creates the zone collection of the process; called once, by the constructor.</summary>
+        protected virtual ZoneCollection CreateZoneCollection()
+        {
+            return new ZoneCollection(this, CreateZonePropertiesTemplate());
+        }
+
+        /// <summary>Creates the template new zones of this process take their defaults from.</summary>
+        protected virtual ZonePropertiesTemplate CreateZonePropertiesTemplate()
+        {
+            return new ZonePropertiesTemplate(GetType().Name);
+        }
+
+        /// <summary>Gets whether a copied zone can be pasted: while the process has room for another zone.</summary>
+        [System.ComponentModel.Browsable(false)]
+        public virtual bool CanPasteZone
+        {
+            get { return zones.Count < maxZones; }
+        }
+
+        /// <summary>
+        /// Clamps a region to the sample image the designer of this process shows (see
+        /// <see cref="RegionProcessDesignerBase.ValidateRegion"/>); without that designer the region is kept.
+        /// </summary>
+        protected RectangleWithUnit ValidateRegion(RectangleWithUnit region)
+        {
+            RegionProcessDesignerBase designer = BPManager.Instance.CurrentItemDesigner as RegionProcessDesignerBase;
+            if (designer == null || designer.Item != this)
+                return region;
+            return new RectangleWithUnit(region.Unit, designer.ValidateRegion(region));
+        }
+
+        /// <summary>Adds a copy of a copied zone under a new name.</summary>
+        public virtual void PasteZone(Zone copiedZone)
+        {
+            if (!CanPasteZone)
+                return;
+            Zone zone = (Zone)copiedZone.Clone();
+            zone.Name = SuggestNewZoneName();
+            AddZone(zone);
         }
         /// <summary>
         /// Removes the specified zone

@@ -1,9 +1,7 @@
 using System;
 using System.Collections.Generic;
-using Obnevio.BatchProcessor.ExceptionHandling;
-using Obnevio.BatchProcessor.ExceptionHandling.Properties;
 
-namespace Obnevio.BatchProcessor.ExceptionHandling
+namespace Obnevio.BatchProcessor
 {
 	/// <summary>
 	/// Maps numeric error codes to localized message templates and builds exceptions and validation

@@ -41,5 +41,10 @@ namespace Obnevio.BatchProcessor.Runtime
 		/// </para>
 		/// </remarks>
 		public bool SelectAfterAdd;
+
+		/// <summary>
+		/// Marks the container as changed, so the session is saved with the added item.
+		/// </summary>
+		public bool FlagForSave;
 	}
 }

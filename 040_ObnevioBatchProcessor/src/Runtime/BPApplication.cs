@@ -1,12 +1,9 @@
 using System;
 using Obnevio.BatchProcessor.Runtime;
-using Obnevio.Base.Win32;
 using Obnevio.Base;
 using Obnevio.UI;
 using Obnevio.Project;
-using Obnevio.BatchProcessor.Windows;
 using System.Windows.Forms;
-using BPProcess = Obnevio.BatchProcessor.Runtime.ProcessDefinition;
 
 namespace Obnevio.BatchProcessor.Runtime
 {
@@ -196,7 +193,7 @@ namespace Obnevio.BatchProcessor.Runtime
         protected virtual void FormClosed(AbstractUIForm form, CloseReason reason)
         {
             if (form != null)
-                form.SaveWindowLayout();
+                form.SaveWindowLayout(AppInfo.LayoutPath);
         }
 
         protected virtual bool ShuttingDown(CloseReason reason)

@@ -95,7 +95,7 @@ namespace Obnevio.BatchProcessor.Runtime
 				StringBuilder builder = new StringBuilder();
 				using (XmlWriter writer = XmlWriter.Create(builder))
 				{
-					ixml.WriteXml(writer, Runtime.BPManager.Instance);
+					ixml.WriteXml(writer, BPManager.Instance);
 				}
 
 				using (TextReader reader = new StringReader(builder.ToString()))
@@ -108,7 +108,7 @@ namespace Obnevio.BatchProcessor.Runtime
 							xreader.Read();
 						
 						ISessionXmlSerialize copyItem = (ISessionXmlSerialize)Activator.CreateInstance(ixml.GetType());
-						copyItem.ReadXml(xreader, Runtime.BPManager.Application.AppInfo.Version, Runtime.BPManager.Instance);
+						copyItem.ReadXml(xreader, BPManager.Application.AppInfo.Version, BPManager.Instance);
 				
 						ISessionItem sidCopy = copyItem as ISessionItem;
 						if (sidCopy != null)
@@ -150,14 +150,14 @@ namespace Obnevio.BatchProcessor.Runtime
 		/// <param name="cut">True if operation is "cut", false if "copy"</param>
 		public static void CopyItem(ISessionItem item, bool cut)
 		{
-			ISessionItem oldClip = Runtime.BPManager.Instance.Clipboard.ClipboardItem;
-			Runtime.BPManager.Instance.Clipboard.ClipboardItem = item;
-			Runtime.BPManager.Instance.Clipboard.IsCut = cut;
+			ISessionItem oldClip = BPManager.Instance.Clipboard.ClipboardItem;
+			BPManager.Instance.Clipboard.ClipboardItem = item;
+			BPManager.Instance.Clipboard.IsCut = cut;
 			// Both the new item and the previous clip are refreshed so their cut or copy display
 			// state updates.
-			Runtime.BPManager.Instance.ItemProcessor.UpdateItem(item);
+			BPManager.Instance.ItemProcessor.UpdateItem(item);
 			if (oldClip != null)
-				Runtime.BPManager.Instance.ItemProcessor.UpdateItem(oldClip);
+				BPManager.Instance.ItemProcessor.UpdateItem(oldClip);
 		}
 
 		/// <summary>
@@ -176,26 +176,52 @@ namespace Obnevio.BatchProcessor.Runtime
 		/// on the value of IsCut.
 		/// </summary>
 		/// <param name="target">The parent item whose child item collection will have a copy of the clipboard item added as its child.</param>
+		/// <summary>
+		/// Pastes an item that is not on the clipboard (a dragged item): a copy of it when
+		/// <paramref name="copy"/> is set, else the item itself is moved. With
+		/// <paramref name="keepClipboard"/> set, the clipboard afterwards holds what it held before.
+		/// </summary>
+		public static void PasteItem(ISessionItem target, ISessionItem item, bool copy, bool keepClipboard, int index)
+		{
+			BPClipboard clipboard = BPManager.Instance.Clipboard;
+			ISessionItem oldClip = clipboard.ClipboardItem;
+			bool oldCut = clipboard.IsCut;
+			clipboard.ClipboardItem = item;
+			clipboard.IsCut = !copy;
+			try
+			{
+				PasteItem(target, index);
+			}
+			finally
+			{
+				if (keepClipboard)
+				{
+					clipboard.ClipboardItem = oldClip;
+					clipboard.IsCut = oldCut;
+				}
+			}
+		}
+
 		public static void PasteItem(ISessionItem target, int index)
 		{
-			ISessionItem clip = Runtime.BPManager.Instance.Clipboard.ClipboardItem;
+			ISessionItem clip = BPManager.Instance.Clipboard.ClipboardItem;
 			if (clip == null)
 				return;
 
-			if (Runtime.BPManager.Instance.Clipboard.IsCut)
+			if (BPManager.Instance.Clipboard.IsCut)
 			{
-                Runtime.BPManager.Instance.ItemProcessor.MoveItem(clip, target, index);
+                BPManager.Instance.ItemProcessor.MoveItem(clip, target, index);
 				// The clipboard is cleared after a move so the same item cannot be pasted twice.
-				Runtime.BPManager.Instance.Clipboard.Clear();
-                Runtime.BPManager.Instance.ItemProcessor.UpdateItem(target);
-                Runtime.BPManager.Instance.ItemProcessor.UpdateItem(clip);
+				BPManager.Instance.Clipboard.Clear();
+                BPManager.Instance.ItemProcessor.UpdateItem(target);
+                BPManager.Instance.ItemProcessor.UpdateItem(clip);
 			}
 			else
 			{
-				ISessionItem copy = Runtime.BPManager.Instance.Clipboard.CreateCopy();
-                Runtime.BPManager.Instance.ItemProcessor.AddItem(target, copy, index);
-                Runtime.BPManager.Instance.ItemProcessor.UpdateItem(target);
-                Runtime.BPManager.Instance.ItemProcessor.UpdateItem(copy);
+				ISessionItem copy = BPManager.Instance.Clipboard.CreateCopy();
+                BPManager.Instance.ItemProcessor.AddItem(target, copy, index);
+                BPManager.Instance.ItemProcessor.UpdateItem(target);
+                BPManager.Instance.ItemProcessor.UpdateItem(copy);
 			}
 		}
 

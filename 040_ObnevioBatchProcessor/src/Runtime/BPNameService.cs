@@ -53,6 +53,29 @@ namespace Obnevio.BatchProcessor.Runtime
 			return itemType.ToString();
 		}
 
+        /// <summary>
+        /// Suggests a zone name: the original name when the zones of the owner don't use it yet,
+        /// else the original name followed by the first free number ("Name 2", "Name 3", ...).
+        /// </summary>
+        public virtual string SuggestZoneName(ISessionItem owner, string originalName)
+        {
+            IZoneItem zoneItem = owner as IZoneItem;
+            if (zoneItem == null)
+                return originalName;
+            string name = originalName;
+            for (int counter = 2; ContainsZone(zoneItem.Zones, name); counter++)
+                name = originalName + " " + counter;
+            return name;
+        }
+
+        static bool ContainsZone(ZoneCollection zones, string name)
+        {
+            foreach (Zone zone in zones)
+                if (String.Compare(zone.Name, name, true) == 0)
+                    return true;
+            return false;
+        }
+
         protected virtual string DefaultDocumentClassName
         {
             get { return Resources.DefaultDocumentClassName; }

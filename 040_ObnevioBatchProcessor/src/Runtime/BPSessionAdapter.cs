@@ -137,9 +137,9 @@ namespace Obnevio.BatchProcessor.Runtime
         {
             // The ProgID must be registered on the machine. Otherwise the session is reported as
             // not configured.
-            System.Type t = System.Type.GetTypeFromProgID(this.SessionProgID);
+            System.Type t = Obnevio.Project.LicensedCOMBuilder.GetTypeFromProgID(this.SessionProgID);
             if (t == null)
-                throw ER.NewException(ErrorCode.SessionNotConfigured);
+                throw ER.NewException(ER.CantCreateBPSession);
 
             try
             {

@@ -40,9 +40,8 @@ namespace Obnevio.BatchProcessor.Runtime
                 // Records the constructing thread; a reader that is later read from another thread
                 // must call RefreshThreadId again, or errors raised there are dropped.
                 RefreshThreadId();
-                // A static event holds this reader alive until Dispose removes the handler, so
-                // every instance that logs must be disposed.
-                Obnevio.Project.BaseProject.ShowError += new ErrorHandler(HandleProjectError);
+                // BaseProject of this core version raises no ShowError event, so project errors
+                // reach HandleProjectError only when a caller passes them on.
             }
         }
 
@@ -111,9 +110,6 @@ namespace Obnevio.BatchProcessor.Runtime
         /// <inheritdoc/>
         protected override void Dispose(bool disposing)
         {
-            // Removing a delegate that was never added is harmless, so this runs whether or not
-            // logging was on.
-            Obnevio.Project.BaseProject.ShowError -= new ErrorHandler(HandleProjectError);
             base.Dispose(disposing);
         }
 

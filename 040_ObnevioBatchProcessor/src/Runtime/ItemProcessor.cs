@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using Obnevio.BatchProcessor.ComponentModel;
-using Obnevio.BatchProcessor.DesignModel;
 using Obnevio.BatchProcessor.ComponentModel.Design;
 
 namespace Obnevio.BatchProcessor.Runtime

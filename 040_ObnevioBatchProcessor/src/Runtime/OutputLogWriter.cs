@@ -74,13 +74,13 @@ namespace Obnevio.BatchProcessor.Runtime
         /// <inheritdoc/>
         public void Write(string message)
         {
-            InternalWriteMessage(message, OutputMessageType.Information);
+            InternalWriteMessage(message, OutputMessageType.Normal);
         }
 
         /// <inheritdoc/>
         public void Write(IEnumerable<string> message)
         {
-            InternalWriteMessage(message, OutputMessageType.Information);
+            InternalWriteMessage(message, OutputMessageType.Normal);
         }
 
         /// <inheritdoc/>
@@ -118,6 +118,46 @@ namespace Obnevio.BatchProcessor.Runtime
         public void Load(string filename)
         {
         }
+
+        #region IBackendItem Members (a log file has no window)
+
+        public string Title { get; set; }
+
+        public string Description { get; set; }
+
+        public System.Drawing.Image Image
+        {
+            get { return null; }
+        }
+
+        public bool IsTabbedDocument
+        {
+            get { return false; }
+        }
+
+        public bool Visible
+        {
+            get { return false; }
+            set { }
+        }
+
+        public System.Windows.Forms.Control Control
+        {
+            get { return null; }
+        }
+
+        public string Key
+        {
+            get { return path; }
+        }
+
+        public event Obnevio.UI.TitleChangedEventHandler TitleChanged { add { } remove { } }
+
+        public event Obnevio.UI.DescriptionChangedEventHandler DescriptionChanged { add { } remove { } }
+
+        public event EventHandler VisibleChanged { add { } remove { } }
+
+        #endregion
 
         /// <summary>
         /// Writes a message to the output log.

@@ -40,6 +40,20 @@ namespace Obnevio.BatchProcessor.Runtime
             BaseProject.SetStatusMessage();
         }
 
+        /// <summary>Records that importing an electronic document (converted to pages) started.</summary>
+        public void StartImportingEdoc()
+        {
+            importedEdocs++;
+        }
+
+        /// <summary>Gets the number of electronic documents imported.</summary>
+        public int ImportedEdocs
+        {
+            get { return importedEdocs; }
+        }
+
+        private int importedEdocs;
+
         public void RecordPage()
         {
             if ( IsActive)

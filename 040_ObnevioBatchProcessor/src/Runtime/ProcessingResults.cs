@@ -85,7 +85,7 @@ namespace Obnevio.BatchProcessor.Runtime
 			IOutputMessageView view = GetMessageViewer();
 			if (view != null)
 			{
-				view.AddMessage(new OutputMessage(message, messageType, -1, owner));
+				view.AddMessage(new OutputMessage(message, messageType, -1, owner, null, Guid.Empty, -1, Guid.Empty, null, Guid.Empty));
 				IBPOptionsEx options = BPManager.Instance.Options as IBPOptionsEx;
 				// The output pane is shown for errors when that option is set, and for warnings
 				// only when the options object implements IBPOptionsEx.

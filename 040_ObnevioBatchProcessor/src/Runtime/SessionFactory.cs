@@ -5,11 +5,9 @@ using System.Collections.Generic;
 using SelsaTo;
 using Obnevio;
 using Obnevio.BatchProcessor.Runtime;
-using Obnevio.BatchProcessor.Windows;
 using Obnevio.BatchProcessor.ComponentModel;
 using Obnevio.ComponentModel;
 using ServiceProvider = Obnevio.ComponentModel.ServiceProvider;
-using ProcessDefinition = Obnevio.BatchProcessor.Runtime.ProcessDefinition;
 
 namespace Obnevio.BatchProcessor.Runtime
 {

@@ -366,7 +366,7 @@ namespace Obnevio.BatchProcessor.Runtime
         public virtual void OnProcessingStarted()
         {
             isProcessing = true;
-            BaseProject.ModalWindowDisplaying = true;
+            BPManager.ModalWindowDisplaying = true;
         }
 
         public virtual void OnProcessingStopped()
@@ -374,7 +374,7 @@ namespace Obnevio.BatchProcessor.Runtime
             // Clearing isResuming here means a later start or resume sets it again from scratch.
             isResuming = false;
             isProcessing = false;
-            BaseProject.ModalWindowDisplaying = false;
+            BPManager.ModalWindowDisplaying = false;
 
             ReportProcessingSummary();
         }
@@ -946,7 +946,7 @@ namespace Obnevio.BatchProcessor.Runtime
             currentStats.Resume();
         }
 
-        public Runtime.Page ScanSinglePage()
+        public Page ScanSinglePage()
         {
             string pageXml = BPManager.Instance.CurrentSession.EngineManager.CurrentEngine.ScanSinglePage();
             if (!String.IsNullOrEmpty(pageXml))
@@ -1294,7 +1294,7 @@ namespace Obnevio.BatchProcessor.Runtime
             if (BPManager.Instance.PropertyViewer != null)
             {
                 BPManager.Instance.PropertyViewer.Visible = (session != null);
-                BPManager.Instance.PropertyViewer.Name = BPManager.Instance.CurrentItemDesigner.PropertyViewerTitle;
+                BPManager.Instance.PropertyViewer.Title = BPManager.Instance.CurrentItemDesigner.PropertyViewerTitle;
                 LoadInitialItem(BPManager.Instance.PropertyViewer);
             }
 
@@ -1578,7 +1578,7 @@ namespace Obnevio.BatchProcessor.Runtime
             {
                 // Pumps pending UI messages after every document, whether it stored, was skipped
                 // or failed, so the window keeps repainting during a long store.
-                BaseProject.DoEvents();
+                Application.DoEvents();
             }
 
             return true;

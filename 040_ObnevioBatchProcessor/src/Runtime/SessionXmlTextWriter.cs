@@ -44,7 +44,7 @@ namespace Obnevio.BatchProcessor.Runtime
         /// <param name="options">The save options.</param>
         /// <param name="stream">The stream to write to.</param>
         /// <param name="encoding">The encoding to use.</param>
-        public SessionXmlTextWriter(ISession session, SaveSessionOptions options, Stream stream, Encoding encoding)
+        public SessionXmlTextWriter(ISession session, SaveSessionOptions options, System.IO.Stream stream, Encoding encoding)
             : base(stream, encoding)
         {
             this.session = session;

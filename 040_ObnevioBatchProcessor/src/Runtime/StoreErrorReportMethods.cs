@@ -1,6 +1,5 @@
 using System;
 using System.Windows.Forms;
-using Obnevio.Util;
 
 
 namespace Obnevio.BatchProcessor.Runtime

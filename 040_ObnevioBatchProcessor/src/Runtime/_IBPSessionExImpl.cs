@@ -62,13 +62,13 @@ namespace Obnevio.BatchProcessor.Runtime
                 ComponentModel.Message messageType = ComponentModel.Message.None;
                 switch (statusType)
                 {
-                    case BPINTERFACES81Lib.BPStatusMessageType.bpsmtError:
+                    case BPINTERFACES81Lib.BPStatusMessageType.bpStatusTypeError:
                         messageType = ComponentModel.Message.Error;
                         break;
-                    case BPINTERFACES81Lib.BPStatusMessageType.bpsmtInformation:
+                    case BPINTERFACES81Lib.BPStatusMessageType.bpStatusTypeInformation:
                         messageType = ComponentModel.Message.Info;
                         break;
-                    case BPINTERFACES81Lib.BPStatusMessageType.bpsmtWarning:
+                    case BPINTERFACES81Lib.BPStatusMessageType.bpStatusTypeWarning:
                         messageType = ComponentModel.Message.Warning;
                         break;
                 }

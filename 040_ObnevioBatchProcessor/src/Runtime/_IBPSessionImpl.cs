@@ -3,7 +3,6 @@ using Obnevio;
 using Obnevio.UI;
 using Obnevio.Base;
 using Obnevio.BatchProcessor.Runtime;
-using Obnevio.BatchProcessor.Windows;
 using Obnevio.BatchProcessor.ComponentModel;
 using SelsaTo;
 

@@ -1,8 +1,7 @@
-using Interop = Obnevio.BatchProcessor.Interop;
 using System;
 using Obnevio.Base;
 using System.Drawing;
-using Obnevio.BatchProcessor.Interop.BPINTERFACES10Lib;
+using Interop.BPINTERFACES10Lib;
 
 namespace Obnevio.BatchProcessor.ComponentModel.Annotations
 {

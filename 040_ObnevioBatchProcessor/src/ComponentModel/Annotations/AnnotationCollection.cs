@@ -1,7 +1,7 @@
 using System;
 using System.Drawing;
 using Obnevio.Collections;
-using Obnevio.BatchProcessor.Interop.BPINTERFACES10Lib;
+using Interop.BPINTERFACES10Lib;
 
 namespace Obnevio.BatchProcessor.ComponentModel.Annotations
 {

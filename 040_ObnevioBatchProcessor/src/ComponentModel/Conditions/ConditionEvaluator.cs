@@ -94,7 +94,7 @@ namespace Obnevio.BatchProcessor.ComponentModel.Conditions
 						return op == ConditionOperator.IsNotEmpty;
 					}
 				default:
-					throw ER.NewInvalidOperationException(ER.ConditionEvaluatorNotVaidComparison, op);
+					throw ER.NewInvalidOperationException(ER.UnknownConditionOperator, op);
 			}
 		}
 
@@ -398,7 +398,7 @@ namespace Obnevio.BatchProcessor.ComponentModel.Conditions
 						return op == ConditionOperator.IsNotEmpty;
 					}
 				default:
-					throw ER.NewInvalidOperationException(ER.ConditionEvaluatorNotVaidComparison, op);
+					throw ER.NewInvalidOperationException(ER.UnknownConditionOperator, op);
 			}
 		}
 
@@ -612,7 +612,7 @@ namespace Obnevio.BatchProcessor.ComponentModel.Conditions
 						return !RegExUtility.IsMatch(value.ToString(), Convert.ToString(conditionValue[0]), !((modifiers & ConditionModifiers.CaseSensitive) == ConditionModifiers.CaseSensitive));
 					}
 				default:
-					throw ER.NewInvalidOperationException(ER.ConditionEvaluatorNotVaidComparison, op);
+					throw ER.NewInvalidOperationException(ER.UnknownConditionOperator, op);
 			}
 		}
 
@@ -818,7 +818,7 @@ namespace Obnevio.BatchProcessor.ComponentModel.Conditions
 					return !Regex.IsMatch(value.ToString(), Convert.ToString(conditionValue[0]), ((modifiers & ConditionModifiers.CaseSensitive) == ConditionModifiers.CaseSensitive ? RegexOptions.IgnoreCase : RegexOptions.None));
 
 				default:
-					throw ER.NewInvalidOperationException(ER.ConditionEvaluatorNotVaidComparison, op);
+					throw ER.NewInvalidOperationException(ER.UnknownConditionOperator, op);
 			}
 		}
 
@@ -1074,7 +1074,7 @@ namespace Obnevio.BatchProcessor.ComponentModel.Conditions
 						return !RegExUtility.IsMatch(value.ToString(), Convert.ToString(conditionValue[0]), !((modifiers & ConditionModifiers.CaseSensitive) == ConditionModifiers.CaseSensitive));
 					}
 				default:
-					throw ER.NewInvalidOperationException(ER.ConditionEvaluatorNotVaidComparison, op);
+					throw ER.NewInvalidOperationException(ER.UnknownConditionOperator, op);
 			}
 		}
 

@@ -1,5 +1,4 @@
 using System.Xml.Serialization;
-using Obnevio.BatchProcessor.Commands;
 
 namespace Obnevio.BatchProcessor.ComponentModel.Conditions
 {

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
-using Interop = Obnevio.BatchProcessor.Interop;
 
 namespace Obnevio.BatchProcessor.ComponentModel.Conditions
 {
@@ -378,7 +377,7 @@ namespace Obnevio.BatchProcessor.ComponentModel.Conditions
         /// Resolved once per process from the COM ProgID; the result is null if the ProgID is not
         /// registered.
         /// </summary>
-        private static Type defaultTokenManagerType = Type.GetTypeFromProgID("BPObjects10.BPTokenManager.1");
+        private static Type defaultTokenManagerType = Obnevio.Project.LicensedCOMBuilder.GetTypeFromProgID("BPObjects10.BPTokenManager.1");
 
         /// <summary>
         /// Returns false when services are missing, but returns true when no operator is set, so an

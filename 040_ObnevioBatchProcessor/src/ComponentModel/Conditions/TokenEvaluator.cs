@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using Interop = Obnevio.BatchProcessor.Interop;
 
 namespace Obnevio.BatchProcessor.ComponentModel.Conditions
 {

@@ -1,5 +1,4 @@
 using System.Drawing;
-using Obnevio.BatchProcessor.UserInterface;
 using Obnevio.BatchProcessor.ComponentModel.Annotations;
 
 namespace Obnevio.BatchProcessor.ComponentModel.Design

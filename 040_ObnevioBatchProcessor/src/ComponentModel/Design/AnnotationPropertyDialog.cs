@@ -1,7 +1,7 @@
 using Obnevio;
 using Obnevio.BatchProcessor.ComponentModel;
 using Obnevio.BatchProcessor.ComponentModel.Annotations;
-using Obnevio.UI.ControlWithTokens;
+using static Obnevio.UI.ControlWithTokens;
 using System.Drawing;
 using System.Windows.Forms;
 

@@ -2,6 +2,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Xml;
+using System.Xml.Serialization;
 using Obnevio.BatchProcessor.Runtime;
 using Obnevio.Collections;
 using Obnevio.ComponentModel;

@@ -7,6 +7,7 @@ using System.Drawing;
 using System.Windows.Forms;
 using Microsoft.Win32;
 using System.Runtime.CompilerServices;
+using Obnevio.BatchProcessor.ComponentModel.Annotations;
 
 namespace Obnevio.BatchProcessor.ComponentModel.Design
 {
@@ -619,12 +620,12 @@ namespace Obnevio.BatchProcessor.ComponentModel.Design
             if (contextItem is DocumentClass documentClass &&
                 documentClass.DocumentProperties is IObnevioDocumentProperties documentProperties)
             {
-                return documentProperties.Fields.GetFieldDesign(field);
+                return documentProperties.Fields.GetFieldDesign(field, false);
             }
 
             if (contextItem is IDocument document)
             {
-                return document.Fields.GetFieldDesign(field);
+                return document.Fields.GetFieldDesign(field, false);
             }
 
             // A field design context is returned as is, without checking that it belongs to field.
@@ -635,7 +636,7 @@ namespace Obnevio.BatchProcessor.ComponentModel.Design
 
             if (contextItem is BPFields designs)
             {
-                return designs.GetFieldDesign(field);
+                return designs.GetFieldDesign(field, false);
             }
 
             if (FieldDesignUtility.DefaultFieldDesignType != null)

@@ -711,11 +711,7 @@ namespace Obnevio.BatchProcessor.ComponentModel.Design
             get { return System.Drawing.Color.FromArgb(219, 235, 253); }
         }
 
-        /// <summary>
-        /// The element name is ButtonCheckedCradientEnd, as the interface spells it, while the
-        /// backing member is ButtonCheckedGradientEnd.
-        /// </summary>
-        System.Drawing.Color IEditPanelTabTheme.ButtonCheckedCradientEnd {
+        System.Drawing.Color IEditPanelTabTheme.ButtonCheckedGradientEnd {
             get { return this.ButtonCheckedGradientEnd; }
         }
 

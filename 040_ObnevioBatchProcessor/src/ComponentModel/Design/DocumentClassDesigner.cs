@@ -77,7 +77,7 @@ namespace Obnevio.BatchProcessor.ComponentModel.Design
         {
             // The general name rules run first, so a name they reject never reaches the duplicate
             // lookup.
-            if (!BPItemDesigner.ValidateName(newName, out validationError))
+            if (!Document.ValidateName(newName, out validationError))
             {
                 return false;
             }

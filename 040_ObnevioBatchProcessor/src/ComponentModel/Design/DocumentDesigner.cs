@@ -2,9 +2,6 @@ using System;
 using System.Collections.Generic;
 using Obnevio.BatchProcessor.ComponentModel;
 using System.Drawing;
-using Obnevio.BatchProcessor.DesignUtils;
-using Obnevio.BatchProcessor.Collections;
-using Obnevio.BatchProcessor.Services;
 using Obnevio.Project;
 
 namespace Obnevio.BatchProcessor.ComponentModel.Design
@@ -83,7 +80,7 @@ namespace Obnevio.BatchProcessor.ComponentModel.Design
 				// The error image is cached in a static field and shared by every document
 				// designer.
 				if (InvalidImage == null)
-					InvalidImage = Resources.DocumentError;
+					InvalidImage = Resources.DocumentError.ToBitmap();
 				return InvalidImage;
 			}
 		}

@@ -1,10 +1,5 @@
 using Obnevio.BatchProcessor.ComponentModel;
-using Obnevio.BatchProcessor.DesignUtils;
 using Obnevio.Project;
-using Obnevio.BatchProcessor.Model;
-using Obnevio.BatchProcessor.Services;
-using Obnevio.BatchProcessor.Exceptions;
-using Obnevio.BatchProcessor.Utilities;
 using Obnevio.Collections;
 
 namespace Obnevio.BatchProcessor.ComponentModel.Design

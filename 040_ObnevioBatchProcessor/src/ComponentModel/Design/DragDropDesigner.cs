@@ -22,6 +22,8 @@ namespace Obnevio.BatchProcessor.ComponentModel.Design
         /// Only designer types whose simple Name appears here are ever instantiated; the check uses
         /// Name only, without namespace or assembly.
         /// </summary>
+        private static IDataStore designerTypeCache;
+
         private static ListBase<string> dragDropWhitelist = new ListBase<string>
         {
             "ConfigurationItemDragDropDesigner",
@@ -71,11 +73,11 @@ namespace Obnevio.BatchProcessor.ComponentModel.Design
             Type dragDropDesignerType = null;
 
             // The cache store is created on first use and then kept in the project.
-            if (!BaseProject.HasDataStore(DESIGNER_TYPE_CACHE_KEY))
+            if (designerTypeCache == null)
             {
-                BaseProject.SetDataStore(new GenericDataStore(DESIGNER_TYPE_CACHE_KEY));
+                designerTypeCache = new GenericDataStore(DESIGNER_TYPE_CACHE_KEY);
             }
-            IDataStore store = BaseProject.GetDataStore(DESIGNER_TYPE_CACHE_KEY);
+            IDataStore store = designerTypeCache;
             if(store != null && store.ContainsData(dragDropItemType.AssemblyQualifiedName))
             {
                 dragDropDesignerType = store[dragDropItemType.AssemblyQualifiedName] as Type;

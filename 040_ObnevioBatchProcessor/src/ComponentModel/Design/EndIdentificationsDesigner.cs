@@ -4,6 +4,7 @@ using System.Windows.Forms;
 using Obnevio.BatchProcessor.ComponentModel;
 using Obnevio.ComponentModel;
 using Obnevio.Project;
+using Obnevio.Project.Design;
 
 namespace Obnevio.BatchProcessor.ComponentModel.Design
 {
@@ -110,7 +111,7 @@ namespace Obnevio.BatchProcessor.ComponentModel.Design
                 addmenu.Menu = choices;
                 // The command is refreshed before its Enabled state is copied, so the submenu
                 // reflects the current state.
-                add.RequestUpdate();
+                add.RequestUpdate(this, null, CommandSource.Unknown);
                 addmenu.Enabled = add.Enabled;
 
                 foreach (Display<Type> d in DesignUtils.ProcessListAlphaSorted(this.Item.Factory))
@@ -179,13 +180,13 @@ namespace Obnevio.BatchProcessor.ComponentModel.Design
         {
             base.OnLostSelection (newSelection, selectOptions);
             // Saves property viewer state under the EndProcesses key after the base handling.
-            BPManager.Instance.PropertyViewer.Save("EndProcesses");
+            BPManager.Instance.PropertyViewer.Save();
         }
 
         protected override bool OnShutdown(CloseReason reason)
         {
             // Saved before base shutdown runs, so the state is stored whatever the base returns.
-            BPManager.Instance.PropertyViewer.Save("EndProcesses");
+            BPManager.Instance.PropertyViewer.Save();
             return base.OnShutdown(reason);
         }
 

@@ -1,9 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Obnevio.BatchProcessor.Collections;
-using Obnevio.BatchProcessor.DesignUtils;
-using Obnevio.BatchProcessor.Model;
 using Obnevio.Project;
 using System.Reflection;
 using Obnevio.Collections;

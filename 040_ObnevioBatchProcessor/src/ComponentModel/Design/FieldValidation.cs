@@ -27,7 +27,7 @@ namespace Obnevio.BatchProcessor.ComponentModel.Design
         {
             // Boolean fields are never checked; the result only reflects errors already in the
             // list.
-            if ((field.Type == FieldType.Boolean)) { return errors.Count == 0; }
+            if ((field.Type == FieldType.Binary)) { return errors.Count == 0; }
 
             // [SI35894] Passing in a null or empty array of field values causes a FieldValidationError condition
             if ((value == null) || (value.Length == 0) || (field.GroupId == 0 && AreAllEmpty(value)) ||
@@ -37,7 +37,7 @@ namespace Obnevio.BatchProcessor.ComponentModel.Design
                 // (GroupId above 0), any empty value counts as missing.
                 if (field.IsRequired)
                 {
-                    FieldValidationError error;
+                    FieldValidationError error = default;
                     error.Field = ((Obnevio.BatchProcessor.ComponentModel.ObnevioItemProperties)field).Name;
                     error.Index = 0;
                     error.Message = ER.GetValidationError(950);
@@ -71,7 +71,7 @@ namespace Obnevio.BatchProcessor.ComponentModel.Design
                             IReadOnlyList<string> listValue = listValues == null || listValues.Count < i + 1 ? null : listValues[i];
                             if (!field.IsFormField && field.GroupId <= 0 && !string.IsNullOrEmpty(stringValue) && !this.ContainsValue(field, listValue, stringValue))
                             {
-                                Obnevio.ComponentModel.FieldValidationError fieldValidationError;
+                                Obnevio.ComponentModel.FieldValidationError fieldValidationError = default;
                                 fieldValidationError.Field = ((Obnevio.BatchProcessor.ComponentModel.ObnevioItemProperties)field).Name;
                                 fieldValidationError.Index = i;
                                 fieldValidationError.Message = Obnevio.BatchProcessor.ER.GetValidationError(951, new object[1]
@@ -86,7 +86,7 @@ namespace Obnevio.BatchProcessor.ComponentModel.Design
                     {
                         if (!Obnevio.BatchProcessor.ComponentModel.Design.FieldValidation.FieldFactory.ValidateMaskedField(field, stringValue))
                         {
-                            Obnevio.ComponentModel.FieldValidationError fieldValidationError;
+                            Obnevio.ComponentModel.FieldValidationError fieldValidationError = default;
                             fieldValidationError.Field = ((Obnevio.BatchProcessor.ComponentModel.ObnevioItemProperties)field).Name;
                             fieldValidationError.Index = i;
                             if (string.IsNullOrEmpty(field.RegexError))
@@ -104,7 +104,7 @@ namespace Obnevio.BatchProcessor.ComponentModel.Design
                     }
                     else if (field.Size < stringValue.Length)
                     {
-                        Obnevio.ComponentModel.FieldValidationError fieldValidationError;
+                        Obnevio.ComponentModel.FieldValidationError fieldValidationError = default;
                         fieldValidationError.Field = ((Obnevio.BatchProcessor.ComponentModel.ObnevioItemProperties)field).Name;
                         fieldValidationError.Index = i;
                         fieldValidationError.Message = Obnevio.BatchProcessor.ER.GetValidationError(954, new object[1]
@@ -126,7 +126,7 @@ namespace Obnevio.BatchProcessor.ComponentModel.Design
                             // for Date and DateTime fields, not for Time.
                             if (result.Year < 1753 && type == typeof(GregorianCalendar))
                             {
-                                Obnevio.ComponentModel.FieldValidationError fieldValidationError;
+                                Obnevio.ComponentModel.FieldValidationError fieldValidationError = default;
                                 fieldValidationError.Index = i;
                                 fieldValidationError.Field = ((Obnevio.BatchProcessor.ComponentModel.ObnevioItemProperties)field).Name;
                                 int calendarErrorCode = this.GetCalendarErrorCode();
@@ -137,14 +137,14 @@ namespace Obnevio.BatchProcessor.ComponentModel.Design
                     }
                     else
                     {
-                        Obnevio.ComponentModel.FieldValidationError fieldValidationError;
+                        Obnevio.ComponentModel.FieldValidationError fieldValidationError = default;
                         fieldValidationError.Index = i;
                         fieldValidationError.Field = ((Obnevio.BatchProcessor.ComponentModel.ObnevioItemProperties)field).Name;
                         fieldValidationError.Message = Obnevio.BatchProcessor.ER.GetValidationError(955);
                         errors.Add(fieldValidationError);
                     }
                 }
-                else if (field.Type == FieldType.LongInteger || field.Type == FieldType.Integer)
+                else if (field.Type == FieldType.Long || field.Type == FieldType.Short)
                 {
                     long result = 0;
                     bool flag1 = long.TryParse(stringValue, out result);
@@ -160,14 +160,14 @@ namespace Obnevio.BatchProcessor.ComponentModel.Design
                     // the lower bound of zero.
                     if (!flag1 & flag2)
                     {
-                        if (field.Type == FieldType.LongInteger)
+                        if (field.Type == FieldType.Long)
                             result = long.MaxValue;
                         else
                             result = int.MaxValue;
                     }
                     if (!flag1 && !flag2)
                     {
-                        Obnevio.ComponentModel.FieldValidationError fieldValidationError;
+                        Obnevio.ComponentModel.FieldValidationError fieldValidationError = default;
                         fieldValidationError.Index = i;
                         fieldValidationError.Field = ((Obnevio.BatchProcessor.ComponentModel.ObnevioItemProperties)field).Name;
                         fieldValidationError.Message = Obnevio.BatchProcessor.ER.GetValidationError(961);
@@ -177,18 +177,18 @@ namespace Obnevio.BatchProcessor.ComponentModel.Design
                     {
                         // Integer fields accept 0 to 64999 and LongInteger fields accept 0 to
                         // 3999999999, both inclusive.
-                        if (field.Type == FieldType.Integer && (result > 64999L || result < 0L))
+                        if (field.Type == FieldType.Short && (result > 64999L || result < 0L))
                         {
-                            Obnevio.ComponentModel.FieldValidationError fieldValidationError;
+                            Obnevio.ComponentModel.FieldValidationError fieldValidationError = default;
                             fieldValidationError.Index = i;
                             fieldValidationError.Field = ((Obnevio.BatchProcessor.ComponentModel.ObnevioItemProperties)field).Name;
                             fieldValidationError.Message = Obnevio.BatchProcessor.ER.GetValidationError(962);
                             errors.Add(fieldValidationError);
                             continue;
                         }
-                        if (field.Type == FieldType.LongInteger && (result > 3999999999L || result < 0L))
+                        if (field.Type == FieldType.Long && (result > 3999999999L || result < 0L))
                         {
-                            Obnevio.ComponentModel.FieldValidationError fieldValidationError;
+                            Obnevio.ComponentModel.FieldValidationError fieldValidationError = default;
                             fieldValidationError.Index = i;
                             fieldValidationError.Field = ((Obnevio.BatchProcessor.ComponentModel.ObnevioItemProperties)field).Name;
                             fieldValidationError.Message = Obnevio.BatchProcessor.ER.GetValidationError(963);
@@ -197,12 +197,12 @@ namespace Obnevio.BatchProcessor.ComponentModel.Design
                         }
                     }
                 }
-                else if (field.Type == FieldType.Number)
+                else if (field.Type == FieldType.Numeric)
                 {
                     decimal result = Decimal.Zero;
                     if (!decimal.TryParse(stringValue, out result))
                     {
-                        Obnevio.ComponentModel.FieldValidationError fieldValidationError;
+                        Obnevio.ComponentModel.FieldValidationError fieldValidationError = default;
                         fieldValidationError.Index = i;
                         fieldValidationError.Field = ((Obnevio.BatchProcessor.ComponentModel.ObnevioItemProperties)field).Name;
                         fieldValidationError.Message = Obnevio.BatchProcessor.ER.GetValidationError(961);
@@ -229,7 +229,7 @@ namespace Obnevio.BatchProcessor.ComponentModel.Design
                                 // this value.
                                 if (num2 != -1)
                                 {
-                                    Obnevio.ComponentModel.FieldValidationError fieldValidationError;
+                                    Obnevio.ComponentModel.FieldValidationError fieldValidationError = default;
                                     fieldValidationError.Index = i;
                                     fieldValidationError.Field = ((Obnevio.BatchProcessor.ComponentModel.ObnevioItemProperties)field).Name;
                                     fieldValidationError.Message = Obnevio.BatchProcessor.ER.GetValidationError(961);
@@ -244,7 +244,7 @@ namespace Obnevio.BatchProcessor.ComponentModel.Design
                                 // more errors can be added for the same value.
                                 if (flag)
                                 {
-                                    Obnevio.ComponentModel.FieldValidationError fieldValidationError;
+                                    Obnevio.ComponentModel.FieldValidationError fieldValidationError = default;
                                     fieldValidationError.Index = i;
                                     fieldValidationError.Field = ((Obnevio.BatchProcessor.ComponentModel.ObnevioItemProperties)field).Name;
                                     fieldValidationError.Message = Obnevio.BatchProcessor.ER.GetValidationError(961);

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
-using Obnevio.BatchProcessor.Collections;
 using System.ComponentModel;
 using Obnevio.BatchProcessor.ComponentModel;
 using System.Windows.Forms;

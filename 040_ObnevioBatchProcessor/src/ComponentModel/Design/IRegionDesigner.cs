@@ -1,5 +1,6 @@
-using BPINTERFACES81Lib;
+using Interop.BPINTERFACES10Lib;
 using System.Drawing;
+using Obnevio.BatchProcessor.ComponentModel.Annotations;
 
 namespace Obnevio.BatchProcessor.ComponentModel.Design
 {

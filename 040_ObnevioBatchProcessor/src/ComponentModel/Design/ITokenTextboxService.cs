@@ -1,5 +1,5 @@
 using System.Collections.Generic;
-using Obnevio.UI.ControlWithTokens;
+using static Obnevio.UI.ControlWithTokens;
 
 namespace Obnevio.BatchProcessor.ComponentModel.Design
 {

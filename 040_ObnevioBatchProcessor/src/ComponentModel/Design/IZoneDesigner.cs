@@ -1,4 +1,5 @@
 using System.Drawing;
+using Obnevio.BatchProcessor.ComponentModel.Annotations;
 
 namespace Obnevio.BatchProcessor.ComponentModel.Design
 {

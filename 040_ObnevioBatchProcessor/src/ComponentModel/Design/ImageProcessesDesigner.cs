@@ -1,12 +1,7 @@
 using System;
 using System.Collections.Generic;
 using Obnevio.BatchProcessor.ComponentModel;
-using Obnevio.BatchProcessor.DesignUtils;
 using Obnevio.Project;
-using Obnevio.BatchProcessor.Model;
-using Obnevio.BatchProcessor.Services;
-using Obnevio.BatchProcessor.Exceptions;
-using Obnevio.BatchProcessor.Utilities;
 using Obnevio.Collections;
 
 namespace Obnevio.BatchProcessor.ComponentModel.Design
@@ -41,7 +36,7 @@ namespace Obnevio.BatchProcessor.ComponentModel.Design
 			if (cmd != null)
 			{
 				LfMenuItem item = new LfMenuItem();
-				item.Name = cmd.Name;
+				item.Name = cmd.DisplayName;
 				item.Menu = newSubMenu;
 
 				IEnumerable<Display<Type>> types = DesignUtils.ProcessListAlphaSorted(Item.Factory);

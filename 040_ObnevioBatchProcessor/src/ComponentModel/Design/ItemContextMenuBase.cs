@@ -1,6 +1,7 @@
 using System;
 using System.Windows.Forms;
 using Obnevio.UI;
+using Obnevio.BatchProcessor.UI;
 
 namespace Obnevio.BatchProcessor.ComponentModel.Design
 {

@@ -1,6 +1,8 @@
 using System;
 using Obnevio.BatchProcessor.ComponentModel;
 using Obnevio.Project;
+using Obnevio.BatchProcessor.ComponentModel.Annotations;
+using Obnevio.Project.Design;
 
 namespace Obnevio.BatchProcessor.ComponentModel.Design
 {
@@ -52,7 +54,7 @@ namespace Obnevio.BatchProcessor.ComponentModel.Design
             {
                 // Runs the test through the shared Action.TestProcess command with this designer's
                 // item.
-                BaseProject.CommandManager["Action.TestProcess"].Click(Item);
+                BaseProject.CommandManager["Action.TestProcess"].Click(this, Item, CommandSource.Unknown);
             }
         }
 

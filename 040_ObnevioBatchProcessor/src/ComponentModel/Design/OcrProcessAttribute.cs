@@ -38,9 +38,54 @@ namespace Obnevio.BatchProcessor.ComponentModel.Design
 		/// <summary>
 		/// The priority, or wighted level to make OCR decision.
 		/// </summary>
+		/// <summary>
+		/// Marks the process as the OCR of an engine; the engine's number is the priority when
+		/// the default OCR process is chosen.
+		/// </summary>
+		public OcrProcessAttribute(OcrType ocrType)
+			: this((int)ocrType)
+		{
+			this.ocrType = ocrType;
+		}
+
+		/// <summary>
+		/// Marks the process as OCR that runs at the given point of the processing.
+		/// </summary>
+		public OcrProcessAttribute(OcrProcessOrder order)
+		{
+			this.order = order;
+		}
+
+		private OcrType ocrType;
+		private OcrProcessOrder order;
+
 		public int Priority
 		{
 			get { return this.priority; }
 		}
+
+		public OcrType OcrType
+		{
+			get { return this.ocrType; }
+		}
+
+		public OcrProcessOrder Order
+		{
+			get { return this.order; }
+		}
+	}
+
+	/// <summary>The OCR engine behind an OCR process; among several, the highest is the default.</summary>
+	public enum OcrType
+	{
+		Unknown = 0,
+		Omnipage = 1
+	}
+
+	/// <summary>When an OCR process runs relative to the pixel (image clean-up) processes.</summary>
+	public enum OcrProcessOrder
+	{
+		BeforePixelEnhancements,
+		AfterPixelEnhancements
 	}
 }

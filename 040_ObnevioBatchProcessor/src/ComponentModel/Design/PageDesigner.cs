@@ -1,8 +1,6 @@
 using System;
 using System.Collections.Generic;
 using Obnevio.BatchProcessor.ComponentModel;
-using Obnevio.BatchProcessor.DesignUtils;
-using Obnevio.BatchProcessor.Exceptions;
 using Obnevio.Project;
 
 namespace Obnevio.BatchProcessor.ComponentModel.Design

@@ -5,6 +5,8 @@ using System.Windows.Forms;
 using Obnevio.Project;
 using Obnevio.BatchProcessor;
 using Obnevio.BatchProcessor.ComponentModel;
+using Obnevio.ComponentModel;
+using Obnevio.Project.Design;
 
 namespace Obnevio.BatchProcessor.ComponentModel.Design
 {
@@ -108,7 +110,7 @@ namespace Obnevio.BatchProcessor.ComponentModel.Design
                 addmenu.Menu = choices;
                 // The command is refreshed before its Enabled state is copied, so the submenu
                 // reflects the current state.
-                add.RequestUpdate();
+                add.RequestUpdate(this, null, CommandSource.Unknown);
                 addmenu.Enabled = add.Enabled;
 
                 foreach (Display<Type> d in DesignUtils.ProcessListAlphaSorted(this.Item.Factory))
@@ -193,13 +195,13 @@ namespace Obnevio.BatchProcessor.ComponentModel.Design
         {
             base.OnLostSelection(newSelection, selectOptions);
             // Saves property viewer state under the PostProcesses key after the base handling.
-            BPManager.Instance.PropertyViewer.Save("PostProcesses");
+            BPManager.Instance.PropertyViewer.Save();
         }
 
         protected override bool OnShutdown(CloseReason reason)
         {
             // Saved before base shutdown runs, so the state is stored whatever the base returns.
-            BPManager.Instance.PropertyViewer.Save("PostProcesses");
+            BPManager.Instance.PropertyViewer.Save();
             return base.OnShutdown(reason);
         }
 

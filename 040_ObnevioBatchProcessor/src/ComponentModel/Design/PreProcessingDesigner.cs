@@ -58,7 +58,7 @@ namespace Obnevio.BatchProcessor.ComponentModel.Design
             if (choiceCmd != null)
             {
                 Project.LfMenuItem rootItem = new Obnevio.Project.LfMenuItem();
-                rootItem.Name = choiceCmd.Name;
+                rootItem.Name = choiceCmd.DisplayName;
                 rootItem.Menu = submenu;
                 // Each process type becomes one submenu entry, and its type is also added to the
                 // command's choices so a click can tell which type to create.

@@ -31,7 +31,7 @@ namespace Obnevio.BatchProcessor.ComponentModel.Design
         {
             // The false argument makes an unregistered ProgID give null rather than throw, so a
             // missing process reads as not installed.
-            return (Type.GetTypeFromProgID(proxy.ProgId, false) != null);
+            return (Obnevio.Project.LicensedCOMBuilder.GetTypeFromProgID(proxy.ProgId) != null);
         }
 
         /// <summary>

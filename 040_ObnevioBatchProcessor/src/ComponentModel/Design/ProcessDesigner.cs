@@ -5,12 +5,23 @@ using System.Windows.Forms;
 using Obnevio.BatchProcessor.ComponentModel;
 using Obnevio.BatchProcessor.Runtime;
 using Obnevio.Project;
+using Obnevio.Project.Design;
 
 
 namespace Obnevio.BatchProcessor.ComponentModel.Design
 {
     public class ProcessDesigner : BPTypedItemDesigner<ProcessProxy>, Obnevio.ComponentModel.ISupportEditMenu
     {
+        /// <summary>
+        /// Shows again the properties of the process that depend on whether it identifies pages
+        /// (after it moved between identifications and processes).
+        /// </summary>
+        public void RefreshIdentificationPropertyVisibility()
+        {
+            if (BPManager.Instance.PropertyViewer is IPropertyViewerEx viewer && BPManager.Instance.PropertyViewer.Item == Item)
+                viewer.Load(false);
+        }
+
         /// <summary>
         /// Static flag set only while OnDeleteItem runs, so a selection raised by the deletion does
         /// not start an automatic test.
@@ -93,7 +104,7 @@ namespace Obnevio.BatchProcessor.ComponentModel.Design
                 if (((!Item.IsNewlyCreated && !deletingItem) && BPManager.Instance.Options.AutoTestProcess) || 
                     ((!BPManager.Instance.Options.ShowProcessWizardInitial && !BPManager.Instance.Options.ShowProcessWizardAlways) && BPManager.Instance.Options.AutoTestProcess))
                 {
-                    BPManager.CommandManager["Action.TestProcess"].Click(Item);
+                    BPManager.CommandManager["Action.TestProcess"].Click(this, Item, CommandSource.Unknown);
                 }
                 else
                 {

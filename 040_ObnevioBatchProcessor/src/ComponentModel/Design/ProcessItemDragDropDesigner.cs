@@ -2,6 +2,7 @@ using System.Windows.Forms;
 using Obnevio;
 using Obnevio.BatchProcessor;
 using Obnevio.BatchProcessor.ComponentModel;
+using Obnevio.BatchProcessor.UI.Design.DragDrop.Designers;
 
 namespace Obnevio.BatchProcessor.ComponentModel.Design
 {

@@ -1,4 +1,5 @@
 using System;
+using Obnevio.BatchProcessor.Runtime;
 using System.Collections.Generic;
 using Obnevio.BatchProcessor.ComponentModel;
 using Obnevio.Project;

@@ -6,7 +6,7 @@ using Obnevio.ComponentModel;
 using Obnevio.Project;
 using Obnevio.Collections;
 using Obnevio.BatchProcessor.ComponentModel;
-using Obnevio.BatchProcessor.Commands;
+using Obnevio.Project.Design;
 
 namespace Obnevio.BatchProcessor.ComponentModel.Design
 {
@@ -84,7 +84,7 @@ namespace Obnevio.BatchProcessor.ComponentModel.Design
 
                 // Enabled state is refreshed before copying, so the menu item reflects the current
                 // command state.
-                prc.RequestUpdate(); //refresh the menu's enabled status
+                prc.RequestUpdate(this, null, CommandSource.Unknown); //refresh the menu's enabled status
                 addMenuItem.Enabled = prc.Enabled;
 
                 //root item holding the process factory
@@ -93,10 +93,10 @@ namespace Obnevio.BatchProcessor.ComponentModel.Design
                 {
                     IProcessFactory factory = profCollection.Factory;
                     //list of processes....
-                    List<Obnevio.Collections.Display<Type>> procs = DesignUtils.ProcessListAlphaSorted(factory);
+                    var procs = DesignUtils.ProcessListAlphaSorted(factory);
                     foreach (Obnevio.Collections.Display<Type> dispCls in procs)
                     {
-                        ProcessSupportAttribute prOp = AttributeHelper.GetAttribute<ProcessSupportAttribute>(dispCls.Value, true);
+                        ProcessSupportAttribute prOp = AttributeHelper.GetAttribute<ProcessSupportAttribute>(dispCls.Value);
                         
                         // Processes without the attribute are allowed; those marking RunProfile
                         // false are left out.
@@ -163,7 +163,7 @@ namespace Obnevio.BatchProcessor.ComponentModel.Design
         {
             base.OnLostSelection(newSelectedItem, selectOptions);
             // Save out the properties
-            BPManager.Instance.PropertyViewer.Save("ProcessProfiles");
+            BPManager.Instance.PropertyViewer.Save();
 
         }
 

@@ -8,7 +8,8 @@ using Obnevio.BatchProcessor;
 using Obnevio.BatchProcessor.Runtime;
 using Obnevio.Project;
 using Obnevio.ComponentModel;
-using BPINTERFACES81Lib;
+using Interop.BPINTERFACES10Lib;
+using Obnevio.Project.Design;
 
 namespace Obnevio.BatchProcessor.ComponentModel.Design
 {
@@ -134,7 +135,7 @@ namespace Obnevio.BatchProcessor.ComponentModel.Design
         {
             // Runs the shared TestProcess command on this item only when the option allows it.
             if(this.AutoTestZone)
-                BaseProject.CommandManager["Action.TestProcess"].Click(this.Item);
+                BaseProject.CommandManager["Action.TestProcess"].Click(this, this.Item, CommandSource.Unknown);
         }
 
         /// <summary>

@@ -1,6 +1,7 @@
 using System.Drawing;
-using BPINTERFACES81Lib;
+using Interop.BPINTERFACES10Lib;
 using Obnevio.Project;
+using Obnevio.Project.Design;
 
 namespace Obnevio.BatchProcessor.ComponentModel.Design
 {
@@ -26,7 +27,7 @@ namespace Obnevio.BatchProcessor.ComponentModel.Design
                     // if the unit has changed to the entire page before the
                     // region is updated by the designer, we need to update the
                     // region so that it matches the entire page
-                    if (zone.UnitType == ZoneExUnitEnum.Z_UNIT_FULLPAGE)
+                    if (zone.UnitType == Interop.BPINTERFACES10Lib.ZoneExUnitEnum.bpZoneExUnitPercent)
                     {
                         zone.UpdateAbsoluteRectangle();
                         changeMade = true;
@@ -50,7 +51,7 @@ namespace Obnevio.BatchProcessor.ComponentModel.Design
                 Size imageSize;
                 // Full-page units are measured against a fixed 10000x10000 extent instead of the
                 // image's pixel size.
-                if (rect.Unit == ZoneExUnitEnum.Z_UNIT_FULLPAGE)
+                if (rect.Unit == Interop.BPINTERFACES10Lib.ZoneExUnitEnum.bpZoneExUnitPercent)
                     imageSize = new Size(10000, 10000);
                 else
                     imageSize = CurrentSampleImage.Size;
@@ -91,7 +92,7 @@ namespace Obnevio.BatchProcessor.ComponentModel.Design
                 Command copyZone = BPManager.CommandManager["Edit.CopyZone"];
                 // The command state is refreshed first so that Enabled reflects the current zone
                 // selection.
-                copyZone.RequestUpdate();
+                copyZone.RequestUpdate(this, null, CommandSource.Unknown);
                 if (copyZone.Enabled)
                     return true;
                 else
@@ -113,9 +114,9 @@ namespace Obnevio.BatchProcessor.ComponentModel.Design
             {
                 // if copy zone is available, we can copy
                 Command copyZone = BPManager.CommandManager["Edit.CopyZone"];
-                copyZone.RequestUpdate();
+                copyZone.RequestUpdate(this, null, CommandSource.Unknown);
                 if (copyZone.Enabled)
-                    copyZone.Click(Item);
+                    copyZone.Click(this, Item, CommandSource.Unknown);
                 else
                     base.OnCopyItem();
             }
@@ -135,7 +136,7 @@ namespace Obnevio.BatchProcessor.ComponentModel.Design
             {
                 // if paste zone is available, we can paste                 
                 Command pasteZone = BPManager.CommandManager["Edit.PasteZone"];
-                pasteZone.RequestUpdate();
+                pasteZone.RequestUpdate(this, null, CommandSource.Unknown);
                 if (pasteZone.Enabled)
                     return true;
                 else
@@ -157,9 +158,9 @@ namespace Obnevio.BatchProcessor.ComponentModel.Design
             {
                 // if paste zone is available, we can paste                 
                 Command pasteZone = BPManager.CommandManager["Edit.PasteZone"];
-                pasteZone.RequestUpdate();
+                pasteZone.RequestUpdate(this, null, CommandSource.Unknown);
                 if (pasteZone.Enabled)
-                    pasteZone.Click(Item);
+                    pasteZone.Click(this, Item, CommandSource.Unknown);
                 else
                     base.OnPasteItem(); 
             }

@@ -46,7 +46,7 @@ namespace Obnevio.BatchProcessor.ComponentModel.Design
                 }
             }
 
-            if (!BPItemDesigner.ValidateName(newName, out validationError))
+            if (!Document.ValidateName(newName, out validationError))
             {
                 // The base check's prohibited-character error is replaced with one that lists the
                 // exact characters.

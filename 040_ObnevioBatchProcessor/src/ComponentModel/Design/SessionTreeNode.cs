@@ -1,5 +1,4 @@
 using System.Windows.Forms;
-using Obnevio.BatchProcessor.DesignUtils;
 
 namespace Obnevio.BatchProcessor.ComponentModel.Design
 {

@@ -1,5 +1,5 @@
 using Obnevio.BatchProcessor.ComponentModel;
-using Obnevio.UI.ControlWithTokens;
+using static Obnevio.UI.ControlWithTokens;
 using Obnevio.UI.Tokens;
 using System;
 using System.Collections.Generic;
@@ -89,7 +89,7 @@ namespace Obnevio.BatchProcessor.ComponentModel.Design
                     {
                         // The new category item carries the parent token key, if any, as its third
                         // argument.
-                        TokenListMenuItem subItem = new TokenListMenuItem(token.Category, null, token.Parent != null ? token.Parent.Key : null);
+                        TokenListMenuItem subItem = new TokenListMenuItem(token.Category, token.Parent != null ? token.Parent.Key : null);
                         subItem.SubMenu = new List<TokenListMenuItem>();
                         subItem.SubMenu.Add(new TokenListMenuItem(
                                         token.DisplayName,
@@ -123,14 +123,14 @@ namespace Obnevio.BatchProcessor.ComponentModel.Design
                 {
                     if (process.Enabled)
                     {
-                        itemCollection.Add(process);
+                        if (process is ISupportTokens) itemCollection.Add((ISupportTokens)process);
 
                         if (process is ICompositeProcessProxy)
                         {
                             foreach (ProcessProxy child in ((ICompositeProcessProxy)process).ChildProcesses)
                             {
                                 if (child.Enabled)
-                                    itemCollection.Add(child);
+                                    if (child is ISupportTokens) itemCollection.Add((ISupportTokens)child);
                             }
                         }
                     }

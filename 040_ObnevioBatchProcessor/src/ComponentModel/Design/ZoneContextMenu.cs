@@ -1,6 +1,7 @@
 using Obnevio.BatchProcessor.ComponentModel;
 using Obnevio.UI;
 using System;
+using Obnevio.BatchProcessor.UI;
 using System.ComponentModel.Design;
 using System.Windows.Forms;
 using Obnevio.Project;
@@ -125,7 +126,7 @@ namespace Obnevio.BatchProcessor.ComponentModel.Design
 			// Deleting is offered only when the template allows more than one zone; whether it is
 			// enabled depends on the count staying above the minimum and the zone being editable.
 			if (designer.ShowDeleteItem &&
-				collection.Template.MaximumZones > 1)
+				((ZonePropertiesTemplate)collection.Template).MaximumZones > 1)
 			{
 				LfMenuItem deleteZoneItem = LfMenuItem.CreateDynamicMenuItem(Resources.Command_Delete, DeleteZoneClicked, DeleteZoneUpdated);
 				menu.Items.Add(deleteZoneItem);
@@ -134,7 +135,7 @@ namespace Obnevio.BatchProcessor.ComponentModel.Design
 
 		protected virtual void DeleteZoneUpdated(object sender, Obnevio.CommandUpdateArgs args)
 		{
-			args.Enabled = this.collection.Count > this.collection.Template.MinimumZones && !this.currentZone.IsReadOnly;
+			args.Enabled = this.collection.Count > ((ZonePropertiesTemplate)this.collection.Template).MinimumZones && !this.currentZone.IsReadOnly;
 		}
 
 		protected virtual void DeleteZoneClicked(object sender, Obnevio.CommandClickedArgs args)

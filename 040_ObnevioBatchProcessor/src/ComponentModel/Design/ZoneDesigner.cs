@@ -5,8 +5,6 @@ using System.Drawing;
 using System.Linq;
 using System.Windows.Forms;
 using Obnevio.BatchProcessor.ComponentModel;
-using Obnevio.BatchProcessor.ComponentModel.ComponentDesigns.Zones;
-using Obnevio.BatchProcessor.UserInterface;
 using Obnevio.Collections;
 using Obnevio.ComponentModel;
 using Obnevio.Project;
@@ -323,7 +321,7 @@ namespace Obnevio.BatchProcessor.ComponentModel.Design
                 Zone zone = annotation as Zone;
                 // For percentage-based zones, only the new rectangle is converted from pixels; the
                 // old one is wrapped as given.
-                if (zone.UnitType == BPINTERFACES81Lib.ZoneExUnitEnum.ZoneExUnitPercentage2)//Convert pixels to percentages
+                if (zone.UnitType == Interop.BPINTERFACES10Lib.ZoneExUnitEnum.bpZoneExUnitPercent)//Convert pixels to percentages
                 {
                     newLocation = newLocation.PixelsToPercent(); 
                 }

@@ -3,12 +3,8 @@ using System.Linq;
 using System.Drawing;
 using Obnevio.BatchProcessor.ComponentModel;
 using Obnevio.Project;
-using Obnevio.BatchProcessor.UserInterface;
 using Obnevio.BatchProcessor.Runtime;
-using Obnevio.BatchProcessor.ComponentModel.UserInterface;
 using BPINTERFACES81Lib;
-using Obnevio.BatchProcessor.ComponentModel.ComponentDesigns.Zones;
-using Obnevio.BatchProcessor.XML;
 using Obnevio.BatchProcessor.ComponentModel.Annotations;
 using Obnevio.BatchProcessor;
 
@@ -138,7 +134,7 @@ namespace Obnevio.BatchProcessor.ComponentModel.Design
         public virtual ZoneExUnitEnum DefaultZoneUnit
         {
             // Read from the global options on every access, with percentage as the default.
-            get { return BPManager.Instance.Options.GetOption<ZoneExUnitEnum>("DefaultZoneUnit", ZoneExUnitEnum.ZoneExUnitPercentage); }
+            get { return (BPManager.Instance.Options as IBPOptionsEx)?.GetOption<ZoneExUnitEnum?>("DefaultZoneUnit") ?? ZoneExUnitEnum.bpZoneExUnitPercent; }
         }
 
         /// <summary>
@@ -309,7 +305,7 @@ namespace Obnevio.BatchProcessor.ComponentModel.Design
             string settingsKey = this.settingsTypeKey;
             // The lookup happens only when a settings section exists for this key, yet it reads
             // from ApplicationOptions, not from that section.
-            if (BaseProject.Settings[settingsKey] != null)
+            if (BaseProject.Settings.GetContentSettings(settingsKey) != null)
             {
                 setting = BaseProject.Settings.ApplicationOptions.GetSetting<T>(settingName, setting);
             }

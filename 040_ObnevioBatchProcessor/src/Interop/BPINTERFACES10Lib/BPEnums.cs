@@ -5,7 +5,6 @@ namespace Interop.BPINTERFACES10Lib
 {
 	// Constants for enum BPAnnotationTypeEx
 	[Guid("48B8C784-4B57-472A-9FA1-4C6B388093B5")]
-	[TypeIdentifier("9AC2FAE8-A9D6-4A57-A2E0-2D50ECD90524", "Interop.BPINTERFACES10Lib.BPAnnotationTypeEx")]
 	public enum BPAnnotationTypeEx
 	{
 		/// <summary>
@@ -32,7 +31,6 @@ namespace Interop.BPINTERFACES10Lib
 
 	// Constants for enum BPProcessMode
 	[Guid("ABFC212F-CCAD-400E-A52C-7DBBA40C13AC")]
-	[TypeIdentifier("9AC2FAE8-A9D6-4A57-A2E0-2D50ECD90524", "Interop.BPINTERFACES10Lib.BPProcessMode")]
 	public enum BPProcessMode
 	{
 		/// <summary>
@@ -48,7 +46,6 @@ namespace Interop.BPINTERFACES10Lib
 
 	// Constants for enum BPProcessTypeEnum
 	[Guid("E8E47AA8-4E20-4C6A-84BB-D17DE4A549A0")]
-	[TypeIdentifier("9AC2FAE8-A9D6-4A57-A2E0-2D50ECD90524", "Interop.BPINTERFACES10Lib.BPProcessTypeEnum")]
 	public enum BPProcessTypeEnum
 	{
 		bpUnknownProcess = 0x0,
@@ -72,7 +69,6 @@ namespace Interop.BPINTERFACES10Lib
 
 	// Constants for enum BPRotation
 	[Guid("CAE29359-8C0F-48DF-A3B9-318C8131E643")]
-	[TypeIdentifier("9AC2FAE8-A9D6-4A57-A2E0-2D50ECD90524", "Interop.BPINTERFACES10Lib.BPRotation")]
 	public enum BPRotation
 	{
 		BPRotate0 = 0x0,
@@ -87,7 +83,6 @@ namespace Interop.BPINTERFACES10Lib
 
 	// Constants for enum BPStatusMessageType
 	[Guid("625DA75D-047A-4436-A16B-E8458E9DF6CF")]
-	[TypeIdentifier("9AC2FAE8-A9D6-4A57-A2E0-2D50ECD90524", "Interop.BPINTERFACES10Lib.BPStatusMessageType")]
 	public enum BPStatusMessageType
 	{
 		/// <summary>
@@ -101,7 +96,6 @@ namespace Interop.BPINTERFACES10Lib
 
 	// Constants for enum BPTokenDataType
 	[Guid("6A1C0A6F-0934-4535-9C48-30F110D74800")]
-	[TypeIdentifier("9AC2FAE8-A9D6-4A57-A2E0-2D50ECD90524", "Interop.BPINTERFACES10Lib.BPTokenDataType")]
 	public enum BPTokenDataType
 	{
 		bpTokenDataTypeUndefined = 0x0,
@@ -118,7 +112,6 @@ namespace Interop.BPINTERFACES10Lib
 
 	// Constants for enum BPTokenType
 	[Guid("BA1DEDD6-AACF-4F06-A4D2-2B0419166F70")]
-	[TypeIdentifier("9AC2FAE8-A9D6-4A57-A2E0-2D50ECD90524", "Interop.BPINTERFACES10Lib.BPTokenType")]
 	public enum BPTokenType
 	{
 		/// <summary>
@@ -136,5 +129,12 @@ namespace Interop.BPINTERFACES10Lib
 		bpTokenTypeReplaceAlways = 0x400,
 		bpTokenTypeReplaceIfBlank = 0x800,
 		bpTokenTypeAppendToValue = 0x1000,
+	}
+
+	/// <summary>Whether a token's value has been verified (from the fuller copy of this interop, 060).</summary>
+	public enum BPTokenVerificationStatus
+	{
+		bpTokenStatusVerified = 0,
+		bpTokenStatusUnverified = 1
 	}
 }

@@ -8,7 +8,6 @@ namespace Interop.BPINTERFACES10Lib
 	// Interface:IBPContext
 	// GUID: 0FFAD3A5-8841-4D3E-A9C5-535EAC927C21
 	[Guid("0FFAD3A5-8841-4D3E-A9C5-535EAC927C21")]
-	[TypeIdentifier]
 	[ComImport]
 	[DefaultMember("XML")]
 	public interface IBPContext
@@ -67,12 +66,14 @@ namespace Interop.BPINTERFACES10Lib
 			set;
 		}
 
+	
+		// Members of the fuller copy of this interop (060), built here once.
+		string DocumentID { get; set; }
 	}
 
 	// Interface:IBPDocumentEx
 	// GUID: 5E883AA4-D8B1-45CF-AE19-02D791EEEED0
 	[Guid("5E883AA4-D8B1-45CF-AE19-02D791EEEED0")]
-	[TypeIdentifier]
 	[ComImport]
 	[DefaultMember("XML")]
 	public interface IBPDocumentEx
@@ -94,13 +95,14 @@ namespace Interop.BPINTERFACES10Lib
 		[DispId(4)]
 		[return: MarshalAs(UnmanagedType.Interface)]
 		IBPTokenManager GetTokenManager();
+	
+		IBPStatusMessages GetStatusMessages();
 	}
 
 
 	// Interface:IBPPageEx
 	// GUID: 956703D1-0525-4C20-8685-C06784094358
 	[Guid("956703D1-0525-4C20-8685-C06784094358")]
-	[TypeIdentifier]
 	[ComImport]
 	[DefaultMember("XML")]
 	public interface IBPPageEx
@@ -126,13 +128,22 @@ namespace Interop.BPINTERFACES10Lib
 		[DispId(9)]
 		[return: MarshalAs(UnmanagedType.Interface)]
 		IBPStatusMessages GetStatusMessages();
+	
+		void LoadProperties([In] [MarshalAs(UnmanagedType.Interface)] IBPXMLMarkup pXMLMarkup);
+
+		IBPImageFile Image { get; set; }
+
+		IBPTextFile Text { get; set; }
+
+		IBPLocFile Locations { get; set; }
+
+		IBPAnnotationFile Annotations { get; set; }
 	}
 
 
 	// Interface:IBPPageRange
 	// GUID: DC390546-B434-4FD4-BB6A-63ED36B72C11
 	[Guid("DC390546-B434-4FD4-BB6A-63ED36B72C11")]
-	[TypeIdentifier]
 	[ComImport]
 	[DefaultMember("XML")]
 	public interface IBPPageRange
@@ -163,13 +174,14 @@ namespace Interop.BPINTERFACES10Lib
 			set;
 		}
 
+	
+		bool InRange([In] int lPageNumber);
 	}
 
 
 	// Interface:IBPProcessEx
 	// GUID: F02A9CB5-A258-48F5-B115-3C2378F33CE0
 	[Guid("F02A9CB5-A258-48F5-B115-3C2378F33CE0")]
-	[TypeIdentifier]
 	[ComImport]
 	public interface IBPProcessEx
 	{
@@ -273,13 +285,12 @@ namespace Interop.BPINTERFACES10Lib
 			set;
 		}
 
-	}
+		}
 
 
 	// Interface:IBPStatusMessage
 	// GUID: 76F902C5-1CE1-427C-9A12-517066911AAA
 	[Guid("76F902C5-1CE1-427C-9A12-517066911AAA")]
-	[TypeIdentifier]
 	[ComImport]
 	[DefaultMember("XML")]
 	public interface IBPStatusMessage
@@ -339,7 +350,6 @@ namespace Interop.BPINTERFACES10Lib
 	// Interface:IBPStatusMessages
 	// GUID: 63284B02-3D04-4662-9644-8A53C1044524
 	[Guid("63284B02-3D04-4662-9644-8A53C1044524")]
-	[TypeIdentifier]
 	[ComImport]
 	[DefaultMember("XML")]
 	public interface IBPStatusMessages
@@ -374,7 +384,6 @@ namespace Interop.BPINTERFACES10Lib
 	// Interface:IBPToken
 	// GUID: 3C77F9C4-EC4C-4863-AEE0-121C6E2ABAC4
 	[Guid("3C77F9C4-EC4C-4863-AEE0-121C6E2ABAC4")]
-	[TypeIdentifier]
 	[ComImport]
 	[DefaultMember("XML")]
 	public interface IBPToken
@@ -448,5 +457,9 @@ namespace Interop.BPINTERFACES10Lib
 			set;
 		}
 
+	
+		string TokenValue { get; set; }
+
+		BPTokenVerificationStatus VerificationStatus { get; set; }
 	}
 }

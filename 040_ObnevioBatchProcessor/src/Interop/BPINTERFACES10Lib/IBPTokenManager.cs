@@ -9,7 +9,6 @@ namespace Interop.BPINTERFACES10Lib;
 /// </summary>
 [ComImport]
 [Guid("41CC64E8-E7E6-470E-85BD-039E1F0582F8")]
-[TypeIdentifier]
 [DefaultMember("XML")]
 public interface IBPTokenManager
 {
@@ -44,4 +43,6 @@ public interface IBPTokenManager
     [DispId(9)]
     [MethodImpl(MethodImplOptions.InternalCall)]
     bool IsToken([In][MarshalAs(UnmanagedType.BStr)] string Name);
+
+    void AddToken([In] [MarshalAs(UnmanagedType.Interface)] IBPToken pToken);
 }

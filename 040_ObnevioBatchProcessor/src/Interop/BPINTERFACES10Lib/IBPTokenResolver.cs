@@ -8,7 +8,6 @@ namespace Interop.BPINTERFACES10Lib;
 /// </summary>
 [ComImport]
 [Guid("40419774-BECA-450F-96DA-5D1CFE8B0DE9")]
-[TypeIdentifier]
 public interface IBPTokenResolver
 {
     /// <summary>

@@ -10,7 +10,6 @@ namespace Interop.BPINTERFACES10Lib
     /// </summary>
     [ComImport]
     [Guid("48F64EA5-45DC-46D8-8F2A-1A171B9725F9")]
-    [TypeIdentifier]
     public interface IBPXMLMarkup
     {
         // Methods

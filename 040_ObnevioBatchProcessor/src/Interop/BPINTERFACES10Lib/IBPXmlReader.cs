@@ -10,7 +10,6 @@ namespace Interop.BPINTERFACES10Lib
     /// </summary>
     [ComImport]
     [Guid("300C2196-A2B3-47BA-A7DD-D1CDBF0B8A69")]
-    [TypeIdentifier]
     public interface IBPXmlReader
     {
         // Methods

@@ -9,7 +9,6 @@ namespace Interop.BPINTERFACES10Lib;
 [ComImport]
 [DefaultMember("XML")]
 [Guid("F3E8E62C-46F7-4E81-A6EF-8C2853C19010")]
-[TypeIdentifier]
 public interface IBPZoneManager
 {
     /// <summary>

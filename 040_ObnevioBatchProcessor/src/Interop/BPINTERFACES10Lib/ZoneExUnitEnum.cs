@@ -6,7 +6,6 @@ namespace Interop.BPINTERFACES10Lib;
 /// An enumeration representing the unit of measurment.
 /// </summary>
 [Guid("BD6C04A3-0111-4E3F-A7D0-6AEACA8AA965")]
-[TypeIdentifier("9AC2FAE8-A9D6-4A57-A2E0-2D50ECD90524", "Interop.BPINTERFACES10Lib.ZoneExUnitEnum")]
 public enum ZoneExUnitEnum
 {
     /// <summary>

@@ -1,5 +1,4 @@
 using System;
-using Obnevio.Drawing;
 using Obnevio.BatchProcessor.ComponentModel;
 using Obnevio.BatchProcessor.Runtime;
 

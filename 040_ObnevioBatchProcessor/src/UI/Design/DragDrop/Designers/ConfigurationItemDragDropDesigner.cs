@@ -1,5 +1,6 @@
 using System;
 using Obnevio.BatchProcessor.Runtime;
+using Obnevio.BatchProcessor.ComponentModel.Design;
 
 namespace Obnevio.BatchProcessor.UI.Design.DragDrop.Designers
 {

@@ -1,6 +1,7 @@
 using System;
 using Obnevio.BatchProcessor.Runtime;
 using Obnevio.BatchProcessor.ComponentModel;
+using Obnevio.BatchProcessor.ComponentModel.Design;
 
 namespace Obnevio.BatchProcessor.UI.Design.DragDrop.Designers
 {
@@ -164,7 +165,7 @@ namespace Obnevio.BatchProcessor.UI.Design.DragDrop.Designers
                     // conditional one goes beside it in the target's parent.
                     if (draggedParent == null || !draggedParent.IsConditional)
                     {
-                        sourceParent = DragDropSessionItem;
+                        sourceParent = DragDropSessionItem as ICompositeTreeItem;
                     }
                     else
                     {

@@ -1,0 +1,35 @@
+using System.Collections.Generic;
+using System.Collections.ObjectModel;
+
+namespace Obnevio.Collections
+{
+    /// <summary>
+    /// Base class of the model's lists: a <see cref="Collection{T}"/> whose changes subclasses can
+    /// follow by overriding InsertItem, RemoveItem, SetItem and ClearItems.
+    /// </summary>
+    public class ListBase<T> : Collection<T>
+    {
+        public ListBase()
+        {
+        }
+
+        public ListBase(IEnumerable<T> items)
+        {
+            foreach (T item in items)
+                Add(item);
+        }
+
+        public void AddRange(IEnumerable<T> items)
+        {
+            foreach (T item in items)
+                Add(item);
+        }
+
+        public T[] ToArray()
+        {
+            T[] array = new T[Count];
+            CopyTo(array, 0);
+            return array;
+        }
+    }
+}

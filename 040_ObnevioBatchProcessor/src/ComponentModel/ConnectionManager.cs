@@ -1,0 +1,55 @@
+using System;
+using System.Collections.Generic;
+
+namespace Obnevio.BatchProcessor
+{
+    /// <summary>A repository connection that is open: the repository and the user.</summary>
+    public class ConnectionStatusData
+    {
+        public ConnectionStatusData(string repository, string user)
+        {
+            Repository = repository;
+            User = user;
+        }
+
+        public string Repository { get; private set; }
+        public string User { get; private set; }
+    }
+
+    /// <summary>
+    /// Keeps track of the repository connections the session has open, for the status bar. The code
+    /// that opens and closes connections (the connection factories) reports them here.
+    /// </summary>
+    public static class ConnectionManager
+    {
+        static readonly List<ConnectionStatusData> connections = new List<ConnectionStatusData>();
+
+        public static void ConnectionOpened(string repository, string user)
+        {
+            lock (connections)
+            {
+                if (!connections.Exists(c => SameConnection(c, repository, user)))
+                    connections.Add(new ConnectionStatusData(repository, user));
+            }
+        }
+
+        public static void ConnectionClosed(string repository, string user)
+        {
+            lock (connections)
+                connections.RemoveAll(c => SameConnection(c, repository, user));
+        }
+
+        /// <summary>Returns the connections open now.</summary>
+        public static List<ConnectionStatusData> RetrieveConnectionStatus()
+        {
+            lock (connections)
+                return new List<ConnectionStatusData>(connections);
+        }
+
+        static bool SameConnection(ConnectionStatusData data, string repository, string user)
+        {
+            return String.Equals(data.Repository, repository, StringComparison.OrdinalIgnoreCase) &&
+                String.Equals(data.User, user, StringComparison.OrdinalIgnoreCase);
+        }
+    }
+}

@@ -1,0 +1,415 @@
+using System;
+using System.Collections.Generic;
+using System.Xml;
+using Obnevio.ComponentModel;
+
+namespace Obnevio.BatchProcessor.ComponentModel
+{
+    /// <summary>
+    /// Base of the repository items a session refers to (template, field, volume, tag): an id and a name.
+    /// An id of -1 means "none chosen".
+    /// </summary>
+    [Serializable]
+    public class ObnevioItemProperties
+    {
+        int id = -1;
+        string name = String.Empty;
+
+        public ObnevioItemProperties()
+        {
+        }
+
+        public ObnevioItemProperties(int id, string name)
+        {
+            this.id = id;
+            this.name = name ?? String.Empty;
+        }
+
+        public virtual int Id
+        {
+            get { return id; }
+            set { id = value; }
+        }
+
+        public virtual string Name
+        {
+            get { return name; }
+            set { name = value ?? String.Empty; }
+        }
+
+        public override string ToString()
+        {
+            return Name;
+        }
+
+        /// <summary>Writes the item as an element named after its type, holding its id and name.</summary>
+        public virtual void WriteXml(XmlWriter writer, IServiceProvider provider)
+        {
+            writer.WriteStartElement(GetType().Name);
+            WriteXmlAttributes(writer);
+            writer.WriteEndElement();
+        }
+
+        /// <summary>Reads what <see cref="WriteXml"/> wrote; an element without attributes leaves the item unset.</summary>
+        public virtual void ReadXml(XmlReader reader, Version version, IServiceProvider provider)
+        {
+            reader.MoveToContent();
+            if (reader.Name != GetType().Name) return;
+            if (reader.GetAttribute("Id") != null)
+                ReadXmlAttributes(reader);
+            reader.Skip();
+        }
+
+        protected virtual void WriteXmlAttributes(XmlWriter writer)
+        {
+            writer.WriteAttributeString("Id", Id.ToString());
+            writer.WriteAttributeString("Name", Name);
+        }
+
+        protected virtual void ReadXmlAttributes(XmlReader reader)
+        {
+            int value;
+            if (int.TryParse(reader.GetAttribute("Id"), out value))
+                Id = value;
+            Name = reader.GetAttribute("Name");
+        }
+    }
+
+    /// <summary>
+    /// A field of a repository template: its type, constraints and default value.
+    /// </summary>
+    [Serializable]
+    public class FieldProperties : ObnevioItemProperties
+    {
+        public FieldType Type { get; set; }
+        public int Size { get; set; }
+        public bool IsRequired { get; set; }
+        public string Regex { get; set; }
+        public string RegexError { get; set; }
+        public object DefaultValue { get; set; }
+        public int GroupId { get; set; }
+        public bool IsFormField { get; set; }
+        public bool IsParentFormField { get; set; }
+        public bool IsMultiValued { get; set; }
+        public int Rank { get; set; }
+        public string GroupName { get; set; }
+        public string Format { get; set; }
+        /// <summary>The allowed values of a list field.</summary>
+        public List<string> ListValues { get; } = new List<string>();
+
+        public bool ContainsValue(string value)
+        {
+            return ListValues.Contains(value);
+        }
+
+        internal void WriteXml(XmlWriter writer)
+        {
+            writer.WriteStartElement("Field");
+            WriteXmlAttributes(writer);
+            writer.WriteAttributeString("Type", Type.ToString());
+            writer.WriteAttributeString("Size", Size.ToString());
+            writer.WriteAttributeString("Required", IsRequired.ToString());
+            writer.WriteAttributeString("MultiValue", IsMultiValued.ToString());
+            writer.WriteAttributeString("GroupId", GroupId.ToString());
+            if (!String.IsNullOrEmpty(Regex)) writer.WriteAttributeString("Regex", Regex);
+            if (!String.IsNullOrEmpty(RegexError)) writer.WriteAttributeString("RegexError", RegexError);
+            if (DefaultValue != null) writer.WriteAttributeString("Default", DefaultValue.ToString());
+            foreach (string value in ListValues)
+                writer.WriteElementString("ListValue", value);
+            writer.WriteEndElement();
+        }
+
+        internal void ReadXml(XmlReader reader)
+        {
+            ReadXmlAttributes(reader);
+            FieldType type;
+            if (Enum.TryParse(reader.GetAttribute("Type"), out type)) Type = type;
+            int number;
+            if (int.TryParse(reader.GetAttribute("Size"), out number)) Size = number;
+            if (int.TryParse(reader.GetAttribute("GroupId"), out number)) GroupId = number;
+            IsRequired = reader.GetAttribute("Required") == Boolean.TrueString;
+            IsMultiValued = reader.GetAttribute("MultiValue") == Boolean.TrueString;
+            Regex = reader.GetAttribute("Regex");
+            RegexError = reader.GetAttribute("RegexError");
+            DefaultValue = reader.GetAttribute("Default");
+            bool empty = reader.IsEmptyElement;
+            reader.Read();
+            if (empty) return;
+            while (reader.NodeType == XmlNodeType.Element && reader.Name == "ListValue")
+                ListValues.Add(reader.ReadElementContentAsString());
+            if (reader.NodeType == XmlNodeType.EndElement) reader.Read();
+        }
+    }
+
+    /// <summary>
+    /// A repository template: a named, ordered set of fields.
+    /// </summary>
+    [Serializable]
+    public class TemplateProperties : ObnevioItemProperties
+    {
+        readonly List<FieldProperties> fields = new List<FieldProperties>();
+
+        public TemplateProperties()
+        {
+        }
+
+        public TemplateProperties(int id, string name)
+            : base(id, name)
+        {
+        }
+
+        public IList<FieldProperties> Fields
+        {
+            get { return fields; }
+        }
+
+        public int Count
+        {
+            get { return fields.Count; }
+        }
+
+        public FieldProperties this[int index]
+        {
+            get { return fields[index]; }
+        }
+
+        public FieldProperties this[string name]
+        {
+            get { return fields.Find(f => f.Name == name); }
+        }
+
+        /// <summary>True for the "no template" choice, which has no fields by design.</summary>
+        public bool IsEmptyTemplate
+        {
+            get { return Id == -1 || Id == 0 && String.IsNullOrEmpty(Name); }
+        }
+
+        public bool ContainsField(string name)
+        {
+            return this[name] != null;
+        }
+
+        public FieldProperties GetFieldByName(string name)
+        {
+            return this[name];
+        }
+
+        /// <summary>True once the fields of the template have been read from the repository (or the session).</summary>
+        public bool IsInitialized { get; set; }
+
+        /// <summary>The repository, user and time the template was read with (together they name its field types).</summary>
+        public string Repository { get; set; }
+        public string User { get; set; }
+        public DateTime TimeStamp { get; set; }
+
+        public override void WriteXml(XmlWriter writer, IServiceProvider provider)
+        {
+            writer.WriteStartElement("Template");
+            WriteXmlAttributes(writer);
+            foreach (FieldProperties field in fields)
+                field.WriteXml(writer);
+            writer.WriteEndElement();
+        }
+
+        public override void ReadXml(XmlReader reader, Version version, IServiceProvider provider)
+        {
+            reader.MoveToContent();
+            if (reader.Name != "Template") return;
+            fields.Clear();
+            ReadXmlAttributes(reader);
+            bool empty = reader.IsEmptyElement;
+            reader.Read();
+            if (empty) return;
+            while (reader.NodeType == XmlNodeType.Element && reader.Name == "Field")
+            {
+                FieldProperties field = new FieldProperties();
+                field.ReadXml(reader);
+                fields.Add(field);
+            }
+            reader.ReadEndElement();
+            IsInitialized = true;
+        }
+    }
+
+    /// <summary>A repository volume documents are stored in.</summary>
+    [Serializable]
+    public class VolumeProperties : ObnevioItemProperties
+    {
+        public VolumeProperties()
+        {
+        }
+
+        public VolumeProperties(int id, string name)
+            : base(id, name)
+        {
+        }
+    }
+
+    /// <summary>A repository tag that may be put on a stored document.</summary>
+    [Serializable]
+    public class TagProperties : ObnevioItemProperties
+    {
+        public TagProperties()
+        {
+        }
+
+        public TagProperties(int id, string name)
+            : base(id, name)
+        {
+        }
+
+        public string Description { get; set; }
+        public bool IsSecurityTag { get; set; }
+
+        /// <summary>Writes a named list of tags (an empty element for none).</summary>
+        public static void WriteTagList(XmlWriter writer, IServiceProvider provider, string elementName, IEnumerable<TagProperties> tags)
+        {
+            writer.WriteStartElement(elementName);
+            if (tags != null)
+                foreach (TagProperties tag in tags)
+                    tag.WriteXml(writer, provider);
+            writer.WriteEndElement();
+        }
+
+        /// <summary>Reads a list written by <see cref="WriteTagList"/>; an absent element gives an empty list.</summary>
+        public static List<TagProperties> ReadTagList(XmlReader reader, Version version, IServiceProvider provider, string elementName)
+        {
+            List<TagProperties> tags = new List<TagProperties>();
+            reader.MoveToContent();
+            if (reader.Name != elementName)
+                return tags;
+            bool empty = reader.IsEmptyElement;
+            reader.Read();
+            if (empty)
+                return tags;
+            while (reader.NodeType == XmlNodeType.Element && reader.Name == typeof(TagProperties).Name)
+            {
+                TagProperties tag = new TagProperties();
+                tag.ReadXml(reader, version, provider);
+                tags.Add(tag);
+            }
+            reader.ReadEndElement();
+            return tags;
+        }
+    }
+
+    /// <summary>The values of the tags put on a document, by tag name.</summary>
+    [Serializable]
+    public class TagValueStore
+    {
+        readonly Dictionary<string, string> values = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
+        readonly List<string> names = new List<string>();
+
+        public string this[string tagName]
+        {
+            get
+            {
+                string value;
+                values.TryGetValue(tagName, out value);
+                return value;
+            }
+            set
+            {
+                if (!values.ContainsKey(tagName))
+                    names.Add(tagName);
+                values[tagName] = value;
+            }
+        }
+
+        public int TagCount
+        {
+            get { return names.Count; }
+        }
+
+        public IList<string> TagNames
+        {
+            get { return names.AsReadOnly(); }
+        }
+
+        public bool Remove(string tagName)
+        {
+            names.Remove(tagName);
+            return values.Remove(tagName);
+        }
+    }
+
+    /// <summary>
+    /// The values of the fields of a template, by field name. Each value is an array: one element
+    /// for a single-valued field, several for a multi-valued one.
+    /// </summary>
+    [Serializable]
+    public class FieldValueStore
+    {
+        readonly Dictionary<string, object[]> values = new Dictionary<string, object[]>();
+        readonly List<string> names = new List<string>();
+
+        public object[] this[string fieldName]
+        {
+            get
+            {
+                object[] value;
+                values.TryGetValue(fieldName, out value);
+                return value;
+            }
+            set
+            {
+                if (!values.ContainsKey(fieldName))
+                    names.Add(fieldName);
+                values[fieldName] = value;
+            }
+        }
+
+        public int FieldCount
+        {
+            get { return names.Count; }
+        }
+
+        public IList<string> FieldNames
+        {
+            get { return names.AsReadOnly(); }
+        }
+
+        public bool ContainsField(string fieldName)
+        {
+            return values.ContainsKey(fieldName);
+        }
+
+        public bool TryGetValue(string fieldName, out object[] value)
+        {
+            return values.TryGetValue(fieldName, out value);
+        }
+
+        public void SetDefaultValue(string fieldName, object defaultValue)
+        {
+            this[fieldName] = defaultValue as object[] ?? new object[] { defaultValue };
+        }
+
+        public bool Remove(string fieldName)
+        {
+            names.Remove(fieldName);
+            return values.Remove(fieldName);
+        }
+
+        public void Clear()
+        {
+            names.Clear();
+            values.Clear();
+        }
+
+        /// <summary>Removes the values of the named fields.</summary>
+        public void Clear(IEnumerable<string> fieldNames)
+        {
+            foreach (string name in new List<string>(fieldNames))
+                Remove(name);
+        }
+
+        /// <summary>Replaces this store's values with a copy of another's.</summary>
+        public void Assign(FieldValueStore other)
+        {
+            Clear();
+            if (other == null) return;
+            foreach (string name in other.names)
+                this[name] = other.values[name] == null ? null : (object[])other.values[name].Clone();
+        }
+    }
+}

@@ -1,0 +1,105 @@
+using System;
+using System.Collections.Generic;
+using System.Xml;
+
+namespace Obnevio.BatchProcessor.ComponentModel
+{
+    /// <summary>
+    /// The tags of a document: the tag definitions known for it and the value (comment) put on each
+    /// tag. Saved in the session as a Tags element.
+    /// </summary>
+    public class Tags : BaseTreeItemImpl, ICloneable
+    {
+        readonly List<TagProperties> definitions = new List<TagProperties>();
+        TagValueStore tagValueStore;
+
+        /// <summary>Raised when a tag value is set.</summary>
+        public event EventHandler TagsChanged;
+
+        protected override SessionItemType ItemType
+        {
+            get { return SessionItemType.Tags; }
+        }
+
+        public List<TagProperties> Definitions
+        {
+            get { return definitions; }
+        }
+
+        public bool HasValueStore
+        {
+            get { return tagValueStore != null && tagValueStore.TagCount > 0; }
+        }
+
+        public TagValueStore TagValueStore
+        {
+            get
+            {
+                if (tagValueStore == null)
+                    tagValueStore = new TagValueStore();
+                return tagValueStore;
+            }
+        }
+
+        public void SetTagValue(string tagName, string value)
+        {
+            TagValueStore[tagName] = value;
+            TagsChanged?.Invoke(this, EventArgs.Empty);
+        }
+
+        public string GetTagComment(string tagName)
+        {
+            return tagValueStore == null ? null : tagValueStore[tagName];
+        }
+
+        public object Clone()
+        {
+            Tags copy = new Tags();
+            copy.definitions.AddRange(definitions);
+            if (tagValueStore != null)
+                foreach (string name in tagValueStore.TagNames)
+                    copy.TagValueStore[name] = tagValueStore[name];
+            return copy;
+        }
+
+        protected override void OnWriteSessionXmlProperties(XmlWriter writer, IServiceProvider provider)
+        {
+            TagProperties.WriteTagList(writer, provider, "Definitions", definitions);
+            writer.WriteStartElement("Values");
+            if (tagValueStore != null)
+            {
+                foreach (string name in tagValueStore.TagNames)
+                {
+                    writer.WriteStartElement("Tag");
+                    writer.WriteAttributeString("Name", name);
+                    writer.WriteString(tagValueStore[name] ?? String.Empty);
+                    writer.WriteEndElement();
+                }
+            }
+            writer.WriteEndElement();
+            base.OnWriteSessionXmlProperties(writer, provider);
+        }
+
+        protected override void OnReadSessionXmlProperties(XmlReader reader, Version version, IServiceProvider provider)
+        {
+            definitions.Clear();
+            definitions.AddRange(TagProperties.ReadTagList(reader, version, provider, "Definitions"));
+            tagValueStore = null;
+            if (reader.Name == "Values")
+            {
+                bool empty = reader.IsEmptyElement;
+                reader.Read();
+                if (!empty)
+                {
+                    while (reader.NodeType == XmlNodeType.Element && reader.Name == "Tag")
+                    {
+                        string name = reader.GetAttribute("Name");
+                        TagValueStore[name] = reader.ReadElementContentAsString();
+                    }
+                    reader.ReadEndElement();
+                }
+            }
+            base.OnReadSessionXmlProperties(reader, version, provider);
+        }
+    }
+}

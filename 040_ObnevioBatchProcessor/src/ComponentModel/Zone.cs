@@ -1,0 +1,125 @@
+using System;
+using System.Drawing;
+using Obnevio.BatchProcessor.ComponentModel.Annotations;
+using Interop.BPINTERFACES10Lib;
+
+namespace Obnevio.BatchProcessor.ComponentModel
+{
+    /// <summary>
+    /// A named rectangular region on a page that a zone process works on. Zones are drawn and edited
+    /// like textbox annotations; the text of the zone is its label.
+    /// </summary>
+    public class Zone : TextboxAnnotation
+    {
+        string name;
+        ZoneExUnitEnum unitType = ZoneExUnitEnum.bpZoneExUnitPixels;
+        bool isPersistent;
+
+        public Zone()
+        {
+        }
+
+        public Zone(Point location, Size size, string name)
+            : this(location, size, ZoneExUnitEnum.bpZoneExUnitPixels, false, name)
+        {
+        }
+
+        public Zone(Point location, Size size, ZoneExUnitEnum unitType, bool isPersistent, string name)
+            : base(location, size)
+        {
+            this.unitType = unitType;
+            this.isPersistent = isPersistent;
+            this.name = name;
+        }
+
+        /// <summary>Raised when a property of the zone changes; the collection turns it into <see cref="ZoneCollection.ZoneChanged"/>.</summary>
+        internal event EventHandler<ZoneChangedEventArgs> Changed;
+
+        public virtual string Name
+        {
+            get { return name; }
+            set
+            {
+                if (name == value) return;
+                string old = name;
+                name = value;
+                OnChanged(ZoneChangedType.Name, old);
+            }
+        }
+
+        public virtual ZoneExUnitEnum UnitType
+        {
+            get { return unitType; }
+            set { unitType = value; }
+        }
+
+        public bool IsPersistent
+        {
+            get { return isPersistent; }
+            set { isPersistent = value; }
+        }
+
+        public override Rectangle Rectangle
+        {
+            get { return base.Rectangle; }
+            set
+            {
+                Rectangle old = base.Rectangle;
+                base.Rectangle = value;
+                if (old != value) OnChanged(ZoneChangedType.Region, old);
+            }
+        }
+
+        public int Left
+        {
+            get { return Rectangle.Left; }
+        }
+
+        public int Top
+        {
+            get { return Rectangle.Top; }
+        }
+
+        /// <summary>
+        /// Gets the rectangle in pixels of the current sample image: a percentage zone (hundredths of a
+        /// percent of the page) is converted, any other is taken as it is.
+        /// </summary>
+        public Rectangle AbsoluteRectangle
+        {
+            get { return unitType == ZoneExUnitEnum.bpZoneExUnitPercent ? Rectangle.PercentToPixels() : Rectangle; }
+        }
+
+        /// <summary>Sets the rectangle from a pixel rectangle, converting it to the unit of the zone.</summary>
+        public void SetRectangle(Rectangle absoluteRectangle)
+        {
+            Rectangle = unitType == ZoneExUnitEnum.bpZoneExUnitPercent ? absoluteRectangle.PixelsToPercent() : absoluteRectangle;
+        }
+
+        /// <summary>Gets whether a point (in pixels of the current image) lies in the zone.</summary>
+        public bool Contains(Point point)
+        {
+            return AbsoluteRectangle.Contains(point);
+        }
+
+        /// <summary>Re-applies the rectangle after the unit or the sample image changed.</summary>
+        public void UpdateAbsoluteRectangle()
+        {
+            SetRectangle(AbsoluteRectangle);
+        }
+
+        protected virtual void OnChanged(ZoneChangedType type, object oldValue)
+        {
+            Changed?.Invoke(this, new ZoneChangedEventArgs(type, this, oldValue));
+        }
+
+        public override object Clone()
+        {
+            Zone zone = (Zone)base.Clone();
+            zone.Changed = null;
+            zone.name = name;
+            zone.unitType = unitType;
+            zone.isPersistent = isPersistent;
+            return zone;
+        }
+    }
+}

@@ -1,0 +1,171 @@
+using System;
+using System.Collections.Generic;
+using System.Drawing;
+using System.Globalization;
+using System.Xml;
+using Interop.BPINTERFACES10Lib;
+using Obnevio.BatchProcessor.ComponentModel.Annotations;
+using Obnevio.BatchProcessor.ComponentModel.Design;
+
+namespace Obnevio.BatchProcessor.ComponentModel
+{
+    /// <summary>
+    /// The zones of a zone process. Every add, remove, clear and zone edit is raised as an event, so the
+    /// owning process can record it for undo and mark the session modified.
+    /// </summary>
+    public class ZoneCollection : BPAnnotationCollection
+    {
+        bool inRange;
+
+        public event EventHandler<Obnevio.EventArgs<Zone>> ZoneAdded;
+        public event EventHandler<Obnevio.EventArgs<Zone[]>> ZonesAdded;
+        public event EventHandler<Obnevio.EventArgs<Zone>> ZoneRemoved;
+        public event EventHandler<Obnevio.EventArgs<Zone[]>> ZonesRemoved;
+        public event EventHandler<ZoneChangedEventArgs> ZoneChanged;
+        public event EventHandler<Obnevio.EventArgs<Zone[]>> ZonesCleared;
+
+        public ZoneCollection()
+            : base(null)
+        {
+        }
+
+        public ZoneCollection(object owner, ZonePropertiesTemplate propertiesTemplate)
+            : base(owner, propertiesTemplate)
+        {
+        }
+
+        /// <summary>
+        /// Writes the zones as a Zones element: one Zone per zone with its name, unit and rectangle.
+        /// </summary>
+        public void WriteXml(XmlWriter writer, IServiceProvider provider)
+        {
+            writer.WriteStartElement("Zones");
+            foreach (Zone zone in this)
+            {
+                writer.WriteStartElement("Zone");
+                writer.WriteAttributeString("Name", zone.Name ?? String.Empty);
+                writer.WriteAttributeString("Unit", ((int)zone.UnitType).ToString(CultureInfo.InvariantCulture));
+                writer.WriteAttributeString("Left", zone.Rectangle.Left.ToString(CultureInfo.InvariantCulture));
+                writer.WriteAttributeString("Top", zone.Rectangle.Top.ToString(CultureInfo.InvariantCulture));
+                writer.WriteAttributeString("Width", zone.Rectangle.Width.ToString(CultureInfo.InvariantCulture));
+                writer.WriteAttributeString("Height", zone.Rectangle.Height.ToString(CultureInfo.InvariantCulture));
+                if (!String.IsNullOrEmpty(zone.Text))
+                    writer.WriteAttributeString("Text", zone.Text);
+                writer.WriteEndElement();
+            }
+            writer.WriteEndElement();
+        }
+
+        /// <summary>
+        /// Reads what <see cref="WriteXml"/> wrote, keeping at most <paramref name="maxZones"/> zones
+        /// and adding default zones up to <paramref name="minZones"/>.
+        /// </summary>
+        public void ReadXml(XmlReader reader, IServiceProvider provider, Version version, int minZones, int maxZones)
+        {
+            List<Zone> read = new List<Zone>();
+            if (reader.Name == "Zones")
+            {
+                bool empty = reader.IsEmptyElement;
+                reader.Read();
+                if (!empty)
+                {
+                    while (reader.NodeType == XmlNodeType.Element && reader.Name == "Zone")
+                    {
+                        Rectangle rectangle = new Rectangle(
+                            XmlConvert.ToInt32(reader.GetAttribute("Left") ?? "0"),
+                            XmlConvert.ToInt32(reader.GetAttribute("Top") ?? "0"),
+                            XmlConvert.ToInt32(reader.GetAttribute("Width") ?? "0"),
+                            XmlConvert.ToInt32(reader.GetAttribute("Height") ?? "0"));
+                        ZoneExUnitEnum unit = (ZoneExUnitEnum)XmlConvert.ToInt32(reader.GetAttribute("Unit") ?? "4");
+                        Zone zone = new Zone(rectangle.Location, rectangle.Size, unit, true, reader.GetAttribute("Name"));
+                        zone.Text = reader.GetAttribute("Text");
+                        if (maxZones <= 0 || read.Count < maxZones)
+                            read.Add(zone);
+                        reader.Skip();
+                    }
+                    reader.ReadEndElement();
+                }
+            }
+            for (int i = read.Count; i < minZones; i++)
+                read.Add(new Zone(Point.Empty, new Size(100, 100), "Zone " + (i + 1)));
+            if (read.Count > 0)
+                AddRange(read);
+        }
+
+        public new Zone this[int index]
+        {
+            get { return (Zone)base[index]; }
+            set { base[index] = value; }
+        }
+
+        public void AddRange(IEnumerable<Zone> zones)
+        {
+            List<Zone> added = new List<Zone>(zones);
+            inRange = true;
+            try
+            {
+                foreach (Zone zone in added)
+                    Add(zone);
+            }
+            finally { inRange = false; }
+            if (added.Count > 0)
+                ZonesAdded?.Invoke(this, new Obnevio.EventArgs<Zone[]>(added.ToArray()));
+        }
+
+        public void RemoveRange(IEnumerable<Zone> zones)
+        {
+            List<Zone> removed = new List<Zone>();
+            inRange = true;
+            try
+            {
+                foreach (Zone zone in new List<Zone>(zones))
+                    if (Remove(zone)) removed.Add(zone);
+            }
+            finally { inRange = false; }
+            if (removed.Count > 0)
+                ZonesRemoved?.Invoke(this, new Obnevio.EventArgs<Zone[]>(removed.ToArray()));
+        }
+
+        protected override void InsertItem(int index, Annotation item)
+        {
+            Zone zone = (Zone)item;
+            base.InsertItem(index, zone);
+            zone.Changed += OnZoneChanged;
+            if (!inRange)
+                ZoneAdded?.Invoke(this, new Obnevio.EventArgs<Zone>(zone));
+        }
+
+        protected override void RemoveItem(int index)
+        {
+            Zone zone = this[index];
+            base.RemoveItem(index);
+            zone.Changed -= OnZoneChanged;
+            if (!inRange)
+                ZoneRemoved?.Invoke(this, new Obnevio.EventArgs<Zone>(zone));
+        }
+
+        protected override void SetItem(int index, Annotation item)
+        {
+            this[index].Changed -= OnZoneChanged;
+            base.SetItem(index, (Zone)item);
+            ((Zone)item).Changed += OnZoneChanged;
+        }
+
+        protected override void ClearItems()
+        {
+            Zone[] zones = new Zone[Count];
+            for (int i = 0; i < zones.Length; i++)
+            {
+                zones[i] = this[i];
+                zones[i].Changed -= OnZoneChanged;
+            }
+            base.ClearItems();
+            ZonesCleared?.Invoke(this, new Obnevio.EventArgs<Zone[]>(zones));
+        }
+
+        void OnZoneChanged(object sender, ZoneChangedEventArgs e)
+        {
+            ZoneChanged?.Invoke(this, e);
+        }
+    }
+}

@@ -1,0 +1,115 @@
+using System;
+using System.Collections.ObjectModel;
+using System.Threading;
+using System.Windows.Forms;
+
+namespace Obnevio.Base
+{
+    /// <summary>
+    /// Start-up frame of a WinForms program: initialize from the command line, create the main form,
+    /// run the message loop, shut down. A single-instance program hands its command line to the
+    /// running instance instead of starting twice. Unhandled errors of the UI thread go to
+    /// <see cref="OnUnhandledException"/>.
+    /// </summary>
+    public abstract class ApplicationBase
+    {
+        Mutex instanceMutex;
+
+        public bool IsSingleInstance { get; set; }
+
+        public Form MainForm { get; protected set; }
+
+        public Form SplashScreen { get; protected set; }
+
+        public bool SplashScreenShowing
+        {
+            get { return SplashScreen != null && !SplashScreen.IsDisposed && SplashScreen.Visible; }
+        }
+
+        public void Run(string[] commandLine)
+        {
+            string[] arguments = commandLine ?? new string[0];
+            // The first element of Environment.GetCommandLineArgs is the program itself.
+            if (arguments.Length > 0 && String.Equals(arguments[0], Environment.GetCommandLineArgs()[0], StringComparison.OrdinalIgnoreCase))
+            {
+                string[] rest = new string[arguments.Length - 1];
+                Array.Copy(arguments, 1, rest, 0, rest.Length);
+                arguments = rest;
+            }
+
+            if (IsSingleInstance)
+            {
+                bool createdNew;
+                instanceMutex = new Mutex(true, "Local\\" + GetType().FullName, out createdNew);
+                if (!createdNew)
+                {
+                    OnStartupNextInstance(new ReadOnlyCollection<string>(arguments));
+                    return;
+                }
+            }
+
+            Application.ThreadException += (sender, e) =>
+            {
+                if (!OnUnhandledException(e.Exception))
+                    MessageBox.Show(e.Exception.Message);
+            };
+            try
+            {
+                if (!OnInitialize(new ReadOnlyCollection<string>(arguments)))
+                    return;
+                OnCreateMainForm();
+                HideSplashScreen();
+                if (MainForm != null)
+                    Application.Run(MainForm);
+            }
+            catch (Exception error)
+            {
+                if (!OnUnhandledException(error))
+                    throw;
+            }
+            finally
+            {
+                OnShutdown();
+                if (instanceMutex != null)
+                {
+                    instanceMutex.ReleaseMutex();
+                    instanceMutex.Close();
+                    instanceMutex = null;
+                }
+            }
+        }
+
+        protected virtual bool OnInitialize(ReadOnlyCollection<string> commandLine)
+        {
+            if (SplashScreen != null)
+                SplashScreen.Show();
+            return true;
+        }
+
+        protected virtual void OnCreateMainForm()
+        {
+        }
+
+        protected virtual void OnShutdown()
+        {
+        }
+
+        /// <summary>Called in a second instance of a single-instance program, which then ends.</summary>
+        protected virtual void OnStartupNextInstance(ReadOnlyCollection<string> commandLine)
+        {
+        }
+
+        /// <summary>Returns true when the error was handled and the program may go on.</summary>
+        protected virtual bool OnUnhandledException(Exception error)
+        {
+            return false;
+        }
+
+        protected void HideSplashScreen()
+        {
+            if (SplashScreen != null && !SplashScreen.IsDisposed)
+                SplashScreen.Close();
+            SplashScreen = null;
+        }
+    }
+}

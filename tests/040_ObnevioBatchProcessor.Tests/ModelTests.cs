@@ -1,0 +1,117 @@
+using System;
+using System.Collections.Generic;
+using System.Drawing;
+using System.IO;
+using Obnevio.BatchProcessor.ComponentModel;
+using Obnevio.BatchProcessor.ComponentModel.Annotations;
+using Obnevio.BatchProcessor.ComponentModel.Conditions;
+using Xunit;
+
+namespace Obnevio.BatchProcessor.Tests
+{
+    [Collection("BPManager")]
+    public class ModelTests
+    {
+        [Fact]
+        public void TokensOfAPageAreResolvedIntoProcessText()
+        {
+            TokenDictionary tokens = new TokenDictionary();
+            tokens["Vendor"] = "Acme";
+            tokens["Invoice Number"] = "INV-17";
+
+            using (BPTokenResolver resolver = new BPTokenResolver(tokens))
+            {
+                Assert.Equal("Invoice INV-17 from Acme", resolver.ResolveTokens("Invoice %(Invoice Number) from %(vendor)"));
+            }
+        }
+
+        [Fact]
+        public void PublishedTokensAreReadBackWithTheirValues()
+        {
+            TokenDictionary tokens = new TokenDictionary();
+            tokens["Vendor"] = "Acme";
+            tokens["Lines"] = new[] { "one", "two" };
+            System.Text.StringBuilder xml = new System.Text.StringBuilder();
+            using (System.Xml.XmlWriter writer = System.Xml.XmlWriter.Create(xml))
+                tokens.Publish(writer, null);
+
+            TokenDictionary read = TokenDictionary.Create(xml.ToString());
+
+            Assert.Equal("Acme", read["vendor"]);
+            Assert.Equal(new[] { "one", "two" }, (string[])read["Lines"]);
+            Assert.Equal(Interop.BPINTERFACES10Lib.BPTokenDataType.bpTokenDataTypeArray, read.GetDataType("Lines"));
+        }
+
+        [Fact]
+        public void TokenConditionClassifiesPagesByTokenValue()
+        {
+            TokenConditionDefinition vendor = new TokenConditionDefinition("Vendor", "%(Vendor)", TokenType.Variant);
+            TokenEvaluator evaluator = new TokenEvaluator();
+
+            Assert.True(evaluator.EvaluateToken(vendor, new[] { "Acme Corp" }, ConditionOperator.StartsWith, new List<object> { "Acme" }));
+            Assert.False(evaluator.EvaluateToken(vendor, new[] { "Globex" }, ConditionOperator.StartsWith, new List<object> { "Acme" }));
+            Assert.True(evaluator.EvaluateToken(vendor, new[] { "INV-2024-17" }, ConditionOperator.MatchRegex, new List<object> { @"^INV-\d{4}-\d+$" }));
+        }
+
+        [Fact]
+        public void SavedAnnotationFileLoadsTheSameAnnotations()
+        {
+            string file = Path.Combine(TestHost.TempFolder("annotations"), "page1.bxa");
+            TextboxAnnotation note = new TextboxAnnotation(new Rectangle(10, 20, 110, 40));
+            note.Text = "Approved";
+            RectangleAnnotation box = new RectangleAnnotation();
+            box.Rectangle = new Rectangle(5, 5, 50, 60);
+
+            new AnnotationSerializer(file, new Annotation[] { note, box }).Close();
+            AnnotationSerializer loaded = new AnnotationSerializer(file);
+
+            Assert.Equal(2, loaded.Annotations.Count);
+            TextboxAnnotation loadedNote = Assert.IsType<TextboxAnnotation>(loaded.Annotations[0]);
+            Assert.Equal("Approved", loadedNote.Text);
+            Assert.Equal(new Rectangle(10, 20, 110, 40), loadedNote.Rectangle);
+            Assert.Equal(new Rectangle(5, 5, 50, 60), Assert.IsType<RectangleAnnotation>(loaded.Annotations[1]).Rectangle);
+            Assert.True(loadedNote.IsReadOnly);
+        }
+
+        [Fact]
+        public void UndoOfAnItemOnlyUndoesThatItemsChanges()
+        {
+            TestHost.Start();
+            DocumentClass invoice = TestHost.AddDocumentClass("Invoice");
+            DocumentClass receipt = TestHost.AddDocumentClass("Receipt");
+            IBPUndo undo = BPManager.Instance.CurrentSession.UndoManager;
+            List<string> undone = new List<string>();
+            undo[invoice].Register<string>("Rename", oldName => undone.Add(oldName));
+            undo[receipt].Register<string>("Rename", oldName => undone.Add("receipt:" + oldName));
+
+            undo[invoice].Add("Rename", "Bill");
+
+            Assert.False(undo[receipt].CanUndo());
+            undo[invoice].Undo();
+            Assert.Equal(new[] { "Bill" }, undone.ToArray());
+            Assert.False(undo[invoice].CanUndo());
+        }
+
+        [Fact]
+        public void ZoneChangesOfAZoneProcessAreReportedForUndo()
+        {
+            ZoneCollection zones = new ZoneCollection();
+            List<ZoneChangedEventArgs> changes = new List<ZoneChangedEventArgs>();
+            List<Zone[]> cleared = new List<Zone[]>();
+            Zone zone = new Zone(Point.Empty, new Size(100, 50), "Zone 1");
+            zones.Add(zone);
+            zones.ZoneChanged += (sender, e) => changes.Add(e);
+            zones.ZonesCleared += (sender, e) => cleared.Add(e.Value);
+
+            zone.Name = "Total";
+            zone.Rectangle = new Rectangle(1, 2, 3, 4);
+            zones.Clear();
+            zone.Name = "After removal";
+
+            Assert.Equal(2, changes.Count);
+            Assert.Equal("Zone 1", changes[0].OldName);
+            Assert.Equal(new Rectangle(0, 0, 100, 50), changes[1].OldRegion);
+            Assert.Same(zone, Assert.Single(cleared)[0]);
+        }
+    }
+}

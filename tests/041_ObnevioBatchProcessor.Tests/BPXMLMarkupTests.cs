@@ -1,0 +1,35 @@
+using System;
+using System.IO;
+using System.Runtime.InteropServices;
+using Obnevio.BatchProcessor.Utils102;
+using Xunit;
+
+namespace Obnevio.BatchProcessor.Utils.Tests
+{
+    public class BPXMLMarkupTests
+    {
+        [Fact]
+        public void MarkupSavedToAFileIsReadBackAndIsNotOverwritten()
+        {
+            string file = Path.Combine(Path.GetTempPath(), "markup-" + Guid.NewGuid().ToString("N") + ".xml");
+            BPXMLMarkup writer = new BPXMLMarkup();
+            writer.Create();
+            writer.WriteStartElement("Process", "");
+            writer.WriteAttribute("Name", "Deskew");
+            writer.WriteStartElement("Angle", "2.5");
+            writer.WriteEndElement();
+            writer.WriteEndElement();
+            writer.SaveAs(file);
+
+            BPXMLMarkup reader = new BPXMLMarkup();
+            reader.OpenFile(file);
+            Assert.True(reader.FindElement("Process"));
+            Assert.Equal("Deskew", reader.ReadAttribute("Name"));
+            Assert.True(reader.FindElement("Angle"));
+            Assert.Equal("2.5", reader.ReadData());
+
+            COMException exists = Assert.Throws<COMException>(() => writer.SaveAs(file));
+            Assert.Contains(file, exists.Message);
+        }
+    }
+}
