@@ -12,6 +12,7 @@ using Obnevio.QuickFields.Agent.Server;
 
 namespace Obnevio.QuickFields.Agent
 {
+	using Stream = System.IO.Stream; // the core library's Obnevio.Stream namespace would hide System.IO.Stream here
 	/// <summary>
 	/// Wraps the agent service channel. Most calls run EnsureReady first and then forward to the
 	/// channel. Any failure goes to HandleCommunicationException; if that returns, the bare throw

@@ -14,6 +14,8 @@ namespace Obnevio.QuickFields.Agent
 
         bool IsLocalConnection { get; }
 
+        CommunicationState State { get; }
+
         void Disconnect();
 
         GenericTransfer BeginTransferringItems(ItemTransferCategory itemCategory);

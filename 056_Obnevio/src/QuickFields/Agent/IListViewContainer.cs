@@ -6,7 +6,6 @@ using System.Security.Principal;
 using System.ServiceModel.Channels;
 using System.Net.Sockets;
 using System.ServiceModel.Configuration;
-using Obnevio.QuickFields.Agent.Configuration;
 using System.ServiceModel.Description;
 using System.Windows.Forms;
 using System.Security.Cryptography.X509Certificates;

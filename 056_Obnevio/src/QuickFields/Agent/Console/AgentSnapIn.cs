@@ -13,7 +13,6 @@ using System.Diagnostics;
 using Microsoft.Win32;
 using System.Configuration;
 using System.ServiceModel.Configuration;
-using Obnevio.QuickFields.Agent.Configuration;
 using System.ServiceModel;
 using System.Security.Cryptography.X509Certificates;
 

@@ -1,4 +1,5 @@
 using Microsoft.ManagementConsole;
+using Obnevio.QuickFields.Agent.UI;
 
 namespace Obnevio.QuickFields.Agent.Nodes
 {

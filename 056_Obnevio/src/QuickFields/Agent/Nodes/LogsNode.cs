@@ -6,6 +6,7 @@ using Microsoft.ManagementConsole;
 
 namespace Obnevio.QuickFields.Agent.Nodes
 {
+	using Stream = System.IO.Stream; // the core library's Obnevio.Stream namespace would hide System.IO.Stream here
 	/// <summary>
 	/// Lists the output logs of one agent server. Each list item is tagged with its
 	/// OutputLogReference, and the selected log can be opened in a viewer or exported.

@@ -9,7 +9,7 @@ namespace Obnevio.QuickFields.Agent.Server
 
     [GeneratedCode("System.Runtime.Serialization", "4.0.0.0")]
     [Flags]
-    [DataContract(Namespace = "http://schemas.datacontract.org/2004/07/Obnevio.QuickFields.Agent")]
+    [DataContract(Namespace = "http://schemas.datacontract.org/2004/07/Obnevio.Project.TaskScheduler")]
     public enum MonthsOfTheYear : short
     {
         [EnumMember]
@@ -41,7 +41,7 @@ namespace Obnevio.QuickFields.Agent.Server
     }
 
     [GeneratedCode("System.Runtime.Serialization", "4.0.0.0")]
-    [DataContract(Namespace = "http://schemas.datacontract.org/2004/07/Obnevio.QuickFields.Agent")]
+    [DataContract(Namespace = "http://schemas.datacontract.org/2004/07/Obnevio.Project.TaskScheduler")]
     public enum TriggerType
     {
         [EnumMember]
@@ -65,7 +65,7 @@ namespace Obnevio.QuickFields.Agent.Server
     }
 
     [GeneratedCode("System.Runtime.Serialization", "4.0.0.0")]
-    [DataContract(Namespace = "http://schemas.datacontract.org/2004/07/Obnevio.QuickFields.Agent")]
+    [DataContract(Namespace = "http://schemas.datacontract.org/2004/07/Obnevio.Project.TaskScheduler")]
     public enum WhichWeek : short
     {
         [EnumMember]

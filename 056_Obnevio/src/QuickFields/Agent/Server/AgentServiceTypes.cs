@@ -81,7 +81,7 @@ namespace Obnevio.QuickFields.Agent.Server
 
     [GeneratedCode("System.Runtime.Serialization", "4.0.0.0")]
     [Flags]
-    [DataContract(Name = "DaysOfTheWeek", Namespace = "http://schemas.datacontract.org/2004/07/Obnevio.QuickFields.Agent")]
+    [DataContract(Name = "DaysOfTheWeek", Namespace = "http://schemas.datacontract.org/2004/07/Obnevio.Project.TaskScheduler")]
     public enum DaysOfTheWeek : short
     {
         [EnumMember]

@@ -6,8 +6,7 @@ namespace Obnevio.QuickFields.Agent.Server {
     [System.CodeDom.Compiler.GeneratedCodeAttribute("System.Runtime.Serialization", "4.0.0.0")]
     [System.SerializableAttribute()]
     [System.Diagnostics.DebuggerStepThroughAttribute()]
-    [System.Runtime.Serialization.DataContractAttribute(Name="Trigger", Namespace="http://schemas.datacontract.org/2004/07/Obnevio.QuickFields.Agent.Compo" +
-        "nentModel")]
+    [System.Runtime.Serialization.DataContractAttribute(Name="Trigger", Namespace="http://schemas.datacontract.org/2004/07/Obnevio.Project.TaskScheduler")]
     [System.Runtime.Serialization.KnownTypeAttribute(typeof(Obnevio.QuickFields.Agent.Server.StartableTrigger))]
     [System.Runtime.Serialization.KnownTypeAttribute(typeof(Obnevio.QuickFields.Agent.Server.RunOnceTrigger))]
     [System.Runtime.Serialization.KnownTypeAttribute(typeof(Obnevio.QuickFields.Agent.Server.WeeklyTrigger))]
@@ -69,6 +68,10 @@ namespace Obnevio.QuickFields.Agent.Server {
                 this.extensionDataField = value;
             }
         }
+        
+        /// <summary>The trigger's version: the agent's triggers are [Serializable], whose fields are all required, this one included.</summary>
+        [System.Runtime.Serialization.DataMemberAttribute(Name="<Version>k__BackingField")]
+        public string version { get; set; }
         
         [System.Runtime.Serialization.DataMemberAttribute()]
         public int beginDay {
@@ -265,8 +268,7 @@ namespace Obnevio.QuickFields.Agent.Server {
     [System.CodeDom.Compiler.GeneratedCodeAttribute("System.Runtime.Serialization", "4.0.0.0")]
     [System.SerializableAttribute()]
     [System.Diagnostics.DebuggerStepThroughAttribute()]
-    [System.Runtime.Serialization.DataContractAttribute(Name="StartableTrigger", Namespace="http://schemas.datacontract.org/2004/07/Obnevio.QuickFields.Agent.Compo" +
-        "nentModel")]
+    [System.Runtime.Serialization.DataContractAttribute(Name="StartableTrigger", Namespace="http://schemas.datacontract.org/2004/07/Obnevio.Project.TaskScheduler")]
     [System.Runtime.Serialization.KnownTypeAttribute(typeof(Obnevio.QuickFields.Agent.Server.RunOnceTrigger))]
     [System.Runtime.Serialization.KnownTypeAttribute(typeof(Obnevio.QuickFields.Agent.Server.WeeklyTrigger))]
     [System.Runtime.Serialization.KnownTypeAttribute(typeof(Obnevio.QuickFields.Agent.Server.MonthlyTrigger))]
@@ -309,16 +311,14 @@ namespace Obnevio.QuickFields.Agent.Server {
     [System.CodeDom.Compiler.GeneratedCodeAttribute("System.Runtime.Serialization", "4.0.0.0")]
     [System.SerializableAttribute()]
     [System.Diagnostics.DebuggerStepThroughAttribute()]
-    [System.Runtime.Serialization.DataContractAttribute(Name="RunOnceTrigger", Namespace="http://schemas.datacontract.org/2004/07/Obnevio.QuickFields.Agent.Compo" +
-        "nentModel")]
+    [System.Runtime.Serialization.DataContractAttribute(Name="RunOnceTrigger", Namespace="http://schemas.datacontract.org/2004/07/Obnevio.Project.TaskScheduler")]
     public class RunOnceTrigger : Obnevio.QuickFields.Agent.Server.StartableTrigger {
     }
     
     [System.CodeDom.Compiler.GeneratedCodeAttribute("System.Runtime.Serialization", "4.0.0.0")]
     [System.SerializableAttribute()]
     [System.Diagnostics.DebuggerStepThroughAttribute()]
-    [System.Runtime.Serialization.DataContractAttribute(Name="WeeklyTrigger", Namespace="http://schemas.datacontract.org/2004/07/Obnevio.QuickFields.Agent.Compo" +
-        "nentModel")]
+    [System.Runtime.Serialization.DataContractAttribute(Name="WeeklyTrigger", Namespace="http://schemas.datacontract.org/2004/07/Obnevio.Project.TaskScheduler")]
     public class WeeklyTrigger : Obnevio.QuickFields.Agent.Server.StartableTrigger {
         
         [System.Runtime.Serialization.OptionalField()]
@@ -373,8 +373,7 @@ namespace Obnevio.QuickFields.Agent.Server {
     [System.CodeDom.Compiler.GeneratedCodeAttribute("System.Runtime.Serialization", "4.0.0.0")]
     [System.SerializableAttribute()]
     [System.Diagnostics.DebuggerStepThroughAttribute()]
-    [System.Runtime.Serialization.DataContractAttribute(Name="MonthlyTrigger", Namespace="http://schemas.datacontract.org/2004/07/Obnevio.QuickFields.Agent.Compo" +
-        "nentModel")]
+    [System.Runtime.Serialization.DataContractAttribute(Name="MonthlyTrigger", Namespace="http://schemas.datacontract.org/2004/07/Obnevio.Project.TaskScheduler")]
     public class MonthlyTrigger : Obnevio.QuickFields.Agent.Server.StartableTrigger {
         
         [System.Runtime.Serialization.OptionalField()]
@@ -445,8 +444,7 @@ namespace Obnevio.QuickFields.Agent.Server {
     [System.CodeDom.Compiler.GeneratedCodeAttribute("System.Runtime.Serialization", "4.0.0.0")]
     [System.SerializableAttribute()]
     [System.Diagnostics.DebuggerStepThroughAttribute()]
-    [System.Runtime.Serialization.DataContractAttribute(Name="DailyTrigger", Namespace="http://schemas.datacontract.org/2004/07/Obnevio.QuickFields.Agent.Compo" +
-        "nentModel")]
+    [System.Runtime.Serialization.DataContractAttribute(Name="DailyTrigger", Namespace="http://schemas.datacontract.org/2004/07/Obnevio.Project.TaskScheduler")]
     public class DailyTrigger : Obnevio.QuickFields.Agent.Server.StartableTrigger {
         
         [System.Runtime.Serialization.OptionalField()]

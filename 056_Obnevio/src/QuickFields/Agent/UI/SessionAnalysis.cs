@@ -11,6 +11,7 @@ using Obnevio.QuickFields.Agent.UI.Analysis;
 
 namespace Obnevio.QuickFields.Agent.UI
 {
+    using Stream = System.IO.Stream; // the core library's Obnevio.Stream namespace would hide System.IO.Stream here
     public class SessionAnalysis : Form, IComparer<InstanceDetails>
     {
         private SessionReference reference;

@@ -2,7 +2,6 @@ using System;
 using System.Drawing;
 using System.Windows.Forms;
 using Obnevio.UI;
-using Obnevio.Environment;
 using System.Text;
 
 

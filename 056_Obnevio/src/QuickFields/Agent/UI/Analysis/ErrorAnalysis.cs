@@ -12,6 +12,7 @@ using Obnevio.Serialization;
 
 namespace Obnevio.QuickFields.Agent.UI.Analysis
 {
+    using Stream = System.IO.Stream; // the core library's Obnevio.Stream namespace would hide System.IO.Stream here
     public class ErrorAnalysis : AnalysisTabPage
     {
         const int MaxErrorCount = 2000;

@@ -1339,7 +1339,7 @@ namespace Obnevio.QuickFields.Agent.UI.Analysis
     private global::System.Windows.Forms.Label uxInstanceLabel;
     private ComboBoxEx uxInstance;
     private global::System.Windows.Forms.Label uxScheduleLabel;
-    private Obnevio.QuickFields.Agent.UI.Analysis.ComboBoxEx uxSchedule;
+    private ComboBoxEx uxSchedule;
     private global::Obnevio.UI.RtlTabPage uxSummaryPage;
     private global::System.Windows.Forms.TextBox uxErrorsLog;
     private global::System.Windows.Forms.TextBox uxSummariesLog;
