@@ -36,6 +36,18 @@ namespace Obnevio.RepositoryAccess
         {
         }
 
+        public Server(string serverName, int port)
+            : this(serverName, port, ProtocolUtil.DEFAULT_SECURE_PORT)
+        {
+        }
+
+        /// <summary>A server reached on one port: the secure port when useSsl, else the plain one.</summary>
+        public Server(string serverName, int port, bool useSsl)
+            : this(serverName, useSsl ? ProtocolUtil.DEFAULT_PORT : port, useSsl ? port : ProtocolUtil.DEFAULT_SECURE_PORT)
+        {
+            IsConnectionSecure = useSsl;
+        }
+
         public Server(string serverName, int port, int securePort)
         {
             if (string.IsNullOrEmpty(serverName))

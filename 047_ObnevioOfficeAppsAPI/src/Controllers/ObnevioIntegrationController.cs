@@ -57,7 +57,7 @@ namespace Obnevio.OfficeAppsAPI.Controllers
       if (s_HealthCheckLastValue == null || DateTime.UtcNow - s_LastTimeOfHealthCheck > s_RefreshInterval)
       {
         s_LastTimeOfHealthCheck = DateTime.UtcNow;
-        HttpClient client = WopiFileUtil.GetHttpClientSingletonNoCertValidation();
+        System.Net.Http.HttpClient client = WopiFileUtil.GetHttpClientSingletonNoCertValidation();
         HttpRequest request = httpContext.Request;
         string url = (request.Url.AbsoluteUri ?? "").EndsWith("/")
           ? request.Url.AbsoluteUri + "healthcheck/index"
