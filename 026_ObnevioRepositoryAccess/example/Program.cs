@@ -5,6 +5,8 @@ using System;
 using System.IO;
 using System.Linq;
 using System.Text;
+using System.Security.AccessControl;
+using MileVia.Security.Principal;
 using Obnevio.RepositoryAccess;
 
 namespace RepositoryExample
@@ -151,6 +153,199 @@ namespace RepositoryExample
             EntryLink.Create(Entry.GetEntryInfo(documentId, session), Entry.GetEntryInfo(copyId, session), linkType.Id, "the copy", session);
             foreach (EntryLinkInfo link in EntryLink.GetEntryLinks(documentId, true, session))
                 Console.WriteLine("link {0}: {1} -> {2} ({3})", link.Id, link.SourcePath, link.TargetPath, link.Description);
+
+
+            // Search: full text and fields, the result listing, context hits and hit highlights.
+            using (Search search = new Search(session, "{LF:LookIn=\"" + folder.Path + "\"} & (\"first page\" | {[" + template.Name + "]:[" + amount.Name + "]>=\"100\"})"))
+            {
+                search.Run();
+                SearchListingSettings searchColumns = new SearchListingSettings();
+                searchColumns.AddColumn(SystemColumn.Name);
+                using (SearchResultListing results = search.GetResultListing(searchColumns))
+                    for (int row = 1; row <= results.RowCount; row++)
+                        Console.WriteLine("search hit {0}: {1}", row, results.GetDatumAsString(row, SystemColumn.Name));
+                ContextHitListing hits = search.GetContextHitListing(documentId);
+                for (int row = 1; row <= hits.ContextHitCount; row++)
+                    Console.WriteLine("context hit on page {0}: \"{1}\"", hits.GetContextHit(row).PageNumber, hits.GetContextHit(row).Context);
+                using (SearchHitHighlightReader highlights = search.GetHitHighlights(documentId, 1))
+                    while (highlights.Read())
+                        Console.WriteLine("highlight on page 1 at offset {0}, length {1}", highlights.Item.TextOffset, highlights.Item.HitLength);
+            }
+            try
+            {
+                new Search(session, "{LF:Name=\"unclosed").Run();
+            }
+            catch (ObnevioRepositoryException e)
+            {
+                Console.WriteLine("search with bad syntax refused: " + e.Message);
+            }
+
+            // Security: an entry's access rules, effective rights, and a rule that denies.
+            EntrySecurity security = Entry.GetAccessControl(copyId, session);
+            security.AddAccessRule(new EntryAccessRule(new AccountReference(session.LFUserIdentity, session), EntryRights.Delete, AccessControlType.Deny));
+            EntryInfo guarded = Entry.GetEntryInfo(copyId, session);
+            guarded.SetAccessControl(security);
+            guarded.Save();
+            Console.WriteLine("rules on the copy: {0}; effective rights now: {1}", Entry.GetAccessControl(copyId, session).GetAccessRules().Count,
+                Entry.GetEffectiveRights(copyId, session));
+            try
+            {
+                EntryInfo refused = Entry.GetEntryInfo(copyId, session);
+                refused.Delete();
+                refused.Save();
+            }
+            catch (AccessDeniedException e)
+            {
+                Console.WriteLine("delete denied by the rule: " + e.Message);
+            }
+
+            // Accounts: a repository user is created, a rule denies it reading a document, and it logs in.
+            AccountInfo clerk = Account.Create(new UserInfo { Name = "clerk" + stamp, Password = "pw" + stamp }, false, session);
+            Console.WriteLine("account {0}: id {1}, sid {2}", clerk.Name, clerk.Id, Account.GetInfo(clerk.Name, session).LFSid);
+            security = Entry.GetAccessControl(documentId, session);
+            security.AddAccessRule(new EntryAccessRule(new AccountReference(clerk.LFSid, session), EntryRights.Read, AccessControlType.Deny));
+            guarded = Entry.GetEntryInfo(documentId, session);
+            guarded.SetAccessControl(security);
+            guarded.Save();
+            Session clerkSession = new Session();
+            clerkSession.LogIn(clerk.Name, "pw" + stamp, registration);
+            try
+            {
+                using (Document.GetDocumentInfo(documentId, clerkSession).ReadEdoc(out contentType))
+                    Console.WriteLine("the clerk read the document");
+            }
+            catch (AccessDeniedException e)
+            {
+                Console.WriteLine("the clerk may not read {0}: {1}; its rights there: {2}", documentId, e.Message, Entry.GetEffectiveRights(documentId, clerkSession));
+            }
+            clerkSession.LogOut();
+
+            // Annotations: a sticky note and a redaction on page 1, read back.
+            PageInfo annotated = Document.GetDocumentInfo(documentId, session).GetPageInfo(1);
+            NoteAnnotation note = new NoteAnnotation(documentId, annotated.PageId, session) { Text = "check the total " + stamp };
+            note.Save();
+            RedactionAnnotation redaction = new RedactionAnnotation(documentId, annotated.PageId, session);
+            redaction.Save();
+            foreach (AnnotationBase annotation in Annotation.GetForPage(documentId, 1, session))
+                Console.WriteLine("annotation {0} on page 1: {1} {2}", annotation.ItemId, annotation.AnnotationType, annotation is NoteAnnotation ? "'" + ((NoteAnnotation)annotation).Text + "'" : "");
+
+            // Volumes: create one, keep a document in it, export it to a directory and attach the export as a new volume.
+            VolumeInfo volume = Volume.Create(new VolumeInfo { Name = "Vol" + stamp, VolumeType = VolumeType.Physical, FixedPath = Path.GetTempPath() }, session);
+            int kept = Document.Create(folder, "Kept in a volume", volume.Name, EntryNameOption.None, session);
+            content = Encoding.UTF8.GetBytes("volume contents");
+            Document.GetDocumentInfo(kept, session).WriteEdoc("text/plain", content.Length, new MemoryStream(content));
+            string exportPath = Path.Combine(Path.GetTempPath(), "volume-export-" + stamp);
+            Volume.Export(volume.Id, new VolumeExportSettings { Path = exportPath }, session).Refresh();
+            Console.WriteLine("volume {0} ({1}) exported to {2}: {3}", volume.Name, volume.Id, exportPath, string.Join(", ", Directory.GetFiles(exportPath).Select(Path.GetFileName)));
+            int attachedFolder = Folder.Create(Folder.GetRootFolder(session), "Attached " + stamp, EntryNameOption.None, session);
+            Volume.Attach("Attached" + stamp, new VolumeAttachSettings { ExternalPath = exportPath, ImportPath = Entry.GetEntryInfo(attachedFolder, session).Path, FixedPath = exportPath }, session).Refresh();
+            using (VolumeInfoReader volumes = Volume.EnumAll(session))
+                while (volumes.Read())
+                    Console.WriteLine("volume {0}: {1}", volumes.Item.Id, volumes.Item.Name);
+            using (Stream stream = Document.GetDocumentInfo(Entry.GetEntryInfo(Entry.GetEntryInfo(attachedFolder, session).Path + "\\Kept in a volume", session).Id, session).ReadEdoc(out contentType))
+                Console.WriteLine("attached document reads: " + new StreamReader(stream).ReadToEnd());
+
+            // Queries: the SQL-like language through the ADO.NET provider (with a bind variable) and through LINQ.
+            using (Obnevio.RepositoryAccess.Data.LfConnection connection = new Obnevio.RepositoryAccess.Data.LfConnection(session))
+            using (Obnevio.RepositoryAccess.Data.LfCommand command = new Obnevio.RepositoryAccess.Data.LfCommand("SELECT entry_id, name, page_count FROM LF.entry WHERE parent_id = :folder ORDER BY name DESC", connection))
+            {
+                connection.Open();
+                command.Prepare();
+                command.Parameters[0].Value = folder.Id;
+                command.FinishParameters();
+                using (System.Data.Common.DbDataReader reader = command.ExecuteReader())
+                    while (reader.Read())
+                        Console.WriteLine("query row: {0} {1}, {2} pages", reader.GetValue(0), reader.GetValue(1), reader.GetValue(2));
+            }
+            using (Obnevio.RepositoryAccess.Linq.RepositoryContext context = new Obnevio.RepositoryAccess.Linq.RepositoryContext(session))
+                foreach (Obnevio.RepositoryAccess.Linq.EntryRow row in context.Entries.Where(e => e.ParentId == folder.Id && e.Name.StartsWith("Invoice")).OrderBy(e => e.Name))
+                    Console.WriteLine("linq row: {0} {1} created by {2}", row.EntryId, row.Name, row.Creator);
+
+            // Recycle bin: the deleted document is listed, restored to where it was, deleted again and purged.
+            using (RecycleBinListing bin = RecycleBin.GetListing(RecycleBinColumn.Name, SortDirection.Ascending, session))
+                for (int row = 1; row <= bin.RowCount; row++)
+                    Console.WriteLine("recycle bin: {0} from {1}, deleted by {2}", bin.GetRecycleBinRow(row).Name, bin.GetRecycleBinRow(row).ParentPath, bin.GetRecycleBinRow(row).DeleterName);
+            RecycleBin.RestoreEntry(secondId, "", session);
+            Console.WriteLine("restored: " + Entry.GetEntryInfo(secondId, session).Path);
+            doomed = Entry.GetEntryInfo(secondId, session);
+            doomed.Delete();
+            doomed.Save();
+            Console.WriteLine("purged: {0}; purged again: {1}", RecycleBin.PurgeEntry(secondId, session), RecycleBin.PurgeEntry(secondId, session));
+
+            // User areas: a named list of entries kept for this user.
+            UserAreaInfo area = new UserAreaInfo(session) { Name = "To pay " + stamp, Comment = "this week" };
+            area.AddEntry(documentId);
+            area.Save();
+            EntryListingSettings areaColumns = new EntryListingSettings();
+            areaColumns.AddColumn(SystemColumn.Name);
+            using (UserAreaEntryListing areaListing = UserArea.GetInfo(area.Id, session).GetEntryListing(areaColumns))
+                for (int row = 1; row <= areaListing.RowCount; row++)
+                    Console.WriteLine("user area {0} ({1}) holds {2}", area.Name, area.Comment, areaListing.GetDatumAsString(row, SystemColumn.Name));
+            using (UserAreaInfoReader areas = UserArea.EnumAll(session))
+                while (areas.Read())
+                    Console.WriteLine("user area {0}: {1}", areas.Item.Id, areas.Item.Name);
+
+            // Uploads: a file is uploaded, then a document is made from it with a template and field values.
+            Obnevio.RepositoryAccess.Upload.UploadFileInfo upload = new Obnevio.RepositoryAccess.Upload.UploadFileInfo("text/plain", session);
+            content = Encoding.UTF8.GetBytes("uploaded invoice " + stamp);
+            using (Stream stream = upload.GetUploadFileWriter(content.Length))
+                stream.Write(content, 0, content.Length);
+            Console.WriteLine("uploaded {0}: {1} bytes ({2})", upload.FileName, Obnevio.RepositoryAccess.Upload.UploadFile.GetInfo(upload.FileName, session).FileSize, upload.MimeType);
+            FieldValueCollection uploadedValues = new FieldValueCollection();
+            uploadedValues[amount.Name] = 42m;
+            Obnevio.RepositoryAccess.Upload.CreateDocumentContent created;
+            int uploadedId = Obnevio.RepositoryAccess.Upload.UploadFile.CreateDocument(new Obnevio.RepositoryAccess.Upload.CreateDocumentContent
+            {
+                Path = folder.Path + "\\From upload", TemplateName = template.Name, FieldValueCollection = uploadedValues, EdocFileName = upload.FileName, Extension = "txt",
+            }, session, out created);
+            using (Stream stream = Document.GetDocumentInfo(uploadedId, session).ReadEdoc(out contentType))
+                Console.WriteLine("document {0} {1} from the upload: {2}; {3} = {4}", uploadedId, created.Path, new StreamReader(stream).ReadToEnd(), amount.Name,
+                    Document.GetDocumentInfo(uploadedId, session).GetFieldValues()[amount.Name]);
+
+            // Records: a freeze holds the uploaded document; while frozen it cannot be renamed.
+            Obnevio.RepositoryAccess.Records.FreezeInfo freeze = Obnevio.RepositoryAccess.Records.Freeze.Create(uploadedId, "Litigation " + stamp, session);
+            Console.WriteLine("freeze {0} '{1}' holds {2}", freeze.FreezeId, freeze.Reason, string.Join(", ", freeze.FrozenEntries.Select(e => e.EntryId)));
+            try
+            {
+                Entry.GetEntryInfo(uploadedId, session).RenameTo("Renamed while frozen");
+            }
+            catch (AccessDeniedException e)
+            {
+                Console.WriteLine("rename of the frozen document refused: " + e.Message);
+            }
+            Obnevio.RepositoryAccess.Records.Freeze.Unfreeze(uploadedId, session);
+            Entry.GetEntryInfo(uploadedId, session).RenameTo("Renamed after the freeze");
+            Console.WriteLine("unfrozen and renamed: " + Entry.GetEntryInfo(uploadedId, session).Path);
+
+            Obnevio.RepositoryAccess.Records.LocationInfo archive = Obnevio.RepositoryAccess.Records.Location.Create(
+                new Obnevio.RepositoryAccess.Records.LocationInfo { Name = "Archive " + stamp, Address = "1 Records Road" }, true, session);
+            Console.WriteLine("records location {0} '{1}' at {2}", archive.Id, archive.Name, Obnevio.RepositoryAccess.Records.Location.GetInfo(archive.Id, session).Address);
+
+            // Stamps and watermarks: a public stamp placed on page 1; a secure tag's watermark on the document.
+            StampInfo approved = Stamp.Create(new StampInfo { Name = "Approved " + stamp, IsPublic = true, ImageData = image }, false, session);
+            new StampAnnotation(Document.GetDocumentInfo(documentId, session), 1, Stamp.GetInfo(approved.Id, session)).Save();
+            Console.WriteLine("stamp {0} '{1}' ({2} bytes) placed: page 1 now has {3} annotations", approved.Id, approved.Name, Stamp.GetInfo(approved.Id, session).ImageData.Length,
+                Annotation.GetForPage(documentId, 1, session).Count);
+            TagInfo confidential = Tag.Create(new TagInfo { Name = "Confidential " + stamp, IsSecure = true, WatermarkText = "CONFIDENTIAL", WatermarkTextSize = 12 }, false, session);
+            Entry.GetEntryInfo(documentId, session).AssignTag(confidential, "");
+            foreach (TagWatermark watermark in Document.GetTagWatermarks(documentId, session))
+                Console.WriteLine("watermark on {0}: '{1}' size {2}", documentId, watermark.WatermarkText, watermark.WatermarkTextSize);
+
+            // Audit log: what changed, read back from the current log; then the log is archived.
+            AuditingFactory auditing = new AuditingFactory();
+            using (StreamReader log = new StreamReader(auditing.GetCurrentLogContents(session)))
+            {
+                string[] events = log.ReadToEnd().Split(new[] { '\n' }, StringSplitOptions.RemoveEmptyEntries);
+                Console.WriteLine("audit log: {0} events, the last: {1}", events.Length, events[events.Length - 1]);
+            }
+            auditing.RolloverCurrentLog(session);
+            using (Obnevio.RepositoryAccess.AuditLogReader logs = auditing.EnumArchivedAuditLogs(session))
+                while (logs.Read())
+                    Console.WriteLine("archived audit log: " + logs.Item);
+
+            Repository repository = new Repository(session);
+            repository.Refresh();
+            Console.WriteLine("repository {0}: uuid {1}", registration.Name, repository.Uuid);
 
             session.LogOut();
             Console.WriteLine("logged out: authenticated = " + session.IsAuthenticated);

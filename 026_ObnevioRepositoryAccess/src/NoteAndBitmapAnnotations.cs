@@ -16,6 +16,8 @@ namespace Obnevio.RepositoryAccess
     {
         private LfPoint position;
         private string text = string.Empty;
+        private LfColor color = LfColor.YELLOW;
+        private bool keepHistory;
 
         public NoteAnnotation()
         {
@@ -33,6 +35,8 @@ namespace Obnevio.RepositoryAccess
         {
             position = (LfPoint)info.GetValue("Position", typeof(LfPoint));
             text = info.GetString("Text");
+            color = (LfColor)info.GetValue("Color", typeof(LfColor));
+            keepHistory = info.GetBoolean("KeepHistory");
         }
 
         [SecurityCritical]
@@ -41,6 +45,8 @@ namespace Obnevio.RepositoryAccess
             base.GetObjectData(info, context);
             info.AddValue("Position", position);
             info.AddValue("Text", text);
+            info.AddValue("Color", color);
+            info.AddValue("KeepHistory", keepHistory);
         }
 
         public LfPoint Position
@@ -69,6 +75,34 @@ namespace Obnevio.RepositoryAccess
             }
         }
 
+        /// <summary>The colour of the note (attribute "color").</summary>
+        public LfColor Color
+        {
+            get { return color; }
+            set
+            {
+                if (value != color)
+                {
+                    color = value;
+                    SetModified();
+                }
+            }
+        }
+
+        /// <summary>Whether the note keeps the history of its text (attribute "keephist").</summary>
+        public bool KeepHistory
+        {
+            get { return keepHistory; }
+            set
+            {
+                if (value != keepHistory)
+                {
+                    keepHistory = value;
+                    SetModified();
+                }
+            }
+        }
+
         protected internal override void CopyFrom(AnnotationBase src)
         {
             NoteAnnotation note = src as NoteAnnotation;
@@ -76,6 +110,8 @@ namespace Obnevio.RepositoryAccess
             {
                 position = note.position;
                 text = note.text;
+                color = note.color;
+                keepHistory = note.keepHistory;
             }
             base.CopyFrom(src);
         }
@@ -85,6 +121,8 @@ namespace Obnevio.RepositoryAccess
             base.WriteAttributes(writer, lfVer);
             writer.WriteAttributeString("x", position.X.ToString(CultureInfo.InvariantCulture));
             writer.WriteAttributeString("y", position.Y.ToString(CultureInfo.InvariantCulture));
+            writer.WriteAttributeString("color", ProtocolUtil.BgrStringFromColor(color));
+            writer.WriteAttributeString("keephist", keepHistory ? "1" : "0");
         }
 
         internal override void WriteElements(XmlWriter writer, LFVersion lfVer)
@@ -106,6 +144,10 @@ namespace Obnevio.RepositoryAccess
                     position.Y = XmlConvert.ToInt32(reader.Value);
                 else if (reader.LocalName == "text")
                     text = reader.Value;
+                else if (reader.LocalName == "color")
+                    color = LfColor.FromBgr(Convert.ToInt32(reader.Value, 16));
+                else if (reader.LocalName == "keephist")
+                    keepHistory = reader.Value == "1";
             }
             while (reader.MoveToNextAttribute());
             reader.MoveToElement();
@@ -121,6 +163,8 @@ namespace Obnevio.RepositoryAccess
     {
         private LfRectangle coordinates;
         private byte[] imageData;
+        private int rotation;
+        private int opacity = 100;
 
         public BitmapAnnotation()
         {
@@ -138,6 +182,8 @@ namespace Obnevio.RepositoryAccess
         {
             coordinates = (LfRectangle)info.GetValue("Coordinates", typeof(LfRectangle));
             imageData = (byte[])info.GetValue("ImageData", typeof(byte[]));
+            rotation = info.GetInt32("Rotation");
+            opacity = info.GetInt32("Opacity");
         }
 
         [SecurityCritical]
@@ -146,6 +192,8 @@ namespace Obnevio.RepositoryAccess
             base.GetObjectData(info, context);
             info.AddValue("Coordinates", coordinates);
             info.AddValue("ImageData", imageData);
+            info.AddValue("Rotation", rotation);
+            info.AddValue("Opacity", opacity);
         }
 
         public LfRectangle Coordinates
@@ -156,6 +204,54 @@ namespace Obnevio.RepositoryAccess
                 if (value != coordinates)
                 {
                     coordinates = value;
+                    SetModified();
+                }
+            }
+        }
+
+        /// <summary>The top-left corner of the image on the page.</summary>
+        public LfPoint Position
+        {
+            get { return new LfPoint(coordinates.X, coordinates.Y); }
+            set { Coordinates = new LfRectangle(value, coordinates.Size); }
+        }
+
+        /// <summary>The size the image is drawn at.</summary>
+        public LfSize Size
+        {
+            get { return coordinates.Size; }
+            set { Coordinates = new LfRectangle(Position, value); }
+        }
+
+        /// <summary>The rotation angle of the image in degrees, 0 to 359.</summary>
+        /// <exception cref="ArgumentOutOfRangeException">The angle is less than 0 or not less than 360.</exception>
+        public int Rotation
+        {
+            get { return rotation; }
+            set
+            {
+                if (value < 0 || value >= 360)
+                    throw new ArgumentOutOfRangeException("value");
+                if (value != rotation)
+                {
+                    rotation = value;
+                    SetModified();
+                }
+            }
+        }
+
+        /// <summary>The opacity of the image in percent, 0 to 100.</summary>
+        /// <exception cref="ArgumentOutOfRangeException">The opacity is less than 0 or greater than 100.</exception>
+        public int Opacity
+        {
+            get { return opacity; }
+            set
+            {
+                if (value < 0 || value > 100)
+                    throw new ArgumentOutOfRangeException("value");
+                if (value != opacity)
+                {
+                    opacity = value;
                     SetModified();
                 }
             }
@@ -179,6 +275,8 @@ namespace Obnevio.RepositoryAccess
             {
                 coordinates = bitmap.coordinates;
                 imageData = bitmap.imageData;
+                rotation = bitmap.rotation;
+                opacity = bitmap.opacity;
             }
             base.CopyFrom(src);
         }
@@ -190,6 +288,8 @@ namespace Obnevio.RepositoryAccess
             writer.WriteAttributeString("y1", coordinates.Top.ToString(CultureInfo.InvariantCulture));
             writer.WriteAttributeString("x2", coordinates.Right.ToString(CultureInfo.InvariantCulture));
             writer.WriteAttributeString("y2", coordinates.Bottom.ToString(CultureInfo.InvariantCulture));
+            writer.WriteAttributeString("rotation", XmlConvert.ToString(rotation));
+            writer.WriteAttributeString("opacity", opacity.ToString(CultureInfo.InvariantCulture));
             if (imageData != null)
                 writer.WriteAttributeString("data", Convert.ToBase64String(imageData));
         }
@@ -209,6 +309,8 @@ namespace Obnevio.RepositoryAccess
                     case "x2": x2 = XmlConvert.ToInt32(reader.Value); break;
                     case "y2": y2 = XmlConvert.ToInt32(reader.Value); break;
                     case "data": imageData = Convert.FromBase64String(reader.Value); break;
+                    case "rotation": rotation = XmlConvert.ToInt32(reader.Value); break;
+                    case "opacity": opacity = XmlConvert.ToInt32(reader.Value); break;
                 }
             }
             while (reader.MoveToNextAttribute());

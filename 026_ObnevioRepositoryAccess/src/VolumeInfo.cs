@@ -23,7 +23,7 @@ namespace Obnevio.RepositoryAccess
         /// </summary>
         public const long UNLIMITED_SIZE = -1L;
 
-        const string XmlNamespace = "http://repository.example/namespaces/cr/";
+        const string XmlNamespace = "http://obnevio.com/namespaces/cr/";
 
         #endregion
 

@@ -22,6 +22,8 @@ namespace RepositoryServer
 
         public static void Handle(Context c, Entry entry, int version)
         {
+            if (Security.Handle(c, entry) || Freezes.Handle(c, entry) || Annotations.Handle(c, entry) || Stamps.Watermarks(c, entry))
+                return;
             switch (c.Method)
             {
                 case "XREPORT":
@@ -331,7 +333,7 @@ namespace RepositoryServer
                 CheckWrite(c, e);
             Entry parent = Store.Get(entry.ParentId);
             Program.Locks.RemoveAll(l => Store.Get(l.EntryId) == null || Store.IsAncestor(entry, Store.Get(l.EntryId)));
-            Store.Remove(entry);
+            Recycling.Recycle(c.Session, entry);
             // Shortcuts to what was deleted point nowhere now; they go too.
             foreach (Entry shortcut in Store.Data.Entries.Where(e => e.Type == 3 && Store.Get(e.LinkTo) == null).ToList())
                 Store.Remove(shortcut);

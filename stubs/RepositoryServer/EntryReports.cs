@@ -217,7 +217,7 @@ namespace RepositoryServer
         /// entries named in "multitarget", or of a folder's children (depth 1 with "continue":
         /// filter, sort, window and entry counts).
         /// </summary>
-        private static void Report(Context c, Entry entry)
+        internal static void Report(Context c, Entry entry, IEnumerable<Entry> results = null)
         {
             XDocument body = c.Xml();
             XElement browse = body == null ? null : body.Root;
@@ -239,7 +239,8 @@ namespace RepositoryServer
             }
             List<Entry> entries;
             string multitarget = value("multitarget");
-            bool children = value("depth") == "1" && c.Query["continue"] != null;
+            // A search's or query's results are listed like a folder's children.
+            bool children = results != null || (value("depth") == "1" && c.Query["continue"] != null);
             int[] counts = null;
             uint total;
             if (!string.IsNullOrEmpty(multitarget))
@@ -255,9 +256,9 @@ namespace RepositoryServer
             }
             else
             {
-                if (entry.Type != 1)
+                if (results == null && entry.Type != 1)
                     throw new ServerError(400, ServerError.InvalidArgument, "Not a folder.");
-                IEnumerable<Entry> all = Store.Children(entry.Id);
+                IEnumerable<Entry> all = (results ?? Store.Children(entry.Id)).Where(x => Security.Allows(c.Session, x, Security.Browse));
                 if (Values.ParseBool(value("returnentrycounts")))
                 {
                     List<Entry> list = all.ToList();

@@ -149,6 +149,7 @@ namespace RepositoryServer
 
         public void Send(int status, byte[] body = null, string contentType = null)
         {
+            AuditLog.Record(this, status);
             Answered = true;
             HttpListenerResponse response = http.Response;
             response.StatusCode = status;
@@ -199,6 +200,7 @@ namespace RepositoryServer
             listener.Prefixes.Add("http://127.0.0.1:" + port.ToString(CultureInfo.InvariantCulture) + "/");
             listener.Prefixes.Add("http://localhost:" + port.ToString(CultureInfo.InvariantCulture) + "/");
             listener.Start();
+            VirtualHost.AcceptAnyHost(listener, port);
             Console.WriteLine("Repository server stand-in: repository \"{0}\" at http://127.0.0.1:{1}/lf, store {2}", RepositoryName, port, Store.DirectoryPath);
             while (true)
             {
@@ -264,6 +266,10 @@ namespace RepositoryServer
 
         private static void Dispatch(Context c)
         {
+            if (OfficeIntegrationService.Handle(c))
+                return;
+            if (ScanningService.Handle(c))
+                return;
             List<string> segments = Segments(c.RawPath);
             if (segments.Count > 0 && segments[0] == "lf")
                 segments.RemoveAt(0);
@@ -345,6 +351,8 @@ namespace RepositoryServer
                         c.SendXml(200, new XElement(Ns.Cr + "auditreasons", Ns.Declarations()));
                         return;
                 }
+                if (Services.Handle(c, service, rest))
+                    return;
                 throw new ServerError(404, ServerError.NotFound, "No such service: " + string.Join("/", rest));
             }
 

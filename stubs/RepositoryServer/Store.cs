@@ -13,7 +13,7 @@ using System.Xml.Serialization;
 
 namespace RepositoryServer
 {
-    public class Account
+    public partial class Account
     {
         public string Name;
         public string PasswordHash;
@@ -28,7 +28,7 @@ namespace RepositoryServer
         public List<string> Values = new List<string>();
     }
 
-    public class Page
+    public partial class Page
     {
         public long Id;
         public string Image;       // blob names; null when the part is empty
@@ -56,7 +56,7 @@ namespace RepositoryServer
         public List<Page> Pages = new List<Page>();
     }
 
-    public class Entry
+    public partial class Entry
     {
         public int Id;
         public int ParentId;
@@ -192,7 +192,7 @@ namespace RepositoryServer
     }
 
     [XmlRoot("store")]
-    public class StoreData
+    public partial class StoreData
     {
         public Guid RepositoryGuid = Guid.NewGuid();
         public int NextEntryId = 2;

@@ -113,5 +113,31 @@ namespace Obnevio.DocumentServices.Tests
             Assert.Equal("listed file", Encoding.UTF8.GetString(output.ToArray()));
             Directory.Delete(dir, true);
         }
+
+        [Fact]
+        public void ImportList_PageOfTextAndLocations_WritesBothOntoANewPage()
+        {
+            string dir = Path.Combine(Path.GetTempPath(), "ds-list-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(dir);
+            File.WriteAllText(Path.Combine(dir, "p.txt"), "two words");
+            // one word location per 8 bytes: x, y, width, height as little-endian 16-bit values
+            File.WriteAllBytes(Path.Combine(dir, "p.loc"), new byte[] { 10, 0, 20, 0, 30, 0, 40, 0, 0x10, 0x01, 20, 0, 30, 0, 40, 0 });
+            string name = "T" + Guid.NewGuid().ToString("N").Substring(0, 8);
+            string list = "OBNEVIO IMPORT LIST\r\nDOCUMENT (" + name + ")\r\nSTARTLIST\r\n,\"" + Path.Combine(dir, "p.txt") + "\",0,\"" + Path.Combine(dir, "p.loc") + "\"\r\nENDLIST\r\n";
+
+            new ListImporter(session) { RootPath = "\\" }.ImportListFile(new StringReader(list), dir);
+
+            DocumentInfo document = (DocumentInfo)Entry.GetEntryInfo("\\" + name, session);
+            Assert.Equal(1, document.PageCount);
+            using (StreamReader text = document.GetPageInfo(1).ReadTextPagePart())
+                Assert.Equal("two words", text.ReadToEnd());
+            using (var locations = new WordLocationsReader(Document.ReadPagePart(document.Id, 1, PagePart.Locations, session)))
+            {
+                Assert.Equal(new Obnevio.RepositoryAccess.Common.LfRectangle(10, 20, 30, 40), locations.Read());
+                Assert.Equal(new Obnevio.RepositoryAccess.Common.LfRectangle(272, 20, 30, 40), locations.Read());
+                Assert.True(locations.EndOfStream);
+            }
+            Directory.Delete(dir, true);
+        }
     }
 }

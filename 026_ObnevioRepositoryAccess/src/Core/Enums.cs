@@ -15,6 +15,10 @@ namespace Obnevio.RepositoryAccess
         IncludeAcls = 0x10,
         ForcePurge = 0x20,
         EnableTokenSubstitution = 0x40,
+        /// <summary>Same as <see cref="AutoRename"/>: a taken name is made unique.</summary>
+        MakeUnique = AutoRename,
+        /// <summary>Same as <see cref="OpenIfExists"/>: an existing entry of the name is used.</summary>
+        UseExisting = OpenIfExists,
     }
 
     /// <summary>How deep an operation goes below an entry.</summary>
@@ -39,6 +43,10 @@ namespace Obnevio.RepositoryAccess
         AudioFile = 5,
         ImageFile = 6,
         MSDoc = 7,
+        /// <summary>A shortcut whose target is a folder.</summary>
+        ShortcutToFolder = 8,
+        /// <summary>Not a kind of entry: matches an entry of any kind.</summary>
+        Any = -1,
     }
 
     /// <summary>Which entry kinds a listing shows.</summary>
@@ -141,6 +149,10 @@ namespace Obnevio.RepositoryAccess
         Alpha = 'a',
         Long = 'l',
         Double = 'd',
+        /// <summary>Same as <see cref="ShortInteger"/>.</summary>
+        Short = ShortInteger,
+        /// <summary>An OLE date, which holds a date and a time: same as <see cref="DateTime"/>.</summary>
+        OleDate = DateTime,
     }
 
     /// <summary>Display format of a field value.</summary>
@@ -202,6 +214,17 @@ namespace Obnevio.RepositoryAccess
         Bitmap = 12,
         Attachment = 13,
         Polyline = 14,
+        /// <summary>Same as <see cref="FreeHand"/>.</summary>
+        Freehand = FreeHand,
+        /// <summary>Same as <see cref="TextBox"/>.</summary>
+        Textbox = TextBox,
+        /// <summary>Same as <see cref="TextBox"/>: a box of editable text.</summary>
+        TextEdit = TextBox,
+        Text = 15,
+        History = 16,
+        Ellipse = 17,
+        Audio = 18,
+        Video = 19,
     }
 
     /// <summary>Who sees an annotation.</summary>
@@ -234,6 +257,12 @@ namespace Obnevio.RepositoryAccess
         Solid = 0,
         Dashed = 1,
         Dotted = 2,
+        /// <summary>The plain rectangle, the style a rectangle annotation has by default (0).</summary>
+        Rectangle = Solid,
+        Ellipse = 3,
+        /// <summary>Same as <see cref="Ellipse"/>.</summary>
+        Oval = Ellipse,
+        RoundedRectangle = 4,
     }
 
     /// <summary>Fill of a closed annotation shape.</summary>
@@ -241,6 +270,8 @@ namespace Obnevio.RepositoryAccess
     {
         Transparent = 0,
         Solid = 1,
+        /// <summary>Same as <see cref="Transparent"/>.</summary>
+        NoFill = Transparent,
     }
 
     /// <summary>Where a search hit was found.</summary>
@@ -251,6 +282,8 @@ namespace Obnevio.RepositoryAccess
         Callout = 2,
         TextBox = 3,
         Field = 4,
+        /// <summary>A hit in the text of the page: same as <see cref="Text"/>.</summary>
+        Search = Text,
     }
 
     /// <summary>Fuzzy search mode.</summary>
@@ -327,6 +360,14 @@ namespace Obnevio.RepositoryAccess
         Merge = 1,
         MakeUnique = 2,
         New = 3,
+        /// <summary>Same as <see cref="MakeUnique"/> ("U"): a new folder of a unique name.</summary>
+        CreateNewFolder = MakeUnique,
+        /// <summary>Same as <see cref="Merge"/> ("M").</summary>
+        UseExistingFolder = Merge,
+        /// <summary>Same as <see cref="Merge"/>: the existing folder is kept and used.</summary>
+        DoNotOverwrite = Merge,
+        /// <summary>Same as <see cref="Fail"/> ("F").</summary>
+        FailToCreateFolder = Fail,
     }
 
     /// <summary>What a copy does when a document of the same name exists.</summary>
@@ -336,6 +377,16 @@ namespace Obnevio.RepositoryAccess
         Overwrite = 1,
         MakeUnique = 2,
         Skip = 3,
+        /// <summary>Same as <see cref="MakeUnique"/> ("U").</summary>
+        CreateNewDocument = MakeUnique,
+        /// <summary>Same as <see cref="MakeUnique"/> ("U").</summary>
+        Rename = MakeUnique,
+        /// <summary>Same as <see cref="Overwrite"/> ("O").</summary>
+        OverwriteDocument = Overwrite,
+        /// <summary>Same as <see cref="Skip"/> ("S").</summary>
+        SkipDocument = Skip,
+        /// <summary>Same as <see cref="Fail"/> ("F").</summary>
+        FailToCreateDocument = Fail,
     }
 
     /// <summary>Briefcase format version.</summary>
@@ -359,6 +410,17 @@ namespace Obnevio.RepositoryAccess
         Download = 6,
         Finished = 7,
         Canceled = 8,
+        /// <summary>Same as <see cref="WriteData"/>: the caller provides the data asked for.</summary>
+        ProvideData = WriteData,
+        /// <summary>Same as <see cref="TellPosition"/>.</summary>
+        Tell = TellPosition,
+        /// <summary>Same as <see cref="MatchTemplates"/>: match, then call FinishedMatchingTemplates.</summary>
+        FinishedMatchingTemplates = MatchTemplates,
+        /// <summary>Same as <see cref="Finished"/>: the import is done.</summary>
+        EndOfData = Finished,
+        ConnectionTimedOut = 9,
+        /// <summary>No request.</summary>
+        None = -1,
     }
 
     /// <summary>Options of an entry added to a briefcase.</summary>
@@ -376,6 +438,14 @@ namespace Obnevio.RepositoryAccess
         Create = 1,
         IgnoreEntry = 2,
         IgnoreAllFieldData = 3,
+        /// <summary>Same as <see cref="Match"/>: the entries use the matched template.</summary>
+        Merge = Match,
+        /// <summary>Same as <see cref="Create"/>: a new template is made.</summary>
+        Rename = Create,
+        /// <summary>Same as <see cref="Create"/>: the template is made with its fields.</summary>
+        CreateTemplateFields = Create,
+        /// <summary>Same as <see cref="IgnoreAllFieldData"/>: the entries come in without the template's data.</summary>
+        Ignore = IgnoreAllFieldData,
     }
 
     /// <summary>How a briefcase field is matched on import.</summary>
@@ -385,6 +455,14 @@ namespace Obnevio.RepositoryAccess
         Match = 1,
         Create = 2,
         IgnoreField = 3,
+        /// <summary>Same as <see cref="Match"/>: the values go into the matched field.</summary>
+        Merge = Match,
+        /// <summary>Same as <see cref="Create"/>: a new field is made.</summary>
+        Rename = Create,
+        /// <summary>Same as <see cref="Create"/>: the value comes in with its field definition.</summary>
+        ValuePlusVector = Create,
+        /// <summary>Same as <see cref="IgnoreField"/>.</summary>
+        Ignore = IgnoreField,
     }
 
     /// <summary>Options of catalog creation.</summary>

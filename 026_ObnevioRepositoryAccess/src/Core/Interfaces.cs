@@ -42,6 +42,7 @@ namespace Obnevio.RepositoryAccess
         int ImageXResolution { get; }
         int ImageYResolution { get; }
         int ImageRotationAngle { get; }
+        PageRotation ImageRotation { get; }
         ICollection<AnnotationBase> GetAnnotations();
         ObnevioReadStream ReadPagePart(PagePart pagePart);
         System.IO.StreamReader ReadTextPagePart();

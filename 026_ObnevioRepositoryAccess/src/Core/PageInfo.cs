@@ -209,6 +209,21 @@ namespace Obnevio.RepositoryAccess
             return Document.WriteTextPagePart(Entry.GetUri(EntryId), PageNumber, LockToken, null, Session);
         }
 
+        /// <summary>Writes the page's word locations (binary, 8 bytes a word); closing the writer sends them.</summary>
+        public WordLocationsWriter WriteLocationsPagePart(long size)
+        {
+            return new WordLocationsWriter(WritePagePart(PagePart.Locations, size));
+        }
+
+        /// <summary>Removes one part of the page: the part is written empty.</summary>
+        public void ClearPagePart(PagePart pagePart)
+        {
+            if (pagePart == PagePart.Text)
+                WriteTextPagePart().Dispose();
+            else
+                WritePagePart(pagePart, 0).Dispose();
+        }
+
         /// <summary>The annotations on the page.</summary>
         public ICollection<AnnotationBase> GetAnnotations()
         {

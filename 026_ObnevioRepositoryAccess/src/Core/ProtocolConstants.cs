@@ -140,6 +140,9 @@ namespace Obnevio.RepositoryAccess
         public const string INFO_IS_INHERITED = "IsInherited";
         public const string INFO_PROPAGATION_FLAGS = "PropagationFlags";
 
+        /// <summary>Size of the buffers used when content is copied.</summary>
+        public const int BufferSize8K = 8192;
+
         internal static class Tags
         {
             public const string Trustee = "trustee";
@@ -178,6 +181,9 @@ namespace Obnevio.RepositoryAccess
         public const string HEADER_RANGE = "Range";
         public const string HEADER_IF = "If";
         public const string HEADER_CONTENT_TYPE = "Content-Type";
+        /// <summary>The checksum the server stores for content it sends (hex digits), and its algorithm ("MD5", "SHA1", ...).</summary>
+        public const string HEADER_CHECKSUM = "X-LF-Checksum";
+        public const string HEADER_CHECKSUM_ALGORITHM = "X-LF-ChecksumAlgorithm";
     }
 
     /// <summary>Namespaces of the protocol, as some files name them.</summary>

@@ -202,6 +202,11 @@ namespace Obnevio.RepositoryAccess.Common
             Height = height;
         }
 
+        public LfRectangle(LfPoint location, LfSize size)
+            : this(location.X, location.Y, size.Width, size.Height)
+        {
+        }
+
         public int X { get; set; }
         public int Y { get; set; }
         public int Width { get; set; }
@@ -225,6 +230,11 @@ namespace Obnevio.RepositoryAccess.Common
         public int Bottom
         {
             get { return Y + Height; }
+        }
+
+        public LfSize Size
+        {
+            get { return new LfSize(Width, Height); }
         }
 
         public void Offset(int dx, int dy)
@@ -333,6 +343,12 @@ namespace Obnevio.RepositoryAccess.Common
         public override string ToString()
         {
             return ToDateTime().ToString(Millisecond == 0 ? "HH:mm:ss" : "HH:mm:ss.fff", CultureInfo.InvariantCulture);
+        }
+
+        /// <summary>This time in a date and time format, such as "HH:mm:ss".</summary>
+        public string ToString(string format)
+        {
+            return ToDateTime().ToString(format, CultureInfo.InvariantCulture);
         }
     }
 }

@@ -25,6 +25,20 @@ namespace Obnevio.RepositoryAccess
 
         public int EndPosition { get; private set; }
 
+        /// <summary>The word; the same as <see cref="Word"/>.</summary>
+        public string Text
+        {
+            get { return Word; }
+            set { Word = value; }
+        }
+
+        /// <summary>The separators after the word; the same as <see cref="Separator"/>.</summary>
+        public string TrailingDelimiter
+        {
+            get { return Separator; }
+            set { Separator = value; }
+        }
+
         public override string ToString()
         {
             return Word + Separator;

@@ -1,0 +1,411 @@
+// Stand-in for the repository server: the Web Access OfficeIntegrationService, SOAP 1.1 with
+// XmlSerializer-style bodies, at any path ending in "/OfficeIntegrationService.svc" (the WebAccess
+// Monitor's WCF client) or "/OfficeIntegrationService.asmx" (the ASMX client library). The
+// operation is the body's first element; its answer is "<op>Response/<op>Result". A session is
+// kept in the "OISession" cookie: Authenticate takes a sharing key, which is the token of a live
+// session of the same server (the web client's), and Login a user name and password. The
+// operations work on the same store as the other services: entry info, electronic-file export
+// (whole document or a version, in ranges) and import (in blocks), check out, check in with a
+// comment (a new version), undo check out, persistent lock and unlock. A failure is answered as a
+// result with Success false and the error's code and message, as the service does.
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.IO;
+using System.Linq;
+using System.Text;
+using System.Xml.Linq;
+
+namespace RepositoryServer
+{
+    public static class OfficeIntegrationService
+    {
+        public static readonly XNamespace Ns = "http://www.obnevio.com/webservices/webaccess8/";
+        private static readonly XNamespace Soap = "http://schemas.xmlsoap.org/soap/envelope/";
+        private const string CookieName = "OISession";
+        /// <summary>The error code the clients take as "sign in again".</summary>
+        private const int NotAuthenticated = 9010;
+
+        /// <summary>Files being exported in ranges: the contents as they were at the first range.</summary>
+        private static readonly Dictionary<string, byte[]> Exports = new Dictionary<string, byte[]>();
+        /// <summary>Electronic files being imported in blocks, by their token.</summary>
+        private static readonly Dictionary<string, MemoryStream> Imports = new Dictionary<string, MemoryStream>();
+
+        private static Store Store
+        {
+            get { return Program.Store; }
+        }
+
+        /// <summary>Answers the request when it is for this service; false when it is not.</summary>
+        public static bool Handle(Context c)
+        {
+            if (!c.RawPath.EndsWith("/OfficeIntegrationService.svc", StringComparison.OrdinalIgnoreCase)
+                && !c.RawPath.EndsWith("/OfficeIntegrationService.asmx", StringComparison.OrdinalIgnoreCase))
+                return false;
+            if (c.Method != "POST")
+                throw new ServerError(405, ServerError.InvalidArgument, "The service takes SOAP requests (POST).");
+            XElement call = c.Xml().Root.Element(Soap + "Body").Elements().First();
+            string operation = call.Name.LocalName;
+            XElement result;
+            try
+            {
+                if (operation != "Authenticate" && operation != "Login")
+                    c.Session = FindSession(c);
+                if (operation != "Authenticate" && operation != "Login" && c.Session == null)
+                    result = Failure(NotAuthenticated, "The session has expired or was never opened; authenticate again.");
+                else
+                    result = Run(c, operation, call);
+            }
+            catch (ServerError error)
+            {
+                result = Failure((int)error.Code, error.Message);
+            }
+            XElement envelope = new XElement(Soap + "Envelope", new XAttribute(XNamespace.Xmlns + "soap", Soap.NamespaceName),
+                new XElement(Soap + "Body", new XElement(Ns + (operation + "Response"), new XElement(Ns + (operation + "Result"), result.Nodes()))));
+            c.SendXml(200, envelope);
+            return true;
+        }
+
+        private static XElement Run(Context c, string operation, XElement call)
+        {
+            switch (operation)
+            {
+                case "Authenticate":
+                    return Authenticate(c, Arg(call, "repository"), Arg(call, "authOpt", "SharingKey"));
+                case "Login":
+                    return Login(c, Arg(call, "repositoryName"), Arg(call, "userName"), Arg(call, "password"));
+                case "Logout":
+                    Program.EndSession(c.Session);
+                    return Success();
+                case "GetEntryById":
+                    return Success(new XElement(Ns + "ResultEntry", EntryXml(Document(call, "entryId", false))));
+                case "RetrieveEntrySecurity":
+                    return Success(new XElement(Ns + "Security", SecurityXml(c, Document(call, "docId", false))));
+                case "ExportDocument":
+                    return Export(Document(call, "docId", true), null, call);
+                case "ExportDocumentVersion":
+                    Entry versioned = Document(call, "docId", true);
+                    return Export(versioned, Entries.FindVersion(versioned, IntArg(call, "version")), call);
+                case "ImportElectDocument":
+                    return Import(c, Document(call, "docId", true), call.Element(Ns + "efile"));
+                case "CheckOut":
+                    Entries.CheckOutForService(c, Document(call, "entryId", true));
+                    return Success();
+                case "CheckIn":
+                    Entries.CheckInForService(c, Document(call, "entryId", true), Arg(call, "options", "Comment"));
+                    return Success();
+                case "UndoCheckout":
+                    Entries.UndoCheckOutForService(c, Document(call, "entryId", true));
+                    return Success();
+                case "PersistentLock":
+                    Entries.PersistentLockForService(c, Document(call, "entryId", true), Arg(call, "comment"));
+                    return Success();
+                case "PersistentUnlock":
+                    Entries.PersistentUnlockForService(c, Document(call, "entryId", true), Values.ParseBool(Arg(call, "checkin")));
+                    return Success();
+            }
+            throw new ServerError(404, ServerError.NotFound, "The stand-in does not offer the operation " + operation + ".");
+        }
+
+        #region sessions
+
+        private static Session FindSession(Context c)
+        {
+            foreach (string cookie in (c.Header("Cookie") ?? "").Split(';'))
+            {
+                string[] pair = cookie.Trim().Split(new[] { '=' }, 2);
+                Session session;
+                if (pair.Length == 2 && pair[0] == CookieName && Program.Sessions.TryGetValue(pair[1], out session))
+                {
+                    session.LastActivityUtc = DateTime.UtcNow;
+                    return session;
+                }
+            }
+            return null;
+        }
+
+        private static void CheckRepository(string repository)
+        {
+            if (!string.Equals(repository, Program.RepositoryName, StringComparison.OrdinalIgnoreCase))
+                throw new ServerError(404, ServerError.NotFound, "No such repository: " + repository);
+        }
+
+        /// <summary>Opens a session for the account whose live session the sharing key names.</summary>
+        private static XElement Authenticate(Context c, string repository, string sharingKey)
+        {
+            CheckRepository(repository);
+            Session shared;
+            if (string.IsNullOrEmpty(sharingKey) || !Program.Sessions.TryGetValue(sharingKey, out shared))
+                return Failure(NotAuthenticated, "The sharing key is not valid or its session has ended.");
+            Session session = Program.NewSession(shared.Account);
+            session.Shared = true;
+            session.ReadOnly = shared.ReadOnly;
+            session.Locale = shared.Locale;
+            return Opened(c, session);
+        }
+
+        private static XElement Login(Context c, string repository, string user, string password)
+        {
+            CheckRepository(repository);
+            Account account = Store.FindAccount(user ?? "");
+            if (account == null || account.PasswordHash != Store.Hash(password))
+                return Failure((int)ServerError.AccessDenied, "Bad user name or password.");
+            return Opened(c, Program.NewSession(account));
+        }
+
+        private static XElement Opened(Context c, Session session)
+        {
+            session.HostName = "127.0.0.1";
+            session.ApplicationId = "OfficeIntegrationService";
+            c.ResponseHeaders["Set-Cookie"] = CookieName + "=" + session.Token + "; path=/";
+            return Success(
+                new XElement(Ns + "UserName", session.Account.Name),
+                new XElement(Ns + "ServerName", "127.0.0.1"),
+                new XElement(Ns + "Shared", XmlBool(session.Shared)),
+                new XElement(Ns + "ReadOnly", XmlBool(session.ReadOnly)),
+                new XElement(Ns + "UserSid", session.Account.Sid ?? ""),
+                new XElement(Ns + "WAVersion", SessionService.ServerVersion),
+                new XElement(Ns + "LocaleName", session.Locale),
+                new XElement(Ns + "TimeZoneId", "UTC"),
+                new XElement(Ns + "CloudMode", "false"),
+                new XElement(Ns + "RepositoryDisplayName", Program.RepositoryName));
+        }
+
+        #endregion
+
+        #region entries and files
+
+        private static string Arg(XElement call, params string[] path)
+        {
+            XElement element = call;
+            foreach (string name in path)
+                element = element == null ? null : element.Element(Ns + name);
+            return element == null ? null : element.Value;
+        }
+
+        private static int IntArg(XElement call, string name)
+        {
+            return int.Parse(Arg(call, name) ?? "0", CultureInfo.InvariantCulture);
+        }
+
+        /// <summary>The entry the call names; with documentOnly, refused unless it is a document.</summary>
+        private static Entry Document(XElement call, string name, bool documentOnly)
+        {
+            CheckRepository(Arg(call, "repositoryName"));
+            Entry entry = Store.Get(IntArg(call, name));
+            if (entry == null)
+                throw new ServerError(404, ServerError.NotFound, "No such entry: " + Arg(call, name));
+            if (documentOnly && entry.Type != 2)
+                throw new ServerError(400, ServerError.InvalidArgument, "Not a document.");
+            return entry;
+        }
+
+        private static IEnumerable<XElement> EntryXml(Entry entry)
+        {
+            return new[]
+            {
+                new XElement(Ns + "Id", entry.Id),
+                new XElement(Ns + "Name", entry.Name),
+                new XElement(Ns + "Path", Store.UserPath(entry)),
+                new XElement(Ns + "EntryType", entry.Type == 1 ? "Folder" : entry.Type == 2 ? "Document" : "Other"),
+                new XElement(Ns + "IsVersioned", XmlBool(entry.VersionControlled)),
+                new XElement(Ns + "Comment", entry.Comment ?? ""),
+                new XElement(Ns + "Extension", entry.Extension ?? ""),
+                new XElement(Ns + "MimeType", entry.EdocMime ?? ""),
+            };
+        }
+
+        /// <summary>
+        /// The flags of the entry's state as the session sees them. The stand-in keeps no access
+        /// rights: every account has all of them.
+        /// </summary>
+        private static IEnumerable<XElement> SecurityXml(Context c, Entry entry)
+        {
+            string sid = c.Session.Account.Sid;
+            TempLock held = Entries.LockOf(entry);
+            List<string> flags = new List<string>();
+            if (entry.VersionControlled) flags.Add("IsVersioned");
+            if (entry.CheckedOut && entry.CheckedOutBySid == sid) flags.Add("IsCheckedOutByMe");
+            if (entry.PLockToken != null) flags.Add("IsPlocked");
+            if (entry.PLockToken != null && entry.PLockSid == sid) flags.Add("IsPlockedByMe");
+            if (entry.OwnerSid == sid) flags.Add("IsCreator");
+            if (entry.Type == 2 && entry.Edoc != null) flags.Add("IsElectDocument");
+            if (entry.CheckedOut) flags.Add("IsCheckedOut");
+            if (held != null) flags.Add("IsTempLocked");
+            if (held != null && held.Sid == sid) flags.Add("IsTempLockedByMe");
+            return new[]
+            {
+                new XElement(Ns + "EffectiveRight", int.MaxValue),
+                new XElement(Ns + "Flags", flags.Count == 0 ? "None" : string.Join(" ", flags)),
+            };
+        }
+
+        /// <summary>
+        /// One range [Start, End) of the electronic file. The first range (no token) takes the
+        /// file as it is then; the following ones read that same copy, which is let go after the
+        /// last range.
+        /// </summary>
+        private static XElement Export(Entry entry, VersionRecord version, XElement call)
+        {
+            string token = Arg(call, "range", "Token");
+            byte[] data;
+            if (string.IsNullOrEmpty(token) || !Exports.TryGetValue(token, out data))
+            {
+                string blob = version == null ? entry.Edoc : version.Edoc;
+                if (blob == null)
+                    throw new ServerError(404, ServerError.NotFound, "The document has no electronic file.");
+                data = Store.ReadBlob(blob);
+                token = Guid.NewGuid().ToString("N");
+                Exports[token] = data;
+            }
+            long start = Math.Min(long.Parse(Arg(call, "range", "Start") ?? "0", CultureInfo.InvariantCulture), data.LongLength);
+            long end = Math.Min(long.Parse(Arg(call, "range", "End") ?? "0", CultureInfo.InvariantCulture), data.LongLength);
+            byte[] part = new byte[Math.Max(0, end - start)];
+            Array.Copy(data, start, part, 0, part.Length);
+            if (end >= data.LongLength)
+                Exports.Remove(token);
+            return Success(
+                new XElement(Ns + "Token", token),
+                new XElement(Ns + "Size", data.LongLength),
+                new XElement(Ns + "Extension", (version == null ? entry.Extension : version.Extension) ?? ""),
+                new XElement(Ns + "RangeData", Convert.ToBase64String(part)));
+        }
+
+        /// <summary>
+        /// One block of a new electronic file: the first ElectDadaLength bytes of Data. The blocks
+        /// gather under their token; the last one (HasMoreElect false) makes them the document's file.
+        /// </summary>
+        private static XElement Import(Context c, Entry entry, XElement efile)
+        {
+            Entries.CheckWrite(c, entry);
+            if (entry.CheckedOut && entry.CheckedOutBySid != c.Session.Account.Sid)
+                throw new ServerError(423, ServerError.Locked, "The document is checked out to another user.");
+            string token = Arg(efile, "ElectFileToken");
+            MemoryStream gathered;
+            if (string.IsNullOrEmpty(token) || !Imports.TryGetValue(token, out gathered))
+            {
+                token = Guid.NewGuid().ToString("N");
+                Imports[token] = gathered = new MemoryStream();
+            }
+            byte[] data = Convert.FromBase64String(Arg(efile, "Data") ?? "");
+            int length = int.Parse(Arg(efile, "ElectDadaLength") ?? "0", CultureInfo.InvariantCulture);
+            gathered.Write(data, 0, Math.Min(length, data.Length));
+            if (!Values.ParseBool(Arg(efile, "HasMoreElect")))
+            {
+                Imports.Remove(token);
+                Entries.WriteEdocForService(entry, gathered.ToArray(), Arg(efile, "Extension"));
+            }
+            return Success(new XElement(Ns + "ElectFileToken", token), new XElement(Ns + "TextToken", Arg(efile, "TextToken") ?? ""));
+        }
+
+        #endregion
+
+        /// <summary>A boolean as XML Schema writes it.</summary>
+        private static string XmlBool(bool value)
+        {
+            return value ? "true" : "false";
+        }
+
+        private static XElement Success(params object[] content)
+        {
+            return new XElement("result", new XElement(Ns + "Success", "true"), content);
+        }
+
+        private static XElement Failure(int code, string message)
+        {
+            return new XElement("result", new XElement(Ns + "Success", "false"),
+                new XElement(Ns + "Error", new XElement(Ns + "ErrorCode", code), new XElement(Ns + "Message", message)));
+        }
+    }
+
+    /// <summary>The store work of the OfficeIntegrationService: the same rules as the WebDAV verbs.</summary>
+    public static partial class Entries
+    {
+        public static void CheckOutForService(Context c, Entry entry)
+        {
+            CheckWrite(c, entry);
+            if (!entry.VersionControlled)
+                throw new ServerError(409, ServerError.InvalidArgument, "The document is not under version control.");
+            if (entry.CheckedOut)
+                throw new ServerError(423, ServerError.Locked, "The document is already checked out.");
+            entry.CheckedOut = true;
+            entry.CheckedOutBySid = c.Session.Account.Sid;
+            Touch(entry);
+            Store.Save();
+        }
+
+        /// <summary>A new version of the document as it is now, with the comment; the check-out ends.</summary>
+        public static void CheckInForService(Context c, Entry entry, string comment)
+        {
+            CheckWrite(c, entry);
+            if (!entry.CheckedOut || entry.CheckedOutBySid != c.Session.Account.Sid)
+                throw new ServerError(409, ServerError.InvalidArgument, "The document is not checked out to this user.");
+            Snapshot(c, entry, comment);
+            entry.CheckedOut = false;
+            entry.CheckedOutBySid = null;
+            Touch(entry);
+            Store.Save();
+        }
+
+        /// <summary>The document goes back to its last version; the check-out ends.</summary>
+        public static void UndoCheckOutForService(Context c, Entry entry)
+        {
+            CheckWrite(c, entry);
+            if (!entry.CheckedOut || entry.CheckedOutBySid != c.Session.Account.Sid)
+                throw new ServerError(409, ServerError.InvalidArgument, "The document is not checked out to this user.");
+            if (entry.Versions.Count > 0)
+                Restore(entry, entry.Versions.OrderBy(v => v.Number).Last());
+            entry.CheckedOut = false;
+            entry.CheckedOutBySid = null;
+            Touch(entry);
+            Store.Save();
+        }
+
+        public static void PersistentLockForService(Context c, Entry entry, string comment)
+        {
+            if (entry.PLockToken != null && entry.PLockSid != c.Session.Account.Sid)
+                throw new ServerError(423, ServerError.Locked, "The entry is persistently locked by " + entry.PLockOwner + ".");
+            if (entry.PLockToken == null)
+            {
+                entry.PLockToken = Guid.NewGuid().ToString("D");
+                entry.PLockDateUtc = DateTime.UtcNow;
+                entry.PLockExtent = 0xFF;
+            }
+            entry.PLockSid = c.Session.Account.Sid;
+            entry.PLockOwner = c.Session.Account.Name;
+            entry.PLockComment = comment ?? "";
+            Store.Save();
+        }
+
+        /// <summary>
+        /// Releases the persistent lock; with checkIn, a check-out this user holds ends too, with
+        /// a new version of the document as it is now.
+        /// </summary>
+        public static void PersistentUnlockForService(Context c, Entry entry, bool checkIn)
+        {
+            if (entry.PLockToken != null && entry.PLockSid != c.Session.Account.Sid)
+                throw new ServerError(423, ServerError.Locked, "The persistent lock is held by " + entry.PLockOwner + ".");
+            entry.PLockToken = entry.PLockSid = entry.PLockOwner = entry.PLockComment = null;
+            entry.PLockExtent = 0;
+            if (checkIn && entry.CheckedOut && entry.CheckedOutBySid == c.Session.Account.Sid)
+            {
+                CheckInForService(c, entry, "");
+                return;
+            }
+            Store.Save();
+        }
+
+        public static void WriteEdocForService(Entry entry, byte[] data, string extension)
+        {
+            string old = entry.Edoc;
+            entry.Edoc = Store.WriteBlob(data);
+            entry.EdocSize = data.Length;
+            entry.EdocModifiedUtc = DateTime.UtcNow;
+            if (!string.IsNullOrEmpty(extension))
+                entry.Extension = extension.TrimStart('.');
+            Store.DeleteBlob(old);
+            Touch(entry);
+            Store.Save();
+        }
+    }
+}

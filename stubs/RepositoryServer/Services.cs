@@ -1,0 +1,70 @@
+// Stand-in for the repository server: the services added for the rest of 026's jobs, reached from
+// Program.Dispatch by their first path segment after "/+LF/": searches ("search"), long operations
+// ("op"), queries ("query"), volumes ("vol"), the recycle bin ("recyclebin"), accounts ("trustee"),
+// user areas ("uarea"), uploads ("uploadfile", "createDoc"), the audit log ("auditlog"), stamps
+// ("stamp"), records freezes ("freeze") and locations ("location"), and the repository's
+// description ("repositoryinfo").
+using System.Collections.Generic;
+using System.Xml.Linq;
+
+namespace RepositoryServer
+{
+    public static class Services
+    {
+        /// <summary>Answers a service of this file; false when the service is not one of them.</summary>
+        public static bool Handle(Context c, string service, List<string> rest)
+        {
+            switch (service)
+            {
+                case "search":
+                    Searching.Handle(c, rest);
+                    return true;
+                case "vol":
+                    Volumes.Handle(c, rest);
+                    return true;
+                case "query":
+                    Queries.Handle(c, rest);
+                    return true;
+                case "recyclebin":
+                    Recycling.Handle(c, rest);
+                    return true;
+                case "trustee":
+                    Trustees.Handle(c, rest);
+                    return true;
+                case "uarea":
+                    UserAreas.Handle(c, rest);
+                    return true;
+                case "uploadfile":
+                    Uploads.Handle(c, rest);
+                    return true;
+                case "createDoc":
+                    Uploads.CreateDocument(c);
+                    return true;
+                case "auditlog":
+                    AuditLog.Handle(c, rest);
+                    return true;
+                case "stamp":
+                    Stamps.Handle(c, rest);
+                    return true;
+                case "freeze":
+                    Freezes.HandleService(c, rest);
+                    return true;
+                case "location":
+                    Locations.Handle(c, rest);
+                    return true;
+                case "op":
+                    Searching.HandleOperation(c, rest);
+                    return true;
+                case "repositoryinfo":
+                    // XREPORT: the repository's attributes in a report stream.
+                    c.Send(200, ReportWriter.Write(new XElement(Ns.Cr + "repository", Ns.Declarations(),
+                        new XAttribute("uuid", Program.Store.Data.RepositoryGuid.ToString("D")),
+                        new XAttribute("repositorypath", Program.Store.DirectoryPath), new XAttribute("dbmstype", "SQLITE"),
+                        new XAttribute("automount", "T"), new XAttribute("catalog-status", 0), new XAttribute("organization", ""))),
+                        "application/vnd.obnevio.report");
+                    return true;
+            }
+            return false;
+        }
+    }
+}
