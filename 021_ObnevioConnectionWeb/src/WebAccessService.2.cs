@@ -1,4 +1,5 @@
 using Obnevio.BatchProcessor;
+using Obnevio.BatchProcessor.ComponentModel;
 using Obnevio.Connection.Web.WebAccess;
 using System.Collections.Generic;
 namespace Obnevio.Connection.Web

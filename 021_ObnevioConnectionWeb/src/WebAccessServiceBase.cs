@@ -1385,7 +1385,7 @@ namespace Obnevio.Connection.Web
                         }
                         else if (ex.Status == WebExceptionStatus.ConnectionClosed)
                         {
-                            DialogResult response = BPManager.ShowMessageBox(ER.NewException(ER.BPER101).Message, MessageBoxButtons.AbortRetryIgnore, MessageBoxIcon.Warning);
+                            DialogResult response = BPManager.ShowMessageBox(ER.NewException(ER.ConnectionClosed).Message, MessageBoxButtons.AbortRetryIgnore, MessageBoxIcon.Warning);
                             if (response == DialogResult.Abort)
                             {
                                 throw new UserCancelledException();

@@ -1,6 +1,5 @@
 using Obnevio.BatchProcessor;
 using Obnevio.BatchProcessor.ComponentModel;
-using Obnevio.BatchProcessor.Extensibility;
 using Obnevio.BatchProcessor.Scanning.Logging;
 using Obnevio.Collections;
 using Obnevio.Connection.Web.Properties;
@@ -400,7 +399,7 @@ namespace Obnevio.Connection.Web
                 return false;
             }
             string result;
-            using (Stream stream = response.GetResponseStream())
+            using (System.IO.Stream stream = response.GetResponseStream())
             {
                 StreamReader reader = new StreamReader(stream);
                 result = reader.ReadToEnd();

@@ -11,7 +11,7 @@ using Obnevio.Connection.Web.FolderBrowser;
 
 namespace Obnevio.Connection.Web
 {
-    class WebRepositoryInfo : IRepositoryInfoProvider, IDisposable, IConnectionProgress
+    partial class WebRepositoryInfo : IRepositoryInfoProvider, IDisposable, IConnectionProgress
     {
         WebConnectionInfo wci;
 

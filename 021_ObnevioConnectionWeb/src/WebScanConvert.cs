@@ -219,7 +219,7 @@ namespace Obnevio.Connection.Web
             // Only the first error is converted. A null or empty array still yields a general
             // server error rather than null.
             if (errors == null || errors.Length == 0)
-                return ER.NewException(ER.ErrorType.ServerGeneralError);
+                return ER.NewException(ER.DefaultError);
             else
                 return Convert(errors[0]);
         }

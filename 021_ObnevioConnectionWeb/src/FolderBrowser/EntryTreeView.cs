@@ -1,4 +1,3 @@
-using Obnevio.BatchProcessor.Configuration;
 using System;
 using System.ComponentModel;
 using System.Diagnostics;

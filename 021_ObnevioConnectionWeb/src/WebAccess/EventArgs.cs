@@ -186,6 +186,10 @@ namespace Obnevio.Connection.Web.WebAccess
         SensitiveTrace = 128,
 
         CachedEntrySpecified = 256,
+
+        WindowsAuthentication = 512,
+
+        LFScanningUserAuthentication = 1024,
     }
 
     [GeneratedCodeAttribute("System.Xml", "4.8.3752.0")]

@@ -1,0 +1,214 @@
+// Batch Processor connection model that 021 builds on and 040 does not hold yet (namespace of 040).
+// Built in 021 through its csproj until 040 holds these types; then this file moves to 040 and the
+// csproj line that includes it goes.
+using System;
+using System.Collections.Generic;
+
+namespace Obnevio.BatchProcessor.ComponentModel
+{
+    /// <summary>Kind of a repository entry.</summary>
+    public enum EntryType
+    {
+        Document,
+        Folder
+    }
+
+    /// <summary>A repository entry: its id, name, path and metadata.</summary>
+    [Serializable]
+    public class EntryProperties
+    {
+        public int Id { get; set; } = -1;
+        public string Name { get; set; }
+        public string Path { get; set; }
+        public EntryType EntryType { get; set; }
+        public FieldValueStore FieldValues { get; set; } = new FieldValueStore();
+        public TagValueStore TagValues { get; set; } = new TagValueStore();
+        public VolumeProperties Volume { get; set; }
+        /// <summary>The entry's template; the empty template (no template) until one is set.</summary>
+        public TemplateProperties Template { get; set; } = new TemplateProperties();
+        public bool IsMetadataReadOnly { get; set; }
+    }
+
+    /// <summary>A document entry, with the pages to store into it.</summary>
+    [Serializable]
+    public class DocumentProperties : EntryProperties
+    {
+        readonly PageStore pageStore = new PageStore();
+
+        public DocumentProperties()
+        {
+            EntryType = EntryType.Document;
+        }
+
+        /// <summary>Number of pages the stored document already has; new pages follow them.</summary>
+        public int PageNumber { get; set; }
+        public PageStore PageStore { get { return pageStore; } }
+        /// <summary>The signature to sign the stored document with; null for none.</summary>
+        public SignatureProperties Signature { get; set; }
+    }
+
+    /// <summary>A folder entry.</summary>
+    [Serializable]
+    public class FolderProperties : EntryProperties
+    {
+        public FolderProperties()
+        {
+            EntryType = EntryType.Folder;
+        }
+    }
+
+    /// <summary>One processed page: its image, text and word-location files.</summary>
+    [Serializable]
+    public class LfPage
+    {
+        public string ImagePath { get; set; }
+        public string TextPath { get; set; }
+        public string LocationsPath { get; set; }
+    }
+
+    /// <summary>The pages of a document to store.</summary>
+    [Serializable]
+    public class PageStore : List<LfPage>
+    {
+    }
+
+    /// <summary>What an entry update refreshes.</summary>
+    [Flags]
+    public enum UpdateEntryFlags
+    {
+        Default = 0,
+        Fields = 1,
+        Tags = 2,
+        Template = 4,
+        PageCount = 8,
+        Volume = 16
+    }
+
+    /// <summary>How an item was matched again against the repository.</summary>
+    [Flags]
+    public enum UpdateResults
+    {
+        None = 0,
+        NameUpdated = 1,
+        IDUpdated = 2,
+        NoMatch = 4,
+        /// <summary>The item returned replaces the one given.</summary>
+        DestroyingUpdate = 8
+    }
+
+    /// <summary>Which further properties of an item an update changed.</summary>
+    [Flags]
+    public enum UpdateProperties
+    {
+        None = 0
+    }
+
+    /// <summary>An updated item with what changed, or the error that kept it from being updated.</summary>
+    public class UpdateResult<T>
+    {
+        public UpdateResult(T item, Exception error)
+        {
+            Item = item;
+            Error = error;
+        }
+
+        public UpdateResult(T item, UpdateResults results, UpdateProperties properties)
+        {
+            Item = item;
+            Results = results;
+            Properties = properties;
+        }
+
+        public T Item { get; private set; }
+        public Exception Error { get; private set; }
+        public UpdateResults Results { get; private set; }
+        public UpdateProperties Properties { get; private set; }
+        public bool Success { get { return Error == null && (Results & UpdateResults.NoMatch) == 0; } }
+    }
+
+    /// <summary>The certificate signature to put on a stored document.</summary>
+    [Serializable]
+    public class SignatureProperties
+    {
+        public string Thumbprint { get; set; }
+        public byte[] Image { get; set; }
+        public string ImageMimeType { get; set; }
+        public string Reason { get; set; }
+    }
+
+    public class CreateFolderOptions
+    {
+    }
+
+    public class CreateDocumentOptions
+    {
+    }
+
+    /// <summary>Told of each step while a document is stored.</summary>
+    public interface IDocumentStoreEvents
+    {
+        void FireOnPageStored(string documentName, int pageNumber);
+    }
+
+    /// <summary>Stores documents and folders into a repository; made by the connection factory.</summary>
+    public interface IDocumentStore
+    {
+        Obnevio.BatchProcessor.Runtime.DocumentStoreResult<FolderProperties> CreateFolder(FolderProperties folder, CreateFolderOptions options);
+        Obnevio.BatchProcessor.Runtime.DocumentStoreResult<DocumentProperties> CreateDocument(DocumentProperties document, FolderProperties parentFolder, CreateDocumentOptions options, bool silent, IDocumentStoreEvents storeEvents);
+    }
+
+    /// <summary>A lock on a repository entry, released when disposed.</summary>
+    public abstract class EntryLock : IDisposable
+    {
+        protected EntryLock(EntryProperties entry)
+        {
+            Entry = entry;
+        }
+
+        public EntryProperties Entry { get; private set; }
+
+        /// <summary>Releases the lock on the entry; true when it was released.</summary>
+        protected abstract bool ReleaseLock();
+
+        public void Dispose()
+        {
+            ReleaseLock();
+        }
+    }
+
+    public delegate void ProgressUpdateHandler(int progress, int total, string message);
+
+    /// <summary>Reports the progress of a long repository operation.</summary>
+    public interface IConnectionProgress
+    {
+        event ProgressUpdateHandler Started;
+        event ProgressUpdateHandler Update;
+        event EventHandler Ended;
+    }
+
+    /// <summary>Reads and updates a repository user's attributes and groups.</summary>
+    public interface ITrusteeInfoProvider
+    {
+    }
+}
+
+namespace Obnevio.BatchProcessor
+{
+    /// <summary>A repository error carried as a COM error code.</summary>
+    public class LFSOException : Exception
+    {
+        public LFSOException(System.Runtime.InteropServices.COMException inner)
+            : base(inner.Message, inner)
+        {
+            HResult = inner.ErrorCode;
+        }
+
+        public int ErrorCode { get { return HResult; } }
+
+        /// <summary>Whether a COM error carries a repository error code (facility ITF, as the repository's codes do).</summary>
+        public static bool IsLFSOException(System.Runtime.InteropServices.COMException e)
+        {
+            return e != null && (e.ErrorCode & 0x7FFF0000) == 0x00040000;
+        }
+    }
+}

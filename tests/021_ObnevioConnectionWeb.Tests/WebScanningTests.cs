@@ -1,0 +1,198 @@
+using System;
+using System.Diagnostics;
+using System.Drawing;
+using System.Drawing.Imaging;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Text;
+using System.Windows.Forms;
+using System.Xml.Linq;
+using BPApplication = Obnevio.BatchProcessor.Runtime.BPApplication;
+using BPApplicationInformation = Obnevio.BatchProcessor.Runtime.BPApplicationInformation;
+using Obnevio.BatchProcessor.ComponentModel;
+using Obnevio.Collections;
+using Obnevio.Connection.Web;
+using Obnevio.Connection.Web.UI;
+using Xunit;
+
+namespace Obnevio.Connection.Web.Tests
+{
+    /// <summary>
+    /// The repository server stand-in (stubs/RepositoryServer) on a free port and an empty store, with
+    /// a web session of "admin" open: the session a web client hands to the scanning as its sharing key.
+    /// </summary>
+    public sealed class ScanningServerProcess : IDisposable
+    {
+        private readonly Process process;
+
+        public ScanningServerProcess()
+        {
+            DataDirectory = Path.Combine(Path.GetTempPath(), "scanning-test-" + Guid.NewGuid().ToString("N"));
+            TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
+            probe.Start();
+            int port = ((IPEndPoint)probe.LocalEndpoint).Port;
+            probe.Stop();
+            DirectoryInfo dir = new DirectoryInfo(Path.GetDirectoryName(typeof(ScanningServerProcess).Assembly.Location));
+            while (!File.Exists(Path.Combine(dir.FullName, "stubs/RepositoryServer/bin/Debug/RepositoryServer.exe")))
+                dir = dir.Parent;
+            process = Process.Start(new ProcessStartInfo("mono", string.Format("\"{0}\" -port {1} -data \"{2}\"",
+                Path.Combine(dir.FullName, "stubs/RepositoryServer/bin/Debug/RepositoryServer.exe"), port, DataDirectory))
+                { UseShellExecute = false, RedirectStandardOutput = true });
+            System.Threading.ManualResetEventSlim listening = new System.Threading.ManualResetEventSlim();
+            process.OutputDataReceived += (sender, e) => listening.Set();
+            process.BeginOutputReadLine();
+            listening.Wait(TimeSpan.FromSeconds(60));
+            Url = "http://127.0.0.1:" + port + "/WebAccess/App_Services/ScanningService.asmx";
+            using (WebClient web = new WebClient())
+            {
+                web.UploadString("http://127.0.0.1:" + port + "/lf/+LF/sess", "<login><repository>REPO</repository><username>admin</username><password>admin</password></login>");
+                WebSessionToken = web.ResponseHeaders["X-LF-Session"];
+            }
+        }
+
+        public string Url { get; private set; }
+
+        public string DataDirectory { get; private set; }
+
+        public string WebSessionToken { get; private set; }
+
+        public void Dispose()
+        {
+            process.Kill();
+            process.WaitForExit();
+            Directory.Delete(DataDirectory, true);
+        }
+    }
+
+    /// <summary>The program that hosts the connection: the capture application of the Batch Processor.</summary>
+    internal sealed class CaptureApplication : BPApplication
+    {
+    }
+
+    internal sealed class CaptureApplicationInformation : BPApplicationInformation
+    {
+        static readonly string root = Path.Combine(Path.GetTempPath(), "scanning-app-" + Guid.NewGuid().ToString("N"));
+
+        public override string ApplicationName { get { return "Web Scanning Tests"; } }
+        public override string SettingsPath { get { return root; } }
+        public override string SettingsFilePath { get { return Path.Combine(root, "settings.xml"); } }
+        public override string LayoutPath { get { return Path.Combine(root, "layout.xml"); } }
+        public override string DocumentStorePath { get { return Path.Combine(root, "documents"); } }
+        public override Icon ApplicationIcon { get { return SystemIcons.Application; } }
+        public override Version Version { get { return new Version(10, 0, 0, 0); } }
+    }
+
+    public class WebScanningTests : IClassFixture<ScanningServerProcess>
+    {
+        private readonly ScanningServerProcess server;
+
+        static WebScanningTests()
+        {
+            BPApplication.CreateInstance(typeof(CaptureApplication), new CaptureApplicationInformation());
+        }
+
+        public WebScanningTests(ScanningServerProcess server)
+        {
+            this.server = server;
+        }
+
+        /// <summary>The connection asks once whether to trust a new address: answers Yes, as the user would.</summary>
+        private static Timer TrustTheHostWhenAsked()
+        {
+            Timer timer = new Timer { Interval = 100 };
+            timer.Tick += (sender, e) =>
+            {
+                foreach (HostValidation dialog in Application.OpenForms.OfType<HostValidation>().ToList())
+                    dialog.DialogResult = DialogResult.Yes;
+            };
+            timer.Start();
+            return timer;
+        }
+
+        private IConnectionFactory Connect(string repository)
+        {
+            PropertyBag properties = new PropertyBag();
+            properties["StandardMode"] = true;
+            properties["Repository"] = repository;
+            properties["Url"] = server.Url;
+            properties["User"] = "admin";
+            properties["SessionId"] = server.WebSessionToken;
+            using (TrustTheHostWhenAsked())
+                return WebManager.RegisterWebConnection(null, properties);
+        }
+
+        private static string NewPageImage(Color color)
+        {
+            string path = Path.Combine(Path.GetTempPath(), "page-" + Guid.NewGuid().ToString("N") + ".png");
+            using (Bitmap page = new Bitmap(40, 60))
+            {
+                using (Graphics g = Graphics.FromImage(page))
+                    g.Clear(color);
+                page.Save(path, ImageFormat.Png);
+            }
+            return path;
+        }
+
+        [Fact]
+        public void CapturedDocument_IsStoredWithItsPages_InTheRepository()
+        {
+            IConnectionFactory factory = Connect("REPO");
+            Assert.NotNull(factory);
+            string[] images = { NewPageImage(Color.White), NewPageImage(Color.Black) };
+            DocumentProperties document = new DocumentProperties { Name = "Scanned invoice" };
+            foreach (string image in images)
+                document.PageStore.Add(new LfPage { ImagePath = image });
+
+            IDocumentStore store = factory.CreateDocumentStore(null);
+            var result = store.CreateDocument(document, new FolderProperties { Id = 1, Name = "\\" }, new CreateDocumentOptions(), true, null);
+
+            Assert.True(result.Success);
+            Assert.True(document.Id > 1);
+            // What the repository keeps: the document in the root folder, its two pages with the images' bytes.
+            XElement stored = XDocument.Load(Path.Combine(server.DataDirectory, "store.xml")).Descendants("Entry")
+                .Single(e => (string)e.Element("Id") == document.Id.ToString());
+            Assert.Equal("Scanned invoice", (string)stored.Element("Name"));
+            Assert.Equal("1", (string)stored.Element("ParentId"));
+            string[] blobs = stored.Element("Pages").Elements("Page").Select(p => (string)p.Element("Image")).ToArray();
+            Assert.Equal(2, blobs.Length);
+            for (int i = 0; i < 2; i++)
+                Assert.Equal(File.ReadAllBytes(images[i]), File.ReadAllBytes(Path.Combine(server.DataDirectory, "blobs", blobs[i])));
+        }
+
+        [Fact]
+        public void Connecting_ToARepositoryTheServerRefuses_GivesNoConnection()
+        {
+            Assert.Null(Connect("NoSuchRepository"));
+        }
+
+        [Fact]
+        public void OptionsPage_Opens_AndAppliesTheTimeout()
+        {
+            using (Form host = new Form())
+            {
+                WebScanOptions page = new WebScanOptions { Dock = DockStyle.Fill };
+                host.Controls.Add(page);
+                host.Show();
+                Application.DoEvents();
+                Assert.False(page.IsDirty);
+                CheckBox timeout = page.Controls.OfType<CheckBox>().Single(c => c.Name == "uxTimeout");
+                NumericUpDown seconds = page.Controls.OfType<NumericUpDown>().Single(c => c.Name == "uxTimeoutValue");
+                timeout.Checked = true;
+                seconds.Value = 45;
+                Assert.True(page.IsDirty);
+                page.RaiseOnApply();
+            }
+            using (Form host = new Form())
+            {
+                WebScanOptions page = new WebScanOptions();
+                host.Controls.Add(page);
+                host.Show();
+                Application.DoEvents();
+                Assert.True(page.Controls.OfType<CheckBox>().Single(c => c.Name == "uxTimeout").Checked);
+                Assert.Equal(45, page.Controls.OfType<NumericUpDown>().Single(c => c.Name == "uxTimeoutValue").Value);
+            }
+        }
+    }
+}
