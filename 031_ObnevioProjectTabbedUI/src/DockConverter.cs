@@ -9,32 +9,31 @@ namespace Obnevio.Project.TabbedUI
     internal static class DockConverter
     {
         /// <summary>
-        /// Only the ten listed locations are mapped. Any other DockLocation value throws
-        /// InvalidOperationException instead of falling back to a default.
+        /// Inner locations dock beside other windows at that side, outer ones by themselves, Attach joins the
+        /// target's tabs and None floats. Any other DockLocation value throws InvalidOperationException
+        /// instead of falling back to a default.
         /// </summary>
         internal static DockOperationType DockLocationToDockOperation(Obnevio.UI.DockLocation loc)
         {
             switch (loc)
             {
-                case Obnevio.UI.DockLocation.CenterFilled: 
+                case Obnevio.UI.DockLocation.Attach: 
                     return DockOperationType.MovingToCenterFilled;
-                case Obnevio.UI.DockLocation.Bottom:
+                case Obnevio.UI.DockLocation.BottomInner:
                     return DockOperationType.MovingToDockBottom;
-                case Obnevio.UI.DockLocation.BottomAutoHide:
-                    return DockOperationType.MovingToDockBottomAutoHide;
-                case Obnevio.UI.DockLocation.BottomByItself:
+                case Obnevio.UI.DockLocation.BottomOuter:
                     return DockOperationType.MovingToDockBottomByItself;
-                case Obnevio.UI.DockLocation.Floating:
+                case Obnevio.UI.DockLocation.None:
                     return DockOperationType.MovingToDockFloating;
-                case Obnevio.UI.DockLocation.Left:
+                case Obnevio.UI.DockLocation.LeftInner:
                     return DockOperationType.MovingToDockLeft;
-                case Obnevio.UI.DockLocation.LeftAutoHide:
-                    return DockOperationType.MovingToDockLeftAutoHide;
-                case Obnevio.UI.DockLocation.LeftByItself:
+                case Obnevio.UI.DockLocation.LeftOuter:
                     return DockOperationType.MovingToDockLeftByItself;
-                case Obnevio.UI.DockLocation.Right:
+                case Obnevio.UI.DockLocation.RightInner:
+                case Obnevio.UI.DockLocation.RightOuter:
                     return DockOperationType.MovingToDockRight;
-                case Obnevio.UI.DockLocation.Top:
+                case Obnevio.UI.DockLocation.TopInner:
+                case Obnevio.UI.DockLocation.TopOuter:
                     return DockOperationType.MovingToDockTop;
                 default:
                     throw new InvalidOperationException("Invalid parameter: " + loc.ToString());

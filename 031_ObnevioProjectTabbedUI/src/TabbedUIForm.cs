@@ -18,13 +18,14 @@ using DockAssemblyInfo = ActiproSoftware.Products.UIStudio.Dock.AssemblyInfo;
 using ToolWindowState = Obnevio.UI.ToolWindowState;
 using Sides = Obnevio.UI.Sides;
 using DockLocation = Obnevio.UI.DockLocation;
+using ToolWindow = ActiproSoftware.UIStudio.Dock.ToolWindow;
 
 namespace Obnevio.Project.TabbedUI
 {
     /// <summary>
     /// UIForm using an ActiPro DockManager.
     /// </summary>
-    public class TabbedUIForm : AbstractUIForm
+    public partial class TabbedUIForm : AbstractUIForm
     {
         #region Instance Variables, Events and Constructors
 
@@ -248,7 +249,7 @@ namespace Obnevio.Project.TabbedUI
         /// <summary>
         /// Gets the path to the layout file.
         /// </summary>
-        public override string LayoutFilePath
+        public virtual string LayoutFilePath
         {
             get { return this.layoutFilePath; }
             set
@@ -263,7 +264,7 @@ namespace Obnevio.Project.TabbedUI
         /// <summary>
         /// Gets the path to the settings file.
         /// </summary>
-        public override string SettingsFilePath
+        public virtual string SettingsFilePath
         {
             get { return this.settingsFilePath; }
             set
@@ -313,7 +314,7 @@ namespace Obnevio.Project.TabbedUI
         /// <summary>
         /// Gets or sets the maximimum text with (in pixels) that any tab is allowed to reach.
         /// </summary>
-        public override int TabMaxTextWidth
+        public virtual int TabMaxTextWidth
         {
             get { return this.dockManager1.TabbedMdiMaximumTabExtent; }
             set { this.dockManager1.TabbedMdiMaximumTabExtent = value; }
@@ -322,7 +323,7 @@ namespace Obnevio.Project.TabbedUI
         /// <summary>
         /// Gets or sets whether icons are visible in tabs.
         /// </summary>
-        public override bool TabIcons
+        public virtual bool TabIcons
         {
             get { return this.dockManager1.TabbedMdiTabImagesVisible; }
             set { this.dockManager1.TabbedMdiTabImagesVisible = value; }
@@ -350,7 +351,7 @@ namespace Obnevio.Project.TabbedUI
         /// <summary>
         /// Any showing animation will animate its transition in this number of steps.
         /// </summary>
-        public override int AutoHideShowSteps
+        public virtual int AutoHideShowSteps
         {
             get { return this.dockManager1.AutoHideShowSteps; }
             set { this.dockManager1.AutoHideShowSteps = value; }
@@ -359,7 +360,7 @@ namespace Obnevio.Project.TabbedUI
         /// <summary>
         /// Any hiding animation will animate its transition in this number of steps.
         /// </summary>
-        public override int AutoHideHideSteps
+        public virtual int AutoHideHideSteps
         {
             get { return this.dockManager1.AutoHideHideSteps; }
             set { this.dockManager1.AutoHideHideSteps = value; }
@@ -368,7 +369,7 @@ namespace Obnevio.Project.TabbedUI
         /// <summary>
         /// Gets or sets whether an <see cref="IBackendItem"/> be visible when it's the only visible item even if allowed to be visible.
         /// </summary>
-        public override bool SingleTabVisible
+        public virtual bool SingleTabVisible
         {
             get { return this.dockManager1.TabbedMdiSingleTabVisible; }
             set { this.dockManager1.TabbedMdiSingleTabVisible = value; }
@@ -542,9 +543,9 @@ namespace Obnevio.Project.TabbedUI
 
             if (item != null && !item.IsTabbedDocument)
             {
-                // Sides.All means no specific side, so the dock manager picks one. The indexer
+                // Sides.Default means no specific side, so the dock manager picks one. The indexer
                 // throws KeyNotFoundException for a non-document item that was never added.
-                if (side == Sides.All)
+                if (side == Sides.Default)
                     this.toolWindows[item].AutoHide();
                 else
                     this.toolWindows[item].AutoHide(DockConverter.SidesToSides(side));
@@ -810,11 +811,11 @@ namespace Obnevio.Project.TabbedUI
                     return this.dockManager1.ToolWindowsCanDrag;
                 case ToolWindowSetting.CanFloat: 
                     return this.dockManager1.ToolWindowsCanFloat;
-				case ToolWindowSetting.HasOptions:
+				case ToolWindowSetting.HaveOptions:
 					return this.dockManager1.ToolWindowsHaveOptions;
-				case ToolWindowSetting.HasTitleBar:
+				case ToolWindowSetting.HaveTitleBars:
 					return this.dockManager1.ToolWindowsHaveTitleBars;
-                case ToolWindowSetting.ScreenCheck:
+                case ToolWindowSetting.ScreenBoundsCheckEnabled:
                     return this.dockManager1.ToolWindowScreenBoundsCheckEnabled;
                 // Settings not listed in this switch read as false.
                 default:
@@ -854,11 +855,11 @@ namespace Obnevio.Project.TabbedUI
                         return DefBoolToBool(this.toolWindows[item].CanDrag, setting);
                     case ToolWindowSetting.CanFloat:
                         return DefBoolToBool(this.toolWindows[item].CanFloat, setting);
-					case ToolWindowSetting.HasOptions:
+					case ToolWindowSetting.HaveOptions:
 						return DefBoolToBool(this.toolWindows[item].HasOptions, setting);
-					case ToolWindowSetting.HasTitleBar:
+					case ToolWindowSetting.HaveTitleBars:
 						return DefBoolToBool(this.toolWindows[item].HasTitleBar, setting);
-                    case ToolWindowSetting.ScreenCheck:
+                    case ToolWindowSetting.ScreenBoundsCheckEnabled:
                         // ScreenCheck exists only as a dock-manager-wide setting, so the per-item
                         // getter returns the global value. The per-item setter ignores it.
                         return this.dockManager1.ToolWindowScreenBoundsCheckEnabled;
@@ -909,13 +910,13 @@ namespace Obnevio.Project.TabbedUI
                 case ToolWindowSetting.CanFloat: 
                    this.dockManager1.ToolWindowsCanFloat = value;
                     break;
-	            case ToolWindowSetting.HasOptions:
+	            case ToolWindowSetting.HaveOptions:
 			        this.dockManager1.ToolWindowsHaveOptions = value;
 			        break;
-                case ToolWindowSetting.HasTitleBar:
+                case ToolWindowSetting.HaveTitleBars:
 				   this.dockManager1.ToolWindowsHaveTitleBars = value;
 			        break;
-                case ToolWindowSetting.ScreenCheck:
+                case ToolWindowSetting.ScreenBoundsCheckEnabled:
                    this.dockManager1.ToolWindowScreenBoundsCheckEnabled = value;
                     break;
             }
@@ -964,13 +965,13 @@ namespace Obnevio.Project.TabbedUI
                     case ToolWindowSetting.CanFloat:
                         this.toolWindows[item].CanFloat = dValue;
                         break;
-					case ToolWindowSetting.HasOptions:
+					case ToolWindowSetting.HaveOptions:
 						this.toolWindows[item].HasOptions = dValue;
 						break;
-					case ToolWindowSetting.HasTitleBar:
+					case ToolWindowSetting.HaveTitleBars:
 						this.toolWindows[item].HasTitleBar = dValue;
 						break;
-                    case ToolWindowSetting.ScreenCheck:
+                    case ToolWindowSetting.ScreenBoundsCheckEnabled:
                         // DoNothing.
                         break;
                 }
@@ -989,8 +990,8 @@ namespace Obnevio.Project.TabbedUI
             // null item makes the Dictionary throw ArgumentNullException.
             if (this.toolWindows.ContainsKey(item))
             {
-                // An Actipro tool window shown as a tabbed document is reported as Hidden.
-                // SetToolWindowState maps Hidden back to TabbedDocument, so the two methods
+                // An Actipro tool window shown as a tabbed document is reported as TabbedDocument.
+                // SetToolWindowState maps it back, so the two methods
                 // round-trip.
                 switch (this.toolWindows[item].State)
                 {
@@ -1004,7 +1005,7 @@ namespace Obnevio.Project.TabbedUI
                     case ActiproSoftware.UIStudio.Dock.ToolWindowState.Floating:
                         return ToolWindowState.Floating;
                     case ActiproSoftware.UIStudio.Dock.ToolWindowState.TabbedDocument:
-                        return ToolWindowState.Hidden;
+                        return ToolWindowState.TabbedDocument;
                     default:
                         throw new InvalidOperationException();
                 }
@@ -1038,7 +1039,7 @@ namespace Obnevio.Project.TabbedUI
                     case ToolWindowState.Floating:
                         this.toolWindows[item].State = ActiproSoftware.UIStudio.Dock.ToolWindowState.Floating;
                         break;
-                    case ToolWindowState.Hidden:
+                    case ToolWindowState.TabbedDocument:
                         this.toolWindows[item].State = ActiproSoftware.UIStudio.Dock.ToolWindowState.TabbedDocument;
                         break;
                     default:
@@ -1050,7 +1051,7 @@ namespace Obnevio.Project.TabbedUI
         /// <summary>
         /// Loads the window layout.
         /// </summary>
-        public override void LoadWindowLayout()
+        public virtual void LoadWindowLayout()
         {
             try
             {
@@ -1077,7 +1078,7 @@ namespace Obnevio.Project.TabbedUI
         /// <summary>
         /// Saves the window layout.
         /// </summary>
-        public override void SaveWindowLayout()
+        public virtual void SaveWindowLayout()
         {
             if (this.LayoutFilePath != null)
             {
@@ -1374,13 +1375,13 @@ namespace Obnevio.Project.TabbedUI
             // The dock manager identifies the window by this key. Items with IBackendItemWithKey
             // supply their own key; all others use their Name, so two such items with the same
             // name share a key.
-            string key = (item is IBackendItemWithKey) ? ((IBackendItemWithKey)item).Key : item.Name;
+            string key = (item is IBackendItemWithKey) ? ((IBackendItemWithKey)item).Key : item.Key;
 
             // document windows aka "Files" are the tabbed documents
             if (item.IsTabbedDocument)
             {
                 // add the document window
-                DocumentWindow documentWindow = new DocumentWindow(this.dockManager1, key, item.Name, item.Image, item.Control);
+                DocumentWindow documentWindow = new DocumentWindow(this.dockManager1, key, item.Title, item.Image, item.Control);
 
                 documentWindow.GotFocus += this.Window_GotFocus;
 
@@ -1399,7 +1400,7 @@ namespace Obnevio.Project.TabbedUI
             else
             {
                 // add the tool window
-                ToolWindow toolWindow = new ToolWindow(this.dockManager1, key, item.Name, item.Image, item.Control);
+                ToolWindow toolWindow = new ToolWindow(this.dockManager1, key, item.Title, item.Image, item.Control);
 
                 toolWindow.GotFocus += this.Window_GotFocus;
                 toolWindow.VisibleChanged += this.ToolWindow_VisibleChanged;
@@ -1423,7 +1424,7 @@ namespace Obnevio.Project.TabbedUI
             }
 
             // subscribe to the item's events
-            item.NameChanged += IBackendItem_NameChanged;
+            item.TitleChanged += IBackendItem_NameChanged;
             item.DescriptionChanged += IBackendItem_DescriptionChanged;
             item.VisibleChanged += IBackendItem_VisibleChanged;
         }
@@ -1435,7 +1436,7 @@ namespace Obnevio.Project.TabbedUI
         private void RemoveItem(IBackendItem item)
         {
             // unsubscribe to the item's events
-            item.NameChanged -= IBackendItem_NameChanged;
+            item.TitleChanged -= IBackendItem_NameChanged;
             item.DescriptionChanged -= IBackendItem_DescriptionChanged;
             item.VisibleChanged -= IBackendItem_VisibleChanged;
 
@@ -1749,12 +1750,12 @@ namespace Obnevio.Project.TabbedUI
         }
 
         /// <summary>
-        /// Handles the <see cref="IBackendItem.NameChanged"/> <see cref="NameChangedEventHandler"/>
+        /// Handles the <see cref="IBackendItem.TitleChanged"/> <see cref="TitleChangedEventHandler"/>
         /// of an <see cref="IBackendItem"/>.
         /// </summary>
         /// <param name="sender">The object that generated the event.</param>
         /// <param name="e">The arguments for the event.</param>
-        private void IBackendItem_NameChanged(object sender, NameChangedEventArgs e)
+        private void IBackendItem_NameChanged(object sender, TitleChangedEventArgs e)
         {
             Debug.Assert(sender is IBackendItem, "The sender must be an IBackendItem!");
 
@@ -1768,23 +1769,23 @@ namespace Obnevio.Project.TabbedUI
                     // yet". The name is then parked in delayLoadedTitles. If the item is renamed
                     // several times before that, only the newest name is kept, because later
                     // writes overwrite the earlier entry.
-                    this.documentWindows[item].Text = e.NewName;
+                    this.documentWindows[item].Text = e.NewTitle;
                 }
                 catch (NullReferenceException)
                 {
                     // store the title for later (reread the other comment on delayLoadedTitles)
 
                     if (this.delayLoadedTitles.ContainsKey(item))
-                        this.delayLoadedTitles[item] = e.NewName;
+                        this.delayLoadedTitles[item] = e.NewTitle;
                     else
-                        this.delayLoadedTitles.Add(item, e.NewName);
+                        this.delayLoadedTitles.Add(item, e.NewTitle);
                 }
             }
             else
             {
                 // A tool window has no delayed-title path, so renaming an item that is not in
                 // toolWindows throws KeyNotFoundException.
-                this.toolWindows[item].Text = e.NewName;
+                this.toolWindows[item].Text = e.NewTitle;
             }
         }
 
@@ -1854,6 +1855,7 @@ namespace Obnevio.Project.TabbedUI
         {
             // put the clicking/focusing forward to the control on the window
             TabbedMdiWindow window = sender as TabbedMdiWindow;
+            this.OnWindowFocused(this.GetItemFromWindow(window));
             // Focus on the dock window is passed on to every hosted control. With several
             // children, the last one selected keeps the focus.
             foreach (Control control in window.Controls)
@@ -1952,6 +1954,7 @@ namespace Obnevio.Project.TabbedUI
         private void DockManager_WindowClosed(object sender, TabbedMdiWindowEventArgs e)
         {
             IBackendItem item = this.GetItemFromWindow(e.TabbedMdiWindow);
+            this.OnWindowEvent(this.WindowClosed, item);
 
             // A closed window is reported as no longer active. The matching true comes from
             // DockManager_WindowActivated.
@@ -1970,6 +1973,7 @@ namespace Obnevio.Project.TabbedUI
         private void DockManager_WindowActivated(object sender, TabbedMdiWindowEventArgs e)
         {
             IBackendItem item = this.GetItemFromWindow(e.TabbedMdiWindow);
+            this.OnWindowEvent(this.WindowActivated, item);
 
             if (item is IBackendItemNotifications)
             {
@@ -2085,6 +2089,7 @@ namespace Obnevio.Project.TabbedUI
                             {
                                 this.visibleStates[item] = isVisible;
                                 ((IBackendItemNotifications)item).OnIsVisibleChanged(isVisible);
+                                this.OnWindowEvent(this.WindowVisibilityChanged, item);
                             }
                         }
                     }

@@ -974,6 +974,12 @@ namespace ActiproSoftware.UIStudio.Dock
             XmlWriterSettings settings = new XmlWriterSettings();
             settings.Indent = true;
             using (XmlWriter writer = XmlWriter.Create(path, settings))
+                this.SaveToolWindowLayout(writer);
+        }
+
+        /// <summary>Writes the tool window layout as one ToolWindowLayout element at the writer's position.</summary>
+        public void SaveToolWindowLayout(XmlWriter writer)
+        {
             {
                 writer.WriteStartElement("ToolWindowLayout");
                 foreach (ToolWindow window in this.toolWindows)
@@ -1056,6 +1062,48 @@ namespace ActiproSoftware.UIStudio.Dock
         {
             XmlDocument document = new XmlDocument();
             document.Load(path);
+            this.LoadToolWindowLayout(document);
+        }
+
+        /// <summary>Reads a ToolWindowLayout element at the reader's position (the reader ends after it) and applies it.</summary>
+        public void LoadToolWindowLayout(XmlReader reader)
+        {
+            reader.MoveToContent();
+            XmlDocument document = new XmlDocument();
+            using (XmlReader subtree = reader.ReadSubtree())
+                document.Load(subtree);
+            reader.Read();
+            this.LoadToolWindowLayout(document);
+        }
+
+        /// <summary>Hides the forms of floating tool windows that are shown, until RestoreFloatingWindows.</summary>
+        public void HideFloatingWindows()
+        {
+            foreach (FloatingForm form in this.floatingForms)
+            {
+                if (form.Visible)
+                {
+                    this.hiddenFloatingForms.Add(form);
+                    form.Hide();
+                }
+            }
+        }
+
+        /// <summary>Shows again the floating forms that HideFloatingWindows hid and that still float.</summary>
+        public void RestoreFloatingWindows()
+        {
+            foreach (FloatingForm form in this.hiddenFloatingForms)
+            {
+                if (this.floatingForms.Contains(form))
+                    form.Show(this.host != null ? this.host.FindForm() : null);
+            }
+            this.hiddenFloatingForms.Clear();
+        }
+
+        private readonly List<FloatingForm> hiddenFloatingForms = new List<FloatingForm>();
+
+        private void LoadToolWindowLayout(XmlDocument document)
+        {
             List<LayoutEntry> entries = new List<LayoutEntry>();
             foreach (XmlElement element in document.DocumentElement.SelectNodes("ToolWindow"))
             {
