@@ -4,6 +4,7 @@ using System.Windows.Forms;
 using Obnevio.BatchProcessor.ComponentModel;
 using Obnevio.BatchProcessor.ComponentModel.Design;
 using Obnevio.ComponentModel;
+using PropertyValueChangedEventArgs = Obnevio.ComponentModel.PropertyValueChangedEventArgs;
 
 namespace Obnevio.BatchProcessor.UI
 {
@@ -100,7 +101,7 @@ namespace Obnevio.BatchProcessor.UI
             this.Save();
         }
 
-        protected override bool OverrideContainerReadOnly { get { return true; } }
+        protected virtual bool OverrideContainerReadOnly { get { return true; } }
 
         private void uxConfigureSignature_MouseEnter(object sender, EventArgs e)
         {

@@ -9,6 +9,7 @@ using Obnevio.UI;
 using Obnevio.ComponentModel;
 using Obnevio.UI.EditPanel;
 using static Obnevio.UI.ControlWithTokens;
+using PropertyValueChangedEventArgs = Obnevio.ComponentModel.PropertyValueChangedEventArgs;
 
 namespace Obnevio.BatchProcessor.UI
 {

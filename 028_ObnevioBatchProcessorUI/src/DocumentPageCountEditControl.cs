@@ -6,6 +6,7 @@ using System.Windows.Forms;
 using Obnevio.FieldsViewer;
 using Obnevio.UI.EditPanel;
 using Obnevio.ComponentModel;
+using PropertyValueChangedEventArgs = Obnevio.ComponentModel.PropertyValueChangedEventArgs;
 
 
 namespace Obnevio.BatchProcessor.UI
@@ -18,7 +19,7 @@ namespace Obnevio.BatchProcessor.UI
             RightToLeftAutoLayoutIgnoreList.Add(uxPageCount);
         }
 
-        public override bool HideIfReadOnly
+        public virtual bool HideIfReadOnly
         {
             get
             {

@@ -1,6 +1,7 @@
 using System.Windows.Forms;
 using Obnevio.UI.EditPanel;
 using Obnevio.ComponentModel;
+using PropertyValueChangedEventArgs = Obnevio.ComponentModel.PropertyValueChangedEventArgs;
 
 namespace Obnevio.BatchProcessor.UI
 {

@@ -528,10 +528,32 @@ namespace Obnevio.BatchProcessor.UI
 
         private void FieldControl_ResolveTokens(object sender, TokenTextBox.ResolveTokensEventArgs e)
         {
+            this.OnResolveTokens(e);
+        }
+
+        /// <summary>
+        /// Raises ResolveTokens for the field control's token resolution; a derived control may change the tokens.
+        /// </summary>
+        protected virtual void OnResolveTokens(TokenTextBox.ResolveTokensEventArgs e)
+        {
             if (ResolveTokens != null)
             {
                 ResolveTokens(this, e);
             }
+        }
+
+        /// <summary>
+        /// Called when a calendar drop-down of the field control opens; a derived control may pass it on.
+        /// </summary>
+        protected virtual void OnCalendarMenuShown(ContextMenuStrip calendarMenu, ToolStripCalendar calendarMenuItem)
+        {
+        }
+
+        /// <summary>
+        /// Called when a calendar drop-down of the field control closes; a derived control may pass it on.
+        /// </summary>
+        protected virtual void OnCalendarMenuClosed(ContextMenuStrip calendarMenu, ToolStripCalendar calendarMenuItem)
+        {
         }
 
         private void FieldControl_GoToDefinition(object sender, EventArgs<TokenParserMatch> e)
@@ -560,7 +582,7 @@ namespace Obnevio.BatchProcessor.UI
             }
         }
 
-        private void OnValueChanged(object newValue)
+        protected virtual void OnValueChanged(object newValue)
         {
             if (this.ValueChanged != null)
             {

@@ -4,7 +4,7 @@ using System.Windows.Forms;
 
 using Obnevio.BatchProcessor.ComponentModel.Design;
 using Obnevio.UI;
-using Obnevio.UI.ControlWithTokens;
+using static Obnevio.UI.ControlWithTokens;
 
 namespace Obnevio.BatchProcessor.UI
 {

@@ -8,9 +8,9 @@ using Obnevio.BatchProcessor.ComponentModel;
 using Obnevio.BatchProcessor.ComponentModel.Design;
 using Obnevio.UI;
 using Obnevio.UI.ControlHost;
-using Obnevio.UI.ControlWithTokens;
-using Obnevio.UI.LfMaskedField;
-using Obnevio.UI.TokenTextBox;
+using static Obnevio.UI.ControlWithTokens;
+using static Obnevio.UI.LfMaskedField;
+using static Obnevio.UI.TokenTextBox;
 
 namespace Obnevio.BatchProcessor.UI
 {

@@ -5,10 +5,10 @@ using System.Windows.Forms;
 using Obnevio;
 using Obnevio.BatchProcessor.ComponentModel;
 using Obnevio.UI;
-using Obnevio.UI.ControlWithTokens;
+using static Obnevio.UI.ControlWithTokens;
 using Obnevio.UI.ControlHost;
 using Obnevio.BatchProcessor.UI;
-using Obnevio.UI.LfMaskedField;
+using static Obnevio.UI.LfMaskedField;
 
 namespace Obnevio.BatchProcessor.UI
 {

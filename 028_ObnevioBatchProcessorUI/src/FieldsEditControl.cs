@@ -3,20 +3,14 @@ using System.ComponentModel;
 using System.Drawing;
 using System.Windows.Forms;
 using System.Drawing.Design;
-using Obnevio.BatchProcessor.DataAccess;
 using Obnevio.UI;
-using Obnevio.UI.PropertyEditors;
 using Obnevio.UI.Properties;
 using Obnevio.UI.EditPanel;
 using Obnevio.BatchProcessor;
 using Obnevio.BatchProcessor.ComponentModel.Design;
-using Obnevio.RepositoryAccess.Browsing.WinForms;
-using Obnevio.RepositoryAccess.Browsing;
 using Obnevio.BatchProcessor.ComponentModel;
-using Obnevio.RepositoryAccess.CommonTypes;
 using System.Drawing.Text;
 using System.Reflection;
-using Obnevio.BatchProcessor.CommonTypes;
 
 namespace Obnevio.BatchProcessor.UI
 {
@@ -445,9 +439,9 @@ namespace Obnevio.BatchProcessor.UI
             get { return Theme != null ? ((IEditPanelTabTheme)Theme).ButtonCheckedGradientMiddle : ((IEditPanelTabTheme)BPTheme.Default).ButtonCheckedGradientMiddle; }
         }
 
-        Color IEditPanelTabTheme.ButtonCheckedCradientEnd
+        Color IEditPanelTabTheme.ButtonCheckedGradientEnd
         {
-            get { return Theme != null ? ((IEditPanelTabTheme)Theme).ButtonCheckedCradientEnd: ((IEditPanelTabTheme)BPTheme.Default).ButtonCheckedCradientEnd; }
+            get { return Theme != null ? ((IEditPanelTabTheme)Theme).ButtonCheckedGradientEnd: ((IEditPanelTabTheme)BPTheme.Default).ButtonCheckedGradientEnd; }
         }
 
         Color IEditPanelTabTheme.ButtonCheckedHighlightBorder

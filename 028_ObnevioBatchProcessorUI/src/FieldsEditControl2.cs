@@ -8,22 +8,16 @@ using System.Collections.Generic;
 using Obnevio.ComponentModel;
 using Obnevio.BatchProcessor;
 using Obnevio.Project.TabbedUI;
-using Obnevio.BatchProcessor.Common;
-using Obnevio.BatchProcessor.UI.TabbedUI;
-using Obnevio.BatchProcessor.UI.TreeViewUI;
 
-using BatchProcessor.Connection;
 using Obnevio.UI;
 using Obnevio.UI.EditPanel;
-using Obnevio.BatchProcessor.Logging;
 using Obnevio.BatchProcessor.ComponentModel;
 
 using Obnevio.BatchProcessor.ComponentModel.Design;
-using Obnevio.BatchProcessor.ComponentModel.LfDatabase;
-using Obnevio.BatchProcessor.ComponentModel.Serialization;
 using Obnevio.Project;
-using Obnevio.Project.ComponentModel.Design;
-using Scanning.Logging;
+using Obnevio.BatchProcessor.Scanning.Logging;
+using PropertyValueChangedEventArgs = Obnevio.ComponentModel.PropertyValueChangedEventArgs;
+using Message = System.Windows.Forms.Message;
 
 namespace Obnevio.BatchProcessor.UI
 {

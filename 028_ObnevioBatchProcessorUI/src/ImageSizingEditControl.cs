@@ -1,13 +1,12 @@
 using System;
 using System.Windows.Forms;
-using Obnevio.BatchProcessor.Script;
 using Obnevio.ComponentModel;
 using Obnevio.UI;
 using Obnevio.UI.EditPanel;
 using Obnevio.BatchProcessor.ComponentModel;
 using Obnevio.Project;
 using Obnevio.BatchProcessor;
-using Scanning.Logging;
+using Obnevio.BatchProcessor.Scanning.Logging;
 
 namespace Obnevio.BatchProcessor.UI
 {

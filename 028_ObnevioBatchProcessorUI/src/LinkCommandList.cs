@@ -698,13 +698,13 @@ namespace Obnevio.BatchProcessor.UI
 
 		#region IResizable Members
 
-		int Obnevio.ComponentModel.IResizable.Height
+		int Obnevio.ComponentModel.IResizableHeight.Height
 		{
 			get { return this.Height; }
 			set { this.Height = value; }
 		}
 
-		int Obnevio.ComponentModel.IResizable.Width
+		int Obnevio.ComponentModel.IResizableWidth.Width
 		{
 			get { return this.Width; }
 			set { this.Width = value; }

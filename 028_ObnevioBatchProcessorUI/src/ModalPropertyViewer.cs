@@ -7,9 +7,7 @@ using System.Reflection;
 using System.Windows;
 using System.Windows.Forms;
 using Obnevio.BatchProcessor.ComponentModel.Design;
-using Obnevio.BatchProcessor.Tasks;
 using Obnevio.Project;
-using Obnevio.Project.Properties;
 using Obnevio.UI;
 using Obnevio.UI.EditPanel;
 using Obnevio.UI.Properties;
@@ -21,7 +19,7 @@ namespace Obnevio.BatchProcessor.UI
     /// A property viewer control that allows changing the item that it represents to a different type and reusing the control.
     /// Appropriate for property viewers that handle multiple types of objects.
     /// </summary>
-    public class ModalPropertyViewer : UserControl, IPropertyViewer
+    public partial class ModalPropertyViewer : UserControl, IPropertyViewer
     {
         /// <summary>
         /// Area limit, in square pixels, above which ShowHideyScreen shows no overlay. For example,
@@ -185,7 +183,7 @@ namespace Obnevio.BatchProcessor.UI
                     propertiesControl.AutoSelectProperties = false;
                     propertiesControl.TabIndex = 0;
                     propertiesControl.MinimumSize = new Size(0, 0);
-                    propertiesControl.PanelShown += new EventHandler<SingleValueArgs<IEditPanel>>(PropertiesControl_PanelShown);
+                    propertiesControl.PanelShown += new EventHandler<Obnevio.EventArgs<IEditPanel>>(PropertiesControl_PanelShown);
                     propertiesControl.IsSequentialChanged += new EventHandler(PropertiesControl_IsSequentialChanged);
                     propertiesControl.PropertyValueChanged += new EventHandler<Obnevio.ComponentModel.PropertyValueChangedEventArgs>(PropertiesControl_PropertyValueChanged);
                     propertiesControl.SelectedPropertyChanged += new EventHandler<ChangedEventArgs<PropertyEditPanel>>(propertiesControl_SelectedPropertyChanged);
@@ -248,7 +246,7 @@ namespace Obnevio.BatchProcessor.UI
         /// </summary>
         /// <param name="sender"></param>
         /// <param name="e"></param>
-        void PropertiesControl_PanelShown(object sender, SingleValueArgs<IEditPanel> e)
+        void PropertiesControl_PanelShown(object sender, Obnevio.EventArgs<IEditPanel> e)
         {
             UpdateLinkCommands();
         }

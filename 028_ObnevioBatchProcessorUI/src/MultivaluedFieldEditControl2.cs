@@ -5,9 +5,9 @@ using System.Drawing;
 using System.Windows.Forms;
 using Obnevio.BatchProcessor.ComponentModel;
 using Obnevio.BatchProcessor.ComponentModel.Design;
-using Obnevio.UI.ControlWithTokens;
+using static Obnevio.UI.ControlWithTokens;
 using Obnevio.UI;
-using Obnevio.UI.LfMaskedField;
+using static Obnevio.UI.LfMaskedField;
 
 namespace Obnevio.BatchProcessor.UI
 {

@@ -18,7 +18,7 @@ using Obnevio.UI;
 
 namespace Obnevio.BatchProcessor.UI
 {
-    public class OutputView : RichTextBox, IOutputView, IOutputMessageView, IBackendItemWithKey, IBackendItem
+    public partial class OutputView : RichTextBox, IOutputView, IOutputMessageView, IBackendItemWithKey, IBackendItem
     {
         private delegate void AddSingleHandler(string message, OutputMessageType type);
 

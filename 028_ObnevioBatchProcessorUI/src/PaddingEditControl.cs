@@ -4,6 +4,7 @@ using Obnevio.UI.EditPanel;
 using System;
 using System.ComponentModel;
 using System.Windows.Forms;
+using PropertyValueChangedEventArgs = Obnevio.ComponentModel.PropertyValueChangedEventArgs;
 
 namespace Obnevio.BatchProcessor.UI
 {

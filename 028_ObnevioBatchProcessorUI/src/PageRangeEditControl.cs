@@ -3,7 +3,6 @@ using System.ComponentModel;
 using Obnevio.ComponentModel;
 using System.Drawing;
 using System.Windows.Forms;
-using Obnevio.ComponentModel.Composition;
 using Obnevio.UI.EditPanel;
 using Obnevio.UI;
 
@@ -98,7 +97,7 @@ namespace Obnevio.BatchProcessor.UI
                     // Created on first use and reused for every validation. This getter runs
                     // inside ValidatePageRange's try block, so a failure to create the object
                     // becomes the validation message.
-                    Type type = Type.GetTypeFromProgID("BPObjectsClient91.BPPageRange");
+                    Type type = Obnevio.Project.LicensedCOMBuilder.GetTypeFromProgID("BPObjectsClient91.BPPageRange");
                     this.pageRangeObject = (SelsaTo.IBPPageRange)Activator.CreateInstance(type);
                 }
 

@@ -6,7 +6,6 @@ using Obnevio.UI;
 using Obnevio.ComponentModel;
 using Obnevio.Collections;
 using Obnevio.BatchProcessor.ComponentModel;
-using Obnevio.ComponentModel.Composition;
 using Obnevio.UI.EditPanel;
 
 namespace Obnevio.BatchProcessor.UI

@@ -633,13 +633,13 @@ namespace Obnevio.BatchProcessor.UI
       this.ResumeLayout(false);
     }
 
-    int IResizable.Height
+    int IResizableHeight.Height
     {
       get => this.Height;
       set => this.Height = value;
     }
 
-    int IResizable.Width
+    int IResizableWidth.Width
     {
       get => this.Width;
       set => this.Width = value;

@@ -3,13 +3,12 @@ using System.Drawing;
 using System.Windows.Forms;
 using Obnevio.BatchProcessor.ComponentModel;
 using Obnevio.BatchProcessor.Runtime;
-using Obnevio.UI.FileListUI;
 using Obnevio.Project;
 using Obnevio.UI;
 
 namespace Obnevio.BatchProcessor.UI
 {
-    public class ProcessProfilesDisplay : BackendUserControl, ISessionTreeViewer
+    public partial class ProcessProfilesDisplay : BackendUserControl, ISessionTreeViewer
     {
         #region Fields
         readonly ProcessProfileDragDrop profilesDragDropHandler;
@@ -150,7 +149,7 @@ namespace Obnevio.BatchProcessor.UI
                 return;
             }
 
-            uxProfilesTree.UpdateItem(sessionItem);
+            uxProfilesTree.Update(sessionItem);
         }
 
         public void RenameItem(ISessionItem sessionItem)

@@ -8,7 +8,6 @@ using System.Windows.Forms;
 using System.Xml;
 using System.Timers;
 using Obnevio.BatchProcessor.ComponentModel;
-using Obnevio.Base.Settings;
 using Obnevio.Collections;
 using Obnevio.UI;
 using Obnevio.Project;
@@ -21,7 +20,7 @@ namespace Obnevio.BatchProcessor.UI
     /// The grid is virtual and reads every cell from visibleMessages, which is the filtered and
     /// sorted view of outputMessages.
     /// </summary>
-    public class ProcessResults : UserControl, IOutputMessageView, IBackendItemWithKey, IBackendItem
+    public partial class ProcessResults : UserControl, IOutputMessageView, IBackendItemWithKey, IBackendItem
     {
         public ProcessResults()
         {

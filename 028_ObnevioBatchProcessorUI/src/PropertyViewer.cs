@@ -10,7 +10,7 @@ using Obnevio.UI.EditPanel;
 using Obnevio.BatchProcessor.ComponentModel;
 using Obnevio.BatchProcessor.ComponentModel.Design;
 using Obnevio.UI.Properties;
-using LfLogger = Scanning.Logging;
+using LfLogger = Obnevio.BatchProcessor.Scanning.Logging;
 
 namespace Obnevio.BatchProcessor.UI
 {
@@ -153,7 +153,7 @@ namespace Obnevio.BatchProcessor.UI
                     propertiesControl.AutoSelectProperties = false;
                     propertiesControl.TabIndex = 0;
                     propertiesControl.MinimumSize = new System.Drawing.Size(0, 0);
-                    propertiesControl.PanelShown += new EventHandler<SingleValueArgs<IEditPanel>>(PropertiesControl_PanelShown);
+                    propertiesControl.PanelShown += new EventHandler<Obnevio.EventArgs<IEditPanel>>(PropertiesControl_PanelShown);
                     propertiesControl.IsSequentialChanged += new EventHandler(PropertiesControl_IsSequentialChanged);
                     propertiesControl.PropertyValueChanged += new EventHandler<Obnevio.ComponentModel.PropertyValueChangedEventArgs>(PropertiesControl_PropertyValueChanged);
                     propertiesControl.SelectedPropertyChanged += new EventHandler<ChangedEventArgs<PropertyEditPanel>>(propertiesControl_SelectedPropertyChanged);
@@ -225,7 +225,7 @@ namespace Obnevio.BatchProcessor.UI
             UpdateLinkCommands();
         }
 
-        private void PropertiesControl_PanelShown(object sender, SingleValueArgs<IEditPanel> e)
+        private void PropertiesControl_PanelShown(object sender, Obnevio.EventArgs<IEditPanel> e)
         {
             UpdateLinkCommands();
         }

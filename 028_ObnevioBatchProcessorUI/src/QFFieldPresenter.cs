@@ -9,9 +9,8 @@ using Obnevio.FieldsViewer;
 using Obnevio.FieldsViewer.Models;
 using Obnevio.FieldsViewer.Views;
 using Obnevio.Globalization;
-using Obnevio.Globalization.Extensions;
 using Obnevio.UI;
-using Obnevio.UI.ControlWithTokens;
+using static Obnevio.UI.ControlWithTokens;
 using Obnevio.UI.Tokens;
 using Models = Obnevio.FieldsViewer.Models;
 

@@ -1198,5 +1198,412 @@ namespace Obnevio.BatchProcessor.UI {
                 return ResourceManager.GetString("ZoneValidation_NameUsedByToken", resourceCulture);
             }
         }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Add.
+        /// </summary>
+        internal static string Add {
+            get {
+                return ResourceManager.GetString("Add", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Add Condition to Group.
+        /// </summary>
+        internal static string AddConditionToGroup {
+            get {
+                return ResourceManager.GetString("AddConditionToGroup", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Add Group to Group.
+        /// </summary>
+        internal static string AddGroupToGroup {
+            get {
+                return ResourceManager.GetString("AddGroupToGroup", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Add New Condition.
+        /// </summary>
+        internal static string AddNewCondition {
+            get {
+                return ResourceManager.GetString("AddNewCondition", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Add New Group.
+        /// </summary>
+        internal static string AddNewGroup {
+            get {
+                return ResourceManager.GetString("AddNewGroup", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to all.
+        /// </summary>
+        internal static string All {
+            get {
+                return ResourceManager.GetString("All", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Close.
+        /// </summary>
+        internal static string Close {
+            get {
+                return ResourceManager.GetString("Close", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to and.
+        /// </summary>
+        internal static string ConditionAnd {
+            get {
+                return ResourceManager.GetString("ConditionAnd", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to {0} ({1}).
+        /// </summary>
+        internal static string ConditionTypeFormat {
+            get {
+                return ResourceManager.GetString("ConditionTypeFormat", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to {0} [{1}].
+        /// </summary>
+        internal static string ConditionTypeIndexedFormat_NoTarget {
+            get {
+                return ResourceManager.GetString("ConditionTypeIndexedFormat_NoTarget", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Choose what the condition tests..
+        /// </summary>
+        internal static string ConditionTypeInstructions {
+            get {
+                return ResourceManager.GetString("ConditionTypeInstructions", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Copy.
+        /// </summary>
+        internal static string CopyText {
+            get {
+                return ResourceManager.GetString("CopyText", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Change Font....
+        /// </summary>
+        internal static string CustomizeChangeFont {
+            get {
+                return ResourceManager.GetString("CustomizeChangeFont", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Font.
+        /// </summary>
+        internal static string CustomizeFont {
+            get {
+                return ResourceManager.GetString("CustomizeFont", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Process Name Color....
+        /// </summary>
+        internal static string CustomizeProcessNameColor {
+            get {
+                return ResourceManager.GetString("CustomizeProcessNameColor", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Processing Summary Color....
+        /// </summary>
+        internal static string CustomizeProcessingSummaryColor {
+            get {
+                return ResourceManager.GetString("CustomizeProcessingSummaryColor", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Reset.
+        /// </summary>
+        internal static string CustomizeReset {
+            get {
+                return ResourceManager.GetString("CustomizeReset", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Cut.
+        /// </summary>
+        internal static string CutText {
+            get {
+                return ResourceManager.GetString("CutText", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Delete.
+        /// </summary>
+        internal static string DeleteText {
+            get {
+                return ResourceManager.GetString("DeleteText", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to (empty).
+        /// </summary>
+        internal static string Empty {
+            get {
+                return ResourceManager.GetString("Empty", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to false.
+        /// </summary>
+        internal static string False {
+            get {
+                return ResourceManager.GetString("False", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Insert Condition.
+        /// </summary>
+        internal static string InsertCondition {
+            get {
+                return ResourceManager.GetString("InsertCondition", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Insert Group.
+        /// </summary>
+        internal static string InsertGroup {
+            get {
+                return ResourceManager.GetString("InsertGroup", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to ).
+        /// </summary>
+        internal static string ListClosingIdentifier {
+            get {
+                return ResourceManager.GetString("ListClosingIdentifier", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to (.
+        /// </summary>
+        internal static string ListOpeningIdentifier {
+            get {
+                return ResourceManager.GetString("ListOpeningIdentifier", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Loading field....
+        /// </summary>
+        internal static string LoadingField {
+            get {
+                return ResourceManager.GetString("LoadingField", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Move To.
+        /// </summary>
+        internal static string MoveTo {
+            get {
+                return ResourceManager.GetString("MoveTo", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Group {0}.
+        /// </summary>
+        internal static string MoveToGroup {
+            get {
+                return ResourceManager.GetString("MoveToGroup", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Line {0}.
+        /// </summary>
+        internal static string MoveToLine {
+            get {
+                return ResourceManager.GetString("MoveToLine", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to No tokens are available..
+        /// </summary>
+        internal static string NoTokens {
+            get {
+                return ResourceManager.GetString("NoTokens", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Not configured.
+        /// </summary>
+        internal static string NotConfigured {
+            get {
+                return ResourceManager.GetString("NotConfigured", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to No condition.
+        /// </summary>
+        internal static string NullConditionText {
+            get {
+                return ResourceManager.GetString("NullConditionText", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Click here to add a condition.
+        /// </summary>
+        internal static string NullConditionTextHot {
+            get {
+                return ResourceManager.GetString("NullConditionTextHot", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to one.
+        /// </summary>
+        internal static string One {
+            get {
+                return ResourceManager.GetString("One", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to The output could not be saved automatically..
+        /// </summary>
+        internal static string OutputView_AutoSaveFailed {
+            get {
+                return ResourceManager.GetString("OutputView_AutoSaveFailed", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Save Output.
+        /// </summary>
+        internal static string OutputView_SaveDialogTitle {
+            get {
+                return ResourceManager.GetString("OutputView_SaveDialogTitle", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to The output could not be saved to {0}..
+        /// </summary>
+        internal static string OutputView_SaveFailed {
+            get {
+                return ResourceManager.GetString("OutputView_SaveFailed", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Paste.
+        /// </summary>
+        internal static string PasteText {
+            get {
+                return ResourceManager.GetString("PasteText", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Processes.
+        /// </summary>
+        internal static string ProcessList_DefaultCategory {
+            get {
+                return ResourceManager.GetString("ProcessList_DefaultCategory", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Remove.
+        /// </summary>
+        internal static string Remove {
+            get {
+                return ResourceManager.GetString("Remove", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Rich Text Files (*.rtf)|*.rtf|All Files (*.*)|*.*.
+        /// </summary>
+        internal static string RichTextFileFilter {
+            get {
+                return ResourceManager.GetString("RichTextFileFilter", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Build the condition that must be met..
+        /// </summary>
+        internal static string TokenConditionEditor_DefaultInstructions {
+            get {
+                return ResourceManager.GetString("TokenConditionEditor_DefaultInstructions", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to true.
+        /// </summary>
+        internal static string True {
+            get {
+                return ResourceManager.GetString("True", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized System.Drawing.Icon similar to (Icon).
+        /// </summary>
+        internal static System.Drawing.Icon DatePicker {
+            get {
+                object obj = ResourceManager.GetObject("DatePicker", resourceCulture);
+                return ((System.Drawing.Icon)(obj));
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized System.Drawing.Icon similar to (Icon).
+        /// </summary>
+        internal static System.Drawing.Icon Conditions {
+            get {
+                object obj = ResourceManager.GetObject("Conditions", resourceCulture);
+                return ((System.Drawing.Icon)(obj));
+            }
+        }
     }
 }

@@ -3,8 +3,6 @@ using System.ComponentModel;
 using System.Drawing;
 using System.Windows.Forms;
 using Obnevio.BatchProcessor.ComponentModel;
-using Obnevio.BatchProcessor.Connection;
-using Obnevio.Project.UI.Forms;
 
 namespace Obnevio.BatchProcessor.UI
 {

@@ -14,7 +14,7 @@ namespace Obnevio.BatchProcessor.UI
 	/// <summary>
 	/// Summary description for RevisionTree.
 	/// </summary>
-	public class RevisionTree : System.Windows.Forms.UserControl
+	public partial class RevisionTree : System.Windows.Forms.UserControl
 	{
         /// <summary>
         /// Bit flags for SetItemStyle. The calls here pass (DropHilited, DropHilited) to set the

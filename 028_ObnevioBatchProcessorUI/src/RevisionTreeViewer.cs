@@ -2,7 +2,6 @@ using System;
 using Obnevio.BatchProcessor;
 using System.ComponentModel;
 using System.Drawing;
-using BatchProcessor;
 using AxSessionTree81Lib;
 using System.Windows.Forms;
 using Obnevio.UI;
@@ -13,7 +12,7 @@ namespace Obnevio.BatchProcessor.UI
   /// Tree panel for a session's document revisions; every mutation is marshalled onto the UI thread
   /// so callers on worker threads can use it directly.
   /// </summary>
-  public class RevisionTreeViewer : BackendUserControl, ISessionTreeViewer
+  public partial class RevisionTreeViewer : BackendUserControl, ISessionTreeViewer
   {
     private System.ComponentModel.IContainer components;
     private RevisionTree uxRevisionTree;
@@ -98,7 +97,7 @@ namespace Obnevio.BatchProcessor.UI
         BeginInvoke(new ItemInvokeDelegate(UpdateItem), new object[] { sessionItem });
         return;
       }
-      this.uxRevisionTree.UpdateItem(sessionItem);
+      this.uxRevisionTree.Update(sessionItem);
     }
 
     public void RenameItem(ISessionItem sessionItem)

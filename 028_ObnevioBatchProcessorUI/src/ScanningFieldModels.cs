@@ -6,7 +6,6 @@ using Obnevio.BatchProcessor.ComponentModel;
 using Obnevio.FieldsViewer;
 using Obnevio.FieldsViewer.Models;
 using Obnevio.ComponentModel;
-using Obnevio.BatchProcessor.Diagnostics;
 
 namespace Obnevio.BatchProcessor.UI
 {

@@ -9,9 +9,7 @@ using System.Globalization;
 
 using Obnevio.BatchProcessor;
 using Obnevio.BatchProcessor.ComponentModel;
-using Obnevio.BatchProcessor.Connection;
 using Obnevio.BatchProcessor.ComponentModel.Design;
-using Obnevio.BatchProcessor.ComponentModel.LfBPLib;
 using Obnevio.Project;
 
 

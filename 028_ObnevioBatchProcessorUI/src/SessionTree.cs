@@ -12,7 +12,7 @@ using Obnevio.UI;
 
 namespace Obnevio.BatchProcessor.UI
 {
-    public class SessionTree : DragDropTreeView
+    public partial class SessionTree : DragDropTreeView
     {
         #region Constructor
 

@@ -11,6 +11,7 @@ namespace Obnevio.BatchProcessor.UI
     using Obnevio.UI.EditPanel;
     using Obnevio.ComponentModel;
     using EventArgs = System.EventArgs;
+    using PropertyValueChangedEventArgs = Obnevio.ComponentModel.PropertyValueChangedEventArgs;
 
     /// <summary>
     /// Control to edit Tags

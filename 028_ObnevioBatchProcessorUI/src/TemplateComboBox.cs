@@ -11,6 +11,8 @@ namespace Obnevio.BatchProcessor.UI
     using Obnevio.UI;
     using Obnevio.UI.EditPanel;
     using EventArgs = System.EventArgs;
+    using PropertyValueChangedEventArgs = Obnevio.ComponentModel.PropertyValueChangedEventArgs;
+    using Message = System.Windows.Forms.Message;
 
     /// <summary>
     /// A control to edit TemplateProperties values.
@@ -24,7 +26,7 @@ namespace Obnevio.BatchProcessor.UI
         bool delayLoaded;
 
         System.ComponentModel.IContainer components;
-        EditMenuComboBox uxTemplateCombo;
+        Obnevio.Metadata.UI.EditMenuComboBox uxTemplateCombo;
         System.Windows.Forms.Timer timerUpdate;
 
         /// <summary>
@@ -543,7 +545,7 @@ namespace Obnevio.BatchProcessor.UI
         {
             this.components = new System.ComponentModel.Container();
             System.ComponentModel.ComponentResourceManager resources = new System.ComponentModel.ComponentResourceManager(typeof(TemplateComboBox));
-            this.uxTemplateCombo = new Obnevio.UI.EditMenuComboBox();
+            this.uxTemplateCombo = new Obnevio.Metadata.UI.EditMenuComboBox();
             this.timerUpdate = new System.Windows.Forms.Timer(this.components);
             this.SuspendLayout();
             // 

@@ -8,6 +8,7 @@ namespace Obnevio.BatchProcessor.UI
     using Obnevio.UI;
     using Obnevio.UI.EditPanel;
     using EventArgs = System.EventArgs;
+    using PropertyValueChangedEventArgs = Obnevio.ComponentModel.PropertyValueChangedEventArgs;
 
     /// <summary>
     /// Control to edit text.

@@ -8,7 +8,7 @@ using Obnevio.BatchProcessor.ComponentModel;
 using Obnevio.ComponentModel;
 using Obnevio.Project;
 using Obnevio.BatchProcessor;
-using Scanning.Logging;
+using Obnevio.BatchProcessor.Scanning.Logging;
 
 namespace Obnevio.BatchProcessor.UI
 {

@@ -39,7 +39,7 @@ namespace Obnevio.BatchProcessor.UI.Conditions
       {
         // The type can be set only once; later assignments are ignored so event subscriptions stay
         // matched to the type.
-        if (type == CompositionConditionExLinkType.None)
+        if (type == CompositionConditionExLinkType.NotSet)
           type = value;
       }
     }

@@ -4,7 +4,6 @@ using System.Drawing;
 using System.Windows.Forms;
 
 using Obnevio.BatchProcessor.ComponentModel.Conditions;
-using Obnevio.BatchProcessor.Properties;
 using Obnevio.ComponentModel;
 using Obnevio.UI;
 using EventArgs = System.EventArgs;

@@ -10,7 +10,7 @@ namespace Obnevio.BatchProcessor.UI.Conditions
     /// <summary>
     /// Displays a hierarchical representation of a compound condition expression.
     /// </summary>
-    public class ConditionExViewer : UserControl, Obnevio.ComponentModel.ICustomRtl
+    public class ConditionExViewer : UserControl, Obnevio.UI.ICustomRtl
     {
         /// <summary>
         /// The virtual size is the full extent of the laid-out labels in pixels. The scroll bar

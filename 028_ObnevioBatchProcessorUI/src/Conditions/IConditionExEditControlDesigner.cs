@@ -4,7 +4,6 @@ using System.Windows.Forms;
 using Obnevio.ComponentModel;
 using Obnevio.BatchProcessor.ComponentModel;
 using Obnevio.BatchProcessor.ComponentModel.Conditions;
-using Obnevio.BatchProcessor.Connection;
 
 namespace Obnevio.BatchProcessor.UI.Conditions
 {
