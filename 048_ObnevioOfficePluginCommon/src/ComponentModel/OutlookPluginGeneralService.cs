@@ -12,7 +12,7 @@ namespace Obnevio.OfficePlugin.Common.ComponentModel
     using System.Collections.Generic;
     using System.Linq;
     using System.Windows.Forms;
-    using WebAccess.ClientLib;
+    using Obnevio.WebAccess.ClientLib;
     using AppUI = UI.LFMessageBoxUtil;
 
     /// <summary>

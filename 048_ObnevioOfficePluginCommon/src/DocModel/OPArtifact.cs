@@ -16,8 +16,6 @@ using Obnevio.OfficePlugin.Connector;
 
 namespace Obnevio.OfficePlugin.Common.DocModel
 {
-    public delegate bool CommitMetadataCallback(CommitMetadataArgs args);
-
     /// <summary>
     /// This class is the interface to work with Obnevio. It supports most of the commands built in LF Office Ribbon Bar.
     /// </summary>

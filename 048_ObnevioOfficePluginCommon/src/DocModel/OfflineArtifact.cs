@@ -1,5 +1,4 @@
 using Obnevio.OfficePlugin.Connector.LFSOWrapper;
-using Obnevio.OfficePlugin.Connector.OPException;
 using Obnevio.OfficePlugin.WebAccess.Monitor;
 using Obnevio.WebAccess.ClientLib;
 using Obnevio.OfficePlugin.UI;

@@ -1,7 +1,6 @@
 using Obnevio.OfficePlugin.Base;
 using Obnevio.OfficePlugin.Base.Utility;
 using Obnevio.OfficePlugin.Connector.LFSOWrapper;
-using Obnevio.OfficePlugin.Connector.OPException;
 using Obnevio.OfficePlugin.WebAccess.Monitor;
 using Obnevio.WebAccess.ClientLib;
 using System;

@@ -8,7 +8,6 @@ using Obnevio.OfficePlugin.Common.CustomProperty;
 using Obnevio.OfficePlugin.Connector.LFSOWrapper;
 using Obnevio.OfficePlugin.WebAccess;
 using Obnevio.OfficePlugin.WebAccess.Monitor;
-using Obnevio.OfficePlugin.Common.Properties;
 using Obnevio.OfficePlugin.Base.Utility;
 
 namespace Obnevio.OfficePlugin.Common.DocModel

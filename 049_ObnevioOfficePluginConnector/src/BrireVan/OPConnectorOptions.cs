@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using Obnevio.Metadata.Services;
 using Obnevio.WebAccess.ClientLib;
 
-namespace Obnevio.OfficePlugin.Connector.BrireVan
+namespace Obnevio.OfficePlugin.Connector.LFSOWrapper
 {
 	/// <summary>
 	/// Abstract settings contract; subclasses decide where each option is stored, and read-only

@@ -6,7 +6,7 @@ using Obnevio.OfficePlugin.Base.Utility;
 
 using Microsoft.Win32;
 
-namespace Obnevio.OfficePlugin.Connector.BrireVan
+namespace Obnevio.OfficePlugin.Connector.LFSOWrapper
 {
 	/// <summary>
 	/// One known repository connection: a cloud account, a web access URL or a direct server.

@@ -2,7 +2,7 @@ using System;
 using System.Linq;
 using System.Text;
 
-namespace Obnevio.OfficePlugin.Connector.BrireVan
+namespace Obnevio.OfficePlugin.Connector.LFSOWrapper
 {
 	public sealed class ServerAdapter
 	{

@@ -1,6 +1,7 @@
 using Obnevio.RepositoryAccess;
 using Obnevio.WebAccess.ClientLib;
 using Obnevio.OfficePlugin.Base.Utility;
+using Obnevio.OfficePlugin.Connector.LFSOWrapper;
 
 using System;
 using System.Collections.Generic;

@@ -68,64 +68,64 @@ namespace Obnevio.OfficePlugin.Connector.LFSOImpl
                 RA.EntryType actualType = type;
                 int flags = (int)listing.GetDatum(1, RA.SystemColumn.Flags);
                 // EF_EXIST is always set; the other flags are ORed on top of it.
-                OPWC.CommonEntryFlags entryflag = OPWC.CommonEntryFlags.EF_EXIST;
+                LFSOW.CommonEntryFlags entryflag = LFSOW.CommonEntryFlags.EF_EXIST;
 
                 // Raw flag bits: 0x0010 maps to EF_ENCRYPTED and 0x0080 to EF_TEMPLATE.
                 if ((flags & 0x0010) != 0)
                 {
-                    entryflag |= OPWC.CommonEntryFlags.EF_ENCRYPTED;
+                    entryflag |= LFSOW.CommonEntryFlags.EF_ENCRYPTED;
                 }
                 if ((flags & 0x0080) != 0)
                 {
-                    entryflag |= OPWC.CommonEntryFlags.EF_TEMPLATE;
+                    entryflag |= LFSOW.CommonEntryFlags.EF_TEMPLATE;
                 }
                 // For a shortcut the folder and record flags describe its target, so a shortcut to
                 // a folder reports both EF_SHORTCUT and EF_CABFOLDER.
                 if (type == RA.EntryType.Shortcut)
                 {
-                    entryflag |= OPWC.CommonEntryFlags.EF_SHORTCUT;
+                    entryflag |= LFSOW.CommonEntryFlags.EF_SHORTCUT;
                     actualType = (RA.EntryType)listing.GetDatum(1, RA.SystemColumn.LinkTargetType);
                     if (actualType == RA.EntryType.Folder || actualType == RA.EntryType.CabinetFolderView)
                     {
-                        entryflag |= OPWC.CommonEntryFlags.EF_CABFOLDER;
+                        entryflag |= LFSOW.CommonEntryFlags.EF_CABFOLDER;
                     }
                     if (actualType == RA.EntryType.CabinetFolderView)
                     {
-                        entryflag |= OPWC.CommonEntryFlags.EF_CABRECORD;
+                        entryflag |= LFSOW.CommonEntryFlags.EF_CABRECORD;
                     }
                     // A type value of -2 has no named enum member and is mapped to
                     // EF_BROKENSHORTCUT.
                     if ((int)actualType == -2)
                     {
-                        entryflag |= OPWC.CommonEntryFlags.EF_BROKENSHORTCUT;
+                        entryflag |= LFSOW.CommonEntryFlags.EF_BROKENSHORTCUT;
                     }
                 }
                 else
                 {
                     if (type == RA.EntryType.Folder || type == RA.EntryType.CabinetFolderView)
                     {
-                        entryflag |= OPWC.CommonEntryFlags.EF_CABFOLDER;
+                        entryflag |= LFSOW.CommonEntryFlags.EF_CABFOLDER;
                     }
                     if (type == RA.EntryType.CabinetFolderView)
                     {
-                        entryflag |= OPWC.CommonEntryFlags.EF_CABRECORD;
+                        entryflag |= LFSOW.CommonEntryFlags.EF_CABRECORD;
                     }
                     if ((int)type == -2)
                     {
-                        entryflag |= OPWC.CommonEntryFlags.EF_BROKENSHORTCUT;
+                        entryflag |= LFSOW.CommonEntryFlags.EF_BROKENSHORTCUT;
                     }
                 }
 
                 string checkoutUser = listing.GetDatumAsString(1, RA.SystemColumn.CheckoutUser);
                 if (!string.IsNullOrEmpty(checkoutUser))
                 {
-                    entryflag |= OPWC.CommonEntryFlags.EF_CHECKEDOUT;
+                    entryflag |= LFSOW.CommonEntryFlags.EF_CHECKEDOUT;
 
                     // EF_CHECKEDOUT_BY_ME is only set together with EF_CHECKEDOUT, and only when
                     // the checkout user string equals the session identity.
                     if (lfdb.UserIdentity.Equals(checkoutUser))
                     {
-                        entryflag |= OPWC.CommonEntryFlags.EF_CHECKEDOUT_BY_ME;
+                        entryflag |= LFSOW.CommonEntryFlags.EF_CHECKEDOUT_BY_ME;
                     }
                 }
 
@@ -134,7 +134,7 @@ namespace Obnevio.OfficePlugin.Connector.LFSOImpl
                 object isVerCtlObj = listing.GetDatum(1, RA.SystemColumn.IsUnderVersionControl);
                 if (isVerCtlObj != null && isVerCtlObj is bool && (bool)isVerCtlObj)
                 {
-                    entryflag |= OPWC.CommonEntryFlags.EF_VERSIONED;
+                    entryflag |= LFSOW.CommonEntryFlags.EF_VERSIONED;
                 }
 
                 object clsObj = listing.GetDatum(1, RA.SystemColumn.ClassificationLevel);
@@ -201,9 +201,9 @@ namespace Obnevio.OfficePlugin.Connector.LFSOImpl
         /// existing folder, creating a new folder only if none exists. The passed entry is filled
         /// in with the resulting path, id and name, and then returned.
         /// </summary>
-        public OPWC.CommonEntry CreateEntry(OPWC.CommonEntry entry, OPWC.CommonCreateEntryOptions options)
+        public OPWC.CommonEntry CreateEntry(OPWC.CommonEntry entry, LFSOW.CommonCreateEntryOptions options)
         {
-            bool recursive = (options & OPWC.CommonCreateEntryOptions.Recursive) == OPWC.CommonCreateEntryOptions.Recursive;
+            bool recursive = (options & LFSOW.CommonCreateEntryOptions.Recursive) == LFSOW.CommonCreateEntryOptions.Recursive;
             RA.EntryInfo parentEntry = null;
             RA.TokenSubstituter tokenSubstituter = new RA.TokenSubstituter(lfdb);
             tokenSubstituter.RegisterSystemTokens();
@@ -236,7 +236,7 @@ namespace Obnevio.OfficePlugin.Connector.LFSOImpl
                 // the path being added.
                 var fldEntry = (RA.FolderInfo)parentEntry;
                 createEntryPath = fldEntry.Path + "\\" + name;
-                if (entry.EntryType == OPWC.CommonEntryType.Document)
+                if (entry.EntryType == LFSOW.CommonEntryType.Document)
                 {
                     var document = new RA.DocumentInfo(lfdb);
                     // AutoRename lets the repository choose a different name when it collides, so
@@ -259,7 +259,7 @@ namespace Obnevio.OfficePlugin.Connector.LFSOImpl
 
                     // Extension and MimeType are set in a second save, and only when NoTemplate is
                     // absent.
-                    if ((options & OPWC.CommonCreateEntryOptions.NoTemplate) != OPWC.CommonCreateEntryOptions.NoTemplate)
+                    if ((options & LFSOW.CommonCreateEntryOptions.NoTemplate) != LFSOW.CommonCreateEntryOptions.NoTemplate)
                     {
                         document.Extension = entry.Extension ?? "";
                         document.MimeType = entry.MimeType ?? "";
@@ -282,7 +282,7 @@ namespace Obnevio.OfficePlugin.Connector.LFSOImpl
                     entry.Parent.Id = fldEntry.Id;
                     entry.IsVersioned = document.IsUnderVersionControl;
                 }
-                if (entry.EntryType == OPWC.CommonEntryType.Folder)
+                if (entry.EntryType == LFSOW.CommonEntryType.Folder)
                 {
                     // An existing folder of that name is reused. Any failure in the lookup falls
                     // through to creating one.

@@ -3,7 +3,6 @@ using System.IO;
 using System.Collections.Generic;
 
 using Obnevio.RepositoryAccess;
-using Obnevio.RepositoryAccess.Search;
 using Obnevio.RepositoryAccess.Audit;
 
 using Obnevio.DocumentServices;
@@ -25,7 +24,6 @@ using MileVia.Security.Principal;
 using System.Security.AccessControl;
 using System.Web;
 using Obnevio.OfficePlugin.Base.Utility;
-using Obnevio.RepositoryAccess.Templating;
 
 
 

@@ -6,6 +6,7 @@ using Obnevio.OfficePlugin.Base;
 
 namespace Obnevio.OfficePlugin.Connector.LFSOImpl
 {
+    using WebAccess = Obnevio.WebAccess;
     internal partial class LFSOConnector : IOPConnector, IDisposable
     {
         /// <summary>
@@ -15,7 +16,7 @@ namespace Obnevio.OfficePlugin.Connector.LFSOImpl
         public System.Collections.Generic.ICollection<WebAccess.ClientLib.CommonEntryItem> GetEntryListing(int entryId, string[] columns)
         {
             FolderInfo folder = null;
-            EntryInfo entry = Utility.RepositoryAccessHelper.GetEntryInfoSafely(entryId, lfdb);
+            EntryInfo entry = RepositoryAccessHelper.GetEntryInfoSafely(entryId, lfdb);
             if (entry.EntryType == EntryType.Shortcut)
             {
                 // Only one level of shortcut is followed. The target is assumed to be a folder.
@@ -79,17 +80,17 @@ namespace Obnevio.OfficePlugin.Connector.LFSOImpl
                     EntryType referencedEntryType = entryType;
                     int flags = (int)listing.GetDatum(i, SystemColumn.Flags);
 
-                    WebAccess.ClientLib.CommonEntryFlags entryItemFlags = WebAccess.ClientLib.CommonEntryFlags.Valid;
+                    CommonEntryFlags entryItemFlags = CommonEntryFlags.Valid;
                     // Bit 0x10 of the raw entry flags is mapped to the Template flag, and bit 0x80
                     // below to VolumeView. Other bits are dropped, and Valid is always set.
                     if ((flags & 0x10) != 0)
                     {
-                        entryItemFlags = entryItemFlags | WebAccess.ClientLib.CommonEntryFlags.Template;
+                        entryItemFlags = entryItemFlags | CommonEntryFlags.Template;
                     }
 
                     if ((flags & 0x80) != 0)
                     {
-                        entryItemFlags = entryItemFlags | WebAccess.ClientLib.CommonEntryFlags.VolumeView;
+                        entryItemFlags = entryItemFlags | CommonEntryFlags.VolumeView;
                     }
 
                     // For a shortcut, the folder, saved-search and search-folder flags come from
@@ -97,41 +98,41 @@ namespace Obnevio.OfficePlugin.Connector.LFSOImpl
                     // folder can be browsed as a folder while still carrying the Shortcut flag.
                     if (entryType == EntryType.Shortcut)
                     {
-                        entryItemFlags = entryItemFlags | WebAccess.ClientLib.CommonEntryFlags.Shortcut;
+                        entryItemFlags = entryItemFlags | CommonEntryFlags.Shortcut;
                         referencedEntryType = (EntryType)listing.GetDatum(i, SystemColumn.ReferencedEntryType);
 
                         // A saved-search folder also counts as a folder, so it gets both Folder
                         // and SavedSearch.
                         if (referencedEntryType == EntryType.Folder || referencedEntryType == EntryType.QueryToolSavedSearchFolder)
                         {
-                            entryItemFlags = entryItemFlags | WebAccess.ClientLib.CommonEntryFlags.Folder;
+                            entryItemFlags = entryItemFlags | CommonEntryFlags.Folder;
                         }
 
                         if (referencedEntryType == EntryType.QueryToolSavedSearchFolder)
                         {
-                            entryItemFlags = entryItemFlags | WebAccess.ClientLib.CommonEntryFlags.SavedSearch; 
+                            entryItemFlags = entryItemFlags | CommonEntryFlags.SavedSearch; 
                         }
 
                         if (referencedEntryType == EntryType.SearchFolder)
                         {
-                            entryItemFlags = entryItemFlags | WebAccess.ClientLib.CommonEntryFlags.SearchFolder;
+                            entryItemFlags = entryItemFlags | CommonEntryFlags.SearchFolder;
                         }
                     }
                     else
                     {
                         if (entryType == EntryType.Folder || entryType == EntryType.QueryToolSavedSearchFolder)
                         {
-                            entryItemFlags = entryItemFlags | WebAccess.ClientLib.CommonEntryFlags.Folder;
+                            entryItemFlags = entryItemFlags | CommonEntryFlags.Folder;
                         }
 
                         if (entryType == EntryType.QueryToolSavedSearchFolder)
                         {
-                            entryItemFlags = entryItemFlags | WebAccess.ClientLib.CommonEntryFlags.SavedSearch;
+                            entryItemFlags = entryItemFlags | CommonEntryFlags.SavedSearch;
                         }
 
                         if (entryType == EntryType.SearchFolder)
                         {
-                            entryItemFlags = entryItemFlags | WebAccess.ClientLib.CommonEntryFlags.SearchFolder;
+                            entryItemFlags = entryItemFlags | CommonEntryFlags.SearchFolder;
                         }
                     }
 
@@ -141,10 +142,10 @@ namespace Obnevio.OfficePlugin.Connector.LFSOImpl
                     string userIdentity = listing.GetDatumAsString(i, SystemColumn.Checkout);
                     if (!String.IsNullOrEmpty(userIdentity))
                     {
-                        entryItemFlags = entryItemFlags | WebAccess.ClientLib.CommonEntryFlags.CheckedOut;
+                        entryItemFlags = entryItemFlags | CommonEntryFlags.CheckedOut;
                         if (lfdb.UserIdentity.Equals(userIdentity))
                         {
-                            entryItemFlags = entryItemFlags | WebAccess.ClientLib.CommonEntryFlags.CheckedOutForEdit;
+                            entryItemFlags = entryItemFlags | CommonEntryFlags.CheckedOutForEdit;
                         }
                     }
                     object isMarkup = listing.GetDatum(i, SystemColumn.IsDocMarkup);
@@ -152,7 +153,7 @@ namespace Obnevio.OfficePlugin.Connector.LFSOImpl
                     // value leaves the item's default instead of throwing.
                     if (isMarkup != null && isMarkup is bool && (bool)isMarkup)
                     {
-                        entryItemFlags = entryItemFlags | WebAccess.ClientLib.CommonEntryFlags.Annotate;
+                        entryItemFlags = entryItemFlags | CommonEntryFlags.Annotate;
                     }
 
                     object temp = listing.GetDatum(i, SystemColumn.ClassificationLevel);
@@ -269,68 +270,68 @@ namespace Obnevio.OfficePlugin.Connector.LFSOImpl
                     EntryType referencedEntryType = entryType;
                     int flags = (int)listing.GetDatum(i, SystemColumn.Flags);
 
-                    WebAccess.ClientLib.CommonEntryFlags entryItemFlags = WebAccess.ClientLib.CommonEntryFlags.Valid;
+                    CommonEntryFlags entryItemFlags = CommonEntryFlags.Valid;
                     if ((flags & 0x10) != 0)
                     {
-                        entryItemFlags = entryItemFlags | WebAccess.ClientLib.CommonEntryFlags.Template;
+                        entryItemFlags = entryItemFlags | CommonEntryFlags.Template;
                     }
 
                     if ((flags & 0x80) != 0)
                     {
-                        entryItemFlags = entryItemFlags | WebAccess.ClientLib.CommonEntryFlags.VolumeView;
+                        entryItemFlags = entryItemFlags | CommonEntryFlags.VolumeView;
                     }
 
                     if (entryType == EntryType.Shortcut)
                     {
-                        entryItemFlags = entryItemFlags | WebAccess.ClientLib.CommonEntryFlags.Shortcut;
+                        entryItemFlags = entryItemFlags | CommonEntryFlags.Shortcut;
                         referencedEntryType = (EntryType)listing.GetDatum(i, SystemColumn.ReferencedEntryType);
 
                         if (referencedEntryType == EntryType.Folder || referencedEntryType == EntryType.QueryToolSavedSearchFolder)
                         {
-                            entryItemFlags = entryItemFlags | WebAccess.ClientLib.CommonEntryFlags.Folder;
+                            entryItemFlags = entryItemFlags | CommonEntryFlags.Folder;
                         }
 
                         if (referencedEntryType == EntryType.QueryToolSavedSearchFolder)
                         {
-                            entryItemFlags = entryItemFlags | WebAccess.ClientLib.CommonEntryFlags.SavedSearch;
+                            entryItemFlags = entryItemFlags | CommonEntryFlags.SavedSearch;
                         }
 
                         if (referencedEntryType == EntryType.SearchFolder)
                         {
-                            entryItemFlags = entryItemFlags | WebAccess.ClientLib.CommonEntryFlags.SearchFolder;
+                            entryItemFlags = entryItemFlags | CommonEntryFlags.SearchFolder;
                         }
                     }
                     else
                     {
                         if (entryType == EntryType.Folder || entryType == EntryType.QueryToolSavedSearchFolder)
                         {
-                            entryItemFlags = entryItemFlags | WebAccess.ClientLib.CommonEntryFlags.Folder;
+                            entryItemFlags = entryItemFlags | CommonEntryFlags.Folder;
                         }
 
                         if (entryType == EntryType.QueryToolSavedSearchFolder)
                         {
-                            entryItemFlags = entryItemFlags | WebAccess.ClientLib.CommonEntryFlags.SavedSearch;
+                            entryItemFlags = entryItemFlags | CommonEntryFlags.SavedSearch;
                         }
 
                         if (entryType == EntryType.SearchFolder)
                         {
-                            entryItemFlags = entryItemFlags | WebAccess.ClientLib.CommonEntryFlags.SearchFolder;
+                            entryItemFlags = entryItemFlags | CommonEntryFlags.SearchFolder;
                         }
                     }
 
                     string userIdentity = listing.GetDatumAsString(i, SystemColumn.Checkout);
                     if (!String.IsNullOrEmpty(userIdentity))
                     {
-                        entryItemFlags = entryItemFlags | WebAccess.ClientLib.CommonEntryFlags.CheckedOut;
+                        entryItemFlags = entryItemFlags | CommonEntryFlags.CheckedOut;
                         if (lfdb.UserIdentity.Equals(userIdentity))
                         {
-                            entryItemFlags = entryItemFlags | WebAccess.ClientLib.CommonEntryFlags.CheckedOutForEdit;
+                            entryItemFlags = entryItemFlags | CommonEntryFlags.CheckedOutForEdit;
                         }
                     }
                     object isMarkup = listing.GetDatum(i, SystemColumn.IsDocMarkup);
                     if (isMarkup != null && isMarkup is bool && (bool)isMarkup)
                     {
-                        entryItemFlags = entryItemFlags | WebAccess.ClientLib.CommonEntryFlags.Annotate;
+                        entryItemFlags = entryItemFlags | CommonEntryFlags.Annotate;
                     }
                     // The classification level is read here and in the folder listing, but not in
                     // the search listing, so search results keep the default level.
@@ -444,68 +445,68 @@ namespace Obnevio.OfficePlugin.Connector.LFSOImpl
                         EntryType referencedEntryType = entryType;
                         int flags = (int)listing.GetDatum(i, SystemColumn.Flags);
 
-                        WebAccess.ClientLib.CommonEntryFlags entryItemFlags = WebAccess.ClientLib.CommonEntryFlags.Valid;
+                        CommonEntryFlags entryItemFlags = CommonEntryFlags.Valid;
                         if ((flags & 0x10) != 0)
                         {
-                            entryItemFlags = entryItemFlags | WebAccess.ClientLib.CommonEntryFlags.Template;
+                            entryItemFlags = entryItemFlags | CommonEntryFlags.Template;
                         }
 
                         if ((flags & 0x80) != 0)
                         {
-                            entryItemFlags = entryItemFlags | WebAccess.ClientLib.CommonEntryFlags.VolumeView;
+                            entryItemFlags = entryItemFlags | CommonEntryFlags.VolumeView;
                         }
 
                         if (entryType == EntryType.Shortcut)
                         {
-                            entryItemFlags = entryItemFlags | WebAccess.ClientLib.CommonEntryFlags.Shortcut;
+                            entryItemFlags = entryItemFlags | CommonEntryFlags.Shortcut;
                             referencedEntryType = (EntryType)listing.GetDatum(i, SystemColumn.ReferencedEntryType);
 
                             if (referencedEntryType == EntryType.Folder || referencedEntryType == EntryType.QueryToolSavedSearchFolder)
                             {
-                                entryItemFlags = entryItemFlags | WebAccess.ClientLib.CommonEntryFlags.Folder;
+                                entryItemFlags = entryItemFlags | CommonEntryFlags.Folder;
                             }
 
                             if (referencedEntryType == EntryType.QueryToolSavedSearchFolder)
                             {
-                                entryItemFlags = entryItemFlags | WebAccess.ClientLib.CommonEntryFlags.SavedSearch;
+                                entryItemFlags = entryItemFlags | CommonEntryFlags.SavedSearch;
                             }
 
                             if (referencedEntryType == EntryType.SearchFolder)
                             {
-                                entryItemFlags = entryItemFlags | WebAccess.ClientLib.CommonEntryFlags.SearchFolder;
+                                entryItemFlags = entryItemFlags | CommonEntryFlags.SearchFolder;
                             }
                         }
                         else
                         {
                             if (entryType == EntryType.Folder || entryType == EntryType.QueryToolSavedSearchFolder)
                             {
-                                entryItemFlags = entryItemFlags | WebAccess.ClientLib.CommonEntryFlags.Folder;
+                                entryItemFlags = entryItemFlags | CommonEntryFlags.Folder;
                             }
 
                             if (entryType == EntryType.QueryToolSavedSearchFolder)
                             {
-                                entryItemFlags = entryItemFlags | WebAccess.ClientLib.CommonEntryFlags.SavedSearch;
+                                entryItemFlags = entryItemFlags | CommonEntryFlags.SavedSearch;
                             }
 
                             if (entryType == EntryType.SearchFolder)
                             {
-                                entryItemFlags = entryItemFlags | WebAccess.ClientLib.CommonEntryFlags.SearchFolder;
+                                entryItemFlags = entryItemFlags | CommonEntryFlags.SearchFolder;
                             }
                         }
 
                         string userIdentity = listing.GetDatumAsString(i, SystemColumn.Checkout);
                         if (!String.IsNullOrEmpty(userIdentity))
                         {
-                            entryItemFlags = entryItemFlags | WebAccess.ClientLib.CommonEntryFlags.CheckedOut;
+                            entryItemFlags = entryItemFlags | CommonEntryFlags.CheckedOut;
                             if (lfdb.UserIdentity.Equals(userIdentity))
                             {
-                                entryItemFlags = entryItemFlags | WebAccess.ClientLib.CommonEntryFlags.CheckedOutForEdit;
+                                entryItemFlags = entryItemFlags | CommonEntryFlags.CheckedOutForEdit;
                             }
                         }
                         object isMarkup = listing.GetDatum(i, SystemColumn.IsDocMarkup);
                         if (isMarkup != null && isMarkup is bool && (bool)isMarkup)
                         {
-                            entryItemFlags = entryItemFlags | WebAccess.ClientLib.CommonEntryFlags.Annotate;
+                            entryItemFlags = entryItemFlags | CommonEntryFlags.Annotate;
                         }
 
                         entryItem.Extension = listing.GetDatumAsString(i, SystemColumn.Extension);

@@ -873,7 +873,7 @@ namespace Obnevio.OfficePlugin.Connector.LFSOImpl
             signingImageDirectory = Utility.GetProfileOption(lfdatabase, "SigningImageDirectory");
             cacheFieldValues = Utility.GetProfileSettingYesNo(lfdatabase, "CacheFieldValues");
             maxDropDownLength = Utility.GetProfileSettingInt(lfdatabase, "MaxDropDownLength");
-            keepExtension = Utility.GetProfileOptionYesNo(lfdatabase, "RetainFileExtensions", noIfFalse: false);
+            keepExtension = Utility.GetProfileOptionYesNo(lfdatabase, "RetainFileExtensions", defaultVal: false);
             // An unparsable value leaves defaultVolume at 0, because TryParse writes 0 to its out
             // argument when it fails.
             int.TryParse(Utility.GetProfileSetting(lfdatabase, "ImportVolume"), NumberStyles.Integer, CultureInfo.InvariantCulture, out defaultVolume);
@@ -898,15 +898,15 @@ namespace Obnevio.OfficePlugin.Connector.LFSOImpl
             ExportImagePdfLossless = Utility.GetProfileSettingYesNo(lfdatabase, "ExportImagePdfLossless");
             autonameImportFiles = Utility.GetProfileSettingYesNo(lfdatabase, "AutonameImportFiles");
             signDocumentsOnImport = Utility.GetProfileSettingYesNo(lfdatabase, "SignOnImport");
-            showMetadata = Utility.GetProfileSettingYesNo(lfdatabase, "MImportShowTemplate", defValue: true);
-            columnGroupedByFoldersAndDocuments = Utility.GetProfileSettingYesNo(lfdatabase, "ColumnGroupedByFoldersAndDocuments", defValue: true);
+            showMetadata = Utility.GetProfileSettingYesNo(lfdatabase, "MImportShowTemplate", defaultVal: true);
+            columnGroupedByFoldersAndDocuments = Utility.GetProfileSettingYesNo(lfdatabase, "ColumnGroupedByFoldersAndDocuments", defaultVal: true);
             ExportImageIncludeAnnotations = Utility.GetProfileSettingYesNo(lfdatabase, "ExportImageIncludeAnnotations");
             ExportImageIncludeRedacts = Utility.GetProfileSettingYesNo(lfdatabase, "ExportImageIncludeRedacts");
             ExportImageConvertPdfAnnotations = Utility.GetProfileSettingYesNo(lfdatabase, "ExportImageConvertPdfAnnotations");
             ExportImagePdfA = Utility.GetProfileSettingYesNo(lfdatabase, "ExportImagePdfA");
             ExportTextRedactText = Utility.GetProfileSettingYesNo(lfdatabase, "ExportTextRedactText");
             importConversionList = Utility.GetProfileOption(lfdatabase, "ImportConversionList");
-            extractOfficeDocumentText = Utility.GetProfileOfficePluginYesNo(lfdatabase, "TextExtraction", noIfFalse: false);
+            extractOfficeDocumentText = Utility.GetProfileOfficePluginYesNo(lfdatabase, "TextExtraction", defaultVal: false);
             sendToOutlookFolder = Utility.GetProfileSetting(lfdatabase, "SendToOutlookFolder");
             // An empty folder setting falls back to "\\", the repository root.
             if (string.IsNullOrEmpty(sendToOutlookFolder))
@@ -921,7 +921,7 @@ namespace Obnevio.OfficePlugin.Connector.LFSOImpl
             trackingVersion = !repositoryOptions.VersionTrackingDisabled;
             repositoryOptions.TryGetValue("DisplayName", out repositoryDisplayName);
             importPDFPages = Utility.GetProfileSettingYesNo(lfdatabase, "ImportPDFPages");
-            keepPDFFile = Utility.GetProfileSettingYesNo(lfdatabase, "KeepPDFFile", defValue: true);
+            keepPDFFile = Utility.GetProfileSettingYesNo(lfdatabase, "KeepPDFFile", defaultVal: true);
             importPreservePdfAnnotations = Utility.GetProfileSettingYesNo(lfdatabase, "ImportPreservePdfAnnotations");
             burnPDFAnnotationsOnLFImage = Utility.GetProfileSettingYesNo(lfdatabase, "BurnPDFAnnotationsOnLFImage");
             useAlternatePdfTextMethod = Utility.GetProfileSettingYesNo(lfdatabase, "UseAlternatePdfTextMethod");
@@ -1035,8 +1035,8 @@ namespace Obnevio.OfficePlugin.Connector.LFSOImpl
                 {
                     // Each repository link type is added twice, once in each direction, so the
                     // list has two entries per type, with the labels swapped.
-                    emailLinkTypes.Add(new CommonLinkType(item.Id, item.SourceLabel, item.TargetLabel, sourceToTarget: true));
-                    emailLinkTypes.Add(new CommonLinkType(item.Id, item.TargetLabel, item.SourceLabel, sourceToTarget: false));
+                    emailLinkTypes.Add(new CommonLinkType(item.Id, item.SourceLabel, item.TargetLabel, isSource: true));
+                    emailLinkTypes.Add(new CommonLinkType(item.Id, item.TargetLabel, item.SourceLabel, isSource: false));
                 }
             }
 
@@ -1061,7 +1061,7 @@ namespace Obnevio.OfficePlugin.Connector.LFSOImpl
                 // If no saved link type matched, the first listed type is used, or an empty
                 // placeholder with id 1 when the repository defines none. Linking is turned off in
                 // either case.
-                this.emailLinkType = ((emailLinkTypes.Count > 0) ? emailLinkTypes[0] : new CommonLinkType(1, "", "", sourceToTarget: false));
+                this.emailLinkType = ((emailLinkTypes.Count > 0) ? emailLinkTypes[0] : new CommonLinkType(1, "", "", isSource: false));
                 mailItemLinkToMessage = false;
             }
 

@@ -8,6 +8,7 @@ using Obnevio.RepositoryAccess;
 using Obnevio.WebAccess.ClientLib;
 using Obnevio.Metadata.ComponentModel;
 using Obnevio.OfficePlugin.Base.Utility;
+using Obnevio.OfficePlugin.Connector.LFSOWrapper;
 
 namespace Obnevio.OfficePlugin.Connector.LFSOImpl
 {
@@ -287,7 +288,7 @@ namespace Obnevio.OfficePlugin.Connector.LFSOImpl
             return csigDiff;
         }
 
-        public static CommonAuditReason From(Obnevio.RepositoryAccess.Audit.AuditReason lfReason)
+        public static CommonAuditReason From(Obnevio.RepositoryAccess.AuditReason lfReason)
         {
             CommonAuditReason csigReason = new CommonAuditReason
             {

@@ -193,7 +193,11 @@ namespace Obnevio.OfficePlugin.Connector.LFSOWrapper
         FoldersOnly = 16,
         ForcePurge = 32,
         NoElecFile = 64,
-        Recursive = 128
+        Recursive = 128,
+        // names the callers use for the same or further flags
+        DefaultOptions = None, AutonameIfExists = AutoRename, CopyAcl = IncludeAcls, CreateRecursive = Recursive, OverwriteExisting = Overwrite, OverwriteIfExists = Overwrite,
+        UseExisting = 256, SkipExisting = 512, FailIfExists = 1024, CreateVariation = 2048, NoTemplate = 4096, MakeFileNameIfNecessary = 8192,
+        MakeTitleIfNecessary = 16384, DeleteSourceWhenCaptureAsVirtualPdf = 32768, CopyFieldValues = 65536, ReturnNewId = 131072
     }
 
     /// <summary>
@@ -213,7 +217,13 @@ namespace Obnevio.OfficePlugin.Connector.LFSOWrapper
         IsRecordFolder = 128,
         IsShortcut = 256,
         IsElectDocument = 512,
-        IsCheckedOut = 1024
+        IsCheckedOut = 1024,
+        // names the callers use for the same or further flags
+        Folder = IsFolder, Shortcut = IsShortcut, CheckedOut = IsCheckedOut,
+        EF_CHECKEDOUT = IsCheckedOut, EF_CHECKEDOUT_BY_ME = IsCheckedOutByMe, EF_VERSIONED = IsVersioned, EF_SHORTCUT = IsShortcut,
+        Valid = 2048, EF_EXIST = Valid, Template = 4096, EF_TEMPLATE = Template, CheckedOutForEdit = 8192, Annotate = 16384,
+        SavedSearch = 32768, SearchFolder = 65536, VolumeView = 131072, CFr = 262144, CFg = 524288, CFl = 1048576,
+        EF_BROKENSHORTCUT = 2097152, EF_CABFOLDER = 4194304, EF_CABRECORD = 8388608, EF_ENCRYPTED = 16777216
     }
 
     [Flags, Serializable]
@@ -243,6 +253,9 @@ namespace Obnevio.OfficePlugin.Connector.LFSOWrapper
         /// 1048575 is 2^20 - 1, which is every right from Browse to TakeOwnership combined.
         /// </summary>
         FullControl = 1048575,
+        // names the callers use for the same or further flags
+        None = 0, Edit = WriteContent, Modify = WriteContent, ModifyMetadata = WriteMetadata, ModifyNotes = Annotate,
+        CheckOut = 1048576, VersionControl = 2097152, EditVersionLabel = 4194304, Export = 8388608
     }
 
     /// <summary>
@@ -261,7 +274,12 @@ namespace Obnevio.OfficePlugin.Connector.LFSOWrapper
         IsElectDocument = 128,
         IsCheckedOut = 256,
         IsTempLocked = 512,
-        IsTempLockedByMe = 1024
+        IsTempLockedByMe = 1024,
+        // names the callers use for the same or further flags
+        IsCheckout = IsCheckedOut, IsCheckOut = IsCheckedOut, IsCheckOutByMe = IsCheckedOutByMe, IsCheckedOutAndOwnedByUser = IsCheckedOutByMe,
+        IsVersionControlled = IsVersioned, IsVersionControl = IsVersioned, IsLocked = IsPlocked, IsLockedByMe = IsPlockedByMe, IsLockedAndOwnedByUser = IsPlockedByMe,
+        IsCheckedOutAndUserDefined = 2048, IsLockedAndUserDefined = 4096, IsDocLockedAndOwnedByUser = 8192, IsLink = 16384, IsRedactLog = 32768,
+        UserIsRedactLogCreator = 65536, Write = 131072
     }
 
     [Serializable]
@@ -269,7 +287,9 @@ namespace Obnevio.OfficePlugin.Connector.LFSOWrapper
     {
         Document = 0,
         Folder = 1,
-        Other = 2
+        Other = 2,
+        // names the callers use for the same or further flags
+        kCETDocument = Document, FolderShortcut = 3
     }
 
     [Flags, Serializable]
@@ -302,7 +322,9 @@ namespace Obnevio.OfficePlugin.Connector.LFSOWrapper
         /// int.MaxValue sets all 31 positive bits, so it covers every right, including ones added
         /// later below bit 31.
         /// </summary>
-        All = 2147483647
+        All = 2147483647,
+        // names the callers use for the same or further flags
+        AnnotationRights = 16384, ExtractOfficeDocumentText = 32768, OpenOriginalFormatDocument = 65536
     }
 
     public enum CommonFieldFormat
@@ -389,6 +411,9 @@ namespace Obnevio.OfficePlugin.Connector.LFSOWrapper
         Binary = 7,
         Short = 8,
         Long = 9,
+        // names the callers use for the same or further flags
+        Undefined = Unknown, Number = Numeric, Blob = Binary, ShortInteger = Short, LongInteger = Long,
+        Integer = 10, Memo = 11, OLE = 12, Picture = 13, Reference = 14, Table = 15
     }
 
     [Flags]
@@ -397,7 +422,10 @@ namespace Obnevio.OfficePlugin.Connector.LFSOWrapper
         None = 0,
         Fields = 1,
         Template = 2,
-        Tags = 4
+        Tags = 4,
+        // names the callers use for the same or further flags
+        Field = Fields, Tag = Tags, kNoMetadata = None, kFieldValues = Fields, kEntryTags = Tags, kFieldTableRowNums = 8,
+        FieldsChanged = 16, TemplateChanged = 32, TagValuesChanged = 64, MetadataDisabled = 128
     }
 
     [Flags, Serializable]
@@ -445,6 +473,8 @@ namespace Obnevio.OfficePlugin.Connector.LFSOWrapper
     {
         AdvancedAudit = 0,
         Signature = 1,
+        // names the callers use for the same or further flags
+        AdvancedAuditTrail = AdvancedAudit, AdvancedAT = AdvancedAudit, DigitalSignature = Signature, DigitalSignture = Signature
     }
 
     [Flags]
@@ -490,6 +520,9 @@ namespace Obnevio.OfficePlugin.Connector.LFSOWrapper
         UnTrustedSignature = 4,
         UnTrustedCertifcateChain = 5,
         Success = 6,
+        // names the callers use for the same or further flags
+        None = Unknown, ValidSignature = Success, InvalidCertificateChainOrExpired = UnTrustedCertifcateChain, Unsigned = 7,
+        AllValid = 8, SomeValid = 9, SomeInvalid = 10, AllInavlid = 11, TamperedSignature = 12, ErrorVerifying = 13
     }
 
     [Flags]
@@ -546,7 +579,9 @@ namespace Obnevio.OfficePlugin.Connector.LFSOWrapper
         /// 983055 is the four low rights (15) plus the four rights from Delete to TakeOwnership
         /// (983040).
         /// </summary>
-        FullControl = 983055
+        FullControl = 983055,
+        // names the callers use for the same or further flags
+        None = 0, AddEntries = CreateDocument, ModifyEntries = WriteData
     }
 
     [Serializable]
@@ -554,6 +589,8 @@ namespace Obnevio.OfficePlugin.Connector.LFSOWrapper
     {
         ElectFile = 0,
         LFShortcut = 1,
+        // names the callers use for the same or further flags
+        ORIGINAL = ElectFile, OriginalFormat = ElectFile, Xlf = 2, DisplayFormat = 3
     }
 
 }

@@ -1,7 +1,3 @@
-using Obnevio.OfficePluginBase.Activities;
-using Obnevio.OfficePluginBase.Activities.Events;
-using Obnevio.OfficePluginBase.APIServer;
-using Obnevio.OfficePluginBase.DirectoryBrowser;
 
 namespace Obnevio.OfficePlugin.Connector.LFSOWrapper
 {

@@ -194,7 +194,7 @@ namespace Obnevio.OfficePlugin.Connector.WebAccess
             this.copyACL = result.CopyAcl;
 
             // Load last image from registry
-            string base64ImageData = Obnevio.OfficePlugin.Base.Utility.RegistryUtil.GetOfficePluginProfileOptionsValue("LastImageData");
+            string base64ImageData = RegistryUtil.GetOfficePluginProfileOptionsValue("LastImageData");
             // Registry data that is not valid Base64 is dropped silently. lastImage then keeps its
             // empty-array default, the same as when no value is stored.
             if (!string.IsNullOrEmpty(base64ImageData))
@@ -209,7 +209,7 @@ namespace Obnevio.OfficePlugin.Connector.WebAccess
             }
 
             // Load last certificate thumbprint from registry
-            this.lastCertifcateThumbprint = Obnevio.OfficePlugin.Base.Utility.RegistryUtil.GetOfficePluginProfileOptionsValue("LastCertificateThumbprint");
+            this.lastCertifcateThumbprint = RegistryUtil.GetOfficePluginProfileOptionsValue("LastCertificateThumbprint");
             // Always empty after construction, and no setter here changes it.
             this.exportEmailSendAs = "";
             this.exportEmailSendCopy = result.ExportEmailSendCopy;
@@ -545,7 +545,7 @@ namespace Obnevio.OfficePlugin.Connector.WebAccess
             set
             {
                 this.lastCertifcateThumbprint = value;
-                Obnevio.OfficePlugin.Base.Utility.RegistryUtil.SetOfficePluginProfileOptionsValue("LastCertificateThumbprint", this.lastCertifcateThumbprint);
+                RegistryUtil.SetOfficePluginProfileOptionsValue("LastCertificateThumbprint", this.lastCertifcateThumbprint);
             }
         }
 
@@ -605,7 +605,7 @@ namespace Obnevio.OfficePlugin.Connector.WebAccess
                     base64ImageData = Convert.ToBase64String(value);
                 }
 
-                Obnevio.OfficePlugin.Base.Utility.RegistryUtil.SetOfficePluginProfileOptionsValue("LastImageData", base64ImageData);
+                RegistryUtil.SetOfficePluginProfileOptionsValue("LastImageData", base64ImageData);
             }
         }
 
@@ -690,6 +690,12 @@ namespace Obnevio.OfficePlugin.Connector.WebAccess
         public override bool IndexPages
         {
             get { return this.indexPages; }
+        }
+
+        public override int ImportBreak
+        {
+            // Web Access sends no import break setting: the default of a missing one, 60 lines a page.
+            get { return 60; }
         }
 
         public override bool ImportPDFPages

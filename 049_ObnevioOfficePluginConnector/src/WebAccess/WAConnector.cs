@@ -1038,7 +1038,7 @@ namespace Obnevio.OfficePlugin.Connector.WebAccess
             ImportEdoc(entryId, efile);
         }
 
-        public bool ImportPDF(int entryId, string pdfFile, CommonPDFImportOptions pdfOpts, PDFImportExceptionHandler exceptionCallback)
+        public bool ImportPDF(int entryId, string pdfFile, CommonPDFImportOptions pdfOpts, LFSOWrapper.PDFImportExceptionHandler exceptionCallback)
         {
             try
             {
@@ -1349,10 +1349,10 @@ namespace Obnevio.OfficePlugin.Connector.WebAccess
             string featureString = "";
             switch (feature)
             {
-                case Obnevio.WebAccess.ClientLib.CommonServerFeature.AdvancedAT:
+                case CommonServerFeature.AdvancedAT:
                     featureString = "Advanced Audit Trail";
                     break;
-                case Obnevio.WebAccess.ClientLib.CommonServerFeature.DigitalSignature:
+                case CommonServerFeature.DigitalSignature:
                     featureString = "Digital Signature";
                     break;
             }

@@ -13,6 +13,17 @@ namespace Obnevio.OfficePlugin.Connector.WebAccess
       this.results = results;
     }
 
+    // A finished call's results, and a failed call's error (as WebAccessService makes them).
+    internal WebOPResult(object[] results)
+    : this(results, null, false, null)
+    {
+    }
+
+    internal WebOPResult(object[] results, Exception exception)
+    : this(results, exception, false, null)
+    {
+    }
+
     /// <summary>
     /// Result of the first operation request
     /// </summary>
