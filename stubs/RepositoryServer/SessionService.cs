@@ -1,13 +1,17 @@
 // Stand-in for the repository server: log in ("POST /lf/+LF/sess" with a "login" element), the
 // session's state ("GET /lf/+LF/sess/current"), its locale ("/lf/+LF/sess/locale"), password
 // change ("POST /lf/+LF/sess/password") and log out ("DELETE /lf/+LF/sess"). Accounts are the
-// store's; a password is checked against its hash. A login ticket (SAML, session key) from a
-// sign-in service is not accepted: this stand-in has no sign-in service behind it.
+// store's; a password is checked against its hash. A login ticket logs in as the account that
+// its SAML assertion names (NameID), trusted as the directory sign-in stand-in issued it: the
+// assertion carries no signature to check. Integrated log-in is not available.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
+using System.IO;
+using System.IO.Compression;
 using System.Linq;
 using System.Text;
+using System.Xml;
 using System.Xml.Linq;
 
 namespace RepositoryServer
@@ -34,11 +38,22 @@ namespace RepositoryServer
             if (!string.IsNullOrEmpty(repository) && !string.Equals(repository, Program.RepositoryName, StringComparison.OrdinalIgnoreCase))
                 throw new ServerError(404, ServerError.NotFound, "No such repository: " + repository);
             string user = value("username");
-            if (string.IsNullOrEmpty(user))
-                throw new ServerError(401, ServerError.AccessDenied, "Integrated and ticket log-in are not available; give a user name and password.");
-            Account account = Program.Store.FindAccount(user);
-            if (account == null || account.PasswordHash != Store.Hash(value("password")))
-                throw new ServerError(401, ServerError.AccessDenied, "Bad user name or password.");
+            string ticket = value("ticket");
+            Account account;
+            if (string.IsNullOrEmpty(user) && !string.IsNullOrEmpty(ticket))
+            {
+                account = Program.Store.FindAccount(TicketUserName(ticket));
+                if (account == null)
+                    throw new ServerError(401, ServerError.AccessDenied, "The ticket names no account of this repository.");
+            }
+            else
+            {
+                if (string.IsNullOrEmpty(user))
+                    throw new ServerError(401, ServerError.AccessDenied, "Integrated log-in is not available; give a user name and password, or a ticket.");
+                account = Program.Store.FindAccount(user);
+                if (account == null || account.PasswordHash != Store.Hash(value("password")))
+                    throw new ServerError(401, ServerError.AccessDenied, "Bad user name or password.");
+            }
 
             Session session = Program.NewSession(account);
             session.UserAgent = value("useragent") ?? "";
@@ -113,6 +128,30 @@ namespace RepositoryServer
                 return;
             }
             throw new ServerError(404, ServerError.NotFound);
+        }
+
+        /// <summary>
+        /// The account name in a login ticket as 026 sends it ("SAML2.0 " and the SAML assertion,
+        /// gzipped, Base64): the assertion's NameID; null for any other ticket.
+        /// </summary>
+        private static string TicketUserName(string ticket)
+        {
+            const string prefix = "SAML2.0 ";
+            try
+            {
+                using (GZipStream zip = new GZipStream(new MemoryStream(Convert.FromBase64String(ticket)), CompressionMode.Decompress))
+                using (StreamReader reader = new StreamReader(zip, Encoding.UTF8))
+                {
+                    string text = reader.ReadToEnd();
+                    if (!text.StartsWith(prefix, StringComparison.Ordinal))
+                        return null;
+                    return XElement.Parse(text.Substring(prefix.Length)).Descendants().Where(e => e.Name.LocalName == "NameID").Select(e => e.Value.Trim()).FirstOrDefault();
+                }
+            }
+            catch (Exception e) when (e is FormatException || e is InvalidDataException || e is XmlException)
+            {
+                return null;
+            }
         }
 
         /// <summary>The "login" element: the session as SessionInfo reads it, and the server's state.</summary>

@@ -92,7 +92,7 @@ namespace Obnevio.OfficeAppsAPI.Tests
                 "<Assertion xmlns=\"urn:oasis:names:tc:SAML:2.0:assertion\"><Subject><NameID>" + userName + "</NameID></Subject></Assertion>"));
         }
 
-        [Fact(Skip = "The repository server stand-in refuses ticket log-in (stubs/RepositoryServer/SessionService.cs), which Home/Index signs in with.")]
+        [Fact(Skip = "Home/Index registers the repository through Server.Refresh first: the repository server stand-in has no credential-less server-session log-in nor GET /+LF/server.")]
         public void HomeIndex_SignedIn_OpensTheRepositoryDocumentForEdit()
         {
             int id = NewDocument("text", out string _);
@@ -103,6 +103,18 @@ namespace Obnevio.OfficeAppsAPI.Tests
             Assert.StartsWith(host.OfficeUrl + "/we/wordeditorframe.aspx", action);
             Assert.Equal("http://127.0.0.1/wopi/files/" + id, Uri.UnescapeDataString(OfficeAppsHost.FormValue(action, "WOPISrc=([^&]*)")));
             Assert.False(string.IsNullOrEmpty(OfficeAppsHost.FormValue(page, "name=\"access_token\" value=\"([^\"]*)\"")));
+        }
+
+        [Fact(Skip = "Home/Index registers the repository through Server.Refresh first: the repository server stand-in has no credential-less server-session log-in nor GET /+LF/server.")]
+        public void HomeIndex_SignedInAsAnAccountTheRepositoryLacks_AnswersTheRefusalPage()
+        {
+            int id = NewDocument("text", out string _);
+            HttpResponseMessage response = Send(HttpMethod.Get, "/Home/Index?fileId=" + id + "&mode=edit", null, new Dictionary<string, string> { { "Cookie", SignInCookie("nobody") } });
+            string page = Text(response);
+            Assert.Equal(HttpStatusCode.InternalServerError, response.StatusCode);
+            Assert.DoesNotContain("office_form", page);
+            // Refused by the repository's ticket log-in, not before it.
+            Assert.Contains("[9013]", page);
         }
 
         [Fact]
