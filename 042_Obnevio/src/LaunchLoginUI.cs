@@ -176,8 +176,7 @@ namespace Obnevio.Capture.Login
             if (showCloudTab)
             {
                 RemoveWebViewCache();
-                // A null customer ID or username is passed as an empty string.
-                lfCloudLoginControl1.InitAsync(customerID == null ? string.Empty : customerID, username == null ? string.Empty : username, acsHost);
+                lfCloudLoginControl1.BeginSigninAsync(customerID: customerID, username: username, acsHost: acsHost);
             }
             else
             {
@@ -391,7 +390,7 @@ namespace Obnevio.Capture.Login
                 // The handler is attached only here, so OnSignin is handled only after the tab was
                 // first selected.
                 lfdsLoginControl1.OnSignin += LfdsLoginControl1_OnSignin;
-                lfdsLoginControl1.BeginSigninAsync(lfsHost, lfsRepo, System.AppDomain.CurrentDomain.FriendlyName, useTLS: this.useTLS);
+                lfdsLoginControl1.BeginSigninAsync(lfsHost, lfsRepo, System.AppDomain.CurrentDomain.FriendlyName, isSecurePort: this.useTLS);
             }
         }
 

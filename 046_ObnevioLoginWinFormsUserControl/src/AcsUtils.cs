@@ -12,7 +12,7 @@ namespace Obnevio.LoginWinFormsUserControl
         /// One client is shared by every call instead of being created per request, which would
         /// open new connections each time.
         /// </summary>
-        private static readonly HttpClient _HttpClient = new HttpClient();
+        private static readonly System.Net.Http.HttpClient _HttpClient = new System.Net.Http.HttpClient();
 
         /// <summary>
         /// calls https://accounts.{cloudDomain}/acs/GetSecurityToken, with the specified Obnevio Cloud AcsSessionKey,

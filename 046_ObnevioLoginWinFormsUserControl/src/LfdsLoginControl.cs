@@ -129,12 +129,12 @@ namespace Obnevio.LoginWinFormsUserControl
 
             // Either URI can come back null, so callers check before using them.
             var stsUris = await RepositoryAccessUtils.GetLfdsEmbeddedLoginUrlAsync(lfsHostName, lfsPort, isSecurePort, repositoryName, cancellationToken);
-            this.LfdsStsEmbeddedLoginFormUri = stsUris.embeddedLoginUri;
-            this.LfdsStsUri = stsUris.loginUri;
+            this.LfdsStsEmbeddedLoginFormUri = stsUris.LfdsStsEmbeddedLoginUriBuilder;
+            this.LfdsStsUri = stsUris.LfdsStsUri;
 
             System.Diagnostics.Trace.TraceInformation($"{nameof(this.LfdsStsEmbeddedLoginFormUri)}: {this.LfdsStsEmbeddedLoginFormUri}");
 
-            return stsUris.loginUri;
+            return stsUris.LfdsStsUri;
         }
 
         /// <summary>

@@ -149,20 +149,20 @@ namespace Obnevio.LoginWinFormsUserControl
             Obnevio.RepositoryAccess.Server server;
 
             // A port of null or 0 or less is treated as not given. An explicit port keeps the
-            // given secure flag, and with no flag the two-argument constructor is used.
+            // given secure flag, and with no flag the port is used without TLS.
             if (port > 0 && isSecurePort.HasValue)
             {
-                server = new Obnevio.RepositoryAccess.Server(serverName, port.Value, isSecurePort.Value);
+                server = new Obnevio.RepositoryAccess.Server(serverName, port.Value, port.Value) { IsConnectionSecure = isSecurePort.Value };
             }
             else if (port > 0)
             {
-                server = new Obnevio.RepositoryAccess.Server(serverName, port.Value);
+                server = new Obnevio.RepositoryAccess.Server(serverName, port.Value, port.Value);
             }
             else if (isSecurePort.HasValue && isSecurePort.Value)
             {
                 // If only the secure flag is true, port 443 is used. If the flag is false or
                 // missing, the constructor without a port is used.
-                server = new Obnevio.RepositoryAccess.Server(serverName, 443, isSecurePort.Value);
+                server = new Obnevio.RepositoryAccess.Server(serverName, 80, 443) { IsConnectionSecure = isSecurePort.Value };
             }
             else
             {
