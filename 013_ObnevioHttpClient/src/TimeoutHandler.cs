@@ -41,7 +41,7 @@ internal class TimeoutHandler : DelegatingHandler
         {
             try
             {
-                return await base.SendAsync(request, cts?.Token ?? cancellationToken);
+                return await base.SendAsync(request, cts?.Token ?? cancellationToken).ConfigureAwait(false);
             }
             catch (OperationCanceledException) when (!cancellationToken.IsCancellationRequested)
             {
