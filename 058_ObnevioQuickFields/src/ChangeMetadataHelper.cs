@@ -2,6 +2,7 @@ using System;
 using Obnevio.BatchProcessor.ComponentModel;
 using Obnevio.BatchProcessor;
 using Obnevio.QuickFields.UI;
+using Obnevio.QuickFields.ComponentModel;
 
 namespace Obnevio.QuickFields
 {

@@ -8,7 +8,8 @@ using Obnevio.Collections;
 using Obnevio.Project;
 using Obnevio.QuickFields.UI;
 using Obnevio.UI;
-using Obnevio.UI.ComboBoxEx;
+using static Obnevio.UI.ComboBoxEx;
+using Obnevio.QuickFields.ComponentModel;
 
 namespace Obnevio.QuickFields
 {

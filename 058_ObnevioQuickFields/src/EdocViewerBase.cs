@@ -2,6 +2,8 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Windows.Forms;
+using Obnevio.QuickFields.ComponentModel.Design;
+using Obnevio.QuickFields.ComponentModel;
 
 namespace Obnevio.QuickFields
 {

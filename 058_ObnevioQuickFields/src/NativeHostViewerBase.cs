@@ -1,3 +1,4 @@
+using Obnevio.QuickFields.ComponentModel.Design;
 namespace Obnevio.QuickFields
 {
     /// <summary>

@@ -11,7 +11,7 @@ namespace Obnevio.QuickFields
     /// <summary>
     /// Quick Fields specific information
     /// </summary>
-    public class QFApplicationInfo : BPApplicationInformation
+    public partial class QFApplicationInfo : BPApplicationInformation
     {
         /// <summary>
         /// Gets the application name.

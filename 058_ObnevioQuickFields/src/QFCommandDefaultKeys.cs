@@ -3,7 +3,7 @@ using System.Windows.Forms;
 using System.Collections.Generic;
 using Obnevio.BatchProcessor;
 using Obnevio.Project;
-using Obnevio.Project.CommandManager;
+using static Obnevio.Project.CommandManager;
 
 namespace Obnevio.QuickFields
 {

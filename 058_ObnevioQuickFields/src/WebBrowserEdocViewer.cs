@@ -1,6 +1,8 @@
 using System;
 using System.Threading;
 using System.Windows.Forms;
+using Obnevio.QuickFields.ComponentModel.Design;
+using Obnevio.QuickFields.ComponentModel;
 
 namespace Obnevio.QuickFields
 {

@@ -10,7 +10,7 @@ namespace Obnevio.BatchProcessor.Runtime
     /// <summary>
     /// Contains general information about the Batch Processor Application.
     /// </summary>
-    public abstract class BPApplicationInformation
+    public abstract partial class BPApplicationInformation
     {
         #region Instance members
         public abstract string ApplicationName { get; }

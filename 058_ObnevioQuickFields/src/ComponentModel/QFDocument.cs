@@ -15,6 +15,7 @@ using Obnevio.Utility;
 using Obnevio.QuickFields.Connection;
 using Obnevio.QuickFields.ComponentModel.Design;
 using Obnevio.QuickFields.UI;
+using Obnevio.BatchProcessor.Runtime;
 
 namespace Obnevio.QuickFields.ComponentModel
 {

@@ -3,6 +3,7 @@ using System.Collections.ObjectModel;
 using Obnevio.BatchProcessor;
 using System.ComponentModel;
 using Obnevio.BatchProcessor.ComponentModel;
+using Obnevio.ComponentModel;
 using Obnevio.BatchProcessor.UI;
 using Obnevio.QuickFields.ComponentModel.Design;
 

@@ -6,6 +6,7 @@ using Obnevio.ComponentModel;
 using Obnevio.QuickFields.ComponentModel.Design;
 using Obnevio.QuickFields.Scripting;
 using Obnevio.UI.EditPanel;
+using Obnevio.BatchProcessor.Runtime;
 
 namespace Obnevio.QuickFields.ComponentModel
 {

@@ -9,6 +9,7 @@ using Obnevio.Serialization;
 using Obnevio.Windows.Forms;
 using Obnevio.Project;
 using Obnevio.QuickFields.Properties;
+using Obnevio.Metadata.Services;
 
 namespace Obnevio.QuickFields.ComponentModel
 {

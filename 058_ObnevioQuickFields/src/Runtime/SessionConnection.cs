@@ -3,6 +3,7 @@ using System.Windows.Forms;
 
 using Obnevio.BatchProcessor;
 using Obnevio.BatchProcessor.UI;
+using Obnevio.BatchProcessor.ComponentModel;
 
 namespace Obnevio.QuickFields.Runtime
 {

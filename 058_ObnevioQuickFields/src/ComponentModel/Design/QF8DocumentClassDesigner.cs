@@ -13,7 +13,7 @@ using Obnevio.QuickFields.ComponentModel;
 using Obnevio.QuickFields.ComponentModel.Design;
 using Obnevio.QuickFields.Connection.ComponentModel;
 using Obnevio.UI;
-using Obnevio.UI.ControlWithTokens;
+using static Obnevio.UI.ControlWithTokens;
 using Obnevio.UI.Viewer;
 
 namespace Obnevio.QuickFields.ComponentModel.Design

@@ -1,6 +1,7 @@
 using Obnevio.BatchProcessor.ComponentModel;
 using Obnevio.BatchProcessor.ComponentModel.Design;
 using Obnevio.QuickFields.ComponentModel;
+using Obnevio.BatchProcessor.UI.Design.DragDrop.Designers;
 
 namespace Obnevio.QuickFields.ComponentModel.Design
 {

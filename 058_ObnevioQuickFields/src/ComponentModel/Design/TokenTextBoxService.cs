@@ -1,5 +1,5 @@
 using Obnevio.BatchProcessor.ComponentModel.Design;
-using Obnevio.UI.ControlWithTokens;
+using static Obnevio.UI.ControlWithTokens;
 using System.Collections.Generic;
 using System.Runtime.CompilerServices;
 

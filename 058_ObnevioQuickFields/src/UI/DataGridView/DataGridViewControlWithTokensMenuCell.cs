@@ -3,7 +3,8 @@ using System.Linq;
 using System.Windows.Forms;
 using System.Windows.Forms.VisualStyles;
 using System.Drawing;
-using Obnevio.UI.ControlWithTokens;
+using Obnevio.UI;
+using static Obnevio.UI.ControlWithTokens;
 
 namespace Obnevio.QuickFields.UI.DataGridView
 {

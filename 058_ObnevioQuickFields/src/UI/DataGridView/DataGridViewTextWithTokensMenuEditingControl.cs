@@ -1,8 +1,9 @@
 using System;
 using System.Linq;
 using System.Windows.Forms;
-using Obnevio.UI.ControlWithTokens;
-using Obnevio.UI.TokenTextBox;
+using static Obnevio.UI.ControlWithTokens;
+using Obnevio.UI;
+using static Obnevio.UI.TokenTextBox;
 
 namespace Obnevio.QuickFields.UI.DataGridView
 {

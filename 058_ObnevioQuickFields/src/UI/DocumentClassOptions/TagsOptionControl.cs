@@ -4,7 +4,7 @@ using Obnevio.Project;
 using Obnevio.QuickFields.ComponentModel;
 using Obnevio.QuickFields.ComponentModel.Design;
 using Obnevio.UI;
-using Obnevio.UI.ControlWithTokens;
+using static Obnevio.UI.ControlWithTokens;
 using System;
 using System.ComponentModel;
 using System.Windows.Forms;
