@@ -65,6 +65,7 @@ namespace Obnevio.OfficePlugin.WebAccess.Monitor
                 try
                 {
                     await CheckOutAndDownloadObnevioDocumentAsync(newObnevioDocInfo, opEntrySecurity, officeIntegrationServiceClient, handleProgressPercentUpdated, cancel);
+                    newObnevioDocInfo.DownloadTime = DateTimeOffset.UtcNow;
                 }
                 catch
                 {
@@ -79,6 +80,7 @@ namespace Obnevio.OfficePlugin.WebAccess.Monitor
             }
             else // nothing was downloaded again: The downloaded copy is kept.
             {
+                newObnevioDocInfo.DownloadTime = ObnevioDocInfo.Exists(newObnevioDocInfo.LocalFolderPath) ? ObnevioDocInfo.Load(newObnevioDocInfo.LocalFolderPath).DownloadTime : null;
                 newObnevioDocInfo.Save();
                 // The kept copy is locked again even though no checkout happens, so the server
                 // shows the document as in use while it is edited; this lock is taken even when
@@ -168,6 +170,8 @@ namespace Obnevio.OfficePlugin.WebAccess.Monitor
             {
                 // The upload reads a copy under a random name, so the editor can keep the original
                 // file open while it is sent.
+                // The original's write time, read before the copy: a copy's time may be set less exactly (Mono: to the microsecond).
+                DateTime tmpLastWriteTimeUtc = File.GetLastWriteTimeUtc(obnevioDocInfo.GetLocalDocumentFullPath());
                 var tempFileToImport = FileUtils.CopyFileToRandomFileName(obnevioDocInfo.GetLocalDocumentFullPath());
                 OPEntrySecurity opEntrySecurity = await officeIntegrationServiceClient.RetrieveEntrySecurityAsync(obnevioDocInfo.EntryId);
                 // Refuses to overwrite a document that another user has locked or checked out.
@@ -177,9 +181,7 @@ namespace Obnevio.OfficePlugin.WebAccess.Monitor
                 }
 
                 await officeIntegrationServiceClient.ImportElectDocumentAsync(obnevioDocInfo.EntryId, tempFileToImport.FullName, obnevioDocInfo.Extension, false, handleProgressPercentUpdated, cancel);
-                // The copy's write time is read before the copy is deleted and is recorded as the
-                // time of the last sync.
-                DateTime tmpLastWriteTimeUtc = tempFileToImport.LastWriteTimeUtc;
+                // The write time read above is recorded as the time of the last sync.
                 tempFileToImport.Delete();
                 obnevioDocInfo.UpdateSyncInfoAndSave(tmpLastWriteTimeUtc, null);
 
@@ -243,7 +245,7 @@ namespace Obnevio.OfficePlugin.WebAccess.Monitor
             }
             else
             {
-                if (!FileUtils.IsModifiedSinceCreation(existingDownloadedFile))
+                if (!FileUtils.IsModifiedSinceCreation(existingDownloadedFile, oldObnevioDocInfo?.DownloadTime))
                 {
                     // We ALWAYS replace the local copy with the actual copy without asking the user if the the local
                     // copy is still in the same state as when it was downloaded. 

@@ -7,11 +7,11 @@ namespace Obnevio.OfficePlugin.WebAccess.Monitor
 {
   public static class FileUtils
   {
-    public static bool IsModifiedSinceCreation(FileInfo localFileInfo)
+    public static bool IsModifiedSinceCreation(FileInfo localFileInfo, DateTimeOffset? downloadTime)
     {
       // A read-only file counts as unmodified whatever its timestamps; otherwise any write after
-      // creation counts, even one that restored the same content.
-      return !localFileInfo.IsReadOnly && localFileInfo.CreationTimeUtc < localFileInfo.LastWriteTimeUtc;
+      // creation (the recorded download where there is one) counts, even one that restored the same content.
+      return !localFileInfo.IsReadOnly && (downloadTime?.UtcDateTime ?? localFileInfo.CreationTimeUtc) < localFileInfo.LastWriteTimeUtc;
     }
 
     /// <summary>

@@ -166,7 +166,7 @@ namespace Obnevio.OfficePlugin.WebAccess.Monitor
                 // This means the Obnevio document is checked in
                 return SyncState.Disconnected;
             }
-            if (FileUtils.IsModifiedSinceCreation(localDocumentFileInfo))
+            if (FileUtils.IsModifiedSinceCreation(localDocumentFileInfo, obnevioDocInfo.DownloadTime))
             {
                 lastWriteTime = localDocumentFileInfo.LastWriteTime;
                 // A pending sync is reported when there has never been a sync, the last sync

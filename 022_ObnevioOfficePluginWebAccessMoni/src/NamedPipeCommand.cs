@@ -38,8 +38,11 @@ namespace Obnevio.OfficePlugin.WebAccess.Monitor
         private static NamedPipeCommand CreateCommand(OperTypes operType, ObnevioDocInfo obnevioDocInfo)
         {
             obnevioDocInfo = obnevioDocInfo ?? throw new ArgumentNullException(nameof(obnevioDocInfo));
-            return CreateCommand(operType, obnevioDocInfo.OfficeIntegrationServiceUrl, obnevioDocInfo.EntryId,
+            NamedPipeCommand command = CreateCommand(operType, obnevioDocInfo.OfficeIntegrationServiceUrl, obnevioDocInfo.EntryId,
                 obnevioDocInfo.Version, obnevioDocInfo.ReadOnly);
+            // The key kept with the local copy lets a monitor started after the download sign in.
+            command.SharingKey = obnevioDocInfo.SharingKey;
+            return command;
         }
 
         private static NamedPipeCommand CreateCommand(OperTypes operType, string officeIntegrationServiceUrl, int entryId, int version1, bool readOnly)

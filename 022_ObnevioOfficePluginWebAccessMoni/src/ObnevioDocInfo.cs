@@ -358,6 +358,11 @@ namespace Obnevio.OfficePlugin.WebAccess.Monitor
         public DateTimeOffset? LastSyncTime { get; set; }
 
         /// <summary>
+        /// The time the local copy was downloaded, for file systems that keep no creation time.
+        /// </summary>
+        public DateTimeOffset? DownloadTime { get; set; }
+
+        /// <summary>
         /// The name of the file to be created locally
         /// </summary>
         public string LocalFileName { get; set; }

@@ -16,7 +16,7 @@ namespace Obnevio.OfficePlugin.WebAccess.Monitor
 		/// </summary>
 		private static readonly string NamedPipeName = string.Format("Obnevio.OfficePlugin.WebAccess.Monitor {0}", Program.CurrentProcessSessionId);
 
-		public static async Task SendCommandToWebAccessMonitorNamedPipe(NamedPipeCommand command)
+		public static async Task SendCommandToWebAccessMonitorNamedPipe(NamedPipeCommand command, int timeout = Timeout.Infinite)
 		{
 			if (command == null)
 			{
@@ -25,8 +25,8 @@ namespace Obnevio.OfficePlugin.WebAccess.Monitor
 
 			using (NamedPipeClientStream pipeClient = new NamedPipeClientStream(".", NamedPipeName, PipeDirection.Out, PipeOptions.None, System.Security.Principal.TokenImpersonationLevel.Impersonation))
 			{
-				// Connect blocks without a timeout until the server has a free instance.
-				pipeClient.Connect();
+				// Connect blocks until the server has a free instance, or throws TimeoutException after the timeout.
+				pipeClient.Connect(timeout);
 				string commandLineString = CreateKeyAndCommandLine(command.Serialize());
 				byte[] bytes = Encoding.UTF8.GetBytes(commandLineString);
 				await pipeClient.WriteAsync(bytes, 0, bytes.Length);

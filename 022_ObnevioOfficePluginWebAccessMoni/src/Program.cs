@@ -63,6 +63,16 @@ namespace Obnevio.OfficePlugin.WebAccess.Monitor
 
         static async Task StartNewAppAndPassArgsViaInterProcessCommunicationAsync(string[] args)
         {
+            // The pipe is the sign of a running instance where the named mutex is not shared between
+            // processes (Mono): a start that reaches it hands its command over and ends.
+            try
+            {
+                await NamedPipeService.SendCommandToWebAccessMonitorNamedPipe(NamedPipeCommand.CreateCommand_FromWebClientCommandLine(args), 1000);
+                return;
+            }
+            catch (TimeoutException)
+            {
+            }
             Trace.WriteLine($"{ApplicationName}.Main: passing args to a new process via inter process communication.");
             Process.Start(ProcessName);
             var startTime = DateTime.UtcNow;

@@ -3,6 +3,8 @@ namespace Obnevio.OfficePlugin.WebAccess.Monitor.OfficeIntegrationServiceWsdl {
     
     [System.Diagnostics.DebuggerStepThroughAttribute()]
     [System.CodeDom.Compiler.GeneratedCodeAttribute("System.ServiceModel", "4.0.0.0")]
+    // Mono's WCF makes each Task method an operation of its own ("<Name>Async", DataContract bodies), so the
+    // Task methods the monitor calls run the synchronous operation, which carries XmlSerializerFormat.
     public class OfficeIntegrationServiceSoapClient : System.ServiceModel.ClientBase<OfficeIntegrationServiceSoap>, OfficeIntegrationServiceSoap {
         
         public OfficeIntegrationServiceSoapClient() {
@@ -29,7 +31,7 @@ namespace Obnevio.OfficePlugin.WebAccess.Monitor.OfficeIntegrationServiceWsdl {
         }
         
         public System.Threading.Tasks.Task<AuthenticationResult> AuthenticateAsync(string repository, AuthenticationOptions authOpt) {
-            return base.Channel.AuthenticateAsync(repository, authOpt);
+            return System.Threading.Tasks.Task.Run(() => base.Channel.Authenticate(repository, authOpt));
         }
         
         public AuthenticationResult Login(string repositoryName, string userName, string password) {
@@ -160,7 +162,7 @@ namespace Obnevio.OfficePlugin.WebAccess.Monitor.OfficeIntegrationServiceWsdl {
         }
         
         public System.Threading.Tasks.Task<OPEntryResult> GetEntryByIdAsync(string repositoryName, int entryId) {
-            return base.Channel.GetEntryByIdAsync(repositoryName, entryId);
+            return System.Threading.Tasks.Task.Run(() => base.Channel.GetEntryById(repositoryName, entryId));
         }
         
         public OPEntryResult GetEntryByPath(string repositoryName, string entryPath) {
@@ -296,7 +298,7 @@ namespace Obnevio.OfficePlugin.WebAccess.Monitor.OfficeIntegrationServiceWsdl {
         }
         
         public System.Threading.Tasks.Task<OPDataResultOfArrayOfOPTag> RetrieveAllTagsAsync(string repositoryName) {
-            return base.Channel.RetrieveAllTagsAsync(repositoryName);
+            return System.Threading.Tasks.Task.Run(() => base.Channel.RetrieveAllTags(repositoryName));
         }
         
         public OPDataResultOfArrayOfOPMetadataLocalizedName GetAllTemplateLocalizedNames(string repositoryName) {
@@ -360,7 +362,7 @@ namespace Obnevio.OfficePlugin.WebAccess.Monitor.OfficeIntegrationServiceWsdl {
         }
         
         public System.Threading.Tasks.Task<OPPLockDataResult> PersistentLockAsync(string repositoryName, int entryId, string comment) {
-            return base.Channel.PersistentLockAsync(repositoryName, entryId, comment);
+            return System.Threading.Tasks.Task.Run(() => base.Channel.PersistentLock(repositoryName, entryId, comment));
         }
         
         public OPDataResultOfOPTag CreateNewTag(string repositoryName, string tagName, string tagDescription) {
@@ -376,7 +378,7 @@ namespace Obnevio.OfficePlugin.WebAccess.Monitor.OfficeIntegrationServiceWsdl {
         }
         
         public System.Threading.Tasks.Task<OPResult> PersistentUnlockAsync(string repositoryName, int entryId, bool checkin) {
-            return base.Channel.PersistentUnlockAsync(repositoryName, entryId, checkin);
+            return System.Threading.Tasks.Task.Run(() => base.Channel.PersistentUnlock(repositoryName, entryId, checkin));
         }
         
         public OPDataResultOfArrayOfOPEntryLink GetEntryLinks(string repositoryName, int entryId) {
@@ -408,7 +410,7 @@ namespace Obnevio.OfficePlugin.WebAccess.Monitor.OfficeIntegrationServiceWsdl {
         }
         
         public System.Threading.Tasks.Task<OPResult> CheckOutAsync(string repositoryName, int entryId) {
-            return base.Channel.CheckOutAsync(repositoryName, entryId);
+            return System.Threading.Tasks.Task.Run(() => base.Channel.CheckOut(repositoryName, entryId));
         }
         
         public OPResult UndoCheckout(string repositoryName, int entryId) {
@@ -416,7 +418,7 @@ namespace Obnevio.OfficePlugin.WebAccess.Monitor.OfficeIntegrationServiceWsdl {
         }
         
         public System.Threading.Tasks.Task<OPResult> UndoCheckoutAsync(string repositoryName, int entryId) {
-            return base.Channel.UndoCheckoutAsync(repositoryName, entryId);
+            return System.Threading.Tasks.Task.Run(() => base.Channel.UndoCheckout(repositoryName, entryId));
         }
         
         public OPResult RevertToVersion(string repositoryName, int entryId, int version) {
@@ -440,7 +442,7 @@ namespace Obnevio.OfficePlugin.WebAccess.Monitor.OfficeIntegrationServiceWsdl {
         }
         
         public System.Threading.Tasks.Task<OPResult> CheckInAsync(string repositoryName, int entryId, OPNewVersionOptions options) {
-            return base.Channel.CheckInAsync(repositoryName, entryId, options);
+            return System.Threading.Tasks.Task.Run(() => base.Channel.CheckIn(repositoryName, entryId, options));
         }
         
         public OPResult SetVersionComment(string repositoryName, int entryId, string comment) {
@@ -472,7 +474,7 @@ namespace Obnevio.OfficePlugin.WebAccess.Monitor.OfficeIntegrationServiceWsdl {
         }
         
         public System.Threading.Tasks.Task<OPDataResultOfOPDocumentVersion> GetDocumentVersionAsync(string repositoryName, int entryId, int version) {
-            return base.Channel.GetDocumentVersionAsync(repositoryName, entryId, version);
+            return System.Threading.Tasks.Task.Run(() => base.Channel.GetDocumentVersion(repositoryName, entryId, version));
         }
         
         public OPResult DeleteVersion(string repositoryName, int entryId, int version) {
@@ -560,7 +562,7 @@ namespace Obnevio.OfficePlugin.WebAccess.Monitor.OfficeIntegrationServiceWsdl {
         }
         
         public System.Threading.Tasks.Task<OPExportResult> ExportDocumentAsync(string repositoryName, int docId, OPElectDocExportRange range, OPAuditReason reason) {
-            return base.Channel.ExportDocumentAsync(repositoryName, docId, range, reason);
+            return System.Threading.Tasks.Task.Run(() => base.Channel.ExportDocument(repositoryName, docId, range, reason));
         }
         
         public OPExportResult ExportDocumentVersion(string repositoryName, int docId, int version, OPElectDocExportRange range, OPAuditReason reason) {
@@ -568,7 +570,7 @@ namespace Obnevio.OfficePlugin.WebAccess.Monitor.OfficeIntegrationServiceWsdl {
         }
         
         public System.Threading.Tasks.Task<OPExportResult> ExportDocumentVersionAsync(string repositoryName, int docId, int version, OPElectDocExportRange range, OPAuditReason reason) {
-            return base.Channel.ExportDocumentVersionAsync(repositoryName, docId, version, range, reason);
+            return System.Threading.Tasks.Task.Run(() => base.Channel.ExportDocumentVersion(repositoryName, docId, version, range, reason));
         }
         
         public OPDocImagesExportResult ExportDocumentImages(string repositoryName, int docId, OPDocImagesExportRange range) {
@@ -584,7 +586,7 @@ namespace Obnevio.OfficePlugin.WebAccess.Monitor.OfficeIntegrationServiceWsdl {
         }
         
         public System.Threading.Tasks.Task<OPElectImportResult> ImportElectDocumentAsync(string repositoryName, int docId, OPElectDocImportData efile) {
-            return base.Channel.ImportElectDocumentAsync(repositoryName, docId, efile);
+            return System.Threading.Tasks.Task.Run(() => base.Channel.ImportElectDocument(repositoryName, docId, efile));
         }
         
         public OPTextPageImportResult ImportTextPage(string repositoryName, int docId, OPTextPageImportData textPage) {
@@ -656,7 +658,7 @@ namespace Obnevio.OfficePlugin.WebAccess.Monitor.OfficeIntegrationServiceWsdl {
         }
         
         public System.Threading.Tasks.Task<OPSecurityResult> RetrieveEntrySecurityAsync(string repositoryName, int docId) {
-            return base.Channel.RetrieveEntrySecurityAsync(repositoryName, docId);
+            return System.Threading.Tasks.Task.Run(() => base.Channel.RetrieveEntrySecurity(repositoryName, docId));
         }
         
         public OPDataResultOfOPDocSigArguments GetManifest(string repositoryName, OPDocSigArguments sigArgs) {
