@@ -72,7 +72,13 @@ namespace IBM.Data.Informix
 
         public override void ChangeDatabase(string databaseName)
         {
-            connection.ChangeDatabase(databaseName);
+            // A USE statement rather than the ODBC current-catalog attribute, which the MariaDB
+            // ODBC driver now and then refuses with HY001.
+            using (OdbcCommand command = connection.CreateCommand())
+            {
+                command.CommandText = "USE `" + databaseName.Replace("`", "``") + "`";
+                command.ExecuteNonQuery();
+            }
         }
 
         public override void Open()
