@@ -287,6 +287,8 @@ namespace RepositoryServer
                     Wopi.Handle(c, rest.Skip(1).ToList());
                     return;
                 }
+                if (ServerService.Handle(c, service, rest))
+                    return;
                 if (service == "sess" && c.Method == "POST" && rest.Count == 1)
                 {
                     SessionService.LogIn(c);

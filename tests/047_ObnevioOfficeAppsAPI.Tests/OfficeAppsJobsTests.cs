@@ -92,7 +92,7 @@ namespace Obnevio.OfficeAppsAPI.Tests
                 "<Assertion xmlns=\"urn:oasis:names:tc:SAML:2.0:assertion\"><Subject><NameID>" + userName + "</NameID></Subject></Assertion>"));
         }
 
-        [Fact(Skip = "Home/Index registers the repository through Server.Refresh first: the repository server stand-in has no credential-less server-session log-in nor GET /+LF/server.")]
+        [Fact]
         public void HomeIndex_SignedIn_OpensTheRepositoryDocumentForEdit()
         {
             int id = NewDocument("text", out string _);
@@ -105,7 +105,7 @@ namespace Obnevio.OfficeAppsAPI.Tests
             Assert.False(string.IsNullOrEmpty(OfficeAppsHost.FormValue(page, "name=\"access_token\" value=\"([^\"]*)\"")));
         }
 
-        [Fact(Skip = "Home/Index registers the repository through Server.Refresh first: the repository server stand-in has no credential-less server-session log-in nor GET /+LF/server.")]
+        [Fact]
         public void HomeIndex_SignedInAsAnAccountTheRepositoryLacks_AnswersTheRefusalPage()
         {
             int id = NewDocument("text", out string _);
