@@ -21,8 +21,22 @@ namespace Microsoft.Web.WebView2.WinForms
             set { CoreWebView2.Navigate(value.AbsoluteUri); }
         }
 
+        /// <summary>As the browser does, the core is made once the control's window exists.</summary>
         public Task EnsureCoreWebView2Async(CoreWebView2Environment environment = null)
         {
+            if (!IsHandleCreated)
+            {
+                TaskCompletionSource<object> created = new TaskCompletionSource<object>();
+                EventHandler handler = null;
+                handler = (sender, e) =>
+                {
+                    HandleCreated -= handler;
+                    EnsureCoreWebView2Async(environment);
+                    created.TrySetResult(null);
+                };
+                HandleCreated += handler;
+                return created.Task;
+            }
             if (CoreWebView2 == null)
             {
                 CoreWebView2 = new CoreWebView2();

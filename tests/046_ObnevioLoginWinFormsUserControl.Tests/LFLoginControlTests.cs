@@ -22,6 +22,8 @@ namespace Obnevio.LoginWinFormsUserControl.Tests
             // The package compiles this test; the stand-in that runs in its place takes the page.
             PropertyInfo scriptHost = typeof(CoreWebView2).GetProperty("ScriptHost");
             SynchronizationContext context = SynchronizationContext.Current;
+            bool autoInstall = WindowsFormsSynchronizationContext.AutoInstall;
+            WindowsFormsSynchronizationContext.AutoInstall = true;
             AcsLoginData signedIn = null;
             string selector = null;
             using (var service = new CloudSignInService("C1", "r-1=Contracts=https://r-1.lfs.cloud.test/;r-2=Archive=https://r-2.lfs.cloud.test/"))
@@ -50,6 +52,7 @@ namespace Obnevio.LoginWinFormsUserControl.Tests
                 }
                 scriptHost.SetValue(null, null);
                 SynchronizationContext.SetSynchronizationContext(context);
+                WindowsFormsSynchronizationContext.AutoInstall = autoInstall;
 
                 Assert.Contains("\"name\":\"Archive\"", selector);
                 Assert.Equal(new[] { "r-2", "r-1" }, signedIn.ServiceEndpoints.LfsEndpoints.Select(e => e.RepositoryId));
