@@ -3,6 +3,7 @@ using System.Threading;
 using System.Windows.Forms;
 using Microsoft.Web.WebView2.Core;
 using Xunit;
+using Obnevio.LoginWinFormsUserControl.Tests;
 
 namespace Obnevio.Capture.Login.Tests
 {
