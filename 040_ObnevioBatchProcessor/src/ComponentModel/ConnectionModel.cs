@@ -1,6 +1,4 @@
-// Batch Processor connection model that 021 builds on and 040 does not hold yet (namespace of 040).
-// Built in 021 through its csproj until 040 holds these types; then this file moves to 040 and the
-// csproj line that includes it goes.
+// Batch Processor connection model: the entries, pages, stores and locks a connection provider (021) works with.
 using System;
 using System.Collections.Generic;
 

@@ -1,4 +1,4 @@
-// Calendar of the repository connection (namespace of 040, which does not hold it yet): the client's
+// Calendar of the repository connection: the client's
 // calendar type and the conversion of date/time text into a server's calendar, locale and time zone.
 using System;
 using System.Globalization;
