@@ -199,11 +199,11 @@ namespace Obnevio.Connection.Web
                 case Obnevio.Connection.Web.WebAccess.ScanningFieldType.DateTime:
                     return Obnevio.ComponentModel.FieldType.DateTime;
                 case Obnevio.Connection.Web.WebAccess.ScanningFieldType.List:
-                    return Obnevio.ComponentModel.FieldType.ObnevioList;
+                    return Obnevio.ComponentModel.FieldType.List;
                 case Obnevio.Connection.Web.WebAccess.ScanningFieldType.Numeric:
                     return Obnevio.ComponentModel.FieldType.Numeric;
                 case Obnevio.Connection.Web.WebAccess.ScanningFieldType.Binary:
-                    return Obnevio.ComponentModel.FieldType.Blob;
+                    return Obnevio.ComponentModel.FieldType.Binary;
                 case Obnevio.Connection.Web.WebAccess.ScanningFieldType.Short:
                     return Obnevio.ComponentModel.FieldType.Short;
                 case Obnevio.Connection.Web.WebAccess.ScanningFieldType.Long:

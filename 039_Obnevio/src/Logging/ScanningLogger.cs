@@ -62,6 +62,14 @@ namespace Obnevio.BatchProcessor.Scanning.Logging
             }
         }
 
+        /// <summary>
+        /// Logs the error with the message that explains it.
+        /// </summary>
+        public virtual void HandleError(Exception error, string message)
+        {
+            Write("Error", error == null ? message : message + Environment.NewLine + error, null);
+        }
+
         protected virtual void Write(string level, string message, string operation)
         {
             string line = string.IsNullOrEmpty(operation)

@@ -11,7 +11,7 @@ namespace Obnevio.Project
     /// The application-wide objects of the running program: its name, command manager,
     /// menus, settings, resources, the active form, the status bar message and the error report.
     /// </summary>
-    public static class BaseProject
+    public static partial class BaseProject
     {
         private static readonly CommandManager commandManager = new CommandManager();
         private static readonly LfMenuSystem menuSystem = new LfMenuSystem();

@@ -424,6 +424,14 @@ namespace Obnevio.Project
         }
 
         /// <summary>
+        /// Shows the topic of the scanning user guide.
+        /// </summary>
+        public static void ShowHelp(ScanningUserGuide topic)
+        {
+            ShowHelp(null, HelpNavigator.Topic, topic.ToString());
+        }
+
+        /// <summary>
         /// Shows help using the ProviderMethod member. If Provider Method is set to 
         /// ProviderMethod.CustomWeb than the url is retreived from CustomUrl 
         /// If it is not set to WEB or CustomWEB than local help is used with replaced user or culture

@@ -32,6 +32,10 @@ namespace Obnevio.Project
         /// <summary>
         /// CustomizeKeyboard section for documentation
         /// </summary>
-        CustomizeKeyboard
+        CustomizeKeyboard,
+        /// <summary>
+        /// Web access connection options section for documentation
+        /// </summary>
+        WebAccessOptions
     }
 }

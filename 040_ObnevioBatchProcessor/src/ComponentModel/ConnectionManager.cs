@@ -46,6 +46,20 @@ namespace Obnevio.BatchProcessor
                 return new List<ConnectionStatusData>(connections);
         }
 
+        /// <summary>The field factory of the current repository version: it checks a value against the field's input mask.</summary>
+        public static ComponentModel.IFieldFactory CreateDefaultVersionFieldFactory()
+        {
+            return new MaskFieldFactory();
+        }
+
+        class MaskFieldFactory : ComponentModel.IFieldFactory
+        {
+            public bool ValidateMaskedField(ComponentModel.FieldProperties field, string value)
+            {
+                return String.IsNullOrEmpty(field.Regex) || System.Text.RegularExpressions.Regex.IsMatch(value ?? String.Empty, "^(?:" + field.Regex + ")$");
+            }
+        }
+
         static bool SameConnection(ConnectionStatusData data, string repository, string user)
         {
             return String.Equals(data.Repository, repository, StringComparison.OrdinalIgnoreCase) &&

@@ -8,7 +8,9 @@ namespace Obnevio.BatchProcessor.ComponentModel
     public enum EntryType
     {
         Document,
-        Folder
+        Folder,
+        /// <summary>A document stored from a file (the store options name it as a document).</summary>
+        File
     }
 
     /// <summary>A repository entry: its id, name, path and metadata.</summary>

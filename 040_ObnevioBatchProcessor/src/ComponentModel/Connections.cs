@@ -14,10 +14,26 @@ namespace Obnevio.BatchProcessor.ComponentModel
     {
         internal const string XmlNamespace = "http:\\obnevio\\quickfields\\connection";
 
+        public ConnectionProfile()
+        {
+        }
+
+        public ConnectionProfile(string server, string repository)
+        {
+            Server = server;
+            Repository = repository;
+        }
+
         public string Server { get; set; }
         public string Repository { get; set; }
-        public string UserName { get; set; }
-        public bool UseWindowsAuthentication { get; set; }
+        public string User { get; set; }
+        public bool WindowsAuthentication { get; set; }
+        /// <summary>The password of this connection only; it is not written with the profile.</summary>
+        [NonSerialized]
+        string password;
+        public string Password { get { return password; } set { password = value; } }
+        /// <summary>The program the connection is opened for, as the repository shows it.</summary>
+        public string ApplicationName { get; set; }
 
         public bool IsEmpty()
         {
@@ -29,6 +45,11 @@ namespace Obnevio.BatchProcessor.ComponentModel
             return new ConnectionInfo(this);
         }
 
+        public ConnectionInfo ToConnectionInfo(string applicationName)
+        {
+            return new ConnectionInfo(this) { ApplicationName = applicationName };
+        }
+
         public void WriteXml(XmlWriter writer)
         {
             writer.WriteStartElement("ConnectionProfile", XmlNamespace);
@@ -36,8 +57,8 @@ namespace Obnevio.BatchProcessor.ComponentModel
             {
                 writer.WriteAttributeString("Server", Server ?? String.Empty);
                 writer.WriteAttributeString("Repository", Repository ?? String.Empty);
-                writer.WriteAttributeString("User", UserName ?? String.Empty);
-                writer.WriteAttributeString("WindowsAuthentication", UseWindowsAuthentication.ToString());
+                writer.WriteAttributeString("User", User ?? String.Empty);
+                writer.WriteAttributeString("WindowsAuthentication", WindowsAuthentication.ToString());
             }
             writer.WriteEndElement();
         }
@@ -48,8 +69,8 @@ namespace Obnevio.BatchProcessor.ComponentModel
             if (reader.LocalName != "ConnectionProfile") return;
             Server = reader.GetAttribute("Server");
             Repository = reader.GetAttribute("Repository");
-            UserName = reader.GetAttribute("User");
-            UseWindowsAuthentication = reader.GetAttribute("WindowsAuthentication") == Boolean.TrueString;
+            User = reader.GetAttribute("User");
+            WindowsAuthentication = reader.GetAttribute("WindowsAuthentication") == Boolean.TrueString;
             reader.Skip();
         }
 
@@ -69,25 +90,41 @@ namespace Obnevio.BatchProcessor.ComponentModel
         public ConnectionInfo(ConnectionProfile profile)
         {
             Profile = profile;
+            if (profile != null)
+                Password = profile.Password;
         }
 
         public ConnectionProfile Profile { get; set; }
         public string Password { get; set; }
+        public string ApplicationName { get; set; }
+        public string Repository { get { return Profile == null ? null : Profile.Repository; } }
+        public string User { get { return Profile == null ? null : Profile.User; } }
+        public bool WindowsAuthentication { get { return Profile != null && Profile.WindowsAuthentication; } }
+
+        /// <summary>The password as the web service takes it (the client encrypted it for the server, if at all).</summary>
+        public string WebDecrypt(Guid key)
+        {
+            return Password;
+        }
     }
 
     /// <summary>Opens connections to a repository; handed in by the program that hosts the session.</summary>
     public interface IConnectionFactory
     {
         IRepositoryInfoProvider CreateRepositoryInformationProvider(ConnectionInfo info);
+        IFieldValidator CreateFieldValidator();
+        ITrusteeInfoProvider CreateTrusteeInfoProvider(ConnectionInfo info);
+        IDocumentStore CreateDocumentStore(ConnectionInfo info);
+        string ApplicationName { get; }
     }
 
     /// <summary>Reads the volumes, templates and folders of a connected repository.</summary>
     public interface IRepositoryInfoProvider : IDisposable
     {
         IEnumerable<VolumeProperties> Volumes { get; }
-        IList<TemplateProperties> Templates { get; }
+        IEnumerable<TemplateProperties> Templates { get; }
         IEnumerable<TagProperties> Tags { get; }
-        TemplateProperties RetrieveFullTemplate(TemplateProperties template, bool includeFields, bool includeListValues, IServiceProvider provider);
+        TemplateProperties RetrieveFullTemplate(TemplateProperties template, bool getEditableFields, bool getCreatableFields, FieldValueStore fieldValues = null);
         string BrowseForFolder(IWin32Window owner);
     }
 

@@ -37,6 +37,15 @@ namespace Obnevio.BatchProcessor.ComponentModel
             set { name = value ?? String.Empty; }
         }
 
+        string displayName;
+
+        /// <summary>The name the repository shows for the item; its name when it has none of its own.</summary>
+        public virtual string DisplayName
+        {
+            get { return String.IsNullOrEmpty(displayName) ? Name : displayName; }
+            set { displayName = value; }
+        }
+
         public override string ToString()
         {
             return Name;
@@ -95,7 +104,12 @@ namespace Obnevio.BatchProcessor.ComponentModel
         public string GroupName { get; set; }
         public string Format { get; set; }
         /// <summary>The allowed values of a list field.</summary>
-        public List<string> ListValues { get; } = new List<string>();
+        public IList<string> ListValues { get; set; } = new List<string>();
+        /// <summary>A field whose values the user may not see or change (its security forbids it).</summary>
+        public bool IsRestricted { get; set; }
+        public FieldSecurity FieldSecurity { get; set; }
+        /// <summary>The ids of the form fields whose values choose this form field's list.</summary>
+        public List<int> ParentFormFieldIds { get; } = new List<int>();
 
         public bool ContainsValue(string value)
         {
@@ -156,6 +170,17 @@ namespace Obnevio.BatchProcessor.ComponentModel
         public TemplateProperties(int id, string name)
             : base(id, name)
         {
+        }
+
+        public static TemplateProperties Create(int id, string name, string displayName)
+        {
+            return new TemplateProperties(id, name) { DisplayName = displayName };
+        }
+
+        /// <summary>True when a field's list depends on the values of other fields (a form field).</summary>
+        public bool ContainsFormFields()
+        {
+            return fields.Exists(f => f.IsFormField);
         }
 
         public IList<FieldProperties> Fields
@@ -243,6 +268,17 @@ namespace Obnevio.BatchProcessor.ComponentModel
             : base(id, name)
         {
         }
+
+        public static VolumeProperties Create(int id, string name)
+        {
+            return new VolumeProperties(id, name);
+        }
+
+        /// <summary>The "no volume chosen" entry (id -1): a document goes to the volume of its folder.</summary>
+        public bool IsFolderVolumeTemplate
+        {
+            get { return Id == -1; }
+        }
     }
 
     /// <summary>A repository tag that may be put on a stored document.</summary>
@@ -256,6 +292,11 @@ namespace Obnevio.BatchProcessor.ComponentModel
         public TagProperties(int id, string name)
             : base(id, name)
         {
+        }
+
+        public static TagProperties Create(int id, string name, string description, bool isSecurityTag, string displayName)
+        {
+            return new TagProperties(id, name) { Description = description, IsSecurityTag = isSecurityTag, DisplayName = displayName };
         }
 
         public string Description { get; set; }
@@ -338,10 +379,25 @@ namespace Obnevio.BatchProcessor.ComponentModel
     /// for a single-valued field, several for a multi-valued one.
     /// </summary>
     [Serializable]
-    public class FieldValueStore
+    public class FieldValueStore : IEnumerable<KeyValuePair<string, object[]>>
     {
         readonly Dictionary<string, object[]> values = new Dictionary<string, object[]>();
         readonly List<string> names = new List<string>();
+
+        /// <summary>The template the values belong to.</summary>
+        public TemplateProperties TemplateProperties { get; set; }
+
+        /// <summary>The values by field name, in the order the fields were set.</summary>
+        public IEnumerator<KeyValuePair<string, object[]>> GetEnumerator()
+        {
+            foreach (string name in names)
+                yield return new KeyValuePair<string, object[]>(name, values[name]);
+        }
+
+        System.Collections.IEnumerator System.Collections.IEnumerable.GetEnumerator()
+        {
+            return GetEnumerator();
+        }
 
         public object[] this[string fieldName]
         {

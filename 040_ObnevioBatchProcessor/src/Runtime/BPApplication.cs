@@ -26,6 +26,8 @@ namespace Obnevio.BatchProcessor.Runtime
 
         public event EventHandler<Obnevio.EventArgs<CloseReason>> BeforeShutdown;
         public event EventHandler<EventArgs> AfterShutdown;
+        /// <summary>Raised once the main form has loaded.</summary>
+        public event EventHandler MainFormLoaded;
 
         #endregion
 
@@ -219,6 +221,7 @@ namespace Obnevio.BatchProcessor.Runtime
         void form_Load(object sender, EventArgs e)
         {
             OnFormLoaded(MainForm as AbstractUIForm);
+            MainFormLoaded?.Invoke(this, EventArgs.Empty);
             if (AutoStartToolbarSystem)
             {
                 BaseProject.ToolbarSystem.Start();

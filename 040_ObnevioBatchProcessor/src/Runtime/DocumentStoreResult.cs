@@ -1,28 +1,10 @@
 using System;
 using System.Collections.Generic;
+using Obnevio.BatchProcessor.ComponentModel;
 using Obnevio.Collections;
 
 namespace Obnevio.BatchProcessor.Runtime
 {
-    /// <summary>Kind of repository entry a document is stored as or into.</summary>
-    public enum EntryType
-    {
-        Folder,
-        File,
-        Shortcut
-    }
-
-    /// <summary>The repository entry a document was stored as.</summary>
-    [Serializable]
-    public class DocumentProperties
-    {
-        public int Id { get; set; }
-        public string Name { get; set; }
-        public string Path { get; set; }
-        public string Repository { get; set; }
-        public Guid EntryGuid { get; set; }
-    }
-
     /// <summary>
     /// Outcome of storing one document: success, the errors and invalid fields found, and the
     /// entry that was created or updated.
@@ -30,7 +12,7 @@ namespace Obnevio.BatchProcessor.Runtime
     [Serializable]
     public class DocumentStoreResult<T>
     {
-        readonly List<string> errors = new List<string>();
+        readonly List<Exception> errors = new List<Exception>();
         readonly List<string> invalidFields = new List<string>();
 
         public bool Success { get; set; }
@@ -44,9 +26,10 @@ namespace Obnevio.BatchProcessor.Runtime
         public EntryType AdditionalItemType { get; set; }
         public T AdditionalItem { get; set; }
 
-        public IList<string> Errors
+        /// <summary>The errors met while storing; a store adds each one here.</summary>
+        public IList<Exception> Errors
         {
-            get { return errors.AsReadOnly(); }
+            get { return errors; }
         }
 
         public IList<string> InvalidFields
@@ -54,7 +37,7 @@ namespace Obnevio.BatchProcessor.Runtime
             get { return invalidFields.AsReadOnly(); }
         }
 
-        public void AddErrors(IEnumerable<string> newErrors)
+        public void AddErrors(IEnumerable<Exception> newErrors)
         {
             if (newErrors != null) errors.AddRange(newErrors);
         }

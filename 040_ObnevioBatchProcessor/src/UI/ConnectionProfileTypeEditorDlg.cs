@@ -65,16 +65,16 @@ namespace Obnevio.BatchProcessor.UI
                 ConnectionProfile profile = new ConnectionProfile();
                 profile.Server = server.Text.Trim();
                 profile.Repository = repository.Text.Trim();
-                profile.UserName = user.Text.Trim();
-                profile.UseWindowsAuthentication = windowsAuthentication.Checked;
+                profile.User = user.Text.Trim();
+                profile.WindowsAuthentication = windowsAuthentication.Checked;
                 return profile;
             }
             set
             {
                 server.Text = value == null ? String.Empty : value.Server;
                 repository.Text = value == null ? String.Empty : value.Repository;
-                user.Text = value == null ? String.Empty : value.UserName;
-                windowsAuthentication.Checked = value != null && value.UseWindowsAuthentication;
+                user.Text = value == null ? String.Empty : value.User;
+                windowsAuthentication.Checked = value != null && value.WindowsAuthentication;
             }
         }
     }

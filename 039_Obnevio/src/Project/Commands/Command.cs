@@ -141,7 +141,7 @@ namespace Obnevio.Project
         /// <summary>
         /// Runs the click handlers of the command and records the click.
         /// </summary>
-        public void Click(object sender, object userData, CommandSource source, Point clickLocation = default(Point))
+        public void Click(object sender, object userData = null, CommandSource source = CommandSource.Unknown, Point clickLocation = default(Point))
         {
             CommandTracker.RecordCommand(id, source.ToString(), null);
             CommandClickHandler handler = Clicked;
