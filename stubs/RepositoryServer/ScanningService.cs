@@ -8,8 +8,8 @@
 // created in a folder (found by id, else by path; renamed when the name is taken), becomes the
 // session's scan document, takes its template, field values and tags, and its pages, each sent as
 // image, text and word-location parts in chunks gathered under a token per part. Folder listings,
-// templates, volumes and tags are read from the store. A failure is answered as a result with
-// Success false and the error's code and message, as the service does.
+// templates (one with its fields), volumes and tags are read from the store. A failure is answered
+// as a result with Success false and the error's code and message, as the service does.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -84,6 +84,8 @@ namespace RepositoryServer
                     return Success(new XElement(Ns + "Result", DateTimeInfo(c.Session)));
                 case "RetrieveAllTemplates":
                     return Success(new XElement(Ns + "Result", Store.Data.Templates.Select(t => new XElement(Ns + "ScanningTemplate", TemplateXml(t)))));
+                case "RetrieveFullTemplate":
+                    return FullTemplate(Arg(call, "templateName"));
                 case "RetrieveWriteableVolumes":
                     return Success(new XElement(Ns + "Result", VolumeList().Select(v => new XElement(Ns + "ScanningVolume", new XElement(Ns + "Id", v.Id), new XElement(Ns + "Name", v.Name)))));
                 case "RetrieveAllTags":
@@ -235,6 +237,58 @@ namespace RepositoryServer
         private static IEnumerable<XElement> TemplateXml(TemplateDef template)
         {
             return new[] { new XElement(Ns + "Id", template.Id), new XElement(Ns + "Name", template.Name), new XElement(Ns + "DisplayName", template.Name) };
+        }
+
+        /// <summary>
+        /// The template with its fields (type, size, default, constraint, required, group, list
+        /// values); every field may be read, created and edited. Id -1 when there is no such template.
+        /// </summary>
+        private static XElement FullTemplate(string name)
+        {
+            TemplateDef template = Store.FindTemplate(name ?? "");
+            if (template == null)
+                return Success(new XElement(Ns + "Result", new XElement(Ns + "Id", -1)));
+            List<XElement> fields = new List<XElement>();
+            foreach (TemplateField member in template.Fields)
+            {
+                FieldDef field = Store.FindField(member.Name);
+                TemplateGroup group = template.Groups.FirstOrDefault(g => g.Id == member.GroupId);
+                fields.Add(new XElement(Ns + "ScanningField",
+                    new XElement(Ns + "Id", field.Id),
+                    new XElement(Ns + "Name", field.Name),
+                    new XElement(Ns + "DisplayName", field.Name),
+                    new XElement(Ns + "FieldType", FieldTypeName(field.Type)),
+                    new XElement(Ns + "Size", field.MaxLength),
+                    new XElement(Ns + "DefaultValue", field.Default),
+                    new XElement(Ns + "Regex", field.Constraint),
+                    new XElement(Ns + "RegexError", field.ConstraintError),
+                    new XElement(Ns + "IsMultivalued", XmlBool(field.IsMultiValue)),
+                    new XElement(Ns + "IsRequired", XmlBool(((field.Flags | member.LocalFlags) & 0x2) != 0)),
+                    new XElement(Ns + "IsFormField", "false"),
+                    new XElement(Ns + "IsParentFormField", "false"),
+                    new XElement(Ns + "IsRestricted", "false"),
+                    new XElement(Ns + "GroupId", member.GroupId),
+                    new XElement(Ns + "GroupName", group == null ? "" : group.Name),
+                    new XElement(Ns + "Security", "Read Create Edit"),
+                    new XElement(Ns + "Values", field.ListItems.Select(v => new XElement(Ns + "string", v)))));
+            }
+            return Success(new XElement(Ns + "Result", TemplateXml(template), new XElement(Ns + "Fields", fields)));
+        }
+
+        private static string FieldTypeName(string type)
+        {
+            switch (type)
+            {
+                case "L": return "List";
+                case "B": return "Binary";
+                case "D": return "Date";
+                case "A": return "DateTime";
+                case "T": return "Time";
+                case "N": return "Numeric";
+                case "H": return "Short";
+                case "I": return "Long";
+                default: return "String";
+            }
         }
 
         private static List<VolumeDef> VolumeList()

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Diagnostics;
 using System.Drawing;
 using System.Drawing.Imaging;
@@ -22,6 +23,8 @@ namespace Obnevio.Connection.Web.Tests
     /// <summary>
     /// The repository server stand-in (stubs/RepositoryServer) on a free port and an empty store, with
     /// a web session of "admin" open: the session a web client hands to the scanning as its sharing key.
+    /// The store has the fields Vendor (text) and Amount (number), the template Invoice with both
+    /// (Amount required there) and the volume SCANS beside the default one.
     /// </summary>
     public sealed class ScanningServerProcess : IDisposable
     {
@@ -49,7 +52,19 @@ namespace Obnevio.Connection.Web.Tests
             {
                 web.UploadString("http://127.0.0.1:" + port + "/lf/+LF/sess", "<login><repository>REPO</repository><username>admin</username><password>admin</password></login>");
                 WebSessionToken = web.ResponseHeaders["X-LF-Session"];
+                string lf = "http://127.0.0.1:" + port + "/lf/+LF/";
+                Create(web, lf + "prop", "<prop name=\"Vendor\"><proptype>S</proptype></prop>");
+                Create(web, lf + "prop", "<prop name=\"Amount\"><proptype>N</proptype></prop>");
+                Create(web, lf + "pset", "<pset name=\"Invoice\"><properties><prop name=\"Vendor\"/><prop name=\"Amount\" localflags=\"2\"/></properties></pset>");
+                Create(web, lf + "vol", "<volume name=\"SCANS\"/>");
             }
+        }
+
+        private void Create(WebClient web, string url, string body)
+        {
+            web.Headers["X-LF-Session"] = WebSessionToken;
+            web.Headers["Overwrite"] = "F";
+            web.UploadString(url, "PUT", body);
         }
 
         public string Url { get; private set; }
@@ -136,7 +151,7 @@ namespace Obnevio.Connection.Web.Tests
         }
 
         [Fact]
-        public void CapturedDocument_IsStoredWithItsPages_InTheRepository()
+        public void CapturedDocument_IsStoredWithItsPagesAndMetadata_InTheRepository()
         {
             IConnectionFactory factory = Connect("REPO");
             Assert.NotNull(factory);
@@ -144,6 +159,13 @@ namespace Obnevio.Connection.Web.Tests
             DocumentProperties document = new DocumentProperties { Name = "Scanned invoice" };
             foreach (string image in images)
                 document.PageStore.Add(new LfPage { ImagePath = image });
+            using (IRepositoryInfoProvider repository = factory.CreateRepositoryInformationProvider(null))
+            {
+                document.Template = repository.RetrieveFullTemplate(repository.Templates.Single(t => t.Name == "Invoice"), true, true);
+                document.Volume = repository.Volumes.Single(v => v.Name == "SCANS");
+            }
+            document.FieldValues["Vendor"] = new object[] { "Acme" };
+            document.FieldValues["Amount"] = new object[] { "12.5" };
 
             IDocumentStore store = factory.CreateDocumentStore(null);
             var result = store.CreateDocument(document, new FolderProperties { Id = 1, Name = "\\" }, new CreateDocumentOptions(), true, null);
@@ -155,10 +177,68 @@ namespace Obnevio.Connection.Web.Tests
                 .Single(e => (string)e.Element("Id") == document.Id.ToString());
             Assert.Equal("Scanned invoice", (string)stored.Element("Name"));
             Assert.Equal("1", (string)stored.Element("ParentId"));
+            Assert.Equal("Invoice", (string)stored.Element("Template"));
+            Assert.Equal("SCANS", (string)stored.Element("Volume"));
+            Assert.Equal(new[] { "Vendor=Acme", "Amount=12.5" }, stored.Element("Fields").Elements("FieldValue")
+                .Select(f => (string)f.Element("Name") + "=" + string.Join(",", f.Element("Values").Elements().Select(v => v.Value))).ToArray());
             string[] blobs = stored.Element("Pages").Elements("Page").Select(p => (string)p.Element("Image")).ToArray();
             Assert.Equal(2, blobs.Length);
             for (int i = 0; i < 2; i++)
                 Assert.Equal(File.ReadAllBytes(images[i]), File.ReadAllBytes(Path.Combine(server.DataDirectory, "blobs", blobs[i])));
+        }
+
+        [Fact]
+        public void RepositoryInformation_ListsTheTemplates_AndTheFieldsOfOne()
+        {
+            using (IRepositoryInfoProvider repository = Connect("REPO").CreateRepositoryInformationProvider(null))
+            {
+                Assert.Equal(new[] { "Invoice" }, repository.Templates.Select(t => t.Name).ToArray());
+                TemplateProperties invoice = repository.RetrieveFullTemplate(repository.Templates.Single(), true, true);
+                Assert.Equal(new[] { "Vendor", "Amount" }, invoice.Fields.Select(f => f.Name).ToArray());
+                Assert.Equal(Obnevio.ComponentModel.FieldType.Numeric, invoice["Amount"].Type);
+                Assert.True(invoice["Amount"].IsRequired);
+                Assert.False(invoice["Vendor"].IsRequired);
+            }
+        }
+
+        /// <summary>
+        /// Without a web session to share, the connection asks for the user's name and password; a
+        /// refused password shows the login again, as the user would see it, until the right one is given.
+        /// </summary>
+        [Fact]
+        public void Connecting_WithoutASharedSession_LogsInWithTheNameAndPasswordTheUserGives()
+        {
+            using (ScanningServerProcess ownServer = new ScanningServerProcess())
+            {
+                List<string> passwords = new List<string> { "wrong", "admin" };
+                int asked = 0;
+                Timer answer = new Timer { Interval = 100 };
+                answer.Tick += (sender, e) =>
+                {
+                    foreach (WebScanningLogin login in Application.OpenForms.OfType<WebScanningLogin>().Where(f => f.Visible).ToList())
+                    {
+                        login.User = "admin";
+                        login.Password = passwords[Math.Min(asked++, 1)];
+                        login.DialogResult = DialogResult.OK;
+                    }
+                };
+                answer.Start();
+                PropertyBag properties = new PropertyBag();
+                properties["StandardMode"] = true;
+                properties["Repository"] = "REPO";
+                properties["Url"] = ownServer.Url;
+                properties["User"] = "admin";
+                IConnectionFactory factory;
+                using (answer)
+                using (TrustTheHostWhenAsked())
+                    factory = WebManager.RegisterWebConnection(null, properties);
+
+                Assert.NotNull(factory);
+                Assert.Equal(2, asked);
+                // The session of the login serves the repository's operations.
+                using (IRepositoryInfoProvider repository = factory.CreateRepositoryInformationProvider(null))
+                    Assert.Contains(repository.Templates, t => t.Name == "Invoice");
+            }
         }
 
         [Fact]
