@@ -389,7 +389,7 @@ namespace RepositoryServer
             return gathered.Length == 0 ? null : Store.WriteBlob(gathered.ToArray());
         }
 
-        private static string ImageType(byte[] data)
+        internal static string ImageType(byte[] data)
         {
             if (data.Length > 3 && data[0] == 0x89 && data[1] == (byte)'P') return "image/png";
             if (data.Length > 2 && data[0] == 0xFF && data[1] == 0xD8) return "image/jpeg";

@@ -2,8 +2,8 @@
 // Program.Dispatch by their first path segment after "/+LF/": searches ("search"), long operations
 // ("op"), queries ("query"), volumes ("vol"), the recycle bin ("recyclebin"), accounts ("trustee"),
 // user areas ("uarea"), uploads ("uploadfile", "createDoc"), the audit log ("auditlog"), stamps
-// ("stamp"), records freezes ("freeze") and locations ("location"), and the repository's
-// description ("repositoryinfo").
+// ("stamp"), records freezes ("freeze") and locations ("location"), briefcases ("briefcase"), and
+// the repository's description ("repositoryinfo").
 using System.Collections.Generic;
 using System.Xml.Linq;
 
@@ -51,6 +51,9 @@ namespace RepositoryServer
                     return true;
                 case "location":
                     Locations.Handle(c, rest);
+                    return true;
+                case "briefcase":
+                    Briefcases.Handle(c);
                     return true;
                 case "op":
                     Searching.HandleOperation(c, rest);

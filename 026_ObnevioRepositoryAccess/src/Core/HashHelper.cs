@@ -17,7 +17,7 @@ namespace Obnevio.RepositoryAccess
         {
             switch (algorithmId)
             {
-                case 0x8003: Set(MD5.Create()); break;
+                case 0x8003: Set(System.Security.Cryptography.MD5.Create()); break;
                 case 0x8004: Set(SHA1.Create()); break;
                 case 0x800C: Set(SHA256.Create()); break;
                 case 0x800D: Set(SHA384.Create()); break;
@@ -36,7 +36,7 @@ namespace Obnevio.RepositoryAccess
                 key = name.Substring(hash + 1);
             switch (key.Replace("-", string.Empty).ToUpperInvariant())
             {
-                case "MD5": Set(MD5.Create()); break;
+                case "MD5": Set(System.Security.Cryptography.MD5.Create()); break;
                 case "SHA1": Set(SHA1.Create()); break;
                 case "SHA256": Set(SHA256.Create()); break;
                 case "SHA384": Set(SHA384.Create()); break;
