@@ -115,6 +115,32 @@ namespace Obnevio.DocumentServices.Tests
         }
 
         [Fact]
+        public void ImportEngine_StreamsItsBriefcase_AndMakesTheFolderDocumentTemplateAndField()
+        {
+            string id = Guid.NewGuid().ToString("N").Substring(0, 8), file = Path.GetTempFileName();
+            File.WriteAllText(file, "briefcased file");
+            string xml = "<importengine xmlns=\"http://docservices.example/namespaces/importengine\">"
+                + "<fields><field name=\"Ref " + id + "\" type=\"string\" length=\"20\"/></fields>"
+                + "<templates><template name=\"Letters " + id + "\"><fieldname>Ref " + id + "</fieldname></template></templates>"
+                + "<toc on_document_conflict=\"unique\" on_folder_conflict=\"merge\"><folder name=\"Imported " + id + "\"><childentries>"
+                + "<document name=\"Letter\" template=\"Letters " + id + "\"><metadata><field_values><field_value name=\"Ref " + id + "\">R-1</field_value></field_values></metadata>"
+                + "<electronic_document content_type=\"text/plain\" extension=\"txt\"><fileref ref=\"" + file + "\"/></electronic_document></document>"
+                + "</childentries></folder></toc></importengine>";
+
+            var engine = new ImportEngine(session);
+            engine.Process(new MemoryStream(Encoding.UTF8.GetBytes(xml)));
+
+            Assert.Empty(engine.GetAllLoggedExceptions());
+            DocumentInfo document = (DocumentInfo)Entry.GetEntryInfo("\\Imported " + id + "\\Letter", session);
+            Assert.Equal("Letters " + id, document.TemplateName);
+            Assert.Equal("R-1", document.GetFieldValues()["Ref " + id]);
+            var output = new MemoryStream();
+            new DocumentExporter().ExportElecDoc(document, output);
+            Assert.Equal("briefcased file", Encoding.UTF8.GetString(output.ToArray()));
+            File.Delete(file);
+        }
+
+        [Fact]
         public void ImportList_PageOfTextAndLocations_WritesBothOntoANewPage()
         {
             string dir = Path.Combine(Path.GetTempPath(), "ds-list-" + Guid.NewGuid().ToString("N"));
