@@ -321,6 +321,26 @@ namespace RepositoryExample
                 new Obnevio.RepositoryAccess.Records.LocationInfo { Name = "Archive " + stamp, Address = "1 Records Road" }, true, session);
             Console.WriteLine("records location {0} '{1}' at {2}", archive.Id, archive.Name, Obnevio.RepositoryAccess.Records.Location.GetInfo(archive.Id, session).Address);
 
+            // Briefcases: the example folder exported to a file, encrypted with a password and prepared for a client signature,
+            // then imported into a new folder with that password.
+            string briefcasePath = Path.Combine(Path.GetTempPath(), "example-" + stamp + ".lfb");
+            using (BriefcaseExporter exporter = new BriefcaseExporter(session) { BriefcaseName = "Example " + stamp, PrepareForClientSignature = true })
+            {
+                exporter.AddEntry(folder.Id, BriefcaseSourceOptions.IncludeSubfolders);
+                exporter.AddPassword("pw" + stamp);
+                exporter.Export(briefcasePath);
+            }
+            Console.WriteLine("briefcase exported to {0}: {1} bytes", briefcasePath, new FileInfo(briefcasePath).Length);
+            FolderInfo unpacked = Folder.GetFolderInfo(Folder.Create(Folder.GetRootFolder(session), "Unpacked " + stamp, EntryNameOption.None, session), session);
+            using (BriefcaseImporter importer = new BriefcaseImporter(session) { DestinationFolder = unpacked, Password = "pw" + stamp })
+            {
+                importer.Import(briefcasePath);
+                Console.WriteLine("briefcase imported: {0}", importer.GetLastException() == null ? "no errors" : importer.GetLastException().Message);
+            }
+            using (Stream stream = Document.GetDocumentInfo(Entry.GetEntryInfo(unpacked.Path + "\\" + folder.Name + "\\Invoice 1", session).Id, session).ReadEdoc(out contentType))
+                Console.WriteLine("imported {0}\\{1}\\Invoice 1 reads: {2}; {3} = {4}", unpacked.Path, folder.Name, new StreamReader(stream).ReadToEnd(), amount.Name,
+                    Document.GetDocumentInfo(Entry.GetEntryInfo(unpacked.Path + "\\" + folder.Name + "\\Invoice 1", session).Id, session).GetFieldValues()[amount.Name]);
+
             // Stamps and watermarks: a public stamp placed on page 1; a secure tag's watermark on the document.
             StampInfo approved = Stamp.Create(new StampInfo { Name = "Approved " + stamp, IsPublic = true, ImageData = image }, false, session);
             new StampAnnotation(Document.GetDocumentInfo(documentId, session), 1, Stamp.GetInfo(approved.Id, session)).Save();
