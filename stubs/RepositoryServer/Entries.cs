@@ -22,7 +22,7 @@ namespace RepositoryServer
 
         public static void Handle(Context c, Entry entry, int version)
         {
-            if (Security.Handle(c, entry) || Freezes.Handle(c, entry) || Annotations.Handle(c, entry) || Stamps.Watermarks(c, entry))
+            if (Security.Handle(c, entry) || Freezes.Handle(c, entry) || RecordsManagement.Handle(c, entry) || Annotations.Handle(c, entry) || Stamps.Watermarks(c, entry))
                 return;
             switch (c.Method)
             {

@@ -123,7 +123,9 @@ namespace RepositoryServer
                 case "column_lock_owner_name": return held == null ? e.PLockOwner : held.OwnerName;
                 case "column_lock_owner_sid": return Values.SidBytes(held == null ? e.PLockSid : held.Sid);
                 case "column_lock_type": return held != null ? 1 : e.PLockToken != null ? 2 : 0;
-                case "column_record_folder_id": return 0;
+                case "column_record_folder_id":
+                    RecordFolder record = RecordsManagement.RecordFolderOf(e);
+                    return record == null ? 0 : record.EntryId;
                 case "column_inrecordseries":
                 case "column_in_closed_folder":
                 case "column_ismigrating":

@@ -2,8 +2,9 @@
 // Program.Dispatch by their first path segment after "/+LF/": searches ("search"), long operations
 // ("op"), queries ("query"), volumes ("vol"), the recycle bin ("recyclebin"), accounts ("trustee"),
 // user areas ("uarea"), uploads ("uploadfile", "createDoc"), the audit log ("auditlog"), stamps
-// ("stamp"), records freezes ("freeze") and locations ("location"), briefcases ("briefcase"), and
-// the repository's description ("repositoryinfo").
+// ("stamp"), records freezes ("freeze"), locations ("location") and the records definitions
+// ("event", "coffcrit", "dispsched"), briefcases ("briefcase"), and the repository's description
+// ("repositoryinfo").
 using System.Collections.Generic;
 using System.Xml.Linq;
 
@@ -14,6 +15,11 @@ namespace RepositoryServer
         /// <summary>Answers a service of this file; false when the service is not one of them.</summary>
         public static bool Handle(Context c, string service, List<string> rest)
         {
+            if (RecordsManagement.IsDefinition(service))
+            {
+                RecordsManagement.HandleDefinition(c, service, rest);
+                return true;
+            }
             switch (service)
             {
                 case "search":

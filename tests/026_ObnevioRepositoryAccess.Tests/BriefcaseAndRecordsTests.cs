@@ -1,6 +1,8 @@
+using System;
 using System.IO;
 using System.Linq;
 using System.Text;
+using Obnevio.RepositoryAccess.Records;
 using Xunit;
 
 namespace Obnevio.RepositoryAccess.Tests
@@ -14,7 +16,7 @@ namespace Obnevio.RepositoryAccess.Tests
         public BriefcaseAndRecordsTests(RepositoryServerProcess server)
         {
             session = server.LogIn();
-            folder = Folder.GetFolderInfo(Folder.Create(Folder.GetRootFolder(session), "B" + System.Guid.NewGuid().ToString("N").Substring(0, 8), EntryNameOption.None, session), session);
+            folder = Folder.GetFolderInfo(Folder.Create(Folder.GetRootFolder(session), "B" + Guid.NewGuid().ToString("N").Substring(0, 8), EntryNameOption.None, session), session);
         }
 
         private int DocumentWithFile(string name, string text)
@@ -25,7 +27,7 @@ namespace Obnevio.RepositoryAccess.Tests
             return id;
         }
 
-        private byte[] ExportFolder(System.Action<BriefcaseExporter> options = null)
+        private byte[] ExportFolder(Action<BriefcaseExporter> options = null)
         {
             using (BriefcaseExporter exporter = new BriefcaseExporter(session))
             {
@@ -46,9 +48,9 @@ namespace Obnevio.RepositoryAccess.Tests
             return target;
         }
 
-        private System.Exception TryImport(byte[] briefcase, string password, out FolderInfo target)
+        private Exception TryImport(byte[] briefcase, string password, out FolderInfo target)
         {
-            target = Folder.GetFolderInfo(Folder.Create(Folder.GetRootFolder(session), "I" + System.Guid.NewGuid().ToString("N").Substring(0, 8), EntryNameOption.None, session), session);
+            target = Folder.GetFolderInfo(Folder.Create(Folder.GetRootFolder(session), "I" + Guid.NewGuid().ToString("N").Substring(0, 8), EntryNameOption.None, session), session);
             using (BriefcaseImporter importer = new BriefcaseImporter(session) { DestinationFolder = target, BriefcaseName = "test.lfb", Password = password })
             {
                 importer.Import(new MemoryStream(briefcase));
@@ -86,13 +88,78 @@ namespace Obnevio.RepositoryAccess.Tests
         {
             DocumentWithFile("Secret", "sealed text");
             byte[] briefcase = ExportFolder(e => { e.AddPassword("open sesame"); e.PrepareForClientSignature = true; });
-            Assert.Equal(0x42464C5E, System.BitConverter.ToInt32(briefcase, 0));
+            Assert.Equal(0x42464C5E, BitConverter.ToInt32(briefcase, 0));
 
             Assert.Equal("sealed text", ReadBack(ImportInto(briefcase, "open sesame"), "Secret"));
             FolderInfo refusedTarget;
             ObnevioRepositoryException refused = Assert.IsType<ObnevioRepositoryException>(TryImport(briefcase, "wrong", out refusedTarget));
             Assert.Equal(9402, refused.ErrorCode);
             Assert.Null(Entry.TryGetEntryInfo(refusedTarget.Path + "\\" + folder.Name, session));
+        }
+        /// <summary>A record folder holding one document, filed under a criterion that waits for an event and a schedule.</summary>
+        private RecordFolderProperties RecordFolder(DispositionScheduleInfo schedule, out EventInfo closing)
+        {
+            string id = folder.Id.ToString() + schedule.Name.Length;
+            closing = Event.Create(new EventInfo { Name = "Closed " + id, Description = "case closed" }, false, session);
+            CutoffCriterionInfo criterion = new CutoffCriterionInfo { Name = "On close " + id, RetentionType = RetentionType.Event };
+            criterion.AddEvent(closing.Id);
+            criterion = CutoffCriterion.Create(criterion, false, session);
+            schedule = DispositionSchedule.Create(schedule, false, session);
+            DocumentWithFile("Case file", "evidence");
+            folder.SetRecordFolder();
+            RecordFolderProperties properties = Folder.GetFolderInfo(folder.Id, session).GetRFProperties();
+            properties.CutoffCriterionId = criterion.Id;
+            properties.DispositionScheduleId = schedule.Id;
+            properties.Save();
+            return properties;
+        }
+
+        [Fact]
+        public void RecordFolder_IsCutOffOnlyAfterItsEvent_ThenDestroyedWhenItsRetentionEnds()
+        {
+            DispositionScheduleInfo schedule = new DispositionScheduleInfo { Name = "Destroy at once", Code = "D0", RetentionMonths = 0 };
+            schedule.SetFinalDisposition(DispositionType.Destroy, RetentionInstructions.Delete);
+            EventInfo closing;
+            RecordFolderProperties properties = RecordFolder(schedule, out closing);
+            properties.Refresh(false);
+            Assert.False(properties.IsEligibleForCutoff);
+            Assert.Throws<ObnevioRepositoryException>(() => Folder.GetFolderInfo(folder.Id, session).Cutoff());
+
+            properties.SetEventDate(closing.Id, DateTime.Now.AddDays(-1));
+            properties.Save();
+            properties.Refresh(false);
+            Assert.True(properties.IsEligibleForCutoff);
+            Folder.GetFolderInfo(folder.Id, session).Cutoff();
+            properties.Refresh(false);
+            Assert.True(properties.IsCutoff);
+            Assert.Equal(DispositionState.Eligible, properties.DispositionState);
+
+            Folder.GetFolderInfo(folder.Id, session).ConfirmFinalDisposition();
+            properties.Refresh(false);
+            Assert.Equal(DispositionState.Final, properties.DispositionState);
+            Assert.Null(Entry.TryGetEntryInfo(folder.Path + "\\Case file", session));
+        }
+
+        [Fact]
+        public void RecordFolder_CutOff_IsTransferredToTheScheduledLocation()
+        {
+            LocationInfo archive = Location.Create(new LocationInfo { Name = "Archive " + folder.Id, Address = "Cellar" }, false, session);
+            DispositionScheduleInfo schedule = new DispositionScheduleInfo { Name = "Keep ten years", Code = "K10", RetentionMonths = 120 };
+            schedule.SetFinalDisposition(DispositionType.Destroy, RetentionInstructions.Delete);
+            schedule.AddTransfer(archive.Id, 0, RetentionInstructions.RetainAll, "to the archive");
+            EventInfo closing;
+            RecordFolderProperties properties = RecordFolder(schedule, out closing);
+            properties.SetEventDate(closing.Id, DateTime.Now.AddDays(-1));
+            properties.Save();
+            FolderInfo records = Folder.GetFolderInfo(folder.Id, session);
+            records.Cutoff();
+
+            TransferDate transfer = records.CalculateTransferDates(DateTime.Now).Single();
+            records.ConfirmTransfer(transfer.TransferId);
+            properties.Refresh(false);
+            Assert.Equal(archive.Id, properties.LocationId);
+            Assert.Equal(DispositionState.Transferred, properties.DispositionState);
+            Assert.Throws<ObnevioRepositoryException>(() => records.ConfirmFinalDisposition());
         }
     }
 }

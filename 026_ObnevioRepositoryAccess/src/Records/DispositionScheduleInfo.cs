@@ -48,7 +48,7 @@ public sealed class DispositionScheduleInfo : ObnevioObject, IDispositionSchedul
   /// </summary>
   public const int MAX_RETENTION_MONTHS = 12000;
 
-  private const string CrNamespace = "http://records.example/namespaces/cr/";
+  private const string CrNamespace = "http://obnevio.com/namespaces/cr/";
 
   private         string                              name;
   private         int                                 retentionMonths;

@@ -11,7 +11,7 @@ namespace Obnevio.RepositoryAccess.Records;
 /// </summary>
 public sealed class DispositionScheduleInfoReader : ObnevioObjectReader<IDispositionScheduleInfo>, IDispositionScheduleInfoReader
 {
-  private const string CrNamespace = "http://records.example/namespaces/cr/";
+  private const string CrNamespace = "http://obnevio.com/namespaces/cr/";
 
   private HttpRequest request;
   private HttpResponse response;

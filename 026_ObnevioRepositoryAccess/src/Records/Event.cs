@@ -12,7 +12,7 @@ namespace Obnevio.RepositoryAccess.Records;
 /// </summary>
 public static class Event
 {
-  private const string CrNamespace = "http://records.example/namespaces/cr/";
+  private const string CrNamespace = "http://obnevio.com/namespaces/cr/";
 
   /// <summary>
   /// Creates an Event on the repository server.

@@ -455,7 +455,7 @@ namespace Obnevio.RepositoryAccess.Records
             All = 7
         }
 
-        private const string CrNamespace = "http://vendor.example/namespaces/cr/";
+        private const string CrNamespace = "http://obnevio.com/namespaces/cr/";
 
         private int id;
         private string name;

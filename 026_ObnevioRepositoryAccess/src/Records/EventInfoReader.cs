@@ -148,7 +148,7 @@ namespace Obnevio.RepositoryAccess.Records
 
         #region Private varibles
 
-        private const string CrNamespace = "http://vendor.example/namespaces/cr/";
+        private const string CrNamespace = "http://obnevio.com/namespaces/cr/";
 
         private ISession session;
         private HttpRequest request;
