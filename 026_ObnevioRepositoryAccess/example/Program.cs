@@ -321,6 +321,51 @@ namespace RepositoryExample
                 new Obnevio.RepositoryAccess.Records.LocationInfo { Name = "Archive " + stamp, Address = "1 Records Road" }, true, session);
             Console.WriteLine("records location {0} '{1}' at {2}", archive.Id, archive.Name, Obnevio.RepositoryAccess.Records.Location.GetInfo(archive.Id, session).Address);
 
+            // Records retention: an event type, a cutoff criterion waiting for it, and a schedule that transfers the records to the
+            // archive at cutoff and destroys them a year later; a record folder under them is cut off once the event is set.
+            Obnevio.RepositoryAccess.Records.EventInfo closing = Obnevio.RepositoryAccess.Records.Event.Create(
+                new Obnevio.RepositoryAccess.Records.EventInfo { Name = "Case closed " + stamp, Description = "the case is closed" }, false, session);
+            Obnevio.RepositoryAccess.Records.CutoffCriterionInfo criterion = new Obnevio.RepositoryAccess.Records.CutoffCriterionInfo
+                { Name = "On closing " + stamp, RetentionType = Obnevio.RepositoryAccess.Records.RetentionType.Event };
+            criterion.AddEvent(closing.Id);
+            criterion = Obnevio.RepositoryAccess.Records.CutoffCriterion.Create(criterion, false, session);
+            Obnevio.RepositoryAccess.Records.DispositionScheduleInfo schedule = new Obnevio.RepositoryAccess.Records.DispositionScheduleInfo { Name = "Cases " + stamp, Code = "C" + stamp, RetentionMonths = 12 };
+            schedule.SetFinalDisposition(Obnevio.RepositoryAccess.Records.DispositionType.Destroy, Obnevio.RepositoryAccess.Records.RetentionInstructions.Delete);
+            schedule.AddTransfer(archive.Id, 0, Obnevio.RepositoryAccess.Records.RetentionInstructions.RetainAll, "to the archive");
+            schedule = Obnevio.RepositoryAccess.Records.DispositionSchedule.Create(schedule, false, session);
+            FolderInfo caseFolder = Folder.GetFolderInfo(Folder.Create(Folder.GetRootFolder(session), "Case " + stamp, EntryNameOption.None, session), session);
+            Document.Create(caseFolder, "Statement", EntryNameOption.None, session);
+            caseFolder.SetRecordFolder();
+            Obnevio.RepositoryAccess.Records.RecordFolderProperties retention = Folder.GetFolderInfo(caseFolder.Id, session).GetRFProperties();
+            retention.CutoffCriterionId = criterion.Id;
+            retention.DispositionScheduleId = schedule.Id;
+            retention.Save();
+            retention.Refresh(false);
+            Console.WriteLine("record folder {0}: schedule '{1}', criterion '{2}', eligible for cutoff: {3}", caseFolder.Path, retention.GetActiveDispositionSchedule().Name,
+                retention.GetCutoffCriterion().Name, retention.IsEligibleForCutoff);
+            retention.SetEventDate(closing.Id, DateTime.Now.AddDays(-1));
+            retention.Save();
+            retention.Refresh(false);
+            Console.WriteLine("event '{0}' set: eligible for cutoff: {1}", closing.Name, retention.IsEligibleForCutoff);
+            Folder.GetFolderInfo(caseFolder.Id, session).Cutoff();
+            retention.Refresh(false);
+            Console.WriteLine("cut off on {0:d}: state {1}, final disposition from {2:d}", retention.CutoffDate, retention.DispositionState, retention.FinalDispositionEligibility);
+            foreach (Obnevio.RepositoryAccess.Records.TransferDate due in Folder.GetFolderInfo(caseFolder.Id, session).CalculateTransferDates(retention.CutoffDate))
+            {
+                Folder.GetFolderInfo(caseFolder.Id, session).ConfirmTransfer(due.TransferId);
+                retention.Refresh(false);
+                Console.WriteLine("transfer {0} due {1:d} confirmed: state {2}, location {3}", due.TransferId, due.Date, retention.DispositionState,
+                    Obnevio.RepositoryAccess.Records.Location.GetInfo(retention.LocationId, session).Name);
+            }
+            try
+            {
+                Folder.GetFolderInfo(caseFolder.Id, session).ConfirmFinalDisposition();
+            }
+            catch (ObnevioRepositoryException e)
+            {
+                Console.WriteLine("final disposition before the retention ends refused: " + e.Message);
+            }
+
             // Briefcases: the example folder exported to a file, encrypted with a password and prepared for a client signature,
             // then imported into a new folder with that password.
             string briefcasePath = Path.Combine(Path.GetTempPath(), "example-" + stamp + ".lfb");
