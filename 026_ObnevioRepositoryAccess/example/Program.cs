@@ -245,6 +245,14 @@ namespace RepositoryExample
             using (Stream stream = Document.GetDocumentInfo(Entry.GetEntryInfo(Entry.GetEntryInfo(attachedFolder, session).Path + "\\Kept in a volume", session).Id, session).ReadEdoc(out contentType))
                 Console.WriteLine("attached document reads: " + new StreamReader(stream).ReadToEnd());
 
+            // Volume check: the stored files of the volume's documents against the checksums kept when they were written.
+            VolumeChecksumReport check = new VolumeChecksumReport(volume.Id, 100, session);
+            while (!check.Refresh())
+                System.Threading.Thread.Sleep(200);
+            Console.WriteLine("volume {0} checked: {1} electronic files, {2} mismatched, {3} without checksum, {4} missing; {5} page images",
+                volume.Name, check.ElectronicFilesChecked, check.ElectronicFileMismatches.Length, check.ElectronicFilesMissingChecksum.Length,
+                check.ElectronicFilesMissingData.Length, check.ImageFilesChecked);
+
             // Queries: the SQL-like language through the ADO.NET provider (with a bind variable) and through LINQ.
             using (Obnevio.RepositoryAccess.Data.LfConnection connection = new Obnevio.RepositoryAccess.Data.LfConnection(session))
             using (Obnevio.RepositoryAccess.Data.LfCommand command = new Obnevio.RepositoryAccess.Data.LfCommand("SELECT entry_id, name, page_count FROM LF.entry WHERE parent_id = :folder ORDER BY name DESC", connection))

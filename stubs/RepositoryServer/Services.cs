@@ -1,10 +1,10 @@
 // Stand-in for the repository server: the services added for the rest of 026's jobs, reached from
 // Program.Dispatch by their first path segment after "/+LF/": searches ("search"), long operations
-// ("op"), queries ("query"), volumes ("vol"), the recycle bin ("recyclebin"), accounts ("trustee"),
-// user areas ("uarea"), uploads ("uploadfile", "createDoc"), the audit log ("auditlog"), stamps
-// ("stamp"), records freezes ("freeze"), locations ("location") and the records definitions
-// ("event", "coffcrit", "dispsched"), briefcases ("briefcase"), and the repository's description
-// ("repositoryinfo").
+// ("op"), queries ("query"), volumes ("vol", and their checks "volcksum"), the recycle bin
+// ("recyclebin"), accounts ("trustee"), user areas ("uarea"), uploads ("uploadfile", "createDoc"),
+// the audit log ("auditlog"), stamps ("stamp"), records freezes ("freeze"), locations ("location")
+// and the records definitions ("event", "coffcrit", "dispsched"), briefcases ("briefcase"), and the
+// repository's description ("repositoryinfo").
 using System.Collections.Generic;
 using System.Xml.Linq;
 
@@ -27,6 +27,9 @@ namespace RepositoryServer
                     return true;
                 case "vol":
                     Volumes.Handle(c, rest);
+                    return true;
+                case "volcksum":
+                    Volumes.Checksum(c);
                     return true;
                 case "query":
                     Queries.Handle(c, rest);

@@ -475,11 +475,30 @@ namespace RepositoryServer
 
         #region blobs
 
+        /// <summary>Keeps the data under a new name, with its SHA-1 checksum beside it ("name.sha1") for volume checks.</summary>
         public string WriteBlob(byte[] data)
         {
             string name = Guid.NewGuid().ToString("N");
             File.WriteAllBytes(Path.Combine(blobDirectory, name), data);
+            File.WriteAllText(Path.Combine(blobDirectory, name + ".sha1"), Checksum(data));
             return name;
+        }
+
+        public static string Checksum(byte[] data)
+        {
+            using (SHA1 sha1 = SHA1.Create())
+                return BitConverter.ToString(sha1.ComputeHash(data)).Replace("-", "");
+        }
+
+        /// <summary>Checks a blob against its checksum: "missingdata", "missingcksums", "mismatches", or null when it holds.</summary>
+        public string CheckBlob(string name)
+        {
+            string path = Path.Combine(blobDirectory, name);
+            if (!File.Exists(path))
+                return "missingdata";
+            if (!File.Exists(path + ".sha1"))
+                return "missingcksums";
+            return File.ReadAllText(path + ".sha1").Trim() == Checksum(File.ReadAllBytes(path)) ? null : "mismatches";
         }
 
         public byte[] ReadBlob(string name)
@@ -491,6 +510,8 @@ namespace RepositoryServer
         {
             if (name != null && File.Exists(Path.Combine(blobDirectory, name)))
                 File.Delete(Path.Combine(blobDirectory, name));
+            if (name != null && File.Exists(Path.Combine(blobDirectory, name + ".sha1")))
+                File.Delete(Path.Combine(blobDirectory, name + ".sha1"));
         }
 
         public string CopyBlob(string name)

@@ -4,7 +4,9 @@
 // XVOLEXPORT writes the volume's documents to a directory on this machine (volume.xml with their
 // names, templates and field values, and the electronic files and page parts beside it); XVOLATTACH
 // reads such a directory back as a new volume, its documents in the import folder. Both answer
-// with a finished long operation.
+// with a finished long operation. "/+LF/volcksum?id=N&samplepct=P" checks the stored files of the
+// volume's documents (electronic files and page images, the first P percent of them) against the
+// checksums kept when they were written, as a long operation; "?opid=" reads its report.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -204,6 +206,52 @@ namespace RepositoryServer
         private static string Read(string blob, string path)
         {
             return string.IsNullOrEmpty(blob) ? null : Store.WriteBlob(File.ReadAllBytes(Path.Combine(path, blob)));
+        }
+
+        private static readonly Dictionary<Guid, XElement> ChecksumReports = new Dictionary<Guid, XElement>();
+
+        /// <summary>
+        /// Checks a volume's files, or answers the report of a check: for each kind ("elec" files named
+        /// "entry,version,store", "img" pages named "entry,version,page from 0,store"), the files that
+        /// don't match their checksum, have none, or are gone, and how many were checked.
+        /// </summary>
+        public static void Checksum(Context c)
+        {
+            Guid opId;
+            XElement report;
+            if (Guid.TryParse(c.Query["opid"] ?? "", out opId))
+            {
+                if (!ChecksumReports.TryGetValue(opId, out report) || !Searching.Operations.ContainsKey(opId))
+                    throw new ServerError(404, ServerError.NotFound, "No such checksum operation.");
+                c.SendXml(200, report);
+                return;
+            }
+            VolumeDef volume = Find(c, new List<string>());
+            if (volume == null)
+                throw new ServerError(404, ServerError.NotFound, "No such volume.");
+            int percent = int.Parse(c.Query["samplepct"] ?? "100", CultureInfo.InvariantCulture);
+            List<Tuple<string, string, string>> files = new List<Tuple<string, string, string>>();
+            foreach (Entry e in Store.Data.Entries.Where(x => x.Type == 2 && string.Equals(x.Volume, volume.Name, StringComparison.OrdinalIgnoreCase)))
+            {
+                if (e.Edoc != null)
+                    files.Add(Tuple.Create("elec", string.Format(CultureInfo.InvariantCulture, "{0},0,{0}", e.Id), e.Edoc));
+                for (int i = 0; i < e.Pages.Count; i++)
+                    if (e.Pages[i].Image != null)
+                        files.Add(Tuple.Create("img", string.Format(CultureInfo.InvariantCulture, "{0},0,{1},{2}", e.Id, i, e.Pages[i].Id), e.Pages[i].Image));
+            }
+            files = files.Take((files.Count * percent + 99) / 100).ToList();
+            report = new XElement(Ns.Cr + "volcksumreport", Ns.Declarations());
+            foreach (string kind in new[] { "elec", "img", "attach" })
+            {
+                List<Tuple<string, string, string>> checkedFiles = files.Where(f => f.Item1 == kind).ToList();
+                foreach (string outcome in new[] { "mismatches", "missingcksums", "missingdata" })
+                    report.Add(new XElement(Ns.Cr + (kind + outcome), string.Join(" ", checkedFiles.Where(f => Store.CheckBlob(f.Item3) == outcome).Select(f => f.Item2))));
+                report.Add(new XElement(Ns.Cr + (kind + "totalchecked"), checkedFiles.Count));
+            }
+            Operation op = new Operation { Name = "volcksum", SessionToken = c.Session.Token };
+            Searching.Operations[op.Uuid] = op;
+            ChecksumReports[op.Uuid] = report;
+            c.SendXml(200, new XElement(Ns.Cr + "response", Ns.Declarations(), new XAttribute("status", 202), new XElement(Ns.Cr + "operation", op.Uuid.ToString("D"))));
         }
 
         /// <summary>Answers 202 with a long operation that has already finished.</summary>

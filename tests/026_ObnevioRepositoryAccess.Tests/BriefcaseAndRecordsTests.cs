@@ -7,14 +7,16 @@ using Xunit;
 
 namespace Obnevio.RepositoryAccess.Tests
 {
-    /// <summary>Briefcases and records management through the library's public API against the server stand-in.</summary>
+    /// <summary>Briefcases, records management and volume checks through the library's public API against the server stand-in.</summary>
     public class BriefcaseAndRecordsTests : IClassFixture<RepositoryServerProcess>
     {
+        private readonly RepositoryServerProcess server;
         private readonly Session session;
         private readonly FolderInfo folder;
 
         public BriefcaseAndRecordsTests(RepositoryServerProcess server)
         {
+            this.server = server;
             session = server.LogIn();
             folder = Folder.GetFolderInfo(Folder.Create(Folder.GetRootFolder(session), "B" + Guid.NewGuid().ToString("N").Substring(0, 8), EntryNameOption.None, session), session);
         }
@@ -160,6 +162,26 @@ namespace Obnevio.RepositoryAccess.Tests
             Assert.Equal(archive.Id, properties.LocationId);
             Assert.Equal(DispositionState.Transferred, properties.DispositionState);
             Assert.Throws<ObnevioRepositoryException>(() => records.ConfirmFinalDisposition());
+        }
+        [Fact]
+        public void VolumeChecksum_FindsTheElectronicFileChangedOnDisk()
+        {
+            VolumeInfo volume = Volume.Create(new VolumeInfo { Name = "V" + folder.Id, VolumeType = VolumeType.Physical, FixedPath = Path.GetTempPath() }, session);
+            int intact = Document.Create(folder, "Intact", volume.Name, EntryNameOption.None, session), damaged = Document.Create(folder, "Damaged", volume.Name, EntryNameOption.None, session);
+            byte[] data = Encoding.UTF8.GetBytes("damaged " + folder.Id);
+            Document.GetDocumentInfo(damaged, session).WriteEdoc("text/plain", data.Length, new MemoryStream(data));
+            data = Encoding.UTF8.GetBytes("intact " + folder.Id);
+            Document.GetDocumentInfo(intact, session).WriteEdoc("text/plain", data.Length, new MemoryStream(data));
+            string blob = Directory.GetFiles(Path.Combine(server.DataDirectory, "blobs")).Single(f => File.ReadAllText(f) == "damaged " + folder.Id);
+            File.WriteAllText(blob, "changed " + folder.Id);
+
+            VolumeChecksumReport report = new VolumeChecksumReport(volume.Id, 100, session);
+            while (!report.Refresh())
+                System.Threading.Thread.Sleep(100);
+
+            Assert.Equal(2, report.ElectronicFilesChecked);
+            Assert.Equal(new[] { damaged }, report.ElectronicFileMismatches.Select(f => f.EntryId));
+            Assert.Empty(report.ElectronicFilesMissingChecksum);
         }
     }
 }

@@ -37,6 +37,12 @@ namespace Obnevio.RepositoryAccess.Tests
 
         public int Port { get; private set; }
 
+        /// <summary>Where the stand-in keeps its store (blobs under "blobs").</summary>
+        public string DataDirectory
+        {
+            get { return dataDirectory; }
+        }
+
         public Session LogIn()
         {
             Session session = new Session();
