@@ -8,6 +8,7 @@ using System.Text;
 using System.Security.AccessControl;
 using MileVia.Security.Principal;
 using Obnevio.RepositoryAccess;
+using Obnevio.RepositoryAccess.Activity;
 
 namespace RepositoryExample
 {
@@ -415,6 +416,22 @@ namespace RepositoryExample
             using (Obnevio.RepositoryAccess.AuditLogReader logs = auditing.EnumArchivedAuditLogs(session))
                 while (logs.Read())
                     Console.WriteLine("archived audit log: " + logs.Item);
+
+            // Change notifications over the HTTP queue: entries made, renamed and deleted in the example folder are told of.
+            NotificationManager notifications = new NotificationManager(session) { InternalCode = "HTTP-Long-Polling" };
+            notifications.Subscribe(Folder.GetFolderInfo(folder.Id, session), NotificationSubscriptionScope.FolderTree,
+                NotificationActivities.CreateEntry | NotificationActivities.DeleteEntry | NotificationActivities.MoveEntry, NotificationSubscriptionOptions.None);
+            int noticed = Document.Create(folder, "Noticed", EntryNameOption.None, session);
+            Entry.GetEntryInfo(noticed, session).RenameTo("Noticed and renamed");
+            doomed = Entry.GetEntryInfo(noticed, session);
+            doomed.Delete();
+            doomed.Save();
+            for (Notification notification = notifications.WaitForNotification(TimeSpan.FromSeconds(10)); notification != null;
+                notification = notifications.TryGetNotification())
+                Console.WriteLine("notification {0}: {1} of entry {2} at {3}{4} by session {5}", notification.SequenceNumber, notification.ActivityType,
+                    notification.ActivityMessage.EntryNs.EntryId, notification.ActivityMessage.EntryNs.Path,
+                    notification.ActivityMessage.EntryNs.DestPath.Length > 0 ? " to " + notification.ActivityMessage.EntryNs.DestPath : "", notification.SessionId);
+            notifications.Disconnect();
 
             Repository repository = new Repository(session);
             repository.Refresh();

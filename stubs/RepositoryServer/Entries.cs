@@ -136,6 +136,7 @@ namespace RepositoryServer
             if (type == 2 && parent.AutoVersionChildren)
                 entry.VersionControlled = true;
             Touch(parent);
+            Notifications.Publish(c, Notifications.CreateEntry, entry, Store.UserPath(entry));
             c.ResponseHeaders["X-LF-ID"] = entry.Id.ToString(CultureInfo.InvariantCulture);
             c.ResponseHeaders["X-LF-UUID"] = entry.Uuid.ToString("D");
             c.ResponseHeaders["X-LF-Realname"] = Store.UrlPath(entry);
@@ -333,6 +334,7 @@ namespace RepositoryServer
                 CheckWrite(c, e);
             Entry parent = Store.Get(entry.ParentId);
             Program.Locks.RemoveAll(l => Store.Get(l.EntryId) == null || Store.IsAncestor(entry, Store.Get(l.EntryId)));
+            Notifications.Publish(c, Notifications.DeleteEntry, entry, Store.UserPath(entry));
             Recycling.Recycle(c.Session, entry);
             // Shortcuts to what was deleted point nowhere now; they go too.
             foreach (Entry shortcut in Store.Data.Entries.Where(e => e.Type == 3 && Store.Get(e.LinkTo) == null).ToList())
@@ -395,11 +397,13 @@ namespace RepositoryServer
             CheckWrite(c, parent);
             name = TargetName(c, parent, name, entry);
             Touch(Store.Get(entry.ParentId));
+            string from = Store.UserPath(entry);
             entry.ParentId = parent.Id;
             entry.Name = name;
             Touch(entry);
             Touch(parent);
             Store.Save();
+            Notifications.Publish(c, Notifications.MoveEntry, entry, from, Store.UserPath(entry));
             c.ResponseHeaders["X-LF-Realname"] = Store.UrlPath(entry);
             c.ResponseHeaders["X-LF-ID"] = entry.Id.ToString(CultureInfo.InvariantCulture);
             c.Send(201);

@@ -2,12 +2,13 @@ using System;
 using System.IO;
 using System.Linq;
 using System.Text;
+using Obnevio.RepositoryAccess.Activity;
 using Obnevio.RepositoryAccess.Records;
 using Xunit;
 
 namespace Obnevio.RepositoryAccess.Tests
 {
-    /// <summary>Briefcases, records management and volume checks through the library's public API against the server stand-in.</summary>
+    /// <summary>Briefcases, records management, volume checks and change notifications through the library's public API against the server stand-in.</summary>
     public class BriefcaseAndRecordsTests : IClassFixture<RepositoryServerProcess>
     {
         private readonly RepositoryServerProcess server;
@@ -182,6 +183,25 @@ namespace Obnevio.RepositoryAccess.Tests
             Assert.Equal(2, report.ElectronicFilesChecked);
             Assert.Equal(new[] { damaged }, report.ElectronicFileMismatches.Select(f => f.EntryId));
             Assert.Empty(report.ElectronicFilesMissingChecksum);
+        }
+        [Fact]
+        public void Notifications_OverTheHttpQueue_TellOfEntriesCreatedInTheSubscribedTreeByOtherSessions()
+        {
+            NotificationManager notifications = new NotificationManager(session) { InternalCode = "HTTP-Long-Polling" };
+            notifications.Subscribe(folder, NotificationSubscriptionScope.FolderTree, NotificationActivities.CreateEntry | NotificationActivities.DeleteEntry,
+                NotificationSubscriptionOptions.OtherSessionsOnly);
+            Session other = server.LogIn();
+            Document.Create(folder, "Mine", EntryNameOption.None, session);
+            Document.Create(Folder.GetRootFolder(other), "Outside " + folder.Id, EntryNameOption.None, other);
+            int created = Document.Create(Folder.GetFolderInfo(folder.Id, other), "Theirs", EntryNameOption.None, other);
+
+            Notification notification = notifications.WaitForNotification(TimeSpan.FromSeconds(10));
+            Assert.Equal(ActivityType.CreateEntry, notification.ActivityType);
+            Assert.Equal(created, notification.ActivityMessage.EntryNs.EntryId);
+            Assert.Equal(folder.Path + "\\Theirs", notification.ActivityMessage.EntryNs.Path);
+            Assert.Equal(other.Id, notification.SessionId);
+            Assert.Null(notifications.TryGetNotification());
+            notifications.Disconnect();
         }
     }
 }
