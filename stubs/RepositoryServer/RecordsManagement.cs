@@ -7,11 +7,12 @@
 // PROPPATCH, event dates with XLFSETEVENT and the trigger date with XLFSETTRIGGER. The rest is
 // worked out from those: a record folder is eligible for cutoff when its criterion's events are
 // set (type E; any or all of them), when it was filed (T, or I plus the interval in months), or
-// both (N, R), else at its trigger date; XLFCUTOFF cuts it off then and closes it. After cutoff
-// each transfer of its schedule falls due its retention months later (XLFCALCXFERDATES; XLFTRANSFER
-// confirms one and moves the folder to the transfer's location), and final disposition its
-// schedule's retention months later (XLFCALCDISPELIG; XLFDISPOSE destroys what the folder holds,
-// or accessions it to the schedule's location).
+// both (N, R), else at its trigger date (XLFCALCCOFFELIG works it out for event dates given);
+// XLFCUTOFF cuts it off then and closes it. After cutoff each transfer of its schedule falls due
+// its retention months later (XLFCALCXFERDATES; XLFTRANSFER confirms one and moves the folder to
+// the transfer's location), and final disposition its schedule's retention months later
+// (XLFCALCDISPELIG; XLFDISPOSE destroys what the folder holds, or accessions it to the schedule's
+// location).
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -324,6 +325,9 @@ namespace RepositoryServer
                     break;
                 case "XLFCALCDISPELIG":
                     c.SendXml(200, new XElement(Ns.Cr + "finalelig", Ns.Declarations(), Date(FinalEligibility(record, CutoffFrom(record, body.Root)) ?? DateTime.MaxValue)));
+                    return true;
+                case "XLFCALCCOFFELIG":
+                    c.SendXml(200, new XElement(Ns.Cr + "cutoffelig", Ns.Declarations(), Date(CutoffFrom(record, body.Root) ?? DateTime.MaxValue)));
                     return true;
                 case "XLFCALCXFERDATES":
                     DateTime? cutoff = CutoffFrom(record, body.Root);

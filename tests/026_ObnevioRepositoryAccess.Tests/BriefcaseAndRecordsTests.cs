@@ -127,6 +127,9 @@ namespace Obnevio.RepositoryAccess.Tests
             properties.Refresh(false);
             Assert.False(properties.IsEligibleForCutoff);
             Assert.Throws<ObnevioRepositoryException>(() => Folder.GetFolderInfo(folder.Id, session).Cutoff());
+            DateTime closedOn = new DateTime(2020, 1, 2, 3, 4, 5, DateTimeKind.Utc);
+            Assert.Equal(closedOn, Folder.GetFolderInfo(folder.Id, session).CalculateCutoffEligibility(
+                new[] { new System.Collections.Generic.KeyValuePair<int, DateTime>(closing.Id, closedOn) }).ToUniversalTime());
 
             properties.SetEventDate(closing.Id, DateTime.Now.AddDays(-1));
             properties.Save();
