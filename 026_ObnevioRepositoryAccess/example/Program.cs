@@ -433,6 +433,22 @@ namespace RepositoryExample
                     notification.ActivityMessage.EntryNs.DestPath.Length > 0 ? " to " + notification.ActivityMessage.EntryNs.DestPath : "", notification.SessionId);
             notifications.Disconnect();
 
+            // The same over LRNP, the notification manager's default (the repository's notification port, 5051 unless the registration names another).
+            try
+            {
+                NotificationManager lrnp = new NotificationManager(session);
+                lrnp.Subscribe(NotificationActivities.CreateEntry, NotificationSubscriptionOptions.None);
+                noticed = Document.Create(folder, "Noticed over LRNP", EntryNameOption.None, session);
+                Notification told = lrnp.WaitForNotification(10000);
+                Console.WriteLine("LRNP notification {0}: {1} of entry {2} at {3}", told.SequenceNumber, told.ActivityType, told.ActivityMessage.EntryNs.EntryId,
+                    told.ActivityMessage.EntryNs.Path);
+                lrnp.Shutdown();
+            }
+            catch (Exception e)
+            {
+                Console.WriteLine("LRNP notifications unavailable: " + e.Message);
+            }
+
             Repository repository = new Repository(session);
             repository.Refresh();
             Console.WriteLine("repository {0}: uuid {1}", registration.Name, repository.Uuid);

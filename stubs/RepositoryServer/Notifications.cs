@@ -5,14 +5,23 @@
 // notifications and answers them as a zero byte, their count (UInt32), then each one's subscription
 // id (Int32), size (UInt32) and an ActivityMessage in protobuf (the schema 026 reads: sequence
 // number, time as a FILETIME, activity type, user SID, session id, and the entry's namespace details:
-// path, id, parent id, type, UUID, destination path). DELETE removes the queue. Entries created,
-// deleted, moved or renamed notify the subscriptions whose scope (all, a folder's tree, an entry)
-// and activities take them in.
+// path, id, parent id, type, UUID, destination path). DELETE removes the queue. The same
+// subscriptions can be made over LRNP/1.1 on 127.0.0.1 (port: -lrnpport, else the NotificationsPort
+// appSetting, else 5051): frames "TYPE channel message . sequence size\r\n<payload>END\r\n"; "HLO"
+// with the session's token binds the connection to the session, MSG "start N <subscription>",
+// "update N <activities>" and "close N" manage channel N's subscription ("<activities><* all |
+// +path tree | =path entry>", then "flags=" and "avec=" lines), each answered RPY "OK" or ERR
+// "<code> <message>"; a notification comes as MSG on its channel: "ACTMSG <channel> <the
+// ActivityMessage in Base64>". Entries created, deleted, moved or renamed notify the subscriptions
+// whose scope (all, a folder's tree, an entry) and activities take them in.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
 using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Text;
 using System.Threading;
 using System.Xml.Linq;
 using Google.Protobuf;
@@ -39,6 +48,9 @@ namespace RepositoryServer
             public readonly List<Subscription> Subscriptions = new List<Subscription>();
             public readonly Queue<Tuple<int, byte[]>> Pending = new Queue<Tuple<int, byte[]>>();
             public bool Canceled;
+            /// <summary>The LRNP connection the queue's notifications are sent on at once; null for an HTTP queue.</summary>
+            public Stream Lrnp;
+            public int NextMessage = 1;
         }
 
         private static readonly List<NotificationQueue> Queues = new List<NotificationQueue>();
@@ -159,12 +171,197 @@ namespace RepositoryServer
                         continue;
                     if (message == null)
                         message = Message(c, activityType, entry, path, destinationPath);
-                    queue.Pending.Enqueue(Tuple.Create(subscription.Id, message));
+                    if (queue.Lrnp == null)
+                        queue.Pending.Enqueue(Tuple.Create(subscription.Id, message));
+                    else
+                        WriteFrame(queue.Lrnp, "MSG", subscription.Id, queue.NextMessage++, "ACTMSG " + subscription.Id.ToString(CultureInfo.InvariantCulture)
+                            + " " + Convert.ToBase64String(message) + "\r\n");
                 }
             }
             if (message != null)
                 Monitor.PulseAll(Program.Store.Sync);
         }
+
+        #region LRNP
+
+        /// <summary>Takes LRNP connections on the loopback address, each on its own thread; says so when the port is taken.</summary>
+        public static void ListenLrnp(int port)
+        {
+            TcpListener listener = new TcpListener(IPAddress.Loopback, port);
+            try
+            {
+                listener.Start();
+            }
+            catch (SocketException e)
+            {
+                Console.Error.WriteLine("LRNP notifications off: port {0}: {1}", port, e.Message);
+                return;
+            }
+            Console.WriteLine("LRNP notifications on 127.0.0.1:{0}", port);
+            new Thread(() =>
+            {
+                while (true)
+                {
+                    TcpClient client = listener.AcceptTcpClient();
+                    new Thread(() => Serve(client)) { IsBackground = true }.Start();
+                }
+            }) { IsBackground = true }.Start();
+        }
+
+        private static void Serve(TcpClient client)
+        {
+            NetworkStream stream = client.GetStream();
+            NotificationQueue queue = null;
+            try
+            {
+                string type;
+                int message;
+                string payload;
+                while (ReadFrame(stream, out type, out message, out payload))
+                {
+                    string reply;
+                    bool refused = false;
+                    lock (Program.Store.Sync)
+                    {
+                        try
+                        {
+                            reply = Command(ref queue, stream, type, payload);
+                        }
+                        catch (ServerError e)
+                        {
+                            refused = true;
+                            reply = e.Code.ToString(CultureInfo.InvariantCulture) + " " + e.Message;
+                        }
+                    }
+                    WriteFrame(stream, refused ? "ERR" : "RPY", 0, message, reply);
+                }
+            }
+            catch (IOException)
+            {
+            }
+            finally
+            {
+                lock (Program.Store.Sync)
+                    Queues.Remove(queue);
+                client.Close();
+            }
+        }
+
+        private static string Command(ref NotificationQueue queue, Stream stream, string type, string payload)
+        {
+            if (type == "HLO")
+            {
+                string[] words = payload.Split(new[] { ' ', '\r', '\n' }, StringSplitOptions.RemoveEmptyEntries);
+                Session session;
+                if (words.Length < 2 || !Program.Sessions.TryGetValue(words[1], out session))
+                    throw new ServerError(401, ServerError.NotLoggedIn, "Not logged in.");
+                Queues.Add(queue = new NotificationQueue { Id = nextQueueId++, Session = session, Lrnp = stream });
+                return "OK";
+            }
+            if (queue == null)
+                throw new ServerError(401, ServerError.NotLoggedIn, "No HLO yet.");
+            string[] parts = payload.Split(new[] { ' ' }, 3);
+            int channel = parts.Length > 1 ? int.Parse(parts[1], CultureInfo.InvariantCulture) : 0;
+            Subscription subscription = queue.Subscriptions.FirstOrDefault(x => x.Id == channel);
+            switch (parts[0])
+            {
+                case "start":
+                    if (subscription != null || parts.Length < 3)
+                        throw new ServerError(400, ServerError.InvalidArgument, "Channel " + channel.ToString(CultureInfo.InvariantCulture) + " is in use.");
+                    subscription = new Subscription { Id = channel };
+                    string line = parts[2].Split('\r', '\n')[0];
+                    int digits = line.TakeWhile(char.IsDigit).Count();
+                    char scope = digits < line.Length ? line[digits] : '*';
+                    subscription.Scope = scope == '+' ? "children" : scope == '=' ? "entry" : "all";
+                    if (subscription.Scope != "all")
+                    {
+                        List<string> segments = Program.Segments(line.Substring(digits + 1));
+                        if (segments.Count > 0 && segments[0] == "lf")
+                            segments.RemoveAt(0);
+                        Entry entry = Program.Store.Resolve(Program.EntryNames(segments));
+                        if (entry == null)
+                            throw new ServerError(404, ServerError.NotFound, "No entry at " + line.Substring(digits + 1) + ".");
+                        Security.Demand(queue.Session, entry, Security.Read);
+                        subscription.EntryId = entry.Id;
+                    }
+                    subscription.OtherSessionsOnly = (int.Parse(Field(parts[2], "flags") ?? "0", CultureInfo.InvariantCulture) & 1) != 0;
+                    subscription.Mask = Activities(parts[2]);
+                    queue.Subscriptions.Add(subscription);
+                    return "OK";
+                case "update":
+                    if (subscription == null || parts.Length < 3)
+                        throw new ServerError(404, ServerError.NotFound, "No subscription on channel " + channel.ToString(CultureInfo.InvariantCulture) + ".");
+                    subscription.Mask = Activities(parts[2]);
+                    return "OK";
+                case "close":
+                    queue.Subscriptions.Remove(subscription);
+                    return "OK";
+            }
+            throw new ServerError(400, ServerError.InvalidArgument, "Unknown command " + parts[0] + ".");
+        }
+
+        private static string Field(string subscription, string name)
+        {
+            return subscription.Split(new[] { '\r', '\n' }, StringSplitOptions.RemoveEmptyEntries).Where(l => l.StartsWith(name + "=", StringComparison.Ordinal))
+                .Select(l => l.Substring(name.Length + 1)).FirstOrDefault();
+        }
+
+        /// <summary>The activity mask leading the subscription, with activities 1 to 29 of the "avec" bit vector (hex, last byte first) added.</summary>
+        private static uint Activities(string subscription)
+        {
+            uint mask = uint.Parse(new string(subscription.TakeWhile(char.IsDigit).ToArray()), CultureInfo.InvariantCulture);
+            string vector = Field(subscription, "avec") ?? "";
+            int count = vector.Length / 2;
+            for (int bit = 0; bit < 29 && bit / 8 < count; bit++)
+                if ((Convert.ToByte(vector.Substring((count - 1 - bit / 8) * 2, 2), 16) & (1 << (bit % 8))) != 0)
+                    mask |= 1u << bit;
+            return mask;
+        }
+
+        private static bool ReadFrame(Stream stream, out string type, out int message, out string payload)
+        {
+            type = null;
+            message = 0;
+            payload = null;
+            StringBuilder header = new StringBuilder();
+            int b;
+            while ((b = stream.ReadByte()) >= 0 && b != '\n')
+                header.Append((char)b);
+            if (b < 0)
+                return false;
+            string[] fields = header.ToString().TrimEnd('\r').Split(' ');
+            if (fields.Length < 6)
+                throw new IOException("Bad LRNP frame header: " + header);
+            type = fields[0];
+            message = int.Parse(fields[2], CultureInfo.InvariantCulture);
+            byte[] data = new byte[int.Parse(fields[5], CultureInfo.InvariantCulture) + 5];
+            for (int read = 0, n; read < data.Length; read += n)
+                if ((n = stream.Read(data, read, data.Length - read)) <= 0)
+                    return false;
+            payload = Encoding.ASCII.GetString(data, 0, data.Length - 5);
+            return true;
+        }
+
+        private static void WriteFrame(Stream stream, string type, int channel, int message, string payload)
+        {
+            byte[] frame = Encoding.ASCII.GetBytes(string.Format(CultureInfo.InvariantCulture, "{0} {1} {2} . 0 {3}\r\n{4}END\r\n", type, channel, message,
+                Encoding.ASCII.GetByteCount(payload), payload));
+            lock (stream)
+            {
+                try
+                {
+                    stream.Write(frame, 0, frame.Length);
+                }
+                catch (IOException)
+                {
+                }
+                catch (ObjectDisposedException)
+                {
+                }
+            }
+        }
+
+        #endregion
 
         private static bool InTree(int folderId, Entry entry)
         {

@@ -3,8 +3,9 @@
 // path>" WebDAV entry paths (a "/lf/<repository>" prefix and the bare "/+LF/wopi/..." paths of the
 // WOPI calls are taken too), WebDAV and X* verbs, XML bodies, binary listings and reports. It
 // works on the store kept on disk (see Store). Start:
-//   mono RepositoryServer.exe [-port N] [-repository NAME] [-data DIR] [-users "name:pw;..."]
-// The defaults come from RepositoryServer.exe.config (appSettings Port, Repository, DataDirectory, Users).
+//   mono RepositoryServer.exe [-port N] [-repository NAME] [-data DIR] [-users "name:pw;..."] [-lrnpport N]
+// The defaults come from RepositoryServer.exe.config (appSettings Port, Repository, DataDirectory, Users,
+// NotificationsPort for the LRNP change notifications, see Notifications).
 using System;
 using System.Collections.Generic;
 using System.Collections.Specialized;
@@ -202,6 +203,7 @@ namespace RepositoryServer
             listener.Start();
             VirtualHost.AcceptAnyHost(listener, port);
             Console.WriteLine("Repository server stand-in: repository \"{0}\" at http://127.0.0.1:{1}/lf, store {2}", RepositoryName, port, Store.DirectoryPath);
+            Notifications.ListenLrnp(int.Parse(Setting(args, "lrnpport", "NotificationsPort", "5051"), CultureInfo.InvariantCulture));
             while (true)
             {
                 HttpListenerContext http = listener.GetContext();

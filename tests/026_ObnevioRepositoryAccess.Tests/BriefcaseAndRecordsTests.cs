@@ -206,5 +206,23 @@ namespace Obnevio.RepositoryAccess.Tests
             Assert.Null(notifications.TryGetNotification());
             notifications.Disconnect();
         }
+        [Fact]
+        public void Notifications_OverLrnp_TellOfAnEntryMovedAndNotOfItsOwnSession()
+        {
+            Session listener = new Session();
+            listener.LogIn("admin", "admin", new RepositoryRegistration("127.0.0.1:" + server.Port, "REPO") { NotificationsPort = server.LrnpPort });
+            NotificationManager notifications = new NotificationManager(listener);
+            notifications.Subscribe(Folder.GetFolderInfo(folder.Id, listener), NotificationSubscriptionScope.FolderTree, NotificationActivities.MoveEntry,
+                NotificationSubscriptionOptions.OtherSessionsOnly);
+            int id = Document.Create(folder, "Draft", EntryNameOption.None, session);
+            Entry.GetEntryInfo(id, listener).RenameTo("Mine");
+            Entry.GetEntryInfo(id, session).RenameTo("Final");
+
+            Notification notification = notifications.WaitForNotification(10000);
+            Assert.Equal(ActivityType.MoveEntry, notification.ActivityType);
+            Assert.Equal(folder.Path + "\\Final", notification.ActivityMessage.EntryNs.DestPath);
+            Assert.Null(notifications.WaitForNotification(500));
+            notifications.Shutdown();
+        }
     }
 }

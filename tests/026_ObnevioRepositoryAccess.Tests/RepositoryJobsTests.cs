@@ -22,11 +22,15 @@ namespace Obnevio.RepositoryAccess.Tests
             probe.Start();
             Port = ((IPEndPoint)probe.LocalEndpoint).Port;
             probe.Stop();
+            probe = new TcpListener(IPAddress.Loopback, 0);
+            probe.Start();
+            LrnpPort = ((IPEndPoint)probe.LocalEndpoint).Port;
+            probe.Stop();
             DirectoryInfo dir = new DirectoryInfo(Path.GetDirectoryName(typeof(RepositoryServerProcess).Assembly.Location));
             while (!File.Exists(Path.Combine(dir.FullName, "stubs/RepositoryServer/bin/Debug/RepositoryServer.exe")))
                 dir = dir.Parent;
-            process = Process.Start(new ProcessStartInfo("mono", string.Format("\"{0}\" -port {1} -data \"{2}\"",
-                Path.Combine(dir.FullName, "stubs/RepositoryServer/bin/Debug/RepositoryServer.exe"), Port, dataDirectory))
+            process = Process.Start(new ProcessStartInfo("mono", string.Format("\"{0}\" -port {1} -data \"{2}\" -lrnpport {3}",
+                Path.Combine(dir.FullName, "stubs/RepositoryServer/bin/Debug/RepositoryServer.exe"), Port, dataDirectory, LrnpPort))
                 { UseShellExecute = false, RedirectStandardOutput = true });
             // The stand-in says when it listens, then logs each request: the log is read and dropped.
             System.Threading.ManualResetEventSlim listening = new System.Threading.ManualResetEventSlim();
@@ -36,6 +40,9 @@ namespace Obnevio.RepositoryAccess.Tests
         }
 
         public int Port { get; private set; }
+
+        /// <summary>The port of the stand-in's LRNP change notifications.</summary>
+        public int LrnpPort { get; private set; }
 
         /// <summary>Where the stand-in keeps its store (blobs under "blobs").</summary>
         public string DataDirectory
