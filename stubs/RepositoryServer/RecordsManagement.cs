@@ -66,6 +66,11 @@ namespace RepositoryServer
             { "event", Tuple.Create("eventtype", 9204u) }, { "coffcrit", Tuple.Create("coffcrit", 9201u) }, { "dispsched", Tuple.Create("dispsched", 9201u) },
         };
 
+        private static readonly string[] RecordVerbs =
+        {
+            "XLFSETEVENT", "XLFSETTRIGGER", "XLFCUTOFF", "XLFUNCUTOFF", "XLFTRANSFER", "XLFDISPOSE", "XLFCALCCOFFELIG", "XLFCALCDISPELIG", "XLFCALCXFERDATES",
+        };
+
         private static readonly string[] FolderProperties = { "dispschedid", "coffcritid", "reviewcycleid", "filingdate", "authority", "isclosed", "permanent" };
 
         private static Store Store
@@ -270,7 +275,7 @@ namespace RepositoryServer
                 return true;
             }
             RecordFolder record = Store.Data.RecordFolders.FirstOrDefault(r => r.EntryId == entry.Id);
-            bool recordVerb = c.Method.StartsWith("XLF", StringComparison.Ordinal) && c.Method != "XLFFREEZE" && c.Method != "XLFUNFREEZE";
+            bool recordVerb = RecordVerbs.Contains(c.Method);
             if (!recordVerb && c.Method != "PROPFIND" && c.Method != "PROPPATCH")
                 return false;
             XDocument body = c.Xml();
@@ -336,8 +341,6 @@ namespace RepositoryServer
                         dates.Select((t, i) => new XElement(Ns.Cr + "transfer", new XAttribute("id", (int)t.Item1.Attribute("id")), new XAttribute("transfernum", i + 1),
                             new XAttribute("transferdate", Date(t.Item2))))));
                     return true;
-                default:
-                    throw new ServerError(405, ServerError.InvalidArgument, c.Method + " is not a records request this server takes.");
             }
             Store.Save();
             if (c.Method == "PROPPATCH")
