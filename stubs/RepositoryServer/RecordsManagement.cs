@@ -1,18 +1,20 @@
 // Stand-in for the repository server: records management. Event types ("/+LF/event"), cutoff
-// criteria ("/+LF/coffcrit") and disposition schedules ("/+LF/dispsched", with their transfers)
-// are kept as the client describes them: POST creates (the answer carries the id), PUT changes,
-// GET reads one or lists them ("?l=1"), DELETE removes; the administrator manages them. A folder
-// is made a record folder with "POST ?setrecord=setrecfolder"; its retention properties (schedule,
-// criterion, filing date, authority, closed, permanent) are read with PROPFIND and set with
-// PROPPATCH, event dates with XLFSETEVENT and the trigger date with XLFSETTRIGGER. The rest is
-// worked out from those: a record folder is eligible for cutoff when its criterion's events are
-// set (type E; any or all of them), when it was filed (T, or I plus the interval in months), or
-// both (N, R), else at its trigger date (XLFCALCCOFFELIG works it out for event dates given);
-// XLFCUTOFF cuts it off then and closes it. After cutoff each transfer of its schedule falls due
-// its retention months later (XLFCALCXFERDATES; XLFTRANSFER confirms one and moves the folder to
-// the transfer's location), and final disposition its schedule's retention months later
-// (XLFCALCDISPELIG; XLFDISPOSE destroys what the folder holds, or accessions it to the schedule's
-// location).
+// criteria ("/+LF/coffcrit"), disposition schedules ("/+LF/dispsched", with their transfers) and
+// calendar cycles ("/+LF/calcycle", named by their code: the months, or days of the week, that end
+// their periods) are kept as the client describes them: POST creates (the answer carries the id),
+// PUT changes, GET reads one or lists them ("?l=1"), DELETE removes; the administrator manages
+// them. A folder is made a record folder with "POST ?setrecord=setrecfolder"; its retention
+// properties (schedule, criterion, filing date, authority, closed, permanent) are read with
+// PROPFIND and set with PROPPATCH, event dates with XLFSETEVENT and the trigger date with
+// XLFSETTRIGGER. The rest is worked out from those: a record folder is eligible for cutoff when its
+// criterion's events are set (type E; any or all of them), when it was filed (T: at the end of its
+// cycle's period when it names one; I: plus the interval in months), or both (N, R), else at its
+// trigger date (XLFCALCCOFFELIG works it out for event dates given); XLFCUTOFF cuts it off then and
+// closes it. After cutoff each transfer of its schedule falls due its retention months later
+// (XLFCALCXFERDATES; XLFTRANSFER confirms one and moves the folder to the transfer's location), and
+// final disposition its schedule's retention months later (XLFCALCDISPELIG; XLFDISPOSE destroys
+// what the folder holds, or accessions it to the schedule's location). A record folder's next
+// review falls at the end of its review cycle's period after a given date (XLFCALCREVIEWDATE).
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -64,11 +66,13 @@ namespace RepositoryServer
         private static readonly Dictionary<string, Tuple<string, uint>> Kinds = new Dictionary<string, Tuple<string, uint>>
         {
             { "event", Tuple.Create("eventtype", 9204u) }, { "coffcrit", Tuple.Create("coffcrit", 9201u) }, { "dispsched", Tuple.Create("dispsched", 9201u) },
+            { "calcycle", Tuple.Create("calcycle", 9201u) },
         };
 
         private static readonly string[] RecordVerbs =
         {
             "XLFSETEVENT", "XLFSETTRIGGER", "XLFCUTOFF", "XLFUNCUTOFF", "XLFTRANSFER", "XLFDISPOSE", "XLFCALCCOFFELIG", "XLFCALCDISPELIG", "XLFCALCXFERDATES",
+            "XLFCALCREVIEWDATE",
         };
 
         private static readonly string[] FolderProperties = { "dispschedid", "coffcritid", "reviewcycleid", "filingdate", "authority", "isclosed", "permanent" };
@@ -127,7 +131,7 @@ namespace RepositoryServer
                 XElement body = c.Xml().Root;
                 if (body.Name.LocalName != Kinds[kind].Item1)
                     throw new ServerError(400, ServerError.InvalidArgument, "Expected " + Kinds[kind].Item1 + ".");
-                string name = (string)body.Attribute("name");
+                string name = (string)body.Attribute("name") ?? (string)body.Attribute("code");
                 if (c.Method == "POST")
                 {
                     if (string.IsNullOrEmpty(name) || all.Any(d => string.Equals(d.Name, name, StringComparison.OrdinalIgnoreCase)))
@@ -196,7 +200,7 @@ namespace RepositoryServer
                 case "E":
                     return happened;
                 case "T":
-                    return record.FilingUtc;
+                    return EndOfPeriod((int?)criterion.Attribute("cycle") ?? 0, record.FilingUtc) ?? record.FilingUtc;
                 case "I":
                     return filed;
                 case "N":
@@ -205,6 +209,23 @@ namespace RepositoryServer
                 default:
                     return record.TriggerUtc;
             }
+        }
+
+        /// <summary>The first day after the date that a period of the calendar cycle ends on (a listed month's first day, or a listed weekday).</summary>
+        private static DateTime? EndOfPeriod(int cycleId, DateTime after)
+        {
+            XElement cycle = Definition("calcycle", cycleId);
+            if (cycle == null)
+                return null;
+            List<int> ends = cycle.Descendants().Where(x => x.Name.LocalName == "calperiod").Select(x => (int)x.Attribute("ord")).ToList();
+            bool yearly = (string)cycle.Attribute("type") == "Y";
+            for (int step = 1; step <= 12; step++)
+            {
+                DateTime date = yearly ? new DateTime(after.Year, after.Month, 1, 0, 0, 0, DateTimeKind.Utc).AddMonths(step) : after.Date.AddDays(step);
+                if (ends.Contains(yearly ? date.Month : (int)date.DayOfWeek))
+                    return date;
+            }
+            return null;
         }
 
         private static XElement Schedule(RecordFolder record)
@@ -330,6 +351,9 @@ namespace RepositoryServer
                     break;
                 case "XLFCALCDISPELIG":
                     c.SendXml(200, new XElement(Ns.Cr + "finalelig", Ns.Declarations(), Date(FinalEligibility(record, CutoffFrom(record, body.Root)) ?? DateTime.MaxValue)));
+                    return true;
+                case "XLFCALCREVIEWDATE":
+                    c.SendXml(200, new XElement(Ns.Cr + "reviewdate", Ns.Declarations(), Date(EndOfPeriod(record.ReviewCycleId, ParseDate(body.Root.Value)) ?? DateTime.MaxValue)));
                     return true;
                 case "XLFCALCCOFFELIG":
                     c.SendXml(200, new XElement(Ns.Cr + "cutoffelig", Ns.Declarations(), Date(CutoffFrom(record, body.Root) ?? DateTime.MaxValue)));

@@ -3,8 +3,9 @@
 // ("op"), queries ("query"), volumes ("vol", and their checks "volcksum"), the recycle bin
 // ("recyclebin"), accounts ("trustee"), user areas ("uarea"), uploads ("uploadfile", "createDoc"),
 // the audit log ("auditlog"), stamps ("stamp"), records freezes ("freeze"), locations ("location")
-// and the records definitions ("event", "coffcrit", "dispsched"), briefcases ("briefcase"), change
-// notifications ("notification"), and the repository's description ("repositoryinfo").
+// and the records definitions ("event", "coffcrit", "dispsched", "calcycle"), briefcases
+// ("briefcase"), change notifications ("notification"), and the repository's description
+// ("repositoryinfo").
 using System.Collections.Generic;
 using System.Xml.Linq;
 

@@ -166,6 +166,13 @@ namespace Obnevio.RepositoryAccess.Tests
             Assert.Equal(archive.Id, properties.LocationId);
             Assert.Equal(DispositionState.Transferred, properties.DispositionState);
             Assert.Throws<ObnevioRepositoryException>(() => records.ConfirmFinalDisposition());
+
+            CalendarCycleInfo halves = new CalendarCycleInfo { Code = "H" + folder.Id, CalendarCycleType = CalendarCycleType.Yearly };
+            halves.Add(Common.MonthOfYear.April, "first half reviewed");
+            halves.Add(Common.MonthOfYear.October, "second half reviewed");
+            properties.ReviewCycleId = CalendarCycle.Create(halves, session).Id;
+            properties.Save();
+            Assert.Equal(new DateTime(2021, 10, 1), records.CalculateNextReviewDate(new DateTime(2021, 5, 15, 0, 0, 0, DateTimeKind.Utc)).ToUniversalTime());
         }
         [Fact]
         public void VolumeChecksum_FindsTheElectronicFileChangedOnDisk()
