@@ -8,6 +8,7 @@ using System.Text;
 using System.Security.AccessControl;
 using MileVia.Security.Principal;
 using Obnevio.RepositoryAccess;
+using Obnevio.RepositoryAccess.Activity;
 
 namespace RepositoryExample
 {
@@ -245,6 +246,14 @@ namespace RepositoryExample
             using (Stream stream = Document.GetDocumentInfo(Entry.GetEntryInfo(Entry.GetEntryInfo(attachedFolder, session).Path + "\\Kept in a volume", session).Id, session).ReadEdoc(out contentType))
                 Console.WriteLine("attached document reads: " + new StreamReader(stream).ReadToEnd());
 
+            // Volume check: the stored files of the volume's documents against the checksums kept when they were written.
+            VolumeChecksumReport check = new VolumeChecksumReport(volume.Id, 100, session);
+            while (!check.Refresh())
+                System.Threading.Thread.Sleep(200);
+            Console.WriteLine("volume {0} checked: {1} electronic files, {2} mismatched, {3} without checksum, {4} missing; {5} page images",
+                volume.Name, check.ElectronicFilesChecked, check.ElectronicFileMismatches.Length, check.ElectronicFilesMissingChecksum.Length,
+                check.ElectronicFilesMissingData.Length, check.ImageFilesChecked);
+
             // Queries: the SQL-like language through the ADO.NET provider (with a bind variable) and through LINQ.
             using (Obnevio.RepositoryAccess.Data.LfConnection connection = new Obnevio.RepositoryAccess.Data.LfConnection(session))
             using (Obnevio.RepositoryAccess.Data.LfCommand command = new Obnevio.RepositoryAccess.Data.LfCommand("SELECT entry_id, name, page_count FROM LF.entry WHERE parent_id = :folder ORDER BY name DESC", connection))
@@ -321,6 +330,71 @@ namespace RepositoryExample
                 new Obnevio.RepositoryAccess.Records.LocationInfo { Name = "Archive " + stamp, Address = "1 Records Road" }, true, session);
             Console.WriteLine("records location {0} '{1}' at {2}", archive.Id, archive.Name, Obnevio.RepositoryAccess.Records.Location.GetInfo(archive.Id, session).Address);
 
+            // Records retention: an event type, a cutoff criterion waiting for it, and a schedule that transfers the records to the
+            // archive at cutoff and destroys them a year later; a record folder under them is cut off once the event is set.
+            Obnevio.RepositoryAccess.Records.EventInfo closing = Obnevio.RepositoryAccess.Records.Event.Create(
+                new Obnevio.RepositoryAccess.Records.EventInfo { Name = "Case closed " + stamp, Description = "the case is closed" }, false, session);
+            Obnevio.RepositoryAccess.Records.CutoffCriterionInfo criterion = new Obnevio.RepositoryAccess.Records.CutoffCriterionInfo
+                { Name = "On closing " + stamp, RetentionType = Obnevio.RepositoryAccess.Records.RetentionType.Event };
+            criterion.AddEvent(closing.Id);
+            criterion = Obnevio.RepositoryAccess.Records.CutoffCriterion.Create(criterion, false, session);
+            Obnevio.RepositoryAccess.Records.DispositionScheduleInfo schedule = new Obnevio.RepositoryAccess.Records.DispositionScheduleInfo { Name = "Cases " + stamp, Code = "C" + stamp, RetentionMonths = 12 };
+            schedule.SetFinalDisposition(Obnevio.RepositoryAccess.Records.DispositionType.Destroy, Obnevio.RepositoryAccess.Records.RetentionInstructions.Delete);
+            schedule.AddTransfer(archive.Id, 0, Obnevio.RepositoryAccess.Records.RetentionInstructions.RetainAll, "to the archive");
+            schedule = Obnevio.RepositoryAccess.Records.DispositionSchedule.Create(schedule, false, session);
+            FolderInfo caseFolder = Folder.GetFolderInfo(Folder.Create(Folder.GetRootFolder(session), "Case " + stamp, EntryNameOption.None, session), session);
+            Document.Create(caseFolder, "Statement", EntryNameOption.None, session);
+            caseFolder.SetRecordFolder();
+            Obnevio.RepositoryAccess.Records.RecordFolderProperties retention = Folder.GetFolderInfo(caseFolder.Id, session).GetRFProperties();
+            retention.CutoffCriterionId = criterion.Id;
+            retention.DispositionScheduleId = schedule.Id;
+            retention.Save();
+            retention.Refresh(false);
+            Console.WriteLine("record folder {0}: schedule '{1}', criterion '{2}', eligible for cutoff: {3}", caseFolder.Path, retention.GetActiveDispositionSchedule().Name,
+                retention.GetCutoffCriterion().Name, retention.IsEligibleForCutoff);
+            retention.SetEventDate(closing.Id, DateTime.Now.AddDays(-1));
+            retention.Save();
+            retention.Refresh(false);
+            Console.WriteLine("event '{0}' set: eligible for cutoff: {1}", closing.Name, retention.IsEligibleForCutoff);
+            Folder.GetFolderInfo(caseFolder.Id, session).Cutoff();
+            retention.Refresh(false);
+            Console.WriteLine("cut off on {0:d}: state {1}, final disposition from {2:d}", retention.CutoffDate, retention.DispositionState, retention.FinalDispositionEligibility);
+            foreach (Obnevio.RepositoryAccess.Records.TransferDate due in Folder.GetFolderInfo(caseFolder.Id, session).CalculateTransferDates(retention.CutoffDate))
+            {
+                Folder.GetFolderInfo(caseFolder.Id, session).ConfirmTransfer(due.TransferId);
+                retention.Refresh(false);
+                Console.WriteLine("transfer {0} due {1:d} confirmed: state {2}, location {3}", due.TransferId, due.Date, retention.DispositionState,
+                    Obnevio.RepositoryAccess.Records.Location.GetInfo(retention.LocationId, session).Name);
+            }
+            try
+            {
+                Folder.GetFolderInfo(caseFolder.Id, session).ConfirmFinalDisposition();
+            }
+            catch (ObnevioRepositoryException e)
+            {
+                Console.WriteLine("final disposition before the retention ends refused: " + e.Message);
+            }
+
+            // Briefcases: the example folder exported to a file, encrypted with a password and prepared for a client signature,
+            // then imported into a new folder with that password.
+            string briefcasePath = Path.Combine(Path.GetTempPath(), "example-" + stamp + ".lfb");
+            using (BriefcaseExporter exporter = new BriefcaseExporter(session) { BriefcaseName = "Example " + stamp, PrepareForClientSignature = true })
+            {
+                exporter.AddEntry(folder.Id, BriefcaseSourceOptions.IncludeSubfolders);
+                exporter.AddPassword("pw" + stamp);
+                exporter.Export(briefcasePath);
+            }
+            Console.WriteLine("briefcase exported to {0}: {1} bytes", briefcasePath, new FileInfo(briefcasePath).Length);
+            FolderInfo unpacked = Folder.GetFolderInfo(Folder.Create(Folder.GetRootFolder(session), "Unpacked " + stamp, EntryNameOption.None, session), session);
+            using (BriefcaseImporter importer = new BriefcaseImporter(session) { DestinationFolder = unpacked, Password = "pw" + stamp })
+            {
+                importer.Import(briefcasePath);
+                Console.WriteLine("briefcase imported: {0}", importer.GetLastException() == null ? "no errors" : importer.GetLastException().Message);
+            }
+            using (Stream stream = Document.GetDocumentInfo(Entry.GetEntryInfo(unpacked.Path + "\\" + folder.Name + "\\Invoice 1", session).Id, session).ReadEdoc(out contentType))
+                Console.WriteLine("imported {0}\\{1}\\Invoice 1 reads: {2}; {3} = {4}", unpacked.Path, folder.Name, new StreamReader(stream).ReadToEnd(), amount.Name,
+                    Document.GetDocumentInfo(Entry.GetEntryInfo(unpacked.Path + "\\" + folder.Name + "\\Invoice 1", session).Id, session).GetFieldValues()[amount.Name]);
+
             // Stamps and watermarks: a public stamp placed on page 1; a secure tag's watermark on the document.
             StampInfo approved = Stamp.Create(new StampInfo { Name = "Approved " + stamp, IsPublic = true, ImageData = image }, false, session);
             new StampAnnotation(Document.GetDocumentInfo(documentId, session), 1, Stamp.GetInfo(approved.Id, session)).Save();
@@ -342,6 +416,38 @@ namespace RepositoryExample
             using (Obnevio.RepositoryAccess.AuditLogReader logs = auditing.EnumArchivedAuditLogs(session))
                 while (logs.Read())
                     Console.WriteLine("archived audit log: " + logs.Item);
+
+            // Change notifications over the HTTP queue: entries made, renamed and deleted in the example folder are told of.
+            NotificationManager notifications = new NotificationManager(session) { InternalCode = "HTTP-Long-Polling" };
+            notifications.Subscribe(Folder.GetFolderInfo(folder.Id, session), NotificationSubscriptionScope.FolderTree,
+                NotificationActivities.CreateEntry | NotificationActivities.DeleteEntry | NotificationActivities.MoveEntry, NotificationSubscriptionOptions.None);
+            int noticed = Document.Create(folder, "Noticed", EntryNameOption.None, session);
+            Entry.GetEntryInfo(noticed, session).RenameTo("Noticed and renamed");
+            doomed = Entry.GetEntryInfo(noticed, session);
+            doomed.Delete();
+            doomed.Save();
+            for (Notification notification = notifications.WaitForNotification(TimeSpan.FromSeconds(10)); notification != null;
+                notification = notifications.TryGetNotification())
+                Console.WriteLine("notification {0}: {1} of entry {2} at {3}{4} by session {5}", notification.SequenceNumber, notification.ActivityType,
+                    notification.ActivityMessage.EntryNs.EntryId, notification.ActivityMessage.EntryNs.Path,
+                    notification.ActivityMessage.EntryNs.DestPath.Length > 0 ? " to " + notification.ActivityMessage.EntryNs.DestPath : "", notification.SessionId);
+            notifications.Disconnect();
+
+            // The same over LRNP, the notification manager's default (the repository's notification port, 5051 unless the registration names another).
+            try
+            {
+                NotificationManager lrnp = new NotificationManager(session);
+                lrnp.Subscribe(NotificationActivities.CreateEntry, NotificationSubscriptionOptions.None);
+                noticed = Document.Create(folder, "Noticed over LRNP", EntryNameOption.None, session);
+                Notification told = lrnp.WaitForNotification(10000);
+                Console.WriteLine("LRNP notification {0}: {1} of entry {2} at {3}", told.SequenceNumber, told.ActivityType, told.ActivityMessage.EntryNs.EntryId,
+                    told.ActivityMessage.EntryNs.Path);
+                lrnp.Shutdown();
+            }
+            catch (Exception e)
+            {
+                Console.WriteLine("LRNP notifications unavailable: " + e.Message);
+            }
 
             Repository repository = new Repository(session);
             repository.Refresh();

@@ -1,9 +1,11 @@
 // Stand-in for the repository server: the services added for the rest of 026's jobs, reached from
 // Program.Dispatch by their first path segment after "/+LF/": searches ("search"), long operations
-// ("op"), queries ("query"), volumes ("vol"), the recycle bin ("recyclebin"), accounts ("trustee"),
-// user areas ("uarea"), uploads ("uploadfile", "createDoc"), the audit log ("auditlog"), stamps
-// ("stamp"), records freezes ("freeze") and locations ("location"), and the repository's
-// description ("repositoryinfo").
+// ("op"), queries ("query"), volumes ("vol", and their checks "volcksum"), the recycle bin
+// ("recyclebin"), accounts ("trustee"), user areas ("uarea"), uploads ("uploadfile", "createDoc"),
+// the audit log ("auditlog"), stamps ("stamp"), records freezes ("freeze"), locations ("location")
+// and the records definitions ("event", "coffcrit", "dispsched", "calcycle"), briefcases
+// ("briefcase"), change notifications ("notification"), and the repository's description
+// ("repositoryinfo").
 using System.Collections.Generic;
 using System.Xml.Linq;
 
@@ -14,6 +16,11 @@ namespace RepositoryServer
         /// <summary>Answers a service of this file; false when the service is not one of them.</summary>
         public static bool Handle(Context c, string service, List<string> rest)
         {
+            if (RecordsManagement.IsDefinition(service))
+            {
+                RecordsManagement.HandleDefinition(c, service, rest);
+                return true;
+            }
             switch (service)
             {
                 case "search":
@@ -21,6 +28,9 @@ namespace RepositoryServer
                     return true;
                 case "vol":
                     Volumes.Handle(c, rest);
+                    return true;
+                case "volcksum":
+                    Volumes.Checksum(c);
                     return true;
                 case "query":
                     Queries.Handle(c, rest);
@@ -51,6 +61,12 @@ namespace RepositoryServer
                     return true;
                 case "location":
                     Locations.Handle(c, rest);
+                    return true;
+                case "notification":
+                    Notifications.Handle(c, rest);
+                    return true;
+                case "briefcase":
+                    Briefcases.Handle(c);
                     return true;
                 case "op":
                     Searching.HandleOperation(c, rest);
