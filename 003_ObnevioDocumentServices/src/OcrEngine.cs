@@ -13,6 +13,13 @@ namespace Obnevio.DocumentServices
 
         public static bool IsOcrEngineAvailable() { return false; }
 
+        public static bool IsOcrEngineAvailable(string progId) { return false; }
+
+        public static OcrEngine LoadEngine(string progId)
+        {
+            throw new NotSupportedException("No OCR engine is installed.");
+        }
+
         public static OcrEngine LoadEngine()
         {
             throw new NotSupportedException("No OCR engine is installed.");
@@ -25,6 +32,7 @@ namespace Obnevio.DocumentServices
 
         public void ProcessImage(object image, DocumentInfo document, PageInfo page) { throw new NotSupportedException(); }
         public void Run(object document, object pages) { throw new NotSupportedException(); }
+        public void Run(object document) { throw new NotSupportedException(); }
         public void Run(string imagePath, out string locationFile, out string textFile) { throw new NotSupportedException(); }
 
         public void Dispose() { }

@@ -12,6 +12,12 @@ namespace Obnevio.DocumentServices
         
         Speed = 1,
         
-        Accuracy = 2
+        Accuracy = 2,
+
+        /// <summary>No particular optimization: same as Balanced.</summary>
+        None = Balanced,
+
+        /// <summary>Same as Accuracy.</summary>
+        Quality = Accuracy
     }
 }

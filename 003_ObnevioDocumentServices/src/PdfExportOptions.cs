@@ -115,7 +115,23 @@ namespace Obnevio.DocumentServices
         /// If true, render annotations as image on the rasterized PDF.  
         /// This option is set to False by default.
         /// </summary>
-        RenderAnnotationsAsImage = 0x4000
+        RenderAnnotationsAsImage = 0x4000,
+        /// <summary>Same as PdfAConformance.</summary>
+        PdfA = PdfAConformance,
+        /// <summary>Same as RenderAnnotationsAsImage.</summary>
+        RenderAnnotations = RenderAnnotationsAsImage,
+        /// <summary>Convert the document to PDF/A.</summary>
+        PerformPdfAConversion = 0x8000,
+        /// <summary>Leave the document information (title, author...) out.</summary>
+        ExcludeDocInfo = 0x10000,
+        /// <summary>Keep the page setup (size and orientation) of the pages.</summary>
+        ExportPageSetup = 0x20000,
+        /// <summary>Export pages rather than an attached PDF file.</summary>
+        IgnoreObjPdf = 0x40000,
+        /// <summary>Write a linearized (fast web view) PDF.</summary>
+        LinearizeOutput = 0x80000,
+        /// <summary>Embed the fonts the text uses.</summary>
+        EmbedFonts = 0x100000
     }
 
     public enum PdfPageSize

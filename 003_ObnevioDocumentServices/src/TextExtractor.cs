@@ -5,7 +5,7 @@ using System;
 
 namespace Obnevio.DocumentServices
 {
-    internal sealed class TextExtractor : IDisposable
+    public sealed class TextExtractor : IDisposable
     {
         TextExtractor() { }
 
@@ -18,6 +18,12 @@ namespace Obnevio.DocumentServices
         public bool Run(string inputPath, string outputPath) { return false; }
 
         public void Run(string inputPath, DocumentImporter importer) { }
+
+        public bool OverwriteText { get; set; }
+
+        public int PagePosition { get; set; }
+
+        public void ExtractFrom(Obnevio.RepositoryAccess.DocumentInfo document) { }
 
         public void Dispose() { }
     }

@@ -9,8 +9,82 @@ namespace Obnevio.Metadata
     /// <summary>
     /// Comparisons of metadata values used by the model and the edit controls.
     /// </summary>
-    internal static class MetadataHelper
+    public static class MetadataHelper
     {
+        /// <summary>
+        /// A field's list values as the edit controls show them: no null or empty entries and no
+        /// repeats (the first one kept, in order).
+        /// </summary>
+        public static List<string> NormalizeFieldListValue(IEnumerable<string> values)
+        {
+            List<string> result = new List<string>();
+            if (values == null)
+                return result;
+            HashSet<string> seen = new HashSet<string>(StringComparer.Ordinal);
+            foreach (string value in values)
+            {
+                if (!string.IsNullOrEmpty(value) && seen.Add(value))
+                    result.Add(value);
+            }
+            return result;
+        }
+
+        /// <summary>
+        /// Tells whether a field value holds nothing: null, no items, or only null and empty strings.
+        /// </summary>
+        public static bool IsNullOrEmpty(object[] value)
+        {
+            if (value == null)
+                return true;
+            foreach (object item in value)
+            {
+                if (item != null && !(item is string && ((string)item).Length == 0))
+                    return false;
+            }
+            return true;
+        }
+
+        /// <summary>
+        /// Tells whether two sets of field values (by field name) differ; names compare without case.
+        /// </summary>
+        public static bool FieldValuesAreDiff(IDictionary<string, object[]> oldValues, IDictionary<string, object[]> newValues)
+        {
+            int oldCount = oldValues == null ? 0 : oldValues.Count;
+            int newCount = newValues == null ? 0 : newValues.Count;
+            if (oldCount != newCount)
+                return true;
+            if (oldCount == 0)
+                return false;
+            Dictionary<string, object[]> old = new Dictionary<string, object[]>(oldValues, StringComparer.OrdinalIgnoreCase);
+            foreach (KeyValuePair<string, object[]> pair in newValues)
+            {
+                object[] oldValue;
+                if (!old.TryGetValue(pair.Key, out oldValue) || FieldValueAreDiff(oldValue, pair.Value, true))
+                    return true;
+            }
+            return false;
+        }
+
+        /// <summary>
+        /// Tells whether two sets of tag values (by tag name) differ.
+        /// </summary>
+        public static bool TagValuesAreDiff(IDictionary<string, string> oldValues, IDictionary<string, string> newValues)
+        {
+            int oldCount = oldValues == null ? 0 : oldValues.Count;
+            int newCount = newValues == null ? 0 : newValues.Count;
+            if (oldCount != newCount)
+                return true;
+            if (oldCount == 0)
+                return false;
+            foreach (KeyValuePair<string, string> pair in newValues)
+            {
+                string oldValue;
+                if (!oldValues.TryGetValue(pair.Key, out oldValue) || !string.Equals(oldValue ?? string.Empty, pair.Value ?? string.Empty, StringComparison.Ordinal))
+                    return true;
+            }
+            return false;
+        }
+
         /// <summary>
         /// Tells whether two field values differ. Null and empty values are the same; with
         /// caseSensitive false, strings that differ only in case are the same.

@@ -47,6 +47,9 @@ namespace Obnevio.HttpClient
         /// <summary>Content-Type of the body.</summary>
         public string ContentType { get; set; }
 
+        /// <summary>Credential for this request alone; null uses the connection's.</summary>
+        public HttpCredential Credentials { get; set; }
+
         /// <summary>Accept header.</summary>
         public string Accept { get; set; }
 
@@ -143,7 +146,7 @@ namespace Obnevio.HttpClient
                 message.Headers.TryAddWithoutValidation("User-Agent", connection.UserAgent);
             if (!connection.KeepAlive)
                 message.Headers.ConnectionClose = true;
-            HttpCredential credential = connection.Credential;
+            HttpCredential credential = Credentials ?? connection.Credential;
             if (credential != null && !Headers.ContainsKey("Authorization"))
             {
                 if (!string.IsNullOrEmpty(credential.Token))

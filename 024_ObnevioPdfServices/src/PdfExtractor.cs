@@ -23,10 +23,26 @@ namespace Obnevio.PdfServices
             ImagesOnly,
             TextOnly,
             ImagesAndText,
+            /// <summary>Pages with text and images: same as ImagesAndText.</summary>
+            Document_Vector = ImagesAndText,
+            /// <summary>Scanned pages: same as ImagesOnly.</summary>
+            Document_Raster = ImagesOnly,
         }
 
         /// <summary>Called after each page: the page number, the pages to import and the caller's context; false cancels.</summary>
         public delegate bool PdfPageImportDelegate(int pageNumber, int totalPages, object context);
+
+        public PdfExtractor()
+        {
+        }
+
+        /// <summary>The licence key of the PDF component; this port of the component takes it and checks none.</summary>
+        public PdfExtractor(string licenseKey)
+        {
+            LicenseKey = licenseKey;
+        }
+
+        internal string LicenseKey { get; private set; }
 
         internal bool m_bImportImages = true;
         internal int m_nFirstPage = 1;

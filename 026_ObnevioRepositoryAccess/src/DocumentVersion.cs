@@ -189,6 +189,12 @@ namespace Obnevio.RepositoryAccess
         /// Sends a WebDAV LABEL request. LeaveExisting sends "add", and any other strategy sends
         /// "set". The local list is updated only after the server returns 200.
         /// </summary>
+        /// <summary>Adds a label with the default conflict strategy.</summary>
+        public void AddLabel(string label)
+        {
+            AddLabel(label, default(LabelConflictStrategy));
+        }
+
         public void AddLabel(string label, LabelConflictStrategy onConflict)
         {
             MethodTracer.GetMethodTracer().TraceMethod();

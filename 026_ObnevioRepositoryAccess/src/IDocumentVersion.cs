@@ -122,6 +122,8 @@ namespace Obnevio.RepositoryAccess
         /// </summary>
         void AddLabel(string label, LabelConflictStrategy onConflict);
 
+        void AddLabel(string label);
+
         void RemoveLabel(string label);
 
         void ClearLabels();

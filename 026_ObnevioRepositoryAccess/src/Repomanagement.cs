@@ -476,6 +476,26 @@ namespace Obnevio.RepositoryAccess
         Percent = 0x8,
         /// The format to use for currency.
         Currency = 0x9,
+        /// A decimal number.
+        Decimal = 0xA,
+        /// A double-precision number.
+        Double = 0xB,
+        /// A double-precision number as a percentage.
+        DoublePercent = 0xC,
+        /// A double-precision number with thousands separators.
+        DoubleThousands = 0xD,
+        /// A long number as it is stored.
+        StorageLong = 0xE,
+        /// The .NET pattern of short dates.
+        DotNetShortDatePattern = 0xF,
+        /// The .NET pattern of short date and time.
+        DotNetShortDateTimePattern = 0x10,
+        /// The .NET pattern of short times.
+        DotNetShortTimePattern = 0x11,
+        /// The pattern of long dates.
+        LongDatePattern = 0x12,
+        /// The pattern of long date and time.
+        LongDateTimePattern = 0x13,
     }
     /// Represents keys for Shared Locations in Obnevio Server
 
@@ -751,6 +771,8 @@ namespace Obnevio.RepositoryAccess
         /// 0x40000000 would fall outside All unless All is widened.
         /// </summary>
         Discussions = 0x20000000,
+        /// Same bit as PurgeEntries: empties and restores the recycle bin.
+        ManageRecycleBin = PurgeEntries,
         /// All privileges.
         All = 0x3FFFFFFF,
     }
@@ -789,6 +811,8 @@ namespace Obnevio.RepositoryAccess
         DeleterSid = 0x7,
         /// The user name of the deleter.
         DeleterName = 0x8,
+        /// The type of the deleted object.
+        RecycleBinType = Type,
         /// The MIME type of the deleted electronic document.
         EdocMimeType = 0x9,
         /// The file extension of the deleted electronic document or page.
@@ -912,6 +936,10 @@ namespace Obnevio.RepositoryAccess
         IgnoreKeyValidity = 0x4,
         /// Determine if the signing date falls withing the valid date range of the signing certificate.
         CheckSignatureDateForExpiration = 0x8,
+        /// Compare the signed version with the latest version of the document.
+        CompareToLatestVersion = VerifyCurrentVersion,
+        /// Skip checking the document for changes since it was signed.
+        SkipTamperCheck = 0x10,
     }
     /// Represents sort directions
 
@@ -1191,6 +1219,29 @@ namespace Obnevio.RepositoryAccess
         // as the server's Property column maps to None), and no valid column.
         FieldColumn = None,
         Invalid = -1,
+        // Names the Office connector reads the same columns under.
+        EntryId = Id,
+        Type = EntryType,
+        Template = TemplateName,
+        ParentPath = Path,
+        ParentVolume = VolumeName,
+        ReferencedEntryType = LinkType,
+        LinkTargetType = LinkType,
+        Date = LastModified,
+        Checkout = CheckedOutByName,
+        CheckoutUser = CheckedOutByName,
+        Creator = CreatorSid,
+        Locker = LockOwnerName,
+        DocLockingUser = PLockOwnerName,
+        IsUnderVersionControl = IsVersioned,
+        /// $FlagsEx; Column for the entry's extended flags.
+        FlagsEx = 0x81,
+        /// $IsPersistentLocked; Column for whether the entry holds a persistent lock.
+        IsPersistentLocked = 0x82,
+        /// $IsDocMarkup; Column for whether the document is a markup document.
+        IsDocMarkup = 0x83,
+        /// $IsRedactLog; Column for whether the document is a redaction log.
+        IsRedactLog = 0x84,
     }
     ///  Indicates particular kinds of data accessible from the server.
 

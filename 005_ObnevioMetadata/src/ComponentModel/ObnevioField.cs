@@ -62,7 +62,42 @@ namespace Obnevio.Metadata.ComponentModel
         /// <summary>
         /// A number shown without the user's locale.
         /// </summary>
-        NonLocalize
+        NonLocalize,
+        // Names the Office connector uses for the same formats.
+        Date = ShortDate,
+        DateLong = LongDate,
+        DateTimeLong = LongDateTime,
+        Time = ShortTime,
+        TimeLong = LongTime,
+        GeneralNumber = GeneralNumeric,
+        Number = GeneralNumeric,
+        DecimalCurrency = Currency,
+        DecimalPercent = Percent,
+        Percentage = Percent,
+        DecimalScientific = Scientific,
+        DateCustom = Custom,
+        DecimalCustom = Custom,
+        /// <summary>
+        /// Medium date and time.
+        /// </summary>
+        DateTimeMedium = NonLocalize + 1,
+        /// <summary>
+        /// General date, medium.
+        /// </summary>
+        GeneralDateMedium,
+        /// <summary>
+        /// Number with thousands separators.
+        /// </summary>
+        DecimalThousands,
+        /// <summary>
+        /// Account number, e-mail address, phone number, social security number, URL, US zip code.
+        /// </summary>
+        AccountNumber,
+        Email,
+        Phone,
+        SocialSecurity,
+        URL,
+        USZip
     }
 
     /// <summary>
@@ -87,6 +122,27 @@ namespace Obnevio.Metadata.ComponentModel
         /// Have edit right.
         /// </summary>
         Edit = 0x4,
+        // Names the Office connector uses.
+        Write = Edit,
+        Modify = Edit,
+        Editable = Edit,
+        AddOnly = Create,
+        /// <summary>
+        /// The value cannot be changed.
+        /// </summary>
+        ReadOnly = 0x8,
+        /// <summary>
+        /// A value is required.
+        /// </summary>
+        Required = 0x10,
+        /// <summary>
+        /// Only values of the field's list are allowed.
+        /// </summary>
+        Restricted = 0x20,
+        /// <summary>
+        /// Have delete right.
+        /// </summary>
+        Delete = 0x40,
     }
 
     /// <summary>
@@ -145,7 +201,15 @@ namespace Obnevio.Metadata.ComponentModel
         /// <summary>
         /// A web link field.
         /// </summary>
-        WeblinkFieldType
+        WeblinkFieldType,
+        /// <summary>
+        /// Long text field.
+        /// </summary>
+        WholeText,
+        /// <summary>
+        /// Binary field.
+        /// </summary>
+        Blob = Binary
     }
 
     /// <summary>

@@ -44,6 +44,12 @@ namespace Obnevio.Metadata.ComponentModel
         /// Has annotation change.
         /// </summary>
         Annotation = 0x40,
+        // Names the Office connector uses.
+        Field = Fields,
+        Template = Templates,
+        BinaryData = ElectFile,
+        ImagePage = Image,
+        TextPage = Text,
     } //ObnevioVersionChanges
 
     /// <summary>

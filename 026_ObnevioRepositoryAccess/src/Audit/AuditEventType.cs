@@ -190,6 +190,16 @@ namespace Obnevio.RepositoryAccess.Audit
 		ExportDocument		= 32,
 
 		/// <summary>
+		/// Same as ExportDocument.
+		/// </summary>
+		ExportDoc			= ExportDocument,
+
+		/// <summary>
+		/// Exports an electronic document (same as ExportDocument).
+		/// </summary>
+		EdocExport			= ExportDocument,
+
+		/// <summary>
 		/// Prints a document.
 		/// </summary>
 		PrintDocument		= 33,

@@ -66,6 +66,12 @@ namespace Obnevio.RepositoryAccess
 
         public DateTime SignedUtc { get; private set; }
 
+        /// <summary>Same as <see cref="SignedUtc"/>.</summary>
+        public DateTime Timestamp
+        {
+            get { return SignedUtc; }
+        }
+
         public string Comments { get; set; }
 
         public byte[] Image { get; set; }
@@ -75,6 +81,7 @@ namespace Obnevio.RepositoryAccess
         /// <summary>The signatures this one counter-signs; set before saving.</summary>
         public DocumentSignatureInfo[] TargetSignatures
         {
+            get { return GetSignatures().Where(s => targetIds.Contains(s.Id)).ToArray(); }
             set
             {
                 targetIds.Clear();
@@ -115,6 +122,22 @@ namespace Obnevio.RepositoryAccess
             if (fresh == null)
                 throw new ObnevioRepositoryException(9021);
             CopyFrom(fresh);
+        }
+
+        /// <summary>Deletes the signature; with invalidateCounterSignatures, the signatures that counter-sign it too.</summary>
+        public void Delete(bool invalidateCounterSignatures)
+        {
+            if (invalidateCounterSignatures)
+            {
+                foreach (DocumentSignatureInfo counter in GetCounterSignatures())
+                    counter.Delete(true);
+            }
+            Delete();
+        }
+
+        private DocumentSignatureInfoCollection GetSignatures()
+        {
+            return DocumentSignature.GetSignatures(EntryId, Session);
         }
 
         public void Delete()
@@ -226,8 +249,20 @@ namespace Obnevio.RepositoryAccess
     }
 
     /// <summary>Requests of document signatures.</summary>
-    internal static class DocumentSignature
+    public static class DocumentSignature
     {
+        /// <summary>The bytes to sign for the current document, counter-signing targetSigs.</summary>
+        public static byte[] GetManifest(int entryId, IEnumerable<DocumentSignatureInfo> targetSigs, ISession session)
+        {
+            return GetManifest(Entry.GetUri(entryId), targetSigs, session);
+        }
+
+        /// <summary>The bytes to sign for a document version, counter-signing targetSigs.</summary>
+        public static byte[] GetManifest(int entryId, int version, IEnumerable<DocumentSignatureInfo> targetSigs, ISession session)
+        {
+            return GetManifest(version > 0 ? Entry.GetUri(entryId, version) : Entry.GetUri(entryId), targetSigs, session);
+        }
+
         internal static DocumentSignatureInfoCollection GetSignatures(int entryId, ISession session)
         {
             List<DocumentSignatureInfo> signatures = new List<DocumentSignatureInfo>();

@@ -19,6 +19,9 @@ namespace Obnevio.RepositoryAccess
         MakeUnique = AutoRename,
         /// <summary>Same as <see cref="OpenIfExists"/>: an existing entry of the name is used.</summary>
         UseExisting = OpenIfExists,
+        CreateVariation = AutoRename,
+        OverwriteExisting = Overwrite,
+        SkipExisting = OpenIfExists,
     }
 
     /// <summary>How deep an operation goes below an entry.</summary>
@@ -45,6 +48,11 @@ namespace Obnevio.RepositoryAccess
         MSDoc = 7,
         /// <summary>A shortcut whose target is a folder.</summary>
         ShortcutToFolder = 8,
+        /// <summary>Same as <see cref="Shortcut"/>.</summary>
+        Link = Shortcut,
+        SearchFolder = 9,
+        QueryToolSavedSearchFolder = 10,
+        CabinetFolderView = 11,
         /// <summary>Not a kind of entry: matches an entry of any kind.</summary>
         Any = -1,
     }
@@ -61,6 +69,8 @@ namespace Obnevio.RepositoryAccess
         DocumentShortcuts = 5,
         NotFolders = 6,
         NotDocuments = 7,
+        /// <summary>Folders and documents alike.</summary>
+        Both = ShowAll,
     }
 
     /// <summary>Rights on an entry (bits of the entry access mask).</summary>
@@ -91,6 +101,15 @@ namespace Obnevio.RepositoryAccess
         All = 0xFFFFF,
     }
 
+    /// <summary>Bits of an entry's $Flags column.</summary>
+    [Flags]
+    public enum EntryFlags
+    {
+        None = 0,
+        /// <summary>The entry is a link to another entry.</summary>
+        LinkEntry = 0x10,
+    }
+
     /// <summary>Rights on a field (bits of the field access mask).</summary>
     [Flags]
     public enum FieldRights
@@ -104,6 +123,13 @@ namespace Obnevio.RepositoryAccess
         ReadPermissions = 0x20,
         ChangePermissions = 0x40,
         TakeOwnership = 0x80,
+        /// <summary>Same as <see cref="SetValueOnce"/>: a value may be keyed in on a new entry.</summary>
+        KeyIn = SetValueOnce,
+        /// <summary>Same as <see cref="SetValue"/>: an existing value may be changed.</summary>
+        Modify = SetValue,
+        ExecWrite = 0x100,
+        ExecAdd = 0x200,
+        ExecDelete = 0x400,
     }
 
     /// <summary>Feature rights of a trustee.</summary>

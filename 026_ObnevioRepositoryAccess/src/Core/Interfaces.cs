@@ -78,6 +78,9 @@ namespace Obnevio.RepositoryAccess
 {
     public interface IFormLogicRuleInfo : IObnevioObject
     {
+        int FieldId { get; }
+        bool IsValueRequired { get; }
+        int[] ParentFields { get; }
         ILfDataReader GetDataReader(FieldValueCollection fieldVals);
         ILfDataReader GetDataReader(FieldValueCollection fieldVals, ref int index);
     }
@@ -235,6 +238,7 @@ namespace Obnevio.RepositoryAccess
         int NotificationsPort { get; }
         bool UseTls { get; }
         string GetIdnName();
+        Server GetServer();
     }
 }
 

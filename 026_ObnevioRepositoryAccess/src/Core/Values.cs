@@ -22,6 +22,12 @@ namespace Obnevio.RepositoryAccess
             End = end;
         }
 
+        /// <summary>A range written as "5" or "1-5".</summary>
+        public PageRange(string range)
+            : this(int.Parse(range.Split('-')[0], CultureInfo.InvariantCulture), int.Parse(range.Split('-')[range.Split('-').Length - 1], CultureInfo.InvariantCulture))
+        {
+        }
+
         public int Start { get; private set; }
 
         public int End { get; private set; }

@@ -82,6 +82,13 @@ namespace Obnevio.WebAccess.ClientLib.WebAccess {
     [System.ComponentModel.DesignerCategoryAttribute("code")]
     [System.Xml.Serialization.XmlTypeAttribute(Namespace="http://www.obnevio.com/webservices/webaccess8/")]
     public partial class AuthenticationResult : OPResult {
+        private bool cloudModeField;
+        
+        private string hiddenFeaturesField;
+        
+        private string repositoryDisplayNameField;
+        
+        private string accountIdField;
         
         private string userNameField;
         
@@ -261,6 +268,45 @@ namespace Obnevio.WebAccess.ClientLib.WebAccess {
             set {
                 this.calendarTypeField = value;
             }
+        }        
+        /// <remarks/>
+        public bool CloudMode {
+            get {
+                return this.cloudModeField;
+            }
+            set {
+                this.cloudModeField = value;
+            }
+        }
+        
+        /// <remarks/>
+        public string HiddenFeatures {
+            get {
+                return this.hiddenFeaturesField;
+            }
+            set {
+                this.hiddenFeaturesField = value;
+            }
+        }
+        
+        /// <remarks/>
+        public string RepositoryDisplayName {
+            get {
+                return this.repositoryDisplayNameField;
+            }
+            set {
+                this.repositoryDisplayNameField = value;
+            }
+        }
+        
+        /// <remarks/>
+        public string AccountId {
+            get {
+                return this.accountIdField;
+            }
+            set {
+                this.accountIdField = value;
+            }
         }
     }
     
@@ -271,6 +317,23 @@ namespace Obnevio.WebAccess.ClientLib.WebAccess {
     [System.ComponentModel.DesignerCategoryAttribute("code")]
     [System.Xml.Serialization.XmlTypeAttribute(Namespace="http://www.obnevio.com/webservices/webaccess8/")]
     public partial class ConnectionSettingsResult : OPResult {
+        private string promptReadonlyWarningField;
+        
+        private bool cacheFieldValuesField;
+        
+        private int maxDropDownLengthField;
+        
+        private string defaultImportFolderField;
+        
+        private int msgImpOptionFlagsField;
+        
+        private OPLinkType emailLinkTypeField;
+        
+        private bool mailItemLinkToMessageField;
+        
+        private int defaultViewWithinLinkTabField;
+        
+        private bool exportEmailSendCopyField;
         
         private string deleteOnUndoCheckoutField;
         
@@ -931,6 +994,95 @@ namespace Obnevio.WebAccess.ClientLib.WebAccess {
             set {
                 this.copyAclField = value;
             }
+        }        
+        /// <remarks/>
+        public string PromptReadonlyWarning {
+            get {
+                return this.promptReadonlyWarningField;
+            }
+            set {
+                this.promptReadonlyWarningField = value;
+            }
+        }
+        
+        /// <remarks/>
+        public bool CacheFieldValues {
+            get {
+                return this.cacheFieldValuesField;
+            }
+            set {
+                this.cacheFieldValuesField = value;
+            }
+        }
+        
+        /// <remarks/>
+        public int MaxDropDownLength {
+            get {
+                return this.maxDropDownLengthField;
+            }
+            set {
+                this.maxDropDownLengthField = value;
+            }
+        }
+        
+        /// <remarks/>
+        public string DefaultImportFolder {
+            get {
+                return this.defaultImportFolderField;
+            }
+            set {
+                this.defaultImportFolderField = value;
+            }
+        }
+        
+        /// <remarks/>
+        public int MsgImpOptionFlags {
+            get {
+                return this.msgImpOptionFlagsField;
+            }
+            set {
+                this.msgImpOptionFlagsField = value;
+            }
+        }
+        
+        /// <remarks/>
+        public OPLinkType EmailLinkType {
+            get {
+                return this.emailLinkTypeField;
+            }
+            set {
+                this.emailLinkTypeField = value;
+            }
+        }
+        
+        /// <remarks/>
+        public bool MailItemLinkToMessage {
+            get {
+                return this.mailItemLinkToMessageField;
+            }
+            set {
+                this.mailItemLinkToMessageField = value;
+            }
+        }
+        
+        /// <remarks/>
+        public int DefaultViewWithinLinkTab {
+            get {
+                return this.defaultViewWithinLinkTabField;
+            }
+            set {
+                this.defaultViewWithinLinkTabField = value;
+            }
+        }
+        
+        /// <remarks/>
+        public bool ExportEmailSendCopy {
+            get {
+                return this.exportEmailSendCopyField;
+            }
+            set {
+                this.exportEmailSendCopyField = value;
+            }
         }
     }
     
@@ -1072,6 +1224,15 @@ namespace Obnevio.WebAccess.ClientLib.WebAccess {
         
         /// <remarks/>
         NoElecFile = 4,
+        
+        /// <remarks/>
+        FailIfExists = 8,
+        
+        /// <remarks/>
+        CreateNewVersion = 16,
+        
+        /// <remarks/>
+        CreateLinkGroup = 32,
     }
     
     /// <remarks/>
@@ -2108,6 +2269,9 @@ namespace Obnevio.WebAccess.ClientLib.WebAccess {
         
         /// <remarks/>
         Other,
+        
+        /// <remarks/>
+        FolderShortcut,
     }
     
     /// <remarks/>
@@ -2232,6 +2396,7 @@ namespace Obnevio.WebAccess.ClientLib.WebAccess {
     [System.ComponentModel.DesignerCategoryAttribute("code")]
     [System.Xml.Serialization.XmlTypeAttribute(Namespace="http://www.obnevio.com/webservices/webaccess8/")]
     public partial class OPField {
+        private int maxListCountField;
         
         private int idField;
         
@@ -2435,6 +2600,15 @@ namespace Obnevio.WebAccess.ClientLib.WebAccess {
             set {
                 this.listValuesField = value;
             }
+        }        
+        /// <remarks/>
+        public int MaxListCount {
+            get {
+                return this.maxListCountField;
+            }
+            set {
+                this.maxListCountField = value;
+            }
         }
     }
     
@@ -2479,6 +2653,36 @@ namespace Obnevio.WebAccess.ClientLib.WebAccess {
         
         /// <remarks/>
         Scientific,
+        
+        /// <remarks/>
+        AccountNumber,
+        
+        /// <remarks/>
+        Date,
+        
+        /// <remarks/>
+        Email,
+        
+        /// <remarks/>
+        Number,
+        
+        /// <remarks/>
+        Percentage,
+        
+        /// <remarks/>
+        Phone,
+        
+        /// <remarks/>
+        SocialSecurity,
+        
+        /// <remarks/>
+        Time,
+        
+        /// <remarks/>
+        URL,
+        
+        /// <remarks/>
+        USZip,
     }
     
     /// <remarks/>
@@ -2499,6 +2703,15 @@ namespace Obnevio.WebAccess.ClientLib.WebAccess {
         
         /// <remarks/>
         Edit = 8,
+        
+        /// <remarks/>
+        Submit = 16,
+        
+        /// <remarks/>
+        Restricted = 32,
+        
+        /// <remarks/>
+        Readonly = 64,
     }
     
     /// <remarks/>
@@ -2536,6 +2749,24 @@ namespace Obnevio.WebAccess.ClientLib.WebAccess {
         
         /// <remarks/>
         Long,
+        
+        /// <remarks/>
+        Blob,
+        
+        /// <remarks/>
+        Integer,
+        
+        /// <remarks/>
+        Memo,
+        
+        /// <remarks/>
+        Number,
+        
+        /// <remarks/>
+        OLE,
+        
+        /// <remarks/>
+        Picture,
     }
     
     /// <remarks/>
@@ -2653,6 +2884,63 @@ namespace Obnevio.WebAccess.ClientLib.WebAccess {
     [System.ComponentModel.DesignerCategoryAttribute("code")]
     [System.Xml.Serialization.XmlTypeAttribute(Namespace="http://www.obnevio.com/webservices/webaccess8/")]
     public partial class OPMetadataLocalizedName {
+        
+        private string primaryNameField;
+        
+        private OPLocalizedNameMapping[] localizedMappingField;
+        
+        /// <remarks/>
+        public string PrimaryName {
+            get {
+                return this.primaryNameField;
+            }
+            set {
+                this.primaryNameField = value;
+            }
+        }
+        
+        /// <remarks/>
+        public OPLocalizedNameMapping[] LocalizedMapping {
+            get {
+                return this.localizedMappingField;
+            }
+            set {
+                this.localizedMappingField = value;
+            }
+        }
+    }
+    
+    /// <remarks/>
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("System.Xml", "4.8.9032.0")]
+    [System.SerializableAttribute()]
+    [System.Diagnostics.DebuggerStepThroughAttribute()]
+    [System.ComponentModel.DesignerCategoryAttribute("code")]
+    [System.Xml.Serialization.XmlTypeAttribute(Namespace="http://www.obnevio.com/webservices/webaccess8/")]
+    public partial class OPLocalizedNameMapping {
+        
+        private string languageField;
+        
+        private string valueField;
+        
+        /// <remarks/>
+        public string Language {
+            get {
+                return this.languageField;
+            }
+            set {
+                this.languageField = value;
+            }
+        }
+        
+        /// <remarks/>
+        public string Value {
+            get {
+                return this.valueField;
+            }
+            set {
+                this.valueField = value;
+            }
+        }
     }
     
     /// <remarks/>
@@ -2673,6 +2961,12 @@ namespace Obnevio.WebAccess.ClientLib.WebAccess {
         
         /// <remarks/>
         Tags = 8,
+        
+        /// <remarks/>
+        Field = 16,
+        
+        /// <remarks/>
+        Tag = 32,
     }
     
     /// <remarks/>
@@ -2939,7 +3233,42 @@ namespace Obnevio.WebAccess.ClientLib.WebAccess {
     [System.Diagnostics.DebuggerStepThroughAttribute()]
     [System.ComponentModel.DesignerCategoryAttribute("code")]
     [System.Xml.Serialization.XmlTypeAttribute(Namespace="http://www.obnevio.com/webservices/webaccess8/")]
+    public partial class OPFieldGroup {
+        private string nameField;
+        
+        private int groupIdField;
+        
+        /// <remarks/>
+        public string Name {
+            get {
+                return this.nameField;
+            }
+            set {
+                this.nameField = value;
+            }
+        }
+        
+        /// <remarks/>
+        public int GroupId {
+            get {
+                return this.groupIdField;
+            }
+            set {
+                this.groupIdField = value;
+            }
+        }
+    }
+    
+    /// <remarks/>
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("System.Xml", "4.8.9032.0")]
+    [System.SerializableAttribute()]
+    [System.Diagnostics.DebuggerStepThroughAttribute()]
+    [System.ComponentModel.DesignerCategoryAttribute("code")]
+    [System.Xml.Serialization.XmlTypeAttribute(Namespace="http://www.obnevio.com/webservices/webaccess8/")]
     public partial class OPTemplate {
+        private OPFieldGroup[] groupsField;
+        
+        private string[] requiredFieldsField;
         
         private int idField;
         
@@ -2974,6 +3303,25 @@ namespace Obnevio.WebAccess.ClientLib.WebAccess {
             }
             set {
                 this.fieldsField = value;
+            }
+        }        
+        /// <remarks/>
+        public OPFieldGroup[] Groups {
+            get {
+                return this.groupsField;
+            }
+            set {
+                this.groupsField = value;
+            }
+        }
+        
+        /// <remarks/>
+        public string[] RequiredFields {
+            get {
+                return this.requiredFieldsField;
+            }
+            set {
+                this.requiredFieldsField = value;
             }
         }
     }
@@ -3052,6 +3400,21 @@ namespace Obnevio.WebAccess.ClientLib.WebAccess {
         
         /// <remarks/>
         Success,
+        
+        /// <remarks/>
+        AllValid,
+        
+        /// <remarks/>
+        AllInvalid,
+        
+        /// <remarks/>
+        SomeValid,
+        
+        /// <remarks/>
+        SomeInvalid,
+        
+        /// <remarks/>
+        ErrorVerifying,
     }
     
     /// <remarks/>

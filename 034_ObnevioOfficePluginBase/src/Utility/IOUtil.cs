@@ -29,5 +29,21 @@ namespace Obnevio.OfficePlugin.Base.Utility
                 return Path.Combine(OP_LocalApplicationDataPath, "Logs");
             }
         }
+
+        /// <summary>
+        /// The repository id of a cloud host name, its first label ("r-123" of
+        /// "r-123.eu.example.com"), and the region, the label after it when the name has four or
+        /// more labels (else empty).
+        /// </summary>
+        public static string TryGetRepoId(string serverName, out string region)
+        {
+            region = string.Empty;
+            if (string.IsNullOrEmpty(serverName))
+                return string.Empty;
+            string[] labels = serverName.Split('.');
+            if (labels.Length >= 4)
+                region = labels[1];
+            return labels[0];
+        }
     }
 }

@@ -44,7 +44,8 @@ namespace Obnevio.OfficePlugin.Connector.LFSOImpl
         /// </summary>
         public Session CreateLFConnection()
         {
-            return Session.Create(_repositories[0], _cloudTicket);
+            // The host is "<repository id>.<domain>"; the repository is named by its id.
+            return Session.Create(new RepositoryRegistration(_repositories[0], _repositories[0].Split('.')[0]), _cloudTicket);
         }
         #endregion
 

@@ -351,8 +351,8 @@ namespace Obnevio.OfficePlugin.Connector.LFSOImpl
 
             var commonEntrySecurity = new CommonEntrySecurity
             {
-                EffectiveRight = effectiveRights,
-                VolumeRights = Volume.GetInfo(parentVolume, lfdb).GetEffectiveRights(),
+                EffectiveRight = (CommonEntryRights)effectiveRights,
+                VolumeRights = (CommonVolumeRights)Volume.GetInfo(parentVolume, lfdb).GetEffectiveRights(),
                 Flags = clientFlags
             };
             return commonEntrySecurity;

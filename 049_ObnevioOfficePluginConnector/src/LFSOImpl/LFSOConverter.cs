@@ -375,7 +375,7 @@ namespace Obnevio.OfficePlugin.Connector.LFSOImpl
             // Set after the branches so documents and folders both get owner and rights. Shortcuts
             // return earlier and take the target's values.
             csigEntry.Owner = lfEntry.OwnerSid.ToString();
-            csigEntry.EffectiveRight = lfEntry.GetEffectiveRights();
+            csigEntry.EffectiveRight = (CommonEntryRights)lfEntry.GetEffectiveRights();
 
             return csigEntry;
         }

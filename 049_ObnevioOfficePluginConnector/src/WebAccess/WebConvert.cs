@@ -565,7 +565,7 @@ namespace Obnevio.OfficePlugin.Connector.WebAccess
         /// </summary>
         public static ObnevioVersionChanges From(OPVersionChanges changes)
         {
-            return changes;
+            return (ObnevioVersionChanges)changes;
         }
 
         /// <summary>
@@ -578,7 +578,7 @@ namespace Obnevio.OfficePlugin.Connector.WebAccess
             {
                 EffectiveRight = (CommonEntryRights)efile.EffectiveRight,
                 VolumeRights = (CommonVolumeRights)efile.VolumeRights,
-                Flags = efile.Flags
+                Flags = (CommonEntrySecurityFlags)efile.Flags
             };
         }
 
@@ -610,7 +610,7 @@ namespace Obnevio.OfficePlugin.Connector.WebAccess
                 Columns = From(item.Columns),
                 DisplayName = item.DisplayName,
                 Extension = item.Extension,
-                Flags = item.Flags,
+                Flags = (CommonEntryFlags)item.Flags,
                 Template = item.Template,
                 TemplateColor = item.TemplateColor,
                 VolumeName = item.VolumeName,
