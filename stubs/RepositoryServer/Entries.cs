@@ -36,6 +36,12 @@ namespace RepositoryServer
                     PropPatch(c, entry);
                     return;
                 case "GET":
+                    // "?vgroupid=0" asks for the document's version group; the stand-in keeps none.
+                    if (c.Query["vgroupid"] != null)
+                    {
+                        c.SendXml(200, new XElement(Ns.Cr + "vgroup", Ns.Declarations(), new XElement(Ns.Cr + "vgroupid", 0)));
+                        return;
+                    }
                     Get(c, entry, version);
                     return;
                 case "PUT":

@@ -1,7 +1,8 @@
 // Stand-in for the repository server: templates ("/lf/+LF/pset", "?id=" or "/name") and fields
 // ("/lf/+LF/prop", "?id=" or "/name"): list (GET on the collection), read (GET), create (PUT with
 // Overwrite: F), update (PUT with Overwrite: T) and delete, with the "pset" and "prop" XML of
-// TemplateInfo and FieldInfo.
+// TemplateInfo and FieldInfo; XCALCACCESS or PROPFIND on a field answers its rights (all of them: fields keep no
+// access lists here).
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -372,6 +373,17 @@ namespace RepositoryServer
 
         #region fields
 
+        private static readonly string[] FieldRights = { "read", "write-content", "write-once", "write-properties", "delete", "read-acl", "write-acl", "write-owner" };
+
+        /// <summary>Answers XCALCACCESS or a PROPFIND of the current user's rights with the given rights.</summary>
+        internal static void AnswerRights(Context c, IEnumerable<string> rights)
+        {
+            c.SendXml(207, new XElement(Ns.Dav + "multistatus", Ns.Declarations(), new XElement(Ns.Dav + "response",
+                new XElement(Ns.Dav + "propstat", new XElement(Ns.Dav + "prop", new XElement(Ns.Dav + (c.Method == "PROPFIND" ? "current-user-privilege-set" : "user-privilege-set"), rights.Select(r =>
+                    new XElement(Ns.Dav + "privilege", new XElement((Security.DavRights.Contains(r) ? Ns.Dav : Ns.Cr) + r))))),
+                    new XElement(Ns.Dav + "status", "HTTP/1.1 200 OK")))));
+        }
+
         public static void HandleFields(Context c, List<string> rest)
         {
             string reference = rest.Count > 0 ? rest[0] : c.Query["id"];
@@ -385,6 +397,13 @@ namespace RepositoryServer
             }
             switch (c.Method)
             {
+                case "XCALCACCESS":
+                case "PROPFIND":
+                    // Fields keep no access lists here: every account has every field right.
+                    if (field == null)
+                        throw new ServerError(404, ServerError.NotFound, "No such field.");
+                    AnswerRights(c, FieldRights);
+                    return;
                 case "GET":
                     if (reference == null)
                     {

@@ -76,6 +76,11 @@ namespace RepositoryServer
                 throw new ServerError(404, ServerError.NotFound, "No such volume.");
             switch (c.Method)
             {
+                case "XCALCACCESS":
+                case "PROPFIND":
+                    // Volumes keep no access lists here: every account has every volume right.
+                    Metadata.AnswerRights(c, new[] { "read", "write-content", "append", "create-document", "delete", "read-acl", "write-acl", "write-owner" });
+                    return;
                 case "GET":
                     c.SendXml(200, Xml(volume));
                     return;

@@ -503,6 +503,7 @@ namespace Obnevio.OfficePlugin.Connector.LFSOImpl
                                         }
                                         else
                                         {
+                                            ok = true;
                                             FieldRights rights = finfo_.GetEffectiveRights();
                                             // A new entry needs the KeyIn right. An existing entry
                                             // (FromExistEntry) needs the Modify right. Lacking the
@@ -542,6 +543,7 @@ namespace Obnevio.OfficePlugin.Connector.LFSOImpl
                                 }
                                 else
                                 {
+                                    ok = true;
                                     FieldRights rights = finfo_.GetEffectiveRights();
                                     if (!metadata.FromExistEntry && (rights & FieldRights.KeyIn) != FieldRights.KeyIn)
                                         ok = false;

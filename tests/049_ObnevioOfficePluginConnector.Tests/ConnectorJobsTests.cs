@@ -1,0 +1,123 @@
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using Obnevio.OfficePlugin.Connector;
+using Obnevio.OfficePlugin.Connector.LFSOWrapper;
+using Obnevio.RepositoryAccess;
+using Obnevio.WebAccess.ClientLib;
+using Xunit;
+
+namespace Obnevio.OfficePlugin.Connector.Tests
+{
+    /// <summary>The repository server stand-in (stubs/RepositoryServer) on a free port and an empty store.</summary>
+    public sealed class RepositoryServerProcess : IDisposable
+    {
+        private readonly Process process;
+        private readonly string dataDirectory = Path.Combine(Path.GetTempPath(), "connector-test-" + Guid.NewGuid().ToString("N"));
+
+        public RepositoryServerProcess()
+        {
+            TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
+            probe.Start();
+            Port = ((IPEndPoint)probe.LocalEndpoint).Port;
+            probe.Stop();
+            DirectoryInfo dir = new DirectoryInfo(Path.GetDirectoryName(typeof(RepositoryServerProcess).Assembly.Location));
+            while (!File.Exists(Path.Combine(dir.FullName, "stubs/RepositoryServer/bin/Debug/RepositoryServer.exe")))
+                dir = dir.Parent;
+            process = Process.Start(new ProcessStartInfo("mono", string.Format("\"{0}\" -port {1} -data \"{2}\"",
+                Path.Combine(dir.FullName, "stubs/RepositoryServer/bin/Debug/RepositoryServer.exe"), Port, dataDirectory))
+                { UseShellExecute = false, RedirectStandardOutput = true });
+            System.Threading.ManualResetEventSlim listening = new System.Threading.ManualResetEventSlim();
+            process.OutputDataReceived += (sender, e) => listening.Set();
+            process.BeginOutputReadLine();
+            listening.Wait(TimeSpan.FromSeconds(60));
+        }
+
+        public int Port { get; private set; }
+
+        /// <summary>A template with one string field, made through the repository library.</summary>
+        public string CreateTemplate(string unique, out string fieldName)
+        {
+            Session session = new Session();
+            session.LogIn("admin", "admin", new RepositoryRegistration("127.0.0.1:" + Port, "REPO"));
+            FieldInfo field = Field.Create(new FieldInfo(FieldType.String) { Name = "Client" + unique, Length = 40 }, false, session);
+            TemplateInfo template = new TemplateInfo { Name = "Letters" + unique };
+            template.AddField(field.Name);
+            Template.Create(template, false, session);
+            session.LogOut();
+            fieldName = field.Name;
+            return template.Name;
+        }
+
+        public void Dispose()
+        {
+            process.Kill();
+            process.WaitForExit();
+            Directory.Delete(dataDirectory, true);
+        }
+    }
+
+    /// <summary>
+    /// The connector jobs through IOPConnector, as the add-ins get it from App.CreateConnector:
+    /// log in, browse, create a document with an electronic file, template and field, check out and in.
+    /// </summary>
+    public class ConnectorJobsTests : IClassFixture<RepositoryServerProcess>
+    {
+        private readonly RepositoryServerProcess server;
+        private readonly string unique = Guid.NewGuid().ToString("N").Substring(0, 8);
+
+        public ConnectorJobsTests(RepositoryServerProcess server)
+        {
+            this.server = server;
+        }
+
+        private void RunJobs(IOPConnector connector)
+        {
+            string fieldName;
+            string templateName = server.CreateTemplate(unique, out fieldName);
+            connector.Login("admin", "admin");
+            Assert.True(connector.IsConnectionAvailable());
+
+            CommonEntry folder = connector.CreateEntry(new CommonEntry { Name = "Office" + unique, EntryType = CommonEntryType.Folder, Parent = new CommonEntry { Path = "\\" } }, CommonCreateEntryOptions.None);
+            Assert.Contains(connector.GetEntryListing(1, new string[0]), item => item.Id == folder.Id && item.IsFolder);
+
+            CommonEntry document = connector.CreateEntry(new CommonEntry { Name = "Letter", EntryType = CommonEntryType.Document, Parent = folder }, CommonCreateEntryOptions.None);
+            string file = Path.Combine(Path.GetTempPath(), unique + ".txt");
+            File.WriteAllText(file, "first");
+            connector.ImportEdoc(document.Id, new CommonElectFile { ElectFilePath = file, Extension = "txt" });
+            CommonMetadataValue metadata = new CommonMetadataValue { TemplateName = templateName, EmptyTemplate = false };
+            metadata.FieldValues = new Dictionary<string, object[]> { { fieldName, new object[] { "Smith" } } };
+            metadata.Options = CommonMetadataOptions.Template | CommonMetadataOptions.Field;
+            connector.SetEntryMetadata(document.Id, metadata);
+
+            CommonMetadataValue read = connector.GetEntryMetadata(document.Id);
+            Assert.Equal(templateName, read.TemplateName);
+            Assert.Equal("Smith", read.FieldValues[fieldName][0]);
+            Assert.Contains(connector.GetEntryListing(folder.Id, new string[0]), item => item.Id == document.Id && !item.IsFolder && item.Extension == "txt");
+
+            connector.PutUnderVersionControl(document.Id, new CommonNewVersionOptions { Comment = "created" });
+            connector.Checkout(document.Id);
+            Assert.True(connector.GetEntrySecurity(document.Id).IsCheckOutByMe);
+            File.WriteAllText(file, "second");
+            connector.ImportEdoc(document.Id, new CommonElectFile { ElectFilePath = file, Extension = "txt" });
+            connector.Checkin(document.Id, new CommonNewVersionOptions { Comment = "edited" });
+            Assert.False(connector.GetEntrySecurity(document.Id).IsCheckOutByMe);
+            string exported = Path.Combine(Path.GetTempPath(), unique + "-out.txt");
+            connector.ExportEdoc(document.Id, exported);
+            Assert.Equal("second", File.ReadAllText(exported));
+            Assert.True(connector.GetVersionHistory(document.Id).Versions.Count >= 2);
+            connector.LogOut();
+        }
+
+        [Fact]
+        public void DirectConnector_LogsInBrowsesCreatesWithMetadataAndChecksOutAndIn()
+        {
+            IOPConnector connector = App.Instance.CreateConnector(new RepositoryAdapter { Name = "REPO", ServerName = "127.0.0.1", Port = server.Port });
+            RunJobs(connector);
+        }
+    }
+}
