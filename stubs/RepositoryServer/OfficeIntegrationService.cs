@@ -4,7 +4,8 @@
 // operation is the body's first element; its answer is "<op>Response/<op>Result". A session is
 // kept in the "OISession" cookie: Authenticate takes a sharing key, which is the token of a live
 // session of the same server (the web client's), and Login a user name and password. The
-// operations work on the same store as the other services: entry info, electronic-file export
+// operations work on the same store as the other services: entry info, folder listings, new
+// folders and documents, template and field values, version control and history, electronic-file export
 // (whole document or a version, in ranges) and import (in blocks), check out, check in with a
 // comment (a new version), undo check out, persistent lock and unlock. A failure is answered as a
 // result with Success false and the error's code and message, as the service does.
@@ -49,9 +50,10 @@ namespace RepositoryServer
             XElement result;
             try
             {
-                if (operation != "Authenticate" && operation != "Login")
+                bool logIn = operation == "Authenticate" || operation == "Login" || operation == "LoginEx";
+                if (!logIn)
                     c.Session = FindSession(c);
-                if (operation != "Authenticate" && operation != "Login" && c.Session == null)
+                if (!logIn && c.Session == null)
                     result = Failure(NotAuthenticated, "The session has expired or was never opened; authenticate again.");
                 else
                     result = Run(c, operation, call);
@@ -73,7 +75,34 @@ namespace RepositoryServer
                 case "Authenticate":
                     return Authenticate(c, Arg(call, "repository"), Arg(call, "authOpt", "SharingKey"));
                 case "Login":
+                case "LoginEx":
                     return Login(c, Arg(call, "repositoryName"), Arg(call, "userName"), Arg(call, "password"));
+                case "IsConnectionAvailable":
+                    // Reached only with a live session.
+                    CheckRepository(Arg(call, "repositoryName"));
+                    return Success();
+                case "CreateEntry":
+                    return Success(new XElement(Ns + "ResultEntry", EntryXml(Create(c, call))));
+                case "RetrieveEntryListing":
+                    return Success(new XElement(Ns + "Results", Store.Children(Document(call, "entryId", false).Id)
+                        .Where(e => Security.Allows(c.Session, e, Security.Browse)).Select(ListingXml)));
+                case "GetEntryMetadata":
+                    return Success(new XElement(Ns + "ResultMetadata", MetadataXml(Document(call, "entryId", false))));
+                case "SetEntryMetadata":
+                    Entry described = Document(call, "entryId", false);
+                    SetMetadata(c, described, call.Element(Ns + "metadata"));
+                    return Success(new XElement(Ns + "ResultMetadata", MetadataXml(described)));
+                case "PutUnderVersionControl":
+                    Entries.VersionControlForService(c, Document(call, "entryId", true), Arg(call, "options", "Comment"));
+                    return Success();
+                case "RetrieveVersionHistory":
+                    Entry history = Document(call, "entryId", true);
+                    return Success(new XElement(Ns + "Result",
+                        new XElement(Ns + "Versions", history.Versions.OrderBy(v => v.Number).Select(v => new XElement(Ns + "OPDocumentVersion",
+                            new XElement(Ns + "VersionNumber", v.Number), new XElement(Ns + "Creator", v.CreatorName ?? ""),
+                            new XElement(Ns + "CreationDateTime", v.CreatedUtc.ToString("o", CultureInfo.InvariantCulture)),
+                            new XElement(Ns + "Comment", v.Comment ?? ""), new XElement(Ns + "Extension", v.Extension ?? "")))),
+                        new XElement(Ns + "LatestVersionNumber", history.Versions.Count == 0 ? 0 : history.Versions.Max(v => v.Number))));
                 case "Logout":
                     Program.EndSession(c.Session);
                     return Success();
@@ -167,6 +196,7 @@ namespace RepositoryServer
                 new XElement(Ns + "WAVersion", SessionService.ServerVersion),
                 new XElement(Ns + "LocaleName", session.Locale),
                 new XElement(Ns + "TimeZoneId", "UTC"),
+                new XElement(Ns + "CalendarType", "gregorian"),
                 new XElement(Ns + "CloudMode", "false"),
                 new XElement(Ns + "RepositoryDisplayName", Program.RepositoryName));
         }
@@ -213,6 +243,104 @@ namespace RepositoryServer
                 new XElement(Ns + "Extension", entry.Extension ?? ""),
                 new XElement(Ns + "MimeType", entry.EdocMime ?? ""),
             };
+        }
+
+        private static readonly XNamespace Xsi = "http://www.w3.org/2001/XMLSchema-instance";
+
+        /// <summary>A new folder or document (OPEntry: Name, EntryType, Parent.Path or Parent.Id); AutoRename (options) picks a free name.</summary>
+        private static Entry Create(Context c, XElement call)
+        {
+            CheckRepository(Arg(call, "repositoryName"));
+            XElement wanted = call.Element(Ns + "entry");
+            string parentPath = Arg(wanted, "Parent", "Path");
+            int parentId = int.Parse(Arg(wanted, "Parent", "Id") ?? "0", CultureInfo.InvariantCulture);
+            Entry parent = parentId > 0 ? Store.Get(parentId)
+                : Store.Resolve((parentPath ?? "").Split(new[] { '\\' }, StringSplitOptions.RemoveEmptyEntries));
+            if (parent == null || parent.Type != 1)
+                throw new ServerError(404, ServerError.NotFound, "No such folder: " + parentPath);
+            bool folder = Arg(wanted, "EntryType") == "Folder";
+            Security.Demand(c.Session, parent, folder ? "create-folder" : "create-document");
+            string name = Arg(wanted, "Name") ?? "";
+            if (Store.Child(parent.Id, name) != null)
+            {
+                if (!(Arg(call, "options") ?? "").Contains("AutoRename"))
+                    throw new ServerError(405, ServerError.Duplicate, "An entry of that name already exists.");
+                name = Store.FreeName(parent.Id, name);
+            }
+            Entry entry = Store.Add(parent.Id, name, folder ? 1 : 2, c.Session.Account.Name);
+            entry.OwnerSid = c.Session.Account.Sid;
+            Store.Save();
+            return entry;
+        }
+
+        /// <summary>An entry of a folder listing: kind flags (Valid, and Folder or Document) and its template.</summary>
+        private static XElement ListingXml(Entry entry)
+        {
+            TemplateDef template = string.IsNullOrEmpty(entry.Template) ? null : Store.FindTemplate(entry.Template);
+            int flags = 2048 | (entry.Type == 1 ? 8 : entry.Type == 2 ? 16 : entry.Type == 3 ? 256 : 0)
+                | (entry.VersionControlled ? 2 : 0) | (entry.CheckedOut ? 1024 : 0) | (entry.Edoc != null ? 512 : 0);
+            return new XElement(Ns + "OPEntryListing", new XElement(Ns + "Id", entry.Id), new XElement(Ns + "Path", Store.UserPath(entry)),
+                new XElement(Ns + "DisplayName", entry.Name), new XElement(Ns + "VolumeName", entry.Volume ?? ""),
+                new XElement(Ns + "ClassificationLevel", entry.ClassificationLevel), new XElement(Ns + "Flags", flags),
+                new XElement(Ns + "Columns"), new XElement(Ns + "Extension", entry.Extension ?? ""), new XElement(Ns + "Template", entry.Template ?? ""),
+                new XElement(Ns + "TemplateColor", 0), new XElement(Ns + "TemplateId", template == null ? 0 : template.Id));
+        }
+
+        /// <summary>The entry's template and field values (each value a string).</summary>
+        private static IEnumerable<XElement> MetadataXml(Entry entry)
+        {
+            TemplateDef template = string.IsNullOrEmpty(entry.Template) ? null : Store.FindTemplate(entry.Template);
+            return new[]
+            {
+                new XElement(Ns + "EmptyTemplate", XmlBool(template == null)),
+                new XElement(Ns + "TemplateName", entry.Template ?? ""),
+                new XElement(Ns + "TemplateId", template == null ? 0 : template.Id),
+                new XElement(Ns + "FromExistEntry", "true"),
+                new XElement(Ns + "FieldValues", entry.Fields.Select(f => new XElement(Ns + "OPFieldValue",
+                    new XElement(Ns + "FieldName", f.Name), new XElement(Ns + "FieldType", "String"),
+                    new XElement(Ns + "FieldValue", f.Values.Select(v => new XElement(Ns + "anyType", new XAttribute(XNamespace.Xmlns + "xsi", Xsi.NamespaceName),
+                        new XAttribute(XNamespace.Xmlns + "xsd", "http://www.w3.org/2001/XMLSchema"), new XAttribute(Xsi + "type", "xsd:string"), v)))))),
+                new XElement(Ns + "TagValues"),
+                new XElement(Ns + "Options", "Fields Template"),
+            };
+        }
+
+        /// <summary>Sets the template (Template option) and the field values given (Fields or Field option).</summary>
+        private static void SetMetadata(Context c, Entry entry, XElement metadata)
+        {
+            Entries.CheckWrite(c, entry);
+            string[] options = (Arg(metadata, "Options") ?? "").Split(' ');
+            if (options.Contains("Template"))
+            {
+                bool empty = Values.ParseBool(Arg(metadata, "EmptyTemplate"));
+                string name = Arg(metadata, "TemplateName") ?? "";
+                if (!empty && Store.FindTemplate(name) == null)
+                    throw new ServerError(404, ServerError.NotFound, "No such template: " + name);
+                entry.Template = empty ? "" : name;
+            }
+            if (options.Contains("Fields") || options.Contains("Field"))
+            {
+                XElement values = metadata.Element(Ns + "FieldValues");
+                foreach (XElement value in values == null ? Enumerable.Empty<XElement>() : values.Elements(Ns + "OPFieldValue"))
+                {
+                    string name = Arg(value, "FieldName");
+                    if (Store.FindField(name) == null)
+                        throw new ServerError(404, ServerError.NotFound, "No such field: " + name);
+                    entry.Fields.RemoveAll(f => string.Equals(f.Name, name, StringComparison.OrdinalIgnoreCase));
+                    XElement given = value.Element(Ns + "FieldValue");
+                    List<string> items = given == null ? new List<string>() : given.Elements().Select(v => v.Value).ToList();
+                    if (items.Count > 0)
+                        entry.Fields.Add(new FieldValue { Name = name, Values = items });
+                }
+            }
+            Touch(entry);
+        }
+
+        private static void Touch(Entry entry)
+        {
+            entry.ModifiedUtc = DateTime.UtcNow;
+            entry.ETag++;
+            Store.Save();
         }
 
         /// <summary>
@@ -343,6 +471,18 @@ namespace RepositoryServer
             Snapshot(c, entry, comment);
             entry.CheckedOut = false;
             entry.CheckedOutBySid = null;
+            Touch(entry);
+            Store.Save();
+        }
+
+        /// <summary>Puts the document under version control: its first version, with the comment.</summary>
+        public static void VersionControlForService(Context c, Entry entry, string comment)
+        {
+            CheckWrite(c, entry);
+            if (entry.VersionControlled)
+                return;
+            entry.VersionControlled = true;
+            Snapshot(c, entry, comment);
             Touch(entry);
             Store.Save();
         }

@@ -119,5 +119,12 @@ namespace Obnevio.OfficePlugin.Connector.Tests
             IOPConnector connector = App.Instance.CreateConnector(new RepositoryAdapter { Name = "REPO", ServerName = "127.0.0.1", Port = server.Port });
             RunJobs(connector);
         }
+
+        [Fact]
+        public void WebAccessConnector_LogsInBrowsesCreatesWithMetadataAndChecksOutAndIn()
+        {
+            IOPConnector connector = App.Instance.CreateConnector(new RepositoryAdapter { Name = "REPO", WAURL = "http://127.0.0.1:" + server.Port + "/WebAccess/OfficeIntegrationService.asmx" });
+            RunJobs(connector);
+        }
     }
 }
