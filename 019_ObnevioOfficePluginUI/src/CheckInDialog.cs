@@ -4,8 +4,8 @@ using System;
 using System.Windows.Forms;
 using Obnevio.OfficePlugin.Resource.Properties;
 using LocalLfResources = Obnevio.OfficePlugin.Resource.Properties.Resources;
-using Obnevio.OfficePlugin.Base.Artifacts;
 using System.Linq;
+using Utility = Obnevio.OfficePlugin.Base.Utility;
 
 namespace Obnevio.OfficePlugin.UI
 {

@@ -1,4 +1,5 @@
 using Obnevio.OfficePlugin.Base.Utility;
+using Obnevio.Metadata.UI.Utility;
 using Obnevio.OfficePlugin.Base;
 using Obnevio.OfficePlugin.Resource.Properties;
 using System;
@@ -82,7 +83,7 @@ namespace Obnevio.OfficePlugin.UI
 
         private void CheckInOptionsDialog_Load(object sender, EventArgs e)
         {
-            System.Drawing.Icon icon = IconsUtil.GetIconByFileType(LongPath.GetExtension(this.FilePath), true);
+            System.Drawing.Icon icon = IconsUtil.GetIconByFileExtension(LongPath.GetExtension(this.FilePath), true);
             if (icon != null)
             {
                 try

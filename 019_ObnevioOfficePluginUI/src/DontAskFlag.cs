@@ -21,5 +21,10 @@ namespace Obnevio.OfficePlugin.UI
         /// The dialog shows Yes/No responses, and when the Yes response is chosen, the image or checkbox for not being asked again will be chosen by default, meaning that the user will not be prompted again with the same yes/no
         /// </summary>
         DisableNoIfChecked = 2,
+
+        /// <summary>
+        /// The dialog shows a single Yes response
+        /// </summary>
+        YesOnly = 3,
     }
 }

@@ -7,6 +7,7 @@ using System.Globalization;
 using System.Runtime.InteropServices;
 using System.Windows.Forms;
 using Obnevio.OfficePlugin.Base.Utility;
+using Obnevio.Metadata.UI.Utility;
 using Obnevio.OfficePlugin.Resource.Properties;
 using Obnevio.OfficePlugin.UI.Event;
 using Obnevio.WebAccess.ClientLib;
@@ -1173,13 +1174,13 @@ namespace Obnevio.OfficePlugin.UI
 
                     if (!smallList.Images.ContainsKey(key))
                     {
-                        Icon smallIcon = IconsUtil.GetIconByFileType(entry.Extension, false);
+                        Icon smallIcon = IconsUtil.GetIconByFileExtension(entry.Extension, false);
                         smallList.Images.Add(key, smallIcon);
                     }
 
                     if (!largeList.Images.ContainsKey(key))
                     {
-                        Icon largeIcon = IconsUtil.GetIconByFileType(entry.Extension, true);
+                        Icon largeIcon = IconsUtil.GetIconByFileExtension(entry.Extension, true);
                         largeList.Images.Add(key, largeIcon);
                     }
                 }
@@ -1244,7 +1245,7 @@ namespace Obnevio.OfficePlugin.UI
                 {
                     // FromWin32 reads TemplateColor as a Win32 COLORREF, with red in the low byte.
                     Color color = ColorTranslator.FromWin32(entry.TemplateColor);
-                    smallImage = IconsUtil.DrawIconColor2(smallImage, color);
+                    smallImage = IconsUtil.DrawIconColor(smallImage, color);
                 }
 
                 // Draw Shortcut
@@ -1282,7 +1283,7 @@ namespace Obnevio.OfficePlugin.UI
                 if (hasTemplateColor)
                 {
                     Color color = ColorTranslator.FromWin32(entry.TemplateColor);
-                    largeimage = IconsUtil.DrawIconColor2(largeimage, color);
+                    largeimage = IconsUtil.DrawIconColor(largeimage, color);
                 }
 
                 // Draw Shortcut

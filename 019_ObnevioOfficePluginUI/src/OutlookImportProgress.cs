@@ -1,6 +1,4 @@
 using Obnevio.OfficePlugin.Base;
-using Obnevio.OfficePlugin.Base.UI;
-using Obnevio.OfficePlugin.Base.Utility.SystemMethod;
 using Obnevio.OfficePlugin.UI.Event;
 using System;
 using System.Threading;

@@ -342,7 +342,7 @@ namespace Obnevio.OfficePlugin.UI
 
                 if (!imageList.Images.ContainsKey(extension))
                 {
-                    System.Drawing.Icon fileIcon = Obnevio.OfficePlugin.Base.Utility.IconsUtil.GetIconByFileType(extension, false);
+                    System.Drawing.Icon fileIcon = Obnevio.Metadata.UI.Utility.IconsUtil.GetIconByFileExtension(extension, false);
                     imageList.Images.Add(extension, fileIcon);
                 }
             }

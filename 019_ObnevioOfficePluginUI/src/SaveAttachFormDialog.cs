@@ -1,4 +1,3 @@
-using Obnevio.Common.UI;
 using Obnevio.LoginWinFormsUserControl;
 using Obnevio.Metadata;
 using Obnevio.Metadata.ComponentModel;

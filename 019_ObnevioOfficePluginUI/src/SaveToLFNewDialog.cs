@@ -1,6 +1,5 @@
 using Obnevio.OfficePlugin.Base;
 using Obnevio.OfficePlugin.Connector;
-using Obnevio.OfficePlugin.Connector.Configuration;
 using Obnevio.OfficePlugin.Connector.LFSOWrapper;
 using Obnevio.OfficePlugin.Resource;
 using Obnevio.OfficePlugin.UI.Event;
@@ -15,6 +14,7 @@ using System.Data;
 using System.Linq;
 using System.Text;
 using System.Windows.Forms;
+using Utility = Obnevio.OfficePlugin.Base.Utility;
 
 namespace Obnevio.OfficePlugin.UI
 {

@@ -19,6 +19,7 @@ namespace Obnevio.OfficePlugin.Connector
         private static readonly App instance = new App();
         private static readonly string[] ImageExtensions = { ".tif", ".tiff", ".jpg", ".jpeg", ".png", ".bmp", ".gif" };
         private readonly List<IOPConnector> connectors = new List<IOPConnector>();
+        private readonly List<ServerAdapter> servers = new List<ServerAdapter>();
 
         public static App Instance
         {
@@ -38,6 +39,168 @@ namespace Obnevio.OfficePlugin.Connector
             if (string.IsNullOrEmpty(ra.Name) || string.IsNullOrEmpty(ra.ServerName))
                 return null;
             return new LFSOConnector(ra);
+        }
+
+        /// <summary>Whether the known repositories have been loaded into connectors (LoadRepository).</summary>
+        public bool RepositoryLoaded { get; set; }
+
+        /// <summary>Whether the known servers have been gathered (GetServers).</summary>
+        public bool ServerLoaded { get; private set; }
+
+        /// <summary>
+        /// Whether loading the repositories may search the network, which takes long enough that
+        /// the dialogs load them in the background; the plug-in's ScanNetwork setting, off unless set.
+        /// </summary>
+        public bool ScanNetwork
+        {
+            get
+            {
+                using (RegistryKey key = Registry.CurrentUser.OpenSubKey(@"Software\Obnevio\LFOfficePlugin\Settings"))
+                {
+                    object value = key?.GetValue("ScanNetwork");
+                    return value != null && Convert.ToInt32(value) != 0;
+                }
+            }
+        }
+
+        /// <summary>
+        /// Creates a connector for each repository registered on this machine (the plug-in's own
+        /// list and the desktop client's) that has none yet; in the background when asked.
+        /// RepositoryLoaded is set when done.
+        /// </summary>
+        public void LoadRepository(bool background)
+        {
+            if (background)
+            {
+                System.Threading.ThreadPool.QueueUserWorkItem(state => LoadRepository(false));
+                return;
+            }
+            List<RepositoryAdapter> known = RepositoryAdapter.GetRepositoryAdaptersFromLocalRegistry();
+            foreach (RepositoryAdapter ra in RepositoryAdapter.GetClientRepositories())
+            {
+                if (!known.Contains(ra))
+                    known.Add(ra);
+            }
+            foreach (RepositoryAdapter ra in known)
+            {
+                bool open;
+                lock (connectors)
+                    open = connectors.Exists(c => ra.Equals(c.RepositoryAdapter));
+                if (!open)
+                    CreateConnector(ra);
+            }
+            RepositoryLoaded = true;
+        }
+
+        /// <summary>The connectors of this process, one for each repository loaded or created.</summary>
+        public ICollection<IOPConnector> GetConnectors()
+        {
+            lock (connectors)
+                return connectors.ToArray();
+        }
+
+        /// <summary>Remembers the repository on this machine (with its log-in when saveLogInfo).</summary>
+        public void RegisterRepository(RepositoryAdapter ra, bool saveLogInfo)
+        {
+            ra.Register(saveLogInfo);
+        }
+
+        /// <summary>Forgets the repository on this machine and drops its connectors.</summary>
+        public void UnregisterRepository(RepositoryAdapter ra)
+        {
+            ra.Unregister();
+            lock (connectors)
+                connectors.RemoveAll(c => ra.Equals(c.RepositoryAdapter));
+        }
+
+        /// <summary>
+        /// The servers of the repositories known on this machine; with load, gathered again first.
+        /// ServerLoaded is set once they have been gathered.
+        /// </summary>
+        public ICollection<ServerAdapter> GetServers(bool load)
+        {
+            if (load || !ServerLoaded)
+            {
+                List<ServerAdapter> found = new List<ServerAdapter>();
+                List<RepositoryAdapter> known = RepositoryAdapter.GetRepositoryAdaptersFromLocalRegistry();
+                known.AddRange(RepositoryAdapter.GetClientRepositories());
+                foreach (RepositoryAdapter ra in known)
+                {
+                    ServerAdapter server = ra.IsWeb ? ServerAdapter.CreateFromUrl(ra.WAURL) : ServerAdapter.CreateFromName(ra.ServerName);
+                    if (server != null && !found.Exists(f => string.Equals(f.ToString(), server.ToString(), StringComparison.OrdinalIgnoreCase)))
+                        found.Add(server);
+                }
+                lock (servers)
+                {
+                    servers.Clear();
+                    servers.AddRange(found);
+                }
+                ServerLoaded = true;
+            }
+            lock (servers)
+                return servers.ToArray();
+        }
+
+        /// <summary>
+        /// The repositories a server offers: through Web Access when the server has a Web Access
+        /// URL, else asked of the repository server itself.
+        /// </summary>
+        public ICollection<RepositoryAdapter> GetRepositories(ServerAdapter server, bool secure)
+        {
+            List<RepositoryAdapter> result = new List<RepositoryAdapter>();
+            if (!string.IsNullOrEmpty(server.WAURL))
+            {
+                using (WebAccessService service = new WebAccessService(server, string.Empty))
+                {
+                    foreach (string name in service.GetRepositories())
+                    {
+                        RepositoryAdapter ra = RepositoryAdapter.Create(server, name, secure);
+                        ra.WAURL = server.GetWAServiceUrl(name);
+                        result.Add(ra);
+                    }
+                }
+                return result;
+            }
+            Obnevio.RepositoryAccess.Server lfs = new Obnevio.RepositoryAccess.Server(server.ServerName, server.Port);
+            foreach (Obnevio.RepositoryAccess.RepositoryRegistration registration in lfs.GetRepositories())
+                result.Add(RepositoryAdapter.Create(server, registration.Name, secure));
+            return result;
+        }
+
+        /// <summary>Whether the server answers with its version (Web Access: its repository list).</summary>
+        public bool CheckServerVersion(ServerAdapter server)
+        {
+            try
+            {
+                if (!string.IsNullOrEmpty(server.WAURL))
+                {
+                    using (WebAccessService service = new WebAccessService(server, string.Empty))
+                        return service.GetRepositories() != null;
+                }
+                return !string.IsNullOrEmpty(new Obnevio.RepositoryAccess.Server(server.ServerName, server.Port).Version);
+            }
+            catch (Exception ex)
+            {
+                Obnevio.OfficePlugin.Base.Utility.EventLogger.LogWarning("CheckServerVersion: " + ex.Message);
+                return false;
+            }
+        }
+
+        /// <summary>Same as the ServerAdapter form, for the repository's server.</summary>
+        public bool CheckServerVersion(RepositoryAdapter ra)
+        {
+            ServerAdapter server = ra.IsWeb ? ServerAdapter.CreateFromUrl(ra.WAURL) : ServerAdapter.CreateFromName(ra.ServerName);
+            if (server == null)
+                return false;
+            if (!ra.IsWeb && ra.Port > 0)
+                server.Port = ra.Port;
+            return CheckServerVersion(server);
+        }
+
+        /// <summary>The e-mail auto-archive profiles of the current user.</summary>
+        public ArchiveEmailProfileContainer GetEmailProfiles()
+        {
+            return new ArchiveEmailProfileContainer();
         }
 
         public void AddOPConnector(IOPConnector connector)

@@ -7,11 +7,12 @@ namespace Obnevio.OfficePlugin.Connector
     /// <summary>
     ///Static class of registry utililties
     /// </summary>
-    internal static class RegistryUtil
+    public static class RegistryUtil
     {
         #region Constants
         private static readonly string CLIENT_PROFILE_REG_PATH = "Software\\Obnevio\\Client8\\Profile";
         private static readonly string PLUGIN_PROFILE_REG_OPTIONS = @"Software\Obnevio\BrariTra\Profile\OPTIONS";
+        private static readonly string PLUGIN_SETTINGS_REG_PATH = @"Software\Obnevio\LFOfficePlugin\Settings";
         #endregion
 
         #region Public
@@ -177,6 +178,17 @@ namespace Obnevio.OfficePlugin.Connector
         public static void SetOfficePluginProfileOptionsValue(string valueName, string value)
         {
             SetRegistryKeyValue(PLUGIN_PROFILE_REG_OPTIONS, valueName, value);
+        }
+
+        /// <summary>A value of the plug-in's settings (HKCU Software\Obnevio\LFOfficePlugin\Settings).</summary>
+        public static string GetOfficePluginProfileSettingsValue(string valueName)
+        {
+            return GetRegistryKeyValue(PLUGIN_SETTINGS_REG_PATH, valueName, RegistryValueLevel.Private);
+        }
+
+        public static void SetOfficePluginProfileSettingsValue(string valueName, string value)
+        {
+            SetRegistryKeyValue(PLUGIN_SETTINGS_REG_PATH, valueName, value);
         }
 
         /// <summary>

@@ -35,6 +35,53 @@ namespace Obnevio.OfficePlugin.Base.Utility
         /// "r-123.eu.example.com"), and the region, the label after it when the name has four or
         /// more labels (else empty).
         /// </summary>
+        /// <summary>The name shortened to at most maxLength characters, with "..." in the middle.</summary>
+        public static string GetShortName(string name, int maxLength = 40)
+        {
+            if (string.IsNullOrEmpty(name) || name.Length <= maxLength || maxLength < 5)
+                return name;
+            int head = (maxLength - 3) / 2;
+            int tail = maxLength - 3 - head;
+            return name.Substring(0, head) + "..." + name.Substring(name.Length - tail);
+        }
+
+        /// <summary>The name with each character a file name may not hold replaced.</summary>
+        public static string ReplaceIllegalPathChar(string name, string replacement)
+        {
+            if (string.IsNullOrEmpty(name))
+                return name;
+            System.Text.StringBuilder result = new System.Text.StringBuilder(name.Length);
+            char[] invalid = Path.GetInvalidFileNameChars();
+            foreach (char c in name)
+            {
+                if (Array.IndexOf(invalid, c) >= 0 || c == '\\' || c == '/' || c == ':' || c == '*' || c == '?' || c == '"' || c == '<' || c == '>' || c == '|')
+                    result.Append(replacement);
+                else
+                    result.Append(c);
+            }
+            return result.ToString();
+        }
+
+        /// <summary>Whether the file exists and another program holds it open so it cannot be opened for writing.</summary>
+        public static bool IsFileLocked(string path)
+        {
+            if (!File.Exists(path))
+                return false;
+            try
+            {
+                using (new FileStream(path, FileMode.Open, FileAccess.ReadWrite, FileShare.None))
+                    return false;
+            }
+            catch (IOException)
+            {
+                return true;
+            }
+            catch (UnauthorizedAccessException)
+            {
+                return true;
+            }
+        }
+
         public static string TryGetRepoId(string serverName, out string region)
         {
             region = string.Empty;

@@ -36,5 +36,85 @@ namespace Obnevio.OfficePlugin.Base.Utility
                 return false;
             }
         }
+
+        [DllImport("user32.dll")]
+        private static extern IntPtr GetForegroundWindow();
+
+        [DllImport("user32.dll", SetLastError = true)]
+        [return: MarshalAs(UnmanagedType.Bool)]
+        public static extern bool GetScrollInfo(IntPtr hwnd, int fnBar, ref SCROLLINFO lpsi);
+
+        [DllImport("user32.dll")]
+        public static extern int SetScrollInfo(IntPtr hwnd, int fnBar, [In] ref SCROLLINFO lpsi, bool fRedraw);
+
+        [DllImport("user32.dll", CharSet = CharSet.Auto)]
+        public static extern IntPtr SendMessage(IntPtr hWnd, int msg, int wParam, ref int lParam);
+
+        /// <summary>
+        /// The window in front (the Office window the user works in) as a dialog owner; null where
+        /// the system has no such window to give.
+        /// </summary>
+        public static System.Windows.Forms.IWin32Window GetForegroundWin32Window()
+        {
+            if (Environment.OSVersion.Platform != PlatformID.Win32NT)
+                return null;
+            try
+            {
+                IntPtr handle = GetForegroundWindow();
+                return handle == IntPtr.Zero ? null : new OPWindowOwner(handle);
+            }
+            catch (DllNotFoundException)
+            {
+                return null;
+            }
+            catch (EntryPointNotFoundException)
+            {
+                return null;
+            }
+        }
+    }
+}
+
+namespace Obnevio.OfficePlugin.Base.Utility
+{
+    /// <summary>SCROLLINFO of the scroll-bar calls.</summary>
+    [StructLayout(LayoutKind.Sequential)]
+    public struct SCROLLINFO
+    {
+        public uint cbSize;
+        public uint fMask;
+        public int nMin;
+        public int nMax;
+        public uint nPage;
+        public int nPos;
+        public int nTrackPos;
+    }
+
+    /// <summary>SIF_* parts of a SCROLLINFO.</summary>
+    [Flags]
+    public enum ScrollInfoMask : uint
+    {
+        SIF_RANGE = 0x1,
+        SIF_PAGE = 0x2,
+        SIF_POS = 0x4,
+        SIF_DISABLENOSCROLL = 0x8,
+        SIF_TRACKPOS = 0x10,
+        SIF_ALL = SIF_RANGE | SIF_PAGE | SIF_POS | SIF_TRACKPOS,
+    }
+
+    /// <summary>SB_* scroll bars.</summary>
+    public enum ScrollBarDirection
+    {
+        SB_HORZ = 0,
+        SB_VERT = 1,
+        SB_CTL = 2,
+        SB_BOTH = 3,
+    }
+
+    /// <summary>LVM_* list-view messages.</summary>
+    public enum ListViewMessage
+    {
+        LVM_FIRST = 0x1000,
+        LVM_SCROLL = LVM_FIRST + 20,
     }
 }

@@ -106,6 +106,11 @@ namespace Obnevio.OfficePlugin.Connector.LFSOWrapper
         /// </summary>
         Annotations = (1 << 3),
         /// <summary>
+        /// Same as Name and Annotations (the names the save dialog uses).
+        /// </summary>
+        EntryName = Name,
+        Annotation = Annotations,
+        /// <summary>
         /// Search everything.
         /// </summary>
         All = int.MaxValue,

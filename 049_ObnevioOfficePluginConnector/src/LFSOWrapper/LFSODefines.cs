@@ -255,6 +255,7 @@ namespace Obnevio.OfficePlugin.Connector.LFSOWrapper
         FullControl = 1048575,
         // names the callers use for the same or further flags
         None = 0, Edit = WriteContent, Modify = WriteContent, ModifyMetadata = WriteMetadata, ModifyNotes = Annotate,
+        LFEntryRightCreateDocument = CreateDocument,
         CheckOut = 1048576, VersionControl = 2097152, EditVersionLabel = 4194304, Export = 8388608
     }
 
@@ -318,6 +319,8 @@ namespace Obnevio.OfficePlugin.Connector.LFSOWrapper
         /// 6 is Export | Print.
         /// </summary>
         AllTagFeatureRights = 6,
+        // names the save dialog uses for the same rights
+        LFFeatureMoveFolderEntry = Move, LFFeatureCreateDocumentEntry = Import, LFFeatureSimpleSearch = Search,
         /// <summary>
         /// int.MaxValue sets all 31 positive bits, so it covers every right, including ones added
         /// later below bit 31.
@@ -461,6 +464,11 @@ namespace Obnevio.OfficePlugin.Connector.LFSOWrapper
         Certificates = 67108864,
         SetEntryComment = 134217728,
         DeleteRevision = 268435456,
+        /// <summary>
+        /// Classify documents (security levels): the repository's classification-levels bit, which
+        /// ModifyAllUserAreas shares.
+        /// </summary>
+        LFPrivilegeClassifyDocument = ModifyAllUserAreas,
         Discussions = 536870912,
         /// <summary>
         /// 1073741823 is 2^30 - 1, which covers every privilege up to Discussions at bit 29.

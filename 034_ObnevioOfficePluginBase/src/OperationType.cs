@@ -1,0 +1,16 @@
+namespace Obnevio.OfficePlugin.Base
+{
+    /// <summary>
+    /// What is done with a changed repository document when it is saved or checked in; the
+    /// check-in options dialog offers the ones that apply.
+    /// </summary>
+    public enum OperationType
+    {
+        None = 0,
+        Overwrite,
+        SaveAsNewVersion,
+        SaveAsNewDocument,
+        SaveAsLinkGroup,
+        Discard,
+    }
+}
