@@ -23,6 +23,7 @@ namespace Obnevio.Metadata
         /// <summary>
         /// Help using a local directory and assuming every item has its own html help file.
         /// </summary>
-        Local = 0x3
+        Local = 0x3,
+        Online = Web
     }
 }

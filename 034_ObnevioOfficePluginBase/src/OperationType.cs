@@ -12,5 +12,9 @@ namespace Obnevio.OfficePlugin.Base
         SaveAsNewDocument,
         SaveAsLinkGroup,
         Discard,
+        OP_CheckinKeepCheckout,
+        OP_CheckoutCheckin,
+        OP_SameObject,
+        OP_InPlace
     }
 }

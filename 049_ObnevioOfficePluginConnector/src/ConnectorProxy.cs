@@ -24,6 +24,35 @@ namespace Obnevio.OfficePlugin.Connector
             inner = proxy != null ? proxy.inner : connector;
         }
 
+        /// <summary>
+        /// Runs the connector operation of that name with the arguments (a long one, such as an
+        /// export the caller shows progress of). When it fails because the connection is gone,
+        /// reconnect is set instead of throwing where checkConnection is asked; the caller
+        /// reconnects and runs it again.
+        /// </summary>
+        public object ExecuteOperation(string operation, object[] args, ref bool reconnect, bool checkConnection)
+        {
+            reconnect = false;
+            Type[] types = Array.ConvertAll(args ?? new object[0], a => a == null ? typeof(object) : a.GetType());
+            System.Reflection.MethodInfo method = typeof(IOPConnector).GetMethod(operation, types);
+            if (method == null)
+                throw new MissingMethodException(typeof(IOPConnector).Name, operation);
+            try
+            {
+                return method.Invoke(inner, args);
+            }
+            catch (System.Reflection.TargetInvocationException ex)
+            {
+                if (checkConnection && !inner.IsConnectionAvailable())
+                {
+                    reconnect = true;
+                    return null;
+                }
+                System.Runtime.ExceptionServices.ExceptionDispatchInfo.Capture(ex.InnerException).Throw();
+                throw;
+            }
+        }
+
         /// <summary>The connector the calls go to.</summary>
         public IOPConnector Connector
         {
@@ -176,7 +205,7 @@ namespace Obnevio.OfficePlugin.Connector
             return inner.GetTemplateByName(templateName);
         }
 
-        public ICollection<CommonField> GetFieldsByName(string[] fieldsName)
+        public ICollection<CommonField> GetFieldsByName(params string[] fieldsName)
         {
             return inner.GetFieldsByName(fieldsName);
         }
@@ -431,7 +460,7 @@ namespace Obnevio.OfficePlugin.Connector
             return inner.GetAuditReasons();
         }
 
-        public ICollection<CommonEntryItem> GetEntryListing(Int32 entryId, String[] columns)
+        public ICollection<CommonEntryItem> GetEntryListing(Int32 entryId, params String[] columns)
         {
             return inner.GetEntryListing(entryId, columns);
         }
@@ -446,7 +475,7 @@ namespace Obnevio.OfficePlugin.Connector
             return inner.GetUserAreaListing(userAreaName, columns);
         }
 
-        public CommonEntryItem GetSingleEntry(Int32 entryId, String[] columns)
+        public CommonEntryItem GetSingleEntry(Int32 entryId, params String[] columns)
         {
             return inner.GetSingleEntry(entryId, columns);
         }

@@ -143,6 +143,8 @@ namespace Obnevio.Metadata.ComponentModel
         /// Have delete right.
         /// </summary>
         Delete = 0x40,
+        AssignmentRight = Create,
+        ModificationRight = Edit
     }
 
     /// <summary>

@@ -73,6 +73,20 @@ namespace Obnevio.Metadata.ComponentModel
         SIGNATURES = PAGE_SIGNATURES,
         SIGNING = PAGE_SIGNING,
         SIGDETAILS = PAGE_SIGDETAILS,
-        DOCUMENTNAME = PAGE_DOCUMENTNAME
+        DOCUMENTNAME = PAGE_DOCUMENTNAME,
+        // Names the Office plug-in's importers use.
+        General = PAGE_GENERAL,
+        Fields = PAGE_TEMPLATEFIELDS,
+        Tags = PAGE_TAGS,
+        Distribution = PAGE_DISTRIBUTES,
+        Signature = PAGE_SIGNING,
+        /// <summary>
+        /// The e-mail page of a message.
+        /// </summary>
+        MailItem = 0x2000,
+        /// <summary>
+        /// The security (classification) level page.
+        /// </summary>
+        ClassificationLevel = 0x4000
     } //ObnevioMetadataPages
 } //Obnevio.Metadata.ComponentModel

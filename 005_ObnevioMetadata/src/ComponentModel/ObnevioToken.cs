@@ -95,7 +95,18 @@ namespace Obnevio.Metadata.ComponentModel
         /// <summary>
         /// The step of a sequence.
         /// </summary>
-        SequenceStep = 0x200
+        SequenceStep = 0x200,
+        // Names the Office plug-in's token service uses.
+        StringToken = String,
+        IntegerToken = Numeric,
+        DateTimeToken = DateTime,
+        TimeToken = Time,
+        OptionalTimeToken = DateTime,
+        Default = Variant,
+        /// <summary>
+        /// A token that reads a field of the entry.
+        /// </summary>
+        Field = 0x400
     }
 
     /// <summary>

@@ -97,6 +97,14 @@ namespace Obnevio.Metadata.ComponentModel
         SignVersion = Sign,
         ViewVersionSigntures = ViewSignatures,
         AttachVersionAsShortcuts = AttachShortcut,
-        AttachVersionAsEelectronicFile = AttachElectFile
+        AttachVersionAsEelectronicFile = AttachElectFile,
+        /// <summary>
+        /// Attach the versions' electronic files as they are (same as AttachElectFile).
+        /// </summary>
+        AttachCurrentVersion = AttachElectFile,
+        /// <summary>
+        /// Attach the versions in their preferred (display) format.
+        /// </summary>
+        AttachPrefferedVersion = 19
     } //ObnevioVersionCommand
 } //Obnevio.Metadata.ComponentModel

@@ -49,7 +49,14 @@ namespace Obnevio.Metadata.Services
         ClassificationLevel = EditClassification,
         GenerateText = EditGenerateText,
         GenerateLFPages = EditGeneratePages,
-        IndexPages = EditIndexPages
+        IndexPages = EditIndexPages,
+        ParentFolder = EditParentFolder,
+        VolumeSelection = EditVolume,
+        GeneratePages = EditGeneratePages,
+        /// <summary>
+        /// Any other part of the general page.
+        /// </summary>
+        Default = 7
     }
 
     /// <summary>

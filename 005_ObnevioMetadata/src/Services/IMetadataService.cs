@@ -53,7 +53,17 @@ namespace Obnevio.Metadata.Services
         TagTagComments = ShowTagComment,
         TagWatermarkText = ShowTagWatermark,
         VersionCommentSet = EditVersionComment,
-        VersionLabelsTitle = EditVersionLabel
+        VersionLabelsTitle = EditVersionLabel,
+        // Names the Office plug-in's metadata service uses: assigning is editing; loading and
+        // refreshing are operations of their own.
+        AssignEntryTemplateField = EditField,
+        AssignEntryVersionLabel = EditVersionLabel,
+        AssignEntryTagValues = EditTag,
+        AssignTagWatermark = ShowTagWatermark,
+        LoadEntryTemplateField = 8,
+        LoadNoEntryTemplateField = 9,
+        LoadEntryTag = 10,
+        RefreshFormField = 11
     }
 
     /// <summary>

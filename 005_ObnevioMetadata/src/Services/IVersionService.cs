@@ -54,7 +54,11 @@ namespace Obnevio.Metadata.Services
         /// <summary>
         /// Gets a value indicating whether versions may be deleted and reverted to.
         /// </summary>
-        AllowDeleteAndRevert = 0x10
+        AllowDeleteAndRevert = 0x10,
+        /// <summary>
+        /// The versions can be attached to a message.
+        /// </summary>
+        AttachDocuments = 0x20
     } //VersionTabFlags
 
     /// <summary>

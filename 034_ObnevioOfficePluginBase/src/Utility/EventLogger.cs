@@ -103,6 +103,11 @@ namespace Obnevio.OfficePlugin.Base.Utility
             WriteEvent(LogLevel.Informational, TraceEventType.Information, message);
         }
 
+        public static void LogInformation(string format, params object[] args)
+        {
+            LogInformation(string.Format(CultureInfo.InvariantCulture, format, args));
+        }
+
         public static void TraceDebug(string message, params object[] args)
         {
             if (LoggingOptions.TraceEnabled)

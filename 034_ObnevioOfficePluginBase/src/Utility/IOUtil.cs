@@ -82,6 +82,60 @@ namespace Obnevio.OfficePlugin.Base.Utility
             }
         }
 
+        /// <summary>A new, unused file path in the add-ins' local folder (OP_Temp\Temp).</summary>
+        public static string GetTempFilePath()
+        {
+            string dir = Path.Combine(OP_LocalApplicationDataPath, "Temp");
+            Directory.CreateDirectory(dir);
+            return Path.Combine(dir, Guid.NewGuid().ToString("N") + ".tmp");
+        }
+
+        /// <summary>The file name of a document's local copy: its name (without characters a file name may not hold) and extension.</summary>
+        public static string GetLocalFileName(string name, string extension)
+        {
+            string fileName = RemoveIllegalFileNameChar(name);
+            return string.IsNullOrEmpty(extension) ? fileName : fileName + "." + extension.TrimStart('.');
+        }
+
+        /// <summary>The sub-folder of a document's local copy: its id and name, so two documents of one name do not meet.</summary>
+        public static string GetSubFolderName(string name, int id)
+        {
+            return id.ToString(System.Globalization.CultureInfo.InvariantCulture) + "_" + name;
+        }
+
+        /// <summary>The name without the characters a file name may not hold.</summary>
+        public static string RemoveIllegalFileNameChar(string name)
+        {
+            return ReplaceIllegalPathChar(name, string.Empty);
+        }
+
+        /// <summary>Deletes the file when it is there; a file in use stays (false).</summary>
+        public static bool DeleteFile(string path)
+        {
+            if (string.IsNullOrEmpty(path) || !File.Exists(path))
+                return true;
+            try
+            {
+                File.SetAttributes(path, FileAttributes.Normal);
+                File.Delete(path);
+                return true;
+            }
+            catch (IOException)
+            {
+                return false;
+            }
+            catch (UnauthorizedAccessException)
+            {
+                return false;
+            }
+        }
+
+        /// <summary>The common program files folder (where the help documentation is installed).</summary>
+        public static string GetCommonFilesPath()
+        {
+            return Environment.GetFolderPath(Environment.SpecialFolder.CommonProgramFiles);
+        }
+
         public static string TryGetRepoId(string serverName, out string region)
         {
             region = string.Empty;

@@ -20,5 +20,9 @@ namespace Obnevio.Metadata.ComponentModel
         /// </summary>
         [SRDisplayName("NameConflictOperationType_Overwrite")]
         Overwrite = 3,
+        // No conflict (yet); a new import; a free name made by adding a suffix.
+        None = 0,
+        Import = 4,
+        Suffix = 5
     }
 }

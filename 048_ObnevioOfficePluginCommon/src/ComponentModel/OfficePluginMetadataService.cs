@@ -13,6 +13,7 @@ using System.Globalization;
 using System.Linq;
 using System.Security.Cryptography;
 using System.Text;
+using Error = Obnevio.OfficePlugin.Resource.Error;
 
 namespace Obnevio.OfficePlugin.Common.ComponentModel
 {
@@ -40,6 +41,17 @@ namespace Obnevio.OfficePlugin.Common.ComponentModel
         public ObnevioTemplateField EntryTemplateField { get; private set; }
         public ICollection<ObnevioTag> EntryTags => tags;
         public CommonMetadataValue OriginalMetadata { get; private set; }
+
+        /// <summary>The connector and the entry (-1 for a new one) the service edits the metadata of.</summary>
+        public IOPConnector Connector
+        {
+            get { return connector; }
+        }
+
+        public int EntryId
+        {
+            get { return entryId; }
+        }
 
         private CommonEntrySecurity Security
         {

@@ -1,6 +1,7 @@
 using Obnevio.Metadata;
 using Obnevio.Metadata.UI;
 using Obnevio.OfficePlugin.Base.Utility;
+using Obnevio.OfficePlugin.Connector;
 using Obnevio.OfficePlugin.Connector.LFSOWrapper;
 using Obnevio.OfficePlugin.Resource.Properties;
 using Obnevio.OfficePlugin.UI;

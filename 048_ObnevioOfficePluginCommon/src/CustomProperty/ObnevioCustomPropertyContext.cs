@@ -176,7 +176,7 @@ namespace Obnevio.OfficePlugin.Common.CustomProperty
                 }
                 if (!builtInOnly)
                 {
-                    IList<CommonField> docFields = connector.GetFields();
+                    ICollection<CommonField> docFields = connector.GetFields();
                     foreach (CommonField field in docFields)
                     {
                         result.Add(GetFieldDefinition(field.Name, field.DisplayName, Resource.Properties.Resources.CustomProperty_Field_Description));

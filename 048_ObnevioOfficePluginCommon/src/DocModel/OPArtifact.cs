@@ -1224,7 +1224,7 @@ namespace Obnevio.OfficePlugin.Common.DocModel
                             // Rethrowing from the handler surfaces import failures (including
                             // password errors) as the exception caught below, where the message
                             // text picks the retry path.
-                            PDFImportExceptionHandler exceptionHandler = delegate (Exception importException, IOPConnector connector, int entryId, string pdffile, CommonPDFImportOptions importOptions)
+                            Obnevio.OfficePlugin.Connector.LFSOWrapper.PDFImportExceptionHandler exceptionHandler = delegate (Exception importException, IOPConnector connector, int entryId, string pdffile, CommonPDFImportOptions importOptions)
                             {
                                 throw importException;
                             };

@@ -60,6 +60,16 @@ namespace Obnevio.OfficePlugin.Connector.LFSOWrapper
         /// A text file
         /// </summary>
         IMPORT_FILE_TYPE_TXT = 7,
+        // names the importers use for the same kinds
+        ImportAsLFB = IMPORT_FILE_TYPE_BRIEFCASE,
+        ImportAsNormal = IMPORT_FILE_TYPE_ELECTRONIC, Normal = IMPORT_FILE_TYPE_ELECTRONIC,
+        ImportAsMSG = IMPORT_FILE_TYPE_MESSAGE,
+        ImportAsPDF = IMPORT_FILE_TYPE_PDF,
+        ImportAsOfficeDocument = IMPORT_FILE_TYPE_CONVERTABLE, Excel = IMPORT_FILE_TYPE_CONVERTABLE,
+        ImportAsImage = IMPORT_FILE_TYPE_IMAGE, Image = IMPORT_FILE_TYPE_IMAGE,
+        TxtFile = IMPORT_FILE_TYPE_TXT,
+        /// <summary>An attachment kept as an electronic file.</summary>
+        ImportAsAttachment = 8
     };
 
     /// <summary>
@@ -362,7 +372,7 @@ namespace Obnevio.OfficePlugin.Connector.LFSOWrapper
         /// </summary>
         /// <returns>The field, or null if it does not exist</returns>
         /// <exception cref="Obnevio.OfficePlugin.Base.Exceptions.NotFoundException" />
-        ICollection<CommonField> GetFieldsByName(string[] fieldsName);
+        ICollection<CommonField> GetFieldsByName(params string[] fieldsName);
 
         /// <summary>
         /// Get the tag with the given names.
@@ -648,7 +658,7 @@ namespace Obnevio.OfficePlugin.Connector.LFSOWrapper
         /// <summary>
         /// Gets a simple listing of entries.
         /// </summary>
-        ICollection<CommonEntryItem> GetEntryListing(Int32 entryId, String[] columns);
+        ICollection<CommonEntryItem> GetEntryListing(Int32 entryId, params String[] columns);
 
         /// <summary>
         /// Gets a quick search listing.
@@ -663,7 +673,7 @@ namespace Obnevio.OfficePlugin.Connector.LFSOWrapper
         /// <summary>
         /// Gets a simple entry. See {@code GetEntryListing} for more details.
         /// </summary>
-        CommonEntryItem GetSingleEntry(Int32 entryId, String[] columns);
+        CommonEntryItem GetSingleEntry(Int32 entryId, params String[] columns);
 
         /// <summary>
         /// Gets the list of user groups supported by the database.

@@ -469,11 +469,30 @@ namespace Obnevio.OfficePlugin.Connector.LFSOWrapper
         /// ModifyAllUserAreas shares.
         /// </summary>
         LFPrivilegeClassifyDocument = ModifyAllUserAreas,
+        /// <summary>
+        /// Change any entry whatever its security (the entry-access privilege): the document
+        /// model lets it undo another user's check-out.
+        /// </summary>
+        Modify = EntryAccess,
+        /// <summary>Manage security (classification) levels: same as LFPrivilegeClassifyDocument.</summary>
+        ClassificationManagement = LFPrivilegeClassifyDocument,
+        /// <summary>
+        /// Manage version control of any document: a bit this repository's privileges do not
+        /// hold, so no session has it (the entry's VersionControl right decides).
+        /// </summary>
+        VersionControl = 1073741824,
         Discussions = 536870912,
         /// <summary>
         /// 1073741823 is 2^30 - 1, which covers every privilege up to Discussions at bit 29.
         /// </summary>
         All = 1073741823
+    }
+
+    /// <summary>Privileges the document model asks for that have no bit of their own.</summary>
+    public enum CommonPrivilegesEx
+    {
+        /// <summary>Applying a template to an entry needs no repository privilege (its field rights decide).</summary>
+        ApplyTemplate = CommonPrivileges.None,
     }
 
     [Serializable]
