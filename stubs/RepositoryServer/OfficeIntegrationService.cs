@@ -5,7 +5,9 @@
 // kept in the "OISession" cookie: Authenticate takes a sharing key, which is the token of a live
 // session of the same server (the web client's), and Login a user name and password. The
 // operations work on the same store as the other services: entry info, folder listings, new
-// folders and documents, template and field values, version control and history, electronic-file export
+// folders and documents, template and field values, temporary locks, entry comments, version
+// control and history, settings (all at
+// their defaults), electronic-file export
 // (whole document or a version, in ranges) and import (in blocks), check out, check in with a
 // comment (a new version), undo check out, persistent lock and unlock. A failure is answered as a
 // result with Success false and the error's code and message, as the service does.
@@ -77,6 +79,22 @@ namespace RepositoryServer
                 case "Login":
                 case "LoginEx":
                     return Login(c, Arg(call, "repositoryName"), Arg(call, "userName"), Arg(call, "password"));
+                case "Lock":
+                    Entries.TempLockForService(c, Document(call, "entryId", false));
+                    return Success();
+                case "Unlock":
+                    Entries.TempUnlockForService(c, Document(call, "entryId", false));
+                    return Success();
+                case "SetVersionComment":
+                    Entry commented = Document(call, "entryId", false);
+                    Entries.CheckWrite(c, commented);
+                    commented.Comment = Arg(call, "comment") ?? "";
+                    Touch(commented);
+                    return Success();
+                case "GetSettings":
+                    // The stand-in keeps no per-user settings: each one has its default value.
+                    CheckRepository(Arg(call, "repositoryName"));
+                    return Success(new XElement(Ns + "EmailLinkTypes"), new XElement(Ns + "EmailFieldMap"));
                 case "IsConnectionAvailable":
                     // Reached only with a live session.
                     CheckRepository(Arg(call, "repositoryName"));
@@ -473,6 +491,25 @@ namespace RepositoryServer
             entry.CheckedOutBySid = null;
             Touch(entry);
             Store.Save();
+        }
+
+        /// <summary>A temporary lock of the session on the entry (renewed when it holds one); refused when another holds one.</summary>
+        public static void TempLockForService(Context c, Entry entry)
+        {
+            CheckWrite(c, entry);
+            TempLock held = LockOf(entry);
+            if (held == null)
+            {
+                held = new TempLock { Token = Guid.NewGuid(), EntryId = entry.Id, SessionToken = c.Session.Token, Sid = c.Session.Account.Sid, OwnerName = c.Session.Account.Name, Exclusive = true, Extent = 0xFF };
+                Program.Locks.Add(held);
+            }
+            held.ExpiresUtc = DateTime.UtcNow.AddSeconds(Program.DefaultLockSeconds);
+        }
+
+        /// <summary>Releases the session's temporary lock on the entry.</summary>
+        public static void TempUnlockForService(Context c, Entry entry)
+        {
+            Program.Locks.RemoveAll(l => l.EntryId == entry.Id && l.SessionToken == c.Session.Token);
         }
 
         /// <summary>Puts the document under version control: its first version, with the comment.</summary>

@@ -1,0 +1,123 @@
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using Obnevio.OfficePlugin.Common.DocModel;
+using Obnevio.OfficePlugin.Connector;
+using Obnevio.OfficePlugin.Connector.LFSOWrapper;
+using Obnevio.RepositoryAccess;
+using Obnevio.WebAccess.ClientLib;
+using Xunit;
+
+namespace Obnevio.OfficePlugin.Common.Tests
+{
+    /// <summary>The repository server stand-in (stubs/RepositoryServer) on a free port and an empty store.</summary>
+    public sealed class RepositoryServerProcess : IDisposable
+    {
+        private readonly Process process;
+        private readonly string dataDirectory = Path.Combine(Path.GetTempPath(), "docmodel-test-" + Guid.NewGuid().ToString("N"));
+
+        public RepositoryServerProcess()
+        {
+            TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
+            probe.Start();
+            Port = ((IPEndPoint)probe.LocalEndpoint).Port;
+            probe.Stop();
+            DirectoryInfo dir = new DirectoryInfo(Path.GetDirectoryName(typeof(RepositoryServerProcess).Assembly.Location));
+            while (!File.Exists(Path.Combine(dir.FullName, "stubs/RepositoryServer/bin/Debug/RepositoryServer.exe")))
+                dir = dir.Parent;
+            process = Process.Start(new ProcessStartInfo("mono", string.Format("\"{0}\" -port {1} -data \"{2}\"",
+                Path.Combine(dir.FullName, "stubs/RepositoryServer/bin/Debug/RepositoryServer.exe"), Port, dataDirectory))
+                { UseShellExecute = false, RedirectStandardOutput = true });
+            System.Threading.ManualResetEventSlim listening = new System.Threading.ManualResetEventSlim();
+            process.OutputDataReceived += (sender, e) => listening.Set();
+            process.BeginOutputReadLine();
+            listening.Wait(TimeSpan.FromSeconds(60));
+        }
+
+        public int Port { get; private set; }
+
+        public void Dispose()
+        {
+            process.Kill();
+            process.WaitForExit();
+            Directory.Delete(dataDirectory, true);
+        }
+    }
+
+    /// <summary>
+    /// The document model's jobs on a repository document opened through Web Access: metadata
+    /// committed from the metadata dialog, and check-out then check-in as a new version.
+    /// </summary>
+    public class DocumentModelJobsTests : IClassFixture<RepositoryServerProcess>
+    {
+        private readonly IOPConnector connector;
+        private readonly string unique = Guid.NewGuid().ToString("N").Substring(0, 8);
+        private readonly string fieldName;
+        private readonly string templateName;
+
+        public DocumentModelJobsTests(RepositoryServerProcess server)
+        {
+            Session session = new Session();
+            session.LogIn("admin", "admin", new RepositoryRegistration("127.0.0.1:" + server.Port, "REPO"));
+            FieldInfo field = Field.Create(new FieldInfo(FieldType.String) { Name = "Client" + unique, Length = 40 }, false, session);
+            TemplateInfo template = new TemplateInfo { Name = "Letters" + unique };
+            template.AddField(field.Name);
+            Template.Create(template, false, session);
+            session.LogOut();
+            fieldName = field.Name;
+            templateName = template.Name;
+            connector = new ConnectorProxy(App.Instance.CreateConnector(new RepositoryAdapter { Name = "REPO", WAURL = "http://127.0.0.1:" + server.Port + "/WebAccess/OfficeIntegrationService.asmx" }));
+            connector.Login("admin", "admin");
+        }
+
+        private CommonEntry NewDocument(string text)
+        {
+            CommonEntry document = connector.CreateEntry(new CommonEntry { Name = "Memo" + unique, EntryType = CommonEntryType.Document, Parent = new CommonEntry { Path = "\\" } }, CommonCreateEntryOptions.AutoRename);
+            string file = Path.Combine(Path.GetTempPath(), unique + ".txt");
+            File.WriteAllText(file, text);
+            connector.ImportEdoc(document.Id, new CommonElectFile { ElectFilePath = file, Extension = "txt" });
+            return document;
+        }
+
+        [Fact]
+        public void CommitMetadata_WritesTemplateAndFieldsToTheEntry()
+        {
+            CommonEntry document = NewDocument("draft");
+            OPArtifact artifact = OPArtifact.Create(connector, document.Id, OPArtifact.CreateOfflineArtifact(), false);
+            CommonMetadataValue value = new CommonMetadataValue { TemplateName = templateName, EmptyTemplate = false, Options = CommonMetadataOptions.Template | CommonMetadataOptions.Fields };
+            value.FieldValues = new Dictionary<string, object[]> { { fieldName, new object[] { "Smith" } } };
+
+            artifact.CommitMetadata(value);
+
+            CommonMetadataValue read = connector.GetEntryMetadata(document.Id);
+            Assert.Equal(templateName, read.TemplateName);
+            Assert.Equal("Smith", read.FieldValues[fieldName][0]);
+        }
+
+        [Fact]
+        public void CheckOutThenCheckInAndClose_LeavesANewVersionAndNoLock()
+        {
+            CommonEntry document = NewDocument("first");
+            connector.PutUnderVersionControl(document.Id, new CommonNewVersionOptions());
+            OPArtifact artifact = OPArtifact.Create(connector, document.Id, OPArtifact.CreateOfflineArtifact(), false);
+            string local = Path.Combine(Path.GetTempPath(), unique + "-local.txt");
+            File.WriteAllText(local, "first");
+
+            artifact = artifact.CheckOut(args => { args.LocalFullPath = local; args.Comment = "editing"; return true; });
+            Assert.True(connector.GetEntrySecurity(document.Id).IsCheckOutByMe);
+            int versions = connector.GetVersionHistory(document.Id).Versions.Count;
+
+            // Checked in and closed: the document is not locked again for further editing.
+            artifact = artifact.CheckIn(args => { args.CloseDocument = true; return true; });
+
+            CommonEntrySecurity security = connector.GetEntrySecurity(document.Id);
+            Assert.False(security.IsCheckOutByMe);
+            Assert.False(security.IsPlocked);
+            Assert.Equal(versions + 1, connector.GetVersionHistory(document.Id).Versions.Count);
+        }
+    }
+}
