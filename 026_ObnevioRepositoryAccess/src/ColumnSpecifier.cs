@@ -201,7 +201,11 @@ namespace Obnevio.RepositoryAccess
                 new ColTypeRelation(SystemColumn.InRecordSeries, ColumnID.InRecordSeries),
                 new ColTypeRelation(SystemColumn.InClosedFolder, ColumnID.InClosedFolder),
                 new ColTypeRelation(SystemColumn.IsMigrating, ColumnID.IsMigrating),
-                new ColTypeRelation(SystemColumn.HasAltEdoc, ColumnID.HasAltEdoc)
+                new ColTypeRelation(SystemColumn.HasAltEdoc, ColumnID.HasAltEdoc),
+                new ColTypeRelation(SystemColumn.FlagsEx, ColumnID.FlagsEx),
+                new ColTypeRelation(SystemColumn.IsPersistentLocked, ColumnID.IsPersistentLocked),
+                new ColTypeRelation(SystemColumn.IsDocMarkup, ColumnID.IsDocMarkup),
+                new ColTypeRelation(SystemColumn.IsRedactLog, ColumnID.IsRedactLog)
             };
 
             Dictionary<ColumnID, SystemColumn> retVal = new Dictionary<ColumnID, SystemColumn>(relations.Length);
@@ -442,6 +446,14 @@ namespace Obnevio.RepositoryAccess
                     return "column_ismigrating";
                 case SystemColumn.HasAltEdoc:
                     return "column_hasaltedoc";
+                case SystemColumn.FlagsEx:
+                    return "column_flagsex";
+                case SystemColumn.IsPersistentLocked:
+                    return "column_plocked";
+                case SystemColumn.IsDocMarkup:
+                    return "column_docmarkup";
+                case SystemColumn.IsRedactLog:
+                    return "column_redactlog";
 
                 default:
                     return "";

@@ -55,6 +55,8 @@ namespace RepositoryServer
             { "column_geotext", Col(0x7B, ColumnType.String) }, { "column_plock_date", Col(0x7C, ColumnType.DateTime) },
             { "column_inrecordseries", Col(0x7D, ColumnType.Bool) }, { "column_in_closed_folder", Col(0x7E, ColumnType.Bool) },
             { "column_ismigrating", Col(0x7F, ColumnType.Bool) }, { "column_hasaltedoc", Col(0x80, ColumnType.Bool) },
+            { "column_flagsex", Col(0x81, ColumnType.Int) }, { "column_plocked", Col(0x82, ColumnType.Bool) },
+            { "column_docmarkup", Col(0x83, ColumnType.Bool) }, { "column_redactlog", Col(0x84, ColumnType.Int) },
         };
 
         private static Tuple<byte, byte> Col(byte id, byte type)
@@ -128,7 +130,12 @@ namespace RepositoryServer
                 case "column_in_closed_folder":
                 case "column_ismigrating":
                 case "column_hasaltedoc":
+                case "column_docmarkup":
                 case "column_inheritfilter": return false;
+                // The stand-in keeps no extended flags and no redaction logs.
+                case "column_flagsex":
+                case "column_redactlog": return 0;
+                case "column_plocked": return e.PLockToken != null;
                 case "column_filterexpr": return "";
                 case "column_classlevel": return e.ClassificationLevel;
                 case "column_etag": return e.ETag;

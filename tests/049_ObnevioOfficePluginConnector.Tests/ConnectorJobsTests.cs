@@ -110,6 +110,10 @@ namespace Obnevio.OfficePlugin.Connector.Tests
             connector.ExportEdoc(document.Id, exported);
             Assert.Equal("second", File.ReadAllText(exported));
             Assert.True(connector.GetVersionHistory(document.Id).Versions.Count >= 2);
+            connector.PersistentLock(document.Id, "reviewing");
+            Assert.True(connector.GetEntrySecurity(document.Id).IsPlockByMe);
+            connector.PersistentUnlock(document.Id, false);
+            Assert.False(connector.GetEntrySecurity(document.Id).IsPlocked);
             connector.LogOut();
         }
 
