@@ -36,13 +36,14 @@ namespace Obnevio.PdfServices
         {
         }
 
-        /// <summary>The licence key of the PDF component; this port of the component takes it and checks none.</summary>
+        /// <summary>
+        /// The licensed PDF component, which needs a valid licence key. No key can be checked
+        /// here, so none is accepted: callers get the component's licence error.
+        /// </summary>
         public PdfExtractor(string licenseKey)
         {
-            LicenseKey = licenseKey;
+            throw new InvalidOperationException("The licence key of the PDF component is not valid.");
         }
-
-        internal string LicenseKey { get; private set; }
 
         internal bool m_bImportImages = true;
         internal int m_nFirstPage = 1;
