@@ -2,7 +2,8 @@
 // the store, and each log-in, is written to the current log (one XML "event" line: time, user,
 // verb, path, status). GET "current" or an archived log's name returns it (optionally from "start"
 // to "end"), GET without a name lists the archived logs, POST "?op=rollover" archives the current
-// log, DELETE removes an archived one.
+// log, DELETE removes an archived one; POST "?op=event" adds an event a client reports (type,
+// entry, reason, comment).
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -43,6 +44,18 @@ namespace RepositoryServer
 
         public static void Handle(Context c, List<string> rest)
         {
+            // An event a client reports (an export with its reason): any session may add one.
+            if (c.Method == "POST" && c.Query["op"] == "event")
+            {
+                XElement reported = new XElement("event", new XAttribute("time", DateTime.UtcNow.ToString("o", CultureInfo.InvariantCulture)),
+                    new XAttribute("user", c.Session.Account.Name), new XAttribute("verb", "EVENT"),
+                    new XAttribute("type", c.Query["type"] ?? ""), new XAttribute("entry", c.Query["entry"] ?? ""),
+                    new XAttribute("reason", c.Query["reason"] ?? ""), new XAttribute("comment", c.Query["comment"] ?? ""));
+                lock (Sync)
+                    File.AppendAllText(Current, reported.ToString(SaveOptions.DisableFormatting) + "\n", Encoding.UTF8);
+                c.Send(200);
+                return;
+            }
             if (!string.Equals(c.Session.Account.Name, "admin", StringComparison.OrdinalIgnoreCase))
                 throw new ServerError(403, ServerError.AccessDenied, "Only the administrator reads the audit log.");
             string name = rest.Count > 1 ? rest[1] : null;
