@@ -23,10 +23,27 @@ namespace Obnevio.PdfServices
             ImagesOnly,
             TextOnly,
             ImagesAndText,
+            /// <summary>Pages with text and images: same as ImagesAndText.</summary>
+            Document_Vector = ImagesAndText,
+            /// <summary>Scanned pages: same as ImagesOnly.</summary>
+            Document_Raster = ImagesOnly,
         }
 
         /// <summary>Called after each page: the page number, the pages to import and the caller's context; false cancels.</summary>
         public delegate bool PdfPageImportDelegate(int pageNumber, int totalPages, object context);
+
+        public PdfExtractor()
+        {
+        }
+
+        /// <summary>
+        /// The licensed PDF component, which needs a valid licence key. No key can be checked
+        /// here, so none is accepted: callers get the component's licence error.
+        /// </summary>
+        public PdfExtractor(string licenseKey)
+        {
+            throw new InvalidOperationException("The licence key of the PDF component is not valid.");
+        }
 
         internal bool m_bImportImages = true;
         internal int m_nFirstPage = 1;
