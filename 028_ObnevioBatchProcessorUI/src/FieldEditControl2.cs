@@ -363,8 +363,6 @@ namespace Obnevio.BatchProcessor.UI
             else if (field.Type == FieldType.Number || field.Type == FieldType.ShortInt || field.Type == FieldType.LongInt)
             {
                 LfNumberField nfControl = new LfNumberField();
-                nfControl.GetCustomMaskEvent += HandleGetCustomMaskEvent;
-                nfControl.GetDateTimeNow += HandleGetDateTimeForFieldControl;
                 nfControl.ResolveTokens += FieldControl_ResolveTokens;
                 nfControl.GoToDefinition += FieldControl_GoToDefinition;
                 nfControl.DisableFeatures = true;
@@ -405,10 +403,6 @@ namespace Obnevio.BatchProcessor.UI
             {
                 TokenTextBox tb = new TokenTextBox();
                 if (field.Type == FieldType.Date || field.Type == FieldType.Time || field.Type == FieldType.DateTime)
-                {
-                    tb.GetCustomMaskEvent += HandleGetCustomMaskEvent;
-                    tb.GetDateTimeNow += HandleGetDateTimeForFieldControl;
-                }
 
                 tb.FieldSize = field.Size;
                 tb.FieldType = field.Type;
@@ -447,56 +441,6 @@ namespace Obnevio.BatchProcessor.UI
                     control.GotFocus += FieldControl_GotFocus;
                     control.LostFocus += FieldControl_LostFocus;
                 }
-            }
-        }
-
-        private void HandleGetCustomMaskEvent(object sender, LfMaskedField.GetCustomMaskEventArgs e)
-        {
-            try
-            {
-                // Mask kinds not listed here leave Result as it came in.
-                switch (e.Value)
-                {
-                    case LfMaskedField.CustomMasks.Date:
-                        e.Result = LfCalendar.CurrentLfCalendar.GetDateMask();
-                        break;
-                    case LfMaskedField.CustomMasks.DateTime:
-                        e.Result = LfCalendar.CurrentLfCalendar.GetDateTimeMask();
-                        break;
-                    case LfMaskedField.CustomMasks.Time:
-                        e.Result = LfCalendar.CurrentLfCalendar.GetTimeMask();
-                        break;
-                }
-            }
-            catch (Exception ex)
-            {
-                // On failure an empty mask is returned so the caller still receives a result.
-                e.Result = "";
-                BaseProject.ShowErrorMessage(ex, true);
-            }
-        }
-
-        private void HandleGetDateTimeForFieldControl(object sender, LfMaskedField.GetDateEventArgs e)
-        {
-            try
-            {
-                switch (e.Value)
-                {
-                    case LfMaskedField.CustomMasks.Date:
-                        e.Result = LfCalendar.CurrentLfCalendar.GetDateAsString(e.Data);
-                        break;
-                    case LfMaskedField.CustomMasks.DateTime:
-                        e.Result = LfCalendar.CurrentLfCalendar.GetDateTimeAsString(e.Data);
-                        break;
-                    case LfMaskedField.CustomMasks.Time:
-                        e.Result = LfCalendar.CurrentLfCalendar.GetTimeAsString(e.Data);
-                        break;
-                }
-            }
-            catch (Exception ex)
-            {
-                // Unlike the mask handler, Result is left unchanged on failure.
-                BaseProject.ShowErrorMessage(ex, true);
             }
         }
 

@@ -23,6 +23,13 @@ namespace Obnevio.BatchProcessor.UI
 {
     public class FieldsEditControl2 : EditPanelControlBase, ICustomSelectionFocus, IAsyncUpdate
     {
+        /// <summary>
+        /// The designer of the current item, when it offers the tokens that its fields may use.
+        /// </summary>
+        public interface IDesigner
+        {
+            IEnumerable<Token> GetTokens();
+        }
 
         private enum SelectedObjectType
         {

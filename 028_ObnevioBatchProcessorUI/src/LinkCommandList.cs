@@ -574,7 +574,7 @@ namespace Obnevio.BatchProcessor.UI
 
 			if (command != null)
 			{
-				command.RequestUpdate(BPManager.Instance.CurrentItem);
+				command.RequestUpdate(this, BPManager.Instance.CurrentItem, Obnevio.Project.Design.CommandSource.Unknown);
 
 				if (item.Enabled != command.Enabled)
 				{

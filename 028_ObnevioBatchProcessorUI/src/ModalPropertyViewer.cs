@@ -696,12 +696,12 @@ namespace Obnevio.BatchProcessor.UI
             LinkCommandItem item = sender as LinkCommandItem;
             if (item != null)
             {
-                BaseProject.CommandManager[item.Key].Click(this.Item);
+                BaseProject.CommandManager[item.Key].Click(this, this.Item, Obnevio.Project.Design.CommandSource.Unknown);
             }
             Command command = sender as Command;
             if (command != null)
             {
-                command.Click(this.Item);
+                command.Click(this, this.Item, Obnevio.Project.Design.CommandSource.Unknown);
             }
         }
 

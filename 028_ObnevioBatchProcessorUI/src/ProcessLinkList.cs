@@ -151,6 +151,73 @@ namespace Obnevio.BatchProcessor.UI
     }
 
     /// <summary>
+    /// Lists the process types as links, sorted by name under their categories; the categories named in
+    /// CategoryOrder come first, in that order, the others after them. A type without a category goes
+    /// under the default one. Each type's description and before/after images become its tooltip.
+    /// </summary>
+    public void SetProcesses(List<Type> processes)
+    {
+      this.suspendLayout = true;
+      this.links.Clear();
+      this.linkRects.Clear();
+      this.categoryRects.Clear();
+      this.selectedLink = null;
+      this.hotTrackedLink = null;
+      this.ToolTip.ClearToolTips();
+      foreach (string category in this.categoryOrder)
+      {
+        this.links[category] = new SortedList<string, ProcessLink>();
+      }
+      foreach (Type processType in processes)
+      {
+        DisplayNameAttribute displayNameAttr = AttributeHelper.GetAttribute<DisplayNameAttribute>(processType);
+        string text = displayNameAttr != null && !string.IsNullOrEmpty(displayNameAttr.DisplayName) ? displayNameAttr.DisplayName : processType.Name;
+        DescriptionAttribute descriptionAttr = AttributeHelper.GetAttribute<DescriptionAttribute>(processType);
+        string description = descriptionAttr != null ? descriptionAttr.Description : string.Empty;
+        BitmapAttribute bitmapAttr = AttributeHelper.GetAttribute<BitmapAttribute>(processType);
+        BeforeProcessImageAttribute beforeAttr = AttributeHelper.GetAttribute<BeforeProcessImageAttribute>(processType);
+        AfterProcessImageAttribute afterAttr = AttributeHelper.GetAttribute<AfterProcessImageAttribute>(processType);
+        this.ToolTip.SetToolTip(processType.FullName, description, beforeAttr != null ? beforeAttr.Image : null, afterAttr != null ? afterAttr.Image : null);
+
+        List<string> categories = new List<string>();
+        CategoryAttribute[] categoryAttrs = AttributeHelper.GetAttributes<CategoryAttribute>(processType, false);
+        if (categoryAttrs != null)
+        {
+          foreach (CategoryAttribute categoryAttr in categoryAttrs)
+          {
+            if (!string.IsNullOrEmpty(categoryAttr.Category) && !categories.Contains(categoryAttr.Category))
+              categories.Add(categoryAttr.Category);
+          }
+        }
+        if (categories.Count == 0)
+          categories.Add(Resources.ProcessList_DefaultCategory);
+        foreach (string category in categories)
+        {
+          SortedList<string, ProcessLink> categoryLinks;
+          if (!this.links.TryGetValue(category, out categoryLinks))
+          {
+            categoryLinks = new SortedList<string, ProcessLink>();
+            this.links[category] = categoryLinks;
+          }
+          if (!categoryLinks.ContainsKey(text))
+            categoryLinks.Add(text, new ProcessLink(this, processType.AssemblyQualifiedName, text, bitmapAttr != null ? bitmapAttr.Image : null, description, processType));
+        }
+      }
+      foreach (string category in this.categoryOrder)
+      {
+        if (this.links[category].Count == 0)
+          this.links.Remove(category);
+      }
+      foreach (string category in this.links.Keys)
+      {
+        this.categoryRects[category] = Rectangle.Empty;
+      }
+      this.suspendLayout = false;
+      this.initialized = true;
+      this.UpdateSizes();
+    }
+
+    /// <summary>
     /// Width available for content, excluding the scrollbar while it is shown.
     /// </summary>
     public int ClientWidth => this.Width - (this.scrollbar.Visible ? this.scrollbar.Width : 0);
@@ -449,7 +516,7 @@ namespace Obnevio.BatchProcessor.UI
         if (linkAtPoint != null)
         {
           this.SelectedLink = linkAtPoint;
-          BaseProject.CommandManager["Action.AddProcess"].Click((object) this.SelectedLink.Type);
+          BaseProject.CommandManager["Action.AddProcess"].Click(this, (object) this.SelectedLink.Type, Obnevio.Project.Design.CommandSource.Unknown);
         }
       }
     }

@@ -614,12 +614,12 @@ namespace Obnevio.BatchProcessor.UI
             LinkCommandItem linkCommandItem = sender as LinkCommandItem;
             if (linkCommandItem != null)
             {
-                BaseProject.CommandManager[linkCommandItem.Key].Click(Item);
+                BaseProject.CommandManager[linkCommandItem.Key].Click(this, Item, Obnevio.Project.Design.CommandSource.Unknown);
             }
             Command command = sender as Command;
             if (command != null)
             {
-                command.Click(Item);
+                command.Click(this, Item, Obnevio.Project.Design.CommandSource.Unknown);
             }
         }
 

@@ -8,6 +8,7 @@ using Obnevio.BatchProcessor;
 using CCDesign = Obnevio.BatchProcessor.ComponentModel.Design;
 using Obnevio.BatchProcessor.ComponentModel;
 using Obnevio.UI;
+using GWL = Obnevio.Metadata.UI.GWL;
 
 namespace Obnevio.BatchProcessor.UI
 {

@@ -3166,7 +3166,7 @@ namespace Obnevio.BatchProcessor.UI
             Command c = BaseProject.CommandManager["Edit.DeletePage"];
             if (c != null && c.Enabled)
             {
-                c.Click(this);
+                c.Click(this, this, Obnevio.Project.Design.CommandSource.Unknown);
             }
         }
 

@@ -10,6 +10,7 @@ namespace Obnevio.BatchProcessor.UI.Conditions
     using Obnevio.Collections;
     using Obnevio.ComponentModel;
     using Obnevio.UI;
+    using TypeDescriptorContext = Obnevio.BatchProcessor.ComponentModel.TypeDescriptorContext;
 
     public class ConditionExLinkPanelContainer : UserControl, IInitialize
     {
@@ -1241,7 +1242,7 @@ namespace Obnevio.BatchProcessor.UI.Conditions
         {
             if (!this.screen.Visible && this.Visible)
             {
-                this.screen.Image = HideyScreenForm.ControlToBitmap(this);
+                this.screen.Image = this.ControlToBitmap();
                 this.screen.Visible = true;
                 this.screen.BringToFront();
             }

@@ -9,6 +9,7 @@ using System.Reflection;
 
 using Obnevio.ComponentModel;
 using Obnevio.BatchProcessor.ComponentModel.Conditions;
+using TypeDescriptorContext = Obnevio.BatchProcessor.ComponentModel.TypeDescriptorContext;
 
 namespace Obnevio.BatchProcessor.UI.Conditions
 {
