@@ -45,7 +45,23 @@ namespace Obnevio.FieldsViewer
         /// Field denoting binary data value.
         /// </summary>
         Data = 7,
+
+        // Names other versions of the callers give the same types.
+        Integer = Int,
+        INTEGER = Int,
+        LongInteger = Long,
+        LONGINTEGER = Long,
+        DocId = Long,
+        Alpha = String,
+        ALPHA = String,
+        DATE = Date,
+        DATETIME = DateTime,
+        TIME = Time,
+        Float = Number,
+        NUMERIC = Number,
+        CURRENCY = Number,
     }
+
 
     /// <summary>
     /// A field model.

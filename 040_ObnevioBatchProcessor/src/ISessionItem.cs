@@ -62,5 +62,21 @@ public enum SessionItemType
     ProcessProfileClasses,
     PublicProcessProfiles,
     PersonalProcessProfiles,
-    Unknown
+    Unknown,
+    // Items of a scanning session and of image identification.
+    ScannedBatch,
+    ScannedRevision,
+    ScannedDocumentCategory,
+    ScannedDocument,
+    ScannedPage,
+    IdentificationItem,
+    ImageItem,
+    // Names other versions of the callers give the same items: a process in a list, a profile
+    // of processes, the personal and the public profile collections and their root.
+    ProcessGroup = Process,
+    ComponentProfile = ProcessProfile,
+    LocalProcessProfile = PersonalProcessProfiles,
+    RemoteProcessProfile = PublicProcessProfiles,
+    ProcessProfilesRoot = ProcessProfileClasses
 }
+

@@ -44,6 +44,19 @@ namespace Obnevio.FieldsViewer.Models
         /// Together with MultiValued these sit above 65535; for example, String | MultiValued is 16
         /// + 65536 = 65552.
         /// </summary>
-        AppendValues = 131072
+        AppendValues = 131072,
+
+        // Names other versions of the callers give the same flags.
+        Unknown = Variant,
+        Double = Numeric,
+        Long = LongNumeric,
+        LongMath = LongNumeric,
+        Multivalued = MultiValued,
+
+        /// <summary>
+        /// Every value type at once: a token that takes any field.
+        /// </summary>
+        Any = Date | Time | DateTime | Numeric | String | Boolean | LongNumeric
     }
+
 }

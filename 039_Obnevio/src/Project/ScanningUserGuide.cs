@@ -32,6 +32,14 @@ namespace Obnevio.Project
         /// <summary>
         /// CustomizeKeyboard section for documentation
         /// </summary>
-        CustomizeKeyboard
+        CustomizeKeyboard,
+        /// <summary>
+        /// Administrator section for documentation
+        /// </summary>
+        Administrator,
+        /// <summary>
+        /// SelectingSigningCertificate section for documentation
+        /// </summary>
+        SelectingSigningCertificate
     }
 }

@@ -28,7 +28,13 @@ namespace Obnevio.BatchProcessor.ComponentModel
         /// The image is rotated 270 degrees clockwise.
         /// </summary>
         [SRDisplayName("Rotation270DisplayName")]
-        Clockwise270 = 270
+        Clockwise270 = 270,
+
+        // Names other versions of the callers give the same rotations.
+        NoRotation = Automatic,
+        Rotate90 = Clockwise90,
+        Rotate180 = Clockwise180,
+        Rotate270 = Clockwise270
     }
 
     /// <summary>

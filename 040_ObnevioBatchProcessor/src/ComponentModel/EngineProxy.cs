@@ -140,11 +140,11 @@ namespace Obnevio.BatchProcessor.ComponentModel
                     break;
 
                 case Message.Info:
-                    outputMessageType = OutputMessageType.Normal;
+                    outputMessageType = OutputMessageType.Information;
                     break;
 
                 default:
-                    outputMessageType = OutputMessageType.Normal;
+                    outputMessageType = OutputMessageType.Information;
                     break;
             }
 

@@ -16,5 +16,9 @@ public enum RemovalCriteria
     /// How many bytes is the image representing the page?
     /// </summary>
     [SRDisplayName( "RemovalCriteriaSizeDisplayName" )]
-    PageSize
+    PageSize,
+
+    // Names other versions of the callers give the same criteria.
+    FromPageCount = PageNumber,
+    FromPDFSize = PageSize
 }

@@ -84,6 +84,29 @@ namespace Obnevio.BatchProcessor.ComponentModel
         /// When combined with <see cref="MultiValued"/> this states that the values of the collection are kept unique
         /// by default.
         /// </summary>
-        MultiValuedDefaultUnique = 262144
+        MultiValuedDefaultUnique = 262144,
+
+        // Names other versions of the callers give the same flags.
+        None = Variant,
+        Unknown = Variant,
+        Literal = Variant,
+        Number = Numeric,
+        Double = Numeric,
+        Decimal = Numeric,
+        NumericLong = LongNumeric,
+        Long = LongNumeric,
+        LongMath = LongNumeric,
+        Multivalued = MultiValued,
+        IsMultivalued = MultiValued,
+        MultivalueDate = Date | MultiValued,
+        MV_Date = Date | MultiValued,
+        MultivalueNumber = Numeric | MultiValued,
+        MV_String = String | MultiValued,
+
+        /// <summary>
+        /// Every value type at once: a token that takes any field.
+        /// </summary>
+        Any = Date | Time | DateTime | Numeric | String | Boolean | LongNumeric
     }
+
 }

@@ -22,7 +22,7 @@ namespace Obnevio.BatchProcessor.ComponentModel
 
         public void Info(string documentName, string message)
         {
-            ProcessingResults.LogMessage(documentName, message, OutputMessageType.Normal);
+            ProcessingResults.LogMessage(documentName, message, OutputMessageType.Information);
         }
 
         public void Warning(string documentName, string message)

@@ -97,7 +97,7 @@ namespace Obnevio.BatchProcessor.Runtime
                     type = Obnevio.BatchProcessor.ComponentModel.OutputMessageType.Error;
                     break;
                 default:
-                    type = Obnevio.BatchProcessor.ComponentModel.OutputMessageType.Normal;
+                    type = Obnevio.BatchProcessor.ComponentModel.OutputMessageType.Information;
                     break;
             }
             ProcessingResults.LogMessage(e.Item, e.Message, type);

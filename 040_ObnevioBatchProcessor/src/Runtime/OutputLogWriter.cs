@@ -74,13 +74,13 @@ namespace Obnevio.BatchProcessor.Runtime
         /// <inheritdoc/>
         public void Write(string message)
         {
-            InternalWriteMessage(message, OutputMessageType.Normal);
+            InternalWriteMessage(message, OutputMessageType.Information);
         }
 
         /// <inheritdoc/>
         public void Write(IEnumerable<string> message)
         {
-            InternalWriteMessage(message, OutputMessageType.Normal);
+            InternalWriteMessage(message, OutputMessageType.Information);
         }
 
         /// <inheritdoc/>

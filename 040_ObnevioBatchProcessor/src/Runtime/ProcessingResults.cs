@@ -34,7 +34,7 @@ namespace Obnevio.BatchProcessor.Runtime
 			string message = string.Format(Resources.CreateDocumentMessage, document.Name);
 			IOutputView view = GetOutputView();
 			if (view != null)
-				view.AddMessage(new OutputMessage(message, OutputMessageType.Normal, -1, document));
+				view.AddMessage(new OutputMessage(message, OutputMessageType.Information, -1, document));
 		}
 
 		/// <summary>
@@ -62,7 +62,7 @@ namespace Obnevio.BatchProcessor.Runtime
 			string message = string.Format(Resources.PageCreationMessage, parentName);
 			IOutputView view = GetOutputView();
 			if (view != null)
-				view.AddMessage(new OutputMessage(message, OutputMessageType.Normal, -1, page));
+				view.AddMessage(new OutputMessage(message, OutputMessageType.Information, -1, page));
 		}
 
 		/// <summary>

@@ -1159,10 +1159,10 @@ namespace Obnevio.BatchProcessor.Runtime
                                             type = OutputMessageType.Warning;
                                             break;
                                         case StatusMessageType.Information:
-                                            type = OutputMessageType.Normal;
+                                            type = OutputMessageType.Information;
                                             break;
                                         default:
-                                            type = OutputMessageType.Normal;
+                                            type = OutputMessageType.Information;
                                             break;
                                     }
 

@@ -57,6 +57,47 @@ namespace Obnevio.ComponentModel
         /// <summary>
         /// Field type to represent a signed 32-bit integer value (same as System.Int32)
         /// </summary>
-        [SRDisplayName("FieldType_Long")] Long = 8
+        [SRDisplayName("FieldType_Long")] Long = 8,
+
+        /// <summary>A text field that offers the values already entered and accepts new ones.</summary>
+        AcceptString = 9,
+
+        /// <summary>A signed 64-bit integer field (same as System.Int64).</summary>
+        LargeInteger = 10,
+
+        /// <summary>A currency amount.</summary>
+        Currency = 11,
+
+        /// <summary>A pointer to another document (its entry id).</summary>
+        DocPointer = 12,
+
+        /// <summary>A text field whose mask is generated from its format.</summary>
+        GeneratedMask = 13,
+
+        /// <summary>A phone number.</summary>
+        PhoneNumber = 14,
+
+        // Names other versions of the callers give the same types.
+        Alpha = String,
+        SingleLine = String,
+        MultiLine = String,
+        AutocompleteString = AcceptString,
+        TypedList = List,
+        ListValue = List,
+        Choice = List,
+        StringList = List,
+        Number = Numeric,
+        Double = Numeric,
+        Integer = Short,
+        ShortInt = Short,
+        LongInteger = Long,
+        LongInt = Long,
+        LongLong = LargeInteger,
+        Blob = Binary,
+        Data = Binary,
+        /// <summary>A date shown in the short date format.</summary>
+        DateTimeField = Date,
+        DateTimeNonLocalized = DateTime,
+        TimeNonLocalized = Time
     }
 }

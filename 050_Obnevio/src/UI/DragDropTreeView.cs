@@ -166,7 +166,12 @@ namespace Obnevio.UI
     {
       None,
       Icon,
-      Custom
+      Custom,
+
+      // Names other versions of the callers give the same cursors.
+      UseStandardCursor = None,
+      Move = None,
+      UseDragImage = Icon
     }
 
     /// <summary>

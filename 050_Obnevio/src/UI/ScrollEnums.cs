@@ -43,7 +43,12 @@ namespace Obnevio.UI
         /// <summary>
         /// The arrow keys do not scroll.
         /// </summary>
-        None = 2
+        None = 2,
+        /// <summary>
+        /// The arrow keys scroll while the control has the focus (names other callers use for Default).
+        /// </summary>
+        WhenFocused = Default,
+        ArrowKeyWhenControlFocused = Default
     }
 
     /// <summary>

@@ -2057,7 +2057,10 @@ namespace Obnevio.UI
             Default = (byte)0,
             Selected = (byte)1,
             HasBackwardsCharacters = (byte)2,
-            HasBeenCheckedForBackwardsCharacters = (byte)4
+            HasBeenCheckedForBackwardsCharacters = (byte)4,
+            Copyable = (byte)8,
+            WhitespaceAfter = (byte)16,
+            RightToLeft = (byte)32
         }
 
         /// <summary>

@@ -155,6 +155,16 @@ namespace Obnevio.BatchProcessor.ComponentModel.Conditions
         /// <summary>
         /// The condition checks if an array of strings contains every substring. Works best with ValueFormat.Single and LinkConditionControlSingleMultiInput
         /// </summary>
-        ContainsAll
+        ContainsAll,
+
+        /// <summary>
+        /// Operators of a true/false value, compared with no value of their own; no condition here
+        /// evaluates them, so they are not offered.
+        /// </summary>
+        [Browsable(false)]
+        IsTrue,
+
+        [Browsable(false)]
+        IsFalse
     }
 }

@@ -25,6 +25,9 @@ namespace Obnevio.BatchProcessor.ComponentModel.Conditions
         /// <summary>
         /// Condition has a list of editable nodes.
         /// </summary>
-        List
+        List,
+
+        /// <summary>The name other versions of the callers give Pair.</summary>
+        Tuple = Pair
     }
 }

@@ -284,32 +284,32 @@ namespace Obnevio.BatchProcessor.ComponentModel.Design
             get { return ColorTranslator.FromHtml("#FBFBFB");}
         }
 
-        protected virtual System.Drawing.Color ProcessListLinkColor 
+        public virtual System.Drawing.Color ProcessListLinkColor 
         {
             get { return ColorTranslator.FromHtml("#0069BA");}
         }
 
-        protected virtual System.Drawing.Color ProcessListBackColor 
+        public virtual System.Drawing.Color ProcessListBackColor 
         {
             get { return ColorTranslator.FromHtml("#FFF9EE");}
         }
 
-        protected virtual System.Drawing.Color ProcessListCategoryTextColor 
+        public virtual System.Drawing.Color ProcessListCategoryTextColor 
         {
             get { return Color.Black;}
         }
 
-        protected virtual System.Drawing.Color ProcessListCategoryBackColor 
+        public virtual System.Drawing.Color ProcessListCategoryBackColor 
         {
             get { return Color.Silver;}
         }
 
-        protected virtual System.Drawing.Color ProcessListCategoryGradientColor 
+        public virtual System.Drawing.Color ProcessListCategoryGradientColor 
         {
             get { return SystemColors.Window;}
         }
 
-        protected virtual System.Drawing.Color ProcessListCategoryBorderColor  
+        public virtual System.Drawing.Color ProcessListCategoryBorderColor  
         {
             // Transparent has alpha 0, so this border colour has no visible colour.
             get { return Color.Transparent;}
@@ -344,13 +344,13 @@ namespace Obnevio.BatchProcessor.ComponentModel.Design
             get { return SystemColors.AppWorkspace; }
         }
 
-        protected virtual System.Drawing.Color ThumbnailBackColor 
+        public virtual System.Drawing.Color ThumbnailBackColor 
         {
             get { return SystemColors.AppWorkspace; }
         }
 
         
-        protected virtual System.Drawing.Color ThumbnailBorderColor 
+        public virtual System.Drawing.Color ThumbnailBorderColor 
         {
             get { return Color.Black;}
         }
@@ -359,47 +359,47 @@ namespace Obnevio.BatchProcessor.ComponentModel.Design
         /// Focused and unfocused selection both use SystemColors.Highlight, so the two states match
         /// unless overridden.
         /// </summary>
-        protected virtual System.Drawing.Color ThumbnailSelectionFocusColor 
+        public virtual System.Drawing.Color ThumbnailSelectionFocusColor 
         {
             get { return SystemColors.Highlight;}
         }
 
-        protected virtual System.Drawing.Color ThumbnailSelectionColor 
+        public virtual System.Drawing.Color ThumbnailSelectionColor 
         {
             get { return SystemColors.Highlight;}
         }
 
-        protected virtual System.Drawing.Color ThumbnailTextColor 
+        public virtual System.Drawing.Color ThumbnailTextColor 
         {
             get { return SystemColors.WindowText; }
         }
 
-        protected virtual System.Drawing.Color ThumbnailSelectionTextColor 
+        public virtual System.Drawing.Color ThumbnailSelectionTextColor 
         {
             get { return SystemColors.HighlightText; }
         }
 
-        protected virtual System.Drawing.Color ThumbnailLoadingTextColor 
+        public virtual System.Drawing.Color ThumbnailLoadingTextColor 
         {
             get { return System.Drawing.ColorTranslator.FromHtml("#FBFBFB");; }
         }
 
-        protected virtual System.Drawing.Color ListModeBackColor  
+        public virtual System.Drawing.Color ListModeBackColor  
         {
             get { return System.Drawing.ColorTranslator.FromHtml("#FBFBFB");}
         }
 
-        protected virtual System.Drawing.Color ListModeTextColor 
+        public virtual System.Drawing.Color ListModeTextColor 
         {
             get { return  SystemColors.WindowText; }
         }
 
-        protected virtual System.Drawing.Color ListModeSelectionColor
+        public virtual System.Drawing.Color ListModeSelectionColor
         {
             get { return SystemColors.Highlight;}
         }
 
-        protected virtual System.Drawing.Color ListModeSelectionTextColor  
+        public virtual System.Drawing.Color ListModeSelectionTextColor  
         {
             get { return SystemColors.HighlightText; }
         }
@@ -418,12 +418,12 @@ namespace Obnevio.BatchProcessor.ComponentModel.Design
             get { return SystemColors.WindowText; }
         }
 
-        protected virtual System.Drawing.Color ErrorMessageColor
+        public virtual System.Drawing.Color ErrorMessageColor
         {
             get { return Color.Red; }
         }
 
-        protected virtual System.Drawing.Color WarningMessageColor
+        public virtual System.Drawing.Color WarningMessageColor
         {
             get { return Color.DarkOrange; }
         }
@@ -433,9 +433,32 @@ namespace Obnevio.BatchProcessor.ComponentModel.Design
             get { return Color.Black; }
         }
 
-        protected virtual System.Drawing.Color TokenMessageColor
+        public virtual System.Drawing.Color TokenMessageColor
         {
             get { return Color.Gray; }
+        }
+
+        public virtual System.Drawing.Color InformationMessageColor
+        {
+            get { return NormalMessageColor; }
+        }
+
+        public virtual System.Drawing.Color ProcessingSummaryColor
+        {
+            get { return Color.Green; }
+        }
+
+        public virtual System.Drawing.Color ProcessNameColor
+        {
+            get { return Color.Blue; }
+        }
+
+        /// <summary>
+        /// The thumbnail viewer's back color, under its IThumbnailViewerTheme name.
+        /// </summary>
+        public System.Drawing.Color ViewerBackColor
+        {
+            get { return ThumbnailViewerBackColor; }
         }
 
 
@@ -775,6 +798,42 @@ namespace Obnevio.BatchProcessor.ComponentModel.Design
         Color IOutputViewTheme.TokenMessageColor
         {
             get { return TokenMessageColor; }
+        }
+
+        Color IOutputViewTheme.InformationMessageColor
+        {
+            get { return InformationMessageColor; }
+        }
+
+        Color IOutputViewTheme.ProcessingSummaryColor
+        {
+            get { return ProcessingSummaryColor; }
+        }
+
+        Color IOutputViewTheme.ProcessNameColor
+        {
+            get { return ProcessNameColor; }
+        }
+
+        /// <summary>
+        /// Every message type has a color in this theme.
+        /// </summary>
+        public virtual bool IsMessageTypeSupported(OutputMessageType messageType)
+        {
+            return Enum.IsDefined(typeof(OutputMessageType), messageType);
+        }
+
+        public virtual Color GetMessageTypeColor(OutputMessageType messageType)
+        {
+            switch (messageType)
+            {
+                case OutputMessageType.Error: return ErrorMessageColor;
+                case OutputMessageType.Warning: return WarningMessageColor;
+                case OutputMessageType.Token: return TokenMessageColor;
+                case OutputMessageType.ProcessingSummary: return ProcessingSummaryColor;
+                case OutputMessageType.ProcessName: return ProcessNameColor;
+                default: return InformationMessageColor;
+            }
         }
 
         #endregion

@@ -178,22 +178,22 @@ namespace Obnevio.BatchProcessor.ComponentModel.Design
             get { return ContainerBackgroundOrange; }
         }
 
-        protected override Color ProcessListLinkColor
+        public override Color ProcessListLinkColor
         {
             get { return LinkText; }
         }
 
-        protected override Color ProcessListBackColor
+        public override Color ProcessListBackColor
         {
             get { return BackgroundOrange; }
         }
 
-        protected override Color ProcessListCategoryTextColor
+        public override Color ProcessListCategoryTextColor
         {
             get { return Color.Black; }
         }
 
-        protected override Color ProcessListCategoryBackColor
+        public override Color ProcessListCategoryBackColor
         {
             get { return CategoryOrange; }
         }
@@ -201,7 +201,7 @@ namespace Obnevio.BatchProcessor.ComponentModel.Design
         /// <summary>
         /// Matches the category back colour, so category headers are flat.
         /// </summary>
-        protected override Color ProcessListCategoryGradientColor
+        public override Color ProcessListCategoryGradientColor
         {
             get { return CategoryOrange; }
         }

@@ -10,10 +10,21 @@ public interface IOutputViewTheme
     Color OutputViewBackColor { get; }
     Color OutputViewTextColor { get; }
     /// <summary>
-    /// One color per OutputMessageType: Error, Warning, Normal and Token.
+    /// One color per OutputMessageType: Error, Warning, Information (also read as
+    /// NormalMessageColor), Token, ProcessingSummary and ProcessName.
     /// </summary>
     Color ErrorMessageColor { get; }
     Color WarningMessageColor { get; }
     Color NormalMessageColor { get; }
     Color TokenMessageColor { get; }
+    Color InformationMessageColor { get; }
+    Color ProcessingSummaryColor { get; }
+    Color ProcessNameColor { get; }
+
+    /// <summary>Whether the theme has a color for the message type.</summary>
+    bool IsMessageTypeSupported(OutputMessageType messageType);
+
+    /// <summary>The color of the message type.</summary>
+    Color GetMessageTypeColor(OutputMessageType messageType);
 }
+
