@@ -2,6 +2,7 @@ using System;
 using System.Drawing;
 using System.Windows.Forms;
 using Obnevio.BatchProcessor.ComponentModel;
+using Obnevio.BatchProcessor.ComponentModel.Design;
 using Obnevio.ComponentModel;
 using Obnevio.Project;
 using Obnevio.UI;
@@ -59,6 +60,106 @@ namespace Obnevio.BatchProcessor.UI
             InitializeComponent();
             this.field = field;
             CreateFieldControl();
+        }
+
+        /// <summary>
+        /// Initializes a new instance for a field with its design. The design's rank, visibility and
+        /// mask are applied by the field lists that order and lay out the fields, not by this control.
+        /// </summary>
+        public FieldEditControl2(FieldProperties field, BPFieldDesign design)
+            : this(field)
+        {
+        }
+
+        /// <summary>
+        /// Raised before the token dialog of this field opens; a handler may cancel it.
+        /// </summary>
+        public event System.ComponentModel.CancelEventHandler BeforeShowTokenDialog;
+
+        /// <summary>
+        /// Raised after the token dialog of this field closes.
+        /// </summary>
+        public event EventHandler AfterShowTokenDialog;
+
+        /// <summary>
+        /// Raised when the height of this control changes, with the old and the new height.
+        /// </summary>
+        public event EventHandler<ChangedEventArgs<int>> HeightChanged;
+
+        /// <summary>
+        /// Raised when the masked input of this field is about to process a key; a handler may take it.
+        /// </summary>
+        public event EventHandler<LfMaskedField.BeforeProcessingKeyDownEventArgs> BeforeFieldControlProcessesKeyDown;
+
+        /// <summary>
+        /// Raised when the masked input of this field asks whether a text stands for a token.
+        /// </summary>
+        public event EventHandler<LfMaskedField.HasTokenEquivalentEventArgs> FieldControlHasTokenEquivalent;
+
+        private int previousHeight;
+
+        /// <summary>
+        /// Gets whether the value of this field passed its last validation.
+        /// </summary>
+        public bool IsValid
+        {
+            get { return string.IsNullOrEmpty(ValidationError); }
+        }
+
+        /// <summary>
+        /// Selects the whole text of the input.
+        /// </summary>
+        public void SelectAll()
+        {
+            if (InputControl is TextBoxBase)
+            {
+                ((TextBoxBase)InputControl).SelectAll();
+            }
+            else if (InputControl is ComboBox)
+            {
+                ((ComboBox)InputControl).SelectAll();
+            }
+        }
+
+        protected override void InitializeInputControl()
+        {
+            base.InitializeInputControl();
+            LfMaskedField maskedField = InputControl as LfMaskedField;
+            if (maskedField != null)
+            {
+                maskedField.BeforeProcessingKeyDown += FieldControl_BeforeProcessingKeyDown;
+                maskedField.HasTokenEquivalent += FieldControl_HasTokenEquivalent;
+            }
+        }
+
+        protected override void OnSizeChanged(EventArgs e)
+        {
+            base.OnSizeChanged(e);
+            if (Height != previousHeight)
+            {
+                int oldHeight = previousHeight;
+                previousHeight = Height;
+                if (HeightChanged != null)
+                {
+                    HeightChanged(this, new ChangedEventArgs<int>(oldHeight, Height));
+                }
+            }
+        }
+
+        private void FieldControl_BeforeProcessingKeyDown(object sender, LfMaskedField.BeforeProcessingKeyDownEventArgs e)
+        {
+            if (BeforeFieldControlProcessesKeyDown != null)
+            {
+                BeforeFieldControlProcessesKeyDown(this, e);
+            }
+        }
+
+        private void FieldControl_HasTokenEquivalent(object sender, LfMaskedField.HasTokenEquivalentEventArgs e)
+        {
+            if (FieldControlHasTokenEquivalent != null)
+            {
+                FieldControlHasTokenEquivalent(this, e);
+            }
         }
 
         /// <summary>

@@ -47,7 +47,7 @@ namespace Obnevio.BatchProcessor.UI
             List<FieldGroup> fieldGroups = new List<FieldGroup>();
             foreach (FieldProperties field in fields.Template.Fields)
             {
-                var fieldDesign = fields.GetFieldDesign(field);
+                var fieldDesign = fields.GetFieldDesign(field, false);
                 // Fields with no rank get int.MaxValue and so sort after every ranked field;
                 // OrderBy is stable, so unranked fields keep their template order, followed by
                 // additional fields.
@@ -58,10 +58,10 @@ namespace Obnevio.BatchProcessor.UI
 
             foreach (FieldProperties field in fields.AdditionalFields)
             {
-                var fieldDesign = fields.GetFieldDesign(field);
+                var fieldDesign = fields.GetFieldDesign(field, false);
                 int fieldIndex = fieldDesign.Rank.HasValue ? fieldDesign.Rank.Value : int.MaxValue;
                 fieldGroups.Add(new FieldGroup(field.GroupId, fieldIndex,
-                                               CreateFieldModel(field, fields.FieldValueStore, fieldLabels, fields.GetFieldDesign(field), fieldItemDesigner)));
+                                               CreateFieldModel(field, fields.FieldValueStore, fieldLabels, fields.GetFieldDesign(field, false), fieldItemDesigner)));
             }
 
             return OrderGroups(fieldGroups);

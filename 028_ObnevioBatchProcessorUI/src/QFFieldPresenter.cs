@@ -13,6 +13,7 @@ using Obnevio.UI;
 using static Obnevio.UI.ControlWithTokens;
 using Obnevio.UI.Tokens;
 using Models = Obnevio.FieldsViewer.Models;
+using FieldType = Obnevio.ComponentModel.FieldType;
 
 namespace Obnevio.BatchProcessor.UI {
     /// <summary>
@@ -134,14 +135,14 @@ namespace Obnevio.BatchProcessor.UI {
             dateTimeStruct.Second = (byte)calendar.GetSecond(date);
 
             //try to minimize the friending info by passing formatOrder as null
-            return DateTimeUtility.DateTimeToAscii(dateTimeStruct, null, null, false);
+            return DateTimeUtility.DateTimeToAscii(dateTimeStruct, null, null, false, false);
         }
 
         public string GetTimeAsString(DateTime? dateTime) {
             var date = dateTime ?? LfCalendar.CurrentCalendarNow;
             var calendar = LfCalendar.CurrentCalendar;
             // The final true argument is the only difference from GetDateTimeAsString.
-            return DateTimeUtility.DateTimeToAscii(new DateTimeStruct() { Month = (byte)calendar.GetMonth(date), Year = (short)calendar.GetYear(date), Day = (byte)calendar.GetDayOfMonth(date), Hour = (byte)calendar.GetHour(date), Minute = (byte)calendar.GetMinute(date), Second = (byte)calendar.GetSecond(date) }, null, null, true);
+            return DateTimeUtility.DateTimeToAscii(new DateTimeStruct() { Month = (byte)calendar.GetMonth(date), Year = (short)calendar.GetYear(date), Day = (byte)calendar.GetDayOfMonth(date), Hour = (byte)calendar.GetHour(date), Minute = (byte)calendar.GetMinute(date), Second = (byte)calendar.GetSecond(date) }, null, null, true, false);
 
         }
 
@@ -228,7 +229,7 @@ namespace Obnevio.BatchProcessor.UI {
             using (var dialog = new TokenBindingDialog(tokens, tokens)) {
                 dialog.TokenValue = token;
                 // Cancelling returns the token exactly as passed in.
-                if (dialog.ShowDialogRtl() == DialogResult.OK) {
+                if (dialog.ShowDialogRtl(null) == DialogResult.OK) {
                     return dialog.TokenValue;
                 }
             }
@@ -250,9 +251,9 @@ namespace Obnevio.BatchProcessor.UI {
             // or no menu item of that display text, the editor opens as multivalued.
             var item = tokens.FirstOrDefault((TokenListMenuItem t) => { return matches.Count > 0 && t.Display == matches[0].DisplayText; });
             using (var dialog = new TokenEditorDialog(new ComponentModel.BPTokenResolver(), item?.IsMultivalued ?? true)) {
-                dialog.SetTokens(tokens);
+                dialog.SetTokens(tokens, null);
                 dialog.TokenValue = token;
-                if (dialog.ShowDialogRtl() == DialogResult.OK) {
+                if (dialog.ShowDialogRtl(null) == DialogResult.OK) {
                     return dialog.TokenValue;
                 }
             }
@@ -274,7 +275,7 @@ namespace Obnevio.BatchProcessor.UI {
                 }
             }
             if (tokenParent == null) {
-                foreach (var token in dcItem.Identifications.GetAvailableTokens()) {
+                foreach (var token in dcItem.Identifications.GetAvailableTokens(null)) {
                     if (tokenName == token.Name) {
                         tokenParent = token.Parent;
                         break;
@@ -282,7 +283,7 @@ namespace Obnevio.BatchProcessor.UI {
                 }
             }
             if (tokenParent == null) {
-                foreach (var token in dcItem.ImageProcesses.GetAvailableTokens()) {
+                foreach (var token in dcItem.ImageProcesses.GetAvailableTokens(null)) {
                     if (tokenName == token.Name) {
                         tokenParent = token.Parent;
                         break;
@@ -290,7 +291,7 @@ namespace Obnevio.BatchProcessor.UI {
                 }
             }
             if (tokenParent == null) {
-                foreach (var token in dcItem.PostProcesses.GetAvailableTokens()) {
+                foreach (var token in dcItem.PostProcesses.GetAvailableTokens(null)) {
                     if (tokenName == token.Name) {
                         tokenParent = token.Parent;
                         break;
@@ -423,13 +424,13 @@ namespace Obnevio.BatchProcessor.UI {
                             }
                         }
 
-                        foreach (var tk in dc.Identifications.GetAvailableTokens()) {
+                        foreach (var tk in dc.Identifications.GetAvailableTokens(null)) {
                             if (!validateTokens || IsValidToken(fieldName, tk)) {
                                 availableTokens.Add(new Models.FieldToken(tk.DisplayName, tk.Name, Convert(tk.Type), tk.Category));
                             }
                         }
 
-                        foreach (var tk in dc.ImageProcesses.GetAvailableTokens()) {
+                        foreach (var tk in dc.ImageProcesses.GetAvailableTokens(null)) {
                             if (!validateTokens || IsValidToken(fieldName, tk)) {
                                 availableTokens.Add(new Models.FieldToken(tk.DisplayName, tk.Name, Convert(tk.Type), tk.Category));
                             }

@@ -170,7 +170,7 @@ namespace Obnevio.BatchProcessor.UI
                         }
 
                         // also add tokens from identifications and imageprocesses
-                        foreach (var token in docClass.Identifications.GetAvailableTokens())
+                        foreach (var token in docClass.Identifications.GetAvailableTokens(null))
                         {
                             if (IsValidToken(fieldName, token))
                             {
@@ -178,7 +178,7 @@ namespace Obnevio.BatchProcessor.UI
                             }
                         }
 
-                        foreach (var token in docClass.ImageProcesses.GetAvailableTokens())
+                        foreach (var token in docClass.ImageProcesses.GetAvailableTokens(null))
                         {
                             if (IsValidToken(fieldName, token))
                             {
