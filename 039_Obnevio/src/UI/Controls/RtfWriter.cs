@@ -15,16 +15,41 @@ namespace Obnevio.UI
         private readonly Dictionary<string, Color> colors = new Dictionary<string, Color>();
         private readonly Dictionary<string, Font> fonts = new Dictionary<string, Font>();
         private readonly List<KeyValuePair<string, KeyValuePair<string, string>>> runs = new List<KeyValuePair<string, KeyValuePair<string, string>>>();
-        private readonly Font defaultFont = SystemFonts.DefaultFont;
+        private Font defaultFont = SystemFonts.DefaultFont;
+        private Color defaultColor = SystemColors.WindowText;
 
+        /// <summary>
+        /// The color of runs whose color name is not set.
+        /// </summary>
         public Color DefaultColor
         {
-            get { return SystemColors.WindowText; }
+            get { return defaultColor; }
+            set { defaultColor = value; }
         }
 
+        /// <summary>
+        /// The font of runs whose font name is not set.
+        /// </summary>
         public Font DefaultFont
         {
             get { return defaultFont; }
+            set { defaultFont = value ?? SystemFonts.DefaultFont; }
+        }
+
+        /// <summary>
+        /// The colors set, by name.
+        /// </summary>
+        public Dictionary<string, Color> Colors
+        {
+            get { return colors; }
+        }
+
+        /// <summary>
+        /// The runs added: each text with its color and font names.
+        /// </summary>
+        public IList<KeyValuePair<string, KeyValuePair<string, string>>> Items
+        {
+            get { return runs.AsReadOnly(); }
         }
 
         /// <summary>
@@ -50,7 +75,24 @@ namespace Obnevio.UI
             runs.Add(new KeyValuePair<string, KeyValuePair<string, string>>(text ?? string.Empty, new KeyValuePair<string, string>(colorKey, fontKey)));
         }
 
+        /// <summary>
+        /// Adds a run of text in the named color and the default font.
+        /// </summary>
+        public void Add(string text, string colorKey)
+        {
+            Add(text, colorKey, null);
+        }
+
+        /// <summary>
+        /// Starts a new line.
+        /// </summary>
+        public void AddLineBreak()
+        {
+            Add("\n", null, null);
+        }
+
         public void Clear()
+
         {
             runs.Clear();
         }

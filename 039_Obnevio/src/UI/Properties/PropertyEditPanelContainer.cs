@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.ComponentModel.Design;
 using System.Reflection;
+using System.Windows.Forms;
 using Obnevio.ComponentModel;
 using Obnevio.UI.EditPanel;
 
@@ -19,6 +20,27 @@ namespace Obnevio.UI.Properties
         private PropertyEditPanel selectedProperty;
         private bool readOnly;
         private EditPanelDisplayOptionsAttribute defaultDisplayOptions = new EditPanelDisplayOptionsAttribute();
+        private bool autoSelectProperties = true;
+        private bool updateAfterCacheLoad = true;
+
+        public PropertyEditPanelContainer()
+        {
+        }
+
+        public PropertyEditPanelContainer(IPropertyEditPanelTheme theme)
+            : base(theme)
+        {
+        }
+
+        /// <summary>
+        /// Raised when the value of one of the shown properties has changed.
+        /// </summary>
+        public event EventHandler<PropertyValueChangedEventArgs> PropertyValueChanged;
+
+        /// <summary>
+        /// Raised when the category of the shown properties changes.
+        /// </summary>
+        public event EventHandler CategoryChanged;
 
         /// <summary>
         /// Raised when another property is selected.
@@ -101,6 +123,46 @@ namespace Obnevio.UI.Properties
             }
         }
 
+        /// <summary>
+        /// Whether the first property is selected when the panels are built.
+        /// </summary>
+        [DefaultValue(true)]
+        public bool AutoSelectProperties
+        {
+            get { return autoSelectProperties; }
+            set { autoSelectProperties = value; }
+        }
+
+        /// <summary>
+        /// Whether properties whose type has no edit control of its own are shown with the
+        /// generic controls.
+        /// </summary>
+        [DefaultValue(false)]
+        public bool AllowCustomTypes { get; set; }
+
+        /// <summary>
+        /// Whether the container's drop-down menu is offered.
+        /// </summary>
+        [DefaultValue(false)]
+        public bool DropDownMenuVisible { get; set; }
+
+        /// <summary>
+        /// Whether the values are shown anew once a cache they come from has been loaded.
+        /// </summary>
+        [DefaultValue(true)]
+        public bool UpdateAfterCacheLoad
+        {
+            get { return updateAfterCacheLoad; }
+            set { updateAfterCacheLoad = value; }
+        }
+
+        /// <summary>
+        /// The name of the selected object, as shown to the user.
+        /// </summary>
+        [Browsable(false)]
+        [DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
+        public string SelectedObjectName { get; set; }
+
         [Browsable(false)]
         [DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
         public PropertyEditPanel SelectedProperty
@@ -132,6 +194,124 @@ namespace Obnevio.UI.Properties
         }
 
         /// <summary>
+        /// The panel of the named property, in this container or in a container that one of its
+        /// edit controls holds; null when there is none.
+        /// </summary>
+        public PropertyEditPanel FindPropertyPanel(string name)
+        {
+            PropertyEditPanel panel = GetProperty(name);
+            if (panel != null)
+            {
+                return panel;
+            }
+            foreach (PropertyEditPanel each in properties.Values)
+            {
+                panel = FindInControls(each.EditControl, name);
+                if (panel != null)
+                {
+                    return panel;
+                }
+            }
+            return null;
+        }
+
+        private static PropertyEditPanel FindInControls(Control parent, string name)
+        {
+            if (parent == null)
+            {
+                return null;
+            }
+            foreach (Control child in parent.Controls)
+            {
+                PropertyEditPanelContainer nested = child as PropertyEditPanelContainer;
+                PropertyEditPanel panel = nested != null ? nested.FindPropertyPanel(name) : FindInControls(child, name);
+                if (panel != null)
+                {
+                    return panel;
+                }
+            }
+            return null;
+        }
+
+        /// <summary>
+        /// Selects the named property, if it is shown.
+        /// </summary>
+        public void SelectProperty(string name)
+        {
+            PropertyEditPanel panel = FindPropertyPanel(name);
+            if (panel != null)
+            {
+                PropertyEditPanelContainer owner = panel.EditPanelContainer as PropertyEditPanelContainer;
+                (owner ?? this).SelectedProperty = panel;
+            }
+        }
+
+        /// <summary>
+        /// Selects the property after the selected one, in the order they are shown; the first
+        /// one when none or the last is selected.
+        /// </summary>
+        public void SelectNextProperty()
+        {
+            List<PropertyEditPanel> panels = new List<PropertyEditPanel>(properties.Values);
+            if (panels.Count == 0)
+            {
+                return;
+            }
+            int index = panels.IndexOf(selectedProperty);
+            SelectedProperty = panels[(index + 1) % panels.Count];
+        }
+
+        /// <summary>
+        /// Commits the value being edited in the selected property.
+        /// </summary>
+        public void SaveCurrentValue()
+        {
+            if (selectedProperty != null && selectedProperty.EditControl != null)
+            {
+                selectedProperty.EditControl.Save();
+            }
+        }
+
+        /// <summary>
+        /// Shows the values anew from the selected object: a full reload builds the panels
+        /// again, else each panel reloads its value.
+        /// </summary>
+        public void UpdatePropertyValues(bool fullReload)
+        {
+            if (fullReload)
+            {
+                RefreshProperties();
+                return;
+            }
+            foreach (string name in new List<string>(properties.Keys))
+            {
+                UpdatePropertyValue(name);
+            }
+        }
+
+        /// <summary>
+        /// Hides the panels behind a blank screen while they are built or loaded, and shows them
+        /// again.
+        /// </summary>
+        public void ShowHideyScreen(bool show)
+        {
+            ShowHideyScreen(show, true);
+        }
+
+        /// <summary>
+        /// As <see cref="ShowHideyScreen(bool)"/>; with refresh, the panels are painted at once
+        /// when they are shown again.
+        /// </summary>
+        public void ShowHideyScreen(bool show, bool refresh)
+        {
+            PanelsContainerControl.Visible = !show;
+            if (!show && refresh)
+            {
+                Refresh();
+            }
+        }
+
+        /// <summary>
         /// Shows the named property's value anew from the selected object, also when the value
         /// object itself was changed in place.
         /// </summary>
@@ -159,7 +339,7 @@ namespace Obnevio.UI.Properties
             {
                 handler(this, e);
             }
-            return e.ReadOnly;
+            return e.IsReadOnly;
         }
 
         /// <summary>
@@ -186,11 +366,41 @@ namespace Obnevio.UI.Properties
                 }
                 PropertyEditPanel panel = PropertyEditPanelFactory.Create(property, new PropertyContext(selectedObject, descriptor, ServiceProvider), this, false);
                 properties[property.Name] = panel;
+                panel.PropertyValueChanged += Panel_PropertyValueChanged;
                 AddPanel(panel);
+            }
+            if (autoSelectProperties && properties.Count > 0)
+            {
+                foreach (PropertyEditPanel first in properties.Values)
+                {
+                    SelectedProperty = first;
+                    break;
+                }
             }
             if (PropertiesCreated != null)
             {
                 PropertiesCreated(this, EventArgs.Empty);
+            }
+        }
+
+        private void Panel_PropertyValueChanged(object sender, PropertyValueChangedEventArgs e)
+        {
+            EventHandler<PropertyValueChangedEventArgs> handler = PropertyValueChanged;
+            if (handler != null)
+            {
+                handler(this, e);
+            }
+        }
+
+        /// <summary>
+        /// Raises <see cref="CategoryChanged"/>.
+        /// </summary>
+        protected virtual void OnCategoryChanged(EventArgs e)
+        {
+            EventHandler handler = CategoryChanged;
+            if (handler != null)
+            {
+                handler(this, e);
             }
         }
 
@@ -202,12 +412,12 @@ namespace Obnevio.UI.Properties
             public QueryPropertyReadOnlyEventArgs(PropertyInfo property, bool readOnly)
             {
                 Property = property;
-                ReadOnly = readOnly;
+                IsReadOnly = readOnly;
             }
 
             public PropertyInfo Property { get; private set; }
 
-            public bool ReadOnly { get; set; }
+            public bool IsReadOnly { get; set; }
         }
 
         /// <summary>
