@@ -34,6 +34,10 @@ namespace Obnevio.Project
         /// </summary>
         CustomizeKeyboard,
         /// <summary>
+        /// Web access connection options section for documentation
+        /// </summary>
+        WebAccessOptions,
+        /// <summary>
         /// Administrator section for documentation
         /// </summary>
         Administrator,
