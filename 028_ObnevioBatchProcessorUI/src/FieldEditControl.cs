@@ -472,9 +472,9 @@ namespace Obnevio.BatchProcessor.UI
             {
                 container.RequestResumeLayout();
                 container.RequestLayoutUpdate();
-                if (ServiceProvider != null)
+                if (Provider != null)
                 {
-                    IServicePerformer performer = (IServicePerformer)ServiceProvider.GetService(typeof(IServicePerformer));
+                    IServicePerformer performer = (IServicePerformer)Provider.GetService(typeof(IServicePerformer));
                     if (performer != null)
                         performer.PerformService("Refresh");
                 }
@@ -715,7 +715,7 @@ namespace Obnevio.BatchProcessor.UI
         private StringBuilder BuildToolTip()
         {
             var tooltip      = new StringBuilder();
-            string fieldType = string.Format(Resources.FieldToolTip_Type, FieldTypeConverter.FieldTypeToString(field.Type));
+            string fieldType = string.Format(Resources.FieldToolTip_Type, Obnevio.AttributeHelper.GetDisplayName(field.Type));
 
             // Required and multi-valued are both wrapped into the type text by the same mask,
             // Required first, in that order.

@@ -637,7 +637,7 @@ namespace Obnevio.BatchProcessor.UI
                         try
                         {
                             System.Text.StringBuilder sb = new System.Text.StringBuilder();
-                            string tooltipType = string.Format(Resources.FieldToolTip_Type, FieldTypeConverter.FieldTypeToString(properties.Type));
+                            string tooltipType = string.Format(Resources.FieldToolTip_Type, Obnevio.AttributeHelper.GetDisplayName(properties.Type));
                             // The type line gains a Required marker and a Multivalued marker in
                             // that order, each wrapped through the TypeMask format.
                             if (properties.IsMultiValued && properties.IsRequired)

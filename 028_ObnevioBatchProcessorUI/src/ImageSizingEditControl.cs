@@ -363,7 +363,7 @@ namespace Obnevio.BatchProcessor.UI
 
         private void lnkWidth_LinkClicked(object sender, LinkLabelLinkClickedEventArgs e)
         {
-            DocumentClass documentClass = BPManager.Instance.FindDocumentClass(Project.Context.Instance as ISessionItem);
+            DocumentClass documentClass = BPManager.Instance.FindDocumentClass(this.Context.Instance as ISessionItem);
             if (documentClass != null)
             {
                 SampleImage image = documentClass.SampleImages.DefaultSampleImage;
@@ -391,7 +391,7 @@ namespace Obnevio.BatchProcessor.UI
 
         private void lnkHeight_LinkClicked(object sender, LinkLabelLinkClickedEventArgs e)
         {
-            DocumentClass documentClass = BPManager.Instance.FindDocumentClass(Project.Context.Instance as ISessionItem);
+            DocumentClass documentClass = BPManager.Instance.FindDocumentClass(this.Context.Instance as ISessionItem);
             if (documentClass != null)
             {
                 SampleImage image = documentClass.SampleImages.DefaultSampleImage;

@@ -992,7 +992,7 @@ namespace Obnevio.BatchProcessor.UI
                 {
                     return false;
                 }
-                return outputMessage.DocumentKey == tag;
+                return outputMessage.DocumentKey.ToString() == tag;
             };
         }
         #endregion
@@ -1491,7 +1491,7 @@ namespace Obnevio.BatchProcessor.UI
                  // first, and then its pages are searched for the one whose PermanentKey matches.
                  ISessionItem item = BPManager.Instance.ItemFinder.FindItem(message.DocumentKey.ToString());
                  // navigate to page if link is page and correct subdesigner is opened for select
-                 if (!String.IsNullOrEmpty(message.PageNumberKey))
+                 if (message.PageNumberKey != Guid.Empty)
                  {
                      IDocument document = item as IDocument;
                      if (document != null)
@@ -1500,7 +1500,7 @@ namespace Obnevio.BatchProcessor.UI
                          // goes there.
                          foreach (Page page in document.Pages)
                          {
-                             if (page.PermanentKey.ToString() == message.PageNumberKey)
+                             if (page.PermanentKey.ToString() == message.PageNumberKey.ToString())
                              {
                                  item = page;
                                  break;
@@ -1511,7 +1511,7 @@ namespace Obnevio.BatchProcessor.UI
                  // Actually navigate.
                  if (item != null)
                  {
-                     IOutputMessageViewerDesigner designer = BPItemDesigner.CreateItemDesigner(item);
+                     IOutputMessageViewerDesigner designer = BPItemDesigner.CreateItemDesigner(item) as IOutputMessageViewerDesigner;
                      if (designer != null)
                      {
                          // The flag is not reset if HandleMessageActivated throws, which would

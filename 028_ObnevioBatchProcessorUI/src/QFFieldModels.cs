@@ -160,7 +160,7 @@ namespace Obnevio.BatchProcessor.UI
             try
             {
                 StringBuilder sb = new StringBuilder();
-                string fieldType = string.Format(Resources.FieldToolTip_Type, FieldTypeConverter.FieldTypeToString(fieldProp.Type));
+                string fieldType = string.Format(Resources.FieldToolTip_Type, Obnevio.AttributeHelper.GetDisplayName(fieldProp.Type));
                 // Required comes before multivalued in the type line. For example, a required
                 // multi-valued Alpha field gets the type mask applied twice, first with Required
                 // and then with Multivalued.

@@ -1,5 +1,6 @@
 using System;
 using Obnevio.BatchProcessor;
+using Obnevio.BatchProcessor.ComponentModel;
 using System.ComponentModel;
 using System.Drawing;
 using AxSessionTree81Lib;

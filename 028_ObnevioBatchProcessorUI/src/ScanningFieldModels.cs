@@ -150,7 +150,7 @@ namespace Obnevio.BatchProcessor.UI
             try
             {
                 StringBuilder description = new StringBuilder();
-                string type = string.Format(Resources.FieldToolTip_Type, ComponentModel.Design.FieldTypeConverter.FieldTypeToString(fieldProp.Type));
+                string type = string.Format(Resources.FieldToolTip_Type, Obnevio.AttributeHelper.GetDisplayName(fieldProp.Type));
 
                 if (fieldProp.IsMultiValued && fieldProp.IsRequired)
                 {

@@ -21,7 +21,7 @@ namespace Obnevio.BatchProcessor.UI
             InitializeComponent();
             this.RightToLeftLayout = true;
             _keyMapping = new Dictionary<string, TreeNode>();
-            stateImageList.Images.Add(ErrorStateKey, Obnevio.Scanning.UI.Properties.Resources.Error_centered);
+            stateImageList.Images.Add(ErrorStateKey, Resources.Error_centered);
             this.DoubleBuffered = true;
         }
 
@@ -229,7 +229,7 @@ namespace Obnevio.BatchProcessor.UI
 
         private TreeNode FastBuildDocument(ISessionItem item)
         {
-            ScannedDocumentDesigner designer = BPItemDesigner.GetScannedDocumentDesigner(item);
+            BPItemDesigner designer = BPItemDesigner.GetScannedDocumentDesigner(item);
             return BuildTreeNode(item, designer);
         }
 

@@ -138,7 +138,7 @@ namespace Obnevio.BatchProcessor.UI.Conditions
         {
             // UpdateText expects conditionType to have been registered by InitializeMenus.
             // Otherwise the dictionary lookups below throw.
-            TypeDescriptorContext context = new TypeDescriptorContext(null, this.condition);
+            TypeDescriptorContext context = new TypeDescriptorContext(null, this.condition, null);
 
             if (indexedTypes.Contains(conditionType))
             {
@@ -569,7 +569,7 @@ namespace Obnevio.BatchProcessor.UI.Conditions
                 if (typeMenuItem.DropDownItems.Count == 1 || resetLists)
                 {
                     TypeConverter converter = indexValueTypeConverters[type];
-                    TypeDescriptorContext context = new TypeDescriptorContext(null, factory);
+                    TypeDescriptorContext context = new TypeDescriptorContext(null, factory, null);
                     context.ServiceProvider = host.Provider;
 
                     if (resetLists)

@@ -156,7 +156,7 @@ namespace Obnevio.BatchProcessor.UI.Conditions
       {
         conditionExEditor1.ReadOnly = value;
         uxOK.Enabled = !this.ReadOnly;
-        uxCancel.Text = this.ReadOnly ? Resources.Close : Resources.Cancel;
+        uxCancel.Text = this.ReadOnly ? Resources.Close : Resources.WizardCancel;
       }
     }
 
@@ -251,7 +251,7 @@ namespace Obnevio.BatchProcessor.UI.Conditions
         // The panel is rebuilt first because a new token type may change which operators apply; an
         // unsupported operator is then reset.
         conditionExEditor1.RegenerateSelectedPanel();
-        if (!tCond.SupportsOperator(tCond.OperatorValue))
+        if (!tCond.SupportsOperator((ConditionOperator)tCond.OperatorValue))
         {
           tCond.ResetOperatorValue();
         }
