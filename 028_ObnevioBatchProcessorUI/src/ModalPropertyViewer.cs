@@ -260,7 +260,7 @@ namespace Obnevio.BatchProcessor.UI
         {
             // Forwards by descriptor name. This assumes a designer, which SetItem always assigns
             // before editing starts.
-            itemDesigner.OnPropertyChanged(e.Context.PropertyDescriptor.Name, e.OldValue, e.NewValue);
+            ((IPropertyViewerItemDesigner)itemDesigner).OnPropertyChanged(e.Context.PropertyDescriptor.Name, e.OldValue, e.NewValue);
         }
 
         /// <summary>

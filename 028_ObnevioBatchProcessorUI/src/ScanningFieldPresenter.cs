@@ -453,7 +453,7 @@ namespace Obnevio.BatchProcessor.UI
 
                 if (docClass != null)
                 {
-                    Obnevio.BatchProcessor.ComponentModel.IRepositoryInfoProvider repositoryStateProvider = docClass.ConnectionFactory.CreateRepositoryInformationProvider();
+                    Obnevio.BatchProcessor.ComponentModel.IRepositoryInfoProvider repositoryStateProvider = docClass.ConnectionFactory.CreateRepositoryInformationProvider(docClass.ConnectionInfo);
                     if (repositoryStateProvider != null)
                     {
                         // The repository applies its rules to the template and value store and

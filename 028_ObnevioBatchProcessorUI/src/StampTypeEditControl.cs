@@ -57,6 +57,8 @@ namespace Obnevio.BatchProcessor.UI
         /// <summary>
         /// Gets/sets the stamp that the edit control is viewing/editing.
         /// </summary>
+        private string textColor;
+
         public StampTypeInfo StampTypeInfo
         {
             get
@@ -66,7 +68,7 @@ namespace Obnevio.BatchProcessor.UI
                 string text = textBox1.Text;
                 string font = FontToString(this.fontDialog1.Font);
                 string imageLocation = textBox2.Text;
-                return new StampTypeInfo(type, text, font, imageLocation);
+                return new StampTypeInfo(type, text, this.textColor, font, imageLocation);
             }
             set
             {
@@ -74,6 +76,8 @@ namespace Obnevio.BatchProcessor.UI
                 this.rbImage.Checked = (value.Type == StampType.Image);
                 this.textBox1.Text = value.Text;
                 this.textBox2.Text = value.ImageLocation;
+                // The text color has no editor here; the color of the value set is kept.
+                this.textColor = value.TextColor;
 
                 // A system font must not be disposed. The current font is also kept when it
                 // already matches the incoming string.

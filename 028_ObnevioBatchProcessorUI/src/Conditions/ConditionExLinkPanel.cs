@@ -8,7 +8,7 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.Drawing;
 using System.Windows.Forms;
-using TypeDescriptorContext = Obnevio.BatchProcessor.ComponentModel.TypeDescriptorContext;
+using TypeDescriptorContext = Obnevio.Metadata.ComponentModel.TypeDescriptorContext;
 
 namespace Obnevio.BatchProcessor.UI.Conditions
 {

@@ -10,7 +10,7 @@ namespace Obnevio.BatchProcessor.UI.Conditions
     using Obnevio.Collections;
     using Obnevio.ComponentModel;
     using Obnevio.UI;
-    using TypeDescriptorContext = Obnevio.BatchProcessor.ComponentModel.TypeDescriptorContext;
+    using TypeDescriptorContext = Obnevio.Metadata.ComponentModel.TypeDescriptorContext;
 
     public class ConditionExLinkPanelContainer : UserControl, IInitialize
     {

@@ -5,7 +5,7 @@ using System.ComponentModel;
 using Obnevio.UI;
 using Obnevio.ComponentModel;
 using Obnevio.BatchProcessor.ComponentModel.Conditions;
-using TypeDescriptorContext = Obnevio.BatchProcessor.ComponentModel.TypeDescriptorContext;
+using TypeDescriptorContext = Obnevio.Metadata.ComponentModel.TypeDescriptorContext;
 
 namespace Obnevio.BatchProcessor.UI.Conditions
 {

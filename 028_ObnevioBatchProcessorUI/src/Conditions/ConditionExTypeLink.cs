@@ -6,7 +6,7 @@ using Obnevio.ComponentModel;
 using Obnevio.UI;
 using Obnevio.BatchProcessor.ComponentModel.Conditions;
 using Obnevio.Collections;
-using TypeDescriptorContext = Obnevio.BatchProcessor.ComponentModel.TypeDescriptorContext;
+using TypeDescriptorContext = Obnevio.Metadata.ComponentModel.TypeDescriptorContext;
 
 namespace Obnevio.BatchProcessor.UI.Conditions
 {

@@ -9,7 +9,7 @@ using System.Reflection;
 
 using Obnevio.ComponentModel;
 using Obnevio.BatchProcessor.ComponentModel.Conditions;
-using TypeDescriptorContext = Obnevio.BatchProcessor.ComponentModel.TypeDescriptorContext;
+using TypeDescriptorContext = Obnevio.Metadata.ComponentModel.TypeDescriptorContext;
 
 namespace Obnevio.BatchProcessor.UI.Conditions
 {
