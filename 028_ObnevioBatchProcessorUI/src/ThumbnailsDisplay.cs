@@ -2722,7 +2722,7 @@ namespace Obnevio.BatchProcessor.UI
                                 thumbnailProcess.StartInfo.WindowStyle = ProcessWindowStyle.Hidden;
                                 // The helper takes: source file, output bmp, width, height, cache
                                 // mode.
-                                thumbnailProcess.StartInfo.FileName = Path.GetDirectoryName(Application.ExecutablePath) + @"\ThumbnailGen.exe";
+                                thumbnailProcess.StartInfo.FileName = Path.Combine(Path.GetDirectoryName(Application.ExecutablePath), "ThumbnailGen.exe");
                                 thumbnailProcess.StartInfo.Arguments = @"""" + item.FileName + @""" """ + thumbnailFilename + @""" " + thumbnailWidth.ToString() + " " + thumbnailHeight.ToString() + " " + cacheMode;
 
                                 thumbnailProcess.Start();
