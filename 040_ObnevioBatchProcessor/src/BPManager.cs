@@ -103,13 +103,51 @@ namespace Obnevio.BatchProcessor
         }
 
         /// <summary>Gets or sets whether a modal window of the engine (scanner settings, scanning) is showing.</summary>
-        public static bool ModalWindowDisplaying { get; set; }
+        public static bool ModalWindowDisplaying
+        {
+            get { return BaseProject.ModalWindowDisplaying; }
+            set { BaseProject.ModalWindowDisplaying = value; }
+        }
+
 
         /// <summary>Gets whether the manager has been created (without creating it).</summary>
         public static bool HasInstance
         {
             get { return instance != null; }
         }
+
+        private LayoutManager layoutManager;
+
+        /// <summary>
+        /// The named layouts (window positions, dialog settings) of the application.
+        /// </summary>
+        public LayoutManager LayoutManager
+        {
+            get
+            {
+                if (layoutManager == null)
+                {
+                    layoutManager = new LayoutManager();
+                }
+                return layoutManager;
+            }
+        }
+
+        /// <summary>
+        /// Whether one of the item's ancestors is of the type.
+        /// </summary>
+        public bool HasAncestorOfType(ISessionItem item, SessionItemType type)
+        {
+            for (ISessionItem parent = item == null ? null : item.Parent; parent != null; parent = parent.Parent)
+            {
+                if (parent.ItemType == type)
+                {
+                    return true;
+                }
+            }
+            return false;
+        }
+
 
         private BPAnnotationManager annotationManager;
         private Obnevio.UI.Viewer.IViewer itemViewer;

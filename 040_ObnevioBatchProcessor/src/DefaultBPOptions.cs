@@ -61,10 +61,20 @@ namespace Obnevio.BatchProcessor
             // No named options exist here, so every name yields default(T): false, 0 or null.
             return default(T);
         }
+        T IBPOptions.GetOption<T>(string name, T defaultValue)
+        {
+            return defaultValue;
+        }
+
+        void IBPOptions.SetOption(string name, object value)
+        {
+            // The fallback options are fixed; a value set is not kept.
+        }
         #endregion
 
 
         public bool ShowOutputPaneOnWarning
+
         {
             get { return true; }
         }

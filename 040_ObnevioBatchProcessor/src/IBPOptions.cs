@@ -46,7 +46,18 @@ namespace Obnevio.BatchProcessor
         /// Gets a value indicating whether SelectPropertiesOnSelect is enabled.
         /// </summary>
         bool SelectPropertiesOnSelect { get; }
+
+        /// <summary>
+        /// The named option, or defaultValue when it is not set.
+        /// </summary>
+        T GetOption<T>(string name, T defaultValue);
+
+        /// <summary>
+        /// Sets the named option.
+        /// </summary>
+        void SetOption(string name, object value);
     }
+
 
     /// <summary>
     /// Provides access to Batch Processor global options.

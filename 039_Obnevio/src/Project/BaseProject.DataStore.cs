@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using Obnevio.ComponentModel;
 
@@ -7,6 +8,24 @@ namespace Obnevio.Project
     public static partial class BaseProject
     {
         private static readonly Dictionary<string, IDataStore> dataStores = new Dictionary<string, IDataStore>();
+
+        /// <summary>
+        /// Raised when the cached project data is to be loaded anew.
+        /// </summary>
+        public static event EventHandler ProjectDataCacheReset;
+
+        /// <summary>
+        /// Tells the holders of cached project data that it is out of date.
+        /// </summary>
+        public static void ResetProjectDataCache()
+        {
+            EventHandler handler = ProjectDataCacheReset;
+            if (handler != null)
+            {
+                handler(null, EventArgs.Empty);
+            }
+        }
+
 
         public static bool HasDataStore(string name)
         {

@@ -136,6 +136,11 @@ namespace Obnevio.Project
         }
 
         /// <summary>
+        /// Whether a modal window (a dialog of the engine or of a job) is showing.
+        /// </summary>
+        public static bool ModalWindowDisplaying { get; set; }
+
+        /// <summary>
         /// The form that was activated last.
         /// </summary>
         public static Form ActiveForm

@@ -785,6 +785,42 @@ namespace Obnevio.BatchProcessor.ComponentModel
             get { return templateChanged; }
             set { templateChanged = value; }
         }
+
+        private IList<FieldProperties> additionalFields = new List<FieldProperties>();
+
+        /// <summary>
+        /// Fields kept with the values beyond those of the template (for example fields a
+        /// document had that its template no longer has).
+        /// </summary>
+        [Browsable(false)]
+        [System.Xml.Serialization.XmlIgnore]
+        public IList<FieldProperties> AdditionalFields
+        {
+            get { return additionalFields; }
+            set { additionalFields = value ?? new List<FieldProperties>(); }
+        }
+
+        /// <summary>
+        /// The field of that name: a template field before an additional field; null when there
+        /// is none.
+        /// </summary>
+        public FieldProperties FindField(string name)
+        {
+            FieldProperties field = Template.GetFieldByName(name);
+            if (field != null)
+            {
+                return field;
+            }
+            foreach (FieldProperties additional in additionalFields)
+            {
+                if (additional.Name == name)
+                {
+                    return additional;
+                }
+            }
+            return null;
+        }
+
         protected Type CustomType
         {
             get

@@ -51,6 +51,15 @@ namespace Obnevio.BatchProcessor.Runtime
         {
             get { return instance != null; }
         }
+
+        /// <summary>
+        /// Whether the application has been created (the name the UI uses for IsInstanceCreated).
+        /// </summary>
+        public static bool HasInstance
+        {
+            get { return IsInstanceCreated; }
+        }
+
         #endregion
 
         #region Instance members

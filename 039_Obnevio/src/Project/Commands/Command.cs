@@ -118,7 +118,24 @@ namespace Obnevio.Project
             get { return metadata; }
         }
 
+        /// <summary>
+        /// The name the command is listed under (its DisplayName).
+        /// </summary>
+        public string Name
+        {
+            get { return DisplayName; }
+        }
+
+        /// <summary>
+        /// The command's small (16 pixel) image; null when it has no icon.
+        /// </summary>
+        public Image Icon
+        {
+            get { return GetCommandImage(16); }
+        }
+
         public bool HasMetadata(object value)
+
         {
             return metadata.Contains(value);
         }

@@ -254,7 +254,14 @@ namespace Obnevio.BatchProcessor.ComponentModel.Conditions
         /// <see cref="IConditionNode.Parent"/> until null is reached.
         /// </summary>
         [XmlIgnore]
+        public int Depth
+        {
+            get { return ((IConditionNode)this).Depth; }
+        }
+
+        [XmlIgnore]
         int IConditionNode.Depth
+
         {
             get
             {

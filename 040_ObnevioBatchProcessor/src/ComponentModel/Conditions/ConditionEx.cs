@@ -210,8 +210,18 @@ namespace Obnevio.BatchProcessor.ComponentModel.Conditions
 
         #region ICondition Members
 
+        /// <summary>
+        /// The node that holds this condition, or null.
+        /// </summary>
+        [XmlIgnore()]
+        public IConditionNode Parent
+        {
+            get { return ((IConditionNode)this).Parent; }
+        }
+
         [XmlIgnore()]
         IConditionNode IConditionNode.Parent
+
         {
             get
             {
