@@ -51,6 +51,12 @@ public interface ISession : ISessionItem, ISessionXmlSerialize
     DocumentRevision DocumentManager { get; }
 
     /// <summary>
+    /// Gets the root of the session's process profiles (personal and public)
+    /// </summary>
+    ProcessProfilesRoot ProcessProfilesRoot { get; }
+
+
+    /// <summary>
     /// Gets the undo systems of the session: one global, one per item.
     /// </summary>
     IBPUndo UndoManager { get; }

@@ -120,6 +120,24 @@ namespace Obnevio.UI
             set { this.ShowTokenList = value; }
         }
 
+        /// <summary>
+        /// Raised when the token button is shown or hidden (the same as ShowTokenListChanged).
+        /// </summary>
+        public event EventHandler ShowTokenButtonChanged
+        {
+            add { this.ShowTokenListChanged += value; }
+            remove { this.ShowTokenListChanged -= value; }
+        }
+
+        /// <summary>
+        /// Whether the tokens a GetAvailableTokens handler gives are kept, so it is asked only
+        /// once.
+        /// </summary>
+        [DefaultValue(false)]
+        public bool CacheTokens { get; set; }
+
+        private bool tokensCached;
+
         [Browsable(false)]
         public Button TokenButton
         {
@@ -768,14 +786,18 @@ namespace Obnevio.UI
         /// </summary>
         protected virtual void OnGetAvailableTokens()
         {
-            if (this.GetAvailableTokens != null)
+            if (this.GetAvailableTokens != null && !(this.CacheTokens && this.tokensCached))
             {
                 RequestEventArgs<TokenListMenuItem[]> args = new RequestEventArgs<TokenListMenuItem[]>();
                 this.GetAvailableTokens(this, args);
                 if (args.Handled)
+                {
                     this.menuTokenList = args.Value == null ? new List<TokenListMenuItem>() : new List<TokenListMenuItem>(args.Value);
+                    this.tokensCached = true;
+                }
             }
         }
+
 
         protected virtual void BuildTokenMenuList(ContextMenuStrip menu)
         {

@@ -215,6 +215,13 @@ namespace Obnevio.BatchProcessor.ComponentModel
     {
         private string name;
         private List<T> items = new List<T>();
+        private RevisionStats stats;
+
+        RevisionStats IRevisionItem.Stats
+        {
+            get { return stats ?? (stats = new RevisionStats(this)); }
+        }
+
         /// <summary>
         /// Subclasses return false to keep their contents out of the global document and page
         /// counts.

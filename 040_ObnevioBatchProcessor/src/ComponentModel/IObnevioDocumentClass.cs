@@ -11,5 +11,12 @@ namespace Obnevio.BatchProcessor.ComponentModel
 
         /// <summary>Lets the user pick another template of the repository for the class.</summary>
         bool ChangeTemplate();
+
+        /// <summary>Lets the user choose the repository folder the documents are stored in.</summary>
+        void BrowseForFolder(string initialPath = null);
+
+        /// <summary>Lets the user choose the volume new documents are created in.</summary>
+        void ChangeVolume();
+
     }
 }

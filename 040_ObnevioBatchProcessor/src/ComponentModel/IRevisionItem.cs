@@ -7,5 +7,11 @@ namespace Obnevio.BatchProcessor.ComponentModel
     public interface IRevisionItem : ISessionItem
     {
         string Name { get; }
+
+        /// <summary>
+        /// The page, document and invalid-document totals of the item.
+        /// </summary>
+        RevisionStats Stats { get; }
+
     }
 }

@@ -204,5 +204,11 @@ namespace Obnevio.BatchProcessor.ComponentModel
             get { return tag; }
             set { tag = value; }
         }
+
+        /// <summary>
+        /// When set, showing the message does not bring the output window forward.
+        /// </summary>
+        public bool NonFocusing { get; set; }
     }
+
 }

@@ -188,5 +188,22 @@ namespace Obnevio.BatchProcessor.ComponentModel
         private string thumbnailKey;
 
         #endregion
+
+        private RevisionStats stats;
+
+        RevisionStats IRevisionItem.Stats
+        {
+            get { return stats ?? (stats = new RevisionStats(this)); }
+        }
+
+        /// <summary>
+        /// The page's session key as a Guid, the key output messages name the page by.
+        /// </summary>
+        [Browsable(false)]
+        public System.Guid PermanentKey
+        {
+            get { return new System.Guid(((ISessionItem)this).Key); }
+        }
+
     }
 }

@@ -288,7 +288,21 @@ namespace Obnevio.BatchProcessor.ComponentModel
         /// Prompts the user to select an image for the new sample image object.
         /// </summary>
         /// <returns>The new sample image object if selected; null otherwise.</returns>
+        /// <summary>
+        /// The sample image that holds the number, or null.
+        /// </summary>
+        public SampleImage FindPage(int sampleImageNumber)
+        {
+            foreach (SampleImage image in this.images)
+            {
+                if (image.SampleImageNumber == sampleImageNumber)
+                    return image;
+            }
+            return null;
+        }
+
         public SampleImage ImportSampleImage()
+
         {
             return ImportSampleImage(string.Empty);
         }

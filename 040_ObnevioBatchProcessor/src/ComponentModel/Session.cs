@@ -94,8 +94,26 @@ namespace Obnevio.BatchProcessor.ComponentModel
             }
         }
 
+        private ProcessProfilesRoot processProfilesRoot;
+
+        /// <summary>Gets the root of the process profiles of the session, created on first use.</summary>
+        [System.ComponentModel.Browsable(false)]
+        public virtual ProcessProfilesRoot ProcessProfilesRoot
+        {
+            get
+            {
+                if (processProfilesRoot == null)
+                {
+                    processProfilesRoot = new ProcessProfilesRoot();
+                    this.SetItemParent(processProfilesRoot);
+                }
+                return processProfilesRoot;
+            }
+        }
+
         [System.ComponentModel.Browsable(false)]
         public bool IsModified
+
         {
             get { return isModified; }
             set { isModified = value; }

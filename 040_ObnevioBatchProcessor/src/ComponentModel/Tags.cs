@@ -13,8 +13,16 @@ namespace Obnevio.BatchProcessor.ComponentModel
         readonly List<TagProperties> definitions = new List<TagProperties>();
         TagValueStore tagValueStore;
 
-        /// <summary>Raised when a tag value is set.</summary>
-        public event EventHandler TagsChanged;
+        DateTime tagsChanged = DateTime.Now;
+
+        /// <summary>When a tag was last set or cleared; editors compare it to know whether to rebuild.</summary>
+        public DateTime TagsChanged
+        {
+            get { return tagsChanged; }
+        }
+
+        /// <summary>Whether the tags may not be changed.</summary>
+        public bool IsReadOnly { get; set; }
 
         protected override SessionItemType ItemType
         {
@@ -41,11 +49,18 @@ namespace Obnevio.BatchProcessor.ComponentModel
             }
         }
 
-        public void SetTagValue(string tagName, string value)
+        /// <summary>
+        /// Sets the tag with its comment, or clears it.
+        /// </summary>
+        public void SetTagValue(string tagName, bool isSet, string comment)
         {
-            TagValueStore[tagName] = value;
-            TagsChanged?.Invoke(this, EventArgs.Empty);
+            if (isSet)
+                TagValueStore[tagName] = comment ?? String.Empty;
+            else if (tagValueStore != null)
+                tagValueStore.Remove(tagName);
+            tagsChanged = DateTime.Now;
         }
+
 
         public string GetTagComment(string tagName)
         {

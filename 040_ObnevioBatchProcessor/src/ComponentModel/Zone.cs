@@ -35,6 +35,9 @@ namespace Obnevio.BatchProcessor.ComponentModel
         /// <summary>Raised when a property of the zone changes; the collection turns it into <see cref="ZoneCollection.ZoneChanged"/>.</summary>
         internal event EventHandler<ZoneChangedEventArgs> Changed;
 
+        /// <summary>Raised when the rectangle of the zone changes.</summary>
+        public event EventHandler<Obnevio.ChangedEventArgs<Rectangle>> RectangleChanged;
+
         public virtual string Name
         {
             get { return name; }
@@ -66,8 +69,22 @@ namespace Obnevio.BatchProcessor.ComponentModel
             {
                 Rectangle old = base.Rectangle;
                 base.Rectangle = value;
-                if (old != value) OnChanged(ZoneChangedType.Region, old);
+                if (old != value)
+                {
+                    OnChanged(ZoneChangedType.Region, old);
+                    RectangleChanged?.Invoke(this, new Obnevio.ChangedEventArgs<Rectangle>(old, value));
+                }
             }
+        }
+
+        public int Width
+        {
+            get { return Rectangle.Width; }
+        }
+
+        public int Height
+        {
+            get { return Rectangle.Height; }
         }
 
         public int Left
@@ -116,6 +133,8 @@ namespace Obnevio.BatchProcessor.ComponentModel
         {
             Zone zone = (Zone)base.Clone();
             zone.Changed = null;
+            zone.RectangleChanged = null;
+
             zone.name = name;
             zone.unitType = unitType;
             zone.isPersistent = isPersistent;

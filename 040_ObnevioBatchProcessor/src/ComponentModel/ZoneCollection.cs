@@ -23,6 +23,27 @@ namespace Obnevio.BatchProcessor.ComponentModel
         public event EventHandler<Obnevio.EventArgs<Zone[]>> ZonesRemoved;
         public event EventHandler<ZoneChangedEventArgs> ZoneChanged;
         public event EventHandler<Obnevio.EventArgs<Zone[]>> ZonesCleared;
+        /// <summary>Raised when another zone is selected (NewValue null when none is).</summary>
+        public event EventHandler<Obnevio.ChangedEventArgs<Zone>> SelectedZoneChanged;
+
+        int selectedIndex = -1;
+
+        /// <summary>
+        /// The index of the selected zone, -1 when none is selected.
+        /// </summary>
+        public int SelectedIndex
+        {
+            get { return selectedIndex; }
+            set
+            {
+                if (value < -1 || value >= Count)
+                    value = -1;
+                if (value == selectedIndex) return;
+                Zone old = selectedIndex >= 0 ? this[selectedIndex] : null;
+                selectedIndex = value;
+                SelectedZoneChanged?.Invoke(this, new Obnevio.ChangedEventArgs<Zone>(old, value >= 0 ? this[value] : null));
+            }
+        }
 
         public ZoneCollection()
             : base(null)
@@ -129,7 +150,10 @@ namespace Obnevio.BatchProcessor.ComponentModel
         protected override void InsertItem(int index, Annotation item)
         {
             Zone zone = (Zone)item;
+            if (selectedIndex >= 0 && index <= selectedIndex)
+                selectedIndex++;
             base.InsertItem(index, zone);
+
             zone.Changed += OnZoneChanged;
             if (!inRange)
                 ZoneAdded?.Invoke(this, new Obnevio.EventArgs<Zone>(zone));
@@ -138,6 +162,10 @@ namespace Obnevio.BatchProcessor.ComponentModel
         protected override void RemoveItem(int index)
         {
             Zone zone = this[index];
+            if (index == selectedIndex)
+                SelectedIndex = -1;
+            else if (index < selectedIndex)
+                selectedIndex--;
             base.RemoveItem(index);
             zone.Changed -= OnZoneChanged;
             if (!inRange)
@@ -159,8 +187,10 @@ namespace Obnevio.BatchProcessor.ComponentModel
                 zones[i] = this[i];
                 zones[i].Changed -= OnZoneChanged;
             }
+            SelectedIndex = -1;
             base.ClearItems();
-            ZonesCleared?.Invoke(this, new Obnevio.EventArgs<Zone[]>(zones));
+            ZonesCleared
+?.Invoke(this, new Obnevio.EventArgs<Zone[]>(zones));
         }
 
         void OnZoneChanged(object sender, ZoneChangedEventArgs e)

@@ -86,6 +86,8 @@ namespace Obnevio.ComponentModel
         ListValue = List,
         Choice = List,
         StringList = List,
+        WordList = List,
+
         Number = Numeric,
         Double = Numeric,
         Integer = Short,

@@ -243,6 +243,24 @@ namespace Obnevio.UI
         [Browsable(false)]
         public bool HasInvalidTokens { get { return hasInvalidTokens; } }
 
+        /// <summary>
+        /// When set, characters that a file path may not hold cannot be typed.
+        /// </summary>
+        [DefaultValue(false)]
+        public bool RestrictCharactersToValidPathCharacters { get; set; }
+
+        protected override void OnKeyPress(KeyPressEventArgs e)
+        {
+            if (RestrictCharactersToValidPathCharacters && !char.IsControl(e.KeyChar)
+                && Array.IndexOf(System.IO.Path.GetInvalidPathChars(), e.KeyChar) >= 0)
+            {
+                e.Handled = true;
+                return;
+            }
+            base.OnKeyPress(e);
+        }
+
+
 
         /// <summary>
         /// False when the text's directionality does not match RightToLeft; hit-testing and

@@ -59,6 +59,27 @@ namespace Obnevio.UI
         [DefaultValue(false)]
         public bool RightToLeftLayout { get; set; }
 
+        /// <summary>
+        /// The token text box the value is edited in; null, since this control edits its text
+        /// itself.
+        /// </summary>
+        [Browsable(false)]
+        public TokenTextBox TextBox
+        {
+            get { return null; }
+        }
+
+        /// <summary>
+        /// The combo box that offers a fixed list to choose from: this control when its style is
+        /// DropDownList, else null.
+        /// </summary>
+        [Browsable(false)]
+        public ComboBox ComboBox
+        {
+            get { return DropDownStyle == ComboBoxStyle.DropDownList ? this : null; }
+        }
+
+
         protected virtual void OnResolveTokens(TokenTextBox.ResolveTokensEventArgs e)
         {
             EventHandler<TokenTextBox.ResolveTokensEventArgs> handler = ResolveTokens;
