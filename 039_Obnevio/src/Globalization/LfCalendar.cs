@@ -36,5 +36,29 @@ namespace Obnevio.Globalization
         {
             return DateTimeUtility.ExtractTimePart(text);
         }
+
+        /// <summary>
+        /// The input mask of a date in the current culture.
+        /// </summary>
+        public static string GetDateMask()
+        {
+            return DateTimeUtility.MakeDateMask();
+        }
+
+        /// <summary>
+        /// The input mask of a time in the current culture.
+        /// </summary>
+        public static string GetTimeMask()
+        {
+            return DateTimeUtility.MakeTimeMask(false);
+        }
+
+        /// <summary>
+        /// The input mask of a date and time in the current culture.
+        /// </summary>
+        public static string GetDateTimeMask()
+        {
+            return DateTimeUtility.MakeDateTimeMask(false);
+        }
     }
 }

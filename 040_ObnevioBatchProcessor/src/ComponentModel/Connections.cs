@@ -78,6 +78,18 @@ namespace Obnevio.BatchProcessor.ComponentModel
         {
             return IsEmpty() ? String.Empty : String.Format("{0}@{1}", Repository, Server);
         }
+
+        /// <summary>Where the profile connects: the repository on its server.</summary>
+        public string LocationToString()
+        {
+            return ToString();
+        }
+
+        /// <summary>How the profile signs in: Windows authentication, or the user it names.</summary>
+        public string AuthenticationDisplayText()
+        {
+            return WindowsAuthentication ? "Windows authentication" : String.Format("User: {0}", User);
+        }
     }
 
     /// <summary>What a connection factory needs to open a repository connection.</summary>
@@ -125,12 +137,15 @@ namespace Obnevio.BatchProcessor.ComponentModel
         IEnumerable<TemplateProperties> Templates { get; }
         IEnumerable<TagProperties> Tags { get; }
         TemplateProperties RetrieveFullTemplate(TemplateProperties template, bool getEditableFields, bool getCreatableFields, FieldValueStore fieldValues = null);
+        /// <summary>Applies the repository's form-field rules after a field's value changed; the ids of the fields they changed.</summary>
+        IList<int> UpdateFormFields(TemplateProperties template, FieldValueStore fieldStore, FieldProperties updatedField, object[] fieldValue, int index, bool updateParent);
         string BrowseForFolder(IWin32Window owner);
     }
 
     /// <summary>An item (document class, destination) that stores into a repository.</summary>
     public interface ISupportConnections
     {
+        ConnectionProfile ConnectionProfile { get; }
         IConnectionFactory ConnectionFactory { get; }
         ConnectionInfo ConnectionInfo { get; }
         RepositoryInfo Repository { get; }

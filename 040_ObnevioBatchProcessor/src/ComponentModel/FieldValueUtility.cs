@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 
 namespace Obnevio.BatchProcessor.ComponentModel
@@ -5,6 +6,26 @@ namespace Obnevio.BatchProcessor.ComponentModel
     /// <summary>Helpers over the values of template fields.</summary>
     public static class FieldValueUtility
     {
+        /// <summary>
+        /// Whether two values of a field differ: in their count or in a value at the same place.
+        /// No value and an empty one (a null or empty array, a null or empty text) count as the same.
+        /// </summary>
+        public static bool FieldValueDiffers(object[] first, object[] second)
+        {
+            int count = first == null ? 0 : first.Length;
+            if (count != (second == null ? 0 : second.Length))
+                return true;
+            for (int i = 0; i < count; i++)
+            {
+                object a = first[i] as string == String.Empty ? null : first[i];
+                object b = second[i] as string == String.Empty ? null : second[i];
+                if (!Equals(a, b))
+                    return true;
+            }
+            return false;
+        }
+
+
         /// <summary>
         /// The values of the template's form fields that a form-field list query needs, by field
         /// name: the new value for the updated field, the stored values for the others. For a

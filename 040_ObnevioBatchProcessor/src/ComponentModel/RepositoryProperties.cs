@@ -15,6 +15,9 @@ namespace Obnevio.BatchProcessor.ComponentModel
         int id = -1;
         string name = String.Empty;
 
+        /// <summary>The name shown for an item that is not chosen, where the default one is used.</summary>
+        public const string DefaultItemName = "(Default)";
+
         public ObnevioItemProperties()
         {
         }
@@ -90,7 +93,16 @@ namespace Obnevio.BatchProcessor.ComponentModel
     [Serializable]
     public class FieldProperties : ObnevioItemProperties
     {
+        [NonSerialized]
+        List<string> validationErrors;
+
         public FieldType Type { get; set; }
+
+        /// <summary>The messages of the last validation of the field's value.</summary>
+        public List<string> ValidationErrors
+        {
+            get { return validationErrors ?? (validationErrors = new List<string>()); }
+        }
         public int Size { get; set; }
         public bool IsRequired { get; set; }
         public string Regex { get; set; }
@@ -222,6 +234,22 @@ namespace Obnevio.BatchProcessor.ComponentModel
         /// <summary>True once the fields of the template have been read from the repository (or the session).</summary>
         public bool IsInitialized { get; set; }
 
+        /// <summary>Whether the template may not be changed, nor its field values edited.</summary>
+        public bool IsReadOnly { get; set; }
+
+        /// <summary>
+        /// Whether two values stand for the same template: both none, or templates of the same id
+        /// and name.
+        /// </summary>
+        public static bool TemplatesAreEquivalent(object first, object second)
+        {
+            TemplateProperties a = first as TemplateProperties;
+            TemplateProperties b = second as TemplateProperties;
+            if (a == null || b == null)
+                return ReferenceEquals(first, second) || (first == null && b != null && b.IsEmptyTemplate) || (second == null && a != null && a.IsEmptyTemplate);
+            return a.Id == b.Id && String.Equals(a.Name, b.Name, StringComparison.OrdinalIgnoreCase);
+        }
+
         /// <summary>The repository, user and time the template was read with (together they name its field types).</summary>
         public string Repository { get; set; }
         public string User { get; set; }
@@ -302,6 +330,12 @@ namespace Obnevio.BatchProcessor.ComponentModel
         public string Description { get; set; }
         public bool IsSecurityTag { get; set; }
 
+        /// <summary>A security tag is Secure, any other Informational.</summary>
+        public TagType TagType
+        {
+            get { return IsSecurityTag ? TagType.Secure : TagType.Informational; }
+        }
+
         /// <summary>Writes a named list of tags (an empty element for none).</summary>
         public static void WriteTagList(XmlWriter writer, IServiceProvider provider, string elementName, IEnumerable<TagProperties> tags)
         {
@@ -357,7 +391,13 @@ namespace Obnevio.BatchProcessor.ComponentModel
             }
         }
 
+        public bool ContainsTag(string tagName)
+        {
+            return values.ContainsKey(tagName);
+        }
+
         public int TagCount
+
         {
             get { return names.Count; }
         }
