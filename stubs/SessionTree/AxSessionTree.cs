@@ -37,7 +37,23 @@ namespace AxSessionTreeLib
         public _DSessionTreeEvents_EditItemEvent(string itemKey, string newName, bool pApplyChange) { this.itemKey = itemKey; this.newName = newName; this.pApplyChange = pApplyChange; }
     }
 
+    /// <summary>How a node is added: collapsed or expanded (new nodes of this tree start collapsed).</summary>
+    public enum RestoreNodeType
+    {
+        Collapsed = 0,
+        Expanded = 1
+    }
+
+    /// <summary>What changed the selection: the values the SelectionChanged event's action carries.</summary>
+    public enum ChangeAction
+    {
+        Unknown = (int)TreeViewAction.Unknown,
+        ByKeyboard = (int)TreeViewAction.ByKeyboard,
+        ByMouse = (int)TreeViewAction.ByMouse
+    }
+
     public delegate void _DSessionTreeEvents_SelectionChangedEventHandler(object sender, _DSessionTreeEvents_SelectionChangedEvent e);
+
     public delegate void _DSessionTreeEvents_ShowContextMenuEventHandler(object sender, _DSessionTreeEvents_ShowContextMenuEvent e);
     public delegate void _DSessionTreeEvents_BeforeEditEventHandler(object sender, _DSessionTreeEvents_BeforeEditEvent e);
     public delegate void _DSessionTreeEvents_EditItemEventHandler(object sender, _DSessionTreeEvents_EditItemEvent e);

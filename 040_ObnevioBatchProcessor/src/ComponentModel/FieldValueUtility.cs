@@ -10,7 +10,20 @@ namespace Obnevio.BatchProcessor.ComponentModel
         /// Whether two values of a field differ: in their count or in a value at the same place.
         /// No value and an empty one (a null or empty array, a null or empty text) count as the same.
         /// </summary>
+        /// <summary>
+        /// Whether a field value holds nothing: no values, or only null and empty texts.
+        /// </summary>
+        public static bool IsEmpty(object[] values)
+        {
+            if (values != null)
+                foreach (object value in values)
+                    if (value != null && value as string != String.Empty)
+                        return false;
+            return true;
+        }
+
         public static bool FieldValueDiffers(object[] first, object[] second)
+
         {
             int count = first == null ? 0 : first.Length;
             if (count != (second == null ? 0 : second.Length))
