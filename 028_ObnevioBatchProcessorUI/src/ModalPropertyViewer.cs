@@ -683,7 +683,7 @@ namespace Obnevio.BatchProcessor.UI
         {
             get
             {
-                return itemDesigner.AllowWizard;
+                return ((IPropertyViewerItemDesigner)itemDesigner).AllowWizard;
             }
         }
 

@@ -122,13 +122,13 @@ namespace Obnevio.BatchProcessor.UI
         {
             get
             {
-                return this.colors[OutputMessageType.NormalMessage];
+                return this.colors[OutputMessageType.Information];
             }
             set
             {
-                if (this.colors[OutputMessageType.NormalMessage] != value)
+                if (this.colors[OutputMessageType.Information] != value)
                 {
-                    this.colors[OutputMessageType.NormalMessage] = value;
+                    this.colors[OutputMessageType.Information] = value;
                     UpdateRTF();
                 }
             }
@@ -138,13 +138,13 @@ namespace Obnevio.BatchProcessor.UI
         {
             get
             {
-                return this.colors[OutputMessageType.TokenMessage];
+                return this.colors[OutputMessageType.Token];
             }
             set
             {
-                if (this.colors[OutputMessageType.TokenMessage] != value)
+                if (this.colors[OutputMessageType.Token] != value)
                 {
-                    this.colors[OutputMessageType.TokenMessage] = value;
+                    this.colors[OutputMessageType.Token] = value;
                     UpdateRTF();
                 }
             }
@@ -320,8 +320,8 @@ namespace Obnevio.BatchProcessor.UI
             // dictionary directly.
             this.colors.Add(OutputMessageType.Error, ((IOutputViewTheme)BPTheme.Default).ErrorMessageColor);
             this.colors.Add(OutputMessageType.Warning, ((IOutputViewTheme)BPTheme.Default).WarningMessageColor);
-            this.colors.Add(OutputMessageType.NormalMessage, ((IOutputViewTheme)BPTheme.Default).NormalMessageColor);
-            this.colors.Add(OutputMessageType.TokenMessage, ((IOutputViewTheme)BPTheme.Default).TokenMessageColor);
+            this.colors.Add(OutputMessageType.Information, ((IOutputViewTheme)BPTheme.Default).NormalMessageColor);
+            this.colors.Add(OutputMessageType.Token, ((IOutputViewTheme)BPTheme.Default).TokenMessageColor);
             InitializeComponent();
             base.BackColor = ((IOutputViewTheme)BPTheme.Default).OutputViewBackColor;
             base.ForeColor = ((IOutputViewTheme)BPTheme.Default).OutputViewTextColor;
@@ -518,8 +518,8 @@ namespace Obnevio.BatchProcessor.UI
                     case "CustomizeResetColors":
                         this.colors[OutputMessageType.Error] = ((IOutputViewTheme)BPTheme.Default).ErrorMessageColor;
                         this.colors[OutputMessageType.Warning] = ((IOutputViewTheme)BPTheme.Default).WarningMessageColor;
-                        this.colors[OutputMessageType.NormalMessage] = ((IOutputViewTheme)BPTheme.Default).NormalMessageColor;
-                        this.colors[OutputMessageType.TokenMessage] = ((IOutputViewTheme)BPTheme.Default).TokenMessageColor;
+                        this.colors[OutputMessageType.Information] = ((IOutputViewTheme)BPTheme.Default).NormalMessageColor;
+                        this.colors[OutputMessageType.Token] = ((IOutputViewTheme)BPTheme.Default).TokenMessageColor;
                         UpdateRTF();
                         break;
                 }
@@ -610,7 +610,7 @@ namespace Obnevio.BatchProcessor.UI
             // logger.
             switch (message.Second)
             {
-                case OutputMessageType.NormalMessage:
+                case OutputMessageType.Information:
                     ScanningLogger.Current.Info(log);
                     break;
                 case OutputMessageType.Error:
@@ -831,12 +831,12 @@ namespace Obnevio.BatchProcessor.UI
 
         public void Write(string message)
         {
-            InternalWriteMessage(message, OutputMessageType.NormalMessage);
+            InternalWriteMessage(message, OutputMessageType.Information);
         }
 
         public void Write(IEnumerable<string> message)
         {
-            InternalWriteMessage(message, OutputMessageType.NormalMessage);
+            InternalWriteMessage(message, OutputMessageType.Information);
         }
 
         public void Load(string filename)

@@ -316,7 +316,7 @@ namespace Obnevio.BatchProcessor.UI
                 if ((eachMessage.Type == OutputMessageType.Error && showErrors) ||
                     (eachMessage.Type == OutputMessageType.Warning && showWarnings) ||
                     (eachMessage.Type == OutputMessageType.Information && showMessages) ||
-                    (eachMessage.Type == OutputMessageType.Tokens && showTokens))
+                    (eachMessage.Type == OutputMessageType.Token && showTokens))
                 {
                     visibleMessages.Add(eachMessage);
                 }
@@ -372,7 +372,7 @@ namespace Obnevio.BatchProcessor.UI
                 else
                     MessagesButton.Text = string.Format(Resources.Messages, messageCountsByType[messageType]);
             }
-            else if (messageType == OutputMessageType.Tokens)
+            else if (messageType == OutputMessageType.Token)
             {
                 if (messageCountsByType[messageType] == 1)
                     TokensButton.Text = Resources.Token;
@@ -510,7 +510,7 @@ namespace Obnevio.BatchProcessor.UI
             messageCountsByType[OutputMessageType.Error] = 0;
             messageCountsByType[OutputMessageType.Warning] = 0;
             messageCountsByType[OutputMessageType.Information] = 0;
-            messageCountsByType[OutputMessageType.Tokens] = 0;
+            messageCountsByType[OutputMessageType.Token] = 0;
             UpdateButtonText();
             outputMessages.Clear();
             messagesGrid.Rows.Clear();

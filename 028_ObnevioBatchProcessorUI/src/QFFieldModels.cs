@@ -4,6 +4,7 @@ using Obnevio.ComponentModel;
 using Obnevio.FieldsViewer;
 using Obnevio.FieldsViewer.Models;
 using Obnevio.Globalization;
+using LfCalendar = Obnevio.Globalization.LfCalendar;
 using System;
 using System.Collections.Generic;
 using System.Linq;
