@@ -554,7 +554,7 @@ namespace Obnevio.BatchProcessor.UI.Conditions
                 {
                     return link.ValueTypeConverter.ConvertFrom(context, System.Globalization.CultureInfo.CurrentCulture, value);
                 }
-                else if ((link.Value != null ? link.Value.GetType() : link.ExpectedValueType) == valueType)
+                else if (link.Value != null ? link.Value.GetType() == valueType : link.ExpectedValueType != null && link.ExpectedValueType.IsAssignableFrom(valueType))
                 {
                     return value;
                 }

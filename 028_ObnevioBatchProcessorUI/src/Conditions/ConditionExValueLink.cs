@@ -438,7 +438,16 @@ namespace Obnevio.BatchProcessor.UI.Conditions
                         valueControl = (IValued)Activator.CreateInstance(cntrlType);
                         // customize edit controls
                         if (cntrlType == typeof(ComboBoxConditionControl))
+                        {
                             ((ComboBoxConditionControl)valueControl).DropDownStyle = dropDownStyleDropDownList ? ComboBoxStyle.DropDownList : ComboBoxStyle.DropDown;
+                            // the choices are the standard values of the value's converter
+                            TypeDescriptorContext context = new TypeDescriptorContext(null, this, null);
+                            if (valueTypeConverter != null && valueTypeConverter.GetStandardValuesSupported(context))
+                            {
+                                foreach (object standardValue in valueTypeConverter.GetStandardValues(context))
+                                    ((ComboBoxConditionControl)valueControl).Items.Add(standardValue);
+                            }
+                        }
                     }
                     // if the Control can not be created, we just don't use it
                     catch { }
