@@ -108,6 +108,20 @@ namespace Obnevio
         }
 
         /// <summary>
+        /// The name a defined enum value is declared with first. Where a value has several names,
+        /// Enum.GetName and ToString may give any of them; this gives the first.
+        /// </summary>
+        public static string GetEnumName( Type enumType, object enumValue )
+        {
+            foreach( FieldInfo field in enumType.GetFields( BindingFlags.Public | BindingFlags.Static ) )
+            {
+                if( Equals( field.GetValue( null ), Enum.ToObject( enumType, enumValue ) ) )
+                    return field.Name;
+            }
+            return Enum.GetName( enumType, enumValue );
+        }
+
+        /// <summary>
         /// Gets the DisplayName Value of an enum value.
         /// </summary>
         /// <param name="enumType">the type of enum to examine</param>
@@ -120,6 +134,9 @@ namespace Obnevio
 
             if( attributes != null && attributes.Length > 0 )
                 return attributes[0].DisplayName;
+
+            if( enumValue != null && enumType.IsEnum && Enum.IsDefined( enumType, enumValue ) )
+                return GetEnumName( enumType, enumValue );
 
             // TypeDescriptor always returns a converter; for an enum it is EnumConverter, so the
             // fallback is normally the field name, or a comma-joined list of names for combined
@@ -171,7 +188,7 @@ namespace Obnevio
             {
                 // Attributes on an enum member live on its public static field, so the name is
                 // resolved first and the field is read by reflection.
-                string name = Enum.GetName( enumType, enumValue );
+                string name = GetEnumName( enumType, enumValue );
                 FieldInfo info = enumType.GetField( name );
                 if( info != null )
                     return ConvertObjectArrToTArr<T>( info.GetCustomAttributes( typeof( T ), false ) );

@@ -27,7 +27,20 @@ namespace Obnevio.BatchProcessor.Tests
         }
 
         [Fact]
+        public void ValuesWithSeveralNamesAreLookedUpByTheirFirstName()
+        {
+            // Other versions of the UI name the same values differently; display names and command
+            // lookups must still find the first-declared member and its attributes.
+            Assert.Equal("ProcessProfile", Obnevio.ComponentModel.EnumAttribute.GetDisplayName(SessionItemType.ProcessProfile));
+            Assert.Equal("String", Obnevio.AttributeHelper.GetEnumName(typeof(Obnevio.ComponentModel.FieldType), Obnevio.ComponentModel.FieldType.Alpha));
+            Assert.Equal("Automatic", Obnevio.AttributeHelper.GetEnumName(typeof(Rotation), Rotation.NoRotation));
+            Assert.NotEmpty(Obnevio.AttributeHelper.GetEnumValueAttributes<System.ComponentModel.DisplayNameAttribute>(TokenType.Date));
+            Assert.NotEmpty(Obnevio.AttributeHelper.GetEnumValueAttributes<System.ComponentModel.DisplayNameAttribute>(Rotation.NoRotation));
+        }
+
+        [Fact]
         public void ZoneSelectionFollowsTheSelectedZoneWhenZonesAreAddedAndRemoved()
+
         {
             ZoneCollection zones = new ZoneCollection();
             Zone first = new Zone(new Point(0, 0), new Size(10, 10), "First");

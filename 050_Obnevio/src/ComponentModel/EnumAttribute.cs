@@ -25,7 +25,8 @@ namespace Obnevio.ComponentModel
             {
                 cache.Add(enumType, new Dictionary<string, string>());
             }
-            string enumText = enumValue.ToString();
+            // A value with several names is looked up by the name it is declared with first.
+            string enumText = enumType.IsEnum && Enum.IsDefined(enumType, enumValue) ? AttributeHelper.GetEnumName(enumType, enumValue) : enumValue.ToString();
             if (!cache[enumType].ContainsKey(enumText))
             {
                 // Non-enum values are cached and returned as their ToString text.

@@ -2060,8 +2060,10 @@ namespace Obnevio.UI
             HasBeenCheckedForBackwardsCharacters = (byte)4,
             Copyable = (byte)8,
             WhitespaceAfter = (byte)16,
-            RightToLeft = (byte)32
+            /// <summary>The name the output views give HasBackwardsCharacters (right-to-left text).</summary>
+            RightToLeft = HasBackwardsCharacters
         }
+
 
         /// <summary>
         /// One part of a wrapped line. It covers StartIndexOfSegment..EndIndexOfSegment (inclusive)

@@ -159,8 +159,9 @@ namespace Obnevio.BatchProcessor.ComponentModel.Conditions
 
         /// <summary>
         /// Operators of a true/false value, compared with no value of their own; no condition here
-        /// evaluates them, so they are not offered.
+        /// evaluates them, so the operator list does not offer them.
         /// </summary>
+
         [Browsable(false)]
         IsTrue,
 

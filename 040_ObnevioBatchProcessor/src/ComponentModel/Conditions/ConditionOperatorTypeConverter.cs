@@ -110,10 +110,14 @@ namespace Obnevio.BatchProcessor.ComponentModel.Conditions
             {
                 switch (op)
                 {
-                    // None and every Custom value are never offered as choices, so they only
-                    // appear when set from code.
+                    // None, every Custom value and IsTrue/IsFalse are never offered as choices,
+                    // so they only appear when set from code.
                     case (ConditionOperator.None):
                         break;
+                    case (ConditionOperator.IsTrue):
+                    case (ConditionOperator.IsFalse):
+                        break;
+
                     case (ConditionOperator.Custom):
                         break;
                     case (ConditionOperator.Custom1):
