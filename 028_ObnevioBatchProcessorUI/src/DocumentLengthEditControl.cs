@@ -76,12 +76,13 @@ namespace Obnevio.BatchProcessor.UI
             int numPages = (int)Value;
             // Any value of 0 or less, such as -1, selects by identification. The spin box then
             // keeps its previous number.
-            this.ByIdentification = numPages <= 0;
-            if (!this.ByIdentification)
+            // The page count goes in before the mode: switching the mode saves the count shown.
+            if (numPages > 0)
             {
                 this.TotalPages = numPages;
             }
-            else
+            this.ByIdentification = numPages <= 0;
+            if (this.ByIdentification)
             {
                 this.uxPageCount.Enabled = false;
             }
