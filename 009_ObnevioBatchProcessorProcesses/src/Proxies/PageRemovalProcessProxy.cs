@@ -77,7 +77,7 @@ namespace Obnevio.BatchProcessor.Processes.Proxies
             base.OnWriteSessionXmlProperties(writer, provider);
 
             writer.WriteStartElement("PageRemovalCriteria");
-            writer.WriteElementString("Criteria", PageRemovalCriteria.EnumValue.ToString());
+            writer.WriteElementString("Criteria", Obnevio.AttributeHelper.GetEnumName(typeof(RemovalCriteria), PageRemovalCriteria.EnumValue));
             writer.WriteElementString("PageCriteria", PageRemovalCriteria.EnumData.First.ToString());
             writer.WriteElementString("SizeCriteria", PageRemovalCriteria.EnumData.Second.ToString());
             writer.WriteEndElement();

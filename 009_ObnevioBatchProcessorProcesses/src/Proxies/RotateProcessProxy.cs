@@ -78,7 +78,7 @@ namespace Obnevio.BatchProcessor.Processes.Proxies
         {
             base.OnWriteSessionXmlProperties(writer, provider);
 
-            writer.WriteElementString("Rotation", Rotation.ToString());
+            writer.WriteElementString("Rotation", Obnevio.AttributeHelper.GetEnumName(typeof(Rotation), Rotation));
         }
 
         /// <summary>

@@ -132,7 +132,7 @@ namespace Obnevio.BatchProcessor.ComponentModel
         {
             writer.WriteStartElement("Field");
             WriteXmlAttributes(writer);
-            writer.WriteAttributeString("Type", Type.ToString());
+            writer.WriteAttributeString("Type", Obnevio.AttributeHelper.GetEnumName(typeof(FieldType), Type));
             writer.WriteAttributeString("Size", Size.ToString());
             writer.WriteAttributeString("Required", IsRequired.ToString());
             writer.WriteAttributeString("MultiValue", IsMultiValued.ToString());
