@@ -1249,13 +1249,6 @@ namespace Obnevio.BatchProcessor
             }
         }
 
-        /// <summary>
-        /// Gets whether the property viewer may show the item's property wizard.
-        /// </summary>
-        public bool AllowWizard
-        {
-            get { return AllowPropertyWizard; }
-        }
 
 
         void IPropertyViewerItemDesigner.OnPropertyChanged(string propertyName, object oldValue, object newValue)
