@@ -1249,8 +1249,6 @@ namespace Obnevio.BatchProcessor
             }
         }
 
-
-
         void IPropertyViewerItemDesigner.OnPropertyChanged(string propertyName, object oldValue, object newValue)
         {
             OnPropertyChanged(propertyName, oldValue, newValue);
