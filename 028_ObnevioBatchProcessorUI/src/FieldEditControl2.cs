@@ -503,8 +503,6 @@ namespace Obnevio.BatchProcessor.UI
             else
             {
                 TokenTextBox tb = new TokenTextBox();
-                if (field.Type == FieldType.Date || field.Type == FieldType.Time || field.Type == FieldType.DateTime)
-
                 tb.FieldSize = field.Size;
                 tb.FieldType = field.Type;
                 tb.RegEx = field.Regex;
