@@ -260,7 +260,7 @@ namespace Obnevio.BatchProcessor.UI
         {
             // Forwards by descriptor name. This assumes a designer, which SetItem always assigns
             // before editing starts.
-            itemDesigner.OnPropertyChanged(e.Context.PropertyDescriptor.Name, e.OldValue, e.NewValue);
+            ((IPropertyViewerItemDesigner)itemDesigner).OnPropertyChanged(e.Context.PropertyDescriptor.Name, e.OldValue, e.NewValue);
         }
 
         /// <summary>
@@ -683,7 +683,7 @@ namespace Obnevio.BatchProcessor.UI
         {
             get
             {
-                return itemDesigner.AllowWizard;
+                return ((IPropertyViewerItemDesigner)itemDesigner).AllowWizard;
             }
         }
 
@@ -696,12 +696,12 @@ namespace Obnevio.BatchProcessor.UI
             LinkCommandItem item = sender as LinkCommandItem;
             if (item != null)
             {
-                BaseProject.CommandManager[item.Key].Click(this.Item);
+                BaseProject.CommandManager[item.Key].Click(this, this.Item, Obnevio.Project.Design.CommandSource.Unknown);
             }
             Command command = sender as Command;
             if (command != null)
             {
-                command.Click(this.Item);
+                command.Click(this, this.Item, Obnevio.Project.Design.CommandSource.Unknown);
             }
         }
 

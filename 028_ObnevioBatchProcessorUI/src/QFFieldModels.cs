@@ -4,6 +4,7 @@ using Obnevio.ComponentModel;
 using Obnevio.FieldsViewer;
 using Obnevio.FieldsViewer.Models;
 using Obnevio.Globalization;
+using LfCalendar = Obnevio.Globalization.LfCalendar;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -47,7 +48,7 @@ namespace Obnevio.BatchProcessor.UI
             List<FieldGroup> fieldGroups = new List<FieldGroup>();
             foreach (FieldProperties field in fields.Template.Fields)
             {
-                var fieldDesign = fields.GetFieldDesign(field);
+                var fieldDesign = fields.GetFieldDesign(field, false);
                 // Fields with no rank get int.MaxValue and so sort after every ranked field;
                 // OrderBy is stable, so unranked fields keep their template order, followed by
                 // additional fields.
@@ -58,10 +59,10 @@ namespace Obnevio.BatchProcessor.UI
 
             foreach (FieldProperties field in fields.AdditionalFields)
             {
-                var fieldDesign = fields.GetFieldDesign(field);
+                var fieldDesign = fields.GetFieldDesign(field, false);
                 int fieldIndex = fieldDesign.Rank.HasValue ? fieldDesign.Rank.Value : int.MaxValue;
                 fieldGroups.Add(new FieldGroup(field.GroupId, fieldIndex,
-                                               CreateFieldModel(field, fields.FieldValueStore, fieldLabels, fields.GetFieldDesign(field), fieldItemDesigner)));
+                                               CreateFieldModel(field, fields.FieldValueStore, fieldLabels, fields.GetFieldDesign(field, false), fieldItemDesigner)));
             }
 
             return OrderGroups(fieldGroups);
@@ -160,7 +161,7 @@ namespace Obnevio.BatchProcessor.UI
             try
             {
                 StringBuilder sb = new StringBuilder();
-                string fieldType = string.Format(Resources.FieldToolTip_Type, FieldTypeConverter.FieldTypeToString(fieldProp.Type));
+                string fieldType = string.Format(Resources.FieldToolTip_Type, Obnevio.AttributeHelper.GetDisplayName(fieldProp.Type));
                 // Required comes before multivalued in the type line. For example, a required
                 // multi-valued Alpha field gets the type mask applied twice, first with Required
                 // and then with Multivalued.

@@ -170,7 +170,7 @@ namespace Obnevio.BatchProcessor.UI
                         }
 
                         // also add tokens from identifications and imageprocesses
-                        foreach (var token in docClass.Identifications.GetAvailableTokens())
+                        foreach (var token in docClass.Identifications.GetAvailableTokens(null))
                         {
                             if (IsValidToken(fieldName, token))
                             {
@@ -178,7 +178,7 @@ namespace Obnevio.BatchProcessor.UI
                             }
                         }
 
-                        foreach (var token in docClass.ImageProcesses.GetAvailableTokens())
+                        foreach (var token in docClass.ImageProcesses.GetAvailableTokens(null))
                         {
                             if (IsValidToken(fieldName, token))
                             {
@@ -453,7 +453,7 @@ namespace Obnevio.BatchProcessor.UI
 
                 if (docClass != null)
                 {
-                    Obnevio.BatchProcessor.ComponentModel.IRepositoryInfoProvider repositoryStateProvider = docClass.ConnectionFactory.CreateRepositoryInformationProvider();
+                    Obnevio.BatchProcessor.ComponentModel.IRepositoryInfoProvider repositoryStateProvider = docClass.ConnectionFactory.CreateRepositoryInformationProvider(docClass.ConnectionInfo);
                     if (repositoryStateProvider != null)
                     {
                         // The repository applies its rules to the template and value store and

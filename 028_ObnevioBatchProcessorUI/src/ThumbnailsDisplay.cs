@@ -2722,7 +2722,7 @@ namespace Obnevio.BatchProcessor.UI
                                 thumbnailProcess.StartInfo.WindowStyle = ProcessWindowStyle.Hidden;
                                 // The helper takes: source file, output bmp, width, height, cache
                                 // mode.
-                                thumbnailProcess.StartInfo.FileName = Path.GetDirectoryName(Application.ExecutablePath) + @"\ThumbnailGen.exe";
+                                thumbnailProcess.StartInfo.FileName = Path.Combine(Path.GetDirectoryName(Application.ExecutablePath), "ThumbnailGen.exe");
                                 thumbnailProcess.StartInfo.Arguments = @"""" + item.FileName + @""" """ + thumbnailFilename + @""" " + thumbnailWidth.ToString() + " " + thumbnailHeight.ToString() + " " + cacheMode;
 
                                 thumbnailProcess.Start();
@@ -3166,7 +3166,7 @@ namespace Obnevio.BatchProcessor.UI
             Command c = BaseProject.CommandManager["Edit.DeletePage"];
             if (c != null && c.Enabled)
             {
-                c.Click(this);
+                c.Click(this, this, Obnevio.Project.Design.CommandSource.Unknown);
             }
         }
 

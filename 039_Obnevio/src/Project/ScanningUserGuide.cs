@@ -36,6 +36,14 @@ namespace Obnevio.Project
         /// <summary>
         /// Web access connection options section for documentation
         /// </summary>
-        WebAccessOptions
+        WebAccessOptions,
+        /// <summary>
+        /// Administrator section for documentation
+        /// </summary>
+        Administrator,
+        /// <summary>
+        /// SelectingSigningCertificate section for documentation
+        /// </summary>
+        SelectingSigningCertificate
     }
 }

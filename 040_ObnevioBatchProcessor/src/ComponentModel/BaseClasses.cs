@@ -215,6 +215,13 @@ namespace Obnevio.BatchProcessor.ComponentModel
     {
         private string name;
         private List<T> items = new List<T>();
+        private RevisionStats stats;
+
+        RevisionStats IRevisionItem.Stats
+        {
+            get { return stats ?? (stats = new RevisionStats(this)); }
+        }
+
         /// <summary>
         /// Subclasses return false to keep their contents out of the global document and page
         /// counts.
@@ -785,6 +792,42 @@ namespace Obnevio.BatchProcessor.ComponentModel
             get { return templateChanged; }
             set { templateChanged = value; }
         }
+
+        private IList<FieldProperties> additionalFields = new List<FieldProperties>();
+
+        /// <summary>
+        /// Fields kept with the values beyond those of the template (for example fields a
+        /// document had that its template no longer has).
+        /// </summary>
+        [Browsable(false)]
+        [System.Xml.Serialization.XmlIgnore]
+        public IList<FieldProperties> AdditionalFields
+        {
+            get { return additionalFields; }
+            set { additionalFields = value ?? new List<FieldProperties>(); }
+        }
+
+        /// <summary>
+        /// The field of that name: a template field before an additional field; null when there
+        /// is none.
+        /// </summary>
+        public FieldProperties FindField(string name)
+        {
+            FieldProperties field = Template.GetFieldByName(name);
+            if (field != null)
+            {
+                return field;
+            }
+            foreach (FieldProperties additional in additionalFields)
+            {
+                if (additional.Name == name)
+                {
+                    return additional;
+                }
+            }
+            return null;
+        }
+
         protected Type CustomType
         {
             get

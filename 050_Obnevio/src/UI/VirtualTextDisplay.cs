@@ -2057,8 +2057,13 @@ namespace Obnevio.UI
             Default = (byte)0,
             Selected = (byte)1,
             HasBackwardsCharacters = (byte)2,
-            HasBeenCheckedForBackwardsCharacters = (byte)4
+            HasBeenCheckedForBackwardsCharacters = (byte)4,
+            Copyable = (byte)8,
+            WhitespaceAfter = (byte)16,
+            /// <summary>The name the output views give HasBackwardsCharacters (right-to-left text).</summary>
+            RightToLeft = HasBackwardsCharacters
         }
+
 
         /// <summary>
         /// One part of a wrapped line. It covers StartIndexOfSegment..EndIndexOfSegment (inclusive)
