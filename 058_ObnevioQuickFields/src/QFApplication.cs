@@ -8,8 +8,6 @@ using System.Text;
 using System.Windows.Forms;
 using System.Xml;
 
-using Obnevio.Automation;
-using Obnevio.BPScriptProjectTypes;
 using Obnevio.BatchProcessor;
 using Obnevio.BatchProcessor.Runtime;
 using Obnevio.BatchProcessor.UI;

@@ -7,21 +7,16 @@ using Obnevio.BatchProcessor;
 using Obnevio.BatchProcessor.ComponentModel;
 using Obnevio.BatchProcessor.Runtime;
 using Obnevio.Project;
-using Obnevio.Project.SessionManagement;
-using Obnevio.QuickFields.Connection;
 using Obnevio.QuickFields.Runtime;
-using Obnevio.QuickFields.Productions;
 using Obnevio.BatchProcessor.UI;
 using System.IO;
 using System.Xml;
 using Obnevio.UI;
-using Obnevio.QuickFields.Licensing;
 using System.Net.NetworkInformation;
 using System.Xml.Serialization;
 using System.Globalization;
 using System.Threading;
 using Microsoft.VisualBasic;
-using Obnevio.Util; 
 namespace Obnevio.QuickFields
 {
     public class QFApplicationUnattended : QFApplicationBase

@@ -17,7 +17,6 @@ using Obnevio.BatchProcessor;
 using Obnevio.BatchProcessor.UI;
 using Obnevio.BatchProcessor.ComponentModel;
 using Obnevio.BatchProcessor.ComponentModel.Design;
-using Obnevio.BatchProcessor.Properties;
 using Metadata = Obnevio.UI.ShortcutKeyDialog.Metadata;
 
 using Obnevio.QuickFields.Configuration;

@@ -2,7 +2,6 @@ using Obnevio.BatchProcessor;
 using Obnevio.LfLicense;
 using Obnevio.Project;
 using Obnevio.QuickFields.Configuration;
-using Obnevio.QuickFields.Connection;
 using Obnevio.QuickFields.UI;
 using System;
 using System.Collections.Generic;

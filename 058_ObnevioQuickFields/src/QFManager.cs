@@ -10,15 +10,12 @@ using Obnevio.Collections;
 using Obnevio.UI;
 using Obnevio.BatchProcessor;
 using Obnevio.BatchProcessor.UI;
-using Obnevio.Project.UI;
 using Obnevio.Project;
 using Obnevio.QuickFields.Configuration;
 using Obnevio.QuickFields.Runtime;
 using Obnevio.QuickFields.ComponentModel;
 using Obnevio.QuickFields.Scripting;
-using Obnevio.QuickFields.Scripting.UI;
 using Obnevio.QuickFields.UI;
-using Obnevio.QuickFields.Connection;
 
 
 namespace Obnevio.QuickFields

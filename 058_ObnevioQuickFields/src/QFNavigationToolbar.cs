@@ -1,13 +1,10 @@
 using System;
 
-using Obnevio.Project.UI;
 using Obnevio.Project;
-using Obnevio.Project.Script.UI;
 using Obnevio.BatchProcessor;
 using Obnevio.BatchProcessor.ComponentModel;
 using Obnevio.BatchProcessor.UI;
 using Obnevio.ComponentModel;
-using Obnevio.Project.Script;
 using Obnevio.QuickFields.ComponentModel.Design;
 
 namespace Obnevio.QuickFields

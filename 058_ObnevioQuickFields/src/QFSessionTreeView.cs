@@ -1,6 +1,5 @@
 using Obnevio.BatchProcessor;
 using Obnevio.BatchProcessor.ComponentModel;
-using Obnevio.Project.UI;
 
 namespace Obnevio.QuickFields
 {

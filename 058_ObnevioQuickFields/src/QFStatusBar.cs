@@ -4,8 +4,6 @@ using System.Text;
 using Obnevio.BatchProcessor;
 using Obnevio.Project;
 using Obnevio.Project.Design;
-using Obnevio.QuickFields.Connection;
-using Obnevio.SessionClient;
 using Obnevio.UI;
 using Obnevio.QuickFields;
 using Obnevio.QuickFields.Scripting;

@@ -1,16 +1,12 @@
 using System;
 
-using Obnevio.Project.UI;
 using Obnevio.Project;
-using Obnevio.Project.Script.UI;
 using Obnevio.BatchProcessor;
 using Obnevio.BatchProcessor.ComponentModel;
 using Obnevio.BatchProcessor.Runtime;
 using Obnevio.BatchProcessor.UI;
-using Obnevio.BatchProcessor.UI.Collections;
 using Obnevio.ComponentModel;
 using Obnevio.QuickFields.ComponentModel.Design;
-using Obnevio.Project.Script;
 
 namespace Obnevio.QuickFields
 {

@@ -2,12 +2,9 @@ using System;
 using System.Threading;
 
 using Obnevio.BatchProcessor;
-using Obnevio.BatchProcessor.InteropServices;
 using Obnevio.BatchProcessor.ComponentModel;
 
 using Obnevio.Project;
-using Obnevio.Project.UI;
-using Obnevio.Project.Script.Runtime;
 
 using Obnevio.BatchProcessor.Runtime;
 

@@ -1,4 +1,3 @@
-using Obnevio.Project.UI;
 using System;
 using Obnevio.ComponentModel;
 

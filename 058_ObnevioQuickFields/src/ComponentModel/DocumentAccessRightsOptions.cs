@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
 using System.Xml;
-using Obnevio.QuickFields.Connection;
 using Obnevio.QuickFields.UI.DocumentClassOptions;
 using Obnevio.Serialization;
 

@@ -4,7 +4,6 @@ using System.Windows.Forms;
 using Obnevio.BatchProcessor;
 using Obnevio.BatchProcessor.ComponentModel;
 using Obnevio.BatchProcessor.ComponentModel.Design;
-using Obnevio.BatchProcessor.Interop;
 using Obnevio.BatchProcessor.UI;
 using Obnevio.Collections;
 using Obnevio.Project;

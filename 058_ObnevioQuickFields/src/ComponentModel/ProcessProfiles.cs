@@ -4,7 +4,6 @@ using Obnevio.ComponentModel;
 using System.Collections.Generic;
 using Obnevio.QuickFields.ComponentModel.Design;
 using System.Collections.ObjectModel;
-using Obnevio.BatchProcessor.Common;
 using System.ComponentModel;
 using System.ComponentModel.Design;
 using System.Drawing.Design;

@@ -4,7 +4,6 @@ using System.ComponentModel;
 using System.Xml;
 using System.Collections.ObjectModel;
 using Obnevio.BatchProcessor;
-using Obnevio.BatchProcessor.BatchScript;
 using Obnevio.BatchProcessor.ComponentModel;
 using Obnevio.BatchProcessor.Runtime;
 using Obnevio.ComponentModel;
@@ -12,8 +11,6 @@ using Obnevio.Project;
 using Obnevio.QuickFields.ComponentModel.Design;
 using Obnevio.QuickFields.UI;
 using QFScript = Obnevio.QuickFields.Scripting;
-using ProjectScript = Obnevio.Project.Script;
-using PSUI = Obnevio.Project.Script.UI;
 
 namespace Obnevio.QuickFields.ComponentModel
 {

@@ -12,7 +12,6 @@ using Obnevio.Serialization;
 using Obnevio.ComponentModel;
 using Obnevio.BatchProcessor.UI;
 using Obnevio.Utility;
-using Obnevio.QuickFields.Connection;
 using Obnevio.QuickFields.ComponentModel.Design;
 using Obnevio.QuickFields.UI;
 using Obnevio.BatchProcessor.Runtime;

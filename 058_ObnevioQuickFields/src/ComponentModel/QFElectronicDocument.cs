@@ -1,9 +1,7 @@
 using System.IO;
 using Obnevio.BatchProcessor;
 using Obnevio.BatchProcessor.ComponentModel;
-using Obnevio.BatchProcessor.ComponentModel.Behaviors;
 using Obnevio.QuickFields.ComponentModel.Design;
-using Obnevio.BatchProcessor.Common;
 
 namespace Obnevio.QuickFields.ComponentModel
 {

@@ -4,7 +4,6 @@ using Obnevio.BatchProcessor.ComponentModel;
 using Obnevio.BatchProcessor.ComponentModel.Design;
 using Obnevio.BatchProcessor.ComponentModel.Conditions;
 using Obnevio.BatchProcessor.Runtime;
-using Obnevio.QuickFields.Base.ComponentModel;
 using Project = Obnevio.Project;
 
 namespace Obnevio.QuickFields.ComponentModel

@@ -6,7 +6,6 @@ using Obnevio.BatchProcessor;
 using Obnevio.BatchProcessor.Runtime;
 using Obnevio.Serialization;
 using Obnevio.ComponentModel;
-using Obnevio.Util;
 using Obnevio.BatchProcessor.ComponentModel.Design;
 using Obnevio.QuickFields.ComponentModel.Design;
 

@@ -4,8 +4,6 @@ using System.ComponentModel;
 using Obnevio.BatchProcessor;
 using Obnevio.BatchProcessor.ComponentModel;
 using Obnevio.ComponentModel;
-using Obnevio.Project.ComponentModel;
-using Obnevio.Project.ComponentModel.Property;
 using Obnevio.UI.EditPanel;
 using System;
 

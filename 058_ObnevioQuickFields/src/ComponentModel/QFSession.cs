@@ -13,14 +13,11 @@ using Obnevio.BatchProcessor.ComponentModel.Design;
 using Obnevio.ComponentModel;
 using Obnevio.Configuration;
 using Obnevio.Encryption;
-using Obnevio.IOUtilities;
 using Obnevio.Project;
-using Obnevio.Project.Script.Runtime;
 using Obnevio.QuickFields.Runtime;
 using Obnevio.QuickFields.Scripting;
 using Obnevio.Serialization;
 using Obnevio.Stream;
-using Obnevio.Translation;
 using Obnevio.UI.EditPanel;
 
 namespace Obnevio.QuickFields.ComponentModel

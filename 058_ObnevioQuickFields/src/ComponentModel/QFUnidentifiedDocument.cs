@@ -1,6 +1,5 @@
 using System.ComponentModel;
 using Obnevio.BatchProcessor;
-using Obnevio.BatchProcessor.BatchScript;
 using Obnevio.BatchProcessor.ComponentModel;
 using Obnevio.ComponentModel;
 using Obnevio.QuickFields.ComponentModel.Design;

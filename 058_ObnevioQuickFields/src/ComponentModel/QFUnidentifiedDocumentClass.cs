@@ -1,8 +1,6 @@
 using Obnevio.BatchProcessor;
 using Obnevio.BatchProcessor.ComponentModel;
 using Obnevio.BatchProcessor.Runtime;
-using Obnevio.Project.ComponentModel;
-using Obnevio.Project.ComponentModel.Property;
 using System.Collections.Generic;
 using System.Configuration;
 

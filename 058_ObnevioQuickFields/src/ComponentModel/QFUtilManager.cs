@@ -1,9 +1,7 @@
 using Obnevio.BatchProcessor;
 using System;
-using Obnevio.QuickFields.Connection.Models.Rest;
 using Obnevio.BatchProcessor.ComponentModel;
 using Obnevio.QuickFields;
-using Obnevio.QuickFields.LegacyConverter;
 
 namespace Obnevio.QuickFields.ComponentModel
 {

@@ -7,8 +7,6 @@ using Obnevio.BatchProcessor.ComponentModel;
 using Obnevio.BatchProcessor;
 using Obnevio.ComponentModel;
 using Obnevio.BatchProcessor.Runtime;
-using Obnevio.Project.ComponentModel.Property;
-using Obnevio.Project.ComponentModel;
 using Obnevio.QuickFields.Runtime.Revision;
 using System.Xml;
 using System.Reflection;

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 
 using Obnevio.BatchProcessor.ComponentModel;
-using Obnevio.BatchProcessor.ConnectionServices;
 using Obnevio.Project;
 using Obnevio.BatchProcessor;
 using Obnevio.QuickFields.ComponentModel;

@@ -5,7 +5,6 @@ using Obnevio.BatchProcessor.Runtime;
 using Obnevio.BatchProcessor.UI;
 using Obnevio.QuickFields.ComponentModel;
 using Obnevio.QuickFields.Tips;
-using Obnevio.Resources;
 using Obnevio.UI;
 using System.Collections.Generic;
 using System.Windows.Forms;

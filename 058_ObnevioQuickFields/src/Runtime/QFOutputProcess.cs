@@ -5,12 +5,10 @@ using System.Collections.Generic;
 using Obnevio.BatchProcessor.Runtime;
 using Obnevio.Collections;
 using System.Collections;
-using Obnevio.Base.Runtime.Synchronization;
 using Obnevio.BatchProcessor.ComponentModel;
 using Obnevio.BatchProcessor;
 using Globalization = System.Globalization;
 using Base = Obnevio.Base;
-using Obnevio.BatchProcessor.Portable;
 namespace Obnevio.QuickFields.Runtime
 {
 	public class QFOutputProcess : IOutputProcess, IDisposable, IOutputProcessEvents

@@ -17,18 +17,11 @@ using Obnevio.BatchProcessor.UI;
 using Obnevio.Collections;
 using Obnevio.Configuration;
 using Obnevio.Globalization;
-using Obnevio.ImageFormat;
-using Obnevio.Project.Script;
 using Obnevio.QuickFields.ComponentModel;
 using Obnevio.QuickFields.Scripting;
 using Obnevio.QuickFields.UI;
 using Obnevio.QuickFields.Runtime.Revision;
 using Obnevio.Serialization;
-using Obnevio.SessionClient;
-using Obnevio.Workflow.ServerObjects;
-using Obnevio.Workflow.ServerObjects.Operations;
-using Obnevio.Workflow.ServerObjects.Activities;
-using Obnevio.QuickFields.Connection.Models.Rest;
 
 namespace Obnevio.QuickFields.Runtime
 {

@@ -9,7 +9,6 @@ using Microsoft.Win32;
 using Obnevio.BatchProcessor;
 using Obnevio.Project;
 using Obnevio.QuickFields.ComponentModel;
-using Obnevio.QuickFields.Connection.ComponentModel;
 
 namespace Obnevio.QuickFields.Runtime
 {

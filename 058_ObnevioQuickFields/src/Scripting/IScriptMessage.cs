@@ -1,5 +1,4 @@
 using Obnevio.BatchProcessor.ComponentModel;
-using Obnevio.BatchProcessor.Scripting;
 
 namespace Obnevio.QuickFields.Scripting
 {

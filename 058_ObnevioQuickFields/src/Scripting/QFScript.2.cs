@@ -7,10 +7,6 @@ using System.Windows.Forms;
 
 using Obnevio.ComponentModel;
 using Obnevio.Project;
-using Obnevio.Project.Script;
-using Obnevio.Project.Script.ComponentModel;
-using Obnevio.Project.Script.ComponentModel.Design;
-using Obnevio.Project.Script.UI;
 using Obnevio.QuickFields.Scripting;
 
 namespace Obnevio.QuickFields.Scripting

@@ -1,5 +1,3 @@
-using Obnevio.Project.Script;
-using Obnevio.Project.Script.UI;
 using System.Windows.Forms;
 
 namespace Obnevio.QuickFields.Scripting

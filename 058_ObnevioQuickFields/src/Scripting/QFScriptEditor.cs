@@ -1,5 +1,3 @@
-using Obnevio.Project.Script;
-using Obnevio.Project.Script.UI;
 using System;
 using System.Windows.Forms;
 using System.IO;

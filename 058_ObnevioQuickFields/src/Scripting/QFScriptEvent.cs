@@ -1,4 +1,3 @@
-using Obnevio.Project.Script;
 using System.Xml;
 using System.Xml.Schema;
 using System.Xml.Serialization;

@@ -1,4 +1,3 @@
-using Obnevio.Project.Script;
 using System.Collections.Generic;
 using System.Xml;
 using System.IO;

@@ -1,9 +1,4 @@
 using Obnevio.Project;
-using Obnevio.Project.Script;
-using Obnevio.Project.Script.ComponentModel;
-using Obnevio.Project.Script.ComponentModel.Design;
-using Obnevio.Project.Script.UI;
-using Obnevio.Project.Utilities;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.ComponentModel.Design;

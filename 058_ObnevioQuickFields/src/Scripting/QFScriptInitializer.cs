@@ -1,11 +1,7 @@
-using Obnevio.Project.Script.UI;
-using Obnevio.Project.Script;
 using Obnevio.Project;
 using Obnevio.UI;
 using System;
-using Obnevio.Project.Script.UI.DockPanel;
 using System.Windows.Forms;
-using Obnevio.Project.Utilities;
 using Obnevio.BatchProcessor.UI;
 
 namespace Obnevio.QuickFields.Scripting

@@ -4,19 +4,11 @@ using System.Xml;
 using Obnevio.BatchProcessor;
 using System.Collections.Generic;
 using System.Text;
-using Obnevio.Project.Script;
-using Obnevio.Project.Script.ComponentModel;
-using Obnevio.Project.Script.ComponentModel.Design;
-using Obnevio.Project.Script.Compiler;
-using Obnevio.Project.Script.UI;
 using Obnevio.Project;
 using System.Windows.Forms;
 using System.Reflection;
 using Obnevio.QuickFields.Scripting;
-using Obnevio.Workflow.ServerObjects;
 using Obnevio.ComponentModel;
-using Obnevio.Connection;
-using Obnevio.QuickFields.Base;
 using Obnevio.Serialization;
 
 namespace Obnevio.QuickFields.Scripting

@@ -1,8 +1,6 @@
 using Microsoft.Win32;
 
 using Obnevio.ComponentModel;
-using Obnevio.Connection;
-using Obnevio.Project.Script.UI;
 namespace Obnevio.QuickFields.Scripting
 {
     /// <summary>

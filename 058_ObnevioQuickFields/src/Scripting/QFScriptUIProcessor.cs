@@ -6,16 +6,8 @@ using Microsoft.VisualBasic;
 
 using Obnevio.BatchProcessor;
 using Obnevio.BatchProcessor.UI;
-using Obnevio.Connection;
 using Obnevio.QuickFields.Scripting;
 using Obnevio.Project;
-using Obnevio.Project.Script;
-using Obnevio.Project.Script.ComponentModel;
-using Obnevio.Project.Script.ComponentModel.Design;
-using Obnevio.Project.Script.UI;
-using Obnevio.Project.Script.Compiler;
-using Obnevio.QuickFields.Connection;
-using Obnevio.Workflow.ServerObjects;
 
 namespace Obnevio.QuickFields.Scripting
 {

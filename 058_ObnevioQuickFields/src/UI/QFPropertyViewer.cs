@@ -6,7 +6,6 @@ using System.Windows.Forms;
 using Obnevio.BatchProcessor.ComponentModel;
 using Obnevio.BatchProcessor.UI;
 using Obnevio.UI;
-using Obnevio.UI.Docking;
 using Obnevio.UI.EditPanel;
 using Obnevio.UI.Properties;
 using Obnevio.Project;

@@ -4,8 +4,6 @@ using System.ComponentModel;
 using System.Windows.Forms;
 
 using Obnevio.BatchProcessor;
-using Obnevio.QuickFields.Connection.Exceptions;
-using Obnevio.QuickFields.Connection.Models.Rest;
 using Obnevio.UI;
 
 namespace Obnevio.QuickFields.UI

@@ -1,6 +1,5 @@
 using System;
 using Obnevio.QuickFields.ComponentModel;
-using Obnevio.QuickFields.Connection;
 using System.Windows.Forms;
 
 

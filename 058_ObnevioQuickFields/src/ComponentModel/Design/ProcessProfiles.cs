@@ -3,7 +3,6 @@ using Obnevio.BatchProcessor;
 using Obnevio.ComponentModel;
 using Obnevio.BatchProcessor.ComponentModel;
 using System.ComponentModel.Design;
-using Obnevio.BatchProcessor.Common;
 using Obnevio.QuickFields;
 
 namespace Obnevio.QuickFields.ComponentModel.Design

@@ -11,7 +11,6 @@ using Obnevio.BatchProcessor;
 using Obnevio.BatchProcessor.ComponentModel;
 using Obnevio.BatchProcessor.ComponentModel.Annotations;
 using Obnevio.BatchProcessor.ComponentModel.Design;
-using Obnevio.BatchProcessor.QuabeLio;
 using Obnevio.BatchProcessor.UI;
 
 using Obnevio.Collections;
@@ -20,9 +19,7 @@ using Obnevio.ComponentModel;
 
 using Obnevio.Project;
 
-using Obnevio.Project.Script;
 
-using Obnevio.QuickFields.Connection;
 using Obnevio.QuickFields.Runtime;
 using Obnevio.QuickFields.Runtime.Revision;
 using Obnevio.QuickFields.Scripting;

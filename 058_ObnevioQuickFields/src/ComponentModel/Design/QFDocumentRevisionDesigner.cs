@@ -1,7 +1,6 @@
 using Obnevio.BatchProcessor.ComponentModel.Design;
 using Obnevio.BatchProcessor;
 using Obnevio.BatchProcessor.Runtime;
-using Obnevio.BatchProcessor.UI.RevisionTree;
 
 namespace Obnevio.QuickFields.ComponentModel.Design
 {

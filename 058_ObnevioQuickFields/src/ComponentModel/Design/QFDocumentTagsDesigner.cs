@@ -2,7 +2,6 @@ using Obnevio.BatchProcessor;
 using Obnevio.BatchProcessor.ComponentModel;
 using Obnevio.BatchProcessor.ComponentModel.Design;
 using Obnevio.BatchProcessor.UI;
-using Obnevio.BatchProcessor.UI.ControlDesigners;
 using System;
 using System.ComponentModel;
 using System.Windows.Forms;

@@ -1,6 +1,5 @@
 using Obnevio.BatchProcessor;
 using Obnevio.BatchProcessor.ComponentModel;
-using Obnevio.BatchProcessor.ComponentModel.Configuration;
 using Obnevio.BatchProcessor.ComponentModel.Design;
 using System;
 using System.Diagnostics.CodeAnalysis;

@@ -2,7 +2,6 @@ using Obnevio.BatchProcessor;
 using Obnevio.BatchProcessor.ComponentModel;
 using Obnevio.BatchProcessor.ComponentModel.Design;
 using Obnevio.BatchProcessor.Processes;
-using Obnevio.QuickFields.Scripting.Processes;
 
 namespace Obnevio.QuickFields.ComponentModel.Design
 {

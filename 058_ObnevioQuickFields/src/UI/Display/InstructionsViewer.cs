@@ -6,28 +6,20 @@ using System.Drawing;
 using System.Drawing.Imaging;
 using System.ComponentModel.Design;
 
-using Obnevio.Workflow.ServerObjects.Activity;
 
 using Obnevio.BatchProcessor;
 using Obnevio.BatchProcessor.ComponentModel;
 using Obnevio.BatchProcessor.ComponentModel.Design;
-using Obnevio.BatchProcessor.Services.Design;
-using Obnevio.BatchProcessor.Services;
 using Obnevio.BatchProcessor.UI;
-using Obnevio.BatchProcessor.Viewers;
 
 using Obnevio.QuickFields.ComponentModel;
 using Obnevio.ComponentModel;
 using Obnevio.Configuration;
 using Obnevio.Project;
-using Obnevio.Project.Script;
-using Obnevio.Project.Services;
-using Obnevio.Project.Services.Design;
 using Obnevio.QuickFields.ComponentModel.Design;
 using Obnevio.QuickFields.Configuration;
 using Obnevio.UI;
 using Obnevio.QuickFields.Configuration;
-using Obnevio.ComponentModel.Design;
 using Obnevio.UI.Viewer;
 
 namespace Obnevio.QuickFields.UI.Display

@@ -5,14 +5,11 @@ using System.ComponentModel;
 
 using Obnevio.Configuration;
 using Obnevio.BatchProcessor;
-using Obnevio.BatchProcessor.Services;
 using Obnevio.BatchProcessor.ComponentModel;
 using Obnevio.BatchProcessor.ComponentModel.Design;
 using Obnevio.BatchProcessor.UI;
-using Obnevio.BatchProcessor.Viewers;
 using Obnevio.ComponentModel;
 using Obnevio.Project;
-using Obnevio.Project.Script;
 using Obnevio.QuickFields.Configuration;
 using Obnevio.QuickFields.ComponentModel;
 using Obnevio.QuickFields.ComponentModel.Design;

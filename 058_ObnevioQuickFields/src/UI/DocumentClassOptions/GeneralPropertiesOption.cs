@@ -5,11 +5,8 @@ using Obnevio.BatchProcessor.ComponentModel;
 using System.Windows.Forms;
 using Obnevio.UI;
 using Obnevio.QuickFields.UI.Properties;
-using Obnevio.QuickFields.Connection;
 using Obnevio.ComponentModel;
-using Obnevio.ComponentModel.Design;
 using Obnevio.BatchProcessor;
-using Obnevio.UI.CommonDialogs;
 
 namespace Obnevio.QuickFields.UI.DocumentClassOptions
 {

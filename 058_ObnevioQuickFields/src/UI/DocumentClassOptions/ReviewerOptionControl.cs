@@ -2,7 +2,6 @@ using Obnevio.BatchProcessor;
 using Obnevio.BatchProcessor.Runtime;
 using Obnevio.BatchProcessor.UI;
 using Obnevio.QuickFields.ComponentModel;
-using Obnevio.QuickFields.Connection;
 using Obnevio.UI;
 using System;
 using System.Collections.Generic;

@@ -10,8 +10,6 @@ using System.Collections.ObjectModel;
 using System.Linq;
 using System.Windows.Forms;
 using Obnevio.QuickFields.ComponentModel;
-using Obnevio.Workflow;
-using Obnevio.Workflow.Objects;
 using Obnevio.Project;
 
 namespace Obnevio.QuickFields.UI.DocumentClassOptions
