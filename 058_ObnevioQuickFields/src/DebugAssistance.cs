@@ -9,6 +9,8 @@ using Obnevio.BatchProcessor.ComponentModel;
 using Obnevio.Project;
 using Obnevio.Project.Design;
 using System.Diagnostics;
+using Obnevio.Project.Script;
+using Obnevio.Project.Script.UI;
 
 namespace Obnevio.QuickFields;
 

@@ -6,6 +6,8 @@ using Obnevio.BatchProcessor.ComponentModel;
 using Obnevio.BatchProcessor.UI;
 using Obnevio.ComponentModel;
 using Obnevio.QuickFields.ComponentModel.Design;
+using Obnevio.Project.Script;
+using Obnevio.Project.Script.UI;
 
 namespace Obnevio.QuickFields
 {

@@ -7,6 +7,8 @@ using Obnevio.BatchProcessor.Runtime;
 using Obnevio.BatchProcessor.UI;
 using Obnevio.ComponentModel;
 using Obnevio.QuickFields.ComponentModel.Design;
+using Obnevio.Project.Script;
+using Obnevio.Project.Script.UI;
 
 namespace Obnevio.QuickFields
 {

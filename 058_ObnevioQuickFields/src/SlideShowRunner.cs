@@ -7,6 +7,7 @@ using Obnevio.BatchProcessor.ComponentModel;
 using Obnevio.Project;
 
 using Obnevio.BatchProcessor.Runtime;
+using Obnevio.Project.Script.Runtime;
 
 namespace Obnevio.QuickFields
 {

@@ -11,6 +11,8 @@ using Obnevio.Project;
 using Obnevio.QuickFields.ComponentModel.Design;
 using Obnevio.QuickFields.UI;
 using QFScript = Obnevio.QuickFields.Scripting;
+using ProjectScript = Obnevio.Project.Script;
+using PSUI = Obnevio.Project.Script.UI;
 
 namespace Obnevio.QuickFields.ComponentModel
 {

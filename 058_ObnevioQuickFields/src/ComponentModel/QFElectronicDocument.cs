@@ -1,3 +1,4 @@
+using System.ComponentModel;
 using System.IO;
 using Obnevio.BatchProcessor;
 using Obnevio.BatchProcessor.ComponentModel;

@@ -19,6 +19,7 @@ using Obnevio.QuickFields.Scripting;
 using Obnevio.Serialization;
 using Obnevio.Stream;
 using Obnevio.UI.EditPanel;
+using Obnevio.Project.Script.Runtime;
 
 namespace Obnevio.QuickFields.ComponentModel
 {

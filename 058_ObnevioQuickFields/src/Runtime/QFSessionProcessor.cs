@@ -22,6 +22,7 @@ using Obnevio.QuickFields.Scripting;
 using Obnevio.QuickFields.UI;
 using Obnevio.QuickFields.Runtime.Revision;
 using Obnevio.Serialization;
+using Obnevio.Project.Script;
 
 namespace Obnevio.QuickFields.Runtime
 {

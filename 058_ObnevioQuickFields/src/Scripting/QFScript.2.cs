@@ -8,6 +8,10 @@ using System.Windows.Forms;
 using Obnevio.ComponentModel;
 using Obnevio.Project;
 using Obnevio.QuickFields.Scripting;
+using Obnevio.Project.Script;
+using Obnevio.Project.Script.UI;
+using Obnevio.Project.Script.ComponentModel;
+using Obnevio.Project.Script.ComponentModel.Design;
 
 namespace Obnevio.QuickFields.Scripting
 {

@@ -1,4 +1,6 @@
 using System.Windows.Forms;
+using Obnevio.Project.Script;
+using Obnevio.Project.Script.UI;
 
 namespace Obnevio.QuickFields.Scripting
 {

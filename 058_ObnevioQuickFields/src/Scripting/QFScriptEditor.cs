@@ -3,6 +3,8 @@ using System.Windows.Forms;
 using System.IO;
 using System.Reflection;
 using System.Collections.Generic;
+using Obnevio.Project.Script;
+using Obnevio.Project.Script.UI;
 
 namespace Obnevio.QuickFields.Scripting
 {

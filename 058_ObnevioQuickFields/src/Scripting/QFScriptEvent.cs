@@ -3,6 +3,7 @@ using System.Xml.Schema;
 using System.Xml.Serialization;
 using System;
 using System.Collections.Generic;
+using Obnevio.Project.Script;
 
 namespace Obnevio.QuickFields.Scripting
 {

@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using System.Xml;
 using System.IO;
+using Obnevio.Project.Script;
 
 namespace Obnevio.QuickFields.Scripting
 {

@@ -4,6 +4,10 @@ using System.ComponentModel;
 using System.ComponentModel.Design;
 using System.Drawing.Design;
 using System.Xml.Serialization;
+using Obnevio.Project.Script;
+using Obnevio.Project.Script.UI;
+using Obnevio.Project.Script.ComponentModel;
+using Obnevio.Project.Script.ComponentModel.Design;
 
 namespace Obnevio.QuickFields.Scripting
 {

@@ -3,6 +3,8 @@ using Obnevio.UI;
 using System;
 using System.Windows.Forms;
 using Obnevio.BatchProcessor.UI;
+using Obnevio.Project.Script;
+using Obnevio.Project.Script.UI;
 
 namespace Obnevio.QuickFields.Scripting
 {

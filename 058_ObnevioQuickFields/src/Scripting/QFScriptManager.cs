@@ -8,7 +8,6 @@ namespace Obnevio.QuickFields.Scripting
     using Obnevio.Project.Script.ComponentModel;
     using Obnevio.Project.Script.Runtime;
     using Obnevio.Project.Script.UI;
-    using Obnevio.Project.Script.UI.Runtime;
     using Obnevio.QuickFields;
     using Obnevio.UI;
     using System;

@@ -10,6 +10,10 @@ using System.Reflection;
 using Obnevio.QuickFields.Scripting;
 using Obnevio.ComponentModel;
 using Obnevio.Serialization;
+using Obnevio.Project.Script;
+using Obnevio.Project.Script.UI;
+using Obnevio.Project.Script.ComponentModel;
+using Obnevio.Project.Script.ComponentModel.Design;
 
 namespace Obnevio.QuickFields.Scripting
 {

@@ -1,6 +1,7 @@
 using Microsoft.Win32;
 
 using Obnevio.ComponentModel;
+using Obnevio.Project.Script.UI;
 namespace Obnevio.QuickFields.Scripting
 {
     /// <summary>

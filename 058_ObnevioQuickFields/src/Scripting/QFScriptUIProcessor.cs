@@ -8,6 +8,10 @@ using Obnevio.BatchProcessor;
 using Obnevio.BatchProcessor.UI;
 using Obnevio.QuickFields.Scripting;
 using Obnevio.Project;
+using Obnevio.Project.Script;
+using Obnevio.Project.Script.UI;
+using Obnevio.Project.Script.ComponentModel;
+using Obnevio.Project.Script.ComponentModel.Design;
 
 namespace Obnevio.QuickFields.Scripting
 {

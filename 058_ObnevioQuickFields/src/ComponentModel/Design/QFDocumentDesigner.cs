@@ -26,6 +26,7 @@ using Obnevio.QuickFields.Scripting;
 using Obnevio.QuickFields.UI;
 
 using static Obnevio.BatchProcessor.ComponentModel.Design.DocumentDesigner;
+using Obnevio.Project.Script;
 
 namespace Obnevio.QuickFields.ComponentModel.Design
 {

@@ -1,6 +1,7 @@
 using Obnevio.BatchProcessor;
 using Obnevio.BatchProcessor.ComponentModel;
 using Obnevio.BatchProcessor.ComponentModel.Design;
+using Obnevio.BatchProcessor.ComponentModel.Annotations;
 using System.Drawing;
 using System.Windows.Forms;
 

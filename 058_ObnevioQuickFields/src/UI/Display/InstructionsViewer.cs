@@ -21,6 +21,7 @@ using Obnevio.QuickFields.Configuration;
 using Obnevio.UI;
 using Obnevio.QuickFields.Configuration;
 using Obnevio.UI.Viewer;
+using Obnevio.Project.Script;
 
 namespace Obnevio.QuickFields.UI.Display
 {

@@ -16,6 +16,7 @@ using Obnevio.QuickFields.ComponentModel.Design;
 using Obnevio.QuickFields.Configuration;
 using Obnevio.UI;
 using Obnevio.UI.Viewer;
+using Obnevio.Project.Script;
 
 namespace Obnevio.QuickFields.UI.Display
 {
