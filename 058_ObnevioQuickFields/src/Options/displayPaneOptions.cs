@@ -4,6 +4,7 @@ namespace Obnevio.QuickFields.Options
   using System.ComponentModel;
   using System.Drawing;
   using System.Windows.Forms;
+  using Obnevio.BatchProcessor;
   using Obnevio.BatchProcessor.ComponentModel;
   using Obnevio.ComponentModel;
   using Obnevio.UI;

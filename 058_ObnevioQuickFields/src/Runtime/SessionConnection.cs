@@ -215,7 +215,7 @@ namespace Obnevio.QuickFields.Runtime
             }
         }
 
-        protected override Obnevio.BatchProcessor.ConnectionInfo CreateConnectionInformationObject()
+        protected override Obnevio.BatchProcessor.ComponentModel.ConnectionInfo CreateConnectionInformationObject()
         {
             ConnectionInfo info = base.CreateConnectionInformationObject();
             return new SessionConnectionInfo(this, info);

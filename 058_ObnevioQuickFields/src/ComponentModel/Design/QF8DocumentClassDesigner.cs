@@ -191,7 +191,7 @@ namespace Obnevio.QuickFields.ComponentModel.Design
         }
 
         //IFolderPathControlDesigner
-        BatchProcessor.ConnectionInfo BatchProcessor.UI.FolderPathEditControl.IDesigner.ConnectionInfo
+        BatchProcessor.ComponentModel.ConnectionInfo BatchProcessor.UI.FolderPathEditControl.IDesigner.ConnectionInfo
         {
             get { return this.Item.ConnectionInfo; }
         }
