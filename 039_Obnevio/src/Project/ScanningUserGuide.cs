@@ -32,6 +32,18 @@ namespace Obnevio.Project
         /// <summary>
         /// CustomizeKeyboard section for documentation
         /// </summary>
-        CustomizeKeyboard
+        CustomizeKeyboard,
+        /// <summary>
+        /// Web access connection options section for documentation
+        /// </summary>
+        WebAccessOptions,
+        /// <summary>
+        /// Administrator section for documentation
+        /// </summary>
+        Administrator,
+        /// <summary>
+        /// SelectingSigningCertificate section for documentation
+        /// </summary>
+        SelectingSigningCertificate
     }
 }
