@@ -4,7 +4,6 @@ using System.ComponentModel;
 using System.Xml;
 using System.Collections.ObjectModel;
 using Obnevio.BatchProcessor;
-using Obnevio.BatchProcessor.BatchScript;
 using Obnevio.BatchProcessor.ComponentModel;
 using Obnevio.BatchProcessor.Runtime;
 using Obnevio.ComponentModel;

@@ -13,15 +13,13 @@ using Obnevio.BatchProcessor.ComponentModel.Design;
 using Obnevio.ComponentModel;
 using Obnevio.Configuration;
 using Obnevio.Encryption;
-using Obnevio.IOUtilities;
 using Obnevio.Project;
-using Obnevio.Project.Script.Runtime;
 using Obnevio.QuickFields.Runtime;
 using Obnevio.QuickFields.Scripting;
 using Obnevio.Serialization;
 using Obnevio.Stream;
-using Obnevio.Translation;
 using Obnevio.UI.EditPanel;
+using Obnevio.Project.Script.Runtime;
 
 namespace Obnevio.QuickFields.ComponentModel
 {

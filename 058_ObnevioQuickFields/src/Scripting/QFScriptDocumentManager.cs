@@ -1,6 +1,6 @@
+using System.Windows.Forms;
 using Obnevio.Project.Script;
 using Obnevio.Project.Script.UI;
-using System.Windows.Forms;
 
 namespace Obnevio.QuickFields.Scripting
 {

@@ -1,10 +1,10 @@
-using Obnevio.Project.Script;
-using Obnevio.Project.Script.UI;
 using System;
 using System.Windows.Forms;
 using System.IO;
 using System.Reflection;
 using System.Collections.Generic;
+using Obnevio.Project.Script;
+using Obnevio.Project.Script.UI;
 
 namespace Obnevio.QuickFields.Scripting
 {

@@ -1,7 +1,7 @@
-using Obnevio.Project.Script;
 using System.Collections.Generic;
 using System.Xml;
 using System.IO;
+using Obnevio.Project.Script;
 
 namespace Obnevio.QuickFields.Scripting
 {

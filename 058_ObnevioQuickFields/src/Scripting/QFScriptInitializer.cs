@@ -1,12 +1,10 @@
-using Obnevio.Project.Script.UI;
-using Obnevio.Project.Script;
 using Obnevio.Project;
 using Obnevio.UI;
 using System;
-using Obnevio.Project.Script.UI.DockPanel;
 using System.Windows.Forms;
-using Obnevio.Project.Utilities;
 using Obnevio.BatchProcessor.UI;
+using Obnevio.Project.Script;
+using Obnevio.Project.Script.UI;
 
 namespace Obnevio.QuickFields.Scripting
 {

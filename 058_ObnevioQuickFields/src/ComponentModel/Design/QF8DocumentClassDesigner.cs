@@ -8,10 +8,8 @@ using Obnevio.BatchProcessor.ComponentModel.Design;
 using Obnevio.Collections;
 using Obnevio.ComponentModel;
 using Obnevio.Project;
-using Obnevio.QuickFields.Base.Properties;
 using Obnevio.QuickFields.ComponentModel;
 using Obnevio.QuickFields.ComponentModel.Design;
-using Obnevio.QuickFields.Connection.ComponentModel;
 using Obnevio.UI;
 using static Obnevio.UI.ControlWithTokens;
 using Obnevio.UI.Viewer;
@@ -193,7 +191,7 @@ namespace Obnevio.QuickFields.ComponentModel.Design
         }
 
         //IFolderPathControlDesigner
-        BatchProcessor.ConnectionInfo BatchProcessor.UI.FolderPathEditControl.IDesigner.ConnectionInfo
+        BatchProcessor.ComponentModel.ConnectionInfo BatchProcessor.UI.FolderPathEditControl.IDesigner.ConnectionInfo
         {
             get { return this.Item.ConnectionInfo; }
         }
