@@ -12,7 +12,7 @@ namespace Obnevio.QuickFields.Processes.ComponentModel
     [Serializable]
     [MemberwiseSerializable]
     [PrimitiveSerializable]
-    public class CreateTokenInformation : ILfSerializable, ICloneable
+    public partial class CreateTokenInformation : ILfSerializable, ICloneable
     {
         private bool updateExisting;
         private string tokenName;
@@ -181,14 +181,6 @@ namespace Obnevio.QuickFields.Processes.ComponentModel
 
         #endregion
 
-        #region ICloneable Members
-
-        public object Clone()
-        {
-            // Shallow copy: the clone shares the same TokenValue array.
-            return MemberwiseClone();
-        }
-
-        #endregion
+        // Clone (ICloneable) is in CreateTokenInformation.cs: it copies the TokenValue array.
     }
 }

@@ -7,39 +7,13 @@ namespace Obnevio.QuickFields.Processes.ComponentModel
 	/// <summary>
 	/// Maintains info on a token to create.
 	/// </summary>
-	public class CreateTokenInformation : System.ICloneable
+	public partial class CreateTokenInformation : System.ICloneable
 	{
-		/// <summary>
-		/// Name of the token.
-		/// </summary>
-		public string TokenName { get; set; }
-
-		/// <summary>
-		/// Token value(s) to use.
-		/// </summary>
-		public string[] TokenValue { get; set; }
-
-		/// <summary>
-		/// If true, then token value(s) will be appended to values of token.
-		/// </summary>
-		public bool AppendToExistingTokenValues { get; set; }
-
 		/// <summary>
 		/// If true, then token value(s) will be appended to values of token, with newlines instead of a comma.  If true,
 		/// then <see cref="AppendToExistingTokenValues"/> should ALSO be true.
 		/// </summary>
 		public bool AppendNewLineToExistingTokenValues { get; set; }
-
-		/// <summary>
-		/// If true, then the information HAS to be created.
-		/// </summary>
-		public bool IsExistingToken { get; set; }
-
-		/// <summary>
-		/// If true, then all token values will be appended.  Else if false only the first one will be.  Note, it only
-		/// applies when <see cref="IsExistingToken"/> is true.
-		/// </summary>
-		public bool IsMultivalued { get; set; }
 
 		/// <summary>
 		/// Clones the contents.
