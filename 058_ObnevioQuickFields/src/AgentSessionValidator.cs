@@ -40,7 +40,7 @@ namespace Obnevio.QuickFields
         /// Ctor 
         /// </summary>
         /// <param name="stream">The stream used to output messages</param>
-        public AgentSessionValidator(Stream stream)
+        public AgentSessionValidator(System.IO.Stream stream)
         {
             writer = new XmlTextWriter(stream, Encoding.UTF8);
             ((XmlTextWriter)writer).Formatting = Formatting.Indented;

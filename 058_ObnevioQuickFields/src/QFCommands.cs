@@ -17,7 +17,6 @@ using Obnevio.BatchProcessor;
 using Obnevio.BatchProcessor.UI;
 using Obnevio.BatchProcessor.ComponentModel;
 using Obnevio.BatchProcessor.ComponentModel.Design;
-using Metadata = Obnevio.UI.ShortcutKeyDialog.Metadata;
 
 using Obnevio.QuickFields.Configuration;
 using Obnevio.QuickFields.ComponentModel;
@@ -27,6 +26,9 @@ using QFUI = Obnevio.QuickFields.UI;
 
 namespace Obnevio.QuickFields
 {
+    // inside the namespace, so the name is not taken by the namespace Obnevio.Metadata
+    using Metadata = Obnevio.UI.ShortcutKeyDialog.Metadata;
+
     /// <summary>
     /// Builds the menus, toolbar and context-menu commands of the capture tool on top of the base
     /// batch-processor command set, and decides per command whether it is enabled, visible or

@@ -6,6 +6,7 @@ using Obnevio.BatchProcessor.ComponentModel;
 using Obnevio.Collections;
 using Obnevio.ComponentModel;
 using Obnevio.UI.EditPanel;
+using PropertyValueChangedEventArgs = Obnevio.ComponentModel.PropertyValueChangedEventArgs;
 namespace Obnevio.QuickFields.UI
 {
     /// <summary>

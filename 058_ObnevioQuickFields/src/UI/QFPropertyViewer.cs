@@ -12,6 +12,7 @@ using Obnevio.Project;
 using Obnevio.Threading;
 
 using Obnevio.QuickFields.ComponentModel;
+using PropertyValueChangedEventArgs = Obnevio.ComponentModel.PropertyValueChangedEventArgs;
 
 namespace Obnevio.QuickFields.UI
 {

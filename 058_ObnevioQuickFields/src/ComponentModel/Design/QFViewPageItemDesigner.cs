@@ -4,6 +4,7 @@ using Obnevio.QuickFields.UI;
 using Obnevio.UI.Viewer;
 using System;
 using System.Collections.Generic;
+using IEDocViewer = Obnevio.QuickFields.UI.IEDocViewer;
 
 namespace Obnevio.QuickFields.ComponentModel.Design
 {
