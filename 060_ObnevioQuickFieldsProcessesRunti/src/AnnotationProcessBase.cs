@@ -5,7 +5,6 @@ using Interop.BPINTERFACES10Lib;
 using Obnevio.BatchProcessor;
 using Obnevio.BatchProcessor.ComponentModel;
 using Obnevio.BatchProcessor.ComponentModel.Annotations;
-using Obnevio.BatchProcessor.Resources;
 using Obnevio.Collections;
 
 namespace Obnevio.QuickFields.Processes.Runtime

@@ -12,7 +12,6 @@ using Interop.BPINTERFACES10Lib;
 using Obnevio.BatchProcessor;
 using Obnevio.BatchProcessor.ComponentModel;
 using Obnevio.BatchProcessor.ComponentModel.Annotations;
-using Obnevio.BatchProcessor.Resources;
 using Obnevio.Collections;
 
 namespace Obnevio.QuickFields.Processes.Runtime
@@ -24,6 +23,19 @@ namespace Obnevio.QuickFields.Processes.Runtime
   [LicenseProvider(typeof(QFLicenseProvider))]
   public partial class AutoAnnotate : AnnotationProcessBase, IBPProcessEx
   {
+    // expansion of word boxes when useError is set, and the settings read by LoadProperties
+    private static int EXPAND_MIN;
+    private static double EXPAND_MULTIPLIER;
+    private bool useError;
+    private BPAnnotationTypeEx annotationType;
+    private AnnotationProtection protection;
+    private Color color;
+    private List<string> regexpNames;
+    private List<string> regexps;
+    private List<Rectangle> wordImageLocs;
+    private List<Obnevio.Collections.Pair<int, int>> wordTextLocs;
+    private List<bool> cases;
+
     static AutoAnnotate()
     {
       EXPAND_MIN = 5;
@@ -40,7 +52,7 @@ namespace Obnevio.QuickFields.Processes.Runtime
       wordImageLocs = new List<Rectangle>();
       wordTextLocs = new List<Obnevio.Collections.Pair<int, int>>();
       cases = new List<bool>();
-      LicenseManager.Validate(typeof(AutoAnnotate), this);
+      System.ComponentModel.LicenseManager.Validate(typeof(AutoAnnotate), this);
     }
 
     #region Xml handling
@@ -329,8 +341,8 @@ namespace Obnevio.QuickFields.Processes.Runtime
       annotation.End = end;
       annotation.Text = text;
       annotation.ObnevioData = new LfAnnotationData();
-      annotation.ObnevioData.IsProtected = protection == AnnotationProtection.Protect;
-      annotation.ObnevioData.IsPrivate = protection == AnnotationProtection.Hide;
+      annotation.ObnevioData.IsProtected = protection == AnnotationProtection.Protected;
+      annotation.ObnevioData.IsPrivate = protection == AnnotationProtection.Private;
       if (imageExists)
       {
         Pair<int, int> region = this.FindRegion(start, end);

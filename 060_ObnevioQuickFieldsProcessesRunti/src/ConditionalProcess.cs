@@ -19,7 +19,7 @@ namespace Obnevio.QuickFields.Processes.Runtime
     public ConditionalProcess()
       : base()
     {
-      LicenseManager.Validate(typeof(ConditionalProcess), this);
+      System.ComponentModel.LicenseManager.Validate(typeof(ConditionalProcess), this);
     }
 
     protected override bool AlwaysDisplayResults

@@ -23,13 +23,23 @@ namespace Obnevio.QuickFields.Processes.Runtime
     ]
     public partial class CustomProcess : BPProcess, IBPProcessEx
     {
+        // settings read by LoadProperties
+        string exePath;
+        string commandLine;
+        string textFile;
+        string annotationFile;
+        string locationsFile;
+        bool useText;
+        bool useAnnotations;
+        bool useLocations;
+
         #region Constructors
 
         public CustomProcess()
         {
             // The license is checked before any property is registered, so an unlicensed instance
             // fails during construction.
-            LicenseManager.Validate(typeof(CustomProcess), this);
+            System.ComponentModel.LicenseManager.Validate(typeof(CustomProcess), this);
 
             //Configurable properties
             AddProperty("EXECUTABLEPATH", String.Empty);

@@ -29,6 +29,22 @@ namespace Obnevio.QuickFields.Processes.Runtime
     [LicenseProvider(typeof(QFLicenseProvider))]
     public class FixedAnnotation : AnnotationProcessBase, IBPProcessEx
     {
+        // the annotation's settings, read by LoadProperties
+        BPAnnotationTypeEx annotationType;
+        Color color;
+        string text;
+        int fontSize;
+        int textboxOpacity;
+        int textboxLineThickness;
+        int textboxLineStyle;
+        Color textboxLineColor;
+        int stampId;
+        string stampName;
+        BPRotation rotation;
+        CustomStampInfo customStampInfo;
+        AnnotationProtection protection;
+        bool isCustomStamp;
+
         /// <summary>
         /// Constructor
         /// </summary>
@@ -571,6 +587,11 @@ namespace Obnevio.QuickFields.Processes.Runtime
     [LicenseProvider(typeof(QFLicenseProvider))]
     public partial class LookupProcess : BPProcess, IBPProcessEx
     {
+        LookupAdapter adapter;
+        SourceInformation source;
+        Criteria criteria;
+        string lastDocumentId;
+
         class MySR
         {
         }

@@ -34,16 +34,28 @@ namespace Obnevio.QuickFields.Processes.Runtime
             public bool ClearInvalid;
         }
 
+        // names as the design-time proxy writes them in MatchAll
+        private enum PatternMatchingTokenType
+        {
+            OneMatch = 0,
+            AllMatches = 1,
+            AllMatchMV = 2
+        }
+
         private List<PMOptions> pmOptions;
 
         private List<string> errors;
+
+        private bool useText;
+
+        private string lastDocumentID;
 
         public PatternMatchingProcess()
         {
             pmOptions = new List<PMOptions>();
             errors = new List<string>();
 
-            LicenseManager.Validate(typeof(PatternMatchingProcess), this);
+            System.ComponentModel.LicenseManager.Validate(typeof(PatternMatchingProcess), this);
         }
 
         /// <summary>
@@ -122,7 +134,7 @@ namespace Obnevio.QuickFields.Processes.Runtime
 
                         // One pattern that searches text is enough to make the page text file be
                         // read on each run.
-                        if (eType == SearchType.NoToken)
+                        if (eType == SearchType.Text)
                         {
                             useText = true;
                         }
@@ -265,7 +277,7 @@ namespace Obnevio.QuickFields.Processes.Runtime
 
                             // Only the first value of a multivalue token is tested for the
                             // first-match type.
-                            if (pmOption.TokenType == PatternMatchingTokenType.OnlyFirstMatch)
+                            if (pmOption.TokenType == PatternMatchingTokenType.OneMatch)
                             {
 
                                 Match match = pmOption.Expression.Match(tokenValue[0]);
@@ -362,7 +374,7 @@ namespace Obnevio.QuickFields.Processes.Runtime
                                     // j+1.
                                     if (entireTextSearch || pageRange.InRange(j + 1))
                                     {
-                                        if (pmOption.TokenType != PatternMatchingTokenType.OnlyFirstMatch)
+                                        if (pmOption.TokenType != PatternMatchingTokenType.OneMatch)
                                         {
                                             MatchCollection matchCollection = pmOption.Expression.Matches(entireTextSearch ? documentText : pageLines[j]);
                                             if (matchCollection.Count > 0)

@@ -31,7 +31,7 @@ namespace Obnevio.QuickFields.Processes.Runtime
             regexps = new List<string>();
             matchCases = new List<bool>();
 
-            LicenseManager.Validate(typeof(TextIdentificationProcess), this);
+            System.ComponentModel.LicenseManager.Validate(typeof(TextIdentificationProcess), this);
         }
 
         /// <summary>

@@ -17,6 +17,8 @@ namespace Obnevio.QuickFields.Processes.Runtime
     [Guid("269C14F6-D3D6-4612-9A1F-D8DEE46C14D2")]
     public partial class TokenAggregatorProcess : BPProcess, IBPProcessEx
     {
+        private string tokenToCapture;
+
         public override void LoadProperties(IBPXMLMarkup xmlReader)
         {
             try
@@ -173,7 +175,14 @@ namespace Obnevio.QuickFields.Processes.Runtime
     {
         private partial class TAOptions
         {
+            public bool IsExistingToken { get; set; }
+            public bool IsMultivalued { get; set; }
+            public bool AppendValues { get; set; }
+            public string TokenName { get; set; }
+            public string[] TokenValue { get; set; }
         }
+
+        private List<TAOptions> options;
 
         public TokenAssignerProcess()
         {
@@ -493,11 +502,14 @@ namespace Obnevio.QuickFields.Processes.Runtime
     [System.ComponentModel.LicenseProvider(typeof(QFLicenseProvider))]
     public partial class TokenIdentifier : BPProcess, IBPProcessEx
     {
+        private Obnevio.BatchProcessor.ComponentModel.Conditions.CompositeConditionEx tokenIdCondition;
+        private Type tokenManagerType;
+
         public TokenIdentifier()
         {
             // The token manager type is resolved from its ProgID once, here. It is used later as
             // the service key through which conditions find the token manager.
-            this.tokenManagerType = Type.GetTypeFromProgID("BPObjects10.BPTokenManager.1");
+            this.tokenManagerType = Obnevio.Project.LicensedCOMBuilder.GetTypeFromProgID("BPObjects10.BPTokenManager.1");
             // License validation runs on every construction. A failure throws here, so the object
             // is never created.
             System.ComponentModel.LicenseManager.Validate(typeof(Obnevio.QuickFields.Processes.Runtime.TokenIdentifier), this);
@@ -651,6 +663,19 @@ namespace Obnevio.QuickFields.Processes.Runtime
     [System.ComponentModel.LicenseProvider(typeof(QFLicenseProvider))]
     public partial class TextSubstitutionProcess : BPProcess, IBPProcessEx
     {
+        // one entry per rule in each list
+        private List<string> names;
+        private List<bool> matchTokens;
+        private List<string> searchInputs;
+        private List<string> lines;
+        private List<string> regexps;
+        private List<string> substitutions;
+        private List<bool> matchCases;
+        private List<bool> subInPlaces;
+        private List<bool> clearInvalids;
+        private bool loadError;
+        private bool useText;
+
         public TextSubstitutionProcess()
         {
             // These lists are parallel. Index i in each one describes rule i, so every rule must

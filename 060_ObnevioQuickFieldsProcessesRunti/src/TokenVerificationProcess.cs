@@ -20,6 +20,13 @@ namespace Obnevio.QuickFields.Processes.Runtime
     LicenseProvider(typeof(QFLicenseProvider))]
     public partial class TokenVerificationProcess : BPProcess, IBPProcessEx
     {
+        private List<TokenVerificationItem> items;
+        private LookupAdapter adapter;
+        private SourceInformation source;
+        private bool markTokens;
+        private bool clearToken;
+        private string lastDocumentId;
+
         /// <summary>
         /// Initialize a new instance of the <see cref="TokenVerificationProcess"/> class.
         /// </summary>
@@ -32,7 +39,7 @@ namespace Obnevio.QuickFields.Processes.Runtime
             // construction always runs the checks.
             lastDocumentId = string.Empty;
 
-            LicenseManager.Validate(typeof(TokenVerificationProcess), this);
+            System.ComponentModel.LicenseManager.Validate(typeof(TokenVerificationProcess), this);
         }
 
         /// <summary>
@@ -355,6 +362,16 @@ namespace Obnevio.QuickFields.Processes.Runtime
         /// </summary>
         public sealed partial class TokenVerificationItem
         {
+            public Table Table { get; set; }
+
+            public Column Column { get; set; }
+
+            public string Name { get; set; }
+
+            public string Value { get; set; }
+
+            public string Delimiter { get; set; }
+
             /// <summary>
             /// Returns false when the value contains no tokens, and the loop stops at the first
             /// token the manager does not know.
