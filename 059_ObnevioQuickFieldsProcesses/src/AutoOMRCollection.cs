@@ -5,8 +5,6 @@ using System.Windows.Forms;
 using System.Xml;
 using Obnevio.BatchProcessor.ComponentModel;
 using Obnevio.BatchProcessor.ComponentModel.Design;
-using Obnevio.BatchProcessor.ComponentModel.Serialization;
-using Obnevio.QuickFields.Processes.Properties;
 using Obnevio.ComponentModel;
 using Obnevio.QuickFields.Processes.Proxies;
 using Obnevio.QuickFields.Processes.PDF;

@@ -5,13 +5,13 @@ using Obnevio.BatchProcessor.ComponentModel.Design;
 using Obnevio.BatchProcessor.UI;
 using Obnevio.Collections;
 using Obnevio.ComponentModel;
-using Obnevio.ImageControl;
 using Obnevio.QuickFields.ComponentModel;
 using Obnevio.UI.Controls;
 using Obnevio.UI.EditPanel;
 using System;
 using System.ComponentModel;
 using System.Drawing;
+using Obnevio.QuickFields.Processes.Proxies;
 
 namespace Obnevio.QuickFields.Processes
 {

@@ -1,4 +1,3 @@
-using Obnevio.QuickFields.Base;
 using System;
 using System.Collections.Generic;
 

@@ -4,7 +4,7 @@ using Obnevio.BatchProcessor;
 using Obnevio.BatchProcessor.ComponentModel;
 using Obnevio.BatchProcessor.ComponentModel.Design;
 using Obnevio.QuickFields.Processes.Proxies;
-using Obnevio.UI.ControlWithTokens;
+using static Obnevio.UI.ControlWithTokens;
 using Obnevio.Collections;
 
 namespace Obnevio.QuickFields.Processes.Designers

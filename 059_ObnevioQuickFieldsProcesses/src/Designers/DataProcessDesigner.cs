@@ -7,9 +7,8 @@ using Obnevio.QuickFields.ComponentModel;
 using Obnevio.ComponentModel;
 using Obnevio.Project.Data;
 using Obnevio.Project.Data.UI;
-using Obnevio.Project.Data.UI.Query;
 using Obnevio.BatchProcessor;
-using Obnevio.UI.ControlWithTokens;
+using static Obnevio.UI.ControlWithTokens;
 
 namespace Obnevio.QuickFields.Processes.Designers
 {

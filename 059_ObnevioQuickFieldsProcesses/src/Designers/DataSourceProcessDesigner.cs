@@ -9,7 +9,6 @@ using Obnevio.BatchProcessor.ComponentModel.Design;
 using Obnevio.Project.Data;
 using Obnevio.Project.Data.UI;
 using Obnevio.Project.Data.Design;
-using Obnevio.QuickFields.Base;
 using Obnevio.QuickFields.Configuration;
 using Obnevio.Configuration;
 

@@ -8,7 +8,6 @@ using Obnevio.BatchProcessor;
 using Obnevio.BatchProcessor.ComponentModel.Annotations;
 using Obnevio.BatchProcessor.ComponentModel;
 using Obnevio.BatchProcessor.ComponentModel.Design;
-using Obnevio.QuickFields.Base;
 using Obnevio.QuickFields.UI;
 using Obnevio.Project;
 

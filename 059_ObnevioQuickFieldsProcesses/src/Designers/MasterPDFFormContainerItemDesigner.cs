@@ -8,7 +8,6 @@ using Obnevio.Project;
 using Obnevio.QuickFields.UI;
 using Obnevio.Base;
 using System.Windows.Forms;
-using Obnevio.QuickFields.Base;
 using Obnevio.Collections;
 using Obnevio.QuickFields.Processes.Proxies;
 

@@ -4,7 +4,6 @@ using Obnevio.BatchProcessor;
 using Obnevio.BatchProcessor.ComponentModel;
 using Obnevio.BatchProcessor.ComponentModel.Design;
 using Obnevio.ComponentModel;
-using Obnevio.QuickFields.Base;
 using Obnevio.QuickFields.Processes.Proxies;
 
 namespace Obnevio.QuickFields.Processes.Designers

@@ -6,8 +6,8 @@ using Obnevio.BatchProcessor.Processes.Proxies;
 using Obnevio.Collections;
 using Obnevio.Project.Data;
 using Obnevio.QuickFields.Processes.Proxies;
-using Obnevio.QuickFields.Processes.UI.TokenVerificationInformationEditor;
-using Obnevio.UI.ControlWithTokens;
+using static Obnevio.QuickFields.Processes.UI.TokenVerificationInformationEditor;
+using static Obnevio.UI.ControlWithTokens;
 using System.Collections.Generic;
 using System.Linq;
 

@@ -6,6 +6,7 @@ using Obnevio.BatchProcessor.ComponentModel.Conditions;
 using Obnevio.BatchProcessor.ComponentModel.Design;
 using Obnevio.BatchProcessor.UI.Conditions;
 using Obnevio.QuickFields.ComponentModel.Conditions;
+using Obnevio.ComponentModel;
 
 
 namespace Obnevio.QuickFields.Processes.Proxies

@@ -2,7 +2,6 @@ using Obnevio.BatchProcessor.ComponentModel;
 using Obnevio.BatchProcessor.ComponentModel.Design;
 using Obnevio.BatchProcessor.UI;
 using Obnevio.ComponentModel;
-using Obnevio.ProcessingEngineInterface;
 using Obnevio.Serialization;
 using Obnevio.UI.EditPanel;
 using System.ComponentModel;

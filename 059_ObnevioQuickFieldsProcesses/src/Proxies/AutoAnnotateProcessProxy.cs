@@ -10,6 +10,7 @@ using Obnevio.QuickFields.Processes.UI;
 using Obnevio.QuickFields.ComponentModel;
 using Obnevio.BatchProcessor.ComponentModel;
 using Obnevio.BatchProcessor.ComponentModel.Design;
+using Obnevio.BatchProcessor.ComponentModel.Annotations;
 
 namespace Obnevio.QuickFields.Processes.Proxies
 {

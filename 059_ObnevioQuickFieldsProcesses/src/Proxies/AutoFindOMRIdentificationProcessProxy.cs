@@ -9,10 +9,6 @@ using Obnevio.BatchProcessor.ComponentModel.Design;
 using Obnevio.BatchProcessor.Processes;
 using Obnevio.BatchProcessor.UI.Conditions;
 using Obnevio.ComponentModel;
-using Obnevio.QuickFields.Base;
-using Obnevio.QuickFields.Base.Collections;
-using Obnevio.QuickFields.Base.ComponentModel;
-using Obnevio.QuickFields.Base.Imaging;
 using Obnevio.Serialization;
 
 namespace Obnevio.QuickFields.Processes.Proxies

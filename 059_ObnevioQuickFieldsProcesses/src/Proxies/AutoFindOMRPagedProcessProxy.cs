@@ -5,8 +5,6 @@ using Obnevio.BatchProcessor.ComponentModel.Conditions;
 using Obnevio.BatchProcessor.ComponentModel.Design;
 using Obnevio.BatchProcessor.Processes;
 using Obnevio.ComponentModel;
-using Obnevio.QuickFields.Base.Imaging;
-using Obnevio.QuickFields.Base.ComponentModel;
 
 namespace Obnevio.QuickFields.Processes.Proxies
 {

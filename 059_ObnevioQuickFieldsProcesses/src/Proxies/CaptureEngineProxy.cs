@@ -1,14 +1,11 @@
 using Obnevio.BatchProcessor;
 using Obnevio.BatchProcessor.ComponentModel;
-using Obnevio.BatchProcessor.ComponentModel.EngineProxy;
+using static Obnevio.BatchProcessor.ComponentModel.EngineProxy;
 using Obnevio.BatchProcessor.ComponentModel.SELDEVEX;
 using Obnevio.BatchProcessor.Scanning;
 using Obnevio.BatchProcessor.UI;
-using Obnevio.BatchProcessor.Utility;
 using Obnevio.ComponentModel;
 using Obnevio.Project;
-using Obnevio.QuickFields.Processes.Properties;
-using Obnevio.Project.Data.Sdk80;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;

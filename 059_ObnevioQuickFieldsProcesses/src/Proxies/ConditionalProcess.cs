@@ -9,7 +9,6 @@ using Obnevio.BatchProcessor.ComponentModel.Conditions;
 using Obnevio.BatchProcessor.ComponentModel.SELDEVEX;
 using Obnevio.BatchProcessor;
 using Obnevio.QuickFields.ComponentModel.Conditions;
-using Obnevio.QuickFields.Base;
 using Obnevio.QuickFields.ComponentModel;
 using System.Xml.Serialization;
 

@@ -20,7 +20,6 @@ using System.Xml;
 using System.Diagnostics;
 using Obnevio.Project;
 using Obnevio.Project.Data;
-using Obnevio.QuickFields.Base;
 using Obnevio.QuickFields.ComponentModel;
 namespace Obnevio.QuickFields.Processes.Proxies
 {

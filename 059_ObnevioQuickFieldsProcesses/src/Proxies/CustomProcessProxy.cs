@@ -5,7 +5,6 @@ using Obnevio.Collections;
 using Obnevio.ComponentModel;
 using Obnevio.BatchProcessor.UI;
 using Obnevio.QuickFields.Processes.Designers;
-using Obnevio.QuickFields.Processes.Properties;
 using Obnevio.UI;
 using System;
 using System.ComponentModel;

@@ -6,7 +6,7 @@ namespace Obnevio.QuickFields.Processes.Proxies
 	using System.Windows.Forms;
 	using Obnevio.BatchProcessor.UI;
 	using Obnevio.UI;
-	using Obnevio.UI.ControlWithTokens;
+	using static Obnevio.UI.ControlWithTokens;
 
 	public partial class CustomTextStampDialog
 	{

@@ -15,7 +15,7 @@ namespace Obnevio.QuickFields.Processes.Proxies
 	using Obnevio.Collections;
 	using Obnevio.Project;
 	using Obnevio.UI;
-	using Obnevio.UI.ControlWithTokens;
+	using static Obnevio.UI.ControlWithTokens;
 
 	/// <summary>
 	/// Dialog that lets you create a new custom stamp.

@@ -9,7 +9,6 @@ using Obnevio.BatchProcessor.UI;
 using Obnevio.ComponentModel;
 using Obnevio.QuickFields.ComponentModel;
 using Obnevio.QuickFields.Processes.Designers;
-using Obnevio.QuickFields.Resources;
 using Obnevio.QuickFields.UI;
 using Obnevio.UI.EditPanel;
 

@@ -1,4 +1,3 @@
-using Obnevio.QuickFields.Base.Properties;
 using Obnevio.UI;
 using System;
 using System.Collections.Generic;

@@ -2,14 +2,14 @@ using Obnevio.ComponentModel;
 using Obnevio.UI;
 using Obnevio.BatchProcessor.ComponentModel.Conditions;
 using Obnevio.BatchProcessor.ComponentModel;
-using Obnevio.UI.ControlWithTokens;
+using static Obnevio.UI.ControlWithTokens;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Drawing;
 using System.Linq;
 using System.Windows.Forms;
-using Obnevio.UI.LfMaskedField;
+using static Obnevio.UI.LfMaskedField;
 using Obnevio.BatchProcessor.UI;
 
 namespace Obnevio.QuickFields.Processes.Proxies

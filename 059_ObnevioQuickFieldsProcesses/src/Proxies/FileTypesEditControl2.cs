@@ -15,7 +15,6 @@ using Obnevio.BatchProcessor.UI;
 using Obnevio.Collections;
 using Obnevio.ComponentModel;
 using Obnevio.Project;
-using Obnevio.QuickFields.Base;
 using Obnevio.UI;
 using Obnevio.UI.EditPanel;
 

@@ -11,7 +11,6 @@ using Obnevio.QuickFields.Processes.Proxies;
 using Obnevio.BatchProcessor.ComponentModel.Design;
 using System.ComponentModel;
 using System.Linq;
-using Obnevio.QuickFields.Base;
 using ProcessCategoryTypes = Obnevio.BatchProcessor.ComponentModel.Design.ProcessCategoryTypes;
 
 namespace Obnevio.QuickFields.Processes.Proxies

@@ -4,7 +4,6 @@ using Obnevio.BatchProcessor.ComponentModel;
 using Obnevio.BatchProcessor.ComponentModel.Annotations;
 using Obnevio.BatchProcessor.ComponentModel.Conditions;
 using Obnevio.BatchProcessor.ComponentModel.Design;
-using Obnevio.BatchProcessor.ComponentModel.Transformations;
 using Obnevio.BatchProcessor.UI;
 using Obnevio.ComponentModel;
 using Obnevio.QuickFields.ComponentModel;

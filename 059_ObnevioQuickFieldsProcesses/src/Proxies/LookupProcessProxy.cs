@@ -10,6 +10,7 @@ using Obnevio.QuickFields.Processes.Proxies;
 using Obnevio.BatchProcessor.ComponentModel.Design;
 using Obnevio.QuickFields.Processes.Revision.UI;
 using DesignerCategoryAttribute = System.ComponentModel.DesignerCategoryAttribute;
+using Obnevio.QuickFields.Processes.UI;
 
 namespace Obnevio.QuickFields.Processes.Proxies
 {

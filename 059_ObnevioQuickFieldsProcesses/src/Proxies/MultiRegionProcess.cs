@@ -4,6 +4,7 @@ using Obnevio.BatchProcessor.ComponentModel.Design;
 using Obnevio.BatchProcessor.UI;
 using System.ComponentModel;
 using System.ComponentModel.Design;
+using Obnevio.ComponentModel;
 
 namespace Obnevio.QuickFields.Processes.Proxies
 {

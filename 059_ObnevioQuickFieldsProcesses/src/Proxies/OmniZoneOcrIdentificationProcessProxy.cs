@@ -13,7 +13,6 @@ using Obnevio.BatchProcessor.UI.Conditions;
 using Obnevio.Collections;
 using Obnevio.ComponentModel;
 using Obnevio.QuickFields.ComponentModel.Conditions;
-using Obnevio.QuickFields.Resources;
 using Obnevio.Serialization;
 using Obnevio.UI.EditPanel;
 

@@ -2,7 +2,6 @@ using Obnevio.BatchProcessor.ComponentModel;
 using Obnevio.BatchProcessor.ComponentModel.Design;
 using Obnevio.BatchProcessor.Processes.Proxies;
 using Obnevio.ComponentModel;
-using Obnevio.QuickFields.Resources;
 using Obnevio.Serialization;
 using System.ComponentModel;
 

@@ -15,7 +15,6 @@ using Obnevio.BatchProcessor.Runtime;
 using Obnevio.Collections;
 using Obnevio.ComponentModel;
 using Obnevio.QuickFields.ComponentModel;
-using Obnevio.QuickFields.Resources;
 using Obnevio.Serialization;
 
 

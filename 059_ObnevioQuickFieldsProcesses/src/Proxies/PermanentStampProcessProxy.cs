@@ -10,11 +10,7 @@ using System.Xml;
 using Obnevio.UI.EditPanel;
 using Obnevio.BatchProcessor.UI;
 using Obnevio.Collections;
-using Obnevio.Imaging.WinFormsUI.Services;
-using Obnevio.Imaging.AnnotationEngine;
-using Obnevio.Imaging.AnnotationEngine.Server;
 using Obnevio.QuickFields.ComponentModel;
-using Obnevio.QuickFields.Base;
 
 namespace Obnevio.QuickFields.Processes.Proxies
 {

@@ -11,7 +11,6 @@ using Obnevio.BatchProcessor;
 using Obnevio.BatchProcessor.ComponentModel;
 using Obnevio.BatchProcessor.ComponentModel.Annotations;
 using Obnevio.BatchProcessor.ComponentModel.Design;
-using Obnevio.BatchProcessor.Controls;
 using Obnevio.BatchProcessor.Processes.Proxies;
 using Obnevio.BatchProcessor.UI;
 using Obnevio.Collections;

@@ -1,10 +1,9 @@
 using Obnevio.BatchProcessor.ComponentModel.SELDEVEX;
-using Obnevio.BatchProcessor.Processes.Properties;
 using Obnevio.BatchProcessor.UI;
 using Obnevio.Project;
 using Obnevio.Project.Data;
 using Obnevio.UI;
-using Obnevio.UI.ControlWithTokens;
+using static Obnevio.UI.ControlWithTokens;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;

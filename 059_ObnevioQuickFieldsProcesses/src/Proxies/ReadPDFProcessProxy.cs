@@ -13,6 +13,7 @@ using Obnevio.QuickFields.Processes.Designers;
 using Obnevio.QuickFields.Processes.PDF;
 using Obnevio.Serialization;
 using Obnevio.UI.EditPanel;
+using Obnevio.BatchProcessor;
 
 namespace Obnevio.QuickFields.Processes.Proxies
 {

@@ -1,7 +1,7 @@
 using Obnevio.BatchProcessor.Processes;
 using Obnevio.BatchProcessor.UI;
 using Obnevio.UI;
-using Obnevio.UI.LfMaskedField;
+using static Obnevio.UI.LfMaskedField;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;

@@ -1,6 +1,5 @@
 using Obnevio.Collections;
 using Obnevio.ComponentModel;
-using Obnevio.QuickFields.Proxies;
 using Obnevio.QuickFields.UI;
 using Obnevio.UI;
 using Obnevio.BatchProcessor.ComponentModel;
@@ -11,7 +10,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Windows.Forms;
-using Obnevio.QuickFields.Base;
 
 namespace Obnevio.QuickFields.Processes.Proxies
 {

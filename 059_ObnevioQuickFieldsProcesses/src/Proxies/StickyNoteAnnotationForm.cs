@@ -11,7 +11,7 @@ using Obnevio.Collections;
 using Obnevio.ComponentModel;
 using Obnevio.Project;
 using Obnevio.UI;
-using Obnevio.UI.ControlWithTokens;
+using static Obnevio.UI.ControlWithTokens;
 
 namespace Obnevio.QuickFields.Processes.Proxies
 {

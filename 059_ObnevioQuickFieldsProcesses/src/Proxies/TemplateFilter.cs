@@ -1,4 +1,3 @@
-using Obnevio.QuickFields.Base.Properties;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;

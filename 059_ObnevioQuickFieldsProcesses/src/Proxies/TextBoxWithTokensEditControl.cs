@@ -7,7 +7,6 @@ using Obnevio.UI;
 using Obnevio.UI.EditPanel;
 using Obnevio.BatchProcessor.ComponentModel;
 using Obnevio.BatchProcessor.ComponentModel.Design;
-using Obnevio.QuickFields.Processes.Properties;
 using Obnevio;
 
 namespace Obnevio.QuickFields.Processes.Proxies

@@ -9,7 +9,6 @@ using Obnevio.ComponentModel;
 using Obnevio.Serialization;
 using Obnevio.BatchProcessor.UI;
 using Obnevio.UI.EditPanel;
-using Obnevio.BatchProcessor.BPInterfaces;
 using Obnevio.QuickFields.ComponentModel.Design;
 
 namespace Obnevio.QuickFields.Processes.Proxies

@@ -4,7 +4,6 @@ using Obnevio.BatchProcessor.ComponentModel.Conditions;
 using Obnevio.BatchProcessor.ComponentModel.Design;
 using Obnevio.Collections;
 using Obnevio.ComponentModel;
-using Obnevio.QuickFields.Base;
 using Obnevio.QuickFields.ComponentModel;
 using Obnevio.Serialization;
 using System;

@@ -7,6 +7,7 @@ using Obnevio.BatchProcessor.ComponentModel.Design;
 using Obnevio.ComponentModel;
 using Obnevio.QuickFields.Processes.Designers;
 using Obnevio.UI.EditPanel;
+using Obnevio.BatchProcessor;
 
 namespace Obnevio.QuickFields.Processes.Proxies
 {

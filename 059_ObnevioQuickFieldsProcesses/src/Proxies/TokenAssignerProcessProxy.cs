@@ -7,7 +7,6 @@ using Obnevio.BatchProcessor;
 using Obnevio.BatchProcessor.ComponentModel;
 using Obnevio.BatchProcessor.ComponentModel.Design;
 using Obnevio.ComponentModel;
-using Obnevio.QuickFields.Base;
 using Obnevio.QuickFields.Processes.ComponentModel;
 using Obnevio.QuickFields.Processes.Designers;
 using Obnevio.QuickFields.Processes.UI;

@@ -4,6 +4,8 @@ using Obnevio.BatchProcessor.ComponentModel.Design;
 using Obnevio.ComponentModel;
 using System;
 using System.Xml;
+using Obnevio.QuickFields.Processes.UI;
+using System.ComponentModel;
 
 namespace Obnevio.QuickFields.Processes.Proxies
 {

@@ -6,6 +6,7 @@ using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Xml;
+using System.ComponentModel;
 
 namespace Obnevio.QuickFields.Processes.Proxies
 {

@@ -1,5 +1,4 @@
 using Obnevio.BatchProcessor.ComponentModel.SELDEVEX;
-using Obnevio.QuickFields.Base.Properties;
 using System;
 using System.ComponentModel;
 using System.Windows.Forms;

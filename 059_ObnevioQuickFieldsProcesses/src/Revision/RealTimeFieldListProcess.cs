@@ -1,9 +1,10 @@
 using Obnevio.BatchProcessor;
 using Obnevio.QuickFields.ComponentModel;
-using Obnevio.QuickFields.Processes.Revision.Design.DataProcessDesigner;
+using static Obnevio.QuickFields.Processes.Revision.Design.DataProcessDesigner;
 using Obnevio.QuickFields.Runtime.Revision;
 using System;
 using System.ComponentModel;
+using Obnevio.BatchProcessor.ComponentModel.Design;
 
 namespace Obnevio.QuickFields.Processes.Revision
 {

@@ -8,7 +8,6 @@ using Obnevio.Base;
 using Obnevio.BatchProcessor;
 using Obnevio.BatchProcessor.ComponentModel;
 using Obnevio.BatchProcessor.ComponentModel.Design;
-using Obnevio.BatchProcessor.ProcessDebugger;
 using Obnevio.Collections;
 using Obnevio.ComponentModel;
 using Obnevio.Project;

@@ -17,7 +17,6 @@ using Obnevio.QuickFields.Runtime;
 using Obnevio.QuickFields.Processes.Revision.UI;
 using Obnevio.BatchProcessor;
 using Obnevio.BatchProcessor.ComponentModel;
-using Obnevio.BatchProcessor.ProcessDebugger;
 using Obnevio.BatchProcessor.ComponentModel.Design;
 
 using Obnevio.UI.EditPanel;

@@ -1,7 +1,6 @@
 using Obnevio.Base;
 using Obnevio.Collections;
 using Obnevio.Project;
-using Obnevio.QuickFields.Base;
 using Obnevio.QuickFields.Processes.ComponentModel;
 using Obnevio.UI;
 using Obnevio.UI.EditPanel;

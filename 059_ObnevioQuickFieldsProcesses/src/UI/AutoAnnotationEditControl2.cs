@@ -2,7 +2,7 @@ using Obnevio.Collections;
 using Obnevio.Project;
 using Obnevio.QuickFields.ComponentModel;
 using Obnevio.UI.EditPanel;
-using Obnevio.UI.RecordList;
+using static Obnevio.UI.RecordList;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;

@@ -4,8 +4,6 @@ using System.ComponentModel;
 using System.Drawing;
 using System.Windows.Forms;
 using Obnevio.DocumentServices;
-using Obnevio.QuickFields.Base.Processes;
-using Obnevio.QuickFields.Base;
 using Obnevio.UI;
 using Obnevio.BatchProcessor.UI;
 using Obnevio.QuickFields.Processes.UI;

@@ -8,9 +8,8 @@ using Obnevio.QuickFields.ComponentModel;
 using Obnevio.QuickFields.Processes;
 using Obnevio.QuickFields.Processes.ComponentModel;
 using Obnevio.QuickFields.Processes.Proxies;
-using Obnevio.QuickFields.Processes.Properties;
 using Obnevio.BatchProcessor;
-using Obnevio.UI.RecordList;
+using static Obnevio.UI.RecordList;
 using Obnevio.UI.EditPanel;
 using Obnevio.Project;
 

@@ -4,10 +4,9 @@ using System.ComponentModel;
 using System.Windows.Forms;
 
 using Obnevio.QuickFields.ComponentModel;
-using Obnevio.UI.RecordList;
+using static Obnevio.UI.RecordList;
 using Obnevio.Collections;
 using Obnevio.Project;
-using Obnevio.Project.UI;
 using Obnevio.Project.Data.UI;
 using Obnevio.BatchProcessor;
 

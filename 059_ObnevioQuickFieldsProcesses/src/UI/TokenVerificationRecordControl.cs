@@ -7,7 +7,7 @@ using Obnevio.QuickFields;
 using Obnevio.QuickFields.ComponentModel;
 using Obnevio.BatchProcessor;
 using Obnevio.UI.EditPanel;
-using Obnevio.UI.RecordList;
+using static Obnevio.UI.RecordList;
 using Obnevio.Project.Data;
 using Obnevio.Collections;
 using Obnevio.Project;

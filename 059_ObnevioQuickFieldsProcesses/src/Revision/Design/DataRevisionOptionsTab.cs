@@ -12,9 +12,7 @@ using Obnevio.QuickFields.ComponentModel;
 using Obnevio.Configuration;
 using Obnevio.QuickFields;
 using Obnevio.QuickFields.Configuration;
-using Obnevio.QuickFields.Base;
 using Obnevio.QuickFields.UI;
-using Obnevio.QuickFields.QFAssemblyResources;
 using Obnevio.Project;
 
 namespace Obnevio.QuickFields.Processes.Revision.Design

@@ -1,4 +1,4 @@
-using DataProcessDesigner;
+using static Obnevio.QuickFields.Processes.Revision.Design.DataProcessDesigner;
 using Obnevio.Collections;
 using Obnevio.ComponentModel;
 using Obnevio.Project;
@@ -6,7 +6,7 @@ using Obnevio.Project.Data;
 using Obnevio.QuickFields.ComponentModel;
 using Obnevio.QuickFields.Processes.Revision.Design;
 using Obnevio.QuickFields.Processes.Revision.UI;
-using Obnevio.UI.ControlWithTokens;
+using static Obnevio.UI.ControlWithTokens;
 using System.Collections.Generic;
 
 namespace Obnevio.QuickFields.Processes.Revision.Design

@@ -3,7 +3,6 @@ using Obnevio.Configuration;
 using Obnevio.Project.Data;
 using Obnevio.QuickFields.ComponentModel;
 using Obnevio.QuickFields.Configuration;
-using Obnevio.QuickFields.Design;
 using Obnevio.QuickFields.Processes.Revision.Design;
 using Obnevio.UI;
 using Obnevio.UI.EditPanel;

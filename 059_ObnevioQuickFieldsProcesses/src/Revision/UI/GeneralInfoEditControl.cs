@@ -1,5 +1,4 @@
 using Obnevio.Collections;
-using Obnevio.Project.Util.Messaging;
 using Obnevio.UI;
 using Obnevio.UI.EditPanel;
 using Obnevio.UI.Properties;

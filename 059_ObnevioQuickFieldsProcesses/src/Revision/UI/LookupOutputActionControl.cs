@@ -1,7 +1,7 @@
 using Obnevio.BatchProcessor.ComponentModel;
 using Obnevio.ComponentModel;
 using Obnevio.UI;
-using Obnevio.UI.ControlWithTokens;
+using static Obnevio.UI.ControlWithTokens;
 using Obnevio.UI.EditPanel;
 using System;
 using System.Collections.Generic;

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Windows.Forms;
 using Obnevio.QuickFields.ComponentModel;
-using Obnevio.QuickFields.Base;
 using Obnevio.Project.Data;
 using Obnevio.Project.Data.UI;
 using Obnevio.UI;

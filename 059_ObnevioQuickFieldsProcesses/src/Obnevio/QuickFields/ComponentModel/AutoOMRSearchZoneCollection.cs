@@ -1,18 +1,14 @@
 using System.Drawing.Drawing2D;
 using System.Drawing.Imaging;
 using System.Diagnostics.CodeAnalysis;
-using Obnevio.Resources;
 using Obnevio.ComponentModel;
 using Obnevio.Windows.Forms;
-using Obnevio.ComponentModel.DesignStudio;
 using Obnevio.Collections;
 using Obnevio.Project;
-using Obnevio.UI.Drawing;
 using Obnevio.BatchProcessor.ComponentModel;
 using Obnevio.BatchProcessor.ComponentModel.Design;
 using Obnevio.BatchProcessor;
 using Obnevio.QuickFields.ComponentModel;
-using Obnevio.MarshalByRefCollections;
 
 namespace Obnevio.QuickFields.ComponentModel
 {

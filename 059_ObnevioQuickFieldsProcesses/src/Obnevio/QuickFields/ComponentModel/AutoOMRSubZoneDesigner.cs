@@ -5,12 +5,8 @@ using Obnevio.BatchProcessor.ComponentModel;
 using Obnevio.BatchProcessor.ComponentModel.Design;
 using Obnevio.QuickFields.ComponentModel;
 using Obnevio.BatchProcessor;
-using Obnevio.Imaging.WinFormsUI.ImageViewer;
-using Obnevio.Imaging.WinFormsUI.ImageViewer.Annotation.TableRecognition;
 using Obnevio.BatchProcessor.ComponentModel.Annotations;
 using Image = System.Drawing.Image;
-using Obnevio.Imaging.WinFormsUI;
-using Obnevio.BatchProcessor.WinFormsUI;
 
 namespace Obnevio.QuickFields.ComponentModel
 {

@@ -3,6 +3,7 @@ using Obnevio.QuickFields.ComponentModel;
 using Obnevio.BatchProcessor;
 using Obnevio.BatchProcessor.ComponentModel;
 using Obnevio.BatchProcessor.ComponentModel.Design;
+using Obnevio.BatchProcessor.ComponentModel.Annotations;
 
 namespace Obnevio.QuickFields.ComponentModel
 {

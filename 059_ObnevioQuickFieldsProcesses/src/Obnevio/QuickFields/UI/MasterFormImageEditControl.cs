@@ -3,7 +3,6 @@ using System.Drawing;
 using System.Windows.Forms;
 using System.ComponentModel;
 using Obnevio.ComponentModel;
-using Obnevio.QuickFields.UI.ComponentModel.Design;
 using Obnevio.QuickFields.ComponentModel;
 using Obnevio.QuickFields.ComponentModel.Design;
 using Obnevio.BatchProcessor;

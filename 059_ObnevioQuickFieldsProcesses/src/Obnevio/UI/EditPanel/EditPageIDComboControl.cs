@@ -5,12 +5,10 @@ using System.Drawing;
 using System.Windows.Forms;
 using System.ComponentModel;
 using Obnevio.UI;
-using Obnevio.UI.Drawing;
 using Obnevio.Windows.Forms;
 using Obnevio.ComponentModel;
 using Obnevio.BatchProcessor.ComponentModel.Design;
 using Obnevio.QuickFields.ComponentModel;
-using Obnevio.QuickFields.UI.ComponentModel.Design;
 using Obnevio.QuickFields.Processes;
 
 namespace Obnevio.UI.EditPanel
