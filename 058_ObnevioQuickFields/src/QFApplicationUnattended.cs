@@ -17,6 +17,7 @@ using System.Xml.Serialization;
 using System.Globalization;
 using System.Threading;
 using Microsoft.VisualBasic;
+using Obnevio.QuickFields.Connection;
 namespace Obnevio.QuickFields
 {
     public class QFApplicationUnattended : QFApplicationBase

@@ -10,6 +10,7 @@ using System.Globalization;
 using System.IO;
 using System.Text.RegularExpressions;
 using System.Windows.Forms;
+using Obnevio.QuickFields.Connection;
 
 namespace Obnevio.QuickFields
 {

@@ -16,6 +16,7 @@ using Obnevio.QuickFields.Runtime;
 using Obnevio.QuickFields.ComponentModel;
 using Obnevio.QuickFields.Scripting;
 using Obnevio.QuickFields.UI;
+using Obnevio.QuickFields.Connection;
 
 
 namespace Obnevio.QuickFields

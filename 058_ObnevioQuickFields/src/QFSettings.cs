@@ -19,7 +19,6 @@ namespace Obnevio.QuickFields
     using Obnevio.ComponentModel;
     using Obnevio.Project;
     using Obnevio.QuickFields.Connection;
-    using Obnevio.QuickFields.Connection.ComponentModel;
     using Obnevio.QuickFields.ComponentModel;
     using Obnevio.QuickFields.Scripting;
     using Obnevio.UI;

@@ -7,6 +7,7 @@ using Obnevio.Project.Design;
 using Obnevio.UI;
 using Obnevio.QuickFields;
 using Obnevio.QuickFields.Scripting;
+using Obnevio.QuickFields.Connection;
 
 namespace Obnevio.QuickFields
 {

@@ -5,6 +5,7 @@ using System.Linq;
 using System.Xml;
 using Obnevio.QuickFields.UI.DocumentClassOptions;
 using Obnevio.Serialization;
+using Obnevio.QuickFields.Connection;
 
 namespace Obnevio.QuickFields.ComponentModel
 {

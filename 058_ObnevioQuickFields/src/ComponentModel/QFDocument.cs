@@ -15,6 +15,7 @@ using Obnevio.Utility;
 using Obnevio.QuickFields.ComponentModel.Design;
 using Obnevio.QuickFields.UI;
 using Obnevio.BatchProcessor.Runtime;
+using Obnevio.QuickFields.Connection;
 
 namespace Obnevio.QuickFields.ComponentModel
 {

@@ -12,6 +12,7 @@ using Obnevio.QuickFields.ComponentModel.Design;
 using Obnevio.Serialization;
 using Obnevio.ComponentModel;
 using System.ComponentModel;
+using Obnevio.QuickFields.Connection;
 
 namespace Obnevio.QuickFields.ComponentModel
 {

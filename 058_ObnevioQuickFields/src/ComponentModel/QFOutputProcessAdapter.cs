@@ -40,7 +40,7 @@ namespace Obnevio.QuickFields.ComponentModel
         /// <param name="userName">Name of the user.</param>
         /// <param name="password">The password.</param>
         /// <param name="applyChanges">if set to <c>true</c> [apply changes].</param>
-        protected override void ApplyLoginChanges(StoreDocumentOptions options, string userName, Obnevio.Project.Security.SecureString password, bool applyChanges)
+        protected override void ApplyLoginChanges(StoreDocumentOptions options, string userName, SecureString password, bool applyChanges)
         {
             // Document classes that do not support connections leave the options unchanged.
             ISupportConnections supportsProfiles = this.DocumentClass as ISupportConnections;

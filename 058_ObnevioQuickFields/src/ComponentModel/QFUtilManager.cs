@@ -2,6 +2,7 @@ using Obnevio.BatchProcessor;
 using System;
 using Obnevio.BatchProcessor.ComponentModel;
 using Obnevio.QuickFields;
+using Obnevio.QuickFields.Connection.Models.Rest;
 
 namespace Obnevio.QuickFields.ComponentModel
 {

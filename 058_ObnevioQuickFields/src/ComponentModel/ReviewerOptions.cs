@@ -1,5 +1,6 @@
 using Obnevio.QuickFields.UI.DocumentClassOptions;
 using Obnevio.Serialization;
+using Obnevio.QuickFields.Connection;
 using System;
 using System.Collections.Generic;
 using System.Globalization;

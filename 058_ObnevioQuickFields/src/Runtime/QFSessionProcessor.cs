@@ -23,6 +23,7 @@ using Obnevio.QuickFields.UI;
 using Obnevio.QuickFields.Runtime.Revision;
 using Obnevio.Serialization;
 using Obnevio.Project.Script;
+using Obnevio.QuickFields.Connection.Models.Rest;
 
 namespace Obnevio.QuickFields.Runtime
 {

@@ -12,6 +12,7 @@ using Obnevio.Project.Script;
 using Obnevio.Project.Script.UI;
 using Obnevio.Project.Script.ComponentModel;
 using Obnevio.Project.Script.ComponentModel.Design;
+using Obnevio.QuickFields.Connection;
 
 namespace Obnevio.QuickFields.Scripting
 {

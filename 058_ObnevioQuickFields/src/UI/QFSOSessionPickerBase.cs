@@ -5,6 +5,8 @@ using System.Windows.Forms;
 
 using Obnevio.BatchProcessor;
 using Obnevio.UI;
+using Obnevio.QuickFields.Connection.Models.Rest;
+using Obnevio.QuickFields.Connection.Exceptions;
 
 namespace Obnevio.QuickFields.UI
 {

@@ -1,6 +1,7 @@
 using System;
 using Obnevio.QuickFields.ComponentModel;
 using System.Windows.Forms;
+using Obnevio.QuickFields.Connection;
 
 
 namespace Obnevio.QuickFields.ComponentModel.Design

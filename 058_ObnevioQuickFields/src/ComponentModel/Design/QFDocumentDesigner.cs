@@ -27,6 +27,7 @@ using Obnevio.QuickFields.UI;
 
 using static Obnevio.BatchProcessor.ComponentModel.Design.DocumentDesigner;
 using Obnevio.Project.Script;
+using Obnevio.QuickFields.Connection;
 
 namespace Obnevio.QuickFields.ComponentModel.Design
 {

@@ -7,6 +7,7 @@ using Obnevio.UI;
 using Obnevio.QuickFields.UI.Properties;
 using Obnevio.ComponentModel;
 using Obnevio.BatchProcessor;
+using Obnevio.QuickFields.Connection;
 
 namespace Obnevio.QuickFields.UI.DocumentClassOptions
 {

@@ -7,6 +7,7 @@ using System;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Windows.Forms;
+using Obnevio.QuickFields.Connection;
 
 namespace Obnevio.QuickFields.UI.DocumentClassOptions
 {
