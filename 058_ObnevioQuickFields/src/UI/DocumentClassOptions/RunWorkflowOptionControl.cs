@@ -11,6 +11,8 @@ using System.Linq;
 using System.Windows.Forms;
 using Obnevio.QuickFields.ComponentModel;
 using Obnevio.Project;
+using Obnevio.Workflow;
+using Obnevio.Workflow.Objects;
 
 namespace Obnevio.QuickFields.UI.DocumentClassOptions
 {
