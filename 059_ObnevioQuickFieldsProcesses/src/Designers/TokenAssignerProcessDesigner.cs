@@ -29,7 +29,7 @@ namespace Obnevio.QuickFields.Processes.Designers
             // The conversion check runs first, so a rejected paste never renames tokens.
             if (!this.IsConversionAllowed(originalItem, targetItem))
             {
-                BPManager.ShowMessageBox(Properties.Resources.ProcessConversionNotAllowed, System.Windows.Forms.MessageBoxButtons.OK, System.Windows.Forms.MessageBoxIcon.Warning);
+                BPManager.ShowMessageBox(Resources.ProcessConversionNotAllowed, System.Windows.Forms.MessageBoxButtons.OK, System.Windows.Forms.MessageBoxIcon.Warning);
                 return false;
             }
 

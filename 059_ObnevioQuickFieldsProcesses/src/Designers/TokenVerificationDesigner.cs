@@ -25,7 +25,7 @@ namespace Obnevio.QuickFields.Processes.Designers
         /// a localized label. Every read builds a new array.
         /// </summary>
         public object[] Delimiters => new object[] { 
-                            new Display<string>(" ", Properties.Resources.SpaceDelimiter), 
+                            new Display<string>(" ", Resources.SpaceDelimiter), 
                             new Display<string>(",", ","), 
                             new Display<string>(".", "."), 
                             new Display<string>(";", ";"), 

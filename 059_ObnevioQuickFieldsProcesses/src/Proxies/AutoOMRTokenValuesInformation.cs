@@ -20,9 +20,9 @@ namespace Obnevio.QuickFields.Processes.Proxies
         {
             // The defaults come from localized resources. NoneToken starts with the same text as
             // FalseToken.
-            trueToken = Properties.Resources.True;
-            falseToken = Properties.Resources.False;
-            noneToken = Properties.Resources.False;
+            trueToken = Resources.True;
+            falseToken = Resources.False;
+            noneToken = Resources.False;
             tokens = new List<string>();
         }
 

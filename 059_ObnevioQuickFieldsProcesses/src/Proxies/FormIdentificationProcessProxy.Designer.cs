@@ -4,10 +4,10 @@ using System.Collections.Generic;
 
 namespace Obnevio.QuickFields.Processes.Proxies
 {
-	[global::SRDisplayName("FormIdentificationProcessDisplayName")]
-	[global::SRDescription("FormIdentificationProcessDesc")]
-	[global::SRCategory("ProcessesCategory")]
-	[global::SRBitmap("FormIdentificationIcon")]
+	[global::Obnevio.QuickFields.Processes.SRDisplayName("FormIdentificationProcessDisplayName")]
+	[global::Obnevio.QuickFields.Processes.SRDescription("FormIdentificationProcessDesc")]
+	[global::Obnevio.QuickFields.Processes.SRCategory("ProcessesCategory")]
+	[global::Obnevio.QuickFields.Processes.SRBitmap("FormIdentificationIcon")]
 	[global::System.ComponentModel.DesignerCategoryAttribute("identification")]
 	[global::Obnevio.BatchProcessor.ComponentModel.Design.ProcessTypeConversionAttribute(Obnevio.BatchProcessor.ComponentModel.Design.ProcessCategoryTypes.Identification)]
 	[global::System.ComponentModel.DesignerAttribute(typeof(Obnevio.QuickFields.ComponentModel.Conditions.FormattedConditionDesigner), typeof(Obnevio.BatchProcessor.UI.Conditions.IConditionExEditControlDesigner))]
@@ -59,9 +59,9 @@ namespace Obnevio.QuickFields.Processes.Proxies
 
 		#region properties
 
-		[global::SRDisplayName("ConfidenceLevelDisplayName")]
-		[global::SRInstructions("ConfidenceLevelInstructions")]
-		[global::HREditPanelHelp("Confidence_Title", "Confidence_Text")]
+		[global::Obnevio.QuickFields.Processes.SRDisplayName("ConfidenceLevelDisplayName")]
+		[global::Obnevio.QuickFields.Processes.SRInstructions("ConfidenceLevelInstructions")]
+		[global::Obnevio.QuickFields.Processes.HREditPanelHelp("Confidence_Title", "Confidence_Text")]
 		[global::Obnevio.ComponentModel.Sortable(3)]
 		[global::Obnevio.ComponentModel.EditControl(
 			typeof(global::Obnevio.UI.EditPanel.EditRadioEnumControl),
@@ -89,9 +89,9 @@ namespace Obnevio.QuickFields.Processes.Proxies
 		[SRInstructions("PreprocessAlignmentInstructions")]
 		[global::Obnevio.ComponentModel.Sortable(4)]
 		[global::Obnevio.ComponentModel.EditControl(typeof(global::Obnevio.UI.EditPanel.EditRadioEnumControl), new object[] { typeof(FormIDCleanupPreprocesses) }, false)]
-		[global::HREditPanelHelp("PreprocessAlignment_Title", "PreprocessAlignment_Text")]
-		[global::HREditPanelHelpItem("PreprocessAlignment_Item1_Title", "PreprocessAlignment_Item1_Text", 1)]
-		[global::HREditPanelHelpItem("PreprocessAlignment_Item2_Title", "PreprocessAlignment_Item2_Text", 2)]
+		[global::Obnevio.QuickFields.Processes.HREditPanelHelp("PreprocessAlignment_Title", "PreprocessAlignment_Text")]
+		[global::Obnevio.QuickFields.Processes.HREditPanelHelpItem("PreprocessAlignment_Item1_Title", "PreprocessAlignment_Item1_Text", 1)]
+		[global::Obnevio.QuickFields.Processes.HREditPanelHelpItem("PreprocessAlignment_Item2_Title", "PreprocessAlignment_Item2_Text", 2)]
 		public FormIDCleanupPreprocesses PreprocessAlignment
 		{
 			get

@@ -8,12 +8,12 @@ using Obnevio.QuickFields.ComponentModel.Conditions;
 
 namespace Obnevio.QuickFields.Processes.Proxies
 {
-	[global::SRDisplayName("FormRegistrationProcessDisplayName")]
-	[global::SRDescription("FormRegistrationProcessDesc")]
-	[global::SRCategory("FormsProcessingCategory")]
-	[global::SRBitmap("FormRegistrationIcon")]
-	[global::SRBeforeProcessImage("FormRegistrationBeforeImage")]
-	[global::SRAfterProcessImage("FormRegistrationAfterImage")]
+	[global::Obnevio.QuickFields.Processes.SRDisplayName("FormRegistrationProcessDisplayName")]
+	[global::Obnevio.QuickFields.Processes.SRDescription("FormRegistrationProcessDesc")]
+	[global::Obnevio.QuickFields.Processes.SRCategory("FormsProcessingCategory")]
+	[global::Obnevio.QuickFields.Processes.SRBitmap("FormRegistrationIcon")]
+	[global::Obnevio.QuickFields.Processes.SRBeforeProcessImage("FormRegistrationBeforeImage")]
+	[global::Obnevio.QuickFields.Processes.SRAfterProcessImage("FormRegistrationAfterImage")]
 	[global::System.ComponentModel.DesignerCategoryAttribute("preprocess|identification")]
 	[global::Obnevio.BatchProcessor.ComponentModel.Design.ProcessType(global::Obnevio.BatchProcessor.ComponentModel.ProcessTypes.Preprocess)]
 	[global::Obnevio.BatchProcessor.ComponentModel.Design.SerializationProcessConverterAttribute(global::Obnevio.BatchProcessor.ComponentModel.Design.ProcessCategoryTypes.PagedProcess, global::Obnevio.BatchProcessor.ComponentModel.Design.ProcessCategoryTypes.Preprocess, typeof(global::Obnevio.QuickFields.Processes.Proxies.FormRegistrationPagedProcessProxy))]
@@ -62,9 +62,9 @@ namespace Obnevio.QuickFields.Processes.Proxies
 		#endregion
 	}
 
-	[global::SRDisplayName("FormRegistrationProcessDisplayName")]
-	[global::SRCategory("FormsProcessingCategory")]
-	[global::SRBitmap("FormRegistrationIcon")]
+	[global::Obnevio.QuickFields.Processes.SRDisplayName("FormRegistrationProcessDisplayName")]
+	[global::Obnevio.QuickFields.Processes.SRCategory("FormsProcessingCategory")]
+	[global::Obnevio.QuickFields.Processes.SRBitmap("FormRegistrationIcon")]
 	[global::Obnevio.BatchProcessor.ComponentModel.Design.SerializationProcessConverterAttribute(global::Obnevio.BatchProcessor.ComponentModel.Design.ProcessCategoryTypes.Preprocess, global::Obnevio.BatchProcessor.ComponentModel.Design.ProcessCategoryTypes.PagedProcess, typeof(global::Obnevio.QuickFields.Processes.Proxies.FormRegistrationProcessProxy))]
 	public sealed class FormRegistrationPagedProcessProxy : FormRegistrationProcessProxy, global::Obnevio.BatchProcessor.ComponentModel.IPageRange
 	{
@@ -74,11 +74,11 @@ namespace Obnevio.QuickFields.Processes.Proxies
 			PageRange = "1";
 		}
 
-		[global::SRDisplayName("PageRangeDisplayName")]
-		[global::SRInstructions("PageRangeInstructions")]
+		[global::Obnevio.QuickFields.Processes.SRDisplayName("PageRangeDisplayName")]
+		[global::Obnevio.QuickFields.Processes.SRInstructions("PageRangeInstructions")]
 		[global::Obnevio.ComponentModel.Sortable(2)]
 		[global::Obnevio.ComponentModel.EditControl("Obnevio.BatchProcessor.UI.PageRangeEditControl, Obnevio.BatchProcessor.UI", false, ShowInstructions = true)]
-		[global::HREditPanelHelpItem("PageRange_Title", "PageRange_Text", 1)]
+		[global::Obnevio.QuickFields.Processes.HREditPanelHelpItem("PageRange_Title", "PageRange_Text", 1)]
 		[global::System.ComponentModel.Browsable(true)]
 		public override string PageRange
 		{

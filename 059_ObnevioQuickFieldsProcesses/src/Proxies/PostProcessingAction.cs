@@ -38,13 +38,13 @@ namespace Obnevio.QuickFields.Processes.Proxies
 
             if (MoveAction == PostProcessMoveAction.None && AssignTag == false)
             {
-                sb.Append(Properties.Resources.None);
+                sb.Append(Resources.None);
             }
             else
             {
                 if (MoveAction == PostProcessMoveAction.Move)
                 {
-                    sb.Append(String.Format(Properties.Resources.MoveTo, this.MoveToPath));
+                    sb.Append(String.Format(Resources.MoveTo, this.MoveToPath));
                     if (AssignTag)
                     {
                         sb.Append(". ");
@@ -52,7 +52,7 @@ namespace Obnevio.QuickFields.Processes.Proxies
                 }
                 else if (MoveAction == PostProcessMoveAction.Delete)
                 {
-                    sb.Append(Properties.Resources.Delete);
+                    sb.Append(Resources.Delete);
                 }
 
                 if (MoveAction != PostProcessMoveAction.Delete)
@@ -60,7 +60,7 @@ namespace Obnevio.QuickFields.Processes.Proxies
                     if (AssignTag)
                     {
                         sb.Append(
-                            String.Format(Properties.Resources.AssignTag, this.Tag)
+                            String.Format(Resources.AssignTag, this.Tag)
                              );
                     }
                 }
