@@ -16,6 +16,8 @@ using System.Drawing.Drawing2D;
 using System.IO;
 using System.Threading;
 using System.Windows.Forms;
+using ToolTip = System.Windows.Forms.ToolTip;
+using PropertyValueChangedEventArgs = Obnevio.ComponentModel.PropertyValueChangedEventArgs;
 namespace Obnevio.QuickFields.Processes
 {
     /// <summary>

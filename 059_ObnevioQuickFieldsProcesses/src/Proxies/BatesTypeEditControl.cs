@@ -3,6 +3,7 @@ using System.ComponentModel;
 using System.Windows.Forms;
 using Obnevio.ComponentModel;
 using Obnevio.UI.EditPanel;
+using PropertyValueChangedEventArgs = Obnevio.ComponentModel.PropertyValueChangedEventArgs;
 
 namespace Obnevio.QuickFields.Processes.Proxies
 {

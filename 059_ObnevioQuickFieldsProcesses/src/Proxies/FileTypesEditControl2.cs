@@ -17,6 +17,7 @@ using Obnevio.ComponentModel;
 using Obnevio.Project;
 using Obnevio.UI;
 using Obnevio.UI.EditPanel;
+using PropertyValueChangedEventArgs = Obnevio.ComponentModel.PropertyValueChangedEventArgs;
 
 #endregion
 

@@ -11,6 +11,7 @@ using Obnevio.QuickFields.ComponentModel;
 using Obnevio.QuickFields.Processes.Designers;
 using Obnevio.UI;
 using Obnevio.UI.EditPanel;
+using PropertyValueChangedEventArgs = Obnevio.ComponentModel.PropertyValueChangedEventArgs;
 
 namespace Obnevio.QuickFields.Processes.Proxies
 {

@@ -3,6 +3,7 @@ using Obnevio.QuickFields.ComponentModel;
 using Obnevio.QuickFields.Processes.PDF;
 using System;
 using System.Windows.Forms;
+using PropertyValueChangedEventArgs = Obnevio.ComponentModel.PropertyValueChangedEventArgs;
 
 namespace Obnevio.QuickFields.Processes.Proxies
 {

@@ -1,4 +1,5 @@
 using Obnevio.BatchProcessor;
+using Obnevio.BatchProcessor.ComponentModel;
 using Obnevio.BatchProcessor.ComponentModel.Design;
 using Obnevio.ComponentModel;
 using Obnevio.Project;

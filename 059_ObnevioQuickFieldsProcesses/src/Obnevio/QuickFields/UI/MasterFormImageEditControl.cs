@@ -8,6 +8,7 @@ using Obnevio.QuickFields.ComponentModel.Design;
 using Obnevio.BatchProcessor;
 using Obnevio.QuickFields;
 using Obnevio.BatchProcessor.ComponentModel;
+using PropertyValueChangedEventArgs = Obnevio.ComponentModel.PropertyValueChangedEventArgs;
 
 namespace Obnevio.QuickFields.UI
 {
