@@ -38,6 +38,14 @@ namespace Obnevio.QuickFields.Processes.Proxies
             set => uxSelected.Text = value;
         }
 
+        /// <summary>
+        /// The setup dialog whose connection supplies the repository's folders, templates, tags
+        /// and fields.
+        /// </summary>
+        [Browsable(false)]
+        [DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
+        public SELDEVEXSetupDialog ParentDialog { get; set; }
+
         [Browsable(false)]
         public bool IsSelected
         {
