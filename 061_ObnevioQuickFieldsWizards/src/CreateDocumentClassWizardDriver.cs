@@ -6,17 +6,14 @@ using System.Windows.Forms;
 using Obnevio.BatchProcessor;
 using Obnevio.BatchProcessor.ComponentModel;
 using Obnevio.BatchProcessor.ComponentModel.Design;
-using Obnevio.BatchProcessor.Engines;
-using Obnevio.BatchProcessor.Engines.Design;
 using Obnevio.Project;
 using Obnevio.Project.Data;
 using Obnevio.Project.Data.UI;
-using Obnevio.Project.UI;
 using Obnevio.QuickFields.ComponentModel;
 using Obnevio.QuickFields.ComponentModel.Design;
 using Obnevio.QuickFields.Runtime;
-using Obnevio.UI.ComboBoxEx;
-using Obnevio.UI.ControlWithTokens;
+using static Obnevio.UI.ComboBoxEx;
+using static Obnevio.UI.ControlWithTokens;
 using Obnevio.UI.Wizard;
 
 namespace Obnevio.QuickFields.Wizards
