@@ -162,6 +162,11 @@ namespace Obnevio.QuickFields.Connection
             }
         }
     }
+}
+
+namespace Obnevio.QuickFields
+{
+    using Obnevio.QuickFields.Connection;
 
     /// <summary>Downloads sessions from the session server into the temporary folder.</summary>
     public class Downloader
