@@ -445,7 +445,7 @@ namespace Obnevio.QuickFields.Processes.Runtime
                         {
                             if (pmOption.TokenType == PatternMatchingTokenType.AllMatchMV)
                             {
-                                token.TokenType = BPTokenType.bpTokenTypeNormal | BPTokenType.bpTokenTypeMultiValue; //make multivalued normal
+                                token.TokenType = (int)(BPTokenType.bpTokenTypeNormal | BPTokenType.bpTokenTypeMultiValue); //make multivalued normal
                                 token.TokenValueEx = multiValue;
                             }
                             else
@@ -457,7 +457,7 @@ namespace Obnevio.QuickFields.Processes.Runtime
                         {
                             if (pmOption.TokenType == PatternMatchingTokenType.AllMatchMV)
                             {
-                                token.TokenType = BPTokenType.bpTokenTypeNormal | BPTokenType.bpTokenTypeMultiValue; //make multivalued normal
+                                token.TokenType = (int)(BPTokenType.bpTokenTypeNormal | BPTokenType.bpTokenTypeMultiValue); //make multivalued normal
 
                                 // When matching a token without clearing invalid values, keep the token's original values.
                                 if (pmOption.MatchToken && !pmOption.ClearInvalid)
@@ -514,7 +514,7 @@ namespace Obnevio.QuickFields.Processes.Runtime
                         // are not.
                         if (page != null)
                         {
-                            token.TokenType |= BPTokenType.bpTokenTypeExternal;
+                            token.TokenType |= (int)BPTokenType.bpTokenTypeExternal;
                         }
 
                         tm.AddToken(token);

@@ -347,9 +347,9 @@ namespace Obnevio.QuickFields.Processes.Runtime
 
                     // The external flag is added to each touched token without clearing any other
                     // type bits.
-                    if ((token.TokenType & BPTokenType.bpTokenTypeExternal) != BPTokenType.bpTokenTypeExternal)
+                    if ((token.TokenType & (int)BPTokenType.bpTokenTypeExternal) != (int)BPTokenType.bpTokenTypeExternal)
                     {
-                        token.TokenType |= BPTokenType.bpTokenTypeExternal;
+                        token.TokenType |= (int)BPTokenType.bpTokenTypeExternal;
                     }
                 }
             }
