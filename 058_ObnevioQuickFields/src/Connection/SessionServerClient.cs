@@ -128,7 +128,7 @@ namespace Obnevio.QuickFields.Connection
         {
             string path = Path.Combine(folder, "Session" + id + ".qfx");
             using (WebResponse response = Send("sessions/" + id + "/file"))
-            using (Stream input = response.GetResponseStream())
+            using (System.IO.Stream input = response.GetResponseStream())
             using (FileStream output = File.Create(path))
             {
                 input.CopyTo(output);
@@ -139,7 +139,7 @@ namespace Obnevio.QuickFields.Connection
         T Get<T>(string relative)
         {
             using (WebResponse response = Send(relative))
-            using (Stream stream = response.GetResponseStream())
+            using (System.IO.Stream stream = response.GetResponseStream())
             {
                 return (T)new DataContractJsonSerializer(typeof(T)).ReadObject(stream);
             }

@@ -47,6 +47,20 @@ namespace Obnevio.Workflow.Objects
 
 namespace Obnevio.Workflow
 {
+    /// <summary>The workflow server's settings that clients read: where its web services are.</summary>
+    [DataContract]
+    public class WorkflowSettings
+    {
+        [DataMember(Name = "webServicesOptions")] public WebServicesOptions WebServicesOptions { get; set; }
+    }
+
+    [DataContract]
+    public class WebServicesOptions
+    {
+        /// <summary>The base address of the workflow web services (instances are started under {base}/api/instances).</summary>
+        [DataMember(Name = "workflowWebServicesUriBase")] public string WorkflowWebServicesUriBase { get; set; }
+    }
+
     /// <summary>The published workflows of a workflow server.</summary>
     public class WorkflowDatabase
     {
@@ -80,7 +94,7 @@ namespace Obnevio.Workflow
             request.Accept = "application/json";
             request.UserAgent = applicationName;
             using (WebResponse response = request.GetResponse())
-            using (Stream stream = response.GetResponseStream())
+            using (System.IO.Stream stream = response.GetResponseStream())
                 return (T)new DataContractJsonSerializer(typeof(T)).ReadObject(stream);
         }
     }
@@ -94,6 +108,9 @@ namespace Obnevio.Workflow
         }
 
         public WorkflowDatabase Database { get; private set; }
+
+        /// <summary>The server's settings, read from it.</summary>
+        public WorkflowSettings Settings { get { return Database.Get<WorkflowSettings>("settings"); } }
 
         public static WorkflowConnection CreateConnection(string server, string applicationName)
         {

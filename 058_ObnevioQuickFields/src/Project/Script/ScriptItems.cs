@@ -64,6 +64,8 @@ namespace Obnevio.Project.Script.ComponentModel
             set { code = value; }
         }
 
+        public string ExportPath { get; set; }
+
         /// <summary>A copy with a new name and key, outside any tree.</summary>
         public virtual IScriptDocument Clone(string name)
         {

@@ -4,6 +4,7 @@
 using System;
 using System.Collections.Generic;
 using System.Reflection;
+using System.Xml;
 using Obnevio.ComponentModel;
 
 namespace Obnevio.Project.Script
@@ -28,6 +29,8 @@ namespace Obnevio.Project.Script
     public interface IScriptDocument : IScriptItem
     {
         string Code { get; set; }
+        /// <summary>The file the document was imported from or is exported to; null when none.</summary>
+        string ExportPath { get; set; }
         IScriptDocument Clone(string name);
     }
 
@@ -79,19 +82,47 @@ namespace Obnevio.Project.Script
         IScriptItem FindItem(string key);
     }
 
-    /// <summary>A parameter of a script entry point.</summary>
+    /// <summary>A parameter of a script entry point: its type, name, direction and the summary its stub documents.</summary>
     public class ScriptParameter
     {
-        public ScriptParameter(Type type, string name, string description)
+        public static readonly ScriptParameter[] EmptyArray = new ScriptParameter[0];
+
+        public ScriptParameter()
         {
-            this.Type = type;
-            this.Name = name;
-            this.Description = description;
         }
 
-        public Type Type { get; }
-        public string Name { get; }
-        public string Description { get; }
+        public ScriptParameter(Type type, string name, string summaryComment)
+        {
+            Type = type;
+            Name = name;
+            SummaryComment = summaryComment;
+        }
+
+        public Type Type { get; set; }
+        public string Name { get; set; }
+        public string SummaryComment { get; set; }
+        public bool IsByReference { get; set; }
+        public bool IsOutput { get; set; }
+
+        /// <summary>Reads what <see cref="WriteXml"/> writes; a type that no longer resolves reads as null.</summary>
+        public void ReadXml(XmlReader reader)
+        {
+            string typeName = reader.ReadElementString("Type");
+            Type = string.IsNullOrEmpty(typeName) ? null : Type.GetType(typeName, false);
+            Name = reader.ReadElementString("Name");
+            SummaryComment = reader.ReadElementString("SummaryComment");
+            IsByReference = XmlConvert.ToBoolean(reader.ReadElementString("IsByReference"));
+            IsOutput = XmlConvert.ToBoolean(reader.ReadElementString("IsOutput"));
+        }
+
+        public void WriteXml(XmlWriter writer)
+        {
+            writer.WriteElementString("Type", Type != null ? Type.AssemblyQualifiedName : string.Empty);
+            writer.WriteElementString("Name", Name);
+            writer.WriteElementString("SummaryComment", SummaryComment);
+            writer.WriteElementString("IsByReference", XmlConvert.ToString(IsByReference));
+            writer.WriteElementString("IsOutput", XmlConvert.ToString(IsOutput));
+        }
     }
 
     /// <summary>An attribute on a script method, as written in the script's source.</summary>

@@ -150,7 +150,7 @@ namespace Obnevio.QuickFields.Runtime.Revision
             foreach (FieldValue change in changes.Values)
             {
                 string text = change.IsDeleted ? "(deleted)" : string.Join(", ", change.Value.Select(v => Convert.ToString(v)));
-                Obnevio.Project.BaseProject.ShowDebugMessage(string.Format("{0} [{1}] {2}: {3} = {4}", CommitTime.ToString("T"), Name, sessionItem != null ? sessionItem.Name : string.Empty, change.FieldName, text));
+                Obnevio.Project.BaseProject.ShowDebugMessage(string.Format("{0} [{1}] {2}: {3} = {4}", CommitTime.ToString("T"), Name, sessionItem is INamedItem ? ((INamedItem)sessionItem).Name : string.Empty, change.FieldName, text));
             }
         }
 

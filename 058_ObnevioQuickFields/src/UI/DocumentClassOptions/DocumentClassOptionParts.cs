@@ -227,7 +227,7 @@ namespace Obnevio.QuickFields.UI.DocumentClassOptions
             {
                 TagProperties tag = (TagProperties)row.Tag;
                 tags.Definitions.Add(tag);
-                tags.SetTagValue(tag.Name, Convert.ToString(row.Cells["Comment"].Value));
+                tags.SetTagValue(tag.Name, true, Convert.ToString(row.Cells["Comment"].Value));
             }
         }
 
