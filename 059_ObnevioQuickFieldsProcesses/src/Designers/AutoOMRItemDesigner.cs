@@ -377,7 +377,7 @@ namespace Obnevio.QuickFields.Processes.Designers
                     Rectangle boundsRectangle = GetImageBounds();
                     newZones = tool.FindCheckboxes(Rectangle.Intersect(wizard.MatchRegion.Rectangle, boundsRectangle),
                         Rectangle.Intersect(wizard.SearchRegion.Rectangle, boundsRectangle), wizard.SearchEntireImage, confidence,
-                        ((MasterFormCollection)currentProxy.FormContainer)[0].ImageFile, this);
+                        ((MasterFormContainer)currentProxy.FormContainer)[0].ImageFile, this);
                 }
                 currentCollection.SearchRegion = new EnumWithData<RegionType, Rectangle>(wizard.SearchType, wizard.SearchRegion.Rectangle);
                 currentCollection.MatchRegion = wizard.MatchRegion.Rectangle;
@@ -523,7 +523,7 @@ namespace Obnevio.QuickFields.Processes.Designers
         }
         public Rectangle GetImageBounds()
         {
-            var image = ((MasterFormCollection)currentProxy.FormContainer)[0].Image;
+            var image = ((MasterFormContainer)currentProxy.FormContainer)[0].Image;
             return new Rectangle(0, 0, image.Width, image.Height);
         }
         /// <summary>
