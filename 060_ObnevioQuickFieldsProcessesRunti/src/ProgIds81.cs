@@ -83,7 +83,6 @@ namespace Obnevio.QuickFields.Processes.Runtime
     [Guid("1583221D-423F-4273-9AB1-D053A25C03B5")]
     [ClassInterface(ClassInterfaceType.None)]
     [ProgId("TokenAggregator.BPProcessEx.1")]
-    [LicenseProvider(typeof(QFLicenseProvider))]
     public class TokenAggregatorProcess81 : TokenAggregatorProcess
     {
     }
@@ -92,7 +91,6 @@ namespace Obnevio.QuickFields.Processes.Runtime
     [Guid("D22AAA54-F853-46BE-A60E-DB6F96BAC9C3")]
     [ClassInterface(ClassInterfaceType.None)]
     [ProgId("TokenAssigner.BPProcessEx.1")]
-    [LicenseProvider(typeof(QFLicenseProvider))]
     public class TokenAssignerProcess81 : TokenAssignerProcess
     {
     }
