@@ -14,7 +14,7 @@ namespace Obnevio.QuickFields.Processes.Designers
     /// </summary>
     internal class AutoOMRGroupZoneDesigner : Obnevio.BatchProcessor.ComponentModel.Design.ZoneDesigner
     {
-        protected override void OnNotifyAnnotationMoved(object sender, Obnevio.BatchProcessor.ComponentModel.Annotation annotation, Rectangle oldLocation, Rectangle newLocation)
+        protected override void OnNotifyAnnotationMoved(object sender, Obnevio.BatchProcessor.ComponentModel.Annotations.Annotation annotation, Rectangle oldLocation, Rectangle newLocation)
         {
             base.OnNotifyAnnotationMoved(sender, annotation, oldLocation, newLocation);
             Refresh();
@@ -40,7 +40,7 @@ namespace Obnevio.QuickFields.Processes.Designers
         /// showing search regions. Any exception while building or showing it is swallowed, and no
         /// menu appears.
         /// </summary>
-        public override void ShowContextMenu(object sender, Obnevio.BatchProcessor.ComponentModel.Annotation annotation, System.Drawing.Point point)
+        public override void ShowContextMenu(object sender, Obnevio.BatchProcessor.ComponentModel.Annotations.Annotation annotation, System.Drawing.Point point)
         {
             try
             {

@@ -24,7 +24,7 @@ namespace Obnevio.QuickFields.Processes.Designers
             }
         }
 
-        public void NotifyZoneChangeCommitted(Obnevio.BatchProcessor.ComponentModel.Annotation zone)
+        public void NotifyZoneChangeCommitted(Obnevio.BatchProcessor.ComponentModel.Annotations.Annotation zone)
         {
             TestProcessWhenZoneChanged();
         }

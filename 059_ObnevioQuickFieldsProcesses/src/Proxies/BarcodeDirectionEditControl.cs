@@ -6,7 +6,7 @@ namespace Obnevio.QuickFields.Processes.Proxies
 	/// <summary>
 	/// Provides an edit control for selecting a barcode reading direction.
 	/// </summary>
-	public partial class BarcodeDirectionEditControl : UI.EditPanel.EditRadioEnumControl
+	public partial class BarcodeDirectionEditControl : Obnevio.UI.EditPanel.EditRadioEnumControl
 	{
 		public BarcodeDirectionEditControl() : base(typeof(BarcodeDirections))
 		{

@@ -33,7 +33,7 @@ namespace Obnevio.QuickFields.Processes.Proxies
     public class FixedAnnotationProcessProxy : MultiRegionProcess
     {
         private AnnotationTypeInformation annotationType;
-        private Obnevio.BatchProcessor.ComponentModel.AnnotationProtection protection;
+        private Obnevio.BatchProcessor.ComponentModel.Annotations.AnnotationProtection protection;
 
         /// <summary>
         /// Constructs a new instance of the proxy.
@@ -46,7 +46,7 @@ namespace Obnevio.QuickFields.Processes.Proxies
             annotationType = new AnnotationTypeInformation(AnnotationTypeEnum.Redaction, Color.Black, null);
             // New processes start with no protection; a session file without the protection
             // element leaves this default in place.
-            protection = Obnevio.BatchProcessor.ComponentModel.AnnotationProtection.None;
+            protection = Obnevio.BatchProcessor.ComponentModel.Annotations.AnnotationProtection.None;
         }
 
         /// <summary>
@@ -95,10 +95,10 @@ namespace Obnevio.QuickFields.Processes.Proxies
         [Sortable(5)]
         [SRDisplayName(nameof(AnnotationProtection))]
         [SRInstructions("AnnotationProtectionInstructions")]
-        [EditControl(typeof(EditRadioEnumControl), new object[] { typeof(Obnevio.BatchProcessor.ComponentModel.AnnotationProtection) },
+        [EditControl(typeof(EditRadioEnumControl), new object[] { typeof(Obnevio.BatchProcessor.ComponentModel.Annotations.AnnotationProtection) },
             false, ShowInstructions = true)]
         [HREditPanelHelpItem("AnnotationProtection_Title", "AnnotationProtection_Text", 1)]
-        public virtual Obnevio.BatchProcessor.ComponentModel.AnnotationProtection AnnotationProtection
+        public virtual Obnevio.BatchProcessor.ComponentModel.Annotations.AnnotationProtection AnnotationProtection
         {
             get => protection;
             set
@@ -106,7 +106,7 @@ namespace Obnevio.QuickFields.Processes.Proxies
                 // As with the annotation type, the event is raised only when the value differs.
                 if (protection != value)
                 {
-                    Obnevio.BatchProcessor.ComponentModel.AnnotationProtection oldValue = protection;
+                    Obnevio.BatchProcessor.ComponentModel.Annotations.AnnotationProtection oldValue = protection;
                     protection = value;
                     OnPropertyChanged(nameof(AnnotationProtection), oldValue, value);
                 }
@@ -237,7 +237,7 @@ namespace Obnevio.QuickFields.Processes.Proxies
             {
                 // The field is set directly, so reading the protection raises no change
                 // notification.
-                protection = XmlUtility.ReadElementContentAsEnum<Obnevio.BatchProcessor.ComponentModel.AnnotationProtection>(reader, "AnnotationProtection");
+                protection = XmlUtility.ReadElementContentAsEnum<Obnevio.BatchProcessor.ComponentModel.Annotations.AnnotationProtection>(reader, "AnnotationProtection");
             }
         }
 

@@ -15,7 +15,7 @@ namespace Obnevio.QuickFields.Processes.Proxies
 		private Obnevio.UI.FlowPanel uxActionsBox;
 		private Obnevio.UI.EvsaTroLabel uxAddAction;
 		private Obnevio.UI.RtlGroupBox uxGroupBox;
-        private UI.EvsaTroLabel uxDelete;
+        private Obnevio.UI.EvsaTroLabel uxDelete;
         protected override void Dispose(bool disposing)
         {
             if (disposing && (components != null))

@@ -178,7 +178,7 @@ namespace Obnevio.QuickFields.Processes.Proxies
         #endregion
 
         #region private interface
-        void SetColor(UI.ColorCombo control, Color value)
+        void SetColor(Obnevio.UI.ColorCombo control, Color value)
         {
             // A zero alpha selects index 0, which is No Color on the fill combo but the first
             // standard color on the line combo.
@@ -218,7 +218,7 @@ namespace Obnevio.QuickFields.Processes.Proxies
 
         }
 
-        Color GetColor(UI.ColorCombo control)
+        Color GetColor(Obnevio.UI.ColorCombo control)
         {
             // String items are the transparent label or the More label. The More label, like a
             // null selection, yields the first standard color.
@@ -282,7 +282,7 @@ namespace Obnevio.QuickFields.Processes.Proxies
         }
 
         [SuppressMessage("Microsoft.Globalization", "CA1309:UseOrdinalStringComparison", MessageId = "System.String.Compare(System.String,System.String)", Justification = "OK in this context.")]
-        private void HandleResolveTokens(object sender, UI.TokenTextBox.ResolveTokensEventArgs e)
+        private void HandleResolveTokens(object sender, Obnevio.UI.TokenTextBox.ResolveTokensEventArgs e)
         {
             BP.ISessionItem item = BP.BPManager.Instance.CurrentItem;
             BP.ComponentModel.Session session = BP.BPManager.Instance.CurrentSession as BP.ComponentModel.Session;
