@@ -150,25 +150,6 @@ namespace Obnevio.QuickFields.UI
         }
     }
 
-    /// <summary>Asks for a page number between 1 and the number of pages.</summary>
-    public class GotoPageDialog : SimpleDialog
-    {
-        readonly NumericUpDown uxPage = new NumericUpDown { Minimum = 1 };
-
-        public GotoPageDialog(int totalPages)
-        {
-            Text = "Go To Page";
-            uxPage.Maximum = Math.Max(1, totalPages);
-            AddRow(string.Format("Page (1 - {0}):", Math.Max(1, totalPages)), uxPage);
-        }
-
-        public int PageNumber
-        {
-            get { return (int)uxPage.Value; }
-            set { uxPage.Value = Math.Max(uxPage.Minimum, Math.Min(uxPage.Maximum, value)); }
-        }
-    }
-
     /// <summary>Chooses the capture engine among those available, each with its description.</summary>
     public class ChooseEngineDialog : SimpleDialog
     {
@@ -203,5 +184,29 @@ namespace Obnevio.QuickFields.UI
         }
 
         public bool ShowEngineSetup { get { return uxShowSetup.Checked; } }
+    }
+}
+
+namespace Obnevio.QuickFields
+{
+    using Obnevio.QuickFields.UI;
+
+    /// <summary>Asks for a page number between 1 and the number of pages.</summary>
+    public class GotoPageDialog : SimpleDialog
+    {
+        readonly NumericUpDown uxPage = new NumericUpDown { Minimum = 1 };
+
+        public GotoPageDialog(int totalPages)
+        {
+            Text = "Go To Page";
+            uxPage.Maximum = Math.Max(1, totalPages);
+            AddRow(string.Format("Page (1 - {0}):", Math.Max(1, totalPages)), uxPage);
+        }
+
+        public int PageNumber
+        {
+            get { return (int)uxPage.Value; }
+            set { uxPage.Value = Math.Max(uxPage.Minimum, Math.Min(uxPage.Maximum, value)); }
+        }
     }
 }
