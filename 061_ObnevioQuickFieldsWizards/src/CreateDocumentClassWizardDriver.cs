@@ -630,9 +630,9 @@ namespace Obnevio.QuickFields.Wizards
             Host.MetadataPage.SelectedVolume = p.Volume;
         }
 
-        protected virtual void HandleDocPage_RequestTokenList(object sender, RequestEventArgs<List<UI.ControlWithTokens.TokenListMenuItem>> e)
+        protected virtual void HandleDocPage_RequestTokenList(object sender, RequestEventArgs<List<Obnevio.UI.ControlWithTokens.TokenListMenuItem>> e)
         {
-            List<UI.ControlWithTokens.TokenListMenuItem> itemList = new List<UI.ControlWithTokens.TokenListMenuItem>();
+            List<Obnevio.UI.ControlWithTokens.TokenListMenuItem> itemList = new List<Obnevio.UI.ControlWithTokens.TokenListMenuItem>();
             // With no current engine, e.Value is never set and the requester receives no list.
             if (session.EngineManager.CurrentEngine == null)
             {
@@ -642,7 +642,7 @@ namespace Obnevio.QuickFields.Wizards
             TokenHelper.AddTokensToMenu(session.GetItemAvailableTokens(session.ClassManager), itemList);
             TokenHelper.AddTokensToMenu(session.GetItemAvailableTokens(docClass), itemList);
 
-            itemList.Add(new UI.ControlWithTokens.TokenListMenuItem(QFDocumentClass.CountTokenName, QFDocumentClass.CountTokenName));
+            itemList.Add(new Obnevio.UI.ControlWithTokens.TokenListMenuItem(QFDocumentClass.CountTokenName, QFDocumentClass.CountTokenName));
 
             QFDocumentProperties docProps = docClass.DocumentProperties;
             if (docProps != null && docClass != null)
@@ -660,14 +660,14 @@ namespace Obnevio.QuickFields.Wizards
                 IList<FieldProperties> fieldProps = ((QF8DocumentClass)((WorkflowItem)docClass)).TemplateFields;
                 if (connectItem != null && fieldProps.Count > 0)
                 {
-                    List<UI.ControlWithTokens.TokenListMenuItem> fieldTokenMenu = new List<UI.ControlWithTokens.TokenListMenuItem>();
-                    UI.ControlWithTokens.TokenListMenuItem fields = new UI.ControlWithTokens.TokenListMenuItem(Resources.Fields, null, "Fields");
+                    List<Obnevio.UI.ControlWithTokens.TokenListMenuItem> fieldTokenMenu = new List<Obnevio.UI.ControlWithTokens.TokenListMenuItem>();
+                    Obnevio.UI.ControlWithTokens.TokenListMenuItem fields = new Obnevio.UI.ControlWithTokens.TokenListMenuItem(Resources.Fields, null, "Fields");
                     foreach (FieldProperties fieldProp in fieldProps)
                     {
                         // Example: a field named Amount produces a token in the form
                         // "<DynamicFieldsTokenFormat>.Amount".
                         string token = String.Format("{0}.{1}", Resources.DynamicFieldsTokenFormat, fieldProp.Name);
-                        fieldTokenMenu.Add(new UI.ControlWithTokens.TokenListMenuItem(fieldProp.Name, token));
+                        fieldTokenMenu.Add(new Obnevio.UI.ControlWithTokens.TokenListMenuItem(fieldProp.Name, token));
                     }
                     fields.SubMenu = fieldTokenMenu;
                     // The Fields submenu is inserted first, ahead of the session and class tokens.

@@ -197,6 +197,6 @@ namespace Obnevio.QuickFields.Wizards.Pages
         private System.Windows.Forms.Label uxGeneralTitle;
         private System.Windows.Forms.Label uxUnidentifiedDesc;
         private System.Windows.Forms.Label uxUnidentifiedTitle;
-        private UI.AutoCenteringPanel autoCenteringPanel1;
+        private Obnevio.UI.AutoCenteringPanel autoCenteringPanel1;
     }
 }
