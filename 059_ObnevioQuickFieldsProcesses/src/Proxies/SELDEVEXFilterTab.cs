@@ -108,13 +108,13 @@ namespace Obnevio.QuickFields.Processes.Proxies
         }
 
         /// <summary>
-        /// The comparison collation of the search; an empty or null value is the repository's
-        /// default.
+        /// The comparison collation of the search; an empty, blank or null value is the
+        /// repository's default.
         /// </summary>
         public string ComparisonCollation
         {
             get { return collations[Math.Max(0, uxCollation.SelectedIndex)]; }
-            set { uxCollation.SelectedIndex = Math.Max(0, Array.IndexOf(collations, value ?? string.Empty)); }
+            set { uxCollation.SelectedIndex = Math.Max(0, Array.IndexOf(collations, (value ?? string.Empty).Trim())); }
         }
 
         public bool IsValid
