@@ -17,14 +17,22 @@ namespace Obnevio.QuickFields.Wizards.Pages
             body.WrapContents = false;
             body.AutoScroll = true;
             body.Padding = new Padding(12);
+            page.Controls.Add(body);
+            AddHeader(page, title, description);
+            return body;
+        }
+
+        /// <summary>
+        /// Docks the header band at the top, above the controls the page already holds.
+        /// </summary>
+        internal static void AddHeader(WizardPage page, string title, string description)
+        {
             ContentHeader header = new ContentHeader();
             header.Dock = DockStyle.Top;
             header.Height = 56;
             header.Title = title;
             header.Description = description;
-            page.Controls.Add(body);
             page.Controls.Add(header);
-            return body;
         }
 
         internal static T Add<T>(FlowLayoutPanel body, string label, T field) where T : Control
@@ -37,7 +45,7 @@ namespace Obnevio.QuickFields.Wizards.Pages
                 caption.Margin = new Padding(0, 8, 0, 2);
                 body.Controls.Add(caption);
             }
-            if (!(field is CheckBox) && !(field is Button))
+            if (!(field is CheckBox) && !(field is Button) && !(field is Obnevio.UI.ControlWithTokens))
             {
                 field.Width = 420;
             }

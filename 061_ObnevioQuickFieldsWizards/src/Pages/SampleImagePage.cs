@@ -22,10 +22,9 @@ namespace Obnevio.QuickFields.Wizards.Pages
 
         public SampleImagePage()
         {
-            PageLayout.Build(this, "Sample images", "Scan or import sample pages of the documents this class identifies.");
             uxSamples.Dock = DockStyle.Fill;
             Controls.Add(uxSamples);
-            uxSamples.BringToFront();
+            PageLayout.AddHeader(this, "Sample images", "Scan or import sample pages of the documents this class identifies.");
             uxSamples.IsValidChanged += delegate { Raise(IsValidChanged); };
             uxSamples.BeforeScanImage += delegate { Raise(BeforeScanSampleImage); };
             uxSamples.AfterScanImage += delegate { Raise(AfterScanSampleImage); };
