@@ -340,7 +340,7 @@ namespace Obnevio.QuickFields.Wizards
 
         protected virtual void HandleWizardFinished(object sender, CancelEventArgs e)
         {
-            Result = WizardResult.Ok;
+            Result = WizardResult.Finish;
 
             if (CreatingItem)
             {
@@ -503,13 +503,13 @@ namespace Obnevio.QuickFields.Wizards
         {
             // Changes are applied on both Next and Back, so nothing is lost when the user
             // navigates back and forth.
-            this.Host.SampleImagePage.ApplyChanges((QF8DocumentClass)(ObnevioDocumentClass)docClass);
+            this.Host.SampleImagePage.ApplyChanges((QF8DocumentClass)docClass);
             e.Page = this.Host.MetadataPage;
         }
 
         protected virtual void HandleSampleImagePageCloseFromBack(object sender, PageEventArgs e)
         {
-            this.Host.SampleImagePage.ApplyChanges((QF8DocumentClass)(ObnevioDocumentClass)docClass);
+            this.Host.SampleImagePage.ApplyChanges((QF8DocumentClass)docClass);
             e.Page = this.Host.ObnevioPage;
         }
 
@@ -525,7 +525,7 @@ namespace Obnevio.QuickFields.Wizards
 
         protected virtual void HandleSampleImagePageShown()
         {
-            Host.SampleImagePage.Initialize((QF8DocumentClass)(ObnevioDocumentClass)docClass);
+            Host.SampleImagePage.Initialize((QF8DocumentClass)docClass);
             this.wizard.NextEnabled = Host.SampleImagePage.IsValid;
         }
 
@@ -657,7 +657,7 @@ namespace Obnevio.QuickFields.Wizards
                     fullTemplateNeeded = false;
                 }
 
-                IList<FieldProperties> fieldProps = ((QF8DocumentClass)((WorkflowItem)docClass)).TemplateFields;
+                IList<FieldProperties> fieldProps = ((QF8DocumentClass)docClass).TemplateFields;
                 if (connectItem != null && fieldProps.Count > 0)
                 {
                     List<Obnevio.UI.ControlWithTokens.TokenListMenuItem> fieldTokenMenu = new List<Obnevio.UI.ControlWithTokens.TokenListMenuItem>();

@@ -59,7 +59,7 @@ namespace Obnevio.QuickFields.Wizards
 
                 // Reset on every call, so a dialog closed any way other than EndWizard reports
                 // Cancelled.
-                result = WizardResult.Cancelled;
+                result = WizardResult.Cancel;
 
                 wizardDlg.StartPosition = FormStartPosition.CenterParent;
                 wizardDlg.EndWizard += HandleEndWizard;
@@ -79,7 +79,7 @@ namespace Obnevio.QuickFields.Wizards
             // result after Close still reaches ShowWizard.
             wizardDlg.EndWizard -= HandleEndWizard;
             wizardDlg.Close();
-            result = WizardResult.Finished;
+            result = WizardResult.Finish;
         }
     }  
 }

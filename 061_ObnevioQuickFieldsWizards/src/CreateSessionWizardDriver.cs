@@ -255,7 +255,7 @@ namespace Obnevio.QuickFields.Wizards
             properties.Tags.Definitions = new List<TagProperties>(connectDocClass.Repository.GetTags(true));
             this.session.ClassManager.Add(this.docClass);
 
-            this.Result = WizardResult.Ok;
+            this.Result = WizardResult.Finish;
             OnEndWizard();
         }
 
