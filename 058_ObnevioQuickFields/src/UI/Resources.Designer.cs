@@ -700,5 +700,98 @@ namespace Obnevio.QuickFields.UI {
                 return ((global::System.Drawing.Icon)(obj));
             }
         }
+
+        internal static string StorageTitle {
+            get {
+                return ResourceManager.GetString("StorageTitle", resourceCulture);
+            }
+        }
+
+        internal static string StorageInstructions {
+            get {
+                return ResourceManager.GetString("StorageInstructions", resourceCulture);
+            }
+        }
+
+        internal static string TagsTitle {
+            get {
+                return ResourceManager.GetString("TagsTitle", resourceCulture);
+            }
+        }
+
+        internal static string TagsInstructions {
+            get {
+                return ResourceManager.GetString("TagsInstructions", resourceCulture);
+            }
+        }
+
+        internal static string RunWorkflowTitle {
+            get {
+                return ResourceManager.GetString("RunWorkflowTitle", resourceCulture);
+            }
+        }
+
+        internal static string RunWorkflowInstructions {
+            get {
+                return ResourceManager.GetString("RunWorkflowInstructions", resourceCulture);
+            }
+        }
+
+        internal static string DocClassSummary_Volume {
+            get {
+                return ResourceManager.GetString("DocClassSummary_Volume", resourceCulture);
+            }
+        }
+
+        internal static string DocClassSummary_NoVolume {
+            get {
+                return ResourceManager.GetString("DocClassSummary_NoVolume", resourceCulture);
+            }
+        }
+
+        internal static string DocClassSummary_Tags {
+            get {
+                return ResourceManager.GetString("DocClassSummary_Tags", resourceCulture);
+            }
+        }
+
+        internal static string DocClassSummary_NoTags {
+            get {
+                return ResourceManager.GetString("DocClassSummary_NoTags", resourceCulture);
+            }
+        }
+
+        internal static string DocClassSummary_Workflow {
+            get {
+                return ResourceManager.GetString("DocClassSummary_Workflow", resourceCulture);
+            }
+        }
+
+        internal static string DocClassSummary_NoWorkflow {
+            get {
+                return ResourceManager.GetString("DocClassSummary_NoWorkflow", resourceCulture);
+            }
+        }
+
+        internal static global::System.Drawing.Bitmap Storage {
+            get {
+                object obj = ResourceManager.GetObject("Storage", resourceCulture);
+                return ((global::System.Drawing.Bitmap)(obj));
+            }
+        }
+
+        internal static global::System.Drawing.Bitmap Tags {
+            get {
+                object obj = ResourceManager.GetObject("Tags", resourceCulture);
+                return ((global::System.Drawing.Bitmap)(obj));
+            }
+        }
+
+        internal static global::System.Drawing.Bitmap RunWorkflow {
+            get {
+                object obj = ResourceManager.GetObject("RunWorkflow", resourceCulture);
+                return ((global::System.Drawing.Bitmap)(obj));
+            }
+        }
     }
 }
