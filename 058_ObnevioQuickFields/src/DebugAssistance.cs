@@ -6,22 +6,11 @@ using System.Runtime.InteropServices;
 using System.Windows.Forms;
 using Obnevio.BatchProcessor;
 using Obnevio.BatchProcessor.ComponentModel;
-using Obnevio.BatchProcessor.RepositoryTasks;
-using Obnevio.Basic.Scanning;
-using Obnevio.Drawing.Annotation;
-using Obnevio.Imaging;
-using Obnevio.ProcessCtl;
-using Obnevio.ProcessDefs;
 using Obnevio.Project;
-using Obnevio.Project.Application.Services;
 using Obnevio.Project.Design;
+using System.Diagnostics;
 using Obnevio.Project.Script;
 using Obnevio.Project.Script.UI;
-using Obnevio.Project.UI;
-using Obnevio.QuickFields.Project;
-using Obnevio.QuickFields.Project.Script.Scripting;
-using Obnevio.Scanning;
-using System.Diagnostics;
 
 namespace Obnevio.QuickFields;
 

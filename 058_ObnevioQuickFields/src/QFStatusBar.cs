@@ -4,11 +4,10 @@ using System.Text;
 using Obnevio.BatchProcessor;
 using Obnevio.Project;
 using Obnevio.Project.Design;
-using Obnevio.QuickFields.Connection;
-using Obnevio.SessionClient;
 using Obnevio.UI;
 using Obnevio.QuickFields;
 using Obnevio.QuickFields.Scripting;
+using Obnevio.QuickFields.Connection;
 
 namespace Obnevio.QuickFields
 {

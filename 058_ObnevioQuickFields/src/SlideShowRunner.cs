@@ -2,14 +2,12 @@ using System;
 using System.Threading;
 
 using Obnevio.BatchProcessor;
-using Obnevio.BatchProcessor.InteropServices;
 using Obnevio.BatchProcessor.ComponentModel;
 
 using Obnevio.Project;
-using Obnevio.Project.UI;
-using Obnevio.Project.Script.Runtime;
 
 using Obnevio.BatchProcessor.Runtime;
+using Obnevio.Project.Script.Runtime;
 
 namespace Obnevio.QuickFields
 {

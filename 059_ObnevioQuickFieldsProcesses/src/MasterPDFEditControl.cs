@@ -4,9 +4,7 @@ using Obnevio.Project;
 using Obnevio.Project.Data;
 using Obnevio.QuickFields.ComponentModel;
 using Obnevio.QuickFields.ComponentModel.Design;
-using Obnevio.QuickFields.Data;
 using Obnevio.QuickFields.Processes.PDF;
-using Obnevio.QuickFields.Processes.PDF.UI;
 using Obnevio.UI;
 using Obnevio.UI.EditPanel;
 using System;
@@ -18,6 +16,8 @@ using System.Drawing.Drawing2D;
 using System.IO;
 using System.Threading;
 using System.Windows.Forms;
+using ToolTip = System.Windows.Forms.ToolTip;
+using PropertyValueChangedEventArgs = Obnevio.ComponentModel.PropertyValueChangedEventArgs;
 namespace Obnevio.QuickFields.Processes
 {
     /// <summary>

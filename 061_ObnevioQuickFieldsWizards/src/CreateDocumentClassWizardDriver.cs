@@ -6,17 +6,14 @@ using System.Windows.Forms;
 using Obnevio.BatchProcessor;
 using Obnevio.BatchProcessor.ComponentModel;
 using Obnevio.BatchProcessor.ComponentModel.Design;
-using Obnevio.BatchProcessor.Engines;
-using Obnevio.BatchProcessor.Engines.Design;
 using Obnevio.Project;
 using Obnevio.Project.Data;
 using Obnevio.Project.Data.UI;
-using Obnevio.Project.UI;
 using Obnevio.QuickFields.ComponentModel;
 using Obnevio.QuickFields.ComponentModel.Design;
 using Obnevio.QuickFields.Runtime;
-using Obnevio.UI.ComboBoxEx;
-using Obnevio.UI.ControlWithTokens;
+using static Obnevio.UI.ComboBoxEx;
+using static Obnevio.UI.ControlWithTokens;
 using Obnevio.UI.Wizard;
 
 namespace Obnevio.QuickFields.Wizards
@@ -343,7 +340,7 @@ namespace Obnevio.QuickFields.Wizards
 
         protected virtual void HandleWizardFinished(object sender, CancelEventArgs e)
         {
-            Result = WizardResult.Ok;
+            Result = WizardResult.Finish;
 
             if (CreatingItem)
             {
@@ -506,13 +503,13 @@ namespace Obnevio.QuickFields.Wizards
         {
             // Changes are applied on both Next and Back, so nothing is lost when the user
             // navigates back and forth.
-            this.Host.SampleImagePage.ApplyChanges((QF8DocumentClass)(ObnevioDocumentClass)docClass);
+            this.Host.SampleImagePage.ApplyChanges((QF8DocumentClass)docClass);
             e.Page = this.Host.MetadataPage;
         }
 
         protected virtual void HandleSampleImagePageCloseFromBack(object sender, PageEventArgs e)
         {
-            this.Host.SampleImagePage.ApplyChanges((QF8DocumentClass)(ObnevioDocumentClass)docClass);
+            this.Host.SampleImagePage.ApplyChanges((QF8DocumentClass)docClass);
             e.Page = this.Host.ObnevioPage;
         }
 
@@ -528,7 +525,7 @@ namespace Obnevio.QuickFields.Wizards
 
         protected virtual void HandleSampleImagePageShown()
         {
-            Host.SampleImagePage.Initialize((QF8DocumentClass)(ObnevioDocumentClass)docClass);
+            Host.SampleImagePage.Initialize((QF8DocumentClass)docClass);
             this.wizard.NextEnabled = Host.SampleImagePage.IsValid;
         }
 
@@ -633,9 +630,9 @@ namespace Obnevio.QuickFields.Wizards
             Host.MetadataPage.SelectedVolume = p.Volume;
         }
 
-        protected virtual void HandleDocPage_RequestTokenList(object sender, RequestEventArgs<List<UI.ControlWithTokens.TokenListMenuItem>> e)
+        protected virtual void HandleDocPage_RequestTokenList(object sender, RequestEventArgs<List<Obnevio.UI.ControlWithTokens.TokenListMenuItem>> e)
         {
-            List<UI.ControlWithTokens.TokenListMenuItem> itemList = new List<UI.ControlWithTokens.TokenListMenuItem>();
+            List<Obnevio.UI.ControlWithTokens.TokenListMenuItem> itemList = new List<Obnevio.UI.ControlWithTokens.TokenListMenuItem>();
             // With no current engine, e.Value is never set and the requester receives no list.
             if (session.EngineManager.CurrentEngine == null)
             {
@@ -645,7 +642,7 @@ namespace Obnevio.QuickFields.Wizards
             TokenHelper.AddTokensToMenu(session.GetItemAvailableTokens(session.ClassManager), itemList);
             TokenHelper.AddTokensToMenu(session.GetItemAvailableTokens(docClass), itemList);
 
-            itemList.Add(new UI.ControlWithTokens.TokenListMenuItem(QFDocumentClass.CountTokenName, QFDocumentClass.CountTokenName));
+            itemList.Add(new Obnevio.UI.ControlWithTokens.TokenListMenuItem(QFDocumentClass.CountTokenName, QFDocumentClass.CountTokenName));
 
             QFDocumentProperties docProps = docClass.DocumentProperties;
             if (docProps != null && docClass != null)
@@ -660,17 +657,17 @@ namespace Obnevio.QuickFields.Wizards
                     fullTemplateNeeded = false;
                 }
 
-                IList<FieldProperties> fieldProps = ((QF8DocumentClass)((WorkflowItem)docClass)).TemplateFields;
+                IList<FieldProperties> fieldProps = ((QF8DocumentClass)docClass).TemplateFields;
                 if (connectItem != null && fieldProps.Count > 0)
                 {
-                    List<UI.ControlWithTokens.TokenListMenuItem> fieldTokenMenu = new List<UI.ControlWithTokens.TokenListMenuItem>();
-                    UI.ControlWithTokens.TokenListMenuItem fields = new UI.ControlWithTokens.TokenListMenuItem(Resources.Fields, null, "Fields");
+                    List<Obnevio.UI.ControlWithTokens.TokenListMenuItem> fieldTokenMenu = new List<Obnevio.UI.ControlWithTokens.TokenListMenuItem>();
+                    Obnevio.UI.ControlWithTokens.TokenListMenuItem fields = new Obnevio.UI.ControlWithTokens.TokenListMenuItem(Resources.Fields, null, "Fields");
                     foreach (FieldProperties fieldProp in fieldProps)
                     {
                         // Example: a field named Amount produces a token in the form
                         // "<DynamicFieldsTokenFormat>.Amount".
                         string token = String.Format("{0}.{1}", Resources.DynamicFieldsTokenFormat, fieldProp.Name);
-                        fieldTokenMenu.Add(new UI.ControlWithTokens.TokenListMenuItem(fieldProp.Name, token));
+                        fieldTokenMenu.Add(new Obnevio.UI.ControlWithTokens.TokenListMenuItem(fieldProp.Name, token));
                     }
                     fields.SubMenu = fieldTokenMenu;
                     // The Fields submenu is inserted first, ahead of the session and class tokens.

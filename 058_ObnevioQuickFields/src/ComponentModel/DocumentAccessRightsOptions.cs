@@ -3,9 +3,9 @@ using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
 using System.Xml;
-using Obnevio.QuickFields.Connection;
 using Obnevio.QuickFields.UI.DocumentClassOptions;
 using Obnevio.Serialization;
+using Obnevio.QuickFields.Connection;
 
 namespace Obnevio.QuickFields.ComponentModel
 {

@@ -12,10 +12,10 @@ using Obnevio.Serialization;
 using Obnevio.ComponentModel;
 using Obnevio.BatchProcessor.UI;
 using Obnevio.Utility;
-using Obnevio.QuickFields.Connection;
 using Obnevio.QuickFields.ComponentModel.Design;
 using Obnevio.QuickFields.UI;
 using Obnevio.BatchProcessor.Runtime;
+using Obnevio.QuickFields.Connection;
 
 namespace Obnevio.QuickFields.ComponentModel
 {

@@ -3,18 +3,16 @@ using System.Xml;
 using System.Windows.Forms;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
-using Obnevio.CommandLine;
 using Obnevio.BatchProcessor;
 using Obnevio.BatchProcessor.Runtime;
 using Obnevio.BatchProcessor.ComponentModel;
 using Obnevio.BatchProcessor.ComponentModel.Design;
 using Obnevio.BatchProcessor.ComponentModel.Conditions;
-using Obnevio.BatchProcessor.UI.AdvancedPropertyEditor;
-using Obnevio.QuickFields.Connection;
 using Obnevio.QuickFields.ComponentModel.Design;
 using Obnevio.Serialization;
 using Obnevio.ComponentModel;
 using System.ComponentModel;
+using Obnevio.QuickFields.Connection;
 
 namespace Obnevio.QuickFields.ComponentModel
 {

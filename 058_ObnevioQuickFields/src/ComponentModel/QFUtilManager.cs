@@ -1,9 +1,8 @@
 using Obnevio.BatchProcessor;
 using System;
-using Obnevio.QuickFields.Connection.Models.Rest;
 using Obnevio.BatchProcessor.ComponentModel;
 using Obnevio.QuickFields;
-using Obnevio.QuickFields.LegacyConverter;
+using Obnevio.QuickFields.Connection.Models.Rest;
 
 namespace Obnevio.QuickFields.ComponentModel
 {

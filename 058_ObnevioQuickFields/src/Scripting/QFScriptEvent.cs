@@ -1,9 +1,9 @@
-using Obnevio.Project.Script;
 using System.Xml;
 using System.Xml.Schema;
 using System.Xml.Serialization;
 using System;
 using System.Collections.Generic;
+using Obnevio.Project.Script;
 
 namespace Obnevio.QuickFields.Scripting
 {

@@ -6,13 +6,13 @@ using System.Windows.Forms;
 using Obnevio.BatchProcessor.ComponentModel;
 using Obnevio.BatchProcessor.UI;
 using Obnevio.UI;
-using Obnevio.UI.Docking;
 using Obnevio.UI.EditPanel;
 using Obnevio.UI.Properties;
 using Obnevio.Project;
 using Obnevio.Threading;
 
 using Obnevio.QuickFields.ComponentModel;
+using PropertyValueChangedEventArgs = Obnevio.ComponentModel.PropertyValueChangedEventArgs;
 
 namespace Obnevio.QuickFields.UI
 {

@@ -4,9 +4,9 @@ using System.ComponentModel;
 using System.Windows.Forms;
 
 using Obnevio.BatchProcessor;
-using Obnevio.QuickFields.Connection.Exceptions;
-using Obnevio.QuickFields.Connection.Models.Rest;
 using Obnevio.UI;
+using Obnevio.QuickFields.Connection.Models.Rest;
+using Obnevio.QuickFields.Connection.Exceptions;
 
 namespace Obnevio.QuickFields.UI
 {

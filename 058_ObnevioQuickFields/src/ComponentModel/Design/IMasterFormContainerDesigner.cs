@@ -1,7 +1,7 @@
 using System;
 using Obnevio.QuickFields.ComponentModel;
-using Obnevio.QuickFields.Connection;
 using System.Windows.Forms;
+using Obnevio.QuickFields.Connection;
 
 
 namespace Obnevio.QuickFields.ComponentModel.Design

@@ -2,12 +2,12 @@ using Obnevio.BatchProcessor;
 using Obnevio.BatchProcessor.Runtime;
 using Obnevio.BatchProcessor.UI;
 using Obnevio.QuickFields.ComponentModel;
-using Obnevio.QuickFields.Connection;
 using Obnevio.UI;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Windows.Forms;
+using Obnevio.QuickFields.Connection;
 
 namespace Obnevio.QuickFields.UI.DocumentClassOptions
 {

@@ -10,9 +10,9 @@ using System.Collections.ObjectModel;
 using System.Linq;
 using System.Windows.Forms;
 using Obnevio.QuickFields.ComponentModel;
+using Obnevio.Project;
 using Obnevio.Workflow;
 using Obnevio.Workflow.Objects;
-using Obnevio.Project;
 
 namespace Obnevio.QuickFields.UI.DocumentClassOptions
 {

@@ -1,12 +1,13 @@
 using Obnevio.BatchProcessor.ComponentModel;
 using Obnevio.ComponentModel;
 using Obnevio.UI;
-using Obnevio.UI.ControlWithTokens;
+using static Obnevio.UI.ControlWithTokens;
 using Obnevio.UI.EditPanel;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Windows.Forms;
+using PropertyValueChangedEventArgs = Obnevio.ComponentModel.PropertyValueChangedEventArgs;
 
 namespace Obnevio.QuickFields.Processes.Revision.UI
 {

@@ -3,12 +3,12 @@ using System.Drawing;
 using System.Windows.Forms;
 using System.ComponentModel;
 using Obnevio.ComponentModel;
-using Obnevio.QuickFields.UI.ComponentModel.Design;
 using Obnevio.QuickFields.ComponentModel;
 using Obnevio.QuickFields.ComponentModel.Design;
 using Obnevio.BatchProcessor;
 using Obnevio.QuickFields;
 using Obnevio.BatchProcessor.ComponentModel;
+using PropertyValueChangedEventArgs = Obnevio.ComponentModel.PropertyValueChangedEventArgs;
 
 namespace Obnevio.QuickFields.UI
 {
