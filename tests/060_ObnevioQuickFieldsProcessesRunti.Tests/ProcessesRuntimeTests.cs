@@ -195,6 +195,7 @@ namespace Obnevio.QuickFields.Processes.Runtime.Tests
             public string this[string Name]
             {
                 get { return string.Empty; }
+                set { }
             }
 
             public IBPTokenManager GetTokenManager()

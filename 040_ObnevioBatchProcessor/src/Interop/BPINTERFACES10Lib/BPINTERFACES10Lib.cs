@@ -9,7 +9,6 @@ namespace Interop.BPINTERFACES10Lib
 	// GUID: 0FFAD3A5-8841-4D3E-A9C5-535EAC927C21
 	[Guid("0FFAD3A5-8841-4D3E-A9C5-535EAC927C21")]
 	[ComImport]
-	[DefaultMember("XML")]
 	public interface IBPContext
 	{
 		 /// <summary>
@@ -69,6 +68,25 @@ namespace Interop.BPINTERFACES10Lib
 	
 		// Members of the fuller copy of this interop (060), built here once.
 		string DocumentID { get; set; }
+
+		/// <summary>
+		/// The session variables by name (COM's parameterized property SessionVariables); C# reads it as
+		/// context["name"]. An interface can't have both an indexer and a DefaultMember attribute.
+		/// </summary>
+		[IndexerName("SessionVariables")]
+		[DispId(8)]
+		string this[[In][MarshalAs(UnmanagedType.BStr)] string Name]
+		{
+			[MethodImpl(MethodImplOptions.InternalCall)]
+			[DispId(8)]
+			[return: MarshalAs(UnmanagedType.BStr)]
+			get;
+			[MethodImpl(MethodImplOptions.InternalCall)]
+			[DispId(8)]
+			[param: In]
+			[param: MarshalAs(UnmanagedType.BStr)]
+			set;
+		}
 	}
 
 	// Interface:IBPDocumentEx

@@ -23,4 +23,40 @@ public interface IBPZoneManager
         [return: MarshalAs(UnmanagedType.BStr)]
         get;
     }
+
+    // Members 060's fixed annotation calls: the zones are read from and written to the process's
+    // markup, and handed out one copy at a time (an IBPZoneEx).
+    [MethodImpl(MethodImplOptions.InternalCall)]
+    void LoadProperties([In][MarshalAs(UnmanagedType.Interface)] IBPXMLMarkup pXMLMarkup);
+
+    [MethodImpl(MethodImplOptions.InternalCall)]
+    void SaveProperties([In][MarshalAs(UnmanagedType.Interface)] IBPXMLMarkup pXMLMarkup);
+
+    [MethodImpl(MethodImplOptions.InternalCall)]
+    int GetZoneCount();
+
+    [MethodImpl(MethodImplOptions.InternalCall)]
+    [return: MarshalAs(UnmanagedType.IDispatch)]
+    object GetZoneCopy([In] int lIndex);
+}
+
+/// <summary>
+/// A zone on a page, measured in its Units (the 10 engine's form of 017's IBPZoneEx; its type-library
+/// id is not in this code, so it is declared as a plain interface).
+/// </summary>
+public interface IBPZoneEx
+{
+    int Left { get; set; }
+
+    int Top { get; set; }
+
+    int Width { get; set; }
+
+    int Height { get; set; }
+
+    ZoneExUnitEnum Units { get; set; }
+
+    /// <summary>Converts the zone to the given units: for percent the two values are the page's width
+    /// and height in pixels, otherwise its horizontal and vertical resolution.</summary>
+    void Convert([In] ZoneExUnitEnum eUnits, [In] int lHorizontal, [In] int lVertical);
 }
