@@ -4,6 +4,7 @@ using Obnevio.BatchProcessor.ComponentModel;
 using Obnevio.BatchProcessor.ComponentModel.Design;
 using Obnevio.BatchProcessor.ComponentModel.Conditions;
 using Obnevio.BatchProcessor.Runtime;
+using Obnevio.ComponentModel;
 using Project = Obnevio.Project;
 
 namespace Obnevio.QuickFields.ComponentModel

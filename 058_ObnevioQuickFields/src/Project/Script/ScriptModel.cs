@@ -75,13 +75,6 @@ namespace Obnevio.Project.Script
         void DisableItem(IScriptItem item);
     }
 
-    /// <summary>Holds the open script projects.</summary>
-    public interface IScriptProjectManager : IScriptProcessor
-    {
-        IScriptProject[] Projects { get; }
-        IScriptItem FindItem(string key);
-    }
-
     /// <summary>A parameter of a script entry point: its type, name, direction and the summary its stub documents.</summary>
     public class ScriptParameter
     {
@@ -223,5 +216,17 @@ namespace Obnevio.Project.Script
         None,
         Warning,
         Error
+    }
+}
+
+namespace Obnevio.Project.Script.Runtime
+{
+    /// <summary>Holds the open script projects.</summary>
+    public interface IScriptProjectManager : IScriptProcessor
+    {
+        IScriptProject[] Projects { get; }
+        IScriptItem FindItem(string key);
+        /// <summary>The documents of the project, folders included, in tree order.</summary>
+        IEnumerable<IScriptDocument> GetProjectDocuments(IScriptProject project);
     }
 }

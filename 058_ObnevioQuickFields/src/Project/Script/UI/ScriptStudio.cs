@@ -8,6 +8,7 @@ using System.Linq;
 using System.Reflection;
 using System.Windows.Forms;
 using Obnevio.Project.Script.ComponentModel;
+using Obnevio.Project.Script.Runtime;
 using Obnevio.Project.TabbedUI;
 using Obnevio.UI;
 
@@ -71,6 +72,24 @@ namespace Obnevio.Project.Script.UI
                     return found;
             }
             return null;
+        }
+
+        public IEnumerable<IScriptDocument> GetProjectDocuments(IScriptProject project)
+        {
+            List<IScriptDocument> documents = new List<IScriptDocument>();
+            CollectDocuments(project, documents);
+            return documents;
+        }
+
+        static void CollectDocuments(ICompositeScriptItem parent, List<IScriptDocument> documents)
+        {
+            foreach (IScriptItem child in parent.Children)
+            {
+                if (child is IScriptDocument)
+                    documents.Add((IScriptDocument)child);
+                else if (child is ICompositeScriptItem)
+                    CollectDocuments((ICompositeScriptItem)child, documents);
+            }
         }
 
         static IScriptItem Find(IScriptItem item, string key)

@@ -8,6 +8,7 @@ using System.Linq;
 using System.Reflection;
 using System.Windows.Forms;
 using Obnevio.Project.Script.ComponentModel;
+using Obnevio.Project.Script.Runtime;
 using Obnevio.Project.TabbedUI;
 using Obnevio.UI;
 
