@@ -3,6 +3,8 @@ using System;
 using Obnevio.BatchProcessor.ComponentModel;
 using Obnevio.QuickFields;
 using Obnevio.QuickFields.Connection.Models.Rest;
+using Obnevio.QuickFields.LegacyConverter;
+using Session = Obnevio.QuickFields.Connection.Models.Rest.Session;
 
 namespace Obnevio.QuickFields.ComponentModel
 {

@@ -118,6 +118,11 @@ namespace Obnevio.QuickFields.Connection
             return Get<Session>("sessions/" + id);
         }
 
+        public Session GetRoot()
+        {
+            return Get<Session>("sessions/root");
+        }
+
         public EffectiveRights GetEffectiveRights(Session session)
         {
             return Get<EffectiveRights>("sessions/" + session.Id + "/rights");
@@ -164,7 +169,7 @@ namespace Obnevio.QuickFields.Connection
     }
 }
 
-namespace Obnevio.QuickFields
+namespace Obnevio.QuickFields.LegacyConverter
 {
     using Obnevio.QuickFields.Connection;
 
@@ -187,6 +192,12 @@ namespace Obnevio.QuickFields
         public Session GetSession(int sessionId)
         {
             return connector.GetSession(sessionId);
+        }
+
+        /// <summary>The root of the server's session tree; answering it shows the server is reachable.</summary>
+        public Session GetRootItem()
+        {
+            return connector.GetRoot();
         }
 
         public string DownloadSession(int sessionId)
