@@ -706,7 +706,7 @@ namespace Obnevio.QuickFields
             // The tool must sit beside the application executable. This call blocks until the tool
             // exits.
             Process activationPro = Process.Start(new ProcessStartInfo(Path.Combine(
-                 Path.GetDirectoryName(Application.ExecutablePath), ActivationTool), arguments));
+                 Path.GetDirectoryName(System.Windows.Forms.Application.ExecutablePath), ActivationTool), arguments));
 
             activationPro.WaitForExit();
             return activationPro.ExitCode;

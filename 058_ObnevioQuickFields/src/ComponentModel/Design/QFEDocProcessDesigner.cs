@@ -7,6 +7,7 @@ using Obnevio.BatchProcessor.ComponentModel;
 using Obnevio.BatchProcessor.ComponentModel.Design;
 using Obnevio.Project;
 using Obnevio.QuickFields.UI;
+using IEDocViewer = Obnevio.QuickFields.UI.IEDocViewer;
 
 namespace Obnevio.QuickFields.ComponentModel.Design
 {

@@ -5,6 +5,7 @@ using Obnevio.BatchProcessor.ComponentModel;
 using Obnevio.Project;
 using Obnevio.UI;
 using Obnevio.QuickFields.UI;
+using IEDocViewer = Obnevio.QuickFields.UI.IEDocViewer;
 
 namespace Obnevio.QuickFields.ComponentModel.Design
 {
