@@ -24,7 +24,7 @@ namespace Obnevio.QuickFields.Processes.Designers
         /// The item designer drops its group for this annotation before the base removes it. The
         /// groups are then regenerated from what remains.
         /// </summary>
-        protected override void OnAnnotationRemoved(object sender, BatchProcessor.ComponentModel.Annotation removedAnnotation)
+        protected override void OnAnnotationRemoved(object sender, BatchProcessor.ComponentModel.Annotations.Annotation removedAnnotation)
         {
             AutoOMRItemDesigner designer = Obnevio.BatchProcessor.BPManager.Instance.CurrentItemDesigner as AutoOMRItemDesigner;
             if (designer != null)
