@@ -71,7 +71,7 @@ namespace Obnevio.OfficePlugin
         /// </summary>
         protected override bool PreConditionCheck()
         {
-            return OfficeUtil.IsOffice2013();
+            return Operation.Utility.OfficeUtil.IsOffice2013();
         }
 
         protected override void StartupComplete()

@@ -33,7 +33,7 @@ namespace Obnevio.OfficePlugin
 
         protected override bool PreConditionCheck()
         {
-            return OfficeUtil.IsOffice2013();
+            return Operation.Utility.OfficeUtil.IsOffice2013();
         }
 
         protected override void Startup(object application)

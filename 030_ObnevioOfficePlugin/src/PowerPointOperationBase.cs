@@ -22,7 +22,7 @@ namespace Obnevio.OfficePlugin
     /// Connects PowerPoint presentations and events to the task and monitor providers. Subclasses
     /// supply local saving, formats, version comparison and the core event handlers.
     /// </summary>
-    internal abstract class PowerPointOperationBase : IEventHandlerRegister, IMonitorHost, ILfDocumentSaver, IDisposable
+    internal abstract partial class PowerPointOperationBase : IEventHandlerRegister, IMonitorHost, ILfDocumentSaver, IDisposable
     {
         protected Application application;
 

@@ -89,7 +89,7 @@ namespace Obnevio.OfficePlugin
         /// </summary>
         protected override string GetDefaultSaveExtension()
         {
-            string defaultOfficeFormat = OfficeUtil.GetDefaultOfficeFormat(OfficeSoftware.Powerpoint);
+            string defaultOfficeFormat = OfficeUtil.GetDefaultOfficeFormat(OfficeSoftware.PowerPoint);
             int formatId = 0;
             if (Int32.TryParse(defaultOfficeFormat, out formatId))
             {

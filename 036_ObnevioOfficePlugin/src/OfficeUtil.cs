@@ -7,8 +7,8 @@ using Obnevio.OfficePlugin.Base.Utility;
 using Obnevio.OfficePlugin.Resource.Properties;
 using LfLongFileAPI = Obnevio.OfficePlugin.Base.LongFile;
 using LfLongPathAPI = Obnevio.OfficePlugin.Base.LongPath;
-using RWOW6432 = Obnevio.OfficePlugin.Base.Utility.RegistryWOW6432;
-using LfRegistryUtil = Obnevio.OfficePlugin.Base.Utility.RegistryUtil;
+using RWOW6432 = Obnevio.OfficePlugin.Connector.RegistryWOW6432;
+using LfRegistryUtil = Obnevio.OfficePlugin.Connector.RegistryUtil;
 
 namespace Obnevio.OfficePlugin
 {
@@ -20,8 +20,12 @@ namespace Obnevio.OfficePlugin
         // Find version of current office software from the file version of the process's main module.
         public static float GetVersionNumber(Process process)
         {
-            int major = process.MainModule.FileVersionInfo.FileMajorPart;
-            int minor = process.MainModule.FileVersionInfo.FileMinorPart;
+            FileVersionInfo info = process.MainModule.FileVersionInfo;
+            // Under a runtime host (Mono) the main module is the runtime, whose file has no version: the program it runs is the host.
+            if (info.FileMajorPart == 0 && System.Reflection.Assembly.GetEntryAssembly() != null)
+                info = FileVersionInfo.GetVersionInfo(System.Reflection.Assembly.GetEntryAssembly().Location);
+            int major = info.FileMajorPart;
+            int minor = info.FileMinorPart;
 
             // The minor part counts as tenths: file version 16.0 gives 16.0, and 15.1 gives 15.1.
             return (float)major + (float)minor / 10;
@@ -104,9 +108,9 @@ namespace Obnevio.OfficePlugin
             }
 
             if (string.IsNullOrEmpty(officePath)) {
-                officePath = RWOW6432.GetRegKey32(RegistryHive.CurrentUser, key, "");
+                officePath = RWOW6432.GetRegKey32(RegHive.HKEY_CURRENT_USER, key, "");
                 if (string.IsNullOrEmpty(officePath)) {
-                    officePath = RWOW6432.GetRegKey32(RegistryHive.LocalMachine, key, "");
+                    officePath = RWOW6432.GetRegKey32(RegHive.HKEY_LOCAL_MACHINE, key, "");
                 }
             }
             if (string.IsNullOrEmpty(officePath)) {

@@ -197,6 +197,17 @@ namespace Obnevio.OfficePlugin
         }
 
         /// <summary>
+        /// The add-in's ProcessWebAccessUrl, for workbooks opened from a folder the web client checked them out to.
+        /// </summary>
+        private readonly SellaDexBase.ProcessWebAccessUrlDelegate processWebAccessUrlFunc;
+
+        protected ExcelOperationBaseEx(Application application, SellaDexBase.ProcessWebAccessUrlDelegate processWebAccessUrlFunc)
+            : base(application)
+        {
+            this.processWebAccessUrlFunc = processWebAccessUrlFunc;
+        }
+
+        /// <summary>
         /// The resource stream is read whole and then disposed.
         /// </summary>
         private static string ReadResource(Assembly assembly, string resourceName)
@@ -362,6 +373,11 @@ namespace Obnevio.OfficePlugin
                 GetActiveWorkbook();
                 workBookCollection.AddExcelWorkbook(workBook, docId);
                 this.OnChangeSaveDestination();
+            }
+            string folder = Path.GetDirectoryName(workBook.FullName);
+            if (this.processWebAccessUrlFunc != null && !string.IsNullOrEmpty(folder) && WebAccess.Monitor.ObnevioDocInfo.Exists(folder))
+            {
+                this.processWebAccessUrlFunc(folder);
             }
         }
 

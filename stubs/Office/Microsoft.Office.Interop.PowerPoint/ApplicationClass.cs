@@ -17,6 +17,7 @@ namespace Microsoft.Office.Interop.PowerPoint
         private readonly List<PresentationClass> presentations = new List<PresentationClass>();
         private PresentationClass active;
 
+        public event EApplication_NewPresentationEventHandler NewPresentation;
         public event EApplication_PresentationOpenEventHandler PresentationOpen;
         public event EApplication_PresentationBeforeCloseEventHandler PresentationBeforeClose;
         public event EApplication_PresentationSaveEventHandler PresentationSave;
@@ -74,6 +75,7 @@ namespace Microsoft.Office.Interop.PowerPoint
         {
             PresentationClass presentation = new PresentationClass(this, null, false);
             presentations.Add(presentation);
+            NewPresentation?.Invoke(presentation);
             if (WithWindow != MsoTriState.msoFalse)
                 ActivatePresentation(presentation);
             return presentation;

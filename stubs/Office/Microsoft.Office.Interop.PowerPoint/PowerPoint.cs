@@ -26,6 +26,7 @@ namespace Microsoft.Office.Interop.PowerPoint
         ppAlertsAll = 2
     }
 
+    public delegate void EApplication_NewPresentationEventHandler(Presentation Pres);
     public delegate void EApplication_PresentationOpenEventHandler(Presentation Pres);
     public delegate void EApplication_PresentationBeforeCloseEventHandler(Presentation Pres, ref bool Cancel);
     public delegate void EApplication_PresentationSaveEventHandler(Presentation Pres);
@@ -34,6 +35,7 @@ namespace Microsoft.Office.Interop.PowerPoint
     /// <summary>The events PowerPoint raises to add-ins.</summary>
     public interface EApplication_Event
     {
+        event EApplication_NewPresentationEventHandler NewPresentation;
         event EApplication_PresentationOpenEventHandler PresentationOpen;
         event EApplication_PresentationBeforeCloseEventHandler PresentationBeforeClose;
         event EApplication_PresentationSaveEventHandler PresentationSave;

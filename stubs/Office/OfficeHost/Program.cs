@@ -20,6 +20,9 @@ using Outlook = Microsoft.Office.Interop.Outlook;
 using PowerPoint = Microsoft.Office.Interop.PowerPoint;
 using Word = Microsoft.Office.Interop.Word;
 
+// The host's version, as Office's own program file carries it (16.0: Office 2016 and later); add-ins read it from the process.
+[assembly: AssemblyFileVersion("16.0.0.0")]
+
 namespace OfficeHost
 {
     public static class Program

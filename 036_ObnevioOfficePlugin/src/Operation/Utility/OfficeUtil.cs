@@ -7,6 +7,7 @@ using Obnevio.OfficePlugin.Base;
 using Obnevio.OfficePlugin.Base.Utility;
 using Obnevio.OfficePlugin.Resource;
 using System.Text.RegularExpressions;
+using RegistryWOW6432 = Obnevio.OfficePlugin.Connector.RegistryWOW6432;
 
 namespace Obnevio.OfficePlugin.Operation.Utility
 {
@@ -45,8 +46,12 @@ namespace Obnevio.OfficePlugin.Operation.Utility
         /// </summary>
         public static float GetVersionNumber(Process process)
         {
-            int majorVersion = process.MainModule.FileVersionInfo.FileMajorPart;
-            int minorVersion = process.MainModule.FileVersionInfo.FileMinorPart;
+            FileVersionInfo info = process.MainModule.FileVersionInfo;
+            // Under a runtime host (Mono) the main module is the runtime, whose file has no version: the program it runs is the host.
+            if (info.FileMajorPart == 0 && System.Reflection.Assembly.GetEntryAssembly() != null)
+                info = FileVersionInfo.GetVersionInfo(System.Reflection.Assembly.GetEntryAssembly().Location);
+            int majorVersion = info.FileMajorPart;
+            int minorVersion = info.FileMinorPart;
             float version = majorVersion + (float)minorVersion / 10;
             return version;
         }
