@@ -15,6 +15,7 @@ using Obnevio.OfficePlugin.Common.Event;
 using Obnevio.OfficePlugin.UI;
 using Obnevio.OfficePlugin.Resource.Properties;
 
+using RegistryUtil = Obnevio.OfficePlugin.Connector.RegistryUtil;
 namespace Obnevio.OfficePlugin
 {
     /// <summary>
@@ -1201,7 +1202,7 @@ namespace Obnevio.OfficePlugin
             // Release native resources
             if (this.application != null)
             {
-                Marshal.ReleaseComObject(this.application);
+                if (Marshal.IsComObject(this.application)) Marshal.ReleaseComObject(this.application);
                 this.application = null;
             }
         }
@@ -1450,7 +1451,7 @@ namespace Obnevio.OfficePlugin
                     // Close the document
                     document.Close(ref falseValue, ref nullValue, ref nullValue);
 
-                    Marshal.ReleaseComObject(document);
+                    if (Marshal.IsComObject(document)) Marshal.ReleaseComObject(document);
                 }
 
                 this.application.DisplayAlerts = warnLevel;

@@ -1569,7 +1569,7 @@ namespace Obnevio.OfficePlugin
 
             if (this.application != null)
             {
-                Marshal.ReleaseComObject(this.application);
+                if (Marshal.IsComObject(this.application)) Marshal.ReleaseComObject(this.application);
                 this.application = null;
             }
         }

@@ -104,7 +104,7 @@ namespace Obnevio.OfficePlugin
 
             if (_application != null)
             {
-                Marshal.ReleaseComObject(_application);
+                if (Marshal.IsComObject(_application)) Marshal.ReleaseComObject(_application);
                 _application = null;
             }
         }

@@ -1218,7 +1218,7 @@ namespace Obnevio.OfficePlugin
             {
                 // ReleaseComObject drops this wrapper's reference to PowerPoint. The application
                 // field must not be used after this.
-                Marshal.ReleaseComObject(this.application);
+                if (Marshal.IsComObject(this.application)) Marshal.ReleaseComObject(this.application);
                 this.application = null;
             }
         }

@@ -1,6 +1,7 @@
 using System.Resources;
  using Obnevio.OfficePlugin.Base.Utility;
 
+using RegistryUtil = Obnevio.OfficePlugin.Connector.RegistryUtil;
 namespace Obnevio.OfficePlugin
 {
     public static class OperationUtil

@@ -103,7 +103,7 @@ namespace Obnevio.OfficePlugin
                         {
                             // Releases this local COM reference whether or not the workbook calls
                             // above threw.
-                            System.Runtime.InteropServices.Marshal.ReleaseComObject(currentWorkbook);
+                            if (System.Runtime.InteropServices.Marshal.IsComObject(currentWorkbook)) System.Runtime.InteropServices.Marshal.ReleaseComObject(currentWorkbook);
                         }
                     }
                     application.Workbooks.Close();
@@ -267,7 +267,7 @@ namespace Obnevio.OfficePlugin
             application.RecentFiles.Add(path);
             // Drops every reference to the new instance and forces a collection, so no COM proxy
             // to it stays alive in this process. The instance itself remains open for the user.
-            System.Runtime.InteropServices.Marshal.FinalReleaseComObject(app);
+            if (System.Runtime.InteropServices.Marshal.IsComObject(app)) System.Runtime.InteropServices.Marshal.FinalReleaseComObject(app);
             GC.Collect();
             GC.WaitForPendingFinalizers();
         }
@@ -871,7 +871,7 @@ namespace Obnevio.OfficePlugin
                 // every reference this process holds to the Excel proxy is gone.
                 do
                 {
-                } while (System.Runtime.InteropServices.Marshal.ReleaseComObject(application) > 0);
+                } while (System.Runtime.InteropServices.Marshal.IsComObject(application) && System.Runtime.InteropServices.Marshal.ReleaseComObject(application) > 0);
 
                 // Forces finalization of any other proxies that still point into Excel, so none
                 // outlive disposal.
@@ -1175,7 +1175,7 @@ namespace Obnevio.OfficePlugin
                 { 
                     // The active-workbook proxy is released on every path, including after a
                     // failure.
-                    System.Runtime.InteropServices.Marshal.ReleaseComObject(workbook); 
+                    if (System.Runtime.InteropServices.Marshal.IsComObject(workbook)) System.Runtime.InteropServices.Marshal.ReleaseComObject(workbook); 
                     workbook = null; 
                 } 
             }

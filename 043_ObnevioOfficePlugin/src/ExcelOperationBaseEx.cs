@@ -6,7 +6,6 @@ using System.Reflection;
 using System.Security;
 using System.Text;
 using Obnevio.OfficePlugin.Base;
-using Obnevio.OfficePlugin.Base.AssemblyManager;
 using Obnevio.OfficePlugin.Base.Utility;
 using Microsoft.Office.Interop.Excel;
 using LFPropertyDefinition = Obnevio.OfficePlugin.Base.CustomPropertyDefinition;

@@ -132,7 +132,7 @@ namespace Obnevio.OfficePlugin
                 {
                     try
                     {
-                        Marshal.ReleaseComObject(entry.Key);
+                        if (Marshal.IsComObject(entry.Key)) Marshal.ReleaseComObject(entry.Key);
                     }
                     catch
                     {

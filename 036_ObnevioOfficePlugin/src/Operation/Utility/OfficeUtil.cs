@@ -8,6 +8,7 @@ using Obnevio.OfficePlugin.Base.Utility;
 using Obnevio.OfficePlugin.Resource;
 using System.Text.RegularExpressions;
 using RegistryWOW6432 = Obnevio.OfficePlugin.Connector.RegistryWOW6432;
+using Properties = Obnevio.OfficePlugin.Resource.Properties;
 
 namespace Obnevio.OfficePlugin.Operation.Utility
 {
