@@ -74,6 +74,14 @@ namespace Obnevio.OfficePlugin
             return Operation.Utility.OfficeUtil.IsOffice2013();
         }
 
+        protected override void Startup(object application)
+        {
+            _application = application as Microsoft.Office.Interop.Outlook.Application;
+            _docSaver = new Outlook2013DocumentSaver(_application);
+            _applicationEvents_11_Event = _application;
+            _applicationEvents_11_Event.Quit += SaveToLFOutlook_Quit;
+        }
+
         protected override void StartupComplete()
         {
             if (_uiMonitor == null)

@@ -61,14 +61,20 @@ namespace OfficeHost
 
             List<XElement> controls = ribbon == null ? new List<XElement>()
                 : ribbon.Descendants().Where(e => e.Attribute("id") != null).ToList();
-            foreach (XElement control in controls)
+            for (int c = 0; c < controls.Count; c++)
             {
+                XElement control = controls[c];
                 OfficeRibbonControl ribbonControl = new OfficeRibbonControl((string)control.Attribute("id"), window, (string)control.Attribute("tag"));
                 foreach (string callback in QueryCallbacks)
                 {
                     string method = (string)control.Attribute(callback);
-                    if (method != null)
-                        Console.WriteLine("  " + ribbonControl.Id + " " + callback + ": " + Show(connected.Call(method, ribbonControl)));
+                    if (method == null)
+                        continue;
+                    object value = connected.Call(method, ribbonControl);
+                    Console.WriteLine("  " + ribbonControl.Id + " " + callback + ": " + Show(value));
+                    // a dynamic menu's content is ribbon XML of its own: its controls join the ribbon's
+                    if (callback == "getContent" && value is string content && content.Length > 0)
+                        controls.AddRange(XElement.Parse(content).DescendantsAndSelf().Where(e => e.Attribute("id") != null));
                 }
             }
 
