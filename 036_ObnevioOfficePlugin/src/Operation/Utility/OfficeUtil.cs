@@ -8,7 +8,6 @@ using Obnevio.OfficePlugin.Base.Utility;
 using Obnevio.OfficePlugin.Resource;
 using System.Text.RegularExpressions;
 using RegistryWOW6432 = Obnevio.OfficePlugin.Connector.RegistryWOW6432;
-using Properties = Obnevio.OfficePlugin.Resource.Properties;
 
 namespace Obnevio.OfficePlugin.Operation.Utility
 {
@@ -194,7 +193,7 @@ namespace Obnevio.OfficePlugin.Operation.Utility
             string officePath = OfficeUtil.GetOfficePath("winword.exe");
             if (string.IsNullOrEmpty(officePath) || !File.Exists(officePath))
             {
-                throw new Exception(Properties.Resources.ERROR_NO_OFFICE_FOUND);
+                throw new Exception(Resource.Properties.Resources.ERROR_NO_OFFICE_FOUND);
             }
             return officePath;
         }
@@ -204,7 +203,7 @@ namespace Obnevio.OfficePlugin.Operation.Utility
             string officePath = OfficeUtil.GetOfficePath("excel.exe");
             if (string.IsNullOrEmpty(officePath) || !File.Exists(officePath))
             {
-                throw new Exception(Properties.Resources.ERROR_NO_OFFICE_FOUND);
+                throw new Exception(Resource.Properties.Resources.ERROR_NO_OFFICE_FOUND);
             }
             return officePath;
         }
@@ -214,7 +213,7 @@ namespace Obnevio.OfficePlugin.Operation.Utility
             string officePath = OfficeUtil.GetOfficePath("powerpnt.exe");
             if (string.IsNullOrEmpty(officePath) || !File.Exists(officePath))
             {
-                throw new Exception(Properties.Resources.ERROR_NO_OFFICE_FOUND);
+                throw new Exception(Resource.Properties.Resources.ERROR_NO_OFFICE_FOUND);
             } 
             return officePath;
         }

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Text;
 using System.IO;
-using OutlookStorage;
+using static Obnevio.OfficePlugin.Operation.ComponentModel.Outlook.OutlookStorage;
 using Obnevio.OfficePlugin.Common.ComponentModel;
 using Obnevio.OfficePlugin.Base.Utility;
 using Obnevio.OfficePlugin.Base;

@@ -1,6 +1,6 @@
 using System;
 using System.Collections.Generic;
-using OutlookStorage;
+using static Obnevio.OfficePlugin.Operation.ComponentModel.Outlook.OutlookStorage;
 using Obnevio.OfficePlugin.Common.ComponentModel;
 
 namespace Obnevio.OfficePlugin.Operation.ComponentModel.Outlook
