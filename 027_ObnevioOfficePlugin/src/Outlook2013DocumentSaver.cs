@@ -99,12 +99,12 @@ namespace Obnevio.OfficePlugin
 
         public string GetContent()
         {
-            throw ErrorFactory.NewNotImplementedException();
+            throw ER.NewNotImplementedException();
         }
 
         public string GetDescription()
         {
-            throw ErrorFactory.NewNotImplementedException();
+            throw ER.NewNotImplementedException();
         }
 
         /// <summary>

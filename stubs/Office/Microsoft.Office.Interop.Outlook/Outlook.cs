@@ -113,6 +113,7 @@ namespace Microsoft.Office.Interop.Outlook
     public interface MailItem
     {
         string Subject { get; set; }
+        string Body { get; set; }
         Attachments Attachments { get; }
         void SaveAs(string Path, [Optional] object Type);
         void Display([Optional] object Modal);

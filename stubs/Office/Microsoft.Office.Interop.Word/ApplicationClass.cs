@@ -213,6 +213,7 @@ namespace Microsoft.Office.Interop.Word
         public Window ActiveWindow { get { return this; } }
         public Range Content { get { return new RangeClass(this, content, 0, content.Text.Length); } }
         public Fields Fields { get { return allFields; } }
+        public Hyperlinks Hyperlinks { get; } = new HyperlinksClass();
         public Sections Sections { get { return this; } }
         public SignatureSet Signatures { get; } = new OfficeSignatureSet();
         public object BuiltInDocumentProperties { get { return properties.BuiltIn; } }
@@ -550,5 +551,28 @@ namespace Microsoft.Office.Interop.Word
             result.Text = doc.PropertyValue(Regex.Unescape(m.Groups[1].Value.Trim()));
             return true;
         }
+    }
+
+    /// <summary>A document's hyperlinks: adding one puts its text at the anchor range.</summary>
+    internal class HyperlinksClass : Hyperlinks
+    {
+        private readonly List<Hyperlink> links = new List<Hyperlink>();
+
+        public int Count { get { return links.Count; } }
+
+        public Hyperlink Add(object Anchor, ref object Address, ref object SubAddress, ref object ScreenTip, ref object TextToDisplay, ref object Target)
+        {
+            string address = Address as string ?? "";
+            HyperlinkClass link = new HyperlinkClass { Address = address, TextToDisplay = TextToDisplay as string ?? address };
+            ((Range)Anchor).Text = link.TextToDisplay;
+            links.Add(link);
+            return link;
+        }
+    }
+
+    internal class HyperlinkClass : Hyperlink
+    {
+        public string Address { get; set; }
+        public string TextToDisplay { get; set; }
     }
 }

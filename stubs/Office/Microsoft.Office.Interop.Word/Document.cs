@@ -19,6 +19,7 @@ namespace Microsoft.Office.Interop.Word
         Window ActiveWindow { get; }
         Range Content { get; }
         Fields Fields { get; }
+        Hyperlinks Hyperlinks { get; }
         Sections Sections { get; }
         Microsoft.Office.Core.SignatureSet Signatures { get; }
         object BuiltInDocumentProperties { get; }
@@ -126,5 +127,21 @@ namespace Microsoft.Office.Interop.Word
     public interface HeaderFooter
     {
         Range Range { get; }
+    }
+
+    /// <summary>The hyperlinks of a document.</summary>
+    [ComImport, Guid("6A0B4E3D-93A1-4C1B-9E0D-6B1E3D8C2F11")]
+    public interface Hyperlinks
+    {
+        int Count { get; }
+        Hyperlink Add(object Anchor, [Optional] ref object Address, [Optional] ref object SubAddress, [Optional] ref object ScreenTip,
+            [Optional] ref object TextToDisplay, [Optional] ref object Target);
+    }
+
+    [ComImport, Guid("3C8A5F0E-2B7D-4E61-A4C9-8F2D1B6E7A30")]
+    public interface Hyperlink
+    {
+        string Address { get; }
+        string TextToDisplay { get; }
     }
 }
