@@ -255,6 +255,7 @@ namespace Obnevio.OfficePlugin.Connector.LFSOWrapper
         FullControl = 1048575,
         // names the callers use for the same or further flags
         None = 0, Edit = WriteContent, Modify = WriteContent, ModifyMetadata = WriteMetadata, ModifyNotes = Annotate,
+        LFEntryRightCreateDocument = CreateDocument,
         CheckOut = 1048576, VersionControl = 2097152, EditVersionLabel = 4194304, Export = 8388608
     }
 
@@ -318,6 +319,8 @@ namespace Obnevio.OfficePlugin.Connector.LFSOWrapper
         /// 6 is Export | Print.
         /// </summary>
         AllTagFeatureRights = 6,
+        // names the save dialog uses for the same rights
+        LFFeatureMoveFolderEntry = Move, LFFeatureCreateDocumentEntry = Import, LFFeatureSimpleSearch = Search,
         /// <summary>
         /// int.MaxValue sets all 31 positive bits, so it covers every right, including ones added
         /// later below bit 31.
@@ -461,11 +464,35 @@ namespace Obnevio.OfficePlugin.Connector.LFSOWrapper
         Certificates = 67108864,
         SetEntryComment = 134217728,
         DeleteRevision = 268435456,
+        /// <summary>
+        /// Classify documents (security levels): the repository's classification-levels bit, which
+        /// ModifyAllUserAreas shares.
+        /// </summary>
+        LFPrivilegeClassifyDocument = ModifyAllUserAreas,
+        /// <summary>
+        /// Change any entry whatever its security (the entry-access privilege): the document
+        /// model lets it undo another user's check-out.
+        /// </summary>
+        Modify = EntryAccess,
+        /// <summary>Manage security (classification) levels: same as LFPrivilegeClassifyDocument.</summary>
+        ClassificationManagement = LFPrivilegeClassifyDocument,
+        /// <summary>
+        /// Manage version control of any document: a bit this repository's privileges do not
+        /// hold, so no session has it (the entry's VersionControl right decides).
+        /// </summary>
+        VersionControl = 1073741824,
         Discussions = 536870912,
         /// <summary>
         /// 1073741823 is 2^30 - 1, which covers every privilege up to Discussions at bit 29.
         /// </summary>
         All = 1073741823
+    }
+
+    /// <summary>Privileges the document model asks for that have no bit of their own.</summary>
+    public enum CommonPrivilegesEx
+    {
+        /// <summary>Applying a template to an entry needs no repository privilege (its field rights decide).</summary>
+        ApplyTemplate = CommonPrivileges.None,
     }
 
     [Serializable]
