@@ -1,7 +1,6 @@
 using Obnevio.OfficePlugin.Base;
 using Obnevio.OfficePlugin.Common;
 using Obnevio.OfficePlugin.UI;
-using Obnevio.OfficePlugin.UserInterface;
 using Microsoft.Office.Core;
 using Microsoft.Office.Interop.Word;
 using System;

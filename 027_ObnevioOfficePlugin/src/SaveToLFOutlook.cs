@@ -2,7 +2,6 @@ using System;
 using System.Runtime.InteropServices;
 using Microsoft.Office.Core;
 using Microsoft.Office.Interop.Outlook;
-using Obnevio.OfficePlugin.Resource.Message;
 using Obnevio.OfficePlugin.Resource.Error;
 using Obnevio.OfficePlugin.Base.Utility;
 using Obnevio.OfficePlugin.Common.ComponentModel;
