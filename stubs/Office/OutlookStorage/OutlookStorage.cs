@@ -162,7 +162,11 @@ namespace Obnevio.OfficePlugin.Operation.ComponentModel.Outlook
                             if (!attachmentActions[i])
                                 editable.DeleteAttachment(attachments[i]);
                         }
-                        editable.Save(outStream);
+                        // the storage is written to a stream it can read back, then handed on to the caller's stream
+                        MemoryStream saved = new MemoryStream();
+                        editable.Save(saved);
+                        saved.Position = 0;
+                        saved.CopyTo(outStream);
                     }
                 }
                 if (!leaveOpen)
