@@ -70,7 +70,17 @@ namespace OfficeHost
                     string method = (string)control.Attribute(callback);
                     if (method == null)
                         continue;
-                    object value = connected.Call(method, ribbonControl);
+                    object value;
+                    try
+                    {
+                        value = connected.Call(method, ribbonControl);
+                    }
+                    catch (TargetInvocationException e)
+                    {
+                        // Office leaves a control whose callback fails as it is and goes on with the others
+                        Console.WriteLine("  " + ribbonControl.Id + " " + callback + ": error " + e.InnerException.GetType().Name + ": " + e.InnerException.Message);
+                        continue;
+                    }
                     Console.WriteLine("  " + ribbonControl.Id + " " + callback + ": " + Show(value));
                     // a dynamic menu's content is ribbon XML of its own: its controls join the ribbon's
                     if (callback == "getContent" && value is string content && content.Length > 0)
