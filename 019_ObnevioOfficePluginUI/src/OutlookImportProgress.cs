@@ -1,4 +1,5 @@
 using Obnevio.OfficePlugin.Base;
+using static Obnevio.OfficePlugin.Base.Utility.SystemMethod;
 using Obnevio.OfficePlugin.UI.Event;
 using System;
 using System.Threading;

@@ -41,6 +41,77 @@ namespace Obnevio.OfficePlugin.Connector
             return new LFSOConnector(ra);
         }
 
+        /// <summary>
+        /// A connector on the session of the desktop client with this process id (the folder it has
+        /// open is where an Outlook import goes); null when that client has no logged-in window.
+        /// </summary>
+        public IOPConnector CreateConnector(int processId, bool viewMode)
+        {
+            int openedFolderId;
+            Obnevio.RepositoryAccess.Session session = LFClientHelper.GetSessionFromProcess(processId, out openedFolderId) as Obnevio.RepositoryAccess.Session;
+            if (session == null)
+                return null;
+            RepositoryAdapter ra = new RepositoryAdapter();
+            ra.ProcessId = processId;
+            ra.ViewMode = viewMode;
+            ra.Name = session.Repository.Name;
+            ra.ServerName = session.Repository.ServerName;
+            return new LFSOConnector(ra, session);
+        }
+
+        private System.Windows.Forms.Form fakeForm;
+        private System.Threading.Mutex appMutex;
+
+        /// <summary>
+        /// A hidden form made on the thread that started the add-in (Start): calls that arrive on
+        /// other threads are run on the add-in's thread through it.
+        /// </summary>
+        public System.Windows.Forms.Control FakeForm
+        {
+            get { return fakeForm; }
+        }
+
+        /// <summary>
+        /// Starts the add-in's application in the host: holds the named mutex that marks the
+        /// add-in running ("caption_version") and makes the hidden form on this thread.
+        /// </summary>
+        public void Start(string mutexName)
+        {
+            if (fakeForm != null)
+                return;
+            appMutex = new System.Threading.Mutex(false, mutexName);
+            fakeForm = new System.Windows.Forms.Form();
+            IntPtr handle = fakeForm.Handle;
+        }
+
+        /// <summary>Closes the connectors of this process, the hidden form and the mutex.</summary>
+        public void Exit()
+        {
+            foreach (IOPConnector connector in GetConnectors())
+            {
+                try
+                {
+                    connector.Dispose();
+                }
+                catch (Exception ex)
+                {
+                    Obnevio.OfficePlugin.Base.Utility.EventLogger.TraceDebug(ex);
+                }
+            }
+            lock (connectors)
+                connectors.Clear();
+            if (fakeForm != null)
+            {
+                fakeForm.Dispose();
+                fakeForm = null;
+            }
+            if (appMutex != null)
+            {
+                appMutex.Dispose();
+                appMutex = null;
+            }
+        }
+
         /// <summary>Whether the known repositories have been loaded into connectors (LoadRepository).</summary>
         public bool RepositoryLoaded { get; set; }
 

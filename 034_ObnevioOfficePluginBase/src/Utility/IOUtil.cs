@@ -109,6 +109,12 @@ namespace Obnevio.OfficePlugin.Base.Utility
             return ReplaceIllegalPathChar(name, string.Empty);
         }
 
+        /// <summary>The name without the characters a file name may not hold (an e-mail subject made a file name).</summary>
+        public static string RemoveInvalidChars(string name)
+        {
+            return RemoveIllegalFileNameChar(name);
+        }
+
         /// <summary>Deletes the file when it is there; a file in use stays (false).</summary>
         public static bool DeleteFile(string path)
         {

@@ -301,6 +301,36 @@ namespace Obnevio.OfficePlugin.Common.DocModel
             ArtifactsStore[fullPath] = artifact;
         }
 
+        /// <summary>
+        /// Opens the repository document that a Web Access link names: it is downloaded into its
+        /// own sub-folder of the add-ins' local folder and its artifact cached for that path, where
+        /// the add-in's next look-up (FromLocalDoc) finds it. The local path, or null when the
+        /// document's file type is not one that supportedFilter (the application's open filter)
+        /// lists or the download gave no file.
+        /// </summary>
+        public static string FromURL(IWin32Window owner, WebServiceArguments args, string supportedFilter)
+        {
+            SharingInformation si = new SharingInformation();
+            si.Repository.WAURL = args.Url;
+            si.Repository.Name = args.Repository;
+            si.Repository.SharingKey = args.SharingKey;
+            si.EntryId = args.EntryId;
+            OPArtifact artifact = OPArtifact.Create(si);
+            if (artifact.Connector == null)
+                return null;
+            string fileName = artifact.GetLocalFileName();
+            if (!string.IsNullOrEmpty(supportedFilter) && !supportedFilter.ToLowerInvariant().Split('|')
+                    .Contains("*" + Path.GetExtension(fileName).ToLowerInvariant()))
+                return null;
+            string folder = IOUtil.RemoveIllegalFileNameChar(IOUtil.GetSubFolderName(artifact.GetLfDocName(), artifact.GetLfDocId()));
+            string localFile = Path.Combine(IOUtil.OP_LocalApplicationDataPath, folder, fileName);
+            DownloadDocument(owner, artifact.Connector, artifact.GetLfDocId(), localFile, true);
+            if (!LongFile.Exists(localFile))
+                return null;
+            artifact.Persistent(localFile);
+            return localFile;
+        }
+
         ///<summary>
         /// Download a document.
         ///</summary>
