@@ -8,6 +8,11 @@ namespace Obnevio.OfficePlugin.UI
     public enum DontAskFlag
     {
         /// <summary>
+        /// No special response: the default Yes/No buttons (a warning whose answer is not used)
+        /// </summary>
+        None = 0,
+
+        /// <summary>
         /// The dialog only shows a single OK response
         /// </summary>
         OnlyOK = 0,

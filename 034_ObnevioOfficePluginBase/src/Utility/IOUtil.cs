@@ -90,6 +90,28 @@ namespace Obnevio.OfficePlugin.Base.Utility
             return Path.Combine(dir, Guid.NewGuid().ToString("N") + ".tmp");
         }
 
+        /// <summary>A new, unused path for a file of this name in the add-ins' local folder (its own folder in OP_Temp\Temp).</summary>
+        public static string GetTempFilePath(string fileName)
+        {
+            string dir = Path.Combine(OP_LocalApplicationDataPath, "Temp", Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(dir);
+            return Path.Combine(dir, fileName);
+        }
+
+        /// <summary>
+        /// Copies the file (as the system's CopyFile: failIfExists keeps a file already at the
+        /// destination); a file copied onto itself stays as it is.
+        /// </summary>
+        public static void CopyFile(string source, string destination, bool failIfExists)
+        {
+            if (string.Equals(Path.GetFullPath(source), Path.GetFullPath(destination), StringComparison.OrdinalIgnoreCase))
+                return;
+            string dir = Path.GetDirectoryName(destination);
+            if (!string.IsNullOrEmpty(dir))
+                Directory.CreateDirectory(dir);
+            File.Copy(source, destination, !failIfExists);
+        }
+
         /// <summary>The file name of a document's local copy: its name (without characters a file name may not hold) and extension.</summary>
         public static string GetLocalFileName(string name, string extension)
         {

@@ -40,13 +40,86 @@ namespace Obnevio.OfficePlugin.Base.Utility
         [DllImport("user32.dll")]
         private static extern IntPtr GetForegroundWindow();
 
-        [DllImport("user32.dll")]
+        [DllImport("user32.dll", EntryPoint = "ShowWindowAsync")]
         [return: MarshalAs(UnmanagedType.Bool)]
-        public static extern bool ShowWindowAsync(IntPtr hWnd, int nCmdShow);
+        private static extern bool NativeShowWindowAsync(IntPtr hWnd, int nCmdShow);
 
-        [DllImport("user32.dll")]
+        [DllImport("user32.dll", EntryPoint = "SetForegroundWindow")]
         [return: MarshalAs(UnmanagedType.Bool)]
-        public static extern bool SetForegroundWindow(IntPtr hWnd);
+        private static extern bool NativeSetForegroundWindow(IntPtr hWnd);
+
+        [DllImport("user32.dll", EntryPoint = "BringWindowToTop")]
+        [return: MarshalAs(UnmanagedType.Bool)]
+        private static extern bool NativeBringWindowToTop(IntPtr hWnd);
+
+        [DllImport("user32.dll", EntryPoint = "GetActiveWindow")]
+        private static extern IntPtr NativeGetActiveWindow();
+
+        [DllImport("user32.dll", EntryPoint = "FindWindow", CharSet = CharSet.Auto)]
+        private static extern IntPtr NativeFindWindow(string className, string windowName);
+
+        private static bool IsWindows
+        {
+            get { return Environment.OSVersion.Platform == PlatformID.Win32NT; }
+        }
+
+        // The window calls below do nothing (zero, false) where the system has no such windows.
+
+        public static bool ShowWindowAsync(IntPtr hWnd, int nCmdShow)
+        {
+            return IsWindows && NativeShowWindowAsync(hWnd, nCmdShow);
+        }
+
+        public static bool SetForegroundWindow(IntPtr hWnd)
+        {
+            return IsWindows && NativeSetForegroundWindow(hWnd);
+        }
+
+        public static bool BringWindowToTop(IntPtr hWnd)
+        {
+            return IsWindows && NativeBringWindowToTop(hWnd);
+        }
+
+        /// <summary>The active window of this thread (the Office window the command came from).</summary>
+        public static IntPtr GetActiveWindow()
+        {
+            return IsWindows ? NativeGetActiveWindow() : IntPtr.Zero;
+        }
+
+        /// <summary>The top-level window of this class and title (either may be null).</summary>
+        public static IntPtr FindWindow(string className, string windowName)
+        {
+            return IsWindows ? NativeFindWindow(className, windowName) : IntPtr.Zero;
+        }
+
+        /// <summary>The process that started this one (the Web Access monitor when it opened the document).</summary>
+        public static class ParentProcessUtilities
+        {
+            public static Process GetParentProcess()
+            {
+                using (Process current = Process.GetCurrentProcess())
+                {
+                    int parentId = 0;
+                    string stat = "/proc/" + current.Id + "/stat";
+                    if (System.IO.File.Exists(stat))
+                    {
+                        // pid (name) state ppid ...: the name may hold spaces, so read after its ')'.
+                        string text = System.IO.File.ReadAllText(stat);
+                        parentId = int.Parse(text.Substring(text.LastIndexOf(')') + 2).Split(' ')[1], System.Globalization.CultureInfo.InvariantCulture);
+                    }
+                    else
+                    {
+                        using (System.Management.ManagementObjectSearcher searcher = new System.Management.ManagementObjectSearcher(
+                            "SELECT ParentProcessId FROM Win32_Process WHERE ProcessId = " + current.Id))
+                        {
+                            foreach (System.Management.ManagementObject process in searcher.Get())
+                                parentId = Convert.ToInt32(process["ParentProcessId"]);
+                        }
+                    }
+                    return Process.GetProcessById(parentId);
+                }
+            }
+        }
 
         /// <summary>A window handle (an Office window) as the owner of an add-in dialog.</summary>
         public sealed class OPWindowOwner : System.Windows.Forms.IWin32Window
