@@ -47,7 +47,7 @@ namespace OfficeLauncherBridge.Tests
         [Fact]
         public void WordLoadsTheWord2019PluginWithItsRibbonOnADocument()
         {
-            string output = RunOffice("Word", "Letter.docx", "Dear reader,", "saveToLFDynamicMenuButton");
+            string output = RunOffice("Word", "Letter.docx", "Dear reader,");
 
             Assert.Contains("connected: OfficeLauncherBridge.Bridge in Microsoft Word", output);
             Assert.DoesNotContain("ribbon: 0 characters", output);

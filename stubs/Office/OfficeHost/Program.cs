@@ -37,6 +37,9 @@ namespace OfficeHost
                 return 2;
             }
             HostApplication host = HostApplication.Create(args[0]);
+            // Office's setup registers the path of its program (App Paths); add-ins find Office there
+            using (Microsoft.Win32.RegistryKey appPath = Microsoft.Win32.Registry.CurrentUser.CreateSubKey(@"Software\Microsoft\Windows\CurrentVersion\App Paths\" + host.ProgramFile))
+                appPath.SetValue("", Assembly.GetEntryAssembly().Location);
             string document = args.Length > 3 ? args[3] : null;
 
             Assembly assembly = Assembly.LoadFrom(Path.GetFullPath(args[1]));
@@ -189,6 +192,7 @@ namespace OfficeHost
         public abstract object Application { get; }
         public abstract string Name { get; }
         public abstract string RibbonId { get; }
+        public abstract string ProgramFile { get; }
         public abstract object Open(string path);
         public abstract string FullName(object document);
         public abstract object Properties(object document, bool custom);
@@ -221,6 +225,7 @@ namespace OfficeHost
         public override object Application { get { return app; } }
         public override string Name { get { return app.Name; } }
         public override string RibbonId { get { return "Microsoft.Word.Document"; } }
+        public override string ProgramFile { get { return "winword.exe"; } }
 
         public override object Open(string path)
         {
@@ -254,6 +259,7 @@ namespace OfficeHost
         public override object Application { get { return app; } }
         public override string Name { get { return app.Name; } }
         public override string RibbonId { get { return "Microsoft.Excel.Workbook"; } }
+        public override string ProgramFile { get { return "excel.exe"; } }
         public override object Open(string path) { return app.Workbooks.Open(path); }
         public override string FullName(object document) { return ((Excel.Workbook)document).FullName; }
         public override object Properties(object document, bool custom) { return ((Excel.Workbook)document).CustomDocumentProperties; }
@@ -271,6 +277,7 @@ namespace OfficeHost
         public override object Application { get { return app; } }
         public override string Name { get { return app.Name; } }
         public override string RibbonId { get { return "Microsoft.PowerPoint.Presentation"; } }
+        public override string ProgramFile { get { return "powerpnt.exe"; } }
         public override object Open(string path) { return app.Presentations.Open(path); }
         public override string FullName(object document) { return ((PowerPoint.Presentation)document).FullName; }
         public override object Properties(object document, bool custom) { return ((PowerPoint.Presentation)document).CustomDocumentProperties; }
@@ -289,6 +296,7 @@ namespace OfficeHost
         public override object Application { get { return app; } }
         public override string Name { get { return app.Name; } }
         public override string RibbonId { get { return "Microsoft.Outlook.Explorer"; } }
+        public override string ProgramFile { get { return "outlook.exe"; } }
 
         public override object Open(string path)
         {
