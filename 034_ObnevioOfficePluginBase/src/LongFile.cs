@@ -38,9 +38,22 @@ namespace Obnevio.OfficePlugin.Base
             File.Delete(LongPath.ToIOPath(path));
         }
 
-        public static void Move(string sourceFileName, string destFileName)
+        /// <summary>Moves the file, as the system's MoveFile: false when it could not be moved.</summary>
+        public static bool Move(string sourceFileName, string destFileName)
         {
-            File.Move(LongPath.ToIOPath(sourceFileName), LongPath.ToIOPath(destFileName));
+            try
+            {
+                File.Move(LongPath.ToIOPath(sourceFileName), LongPath.ToIOPath(destFileName));
+                return true;
+            }
+            catch (IOException)
+            {
+                return false;
+            }
+            catch (UnauthorizedAccessException)
+            {
+                return false;
+            }
         }
 
         public static void Copy(string sourceFileName, string destFileName)

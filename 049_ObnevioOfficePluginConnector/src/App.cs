@@ -112,6 +112,25 @@ namespace Obnevio.OfficePlugin.Connector
             }
         }
 
+        /// <summary>The repository and folder open in a running desktop client; null when none has one open.</summary>
+        public ClientProfile GetClientProfile()
+        {
+            return LFClientHelper.GetClientProfile();
+        }
+
+        /// <summary>
+        /// Sends a message ("action" and its values) to the Web Access web client and waits up to
+        /// timeout milliseconds for its answer. No channel to the web client exists in this
+        /// program, so no client answers: the answer is empty.
+        /// </summary>
+        public Dictionary<string, object> SendNotification(IDictionary<string, object> message, int timeout)
+        {
+            object action;
+            message.TryGetValue("action", out action);
+            Obnevio.OfficePlugin.Base.Utility.EventLogger.TraceDebug("No web client answers the notification '{0}'.", action);
+            return new Dictionary<string, object>();
+        }
+
         /// <summary>Whether the known repositories have been loaded into connectors (LoadRepository).</summary>
         public bool RepositoryLoaded { get; set; }
 

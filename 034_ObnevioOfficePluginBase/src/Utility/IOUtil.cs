@@ -20,6 +20,20 @@ namespace Obnevio.OfficePlugin.Base.Utility
         }
 
         /// <summary>
+        /// %LocalAppData%\Obnevio\OP_Temp\Temp: the folder of the add-ins' temporary files (saved
+        /// e-mails and attachments), created when asked for.
+        /// </summary>
+        public static string OP_TempPath
+        {
+            get
+            {
+                string path = Path.Combine(OP_LocalApplicationDataPath, "Temp");
+                Directory.CreateDirectory(path);
+                return path;
+            }
+        }
+
+        /// <summary>
         /// %LocalAppData%\Obnevio\OP_Temp\Logs: the trace log folder.
         /// </summary>
         public static string OP_TraceLogPath

@@ -37,8 +37,11 @@ namespace Obnevio.OfficePlugin.Base.Utility
             }
         }
 
-        [DllImport("user32.dll")]
-        private static extern IntPtr GetForegroundWindow();
+        [DllImport("user32.dll", EntryPoint = "GetForegroundWindow")]
+        private static extern IntPtr NativeGetForegroundWindow();
+
+        [DllImport("user32.dll", EntryPoint = "GetClassName", CharSet = CharSet.Auto)]
+        private static extern int NativeGetClassName(IntPtr hWnd, System.Text.StringBuilder className, int maxCount);
 
         [DllImport("user32.dll", EntryPoint = "ShowWindowAsync")]
         [return: MarshalAs(UnmanagedType.Bool)]
@@ -78,6 +81,18 @@ namespace Obnevio.OfficePlugin.Base.Utility
         public static bool BringWindowToTop(IntPtr hWnd)
         {
             return IsWindows && NativeBringWindowToTop(hWnd);
+        }
+
+        /// <summary>The window in front (the Office window the user works in).</summary>
+        public static IntPtr GetForegroundWindow()
+        {
+            return IsWindows ? NativeGetForegroundWindow() : IntPtr.Zero;
+        }
+
+        /// <summary>The window's class name into className (its length; 0 where there are no such windows).</summary>
+        public static int GetClassName(IntPtr hWnd, System.Text.StringBuilder className, int maxCount)
+        {
+            return IsWindows ? NativeGetClassName(hWnd, className, maxCount) : 0;
         }
 
         /// <summary>The active window of this thread (the Office window the command came from).</summary>
@@ -152,7 +167,7 @@ namespace Obnevio.OfficePlugin.Base.Utility
                 return null;
             try
             {
-                IntPtr handle = GetForegroundWindow();
+                IntPtr handle = NativeGetForegroundWindow();
                 return handle == IntPtr.Zero ? null : new OPWindowOwner(handle);
             }
             catch (DllNotFoundException)

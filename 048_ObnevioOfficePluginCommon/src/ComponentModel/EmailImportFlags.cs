@@ -22,5 +22,11 @@ namespace Obnevio.OfficePlugin.Common.ComponentModel
         /// Instruct importer to pop up a folder-tracking-like dialog to select default folder.
         /// </summary>
         UseDefaultFolder = 2,
+
+        // names the callers use: no flag, and an import that asks nothing (metadata and name
+        // conflicts answered for all items)
+        Default = None,
+
+        ImportSilent = SuspressUI,
     }
 }

@@ -32,6 +32,8 @@ namespace Obnevio.OfficePlugin.Connector.LFSOWrapper
         /// bits. It therefore includes every class above and is meant only as a query filter.
         /// </summary>
         All = 1431655765, // only useful for getting audit entries
+        // names the callers use for the same classes
+        AuditedExportingOut = Export,
     }
 
     [Serializable]
@@ -321,6 +323,7 @@ namespace Obnevio.OfficePlugin.Connector.LFSOWrapper
         AllTagFeatureRights = 6,
         // names the save dialog uses for the same rights
         LFFeatureMoveFolderEntry = Move, LFFeatureCreateDocumentEntry = Import, LFFeatureSimpleSearch = Search,
+        CanImportSaveIn = Import,
         /// <summary>
         /// int.MaxValue sets all 31 positive bits, so it covers every right, including ones added
         /// later below bit 31.
@@ -501,7 +504,8 @@ namespace Obnevio.OfficePlugin.Connector.LFSOWrapper
         AdvancedAudit = 0,
         Signature = 1,
         // names the callers use for the same or further flags
-        AdvancedAuditTrail = AdvancedAudit, AdvancedAT = AdvancedAudit, DigitalSignature = Signature, DigitalSignture = Signature
+        AdvancedAuditTrail = AdvancedAudit, AdvancedAT = AdvancedAudit, DigitalSignature = Signature, DigitalSignture = Signature,
+        Auditing = AdvancedAudit
     }
 
     [Flags]
@@ -617,7 +621,9 @@ namespace Obnevio.OfficePlugin.Connector.LFSOWrapper
         ElectFile = 0,
         LFShortcut = 1,
         // names the callers use for the same or further flags
-        ORIGINAL = ElectFile, OriginalFormat = ElectFile, Xlf = 2, DisplayFormat = 3
+        ORIGINAL = ElectFile, OriginalFormat = ElectFile, Xlf = 2, DisplayFormat = 3,
+        // a link to the document in Web Access
+        Web = 4
     }
 
 }
