@@ -26,21 +26,40 @@ namespace OfficeLauncherBridge.Tests
 
         private static string RunOffice(string application, string documentName, string text, params string[] clicks)
         {
+            return RunOffice(NewFolder(), application, documentName, text, clicks);
+        }
+
+        private static string NewFolder()
+        {
             string folder = Path.Combine(Path.GetTempPath(), "office-" + Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(folder);
+            return folder;
+        }
+
+        private static string RunOffice(string folder, string application, string documentName, string text, params string[] clicks)
+        {
             string document = Path.Combine(folder, documentName);
             File.WriteAllText(document, text);
             string bridge = Path.Combine(Path.GetDirectoryName(typeof(Bridge).Assembly.Location), "OfficeLauncherBridge.dll");
             var start = new ProcessStartInfo("mono", string.Format("\"{0}\" {1} \"{2}\" OfficeLauncherBridge.Bridge \"{3}\" {4}",
                 Path.Combine(Root, "stubs/Office/OfficeHost/bin/Debug/OfficeHost.exe"), application, bridge, document, string.Join(" ", clicks)))
             { UseShellExecute = false, RedirectStandardOutput = true, RedirectStandardError = true };
-            using (Process office = Process.Start(start))
+            // the add-ins' trace lines (Trace.WriteLine) go to the output too
+            start.EnvironmentVariables["MONO_TRACE_LISTENER"] = "Console.Out";
+            try
             {
-                string output = office.StandardOutput.ReadToEnd();
-                string errors = office.StandardError.ReadToEnd();
-                Assert.True(office.WaitForExit(120000));
-                Assert.True(office.ExitCode == 0, output + errors);
-                return output;
+                using (Process office = Process.Start(start))
+                {
+                    string output = office.StandardOutput.ReadToEnd();
+                    string errors = office.StandardError.ReadToEnd();
+                    Assert.True(office.WaitForExit(120000));
+                    Assert.True(office.ExitCode == 0, output + errors);
+                    return output;
+                }
+            }
+            finally
+            {
+                Directory.Delete(folder, true);
             }
         }
 
@@ -70,11 +89,25 @@ namespace OfficeLauncherBridge.Tests
         }
 
         [Fact]
-        public void ThePowerPoint2013PluginDeclinesOffice2016AndLater()
+        public void ADocumentCheckedOutByTheWebClientIsHandedToTheAddIn()
         {
-            // The only PowerPoint entry is the 2013 one: its precondition wants Office 15, the bridge loads plug-ins on 16 and later.
-            string output = RunOffice("PowerPoint", "Slides.pptx", "Title");
+            string folder = NewFolder();
+            new Obnevio.OfficePlugin.WebAccess.Monitor.ObnevioDocInfo { LocalFolderPath = folder, EntryId = 42, Name = "Letter", Extension = "docx", SharingKey = "key", Comment = "edits" }.Save();
 
+            string output = RunOffice(folder, "Word", "Letter.docx", "Dear reader,");
+
+            Assert.Contains("OpenDocument [" + Path.GetFileName(folder) + "], ReadOnly: False, Has checkout comment: True", output);
+        }
+
+        [Theory]
+        [InlineData("PowerPoint", "Slides.pptx")]
+        [InlineData("Outlook", "Mail.txt")]
+        public void The2013PluginsDeclineOffice2016AndLater(string application, string document)
+        {
+            // The only PowerPoint and Outlook entries are the 2013 ones: their precondition wants Office 15, the bridge loads plug-ins on 16 and later.
+            string output = RunOffice(application, document, "Title");
+
+            Assert.Contains("connected: OfficeLauncherBridge.Bridge in", output);
             Assert.Contains("ribbon: 0 characters", output);
         }
 
