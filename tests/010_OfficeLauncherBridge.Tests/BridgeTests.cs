@@ -88,13 +88,15 @@ namespace OfficeLauncherBridge.Tests
             Assert.Contains("saveToLFDynamicMenuButton getLabel: Save to Obnevio", output);
         }
 
-        [Fact]
-        public void ADocumentCheckedOutByTheWebClientIsHandedToTheAddIn()
+        [Theory]
+        [InlineData("Word", "Letter.docx")]
+        [InlineData("Excel", "Budget.xlsx")]
+        public void ADocumentCheckedOutByTheWebClientIsHandedToTheAddIn(string application, string document)
         {
             string folder = NewFolder();
             new Obnevio.OfficePlugin.WebAccess.Monitor.ObnevioDocInfo { LocalFolderPath = folder, EntryId = 42, Name = "Letter", Extension = "docx", SharingKey = "key", Comment = "edits" }.Save();
 
-            string output = RunOffice(folder, "Word", "Letter.docx", "Dear reader,");
+            string output = RunOffice(folder, application, document, "Dear reader,");
 
             Assert.Contains("OpenDocument [" + Path.GetFileName(folder) + "], ReadOnly: False, Has checkout comment: True", output);
         }
