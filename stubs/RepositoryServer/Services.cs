@@ -2,8 +2,8 @@
 // Program.Dispatch by their first path segment after "/+LF/": searches ("search"), long operations
 // ("op"), queries ("query"), volumes ("vol"), the recycle bin ("recyclebin"), accounts ("trustee"),
 // user areas ("uarea"), uploads ("uploadfile", "createDoc"), the audit log ("auditlog"), stamps
-// ("stamp"), records freezes ("freeze") and locations ("location"), and the repository's
-// description ("repositoryinfo").
+// ("stamp"), records freezes ("freeze") and locations ("location"), the repository's
+// description ("repositoryinfo"), options ("dboptions") and index configuration ("idxconfig").
 using System.Collections.Generic;
 using System.Xml.Linq;
 
@@ -28,6 +28,7 @@ namespace RepositoryServer
                 case "recyclebin":
                     Recycling.Handle(c, rest);
                     return true;
+                case "winacct": // the client takes this stand-in's account SIDs for Windows ones
                 case "trustee":
                     Trustees.Handle(c, rest);
                     return true;
@@ -54,6 +55,12 @@ namespace RepositoryServer
                     return true;
                 case "op":
                     Searching.HandleOperation(c, rest);
+                    return true;
+                case "dboptions":
+                    Options.Handle(c);
+                    return true;
+                case "idxconfig":
+                    Options.HandleIndexConfiguration(c);
                     return true;
                 case "repositoryinfo":
                     // XREPORT: the repository's attributes in a report stream.

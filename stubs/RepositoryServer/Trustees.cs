@@ -2,6 +2,8 @@
 // "Overwrite: F" creates a user or group (the password comes as Base64 of its UTF-16 bytes), PUT with
 // "Overwrite: T" changes one, GET reads one by SID, name or id, DELETE removes one. A created user
 // can log in. Windows and directory accounts are host services this stand-in does not have.
+// PROPFIND and PROPPATCH on "?sid=" read and write an account's attributes (the clients' per-user
+// settings, named "[Category]Name").
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -15,6 +17,7 @@ namespace RepositoryServer
     {
         public bool IsGroup;
         public string Description = "";
+        public List<NamedValue> Attributes = new List<NamedValue>();
     }
 
     public static class Trustees
@@ -23,6 +26,8 @@ namespace RepositoryServer
         {
             get { return Program.Store; }
         }
+
+        private const string EveryoneSid = "S-1-1-0";
 
         /// <summary>An account's id: the last part of its SID.</summary>
         private static int IdOf(Account account)
@@ -36,6 +41,21 @@ namespace RepositoryServer
             int id;
             Account account = key != null ? Store.FindAccountBySid(key) ?? Store.FindAccount(key)
                 : int.TryParse(c.Query["id"], NumberStyles.Integer, CultureInfo.InvariantCulture, out id) ? Store.Data.Accounts.FirstOrDefault(a => IdOf(a) == id) : null;
+            if (account == null && c.Query["sid"] != null)
+                account = Store.FindAccountBySid(c.Query["sid"]);
+            if (account == null && c.Query["sid"] == EveryoneSid)
+            {
+                // The well-known group of all users, made when its attributes are first asked for.
+                account = new Account { Name = "Everyone", Sid = EveryoneSid, IsGroup = true };
+                Store.Data.Accounts.Add(account);
+            }
+            if (c.Method == "PROPFIND" || c.Method == "PROPPATCH")
+            {
+                if (account == null)
+                    throw new ServerError(404, ServerError.NotFound, "No such trustee.");
+                HandleAttributes(c, account);
+                return;
+            }
             if (c.Method == "PUT")
             {
                 Save(c, account, key);
@@ -60,6 +80,35 @@ namespace RepositoryServer
                     return;
             }
             throw new ServerError(405, ServerError.InvalidArgument);
+        }
+
+        /// <summary>
+        /// PROPFIND: the attributes whose names start with the filter; PROPPATCH: sets (D:set) and
+        /// removes (D:remove) the attributes named by the properties' decoded names.
+        /// </summary>
+        private static void HandleAttributes(Context c, Account account)
+        {
+            if (c.Method == "PROPFIND")
+            {
+                string filter = c.Query["filter"] ?? "";
+                c.SendXml(207, new XElement(Ns.Cr + "lfprops", Ns.Declarations(), account.Attributes
+                    .Where(a => a.Name.StartsWith(filter, StringComparison.OrdinalIgnoreCase))
+                    .Select(a => new XElement(Ns.Cr + "prop", new XAttribute("name", a.Name), new XElement(Ns.Cr + "v", a.Value)))));
+                return;
+            }
+            XElement body = c.Xml().Root;
+            foreach (XElement change in body.Elements())
+            {
+                foreach (XElement property in change.Elements(Ns.Dav + "prop").Elements())
+                {
+                    string name = System.Xml.XmlConvert.DecodeName(property.Name.LocalName);
+                    account.Attributes.RemoveAll(a => string.Equals(a.Name, name, StringComparison.OrdinalIgnoreCase));
+                    if (change.Name == Ns.Dav + "set")
+                        account.Attributes.Add(new NamedValue { Name = name, Value = property.Value });
+                }
+            }
+            Store.Save();
+            c.SendXml(207, new XElement(Ns.Dav + "multistatus", Ns.Declarations()));
         }
 
         private static void Save(Context c, Account account, string key)
