@@ -92,9 +92,11 @@ namespace RepositoryServer
                     Touch(commented);
                     return Success();
                 case "GetSettings":
-                    // The stand-in keeps no per-user settings: each one has its default value.
+                    // The stand-in keeps no per-user settings: each one has its default value;
+                    // versions are tracked unless the repository's options turn it off.
                     CheckRepository(Arg(call, "repositoryName"));
-                    return Success(new XElement(Ns + "EmailLinkTypes"), new XElement(Ns + "EmailFieldMap"));
+                    return Success(new XElement(Ns + "EmailLinkTypes"), new XElement(Ns + "EmailFieldMap"),
+                        new XElement(Ns + "VersionTracking", !Program.Store.Data.Options.Any(o => o.Name == "VersionTrackingDisabled" && Values.ParseBool(o.Value))));
                 case "IsConnectionAvailable":
                     // Reached only with a live session.
                     CheckRepository(Arg(call, "repositoryName"));
@@ -381,6 +383,7 @@ namespace RepositoryServer
             if (held != null && held.Sid == sid) flags.Add("IsTempLockedByMe");
             return new[]
             {
+                new XElement(Ns + "VolumeRights", int.MaxValue),
                 new XElement(Ns + "EffectiveRight", int.MaxValue),
                 new XElement(Ns + "Flags", flags.Count == 0 ? "None" : string.Join(" ", flags)),
             };

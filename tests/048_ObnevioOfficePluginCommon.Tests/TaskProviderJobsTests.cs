@@ -1,10 +1,7 @@
 using System;
 using System.Collections.Generic;
-using System.Diagnostics;
 using System.IO;
 using System.Linq;
-using System.Net;
-using System.Net.Sockets;
 using Obnevio.OfficePlugin.Base;
 using Obnevio.OfficePlugin.Common.ComponentModel;
 using Obnevio.OfficePlugin.Common.DocModel;
@@ -15,40 +12,6 @@ using Xunit;
 
 namespace Obnevio.OfficePlugin.Common.Tests
 {
-    /// <summary>The repository server stand-in (stubs/RepositoryServer) on a free port and an empty store.</summary>
-    public sealed class RepositoryServerProcess : IDisposable
-    {
-        private readonly Process process;
-        private readonly string dataDirectory = Path.Combine(Path.GetTempPath(), "common-test-" + Guid.NewGuid().ToString("N"));
-
-        public RepositoryServerProcess()
-        {
-            TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
-            probe.Start();
-            Port = ((IPEndPoint)probe.LocalEndpoint).Port;
-            probe.Stop();
-            DirectoryInfo dir = new DirectoryInfo(Path.GetDirectoryName(typeof(RepositoryServerProcess).Assembly.Location));
-            while (!File.Exists(Path.Combine(dir.FullName, "stubs/RepositoryServer/bin/Debug/RepositoryServer.exe")))
-                dir = dir.Parent;
-            process = Process.Start(new ProcessStartInfo("mono", string.Format("\"{0}\" -port {1} -data \"{2}\"",
-                Path.Combine(dir.FullName, "stubs/RepositoryServer/bin/Debug/RepositoryServer.exe"), Port, dataDirectory))
-                { UseShellExecute = false, RedirectStandardOutput = true });
-            System.Threading.ManualResetEventSlim listening = new System.Threading.ManualResetEventSlim();
-            process.OutputDataReceived += (sender, e) => listening.Set();
-            process.BeginOutputReadLine();
-            listening.Wait(TimeSpan.FromSeconds(60));
-        }
-
-        public int Port { get; private set; }
-
-        public void Dispose()
-        {
-            process.Kill();
-            process.WaitForExit();
-            Directory.Delete(dataDirectory, true);
-        }
-    }
-
     /// <summary>
     /// The task provider as an add-in uses it, with the user's answers given in place of its
     /// dialogs, and the add-in's part (saving the open document to where it is asked) done by
@@ -57,7 +20,7 @@ namespace Obnevio.OfficePlugin.Common.Tests
     public sealed class AnsweringTaskProvider : OfficePluginTaskProvider
     {
         public IOPConnector Connector;
-        public string Folder;
+        public CommonEntry Folder;
 
         public AnsweringTaskProvider()
         {
@@ -74,7 +37,7 @@ namespace Obnevio.OfficePlugin.Common.Tests
         protected override bool AskNewDocument(DocIdentity docId, string fullPath, List<DocumentSaveType> saveTypes, SaveAsDocumentArgs args)
         {
             args.Connection = Connector;
-            args.Parent = Folder;
+            args.Parent = Folder.Path;
             args.Name = Path.GetFileNameWithoutExtension(fullPath);
             args.Properties.Extension = "txt";
             return true;
@@ -107,12 +70,13 @@ namespace Obnevio.OfficePlugin.Common.Tests
 
         private AnsweringTaskProvider CreateProvider(out string document)
         {
-            IOPConnector connector = new ConnectorProxy(App.Instance.CreateConnector(new RepositoryAdapter { Name = "REPO", ServerName = "127.0.0.1", Port = server.Port }));
+            // Through Web Access: the direct connector's entry rights carry no version-control right.
+            IOPConnector connector = new ConnectorProxy(App.Instance.CreateConnector(new RepositoryAdapter { Name = "REPO", WAURL = "http://127.0.0.1:" + server.Port + "/WebAccess/OfficeIntegrationService.asmx" }));
             connector.Login("admin", "admin");
             CommonEntry folder = connector.CreateEntry(new CommonEntry { Name = "Office" + unique, EntryType = CommonEntryType.Folder, Parent = new CommonEntry { Path = "\\" } }, CommonCreateEntryOptions.None);
             document = Path.Combine(Path.GetTempPath(), "Letter" + unique + ".txt");
             File.WriteAllText(document, "first");
-            return new AnsweringTaskProvider { Connector = connector, Folder = folder.Path, DocumentPath = document };
+            return new AnsweringTaskProvider { Connector = connector, Folder = folder, DocumentPath = document };
         }
 
         private static string Export(IOPConnector connector, int entryId)
@@ -124,8 +88,7 @@ namespace Obnevio.OfficePlugin.Common.Tests
 
         private static CommonEntryItem FindDocument(AnsweringTaskProvider provider)
         {
-            CommonEntry folder = provider.Connector.GetEntry(provider.Folder);
-            return provider.Connector.GetEntryListing(folder.Id, new string[0]).Single(item => !item.IsFolder);
+            return provider.Connector.GetEntryListing(provider.Folder.Id, new string[0]).Single(item => !item.IsFolder);
         }
 
         [Fact]
