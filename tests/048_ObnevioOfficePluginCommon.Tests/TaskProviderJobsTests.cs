@@ -49,6 +49,11 @@ namespace Obnevio.OfficePlugin.Common.Tests
             return true;
         }
 
+        protected override bool AskUndoCheckOut(DocIdentity docId, UndoCheckoutArgs args)
+        {
+            return true;
+        }
+
         protected override bool AskCheckOut(DocIdentity docId, string fullPath, CheckOutArgs args)
         {
             args.LocalFullPath = fullPath;
@@ -132,6 +137,31 @@ namespace Obnevio.OfficePlugin.Common.Tests
             Assert.False(provider.Connector.GetEntrySecurity(id).IsCheckOutByMe);
             Assert.Equal("second", Export(provider.Connector, id));
             Assert.True(provider.Connector.GetVersionHistory(id).Versions.Count >= 2);
+        }
+
+        [Fact]
+        public void UndoCheckOut_ReopensTheRepositoryCopyAndReleasesTheDocument()
+        {
+            string document;
+            AnsweringTaskProvider provider = CreateProvider(out document);
+            DocIdentity docId = provider.OpenOfficeDoc(null, document, false);
+            provider.SaveAsNewLFDoc(docId, document, TextTypes);
+            int id = FindDocument(provider).Id;
+            provider.SaveAsNewLFVersion(docId);
+            provider.CheckOutOfficeDoc(docId, document);
+            File.WriteAllText(document, "dropped");
+            DocIdentity closed = null;
+            string opened = null;
+            provider.CloseDocument += (sender, e) => closed = e.DocId;
+            provider.OpenDocument += (sender, e) => opened = e.NewPath;
+
+            provider.UndoCheckOutOfficeDoc(docId, document);
+
+            Assert.Same(docId, closed);
+            Assert.Equal("first", File.ReadAllText(opened));
+            Assert.False(provider.Connector.GetEntrySecurity(id).IsCheckOutByMe);
+            // The reopened file is the repository document again.
+            Assert.True(provider.IsObnevioDoc(provider.OpenOfficeDoc(null, opened, false)));
         }
     }
 }
