@@ -2,7 +2,6 @@ using System;
 using System.Runtime.InteropServices;
 using Microsoft.Office.Core;
 using Microsoft.Office.Interop.Outlook;
-using Obnevio.OfficePlugin.Resource.Message;
 using Obnevio.OfficePlugin.Resource.Error;
 using Obnevio.OfficePlugin.Base.Utility;
 using Obnevio.OfficePlugin.Common.ComponentModel;
@@ -71,7 +70,15 @@ namespace Obnevio.OfficePlugin
         /// </summary>
         protected override bool PreConditionCheck()
         {
-            return OfficeUtil.IsOffice2013();
+            return Operation.Utility.OfficeUtil.IsOffice2013();
+        }
+
+        protected override void Startup(object application)
+        {
+            _application = application as Microsoft.Office.Interop.Outlook.Application;
+            _docSaver = new Outlook2013DocumentSaver(_application);
+            _applicationEvents_11_Event = _application;
+            _applicationEvents_11_Event.Quit += SaveToLFOutlook_Quit;
         }
 
         protected override void StartupComplete()
@@ -104,7 +111,7 @@ namespace Obnevio.OfficePlugin
 
             if (_application != null)
             {
-                Marshal.ReleaseComObject(_application);
+                if (Marshal.IsComObject(_application)) Marshal.ReleaseComObject(_application);
                 _application = null;
             }
         }

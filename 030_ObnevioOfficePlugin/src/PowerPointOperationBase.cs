@@ -22,7 +22,7 @@ namespace Obnevio.OfficePlugin
     /// Connects PowerPoint presentations and events to the task and monitor providers. Subclasses
     /// supply local saving, formats, version comparison and the core event handlers.
     /// </summary>
-    internal abstract class PowerPointOperationBase : IEventHandlerRegister, IMonitorHost, ILfDocumentSaver, IDisposable
+    internal abstract partial class PowerPointOperationBase : IEventHandlerRegister, IMonitorHost, ILfDocumentSaver, IDisposable
     {
         protected Application application;
 
@@ -1218,7 +1218,7 @@ namespace Obnevio.OfficePlugin
             {
                 // ReleaseComObject drops this wrapper's reference to PowerPoint. The application
                 // field must not be used after this.
-                Marshal.ReleaseComObject(this.application);
+                if (Marshal.IsComObject(this.application)) Marshal.ReleaseComObject(this.application);
                 this.application = null;
             }
         }

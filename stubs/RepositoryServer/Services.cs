@@ -4,8 +4,8 @@
 // ("recyclebin"), accounts ("trustee"), user areas ("uarea"), uploads ("uploadfile", "createDoc"),
 // the audit log ("auditlog"), stamps ("stamp"), records freezes ("freeze"), locations ("location")
 // and the records definitions ("event", "coffcrit", "dispsched", "calcycle"), briefcases
-// ("briefcase"), change notifications ("notification"), and the repository's description
-// ("repositoryinfo").
+// ("briefcase"), change notifications ("notification"), the repository's description
+// ("repositoryinfo"), options ("dboptions") and index configuration ("idxconfig").
 using System.Collections.Generic;
 using System.Xml.Linq;
 
@@ -38,6 +38,7 @@ namespace RepositoryServer
                 case "recyclebin":
                     Recycling.Handle(c, rest);
                     return true;
+                case "winacct": // the client takes this stand-in's account SIDs for Windows ones
                 case "trustee":
                     Trustees.Handle(c, rest);
                     return true;
@@ -70,6 +71,12 @@ namespace RepositoryServer
                     return true;
                 case "op":
                     Searching.HandleOperation(c, rest);
+                    return true;
+                case "dboptions":
+                    Options.Handle(c);
+                    return true;
+                case "idxconfig":
+                    Options.HandleIndexConfiguration(c);
                     return true;
                 case "repositoryinfo":
                     // XREPORT: the repository's attributes in a report stream.

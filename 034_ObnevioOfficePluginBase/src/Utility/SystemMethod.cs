@@ -37,8 +37,115 @@ namespace Obnevio.OfficePlugin.Base.Utility
             }
         }
 
-        [DllImport("user32.dll")]
-        private static extern IntPtr GetForegroundWindow();
+        [DllImport("user32.dll", EntryPoint = "GetForegroundWindow")]
+        private static extern IntPtr NativeGetForegroundWindow();
+
+        [DllImport("user32.dll", EntryPoint = "GetClassName", CharSet = CharSet.Auto)]
+        private static extern int NativeGetClassName(IntPtr hWnd, System.Text.StringBuilder className, int maxCount);
+
+        [DllImport("user32.dll", EntryPoint = "ShowWindowAsync")]
+        [return: MarshalAs(UnmanagedType.Bool)]
+        private static extern bool NativeShowWindowAsync(IntPtr hWnd, int nCmdShow);
+
+        [DllImport("user32.dll", EntryPoint = "SetForegroundWindow")]
+        [return: MarshalAs(UnmanagedType.Bool)]
+        private static extern bool NativeSetForegroundWindow(IntPtr hWnd);
+
+        [DllImport("user32.dll", EntryPoint = "BringWindowToTop")]
+        [return: MarshalAs(UnmanagedType.Bool)]
+        private static extern bool NativeBringWindowToTop(IntPtr hWnd);
+
+        [DllImport("user32.dll", EntryPoint = "GetActiveWindow")]
+        private static extern IntPtr NativeGetActiveWindow();
+
+        [DllImport("user32.dll", EntryPoint = "FindWindow", CharSet = CharSet.Auto)]
+        private static extern IntPtr NativeFindWindow(string className, string windowName);
+
+        private static bool IsWindows
+        {
+            get { return Environment.OSVersion.Platform == PlatformID.Win32NT; }
+        }
+
+        // The window calls below do nothing (zero, false) where the system has no such windows.
+
+        public static bool ShowWindowAsync(IntPtr hWnd, int nCmdShow)
+        {
+            return IsWindows && NativeShowWindowAsync(hWnd, nCmdShow);
+        }
+
+        public static bool SetForegroundWindow(IntPtr hWnd)
+        {
+            return IsWindows && NativeSetForegroundWindow(hWnd);
+        }
+
+        public static bool BringWindowToTop(IntPtr hWnd)
+        {
+            return IsWindows && NativeBringWindowToTop(hWnd);
+        }
+
+        /// <summary>The window in front (the Office window the user works in).</summary>
+        public static IntPtr GetForegroundWindow()
+        {
+            return IsWindows ? NativeGetForegroundWindow() : IntPtr.Zero;
+        }
+
+        /// <summary>The window's class name into className (its length; 0 where there are no such windows).</summary>
+        public static int GetClassName(IntPtr hWnd, System.Text.StringBuilder className, int maxCount)
+        {
+            return IsWindows ? NativeGetClassName(hWnd, className, maxCount) : 0;
+        }
+
+        /// <summary>The active window of this thread (the Office window the command came from).</summary>
+        public static IntPtr GetActiveWindow()
+        {
+            return IsWindows ? NativeGetActiveWindow() : IntPtr.Zero;
+        }
+
+        /// <summary>The top-level window of this class and title (either may be null).</summary>
+        public static IntPtr FindWindow(string className, string windowName)
+        {
+            return IsWindows ? NativeFindWindow(className, windowName) : IntPtr.Zero;
+        }
+
+        /// <summary>The process that started this one (the Web Access monitor when it opened the document).</summary>
+        public static class ParentProcessUtilities
+        {
+            public static Process GetParentProcess()
+            {
+                using (Process current = Process.GetCurrentProcess())
+                {
+                    int parentId = 0;
+                    string stat = "/proc/" + current.Id + "/stat";
+                    if (System.IO.File.Exists(stat))
+                    {
+                        // pid (name) state ppid ...: the name may hold spaces, so read after its ')'.
+                        string text = System.IO.File.ReadAllText(stat);
+                        parentId = int.Parse(text.Substring(text.LastIndexOf(')') + 2).Split(' ')[1], System.Globalization.CultureInfo.InvariantCulture);
+                    }
+                    else
+                    {
+                        using (System.Management.ManagementObjectSearcher searcher = new System.Management.ManagementObjectSearcher(
+                            "SELECT ParentProcessId FROM Win32_Process WHERE ProcessId = " + current.Id))
+                        {
+                            foreach (System.Management.ManagementObject process in searcher.Get())
+                                parentId = Convert.ToInt32(process["ParentProcessId"]);
+                        }
+                    }
+                    return Process.GetProcessById(parentId);
+                }
+            }
+        }
+
+        /// <summary>A window handle (an Office window) as the owner of an add-in dialog.</summary>
+        public sealed class OPWindowOwner : System.Windows.Forms.IWin32Window
+        {
+            public OPWindowOwner(IntPtr handle)
+            {
+                Handle = handle;
+            }
+
+            public IntPtr Handle { get; private set; }
+        }
 
         [DllImport("user32.dll", SetLastError = true)]
         [return: MarshalAs(UnmanagedType.Bool)]
@@ -60,7 +167,7 @@ namespace Obnevio.OfficePlugin.Base.Utility
                 return null;
             try
             {
-                IntPtr handle = GetForegroundWindow();
+                IntPtr handle = NativeGetForegroundWindow();
                 return handle == IntPtr.Zero ? null : new OPWindowOwner(handle);
             }
             catch (DllNotFoundException)

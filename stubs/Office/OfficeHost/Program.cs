@@ -20,6 +20,9 @@ using Outlook = Microsoft.Office.Interop.Outlook;
 using PowerPoint = Microsoft.Office.Interop.PowerPoint;
 using Word = Microsoft.Office.Interop.Word;
 
+// The host's version, as Office's own program file carries it (16.0: Office 2016 and later); add-ins read it from the process.
+[assembly: AssemblyFileVersion("16.0.0.0")]
+
 namespace OfficeHost
 {
     public static class Program
@@ -34,6 +37,9 @@ namespace OfficeHost
                 return 2;
             }
             HostApplication host = HostApplication.Create(args[0]);
+            // Office's setup registers the path of its program (App Paths); add-ins find Office there
+            using (Microsoft.Win32.RegistryKey appPath = Microsoft.Win32.Registry.CurrentUser.CreateSubKey(@"Software\Microsoft\Windows\CurrentVersion\App Paths\" + host.ProgramFile))
+                appPath.SetValue("", Assembly.GetEntryAssembly().Location);
             string document = args.Length > 3 ? args[3] : null;
 
             Assembly assembly = Assembly.LoadFrom(Path.GetFullPath(args[1]));
@@ -58,14 +64,30 @@ namespace OfficeHost
 
             List<XElement> controls = ribbon == null ? new List<XElement>()
                 : ribbon.Descendants().Where(e => e.Attribute("id") != null).ToList();
-            foreach (XElement control in controls)
+            for (int c = 0; c < controls.Count; c++)
             {
+                XElement control = controls[c];
                 OfficeRibbonControl ribbonControl = new OfficeRibbonControl((string)control.Attribute("id"), window, (string)control.Attribute("tag"));
                 foreach (string callback in QueryCallbacks)
                 {
                     string method = (string)control.Attribute(callback);
-                    if (method != null)
-                        Console.WriteLine("  " + ribbonControl.Id + " " + callback + ": " + Show(connected.Call(method, ribbonControl)));
+                    if (method == null)
+                        continue;
+                    object value;
+                    try
+                    {
+                        value = connected.Call(method, ribbonControl);
+                    }
+                    catch (TargetInvocationException e)
+                    {
+                        // Office leaves a control whose callback fails as it is and goes on with the others
+                        Console.WriteLine("  " + ribbonControl.Id + " " + callback + ": error " + e.InnerException.GetType().Name + ": " + e.InnerException.Message);
+                        continue;
+                    }
+                    Console.WriteLine("  " + ribbonControl.Id + " " + callback + ": " + Show(value));
+                    // a dynamic menu's content is ribbon XML of its own: its controls join the ribbon's
+                    if (callback == "getContent" && value is string content && content.Length > 0)
+                        controls.AddRange(XElement.Parse(content).DescendantsAndSelf().Where(e => e.Attribute("id") != null));
                 }
             }
 
@@ -170,6 +192,7 @@ namespace OfficeHost
         public abstract object Application { get; }
         public abstract string Name { get; }
         public abstract string RibbonId { get; }
+        public abstract string ProgramFile { get; }
         public abstract object Open(string path);
         public abstract string FullName(object document);
         public abstract object Properties(object document, bool custom);
@@ -202,6 +225,7 @@ namespace OfficeHost
         public override object Application { get { return app; } }
         public override string Name { get { return app.Name; } }
         public override string RibbonId { get { return "Microsoft.Word.Document"; } }
+        public override string ProgramFile { get { return "winword.exe"; } }
 
         public override object Open(string path)
         {
@@ -235,6 +259,7 @@ namespace OfficeHost
         public override object Application { get { return app; } }
         public override string Name { get { return app.Name; } }
         public override string RibbonId { get { return "Microsoft.Excel.Workbook"; } }
+        public override string ProgramFile { get { return "excel.exe"; } }
         public override object Open(string path) { return app.Workbooks.Open(path); }
         public override string FullName(object document) { return ((Excel.Workbook)document).FullName; }
         public override object Properties(object document, bool custom) { return ((Excel.Workbook)document).CustomDocumentProperties; }
@@ -252,6 +277,7 @@ namespace OfficeHost
         public override object Application { get { return app; } }
         public override string Name { get { return app.Name; } }
         public override string RibbonId { get { return "Microsoft.PowerPoint.Presentation"; } }
+        public override string ProgramFile { get { return "powerpnt.exe"; } }
         public override object Open(string path) { return app.Presentations.Open(path); }
         public override string FullName(object document) { return ((PowerPoint.Presentation)document).FullName; }
         public override object Properties(object document, bool custom) { return ((PowerPoint.Presentation)document).CustomDocumentProperties; }
@@ -270,6 +296,7 @@ namespace OfficeHost
         public override object Application { get { return app; } }
         public override string Name { get { return app.Name; } }
         public override string RibbonId { get { return "Microsoft.Outlook.Explorer"; } }
+        public override string ProgramFile { get { return "outlook.exe"; } }
 
         public override object Open(string path)
         {

@@ -1,0 +1,167 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using Obnevio.OfficePlugin.Base;
+using Obnevio.OfficePlugin.Common.ComponentModel;
+using Obnevio.OfficePlugin.Common.DocModel;
+using Obnevio.OfficePlugin.Connector;
+using Obnevio.OfficePlugin.Connector.LFSOWrapper;
+using Obnevio.WebAccess.ClientLib;
+using Xunit;
+
+namespace Obnevio.OfficePlugin.Common.Tests
+{
+    /// <summary>
+    /// The task provider as an add-in uses it, with the user's answers given in place of its
+    /// dialogs, and the add-in's part (saving the open document to where it is asked) done by
+    /// copying the document's file.
+    /// </summary>
+    public sealed class AnsweringTaskProvider : OfficePluginTaskProvider
+    {
+        public IOPConnector Connector;
+        public CommonEntry Folder;
+
+        public AnsweringTaskProvider()
+        {
+            BeforeSaveToLF += (sender, e) =>
+            {
+                File.Copy(DocumentPath, e.DocDestination, true);
+                e.HasChanges = true;
+                e.SaveAsExtension = ".txt";
+            };
+        }
+
+        public string DocumentPath;
+
+        protected override bool AskNewDocument(DocIdentity docId, string fullPath, List<DocumentSaveType> saveTypes, SaveAsDocumentArgs args)
+        {
+            args.Connection = Connector;
+            args.Parent = Folder.Path;
+            args.Name = Path.GetFileNameWithoutExtension(fullPath);
+            args.Properties.Extension = "txt";
+            return true;
+        }
+
+        protected override bool AskVersionComment(DocIdentity docId, SaveAsVersionArgs args, bool initialVersion)
+        {
+            args.Comment = initialVersion ? "first" : "edited";
+            return true;
+        }
+
+        protected override bool AskUndoCheckOut(DocIdentity docId, UndoCheckoutArgs args)
+        {
+            return true;
+        }
+
+        protected override bool AskCheckOut(DocIdentity docId, string fullPath, CheckOutArgs args)
+        {
+            args.LocalFullPath = fullPath;
+            args.Comment = "editing";
+            return true;
+        }
+    }
+
+    public class TaskProviderJobsTests : IClassFixture<RepositoryServerProcess>
+    {
+        private static readonly List<DocumentSaveType> TextTypes = new List<DocumentSaveType> { new DocumentSaveType { Description = "Text", Extension = ".txt" } };
+        private readonly RepositoryServerProcess server;
+        private readonly string unique = Guid.NewGuid().ToString("N").Substring(0, 8);
+
+        public TaskProviderJobsTests(RepositoryServerProcess server)
+        {
+            this.server = server;
+        }
+
+        private AnsweringTaskProvider CreateProvider(out string document)
+        {
+            // Through Web Access: the direct connector's entry rights carry no version-control right.
+            IOPConnector connector = new ConnectorProxy(App.Instance.CreateConnector(new RepositoryAdapter { Name = "REPO", WAURL = "http://127.0.0.1:" + server.Port + "/WebAccess/OfficeIntegrationService.asmx" }));
+            connector.Login("admin", "admin");
+            CommonEntry folder = connector.CreateEntry(new CommonEntry { Name = "Office" + unique, EntryType = CommonEntryType.Folder, Parent = new CommonEntry { Path = "\\" } }, CommonCreateEntryOptions.None);
+            document = Path.Combine(Path.GetTempPath(), "Letter" + unique + ".txt");
+            File.WriteAllText(document, "first");
+            return new AnsweringTaskProvider { Connector = connector, Folder = folder, DocumentPath = document };
+        }
+
+        private static string Export(IOPConnector connector, int entryId)
+        {
+            string exported = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + ".txt");
+            connector.ExportEdoc(entryId, exported);
+            return File.ReadAllText(exported);
+        }
+
+        private static CommonEntryItem FindDocument(AnsweringTaskProvider provider)
+        {
+            return provider.Connector.GetEntryListing(provider.Folder.Id, new string[0]).Single(item => !item.IsFolder);
+        }
+
+        [Fact]
+        public void SaveToRepository_LocalDocumentBecomesNewRepositoryDocument()
+        {
+            string document;
+            AnsweringTaskProvider provider = CreateProvider(out document);
+            DocIdentity docId = provider.OpenOfficeDoc(null, document, false);
+            Assert.False(provider.IsObnevioDoc(docId));
+
+            provider.SaveAsNewToLF(docId, document, TextTypes, false);
+
+            Assert.True(provider.IsObnevioDoc(docId));
+            CommonEntryItem saved = FindDocument(provider);
+            Assert.Equal("txt", saved.Extension);
+            Assert.Equal("first", Export(provider.Connector, saved.Id));
+        }
+
+        [Fact]
+        public void NewVersionCheckOutAndCheckIn_AddVersionsWithTheDocumentsContent()
+        {
+            string document;
+            AnsweringTaskProvider provider = CreateProvider(out document);
+            DocIdentity docId = provider.OpenOfficeDoc(null, document, false);
+            provider.SaveAsNewLFDoc(docId, document, TextTypes);
+            int id = FindDocument(provider).Id;
+
+            Assert.True(provider.CanBeSavedAsNewVersion(docId));
+            provider.SaveAsNewLFVersion(docId);
+            Assert.False(provider.Connector.GetEntrySecurity(id).IsCheckOutByMe);
+
+            Assert.True(provider.CanBeCheckedOut(docId));
+            provider.CheckOutOfficeDoc(docId, document);
+            Assert.True(provider.Connector.GetEntrySecurity(id).IsCheckOutByMe);
+            Assert.True(provider.CanBeCheckedIn(docId));
+
+            File.WriteAllText(document, "second");
+            provider.AfterSave(docId, document, TextTypes);
+            provider.CheckInOfficeDoc(docId, document, TextTypes);
+
+            Assert.False(provider.Connector.GetEntrySecurity(id).IsCheckOutByMe);
+            Assert.Equal("second", Export(provider.Connector, id));
+            Assert.True(provider.Connector.GetVersionHistory(id).Versions.Count >= 2);
+        }
+
+        [Fact]
+        public void UndoCheckOut_ReopensTheRepositoryCopyAndReleasesTheDocument()
+        {
+            string document;
+            AnsweringTaskProvider provider = CreateProvider(out document);
+            DocIdentity docId = provider.OpenOfficeDoc(null, document, false);
+            provider.SaveAsNewLFDoc(docId, document, TextTypes);
+            int id = FindDocument(provider).Id;
+            provider.SaveAsNewLFVersion(docId);
+            provider.CheckOutOfficeDoc(docId, document);
+            File.WriteAllText(document, "dropped");
+            DocIdentity closed = null;
+            string opened = null;
+            provider.CloseDocument += (sender, e) => closed = e.DocId;
+            provider.OpenDocument += (sender, e) => opened = e.NewPath;
+
+            provider.UndoCheckOutOfficeDoc(docId, document);
+
+            Assert.Same(docId, closed);
+            Assert.Equal("first", File.ReadAllText(opened));
+            Assert.False(provider.Connector.GetEntrySecurity(id).IsCheckOutByMe);
+            // The reopened file is the repository document again.
+            Assert.True(provider.IsObnevioDoc(provider.OpenOfficeDoc(null, opened, false)));
+        }
+    }
+}
