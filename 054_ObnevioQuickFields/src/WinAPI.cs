@@ -1,11 +1,16 @@
 using System;
+using System.Collections.Generic;
+using System.Linq;
 using System.Runtime.InteropServices;
+using System.Windows.Forms;
 
 namespace Obnevio.QuickFields
 {
     /// <summary>
     /// The user32/kernel32 calls of the program's start: shutdown order, finding the window of an instance
     /// already running and handing it a session file with WM_COPYDATA, and looking for blocking windows.
+    /// Under Mono, QuickFields.exe.config maps user32 to the stand-in of stubs/User32; kernel32 has no
+    /// stand-in, and its one call is made best effort. The blocking windows are read through WinForms.
     /// </summary>
     internal static class WinAPI
     {
@@ -46,13 +51,32 @@ namespace Obnevio.QuickFields
         [DllImport("user32.dll", CharSet = CharSet.Auto)]
         internal static extern IntPtr SendMessage(IntPtr hWnd, int msg, IntPtr wParam, ref COPYDATASTRUCT lParam);
 
-        [DllImport("user32.dll")]
-        internal static extern bool EnumThreadWindows(uint dwThreadId, EnumWindowProc lpfn, IntPtr lParam);
+        /// <summary>
+        /// Hands each open top-level form of the program to lpfn (the forms all belong to its UI thread, the
+        /// thread asked for) and answers false as soon as lpfn does. Read through WinForms, which keeps the
+        /// forms on every platform.
+        /// </summary>
+        internal static bool EnumThreadWindows(uint dwThreadId, EnumWindowProc lpfn, IntPtr lParam)
+        {
+            foreach (Form form in new List<Form>(Application.OpenForms.Cast<Form>()))
+            {
+                if (!lpfn(form.Handle, lParam))
+                    return false;
+            }
 
-        [DllImport("user32.dll")]
-        internal static extern bool IsWindowVisible(IntPtr hWnd);
+            return true;
+        }
 
-        [DllImport("user32.dll", CharSet = CharSet.Auto)]
-        internal static extern int GetWindowTextLength(IntPtr hWnd);
+        internal static bool IsWindowVisible(IntPtr hWnd)
+        {
+            Control control = Control.FromHandle(hWnd);
+            return control != null && control.Visible;
+        }
+
+        internal static int GetWindowTextLength(IntPtr hWnd)
+        {
+            Control control = Control.FromHandle(hWnd);
+            return control == null ? 0 : control.Text.Length;
+        }
     }
 }
