@@ -286,8 +286,8 @@ namespace Obnevio.QuickFields
 
         #region ChildWindowsExist
         /// <summary>
-        /// True when a modal window or message box is flagged, or when the first listed thread of
-        /// the process owns a visible, titled window other than the main form and the session
+        /// True when a modal window or message box is flagged, or when the UI thread (the one this
+        /// runs on) owns a visible, titled window other than the main form and the session
         /// dialog.
         /// </summary>
         private static bool IsChildWindowOpen()
@@ -300,7 +300,7 @@ namespace Obnevio.QuickFields
 
             // EnumThreadWindows returns false when the callback stops it, which is what marks a
             // blocking window.
-            return !WinAPI.EnumThreadWindows((uint)Process.GetCurrentProcess().Threads[0].Id,
+            return !WinAPI.EnumThreadWindows((uint)AppDomain.GetCurrentThreadId(),
                 lpEnumFunc, IntPtr.Zero);
         }
 
