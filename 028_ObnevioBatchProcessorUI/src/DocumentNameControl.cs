@@ -19,6 +19,21 @@ namespace Obnevio.BatchProcessor.UI
     /// </summary>
     public class DocumentNameControl : EditPanelControlBase, ICustomSelectionFocus
     {
+        /// <summary>
+        /// The designer of an item whose document name this control edits: tokens, instructions
+        /// and name validation.
+        /// </summary>
+        public interface IDesigner
+        {
+            bool ShowTokenList { get; }
+            bool SupportsValidate { get; }
+            bool DocumentNameReadOnly { get; }
+            string Instructions { get; }
+            List<TokenListMenuItem> GetTokenList();
+            ISessionItem GetTokenParent(TokenParserMatch tokenInfo);
+            bool Validate(string name, List<string> validationErrors);
+        }
+
         public DocumentNameControl()
         {
             InitializeComponent();

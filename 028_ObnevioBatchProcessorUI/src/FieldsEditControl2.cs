@@ -28,7 +28,7 @@ namespace Obnevio.BatchProcessor.UI
         /// </summary>
         public interface IDesigner
         {
-            IEnumerable<Token> GetTokens();
+            List<Token> GetTokens();
         }
 
         private enum SelectedObjectType

@@ -11,6 +11,23 @@ namespace Obnevio.BatchProcessor.UI
 {
     public class FolderPathEditControl : EditPanelControlBase
     {
+        /// <summary>
+        /// The designer of an item whose folder path this control edits: tokens, validation and
+        /// the repository folder browser.
+        /// </summary>
+        public interface IDesigner
+        {
+            bool ShowTokenList { get; }
+            bool SupportsValidate { get; }
+            bool FolderPathReadOnly { get; }
+            bool CanBrowseForFolder { get; }
+            ConnectionInfo ConnectionInfo { get; }
+            List<ControlWithTokens.TokenListMenuItem> GetTokenList();
+            ISessionItem GetTokenParent(TokenParserMatch tokenInfo);
+            bool Validate(string name, List<string> validationErrors);
+            string BrowseForFolder(string currentPath);
+        }
+
         private System.ComponentModel.IContainer components;
         private Obnevio.UI.SelneDorBox uxFolderPath;
         private Obnevio.UI.EvsaTroLabel uxBrowseLink;

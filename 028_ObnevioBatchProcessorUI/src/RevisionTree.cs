@@ -97,6 +97,9 @@ namespace Obnevio.BatchProcessor.UI
                 if (this.rootItem != null)
                 {
                     this.AddItem(null, this.rootItem);
+                    CCDesign.IRootNodeDesigner rootDesigner = BPItemDesigner.CreateItemDesigner(this.rootItem) as CCDesign.IRootNodeDesigner;
+                    if (rootDesigner != null)
+                        rootDesigner.OnRootItemSet(this.rootItem);
                 }
             }
         }

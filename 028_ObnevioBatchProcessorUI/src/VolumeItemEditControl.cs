@@ -12,6 +12,15 @@ namespace Obnevio.BatchProcessor.UI
     /// </summary>
     public class VolumeItemEditControl : EditPanelControlBase
     {
+        /// <summary>
+        /// The designer of an item whose volume this control shows and changes.
+        /// </summary>
+        public interface IDesigner
+        {
+            bool VolumeReadOnly { get; }
+            VolumeProperties ChangeVolume();
+        }
+
         private System.ComponentModel.IContainer components = null;
         private System.Windows.Forms.PictureBox uxItemPicture;
         private System.Windows.Forms.Label uxItemName;

@@ -44,7 +44,16 @@ namespace Obnevio.UI
             Low = 1000,
             Medium = 100,
             High = 10,
-            Default = Medium
+            Default = Medium,
+            // Second names that other callers use.
+            Priority10 = High,
+            Middle = Medium,
+            Second = Medium,
+            DefaultImportant = Default,
+            OptionPriority_Low = Low,
+            Internal = Low,
+            Session = Low,
+            External = Low
         }
 
 		#endregion Enums

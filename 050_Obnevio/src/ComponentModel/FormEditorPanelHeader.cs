@@ -33,6 +33,10 @@ namespace Obnevio.ComponentModel
         Footer = 1,
 
         /// <summary>The panel is located in the properties of a page.</summary>
-        Properties = 2
+        Properties = 2,
+
+        /// <summary>Second names of Header that other callers use.</summary>
+        Above = Header,
+        Title = Header
     }
 }

@@ -17,6 +17,15 @@ namespace Obnevio.ComponentModel
         /// <summary>
         /// '.' and A/P are always deselected.
         /// </summary>
-        Never = 2
+        Never = 2,
+        /// <summary>Second names that other callers use: the title follows the selection.</summary>
+        Follow = Selected,
+        SelectEntireRow = Selected,
+        TitleAndContent = Selected,
+        /// <summary>Second names: the title always looks selected.</summary>
+        NoTitleBorder = Always,
+        /// <summary>Second names: the title never looks selected.</summary>
+        Unselected = Never,
+        Display = Never
     }
 }
