@@ -34,6 +34,9 @@ extern int XGetClassHint(Display *display, Window w, XClassHint *hint);
 extern int XFree(void *data);
 extern Atom XInternAtom(Display *display, const char *name, int onlyIfExists);
 extern int XSendEvent(Display *display, Window w, int propagate, long mask, XEvent *event);
+extern int XSync(Display *display, int discard);
+typedef int (*XErrorHandler)(Display *display, void *error);
+extern XErrorHandler XSetErrorHandler(XErrorHandler handler);
 
 #define ClientMessage 33
 #define WM_COPYDATA 0x004A
@@ -117,16 +120,28 @@ static Window Find(Display *display, Window w, const char *className, const char
     return found;
 }
 
+/* A window closed while it is looked at raises an X error, which by default ends the process */
+static int IgnoreError(Display *display, void *error)
+{
+    (void)display;
+    (void)error;
+    return 0;
+}
+
 void *FindWindow(const char *className, const char *caption)
 {
     Display *display;
     Window found;
+    XErrorHandler previous;
     /* FindWindowByCaption passes the class as the int 0: only its low half is set */
     if (((uintptr_t)className & 0xFFFFFFFFu) == 0)
         className = 0;
     if ((!className && !caption) || !(display = XOpenDisplay(0)))
         return 0;
+    previous = XSetErrorHandler(IgnoreError);
     found = Find(display, XDefaultRootWindow(display), className, caption, 0);
+    XSync(display, 0);
+    XSetErrorHandler(previous);
     XCloseDisplay(display);
     return (void *)found;
 }
@@ -135,6 +150,7 @@ intptr_t SendMessage(void *hWnd, int msg, intptr_t wParam, intptr_t lParam)
 {
     Display *display;
     XEvent event;
+    XErrorHandler previous;
     if (!hWnd)
         return 0;
     if (msg == WM_COPYDATA)
@@ -162,7 +178,10 @@ intptr_t SendMessage(void *hWnd, int msg, intptr_t wParam, intptr_t lParam)
     event.xclient.data.l[1] = msg;
     event.xclient.data.l[2] = (long)wParam;
     event.xclient.data.l[3] = (long)lParam;
+    previous = XSetErrorHandler(IgnoreError);
     XSendEvent(display, (Window)hWnd, 0, 0, &event);
+    XSync(display, 0);
+    XSetErrorHandler(previous);
     XCloseDisplay(display);
     return 0;
 }
