@@ -52,15 +52,15 @@ namespace Obnevio.QuickFields
         internal static extern IntPtr SendMessage(IntPtr hWnd, int msg, IntPtr wParam, ref COPYDATASTRUCT lParam);
 
         /// <summary>
-        /// Hands each open top-level form of the program to lpfn (the forms all belong to its UI thread, the
-        /// thread asked for) and answers false as soon as lpfn does. Read through WinForms, which keeps the
-        /// forms on every platform.
+        /// Hands each open top-level form of the calling thread (the UI thread, the one its caller asks for)
+        /// to lpfn and answers false as soon as lpfn does. Read through WinForms, which keeps the forms on
+        /// every platform.
         /// </summary>
         internal static bool EnumThreadWindows(uint dwThreadId, EnumWindowProc lpfn, IntPtr lParam)
         {
             foreach (Form form in new List<Form>(Application.OpenForms.Cast<Form>()))
             {
-                if (!lpfn(form.Handle, lParam))
+                if (!form.InvokeRequired && !lpfn(form.Handle, lParam))
                     return false;
             }
 
