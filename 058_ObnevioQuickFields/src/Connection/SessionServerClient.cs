@@ -141,6 +141,32 @@ namespace Obnevio.QuickFields.Connection
             return path;
         }
 
+        /// <summary>Sends a session file to the server: over the session of that id, else as a new session of that name.</summary>
+        public Session UploadSessionFile(int id, string name, string path)
+        {
+            string relative = id > 0 ? "sessions/" + id + "/file" : "sessions?name=" + Uri.EscapeDataString(name);
+            HttpWebRequest request = CreateRequest(relative);
+            request.Method = id > 0 ? "PUT" : "POST";
+            request.ContentType = "application/octet-stream";
+            try
+            {
+                using (System.IO.Stream output = request.GetRequestStream())
+                using (FileStream input = File.OpenRead(path))
+                {
+                    input.CopyTo(output);
+                }
+                using (WebResponse response = request.GetResponse())
+                using (System.IO.Stream stream = response.GetResponseStream())
+                {
+                    return (Session)new DataContractJsonSerializer(typeof(Session)).ReadObject(stream);
+                }
+            }
+            catch (WebException ex) when (ex.Response == null)
+            {
+                throw new ConnectionFailedException(address.AbsoluteUri, ex);
+            }
+        }
+
         T Get<T>(string relative)
         {
             using (WebResponse response = Send(relative))
@@ -150,13 +176,19 @@ namespace Obnevio.QuickFields.Connection
             }
         }
 
-        WebResponse Send(string relative)
+        HttpWebRequest CreateRequest(string relative)
         {
             Uri uri = new Uri(address.AbsoluteUri.TrimEnd('/') + "/" + relative);
             HttpWebRequest request = (HttpWebRequest)WebRequest.Create(uri);
             request.UseDefaultCredentials = useDefaultCredentials;
             request.KeepAlive = keepAlive;
             request.Accept = "application/json";
+            return request;
+        }
+
+        WebResponse Send(string relative)
+        {
+            HttpWebRequest request = CreateRequest(relative);
             try
             {
                 return request.GetResponse();
@@ -210,6 +242,25 @@ namespace Obnevio.QuickFields.LegacyConverter
         {
             Uri uri = new Uri(sessionUri);
             return DownloadSession(int.Parse(uri.Segments[uri.Segments.Length - 1].TrimEnd('/')));
+        }
+    }
+
+    /// <summary>Publishes sessions to the session server, for other users to download.</summary>
+    public class Publisher
+    {
+        readonly HttpConnector connector;
+
+        public Publisher(string address)
+        {
+            connector = new HttpConnector(new Uri(address), true, true, false);
+        }
+
+        /// <summary>Sends the session file: over the server's session of that id (above 0), else as a new session of that name. The session as the server now holds it.</summary>
+        public Session Publish(string sessionFile, string name, int sessionId)
+        {
+            if (!File.Exists(sessionFile))
+                throw new FileNotFoundException(null, sessionFile);
+            return connector.UploadSessionFile(sessionId, name, sessionFile);
         }
     }
 }

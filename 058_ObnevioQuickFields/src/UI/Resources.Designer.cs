@@ -471,9 +471,22 @@ namespace Obnevio.QuickFields.UI {
             }
         }
 
+        internal static string PublishDialog_SessionName {
+            get {
+                return ResourceManager.GetString("PublishDialog_SessionName", resourceCulture);
+            }
+        }
+
         internal static string PublishDialog_PublishFail_NoAccessRight {
             get {
                 return ResourceManager.GetString("PublishDialog_PublishFail_NoAccessRight", resourceCulture);
+            }
+        }
+
+        internal static global::System.Drawing.Icon QFSessionIcon {
+            get {
+                object obj = ResourceManager.GetObject("QFSessionIcon", resourceCulture);
+                return ((global::System.Drawing.Icon)(obj));
             }
         }
 
