@@ -516,6 +516,19 @@ namespace Obnevio.BatchProcessor
         }
 
         /// <summary>
+        /// The session an item belongs to: the item itself or its nearest parent that is a
+        /// session; null when it is in none.
+        /// </summary>
+        public ISession FindSession(ISessionItem item)
+        {
+            while (item != null && !(item is ISession))
+            {
+                item = item.Parent;
+            }
+            return item as ISession;
+        }
+
+        /// <summary>
         /// Gets and sets the current session
         /// </summary>
         public ISession CurrentSession

@@ -133,7 +133,11 @@ namespace Obnevio.Project
         /// <summary>
         /// Any other source.
         /// </summary>
-        Other
+        Other,
+        /// <summary>
+        /// A second name of HelpButton that other callers use: help asked for from the user interface.
+        /// </summary>
+        UserInterface = HelpButton
     }
 
     /// <summary>

@@ -1071,6 +1071,20 @@ namespace Obnevio.UI
                 this.displayValue = display;
             }
 
+            /// <summary>
+            /// An item with an invariant name beside its display text, such as a group of tokens.
+            /// </summary>
+            public TokenListMenuItem(string display, object value, string name)
+                : this(display, value)
+            {
+                this.Name = name;
+            }
+
+            /// <summary>
+            /// The invariant name of the item; null when it has none.
+            /// </summary>
+            public string Name { get; set; }
+
             public TokenListMenuItem(string display, object value, bool isMultivalued)
                 : this(display, value)
             {

@@ -26,6 +26,8 @@ namespace Obnevio.BatchProcessor.ComponentModel
 
         public string Server { get; set; }
         public string Repository { get; set; }
+        /// <summary>The name the profile is chosen by, such as the document class it belongs to.</summary>
+        public string ProfileName { get; set; }
         public string User { get; set; }
         public bool WindowsAuthentication { get; set; }
         /// <summary>The password of this connection only; it is not written with the profile.</summary>
@@ -55,6 +57,8 @@ namespace Obnevio.BatchProcessor.ComponentModel
             writer.WriteStartElement("ConnectionProfile", XmlNamespace);
             if (!IsEmpty())
             {
+                if (!String.IsNullOrEmpty(ProfileName))
+                    writer.WriteAttributeString("ProfileName", ProfileName);
                 writer.WriteAttributeString("Server", Server ?? String.Empty);
                 writer.WriteAttributeString("Repository", Repository ?? String.Empty);
                 writer.WriteAttributeString("User", User ?? String.Empty);
@@ -67,6 +71,7 @@ namespace Obnevio.BatchProcessor.ComponentModel
         {
             reader.MoveToContent();
             if (reader.LocalName != "ConnectionProfile") return;
+            ProfileName = reader.GetAttribute("ProfileName");
             Server = reader.GetAttribute("Server");
             Repository = reader.GetAttribute("Repository");
             User = reader.GetAttribute("User");
@@ -194,6 +199,109 @@ namespace Obnevio.BatchProcessor.ComponentModel
         public TagProperties GetTag(int id)
         {
             return tags.Find(t => t.Id == id);
+        }
+
+        /// <summary>
+        /// Opens the repository for this information; null where there is no connection, and then
+        /// the lists stay as they are.
+        /// </summary>
+        protected virtual IRepositoryInfoProvider CreateProvider()
+        {
+            return null;
+        }
+
+        /// <summary>Called when the kept information changed.</summary>
+        protected virtual void OnModified()
+        {
+        }
+
+        /// <summary>When the information was last brought over from an older repository version.</summary>
+        protected virtual DateTime LastMigrationTime
+        {
+            get { return DateTime.MinValue; }
+        }
+
+        /// <summary>The templates kept for the long term: those read from the repository.</summary>
+        public virtual IEnumerable<TemplateProperties> LongTermTemplates
+        {
+            get { return templates; }
+        }
+
+        /// <summary>The fields kept for the long term: those of the templates read from the repository.</summary>
+        public virtual IEnumerable<FieldProperties> LongTermFields
+        {
+            get
+            {
+                foreach (TemplateProperties template in templates)
+                    foreach (FieldProperties field in template.Fields)
+                        yield return field;
+            }
+        }
+
+        /// <summary>Takes the fields the repository changed or deleted into the kept information.</summary>
+        public virtual void UpdateArchivedLongTermFields(List<FieldProperties> updatedFields, List<FieldProperties> deletedFields)
+        {
+            OnModified();
+        }
+
+        /// <summary>The repository's templates; read again from the repository when refresh is set or none are kept yet.</summary>
+        public IList<TemplateProperties> GetAllTemplates(bool refresh)
+        {
+            Reload(templates, refresh, p => p.Templates);
+            return templates;
+        }
+
+        /// <summary>The volumes documents may be stored in; read again as GetAllTemplates.</summary>
+        public IList<VolumeProperties> GetWriteableVolumes(bool refresh)
+        {
+            Reload(volumes, refresh, p => p.Volumes);
+            return volumes;
+        }
+
+        /// <summary>The repository's tags; read again as GetAllTemplates.</summary>
+        public IList<TagProperties> GetTags(bool refresh)
+        {
+            Reload(tags, refresh, p => p.Tags);
+            return tags;
+        }
+
+        /// <summary>
+        /// The template with its fields: the kept copy when it has them and refresh is not set, else
+        /// the repository's full template (the template as given where there is no connection).
+        /// </summary>
+        public TemplateProperties GetTemplateWithFields(TemplateProperties template, bool refresh)
+        {
+            if (template == null)
+                return null;
+            TemplateProperties kept = GetTemplate(template.Id);
+            if (!refresh && kept != null && kept.Fields.Count > 0)
+                return kept;
+            using (IRepositoryInfoProvider provider = CreateProvider())
+            {
+                if (provider == null)
+                    return template;
+                TemplateProperties full = provider.RetrieveFullTemplate(template, true, true);
+                if (kept != null)
+                    templates[templates.IndexOf(kept)] = full;
+                else
+                    templates.Add(full);
+                OnModified();
+                return full;
+            }
+        }
+
+        void Reload<T>(List<T> list, bool refresh, Func<IRepositoryInfoProvider, IEnumerable<T>> read)
+        {
+            if (!refresh && list.Count > 0)
+                return;
+            using (IRepositoryInfoProvider provider = CreateProvider())
+            {
+                if (provider == null)
+                    return;
+                list.Clear();
+                list.AddRange(read(provider));
+                OnModified();
+            }
         }
 
         readonly List<StampProperties> stamps = new List<StampProperties>();

@@ -209,13 +209,31 @@ namespace Obnevio.BatchProcessor.ComponentModel
         /// <returns>The path to the selected folder.</returns>
         public static string BrowseForFolder(IConnectionFactory factory, ConnectionInfo info)
         {
+            return BrowseForFolder(factory, info, String.Empty, BPManager.Instance.MainForm);
+        }
+
+        /// <summary>
+        /// Shows the repository's folder browser over the main window; a cancelled browse returns
+        /// the current path.
+        /// </summary>
+        public static string BrowseForFolder(IConnectionFactory factory, ConnectionInfo info, string currentPath)
+        {
+            return BrowseForFolder(factory, info, currentPath, BPManager.Instance.MainForm);
+        }
+
+        /// <summary>
+        /// Shows the repository's folder browser over the owner window; a cancelled browse returns
+        /// the current path.
+        /// </summary>
+        public static string BrowseForFolder(IConnectionFactory factory, ConnectionInfo info, string currentPath, IWin32Window owner)
+        {
             using (IRepositoryInfoProvider provider = factory.CreateRepositoryInformationProvider(info))
             {
-                // An empty or null result means the user cancelled, and String.Empty is returned.
-                string strFolder = provider.BrowseForFolder(BPManager.Instance.MainForm);
+                // An empty or null result means the user cancelled, and the current path is returned.
+                string strFolder = provider.BrowseForFolder(owner);
                 if (String.IsNullOrEmpty(strFolder))
                 {
-                    return String.Empty;
+                    return currentPath ?? String.Empty;
                 }
 
                 // Fixup the folder string.

@@ -32,6 +32,12 @@ namespace Obnevio.BatchProcessor.ComponentModel
         public List<TagProperties> Definitions
         {
             get { return definitions; }
+            set
+            {
+                definitions.Clear();
+                if (value != null)
+                    definitions.AddRange(value);
+            }
         }
 
         public bool HasValueStore

@@ -28,6 +28,14 @@ namespace Obnevio.ComponentModel
         /// <summary>
         /// Custom link type
         /// </summary>
-        Custom
+        Custom,
+
+        /// <summary>
+        /// Second names that other callers use: an icon or information mark shows its text as a
+        /// tool tip; the default style opens the help file.
+        /// </summary>
+        Icon = ToolTip,
+        Information = ToolTip,
+        Default = HelpFile
     }
 }
