@@ -23,6 +23,15 @@ namespace Obnevio.QuickFields.Connection.Models.Rest
         [DataMember(Name = "modificationDate")] public DateTime ModificationDate { get; set; }
     }
 
+    /// <summary>A user or group of the session server, as the server lists them.</summary>
+    [DataContract]
+    public class UserEntry
+    {
+        [DataMember(Name = "name")] public string Name { get; set; }
+        [DataMember(Name = "id")] public int Id { get; set; }
+        [DataMember(Name = "isGroup")] public bool IsGroup { get; set; }
+    }
+
     /// <summary>The rights the signed-in user has on a session ("Viewer", "Deny Access", ...).</summary>
     [DataContract]
     public class EffectiveRights
@@ -121,6 +130,12 @@ namespace Obnevio.QuickFields.Connection
         public Session GetRoot()
         {
             return Get<Session>("sessions/root");
+        }
+
+        /// <summary>The users and groups that may be given reviews and access rights.</summary>
+        public List<User> GetUsers()
+        {
+            return Get<List<UserEntry>>("users").ConvertAll(u => new User(u.Name, u.Id, u.IsGroup));
         }
 
         public EffectiveRights GetEffectiveRights(Session session)

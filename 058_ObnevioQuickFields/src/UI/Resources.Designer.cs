@@ -471,6 +471,54 @@ namespace Obnevio.QuickFields.UI {
             }
         }
 
+        internal static string ChooseUserDialog_Title {
+            get {
+                return ResourceManager.GetString("ChooseUserDialog_Title", resourceCulture);
+            }
+        }
+
+        internal static string AccessRights_User {
+            get {
+                return ResourceManager.GetString("AccessRights_User", resourceCulture);
+            }
+        }
+
+        internal static string AccessRights_Rights {
+            get {
+                return ResourceManager.GetString("AccessRights_Rights", resourceCulture);
+            }
+        }
+
+        internal static string AccessRights_Add {
+            get {
+                return ResourceManager.GetString("AccessRights_Add", resourceCulture);
+            }
+        }
+
+        internal static string AccessRights_Remove {
+            get {
+                return ResourceManager.GetString("AccessRights_Remove", resourceCulture);
+            }
+        }
+
+        internal static string FindDocuments_Find {
+            get {
+                return ResourceManager.GetString("FindDocuments_Find", resourceCulture);
+            }
+        }
+
+        internal static string FindDocuments_Document {
+            get {
+                return ResourceManager.GetString("FindDocuments_Document", resourceCulture);
+            }
+        }
+
+        internal static string FindDocuments_DocumentClass {
+            get {
+                return ResourceManager.GetString("FindDocuments_DocumentClass", resourceCulture);
+            }
+        }
+
         internal static string PublishDialog_SessionName {
             get {
                 return ResourceManager.GetString("PublishDialog_SessionName", resourceCulture);
