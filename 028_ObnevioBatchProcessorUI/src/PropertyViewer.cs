@@ -27,7 +27,7 @@ namespace Obnevio.BatchProcessor.UI
         /// </summary>
         private const int maxHideySize = 480000;
         private LinkCommandList commandList;
-        private ProcessLinkList processList;
+        private ProcessLinkListContainer processList;
         private PropertyEditPanelContainer propertiesControl;
         private List<Command> linkCommands;
         private EventHandler commandHandler;
@@ -119,7 +119,7 @@ namespace Obnevio.BatchProcessor.UI
                     propertiesMode = value;
                     PropertiesControl.TabStop = propertiesMode;
                     PropertiesControl.Visible = propertiesMode;
-                    ProcessList.Visible = !propertiesMode;
+                    ProcessListContainer.Visible = !propertiesMode;
                     if (propertiesMode)
                     {
                         PropertiesControl.Width = Width;
@@ -127,7 +127,7 @@ namespace Obnevio.BatchProcessor.UI
                     }
                     else
                     {
-                        ProcessList.Width = Width;
+                        ProcessListContainer.Width = Width;
                         // This cast requires the container's theme to also implement
                         // IPropertyViewerTheme. ChangeTheme always assigns one that does.
                         BackColor = ((IPropertyViewerTheme)PropertiesControl.Theme).ProcessListLinkColor;
@@ -205,11 +205,19 @@ namespace Obnevio.BatchProcessor.UI
 
         protected ProcessLinkList ProcessList
         {
+            get { return ProcessListContainer.ProcessList; }
+        }
+
+        /// <summary>
+        /// The control that holds the process list, created on first use.
+        /// </summary>
+        protected ProcessLinkListContainer ProcessListContainer
+        {
             get
             {
                 if (processList == null)
                 {
-                    processList = new ProcessLinkList();
+                    processList = CreateProcessListContainer();
                     processList.TabIndex = 1;
                     processList.Visible = false;
                     processList.BringToFront();
@@ -218,6 +226,11 @@ namespace Obnevio.BatchProcessor.UI
                 }
                 return processList;
             }
+        }
+
+        protected virtual ProcessLinkListContainer CreateProcessListContainer()
+        {
+            return new ProcessLinkListContainer();
         }
 
         private void PropertiesControl_IsSequentialChanged(object sender, EventArgs e)
@@ -256,7 +269,7 @@ namespace Obnevio.BatchProcessor.UI
             }
             else
             {
-                ProcessList.Width = Width;
+                ProcessListContainer.Width = Width;
             }
             CommandList.UpdateLinkRects();
             UpdateMinimumSize();
@@ -289,7 +302,7 @@ namespace Obnevio.BatchProcessor.UI
             }
             else
             {
-                ProcessList.Height = Height - CommandList.Height - ((CommandList.Height > 0) ? 1 : 0);
+                ProcessListContainer.Height = Height - CommandList.Height - ((CommandList.Height > 0) ? 1 : 0);
                 height += CommandList.Height;
                 // In process-list mode the command list is brought to the front so the top-docked
                 // process list does not cover it.
@@ -727,7 +740,7 @@ namespace Obnevio.BatchProcessor.UI
 
             ShowHideyScreen(true);
 
-            this.ProcessList.SendToBack();
+            this.ProcessListContainer.SendToBack();
             this.CommandList.Enabled = false; // to disable the drawing of the commandlist
             if (item is ProcessList)
             {
@@ -750,7 +763,7 @@ namespace Obnevio.BatchProcessor.UI
                   };
 
                 ProcessList.SetProcesses(processes);
-                ProcessList.BringToFront();
+                ProcessListContainer.BringToFront();
                 itemDesigner = BPManager.Instance.CurrentItemDesigner;
 
                 // The same list instance is refilled, so a list passed in through LinkCommands is

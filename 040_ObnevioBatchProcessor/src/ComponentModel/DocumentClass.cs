@@ -77,7 +77,7 @@ namespace Obnevio.BatchProcessor.ComponentModel
                 {
                     throw ER.NewException( 215 );
                 }
-                outputProcess = new OutputProcessAdapter( OutputProcessType );
+                outputProcess = CreateOutputProcessAdapter();
             }
 
             if( properties != null && properties.Count > 0 )
@@ -88,6 +88,12 @@ namespace Obnevio.BatchProcessor.ComponentModel
                     proc.set_Properties( item.Key, item.Value );
                 }
             }
+        }
+
+        /// <summary>Creates the adapter that hosts this class's output process.</summary>
+        protected virtual OutputProcessAdapter CreateOutputProcessAdapter()
+        {
+            return new OutputProcessAdapter( this, OutputProcessType );
         }
 
         public virtual void StoreDocument( Document document )
@@ -223,6 +229,17 @@ namespace Obnevio.BatchProcessor.ComponentModel
                 }
                 return postProcesses;
             }
+            protected set
+            {
+                postProcesses = value;
+                SetItemParent( postProcesses );
+            }
+        }
+
+        /// <summary>The post processes as kept, null until created.</summary>
+        protected PostProcesses PostProcessesInternal
+        {
+            get { return postProcesses; }
         }
 
         /// <summary>Gets the identifications that end a document of this class; created on first access.</summary>
@@ -238,6 +255,17 @@ namespace Obnevio.BatchProcessor.ComponentModel
                 }
                 return endIdentifications;
             }
+            protected set
+            {
+                endIdentifications = value;
+                SetItemParent( endIdentifications );
+            }
+        }
+
+        /// <summary>The end identifications as kept, null until created.</summary>
+        protected EndIdentifications EndIdentificationsInternal
+        {
+            get { return endIdentifications; }
         }
 
         /// <summary>Gets or sets whether pages are identified as this class.</summary>
@@ -245,7 +273,7 @@ namespace Obnevio.BatchProcessor.ComponentModel
         public virtual bool Enabled
         {
             get { return enabled; }
-            set { enabled = value; }
+            protected set { enabled = value; }
         }
 
         [Browsable( false )]

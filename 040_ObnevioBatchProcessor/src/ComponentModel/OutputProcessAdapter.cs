@@ -10,12 +10,29 @@ namespace Obnevio.BatchProcessor.ComponentModel
     /// <summary>
     /// Hosts one COM output process and forwards its store events to the base class handlers.
     /// </summary>
-    internal class OutputProcessAdapter : _IBPOutputProcessExImpl, IDisposable
+    public class OutputProcessAdapter : _IBPOutputProcessExImpl, IDisposable
     {
         private IBPOutputProcessEx outputProcess;
 
         private IConnectionPoint _outputProcessEvents;
         private int cookie = -1;
+
+        /// <summary>
+        /// Hosts the output process of a document class.
+        /// </summary>
+        public OutputProcessAdapter(DocumentClass documentClass, Type outputProcessType)
+            : this(outputProcessType)
+        {
+            this.documentClass = documentClass;
+        }
+
+        private readonly DocumentClass documentClass;
+
+        /// <summary>The document class whose documents this adapter stores; null when none was given.</summary>
+        protected DocumentClass DocumentClass
+        {
+            get { return documentClass; }
+        }
 
         public OutputProcessAdapter(Type outputProcessType)
         {

@@ -4,7 +4,7 @@ using Obnevio.BatchProcessor.Runtime;
 namespace Obnevio.BatchProcessor.ComponentModel
 {
 	// _IBPOutputProcessExImpl implements _IBPOutputProcessExEvents and forwards the events to the session processor.
-	internal class _IBPOutputProcessExImpl: _IBPOutputProcessExEvents
+	public class _IBPOutputProcessExImpl: _IBPOutputProcessExEvents
 	{
 
         #region _IBPOutputProcessExEvents Members

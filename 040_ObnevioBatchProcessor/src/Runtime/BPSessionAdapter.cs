@@ -23,7 +23,7 @@ namespace Obnevio.BatchProcessor.Runtime
     /// and properties for the BatchProcessor object, refer to the OLE API Programmers
     /// Guide help file.
     /// </remarks>
-    internal class BPSessionAdapter : _IBPSessionImpl
+    public class BPSessionAdapter : _IBPSessionImpl
     {
         private const int CLASS_E_NOTLICENSED = unchecked((int)0x80040112);
         private const int RPC_S_SERVER_UNAVAILABLE = unchecked((int)0x800706BA);

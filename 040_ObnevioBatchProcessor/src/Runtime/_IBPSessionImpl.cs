@@ -12,7 +12,7 @@ namespace Obnevio.BatchProcessor.Runtime
     /// Receives the processing engine's COM callbacks and raises them again as .NET events. Each
     /// event is raised only when it has subscribers.
     /// </summary>
-    internal class _IBPSessionImpl : _IBPSessionEvents, _IBPProcessExEvents
+    public class _IBPSessionImpl : _IBPSessionEvents, _IBPProcessExEvents
     {
         #region Session event delegates
 
