@@ -502,7 +502,7 @@ namespace Obnevio.BatchProcessor
     /// <summary>
     /// Handles displaying the about form.
     /// </summary>
-    public void About()
+    public virtual void About()
     {
       if (BPManager.Instance.MainForm != null)
       {

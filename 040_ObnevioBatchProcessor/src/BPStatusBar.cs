@@ -41,7 +41,7 @@ namespace Obnevio.BatchProcessor
         }
 
         /// <summary>Ends the current status event: hides the progress bar and clears its text.</summary>
-        public void StopStatusEvent()
+        public virtual void StopStatusEvent()
         {
             statusItem = String.Empty;
             if ((BPManager.Instance.MainForm) != null && (BPManager.Instance.MainForm).InvokeRequired)
@@ -50,7 +50,7 @@ namespace Obnevio.BatchProcessor
                 progressItem.Visible = false;
         }
 
-        public void UpdateStatusEvent(string description, int value)
+        public virtual void UpdateStatusEvent(string description, int value)
         {
             statusItem = description;
             if ((BPManager.Instance.MainForm).InvokeRequired)
@@ -63,7 +63,7 @@ namespace Obnevio.BatchProcessor
             }
         }
         //handles update status
-        public void UpdateStatusEvent(string description)
+        public virtual void UpdateStatusEvent(string description)
         {
             statusItem = description;
             // Unlike the overloads above, this one is not marshalled, so it should only be called
@@ -72,7 +72,7 @@ namespace Obnevio.BatchProcessor
         }
 
         //handles update status
-        public void StepStatusEvent()
+        public virtual void StepStatusEvent()
         {
             progressItem.Increment();
             // Lets the bar repaint between steps of work running on the UI thread.

@@ -257,7 +257,7 @@ namespace Obnevio.BatchProcessor.ComponentModel
         /// This is a depth-first search that starts at this list when item is null. It descends
         /// into any enumerable item and returns the first key match, or null.
         /// </summary>
-        protected IRevisionItem FindItem(IRevisionItem item, string key)
+        protected virtual IRevisionItem FindItem(IRevisionItem item, string key)
         {
             if (item == null)
                 item = this;
@@ -359,7 +359,7 @@ namespace Obnevio.BatchProcessor.ComponentModel
             }
         }
 
-        public void Clear()
+        public virtual void Clear()
         {
 
             if (ReportStats)

@@ -388,7 +388,7 @@ namespace Obnevio.BatchProcessor.ComponentModel
 
         #region INamedItem Members
         [Browsable( false )]
-        public string Name
+        public virtual string Name
         {
             get { return name; }
             set { name = value; }

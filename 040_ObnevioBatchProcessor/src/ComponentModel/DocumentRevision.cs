@@ -59,7 +59,7 @@ namespace Obnevio.BatchProcessor.ComponentModel
         /// Counts items of the given type through repositories and folders; when counting pages,
         /// each document adds its page count.
         /// </summary>
-        public int GetTotalCount(SessionItemType type)
+        public virtual int GetTotalCount(SessionItemType type)
         {
             int count = 0;
             foreach(IRevisionItem item in this)

@@ -479,7 +479,7 @@ namespace Obnevio.BatchProcessor.ComponentModel
         /// Gets the batch processor tokens that are visible outside the scope of the object. 
         /// </summary>
         /// <returns>Strongly-typed user-visible tokens</returns>
-        public System.Collections.ObjectModel.ReadOnlyCollection<Token> GetTokens()
+        public virtual System.Collections.ObjectModel.ReadOnlyCollection<Token> GetTokens()
         {
             List<Token> tokens = new List<Token>();
             foreach (ProcessProxy proc in this)
@@ -497,7 +497,7 @@ namespace Obnevio.BatchProcessor.ComponentModel
         /// </summary>
         /// <param name="currentItemKey">the current processProxy's key </param>
         /// <returns>Strongly-typed user-visible tokens</returns>
-        public System.Collections.ObjectModel.ReadOnlyCollection<Token> GetAvailableTokens(string currentItemKey)
+        public virtual System.Collections.ObjectModel.ReadOnlyCollection<Token> GetAvailableTokens(string currentItemKey)
         {
             List<Token> tokens = new List<Token>();
             foreach (ProcessProxy proc in this)

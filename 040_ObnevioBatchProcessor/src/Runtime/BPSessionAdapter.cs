@@ -218,7 +218,7 @@ namespace Obnevio.BatchProcessor.Runtime
         IConnectionPoint _SessionEvents;
         IConnectionPoint _ProcessEvents;
 
-        public string SessionProgID
+        public virtual string SessionProgID
         {
             get
             {

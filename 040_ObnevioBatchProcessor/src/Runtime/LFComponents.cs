@@ -29,7 +29,7 @@ public class BPEngineFactoryBase : IEngineFactory
 
     #region IEngineFactory Members
 
-	public IEnumerable<Type> AvailableEngines
+	public virtual IEnumerable<Type> AvailableEngines
 	{
 		get
 		{

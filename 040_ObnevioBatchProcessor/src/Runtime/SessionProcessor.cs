@@ -929,7 +929,7 @@ namespace Obnevio.BatchProcessor.Runtime
             get { return isResuming; }
         }
 
-        public void ResumeScanning()
+        public virtual void ResumeScanning()
         {
             if (currentStats != null && currentStats.IsActive)
             {
