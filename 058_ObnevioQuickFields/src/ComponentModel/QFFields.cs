@@ -176,11 +176,11 @@ namespace Obnevio.QuickFields.ComponentModel
                     {
                         if (isCurrentDateTime)
                         {
-                            value[i] = LfCalendar.FormatDateTime(value[i].ToString(), true);
+                            value[i] = Obnevio.Globalization.LfCalendar.FormatDateTime(value[i].ToString(), true);
                         }
                         else
                         {
-                            string date = LfCalendar.FormatDate(value[i].ToString());
+                            string date = Obnevio.Globalization.LfCalendar.FormatDate(value[i].ToString());
                             // If the date cannot be formatted, the original text is kept instead
                             // of being blanked.
                             if(!string.IsNullOrEmpty(date))

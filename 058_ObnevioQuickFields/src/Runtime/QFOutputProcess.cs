@@ -417,7 +417,7 @@ namespace Obnevio.QuickFields.Runtime
 				}
 				return shouldResolve;
 			};
-			using (BPTokenResolver resolver = new BPTokenResolver(callback))
+			using (Obnevio.BatchProcessor.ComponentModel.BPTokenResolver resolver = new Obnevio.BatchProcessor.ComponentModel.BPTokenResolver(callback))
 			{
 				resolver.CustomShouldResolveTokenCallback = resolveTokenCallback;
 				return resolver.ResolveTokens(input);

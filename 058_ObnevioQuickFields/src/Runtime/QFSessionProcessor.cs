@@ -2258,7 +2258,7 @@ namespace Obnevio.QuickFields.Runtime
 			if (qfSession != null)
 			{
 				this.ChangeDisplayMode(qfSession.DisplayMode);
-				BPTokenResolver.DefaultCanRunRegEx = QFLicenseManager.HasFeature("Pattern Matching");
+				Obnevio.BatchProcessor.ComponentModel.BPTokenResolver.DefaultCanRunRegEx = QFLicenseManager.HasFeature("Pattern Matching");
 
 				if (!string.IsNullOrEmpty(qfSession.Path))
 				{
@@ -3292,7 +3292,7 @@ namespace Obnevio.QuickFields.Runtime
 					}
 					else
 					{
-						using (BPTokenResolver resolver = new BPTokenResolver(qfDocument.Tokens))
+						using (Obnevio.BatchProcessor.ComponentModel.BPTokenResolver resolver = new Obnevio.BatchProcessor.ComponentModel.BPTokenResolver(qfDocument.Tokens))
 						{
 							qfDocument.Name = resolver.ResolveTokens(qfDocument.Name);
 							qfDocument.FolderPath = resolver.ResolveTokens(qfDocument.FolderPath);

@@ -57,7 +57,7 @@ namespace Obnevio.QuickFields.Runtime
                     instanceData.StartingEntry = entryData;
                 }
 
-                BPTokenResolver resolver = new BPTokenResolver();
+                Obnevio.BatchProcessor.ComponentModel.BPTokenResolver resolver = new Obnevio.BatchProcessor.ComponentModel.BPTokenResolver();
 
                 // Resolution uses only the entry tokens passed in; tokens that are not listed are
                 // left to the resolver's own handling.
