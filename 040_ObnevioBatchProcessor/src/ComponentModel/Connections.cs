@@ -154,6 +154,8 @@ namespace Obnevio.BatchProcessor.ComponentModel
         IConnectionFactory ConnectionFactory { get; }
         ConnectionInfo ConnectionInfo { get; }
         RepositoryInfo Repository { get; }
+        /// <summary>Takes a changed sign-in into the item's profile; false when the item keeps its own.</summary>
+        bool ApplyAuthenticationChange(ConnectionProfile newProfile);
     }
 
     /// <summary>
