@@ -41,6 +41,7 @@ namespace Obnevio.QuickFields
 		// Error codes are separated into ranges per property type.
 		internal const int DefaultError = 0;
 		internal const int NotSupported = 1;
+		internal const int TypeNotSupported = NotSupported;
 		internal const int NotImplemented = 2;
 		internal const int ArgumentNull = 3;
 		internal const int ArgumentOutOfRangeDefault = 4;
@@ -83,6 +84,12 @@ namespace Obnevio.QuickFields
 		internal const int CouldNotDeleteDocumentClass = 224;
 		internal const int VideoNotAvailable = 225;
 		internal const int DocumentClassificationMissing = 226;
+
+		/// <summary>The codes of Quick Fields' own errors, as the class manager names them.</summary>
+		internal static class QFError
+		{
+			internal const int UnregisteredDocumentClassification = DocumentClassificationMissing;
+		}
 
 		// 8xx errors related to testing
 		internal const int TestNoImage = 800;

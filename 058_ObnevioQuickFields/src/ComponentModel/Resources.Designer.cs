@@ -544,5 +544,29 @@ namespace Obnevio.QuickFields.ComponentModel {
                 return ResourceManager.GetString("ZoomFieldsSubMenu", resourceCulture);
             }
         }
+
+        internal static string SessionName_Name {
+            get {
+                return ResourceManager.GetString("SessionName_Name", resourceCulture);
+            }
+        }
+
+        internal static string SessionDesc_Name {
+            get {
+                return ResourceManager.GetString("SessionDesc_Name", resourceCulture);
+            }
+        }
+
+        internal static string SessionProfiles_Name {
+            get {
+                return ResourceManager.GetString("SessionProfiles_Name", resourceCulture);
+            }
+        }
+
+        internal static string DocumentNameInstructions {
+            get {
+                return ResourceManager.GetString("DocumentNameInstructions", resourceCulture);
+            }
+        }
     }
 }

@@ -81,5 +81,12 @@ namespace Obnevio.QuickFields.UI.Properties {
                 return ResourceManager.GetString("SampleImages_DisplayName", resourceCulture);
             }
         }
+
+        internal static global::System.Drawing.Bitmap QFDocumentClassIcon {
+            get {
+                object obj = ResourceManager.GetObject("QFDocumentClassIcon", resourceCulture);
+                return ((global::System.Drawing.Bitmap)(obj));
+            }
+        }
     }
 }
