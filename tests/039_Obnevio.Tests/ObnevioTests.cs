@@ -235,6 +235,28 @@ public class WizardTests
         }
         Assert.Equal(new[] { "a first", "a next", "b first", "b next", "a back", "b next" }, calls);
     }
+
+    [Fact]
+    public void AClosingPageChoosesTheNextPageAndTheShownPageIsTold()
+    {
+        List<string> calls = new List<string>();
+        using (Obnevio.UI.Wizard.Wizard wizard = new Obnevio.UI.Wizard.Wizard())
+        {
+            RecordingPage a = new RecordingPage("a", calls), b = new RecordingPage("b", calls), c = new RecordingPage("c", calls);
+            wizard.Pages.AddRange(new[] { a, b, c });
+            a.CloseFromNext += (sender, e) => e.Page = c;
+            b.ShowFromBack += (sender, e) => calls.Add("b shown from back");
+            wizard.NextTo(a);
+            wizard.NextEnabled = false;
+            Assert.True(wizard.Next());
+            Assert.Same(c, wizard.Page);
+            Assert.Equal(2, wizard.PageIndex);
+            Assert.True(wizard.NextEnabled);
+            Assert.True(wizard.Back());
+            Assert.Same(b, wizard.Page);
+        }
+        Assert.Equal(new[] { "a first", "a next", "c first", "c next", "b first", "b back", "b shown from back" }, calls);
+    }
 }
 
 public class TokenEditorTests
