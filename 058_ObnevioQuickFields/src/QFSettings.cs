@@ -83,6 +83,11 @@ namespace Obnevio.QuickFields
             /// When the session is not being processed, the image of the selected tree item will be displayed.
             /// </summary>
             BeingProcessed,
+
+            /// <summary>
+            /// No image is refreshed while the session is processed.
+            /// </summary>
+            None,
         }
 
         /// <summary>
