@@ -82,6 +82,12 @@ namespace Obnevio.Project.Script.ComponentModel
     {
         public ScriptFolder(string name) : base(name, null) { }
         public ScriptFolder(string name, string key) : base(name, key) { }
+
+        /// <summary>The folders in this folder, in tree order.</summary>
+        public IScriptFolder[] Folders { get { return Children.OfType<IScriptFolder>().ToArray(); } }
+
+        /// <summary>The documents in this folder, in tree order.</summary>
+        public IScriptDocument[] Documents { get { return Children.OfType<IScriptDocument>().ToArray(); } }
     }
 
     /// <summary>An assembly reference of a project.</summary>
@@ -96,11 +102,16 @@ namespace Obnevio.Project.Script.ComponentModel
 
         public AssemblyName AssemblyName { get; }
         public string FullName { get { return AssemblyName.FullName; } }
-        /// <summary>The file of the assembly: its code base, else the name to resolve from the probing path.</summary>
+        string path;
+
+        /// <summary>The file of the assembly: the one set, else its code base, else the name to resolve from the probing path.</summary>
         public string Path
         {
+            set { path = value; }
             get
             {
+                if (!string.IsNullOrEmpty(path))
+                    return path;
                 if (AssemblyName.CodeBase != null)
                     return new Uri(AssemblyName.CodeBase).LocalPath;
                 return AssemblyName.Name + ".dll";
@@ -147,7 +158,7 @@ namespace Obnevio.Project.Script.ComponentModel
     }
 
     /// <summary>A script project: a language, a references folder and the script tree.</summary>
-    public class ScriptProject : CompositeScriptItem, IScriptProject
+    public class ScriptProject : ScriptFolder, IScriptProject
     {
         readonly ScriptLanguage language;
         IScriptReferencesFolder referencesFolder;

@@ -37,13 +37,15 @@ namespace Obnevio.Project.Script
     /// <summary>A folder of script documents.</summary>
     public interface IScriptFolder : ICompositeScriptItem
     {
+        IScriptFolder[] Folders { get; }
+        IScriptDocument[] Documents { get; }
     }
 
     /// <summary>An assembly a script project compiles against.</summary>
     public interface IScriptReference : IScriptItem
     {
         string FullName { get; }
-        string Path { get; }
+        string Path { get; set; }
         AssemblyName AssemblyName { get; }
     }
 
@@ -57,7 +59,7 @@ namespace Obnevio.Project.Script
     }
 
     /// <summary>A script project: its language, references and script tree.</summary>
-    public interface IScriptProject : ICompositeScriptItem
+    public interface IScriptProject : IScriptFolder
     {
         ScriptLanguage Language { get; }
         IScriptReferencesFolder ReferencesFolder { get; }
