@@ -113,5 +113,34 @@ namespace Obnevio.BatchProcessor.Tests
             Assert.Equal(new Rectangle(0, 0, 100, 50), changes[1].OldRegion);
             Assert.Same(zone, Assert.Single(cleared)[0]);
         }
+
+        [Fact]
+        public void RepositoryArchiveKeepsOnlyWhatIsInUseAndReadsBackWhatItWrote()
+        {
+            RepositoryInfo info = new RepositoryInfo();
+            TemplateProperties invoice = new TemplateProperties(1, "Invoice");
+            invoice.Fields.Add(new FieldProperties { Id = 7, Name = "Amount" });
+            info.ArchiveTemplate(invoice);
+            info.ArchiveTemplate(new TemplateProperties(2, "Letter"));
+            info.ArchiveAdditionalFields(new[] { new FieldProperties { Id = 8, Name = "Vendor" }, new FieldProperties { Id = 9, Name = "Old" } });
+            info.ArchiveTemplate(new TemplateProperties(2, "Letter v2"));
+
+            info.TrackUnusedItems();
+            info.NotifyItemIsInUse(invoice);
+            info.NotifyItemIsInUse(new FieldProperties { Id = 8 });
+            info.RemoveUnusedItems();
+
+            System.Text.StringBuilder xml = new System.Text.StringBuilder();
+            using (System.Xml.XmlWriter writer = System.Xml.XmlWriter.Create(xml))
+                info.WriteXml(writer, null);
+            RepositoryInfo read = new RepositoryInfo();
+            using (System.Xml.XmlReader reader = System.Xml.XmlReader.Create(new StringReader(xml.ToString())))
+                read.ReadXml(reader, new Version(1, 0), null);
+
+            TemplateProperties template = Assert.Single(read.LongTermTemplates);
+            Assert.Equal("Invoice", template.Name);
+            Assert.Equal("Amount", Assert.Single(template.Fields).Name);
+            Assert.Equal("Vendor", Assert.Single(read.LongTermFields).Name);
+        }
     }
 }

@@ -223,27 +223,158 @@ namespace Obnevio.BatchProcessor.ComponentModel
             get { return DateTime.MinValue; }
         }
 
-        /// <summary>The templates kept for the long term: those read from the repository.</summary>
+        readonly List<TemplateProperties> archivedTemplates = new List<TemplateProperties>();
+        readonly List<FieldProperties> archivedFields = new List<FieldProperties>();
+        HashSet<int> templatesInUse;
+        HashSet<int> fieldsInUse;
+
+        /// <summary>The templates kept with the session for the long term (archived), whatever the repository holds now.</summary>
         public virtual IEnumerable<TemplateProperties> LongTermTemplates
         {
-            get { return templates; }
+            get { return archivedTemplates; }
         }
 
-        /// <summary>The fields kept for the long term: those of the templates read from the repository.</summary>
+        /// <summary>The fields kept with the session for the long term (archived).</summary>
         public virtual IEnumerable<FieldProperties> LongTermFields
         {
-            get
-            {
-                foreach (TemplateProperties template in templates)
-                    foreach (FieldProperties field in template.Fields)
-                        yield return field;
-            }
+            get { return archivedFields; }
+        }
+
+        /// <summary>Keeps the template (in place of an earlier copy with its id) for the long term.</summary>
+        public void ArchiveTemplate(TemplateProperties template)
+        {
+            if (template == null)
+                return;
+            Archive(archivedTemplates, template);
+            OnModified();
+        }
+
+        /// <summary>Keeps the fields (each in place of an earlier copy with its id) for the long term.</summary>
+        public void ArchiveAdditionalFields(IEnumerable<FieldProperties> fields)
+        {
+            if (fields == null)
+                return;
+            foreach (FieldProperties field in fields)
+                Archive(archivedFields, field);
+            OnModified();
+        }
+
+        static void Archive<T>(List<T> archive, T item) where T : ObnevioItemProperties
+        {
+            int index = archive.FindIndex(a => a.Id == item.Id);
+            if (index >= 0)
+                archive[index] = item;
+            else
+                archive.Add(item);
         }
 
         /// <summary>Takes the fields the repository changed or deleted into the kept information.</summary>
         public virtual void UpdateArchivedLongTermFields(List<FieldProperties> updatedFields, List<FieldProperties> deletedFields)
         {
+            if (deletedFields != null)
+                foreach (FieldProperties field in deletedFields)
+                    archivedFields.RemoveAll(a => a.Id == field.Id);
+            if (updatedFields != null)
+                foreach (FieldProperties field in updatedFields)
+                    Archive(archivedFields, field);
             OnModified();
+        }
+
+        /// <summary>
+        /// Starts noting which archived templates and fields are in use; RemoveUnusedItems then
+        /// drops the others.
+        /// </summary>
+        public void TrackUnusedItems()
+        {
+            templatesInUse = new HashSet<int>();
+            fieldsInUse = new HashSet<int>();
+        }
+
+        /// <summary>Notes an archived template or field as in use while tracking.</summary>
+        public void NotifyItemIsInUse(ObnevioItemProperties item)
+        {
+            if (templatesInUse == null || item == null)
+                return;
+            if (item is TemplateProperties)
+                templatesInUse.Add(item.Id);
+            else if (item is FieldProperties)
+                fieldsInUse.Add(item.Id);
+        }
+
+        /// <summary>Drops the archived templates and fields not noted in use since TrackUnusedItems, and ends the tracking.</summary>
+        public void RemoveUnusedItems()
+        {
+            if (templatesInUse == null)
+                return;
+            int removed = archivedTemplates.RemoveAll(t => !templatesInUse.Contains(t.Id))
+                + archivedFields.RemoveAll(f => !fieldsInUse.Contains(f.Id));
+            templatesInUse = null;
+            fieldsInUse = null;
+            if (removed > 0)
+                OnModified();
+        }
+
+        /// <summary>Writes the archived templates and fields.</summary>
+        public virtual void WriteXml(XmlWriter writer, IServiceProvider provider)
+        {
+            writer.WriteStartElement("RepositoryInfo");
+            writer.WriteStartElement("Templates");
+            foreach (TemplateProperties template in archivedTemplates)
+                template.WriteXml(writer, provider);
+            writer.WriteEndElement();
+            writer.WriteStartElement("Fields");
+            foreach (FieldProperties field in archivedFields)
+                field.WriteXml(writer);
+            writer.WriteEndElement();
+            writer.WriteEndElement();
+        }
+
+        /// <summary>Reads what WriteXml wrote, in place of the archive kept.</summary>
+        public virtual void ReadXml(XmlReader reader, Version version, IServiceProvider provider)
+        {
+            reader.MoveToContent();
+            if (reader.Name != "RepositoryInfo")
+                return;
+            archivedTemplates.Clear();
+            archivedFields.Clear();
+            if (reader.IsEmptyElement)
+            {
+                reader.Read();
+                return;
+            }
+            reader.Read();
+            reader.MoveToContent();
+            while (reader.NodeType == XmlNodeType.Element)
+            {
+                bool empty = reader.IsEmptyElement;
+                string list = reader.Name;
+                reader.Read();
+                reader.MoveToContent();
+                while (!empty && reader.NodeType == XmlNodeType.Element)
+                {
+                    if (list == "Templates" && reader.Name == "Template")
+                    {
+                        TemplateProperties template = new TemplateProperties();
+                        template.ReadXml(reader, version, provider);
+                        archivedTemplates.Add(template);
+                    }
+                    else if (list == "Fields" && reader.Name == "Field")
+                    {
+                        FieldProperties field = new FieldProperties();
+                        field.ReadXml(reader);
+                        archivedFields.Add(field);
+                    }
+                    else
+                    {
+                        reader.Skip();
+                    }
+                    reader.MoveToContent();
+                }
+                if (!empty)
+                    reader.ReadEndElement();
+                reader.MoveToContent();
+            }
+            reader.ReadEndElement();
         }
 
         /// <summary>The repository's templates; read again from the repository when refresh is set or none are kept yet.</summary>
