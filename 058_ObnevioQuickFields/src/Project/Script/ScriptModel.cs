@@ -123,14 +123,15 @@ namespace Obnevio.Project.Script
     /// <summary>An attribute on a script method, as written in the script's source.</summary>
     public class ScriptMethodAttribute
     {
-        public ScriptMethodAttribute(string name, params object[] arguments)
+        public ScriptMethodAttribute(string name, IList<CustomAttributeTypedArgument> arguments)
         {
             this.Name = name;
-            this.Arguments = arguments ?? new object[0];
+            this.Arguments = arguments ?? new CustomAttributeTypedArgument[0];
         }
 
         public string Name { get; }
-        public object[] Arguments { get; }
+        /// <summary>The constructor arguments, each with its type and value.</summary>
+        public IList<CustomAttributeTypedArgument> Arguments { get; }
     }
 
     /// <summary>The attributes of a script method.</summary>

@@ -538,7 +538,7 @@ namespace Obnevio.QuickFields.UI.DocumentClassOptions
 
 		private void HandleProcessingRequest(object sender, RequestEventArgs<ProcessingType> e)
 		{
-			if (e.Value == ProcessingType.Add)
+			if (e.Value == ProcessingType.AddNew)
 			{
 				SampleImage sampleImage = new SampleImage();
 				sampleImage.Name = Resources.SamplePage_DefaultName;

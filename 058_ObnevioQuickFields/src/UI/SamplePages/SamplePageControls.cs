@@ -67,6 +67,13 @@ namespace Obnevio.QuickFields.UI.SamplePages
             }
         }
 
+        /// <summary>While the page's images are being processed its page number cannot be edited.</summary>
+        public bool DoingProcessing
+        {
+            get { return uxPageNumber.ReadOnly; }
+            set { uxPageNumber.ReadOnly = value; }
+        }
+
         /// <summary>The page number as typed, before it is committed.</summary>
         public string CurrentPageNumberText { get { return uxPageNumber.Text; } }
         public bool IsEditingName { get { return uxPageNumber.Focused; } }

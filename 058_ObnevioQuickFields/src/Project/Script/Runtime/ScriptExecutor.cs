@@ -154,7 +154,7 @@ namespace Obnevio.Project.Script.Runtime
                     }
                     ScriptMethodAttributes attributes = new ScriptMethodAttributes();
                     foreach (CustomAttributeData data in CustomAttributeData.GetCustomAttributes(method))
-                        attributes.Add(new ScriptMethodAttribute(data.Constructor.DeclaringType.FullName, data.ConstructorArguments.Select(a => a.Value).ToArray()));
+                        attributes.Add(new ScriptMethodAttribute(data.Constructor.DeclaringType.FullName, data.ConstructorArguments));
                     if (filter == null || filter(pair.Value, method.Name, method.IsStatic, attributes))
                         points.Add(new ScriptEntryPoint(pair.Value, method));
                 }
