@@ -505,7 +505,7 @@ namespace Obnevio.QuickFields.Options
 
             // Operator rights and the license are checked only while a session is shown; otherwise
             // the Enabled state of the page is left as it is.
-            if (QFManager.CurrentSession != null && QFManager.CurrentSession.DisplayMode != SessionWindow.SessionDisplayMode.None)
+            if (QFManager.CurrentSession != null && QFManager.CurrentSession.DisplayMode != SessionDisplayMode.None)
             {
                 Enabled = QFManager.HasOperatorRight(QFSettings.OperatorRightsSetting.OrganizeDocuments) &&
                           QFLicenseManager.HasFeature("Unidentified Classification");

@@ -95,7 +95,7 @@ namespace Obnevio.QuickFields.UI
 			get
 			{
 				// When verbosity is Off, no messages are added at all.
-				return QFSettings.Current.OutputPaneVerbosity != OutputPaneVerbosity.Off;
+				return QFSettings.Current.OutputPaneVerbosity != OutputVerbosity.None;
 			}
 		}
 	}

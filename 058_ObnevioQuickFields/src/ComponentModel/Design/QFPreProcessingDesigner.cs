@@ -63,7 +63,7 @@ namespace Obnevio.QuickFields.ComponentModel.Design
         // Create menu only if there are sample documents
         protected override void OnBeforeGenerateContextMenuStrip(LfMenu menu)
         {
-            LfMenu sampleImagesMenu = QFSampleImagesToolbarButton.CreateSampleImageMenu(Item, this);
+            LfMenu sampleImagesMenu = SampleImagesToolbarButton.CreateSampleImageMenu(Item, this);
             if (sampleImagesMenu != null && sampleImagesMenu.Items.Count > 0)
             {
                 // Ranks start at 1 so the separator and sample items come first, in the order
