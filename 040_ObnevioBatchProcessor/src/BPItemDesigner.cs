@@ -178,6 +178,22 @@ namespace Obnevio.BatchProcessor
         /// <returns>True to continue selecting the designer; False otherwise</returns>
         public bool BeforeSelected()
         {
+            return BeforeSelected(SelectItemOptions.Default);
+        }
+
+        /// <summary>
+        /// Called when about to select this item's designer with the options of the selection.
+        /// </summary>
+        public bool BeforeSelected(SelectItemOptions selectOptions)
+        {
+            return OnBeforeSelected(selectOptions);
+        }
+
+        /// <summary>
+        /// Called by BeforeSelected with the options of the selection; by default as without them.
+        /// </summary>
+        protected virtual bool OnBeforeSelected(SelectItemOptions selectOptions)
+        {
             return OnBeforeSelected();
         }
 
@@ -197,6 +213,22 @@ namespace Obnevio.BatchProcessor
         /// </summary>
         public void SelectItem()
         {
+            SelectItem(SelectItemOptions.Default);
+        }
+
+        /// <summary>
+        /// Selects the item with the options of the selection.
+        /// </summary>
+        public void SelectItem(SelectItemOptions selectOptions)
+        {
+            OnSelectItem(selectOptions);
+        }
+
+        /// <summary>
+        /// Called by SelectItem with the options of the selection; by default as without them.
+        /// </summary>
+        protected virtual void OnSelectItem(SelectItemOptions selectOptions)
+        {
             OnSelectItem();
         }
 
@@ -213,6 +245,22 @@ namespace Obnevio.BatchProcessor
         /// Called by the BatchProcessorService when an item designer is selected
         /// </summary>
         public void AfterSelected()
+        {
+            AfterSelected(SelectItemOptions.Default);
+        }
+
+        /// <summary>
+        /// Called when the item designer is selected, with the options of the selection.
+        /// </summary>
+        public void AfterSelected(SelectItemOptions selectOptions)
+        {
+            OnAfterSelected(selectOptions);
+        }
+
+        /// <summary>
+        /// Called by AfterSelected with the options of the selection; by default as without them.
+        /// </summary>
+        protected virtual void OnAfterSelected(SelectItemOptions selectOptions)
         {
             OnAfterSelected();
         }

@@ -440,7 +440,15 @@ namespace Obnevio.BatchProcessor.Runtime
         /// Selects an item in the UI (namely the <see cref="SessionTreeViewer"/>.
         /// </summary>
         /// <param name="item">The item to select.</param>
-        public virtual void SelectItem(ISessionItem item)
+        public void SelectItem(ISessionItem item)
+        {
+            SelectItem(item, SelectItemOptions.Default);
+        }
+
+        /// <summary>
+        /// Selects an item in the UI with the options the item's designer is handed.
+        /// </summary>
+        public virtual void SelectItem(ISessionItem item, SelectItemOptions options)
         {
             // A null item is ignored, but navigation and page state are then not refreshed either.
             if (item == null)
@@ -453,7 +461,7 @@ namespace Obnevio.BatchProcessor.Runtime
             BPItemDesigner designer = BPItemDesigner.CreateItemDesigner(item);
             // The designer is asked first, then the processor. If either declines, the old
             // designers keep their selection, but navigation and page checks below still run.
-            if (designer.BeforeSelected() && CanSelectItem(item))
+            if (designer.BeforeSelected(options) && CanSelectItem(item))
             {
                
                 // The page designer loses selection before the item designer, and both before the
@@ -464,8 +472,8 @@ namespace Obnevio.BatchProcessor.Runtime
                 if (oldDesigner != null)
                     oldDesigner.LostSelection();
 
-                designer.SelectItem();                
-                designer.AfterSelected();
+                designer.SelectItem(options);
+                designer.AfterSelected(options);
             }
 
             // Commands may not exist yet, for example during start-up, so this is guarded.
