@@ -23,6 +23,15 @@ namespace Obnevio.BatchProcessor
         //this handles the status bar progress bar
         public void StartStatusEvent(string description, int min, int max, int step)
         {
+            StartStatusEvent(description, min, max, step, false);
+        }
+
+        /// <summary>
+        /// Starts a status event with its progress range; an asynchronous start leaves the
+        /// message loop alone (no repaint pumped here).
+        /// </summary>
+        public virtual void StartStatusEvent(string description, int min, int max, int step, bool async)
+        {
             // Stored so the idle update of the spring item can show it while no scan is active.
             statusItem = description;
             // Calls from a worker thread are marshalled to the main form's thread; BeginInvoke
@@ -37,7 +46,8 @@ namespace Obnevio.BatchProcessor
             }
             // Pumps pending messages so the progress bar repaints during long work on the UI
             // thread.
-            Application.DoEvents();
+            if (!async)
+                Application.DoEvents();
         }
 
         /// <summary>Ends the current status event: hides the progress bar and clears its text.</summary>
@@ -69,6 +79,19 @@ namespace Obnevio.BatchProcessor
             // Unlike the overloads above, this one is not marshalled, so it should only be called
             // on the UI thread.
             progressItem.Increment();
+        }
+
+        /// <summary>Moves the progress bar on by the given number of positions.</summary>
+        public virtual void StepStatusEvent(int step)
+        {
+            progressItem.SetPosition(progressItem.Position + step);
+            Application.DoEvents();
+        }
+
+        /// <summary>Ends every status event.</summary>
+        public virtual void ClearStatusEvents()
+        {
+            StopStatusEvent();
         }
 
         //handles update status
