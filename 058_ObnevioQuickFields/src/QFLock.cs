@@ -288,7 +288,7 @@ namespace Obnevio.QuickFields
         /// <param name="lockToCheck">The lock to check.</param>
         /// <param name="timeout">The amount of time to check.</param>
         /// <returns>A value indicating whether the lock has expired.</returns>
-        public static bool IsLockExpired(QFLock lockToCheck, TimeSpan? timeout)
+        public static bool IsLockExpired(QFLock lockToCheck, TimeSpan? timeout = null)
         {
             if (lockToCheck != null)
             {
