@@ -76,7 +76,19 @@ namespace Obnevio.QuickFields.UI.SamplePages
 
         /// <summary>The page number as typed, before it is committed.</summary>
         public string CurrentPageNumberText { get { return uxPageNumber.Text; } }
-        public bool IsEditingName { get { return uxPageNumber.Focused; } }
+        /// <summary>Whether the page number is being edited; set, it puts the cursor in the page number.</summary>
+        public bool IsEditingName
+        {
+            get { return uxPageNumber.Focused; }
+            set
+            {
+                if (value)
+                {
+                    uxPageNumber.Focus();
+                    uxPageNumber.SelectAll();
+                }
+            }
+        }
 
         /// <summary>The page's name, as the delete prompt shows it.</summary>
         public new string Name { get { return value != null && value.Image != null ? value.Image.Name : string.Empty; } }
@@ -209,9 +221,10 @@ namespace Obnevio.QuickFields.UI.SamplePages
             }
         }
 
-        public void InsertNew(SamplePage page, int index)
+        /// <summary>Adds the page at index (-1: at the end); the row that shows it.</summary>
+        public PageItem InsertNew(SamplePage page, int index)
         {
-            uxPages.AddNew(page, index);
+            return (PageItem)uxPages.AddNew(page, index);
         }
 
         public void RefreshSelectedPage()
