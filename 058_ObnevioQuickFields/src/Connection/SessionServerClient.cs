@@ -278,4 +278,16 @@ namespace Obnevio.QuickFields.LegacyConverter
             return connector.UploadSessionFile(sessionId, name, sessionFile);
         }
     }
+
+    /// <summary>The folders on this machine that hold a session's files while it is processed.</summary>
+    public static class CacheManager
+    {
+        /// <summary>The session's own folder under the temporary folder (made when missing); sessionId names it.</summary>
+        public static string CreateTempSessionPath(string sessionId)
+        {
+            string path = Path.Combine(Path.GetTempPath(), "QuickFields", sessionId);
+            Directory.CreateDirectory(path);
+            return path;
+        }
+    }
 }
