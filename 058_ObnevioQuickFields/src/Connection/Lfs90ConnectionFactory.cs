@@ -193,8 +193,47 @@ namespace Obnevio.BatchProcessor.ComponentModel
             return new List<int>();
         }
 
+        /// <summary>
+        /// Matches an entry again against the repository, by id, else by path: its id, name and path
+        /// are brought up to date; NoMatch when the repository has no such entry.
+        /// </summary>
+        public UpdateResult<EntryProperties> UpdateEntry(EntryProperties entry, UpdateEntryFlags flags)
+        {
+            try
+            {
+                Lf.EntryInfo info = entry.Id > 0 ? Lf.Entry.TryGetEntryInfo(entry.Id, session) : null;
+                if (info == null && !String.IsNullOrEmpty(entry.Path))
+                    info = Lf.Entry.TryGetEntryInfo(entry.Path.StartsWith("\\") ? entry.Path : "\\" + entry.Path, session);
+                if (info == null)
+                    return new UpdateResult<EntryProperties>(entry, UpdateResults.NoMatch, UpdateProperties.None);
+                UpdateResults results = UpdateResults.None;
+                if (entry.Id != info.Id)
+                {
+                    entry.Id = info.Id;
+                    results |= UpdateResults.IDUpdated;
+                }
+                if (entry.Name != info.Name)
+                {
+                    entry.Name = info.Name;
+                    results |= UpdateResults.NameUpdated;
+                }
+                entry.Path = info.Path;
+                return new UpdateResult<EntryProperties>(entry, results, UpdateProperties.None);
+            }
+            catch (Exception ex)
+            {
+                return new UpdateResult<EntryProperties>(entry, ex);
+            }
+        }
+
         /// <summary>Lets the user pick a folder from the repository's folder tree; the path chosen, or empty.</summary>
         public string BrowseForFolder(IWin32Window owner)
+        {
+            return BrowseForFolder(owner, null);
+        }
+
+        /// <summary>As <see cref="BrowseForFolder(IWin32Window)"/>, with the tree opened down to the folder at initialPath.</summary>
+        public string BrowseForFolder(IWin32Window owner, string initialPath)
         {
             using (Form form = new Form())
             using (TreeView tree = new TreeView())
@@ -219,7 +258,22 @@ namespace Obnevio.BatchProcessor.ComponentModel
                 AddLoadingNode(root);
                 tree.Nodes.Add(root);
                 tree.BeforeExpand += (sender, e) => LoadSubfolders(e.Node);
+                LoadSubfolders(root);
                 root.Expand();
+                TreeNode node = root;
+                foreach (string name in (initialPath ?? String.Empty).Split(new[] { '\\' }, StringSplitOptions.RemoveEmptyEntries))
+                {
+                    TreeNode child = null;
+                    foreach (TreeNode candidate in node.Nodes)
+                        if (String.Equals(candidate.Text, name, StringComparison.OrdinalIgnoreCase))
+                            child = candidate;
+                    if (child == null)
+                        break;
+                    node = child;
+                    LoadSubfolders(node);
+                    node.Expand();
+                }
+                tree.SelectedNode = node;
                 if (form.ShowDialog(owner) == DialogResult.OK && tree.SelectedNode != null)
                     return ((Lf.FolderInfo)tree.SelectedNode.Tag).Path;
             }
