@@ -170,7 +170,7 @@ namespace Obnevio.BatchProcessor.ComponentModel
         {
             if (template == null || template.IsEmptyTemplate)
                 return template;
-            Lf.TemplateInfo info = template.Id > 0 ? Lf.Template.GetInfo(template.Id, session) : Lf.Template.GetInfo(template.Name, true, session);
+            Lf.TemplateInfo info = template.Id > 0 ? Lf.Template.GetInfo(template.Id, true, session) : Lf.Template.GetInfo(template.Name, true, session);
             TemplateProperties full = new TemplateProperties(info.Id, info.Name)
             {
                 Repository = session.Repository.Name,
@@ -178,10 +178,11 @@ namespace Obnevio.BatchProcessor.ComponentModel
                 TimeStamp = DateTime.Now,
                 IsInitialized = true
             };
-            for (int i = 0; i < info.FieldCount; i++)
+            // Field positions are one-based.
+            for (int position = 1; position <= info.FieldCount; position++)
             {
-                FieldProperties field = Lfs90Connection.ToFieldProperties(info[i], info.IsFieldRequiredForTemplate(i), info.GetFieldGroupId(i));
-                field.Rank = i;
+                FieldProperties field = Lfs90Connection.ToFieldProperties(info[position], info.IsFieldRequiredForTemplate(position), info.GetFieldGroupId(position));
+                field.Rank = position - 1;
                 full.Fields.Add(field);
             }
             return full;
