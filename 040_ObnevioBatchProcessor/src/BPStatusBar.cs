@@ -23,6 +23,15 @@ namespace Obnevio.BatchProcessor
         //this handles the status bar progress bar
         public void StartStatusEvent(string description, int min, int max, int step)
         {
+            StartStatusEvent(description, min, max, step, false);
+        }
+
+        /// <summary>
+        /// Starts a status event with its progress range; an asynchronous start leaves the
+        /// message loop alone (no repaint pumped here).
+        /// </summary>
+        public virtual void StartStatusEvent(string description, int min, int max, int step, bool async)
+        {
             // Stored so the idle update of the spring item can show it while no scan is active.
             statusItem = description;
             // Calls from a worker thread are marshalled to the main form's thread; BeginInvoke
@@ -37,11 +46,12 @@ namespace Obnevio.BatchProcessor
             }
             // Pumps pending messages so the progress bar repaints during long work on the UI
             // thread.
-            Application.DoEvents();
+            if (!async)
+                Application.DoEvents();
         }
 
         /// <summary>Ends the current status event: hides the progress bar and clears its text.</summary>
-        public void StopStatusEvent()
+        public virtual void StopStatusEvent()
         {
             statusItem = String.Empty;
             if ((BPManager.Instance.MainForm) != null && (BPManager.Instance.MainForm).InvokeRequired)
@@ -50,7 +60,7 @@ namespace Obnevio.BatchProcessor
                 progressItem.Visible = false;
         }
 
-        public void UpdateStatusEvent(string description, int value)
+        public virtual void UpdateStatusEvent(string description, int value)
         {
             statusItem = description;
             if ((BPManager.Instance.MainForm).InvokeRequired)
@@ -63,7 +73,7 @@ namespace Obnevio.BatchProcessor
             }
         }
         //handles update status
-        public void UpdateStatusEvent(string description)
+        public virtual void UpdateStatusEvent(string description)
         {
             statusItem = description;
             // Unlike the overloads above, this one is not marshalled, so it should only be called
@@ -71,8 +81,21 @@ namespace Obnevio.BatchProcessor
             progressItem.Increment();
         }
 
+        /// <summary>Moves the progress bar on by the given number of positions.</summary>
+        public virtual void StepStatusEvent(int step)
+        {
+            progressItem.SetPosition(progressItem.Position + step);
+            Application.DoEvents();
+        }
+
+        /// <summary>Ends every status event.</summary>
+        public virtual void ClearStatusEvents()
+        {
+            StopStatusEvent();
+        }
+
         //handles update status
-        public void StepStatusEvent()
+        public virtual void StepStatusEvent()
         {
             progressItem.Increment();
             // Lets the bar repaint between steps of work running on the UI thread.

@@ -26,6 +26,8 @@ namespace Obnevio.BatchProcessor.ComponentModel
 
         public string Server { get; set; }
         public string Repository { get; set; }
+        /// <summary>The name the profile is chosen by, such as the document class it belongs to.</summary>
+        public string ProfileName { get; set; }
         public string User { get; set; }
         public bool WindowsAuthentication { get; set; }
         /// <summary>The password of this connection only; it is not written with the profile.</summary>
@@ -55,6 +57,8 @@ namespace Obnevio.BatchProcessor.ComponentModel
             writer.WriteStartElement("ConnectionProfile", XmlNamespace);
             if (!IsEmpty())
             {
+                if (!String.IsNullOrEmpty(ProfileName))
+                    writer.WriteAttributeString("ProfileName", ProfileName);
                 writer.WriteAttributeString("Server", Server ?? String.Empty);
                 writer.WriteAttributeString("Repository", Repository ?? String.Empty);
                 writer.WriteAttributeString("User", User ?? String.Empty);
@@ -67,6 +71,7 @@ namespace Obnevio.BatchProcessor.ComponentModel
         {
             reader.MoveToContent();
             if (reader.LocalName != "ConnectionProfile") return;
+            ProfileName = reader.GetAttribute("ProfileName");
             Server = reader.GetAttribute("Server");
             Repository = reader.GetAttribute("Repository");
             User = reader.GetAttribute("User");
@@ -149,6 +154,8 @@ namespace Obnevio.BatchProcessor.ComponentModel
         IConnectionFactory ConnectionFactory { get; }
         ConnectionInfo ConnectionInfo { get; }
         RepositoryInfo Repository { get; }
+        /// <summary>Takes a changed sign-in into the item's profile; false when the item keeps its own.</summary>
+        bool ApplyAuthenticationChange(ConnectionProfile newProfile);
     }
 
     /// <summary>
@@ -194,6 +201,240 @@ namespace Obnevio.BatchProcessor.ComponentModel
         public TagProperties GetTag(int id)
         {
             return tags.Find(t => t.Id == id);
+        }
+
+        /// <summary>
+        /// Opens the repository for this information; null where there is no connection, and then
+        /// the lists stay as they are.
+        /// </summary>
+        protected virtual IRepositoryInfoProvider CreateProvider()
+        {
+            return null;
+        }
+
+        /// <summary>Called when the kept information changed.</summary>
+        protected virtual void OnModified()
+        {
+        }
+
+        /// <summary>When the information was last brought over from an older repository version.</summary>
+        protected virtual DateTime LastMigrationTime
+        {
+            get { return DateTime.MinValue; }
+        }
+
+        readonly List<TemplateProperties> archivedTemplates = new List<TemplateProperties>();
+        readonly List<FieldProperties> archivedFields = new List<FieldProperties>();
+        HashSet<int> templatesInUse;
+        HashSet<int> fieldsInUse;
+
+        /// <summary>The templates kept with the session for the long term (archived), whatever the repository holds now.</summary>
+        public virtual IEnumerable<TemplateProperties> LongTermTemplates
+        {
+            get { return archivedTemplates; }
+        }
+
+        /// <summary>The fields kept with the session for the long term (archived).</summary>
+        public virtual IEnumerable<FieldProperties> LongTermFields
+        {
+            get { return archivedFields; }
+        }
+
+        /// <summary>Keeps the template (in place of an earlier copy with its id) for the long term.</summary>
+        public void ArchiveTemplate(TemplateProperties template)
+        {
+            if (template == null)
+                return;
+            Archive(archivedTemplates, template);
+            OnModified();
+        }
+
+        /// <summary>Keeps the fields (each in place of an earlier copy with its id) for the long term.</summary>
+        public void ArchiveAdditionalFields(IEnumerable<FieldProperties> fields)
+        {
+            if (fields == null)
+                return;
+            foreach (FieldProperties field in fields)
+                Archive(archivedFields, field);
+            OnModified();
+        }
+
+        static void Archive<T>(List<T> archive, T item) where T : ObnevioItemProperties
+        {
+            int index = archive.FindIndex(a => a.Id == item.Id);
+            if (index >= 0)
+                archive[index] = item;
+            else
+                archive.Add(item);
+        }
+
+        /// <summary>Takes the fields the repository changed or deleted into the kept information.</summary>
+        public virtual void UpdateArchivedLongTermFields(List<FieldProperties> updatedFields, List<FieldProperties> deletedFields)
+        {
+            if (deletedFields != null)
+                foreach (FieldProperties field in deletedFields)
+                    archivedFields.RemoveAll(a => a.Id == field.Id);
+            if (updatedFields != null)
+                foreach (FieldProperties field in updatedFields)
+                    Archive(archivedFields, field);
+            OnModified();
+        }
+
+        /// <summary>
+        /// Starts noting which archived templates and fields are in use; RemoveUnusedItems then
+        /// drops the others.
+        /// </summary>
+        public void TrackUnusedItems()
+        {
+            templatesInUse = new HashSet<int>();
+            fieldsInUse = new HashSet<int>();
+        }
+
+        /// <summary>Notes an archived template or field as in use while tracking.</summary>
+        public void NotifyItemIsInUse(ObnevioItemProperties item)
+        {
+            if (templatesInUse == null || item == null)
+                return;
+            if (item is TemplateProperties)
+                templatesInUse.Add(item.Id);
+            else if (item is FieldProperties)
+                fieldsInUse.Add(item.Id);
+        }
+
+        /// <summary>Drops the archived templates and fields not noted in use since TrackUnusedItems, and ends the tracking.</summary>
+        public void RemoveUnusedItems()
+        {
+            if (templatesInUse == null)
+                return;
+            int removed = archivedTemplates.RemoveAll(t => !templatesInUse.Contains(t.Id))
+                + archivedFields.RemoveAll(f => !fieldsInUse.Contains(f.Id));
+            templatesInUse = null;
+            fieldsInUse = null;
+            if (removed > 0)
+                OnModified();
+        }
+
+        /// <summary>Writes the archived templates and fields.</summary>
+        public virtual void WriteXml(XmlWriter writer, IServiceProvider provider)
+        {
+            writer.WriteStartElement("RepositoryInfo");
+            writer.WriteStartElement("Templates");
+            foreach (TemplateProperties template in archivedTemplates)
+                template.WriteXml(writer, provider);
+            writer.WriteEndElement();
+            writer.WriteStartElement("Fields");
+            foreach (FieldProperties field in archivedFields)
+                field.WriteXml(writer);
+            writer.WriteEndElement();
+            writer.WriteEndElement();
+        }
+
+        /// <summary>Reads what WriteXml wrote, in place of the archive kept.</summary>
+        public virtual void ReadXml(XmlReader reader, Version version, IServiceProvider provider)
+        {
+            reader.MoveToContent();
+            if (reader.Name != "RepositoryInfo")
+                return;
+            archivedTemplates.Clear();
+            archivedFields.Clear();
+            if (reader.IsEmptyElement)
+            {
+                reader.Read();
+                return;
+            }
+            reader.Read();
+            reader.MoveToContent();
+            while (reader.NodeType == XmlNodeType.Element)
+            {
+                bool empty = reader.IsEmptyElement;
+                string list = reader.Name;
+                reader.Read();
+                reader.MoveToContent();
+                while (!empty && reader.NodeType == XmlNodeType.Element)
+                {
+                    if (list == "Templates" && reader.Name == "Template")
+                    {
+                        TemplateProperties template = new TemplateProperties();
+                        template.ReadXml(reader, version, provider);
+                        archivedTemplates.Add(template);
+                    }
+                    else if (list == "Fields" && reader.Name == "Field")
+                    {
+                        FieldProperties field = new FieldProperties();
+                        field.ReadXml(reader);
+                        archivedFields.Add(field);
+                    }
+                    else
+                    {
+                        reader.Skip();
+                    }
+                    reader.MoveToContent();
+                }
+                if (!empty)
+                    reader.ReadEndElement();
+                reader.MoveToContent();
+            }
+            reader.ReadEndElement();
+        }
+
+        /// <summary>The repository's templates; read again from the repository when refresh is set or none are kept yet.</summary>
+        public IList<TemplateProperties> GetAllTemplates(bool refresh)
+        {
+            Reload(templates, refresh, p => p.Templates);
+            return templates;
+        }
+
+        /// <summary>The volumes documents may be stored in; read again as GetAllTemplates.</summary>
+        public IList<VolumeProperties> GetWriteableVolumes(bool refresh)
+        {
+            Reload(volumes, refresh, p => p.Volumes);
+            return volumes;
+        }
+
+        /// <summary>The repository's tags; read again as GetAllTemplates.</summary>
+        public IList<TagProperties> GetTags(bool refresh)
+        {
+            Reload(tags, refresh, p => p.Tags);
+            return tags;
+        }
+
+        /// <summary>
+        /// The template with its fields: the kept copy when it has them and refresh is not set, else
+        /// the repository's full template (the template as given where there is no connection).
+        /// </summary>
+        public TemplateProperties GetTemplateWithFields(TemplateProperties template, bool refresh)
+        {
+            if (template == null)
+                return null;
+            TemplateProperties kept = GetTemplate(template.Id);
+            if (!refresh && kept != null && kept.Fields.Count > 0)
+                return kept;
+            using (IRepositoryInfoProvider provider = CreateProvider())
+            {
+                if (provider == null)
+                    return template;
+                TemplateProperties full = provider.RetrieveFullTemplate(template, true, true);
+                if (kept != null)
+                    templates[templates.IndexOf(kept)] = full;
+                else
+                    templates.Add(full);
+                OnModified();
+                return full;
+            }
+        }
+
+        void Reload<T>(List<T> list, bool refresh, Func<IRepositoryInfoProvider, IEnumerable<T>> read)
+        {
+            if (!refresh && list.Count > 0)
+                return;
+            using (IRepositoryInfoProvider provider = CreateProvider())
+            {
+                if (provider == null)
+                    return;
+                list.Clear();
+                list.AddRange(read(provider));
+                OnModified();
+            }
         }
 
         readonly List<StampProperties> stamps = new List<StampProperties>();

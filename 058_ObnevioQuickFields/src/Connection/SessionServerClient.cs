@@ -23,6 +23,15 @@ namespace Obnevio.QuickFields.Connection.Models.Rest
         [DataMember(Name = "modificationDate")] public DateTime ModificationDate { get; set; }
     }
 
+    /// <summary>A user or group of the session server, as the server lists them.</summary>
+    [DataContract]
+    public class UserEntry
+    {
+        [DataMember(Name = "name")] public string Name { get; set; }
+        [DataMember(Name = "id")] public int Id { get; set; }
+        [DataMember(Name = "isGroup")] public bool IsGroup { get; set; }
+    }
+
     /// <summary>The rights the signed-in user has on a session ("Viewer", "Deny Access", ...).</summary>
     [DataContract]
     public class EffectiveRights
@@ -123,6 +132,12 @@ namespace Obnevio.QuickFields.Connection
             return Get<Session>("sessions/root");
         }
 
+        /// <summary>The users and groups that may be given reviews and access rights.</summary>
+        public List<User> GetUsers()
+        {
+            return Get<List<UserEntry>>("users").ConvertAll(u => new User(u.Name, u.Id, u.IsGroup));
+        }
+
         public EffectiveRights GetEffectiveRights(Session session)
         {
             return Get<EffectiveRights>("sessions/" + session.Id + "/rights");
@@ -141,6 +156,32 @@ namespace Obnevio.QuickFields.Connection
             return path;
         }
 
+        /// <summary>Sends a session file to the server: over the session of that id, else as a new session of that name.</summary>
+        public Session UploadSessionFile(int id, string name, string path)
+        {
+            string relative = id > 0 ? "sessions/" + id + "/file" : "sessions?name=" + Uri.EscapeDataString(name);
+            HttpWebRequest request = CreateRequest(relative);
+            request.Method = id > 0 ? "PUT" : "POST";
+            request.ContentType = "application/octet-stream";
+            try
+            {
+                using (System.IO.Stream output = request.GetRequestStream())
+                using (FileStream input = File.OpenRead(path))
+                {
+                    input.CopyTo(output);
+                }
+                using (WebResponse response = request.GetResponse())
+                using (System.IO.Stream stream = response.GetResponseStream())
+                {
+                    return (Session)new DataContractJsonSerializer(typeof(Session)).ReadObject(stream);
+                }
+            }
+            catch (WebException ex) when (ex.Response == null)
+            {
+                throw new ConnectionFailedException(address.AbsoluteUri, ex);
+            }
+        }
+
         T Get<T>(string relative)
         {
             using (WebResponse response = Send(relative))
@@ -150,13 +191,19 @@ namespace Obnevio.QuickFields.Connection
             }
         }
 
-        WebResponse Send(string relative)
+        HttpWebRequest CreateRequest(string relative)
         {
             Uri uri = new Uri(address.AbsoluteUri.TrimEnd('/') + "/" + relative);
             HttpWebRequest request = (HttpWebRequest)WebRequest.Create(uri);
             request.UseDefaultCredentials = useDefaultCredentials;
             request.KeepAlive = keepAlive;
             request.Accept = "application/json";
+            return request;
+        }
+
+        WebResponse Send(string relative)
+        {
+            HttpWebRequest request = CreateRequest(relative);
             try
             {
                 return request.GetResponse();
@@ -210,6 +257,37 @@ namespace Obnevio.QuickFields.LegacyConverter
         {
             Uri uri = new Uri(sessionUri);
             return DownloadSession(int.Parse(uri.Segments[uri.Segments.Length - 1].TrimEnd('/')));
+        }
+    }
+
+    /// <summary>Publishes sessions to the session server, for other users to download.</summary>
+    public class Publisher
+    {
+        readonly HttpConnector connector;
+
+        public Publisher(string address)
+        {
+            connector = new HttpConnector(new Uri(address), true, true, false);
+        }
+
+        /// <summary>Sends the session file: over the server's session of that id (above 0), else as a new session of that name. The session as the server now holds it.</summary>
+        public Session Publish(string sessionFile, string name, int sessionId)
+        {
+            if (!File.Exists(sessionFile))
+                throw new FileNotFoundException(null, sessionFile);
+            return connector.UploadSessionFile(sessionId, name, sessionFile);
+        }
+    }
+
+    /// <summary>The folders on this machine that hold a session's files while it is processed.</summary>
+    public static class CacheManager
+    {
+        /// <summary>The session's own folder under the temporary folder (made when missing); sessionId names it.</summary>
+        public static string CreateTempSessionPath(string sessionId)
+        {
+            string path = Path.Combine(Path.GetTempPath(), "QuickFields", sessionId);
+            Directory.CreateDirectory(path);
+            return path;
         }
     }
 }
