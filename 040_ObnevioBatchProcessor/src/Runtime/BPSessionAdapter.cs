@@ -128,12 +128,12 @@ namespace Obnevio.BatchProcessor.Runtime
         int cookie = -1;
         int processEventsCookie = -1;
 
-        private BPSessionAdapter()
+        protected BPSessionAdapter()
         {
             InternalCreate();
         }
 
-        private void InternalCreate()
+        protected virtual void InternalCreate()
         {
             // The ProgID must be registered on the machine. Otherwise the session is reported as
             // not configured.
@@ -210,6 +210,11 @@ namespace Obnevio.BatchProcessor.Runtime
 
         private void Destroy()
         {
+            InternalDestroy();
+        }
+
+        protected virtual void InternalDestroy()
+        {
             DisconnectEvents();
         }
 
@@ -270,10 +275,7 @@ namespace Obnevio.BatchProcessor.Runtime
                      m_pMySession.Engine = engine.BPEngineEx;
                 }
 
-                if (!string.IsNullOrEmpty(xmlSession))
-                    m_pMySession.LoadFromXML(xmlSession);
-
-                m_pMySession.BeginProcessing();
+                InternalStartProcessing(xmlSession);
             }
             catch (COMException ex)
             {
@@ -291,8 +293,7 @@ namespace Obnevio.BatchProcessor.Runtime
         {
             try
             {
-                if (m_pMySession != null)
-                    m_pMySession.StopProcessing();
+                InternalStopProcessing();
             }
             catch (COMException ex)
             {
@@ -308,8 +309,7 @@ namespace Obnevio.BatchProcessor.Runtime
         {
             try
             {
-                if (m_pMySession != null)
-                    m_pMySession.Cancel();
+                InternalCancelProcessing();
             }
             catch (COMException ex)
             {
@@ -326,8 +326,7 @@ namespace Obnevio.BatchProcessor.Runtime
             {
                 try
                 {
-                    if (m_pMySession != null)
-                        return m_pMySession.CanResume;
+                    return InternalCanResume();
                 }
                 catch (COMException ex)
                 {
@@ -353,8 +352,7 @@ namespace Obnevio.BatchProcessor.Runtime
                         this.currentEngine = engine;
                         this.m_pMySession.Engine = engine.BPEngineEx;
                     }
-                    m_pMySession.LoadFromXML(sessionXml);
-                    m_pMySession.ResumeProcessing();
+                    InternalResumeProcessing(sessionXml);
                 }
             }
             catch (COMException ex)
@@ -374,14 +372,14 @@ namespace Obnevio.BatchProcessor.Runtime
         {
             try
             {
-                if (m_pMySession != null)
-                    return m_pMySession.ProcessPage(processesXML, pageXML);
+                return InternalProcessPage(processesXML, pageXML);
             }
             catch (COMException exc)
             {
                 if (IsRestartableError(exc.ErrorCode))
                 {
                     InternalCreate();
+                    ReloadSession();
                 }
                 else
                 {
@@ -395,24 +393,133 @@ namespace Obnevio.BatchProcessor.Runtime
         #region Properties
         public object GetProperty(string propertyName)
         {
-            if (m_pMySession != null)
-                return m_pMySession.get_Properties(propertyName);
-            return null;
+            return InternalGetProperty(propertyName);
         }
 
         /// <param name="propertyName"></param>
         /// <param name="propertyValue"></param>
         public void SetProperty(string propertyName, object propertyValue)
         {
-            if (m_pMySession != null)
-                m_pMySession.set_Properties(propertyName, propertyValue);
+            InternalSetProperty(propertyName, propertyValue);
         }
 
         /// <returns></returns>
         public ReadOnlyCollection<string> GetPropertyNames()
         {
+            return InternalGetPropertyNames();
+        }
+        #endregion
+
+        #region Session commands a derived adapter replaces
+        protected virtual object InternalGetProperty(string propertyName)
+        {
+            if (m_pMySession != null)
+                return m_pMySession.get_Properties(propertyName);
+            return null;
+        }
+
+        protected virtual void InternalSetProperty(string propertyName, object propertyValue)
+        {
+            if (m_pMySession != null)
+                m_pMySession.set_Properties(propertyName, propertyValue);
+        }
+
+        protected virtual ReadOnlyCollection<string> InternalGetPropertyNames()
+        {
             List<string> list = new List<string>();
             return list.AsReadOnly();
+        }
+
+        protected virtual void InternalLoadSession(string sessionXml)
+        {
+            if (m_pMySession != null && !string.IsNullOrEmpty(sessionXml))
+                m_pMySession.LoadFromXML(sessionXml);
+        }
+
+        protected virtual void InternalStartProcessing(string sessionXml)
+        {
+            InternalLoadSession(sessionXml);
+            m_pMySession.BeginProcessing();
+        }
+
+        protected virtual void InternalStopProcessing()
+        {
+            if (m_pMySession != null)
+                m_pMySession.StopProcessing();
+        }
+
+        protected virtual void InternalCancelProcessing()
+        {
+            if (m_pMySession != null)
+                m_pMySession.Cancel();
+        }
+
+        protected virtual bool InternalCanResume()
+        {
+            return m_pMySession != null && m_pMySession.CanResume;
+        }
+
+        protected virtual void InternalResumeProcessing(string sessionXml)
+        {
+            InternalLoadSession(sessionXml);
+            m_pMySession.ResumeProcessing();
+        }
+
+        protected virtual string InternalProcessPage(string processesXml, string pageXml)
+        {
+            if (m_pMySession != null)
+                return m_pMySession.ProcessPage(processesXml, pageXml);
+            return string.Empty;
+        }
+
+        /// <summary>
+        /// The session engine here runs documents only through its page processing, so a document
+        /// comes back as it went in.
+        /// </summary>
+        protected virtual string InternalProcessDocument(string processesXml, string documentXml)
+        {
+            return documentXml;
+        }
+
+        protected virtual string InternalPreProcessPage(string pageXml)
+        {
+            return pageXml;
+        }
+
+        protected virtual string InternalRunImageProcesses(string documentClassName, string pageXml, int pageNumber)
+        {
+            return pageXml;
+        }
+
+        protected virtual string InternalPostProcessPage(string documentClassName, string pageXml, int pageNumber)
+        {
+            return pageXml;
+        }
+
+        protected virtual bool InternalIdentifyDocument(string documentClass, string documentXml, out string identifiedDocument)
+        {
+            identifiedDocument = documentXml;
+            return false;
+        }
+
+        protected virtual bool InternalIdentifyPage(string documentClass, string pageXml, out string identifiedPage)
+        {
+            identifiedPage = pageXml;
+            return false;
+        }
+
+        protected virtual bool InternalIsEndOfDocument(string documentClassName, string pageXml, int pageNumber)
+        {
+            return false;
+        }
+
+        /// <summary>
+        /// Loads the session again into an engine session re-created after a server failure; this
+        /// adapter keeps no session text, so there is nothing to load.
+        /// </summary>
+        protected virtual bool ReloadSession()
+        {
+            return false;
         }
         #endregion
 
@@ -443,7 +550,7 @@ namespace Obnevio.BatchProcessor.Runtime
             }
         }
 
-        private static bool IsRestartableError(int hresult)
+        protected virtual bool IsRestartableError(int hresult)
         {
             if ( hresult == RPC_S_SERVER_UNAVAILABLE
                 || hresult == RPC_E_SERVERFAULT )

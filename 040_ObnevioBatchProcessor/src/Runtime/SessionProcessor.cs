@@ -308,7 +308,7 @@ namespace Obnevio.BatchProcessor.Runtime
                             {
                                 do
                                 {
-                                    Page page = new Page();
+                                    Page page = CreatePageObject();
                                     ReadPageData(docReader, page, document);
                                     document.Add(page);
                                     // Steps past the end of the page just read, so
@@ -424,6 +424,71 @@ namespace Obnevio.BatchProcessor.Runtime
         {
 
         }
+
+        #region Hooks a derived processor replaces
+        /// <summary>
+        /// The engine adapter the processor drives.
+        /// </summary>
+        public virtual ISessionAdapter SessionAdapter
+        {
+            get { return BPSessionAdapter.Instance as ISessionAdapter; }
+        }
+
+        /// <summary>
+        /// Suggested folder for session output; the base suggests none.
+        /// </summary>
+        public virtual string SessionOutputDirectory
+        {
+            get { return string.Empty; }
+        }
+
+        protected virtual bool OnBeforeChangeSession(ISession newSession)
+        {
+            return true;
+        }
+
+        protected virtual bool OnClosingSession(ISession session)
+        {
+            return true;
+        }
+
+        protected virtual Page CreatePageObject()
+        {
+            return new Page();
+        }
+
+        /// <summary>
+        /// The base processor's documents are <see cref="Document"/> objects, read through
+        /// SetDocumentProperties, so it creates and reads no other document object.
+        /// </summary>
+        protected virtual IDocument CreateDocumentObject()
+        {
+            return null;
+        }
+
+        protected virtual IDocument ReadDocumentData(XmlReader reader, DocumentClass docClass, PageReader pageReader)
+        {
+            return null;
+        }
+
+        protected virtual void ErrorReadingDocument(string documentXml)
+        {
+        }
+
+        protected virtual void RunPostProcesses(string docClassName, IDocument document)
+        {
+        }
+
+        protected virtual BPContext RunPostProcesses(string documentClassName, string pageXml, string documentId, int pageNumber, TokenDictionary documentTokens, int pageCount)
+        {
+            return new BPContext(documentId, pageXml, string.Empty);
+        }
+
+        protected virtual BPContext RunPostProcesses(string documentClassName, string pageXml, IDocument document, int pageNumber, TokenDictionary documentTokens)
+        {
+            return RunPostProcesses(documentClassName, pageXml, ((IStorageItem)document).Id, pageNumber, documentTokens, ((ICollection<Page>)document).Count);
+        }
+        #endregion
 
         protected virtual void OnScanDocumentChanged(Document oldDocument)
         {
@@ -769,7 +834,7 @@ namespace Obnevio.BatchProcessor.Runtime
                 currentStats.Stop();
         }
 
-        void ReportProcessingSummary()
+        protected virtual void ReportProcessingSummary()
         {
             IOutputView outputView = BPManager.Instance.OutputViewer;
             if (outputView != null && currentStats != null)
@@ -965,6 +1030,37 @@ namespace Obnevio.BatchProcessor.Runtime
 
         #region Clean-up
 
+        public virtual bool CleanupItem(ISessionItem item, DeleteItemOptions options)
+        {
+            return CleanupItem(item);
+        }
+
+        protected virtual void CleanupStorageFiles(DocumentRevision docManager, DeleteItemOptions options)
+        {
+            CleanupStorageFiles(docManager);
+        }
+
+        protected virtual bool OnDeleteRepository(Repository repository, DeleteItemOptions options)
+        {
+            foreach (Folder fol in repository)
+            {
+                this.DeleteFolderDocuments(fol);
+            }
+            return true;
+        }
+
+        protected virtual bool OnDeleteFolder(Folder folder, DeleteItemOptions options)
+        {
+            this.DeleteFolderDocuments(folder);
+            return true;
+        }
+
+        protected virtual bool OnDeleteDocument(IDocument document, DeleteItemOptions options)
+        {
+            this.OnDeleteDocument(document as Document);
+            return true;
+        }
+
         public bool CleanupItem(ISessionItem item)
         {
             if (item.ItemType == SessionItemType.Page)
@@ -1077,7 +1173,7 @@ namespace Obnevio.BatchProcessor.Runtime
 
         protected virtual Page ConstructPage(string pageXml, Document document)
         {
-            Page page = new Page();
+            Page page = CreatePageObject();
 
             XmlReaderSettings settings = new XmlReaderSettings();
             settings.IgnoreWhitespace = true;
@@ -1582,6 +1678,49 @@ namespace Obnevio.BatchProcessor.Runtime
             }
 
             return true;
+        }
+
+        protected virtual void OnBeforeStoreItem(IRevisionItem item, StoreDocumentOptions options)
+        {
+        }
+
+        protected virtual void OnAfterStoreItem(IRevisionItem item, StoreDocumentOptions options)
+        {
+        }
+
+        protected virtual bool OnStoreFolder(Folder folder, StoreDocumentOptions options)
+        {
+            return OnStoreFolder(folder);
+        }
+
+        protected virtual StoreDocumentResult OnStoreDocument(IDocument document, StoreDocumentOptions options)
+        {
+            return new StoreDocumentResult(OnStoreDocument(document as Document));
+        }
+
+        protected virtual bool OnBeforeStoreDocument(IDocument document, StoreDocumentOptions options)
+        {
+            return true;
+        }
+
+        protected virtual bool OnAfterStoreDocument(StoreDocumentResult result, IDocument document, StoreDocumentOptions options)
+        {
+            return true;
+        }
+
+        /// <summary>
+        /// Takes a stored document out of its folder, as OnStoreDocument does for the documents it
+        /// stores.
+        /// </summary>
+        protected virtual void DeleteDocumentAfterStore(IDocument document, StoreDocumentOptions options)
+        {
+            if (document != null && document.Parent != null)
+                BPManager.Instance.ItemProcessor.DeleteItem(document);
+        }
+
+        public virtual void DoneStoringDocument(string documentName, StoreDocumentResult result)
+        {
+            DoneStoringDocument(documentName);
         }
 
         public bool IsStoring
