@@ -52,7 +52,7 @@ namespace Obnevio.BatchProcessor
       cutCmd.Metadata.Add(new MetadataItem(EditCommand));
       cutCmd.SuggestedRank = 5;
       cutCmd.Clicked += EditItemClicked;
-      cutCmd.Update += (sender, args) => EditItemUpdate(sender, args.Command);
+      cutCmd.Update += (sender, args) => EditItemUpdate(sender, args);
 
       AddCommand(cutCmd);
     }
@@ -73,7 +73,7 @@ namespace Obnevio.BatchProcessor
       copyCmd.Metadata.Add(new MetadataItem(EditCommand));
       copyCmd.SuggestedRank = 10;
       copyCmd.Clicked += EditItemClicked;
-      copyCmd.Update += (sender, args) => EditItemUpdate(sender, args.Command);
+      copyCmd.Update += (sender, args) => EditItemUpdate(sender, args);
 
       AddCommand(copyCmd);
     }
@@ -94,7 +94,7 @@ namespace Obnevio.BatchProcessor
       pasteCmd.Metadata.Add(new MetadataItem(EditCommand));
       pasteCmd.SuggestedRank = 15;
       pasteCmd.Clicked += EditItemClicked;
-      pasteCmd.Update += (sender, args) => EditItemUpdate(sender, args.Command);
+      pasteCmd.Update += (sender, args) => EditItemUpdate(sender, args);
 
       AddCommand(pasteCmd);
     }
@@ -115,7 +115,7 @@ namespace Obnevio.BatchProcessor
       deleteCmd.Metadata.Add(new MetadataItem(EditCommand));
       deleteCmd.SuggestedRank = 20;
       deleteCmd.Clicked += EditItemClicked;
-      deleteCmd.Update += (sender, args) => EditItemUpdate(sender, args.Command);
+      deleteCmd.Update += (sender, args) => EditItemUpdate(sender, args);
 
       AddCommand(deleteCmd);
     }
@@ -136,7 +136,7 @@ namespace Obnevio.BatchProcessor
       enableCmd.Metadata.Add(new MetadataItem(HideIndicator));
       enableCmd.SuggestedRank = 25;
       enableCmd.Clicked += EditItemClicked;
-      enableCmd.Update += (sender, args) => EditItemUpdate(sender, args.Command);
+      enableCmd.Update += (sender, args) => EditItemUpdate(sender, args);
 
       AddCommand(enableCmd);
     }
@@ -158,7 +158,7 @@ namespace Obnevio.BatchProcessor
       renameCmd.SuggestedRank = 25;
       renameCmd.Key = Keys.M | Keys.Control;
       renameCmd.Clicked += EditItemClicked;
-      renameCmd.Update += (sender, args) => EditItemUpdate(sender, args.Command);
+      renameCmd.Update += (sender, args) => EditItemUpdate(sender, args);
 
       AddCommand(renameCmd);
     }
@@ -179,7 +179,7 @@ namespace Obnevio.BatchProcessor
       deleteCmd.Metadata.Add(new MetadataItem(Resources.Page_Name));
       deleteCmd.SuggestedRank = 1;
       deleteCmd.Clicked += EditItemClicked;
-      deleteCmd.Update += (sender, args) => EditItemUpdate(sender, args.Command);
+      deleteCmd.Update += (sender, args) => EditItemUpdate(sender, args);
 
       AddCommand(deleteCmd);
     }
@@ -203,7 +203,7 @@ namespace Obnevio.BatchProcessor
       rightCmd.Metadata.Add(new MetadataItem(Resources.Page_Name));
       rightCmd.SuggestedRank = 118;
       rightCmd.Clicked += EditItemClicked;
-      rightCmd.Update += (sender, args) => EditItemUpdate(sender, args.Command);
+      rightCmd.Update += (sender, args) => EditItemUpdate(sender, args);
 
       AddCommand(rightCmd);
     }
@@ -227,7 +227,7 @@ namespace Obnevio.BatchProcessor
       leftCmd.Metadata.Add(new MetadataItem(Resources.Page_Name));
       leftCmd.SuggestedRank = 119;
       leftCmd.Clicked += EditItemClicked;
-      leftCmd.Update += (sender, args) => EditItemUpdate(sender, args.Command);
+      leftCmd.Update += (sender, args) => EditItemUpdate(sender, args);
 
       AddCommand(leftCmd);
     }
@@ -289,6 +289,11 @@ namespace Obnevio.BatchProcessor
     /// </summary>
     /// <param name="source">The commands source</param>
     /// <param name="e">Event arguements for the command update</param>
+    protected virtual void EditItemUpdate(object source, CommandUpdateArgs updateArgs)
+    {
+      EditItemUpdate(source, updateArgs.Command);
+    }
+
     protected virtual void EditItemUpdate(object source, Project.Command e)
     {
       // If no target is found, every edit command is disabled, including the page and rotate

@@ -32,7 +32,7 @@ namespace Obnevio.BatchProcessor
       exitCmd.SuggestedRank = 25;
 
       exitCmd.Clicked += FileItemClicked;
-      exitCmd.Update += (sender, args) => FileItemUpdate(sender, args.Command);
+      exitCmd.Update += (sender, args) => FileItemUpdate(sender, args);
 
       AddCommand(exitCmd);
     }
@@ -56,6 +56,11 @@ namespace Obnevio.BatchProcessor
     /// Handles determining if the file commands should be enabled or note
     /// </summary>
     /// <param name="source">The command source</param>
+    protected virtual void FileItemUpdate(object source, CommandUpdateArgs updateArgs)
+    {
+      FileItemUpdate(source, updateArgs.Command);
+    }
+
     protected virtual void FileItemUpdate(object source, Project.Command e)
     {
       e.Visible = true;

@@ -52,7 +52,7 @@ namespace Obnevio.BatchProcessor
       cmd.Metadata.Add(new MetadataItem(SessionItemType.Fields.ToString()));
       cmd.SuggestedRank = 25;
       cmd.Clicked += ActionItemClicked;
-      cmd.Update += (sender, args) => ActionItemUpdated(sender, args.Command);
+      cmd.Update += (sender, args) => ActionItemUpdated(sender, args);
 
       AddCommand(cmd);
     }
@@ -60,7 +60,7 @@ namespace Obnevio.BatchProcessor
     /// <summary>
     /// Initializes the NavigateTestProcess command
     /// </summary>
-    private void CreateActionTestProcess()
+    protected virtual void CreateActionTestProcess()
     {
       Project.Command processCmd = new Project.Command();
       processCmd.DisplayName = Resources.Command_TestProcess;
@@ -75,7 +75,7 @@ namespace Obnevio.BatchProcessor
       processCmd.Metadata.Add(new MetadataItem(string.Format(ShortcutFormat, ActionCommand)));
       processCmd.SuggestedRank = 1;
       processCmd.Clicked += ActionItemClicked;
-      processCmd.Update += (sender, args) => ActionItemUpdated(sender, args.Command);
+      processCmd.Update += (sender, args) => ActionItemUpdated(sender, args);
 
       AddCommand(processCmd);
     }
@@ -91,7 +91,7 @@ namespace Obnevio.BatchProcessor
       addProcessToActiveDocumentClass.Metadata.Add(new MetadataItem(ActionCommand));
       addProcessToActiveDocumentClass.SuggestedRank = 1;
       addProcessToActiveDocumentClass.Clicked += ActionItemClicked;
-      addProcessToActiveDocumentClass.Update += (sender, args) => ActionItemUpdated(sender, args.Command);
+      addProcessToActiveDocumentClass.Update += (sender, args) => ActionItemUpdated(sender, args);
       AddCommand(addProcessToActiveDocumentClass);
     }
 
@@ -108,7 +108,7 @@ namespace Obnevio.BatchProcessor
       cmd.Metadata.Add(new MetadataItem(string.Format(ShortcutFormat, ActionCommand)));
       cmd.SuggestedRank = 1;
       cmd.Clicked += ActionItemClicked;
-      cmd.Update += (sender, args) => ActionItemUpdated(sender, args.Command);
+      cmd.Update += (sender, args) => ActionItemUpdated(sender, args);
 
       AddCommand(cmd);
     }
@@ -132,7 +132,7 @@ namespace Obnevio.BatchProcessor
       cmd.Metadata.Add(new MetadataItem(string.Format(ShortcutFormat, ActionCommand)));
       cmd.SuggestedRank = 1;
       cmd.Clicked += ActionItemClicked;
-      cmd.Update += (sender, args) => ActionItemUpdated(sender, args.Command);
+      cmd.Update += (sender, args) => ActionItemUpdated(sender, args);
 
       AddCommand(cmd);
     }
@@ -151,7 +151,7 @@ namespace Obnevio.BatchProcessor
       cmd.Metadata.Add(new MetadataItem(string.Format(ShortcutFormat, ActionCommand)));
       cmd.SuggestedRank = 1;
       cmd.Clicked += ActionItemClicked;
-      cmd.Update += (sender, args) => ActionItemUpdated(sender, args.Command);
+      cmd.Update += (sender, args) => ActionItemUpdated(sender, args);
 
       AddCommand(cmd);
     }
@@ -171,7 +171,7 @@ namespace Obnevio.BatchProcessor
       cmd.Metadata.Add(new MetadataItem(string.Format(ShortcutFormat, ActionCommand)));
       cmd.SuggestedRank = 1;
       cmd.Clicked += ActionItemClicked;
-      cmd.Update += (sender, args) => ActionItemUpdated(sender, args.Command);
+      cmd.Update += (sender, args) => ActionItemUpdated(sender, args);
 
       AddCommand(cmd);
     }
@@ -191,7 +191,7 @@ namespace Obnevio.BatchProcessor
       cmd.Metadata.Add(new MetadataItem(string.Format(ShortcutFormat, ActionCommand)));
       cmd.SuggestedRank = 1;
       cmd.Clicked += ActionItemClicked;
-      cmd.Update += (sender, args) => ActionItemUpdated(sender, args.Command);
+      cmd.Update += (sender, args) => ActionItemUpdated(sender, args);
 
       AddCommand(cmd);
     }
@@ -211,7 +211,7 @@ namespace Obnevio.BatchProcessor
       cmd.Metadata.Add(new MetadataItem(string.Format(ShortcutFormat, ActionCommand)));
       cmd.SuggestedRank = 1;
       cmd.Clicked += ActionItemClicked;
-      cmd.Update += (sender, args) => ActionItemUpdated(sender, args.Command);
+      cmd.Update += (sender, args) => ActionItemUpdated(sender, args);
 
       AddCommand(cmd);
     }
@@ -234,7 +234,7 @@ namespace Obnevio.BatchProcessor
       cmd.SuggestedRank = 1;
 
       cmd.Clicked += ActionItemClicked;
-      cmd.Update += (sender, args) => ActionItemUpdated(sender, args.Command);
+      cmd.Update += (sender, args) => ActionItemUpdated(sender, args);
 
       AddCommand(cmd);
     }
@@ -254,7 +254,7 @@ namespace Obnevio.BatchProcessor
       cmd.SuggestedRank = 1;
 
       cmd.Clicked += ActionItemClicked;
-      cmd.Update += (sender, args) => ActionItemUpdated(sender, args.Command);
+      cmd.Update += (sender, args) => ActionItemUpdated(sender, args);
 
       AddCommand(cmd);
     }
@@ -276,7 +276,7 @@ namespace Obnevio.BatchProcessor
       cmd.Metadata.Add(new MetadataItem(string.Format(ShortcutFormat, ActionCommand)));
       cmd.SuggestedRank = 1;
       cmd.Clicked += ActionItemClicked;
-      cmd.Update += (sender, args) => ActionItemUpdated(sender, args.Command);
+      cmd.Update += (sender, args) => ActionItemUpdated(sender, args);
 
       AddCommand(cmd);
     }
@@ -299,7 +299,7 @@ namespace Obnevio.BatchProcessor
       cmd.SuggestedRank = 1;
 
       cmd.Clicked += ActionItemClicked;
-      cmd.Update += (sender, args) => ActionItemUpdated(sender, args.Command);
+      cmd.Update += (sender, args) => ActionItemUpdated(sender, args);
 
       AddCommand(cmd);
     }
@@ -324,7 +324,7 @@ namespace Obnevio.BatchProcessor
       cmd.SuggestedRank = 1;
 
       cmd.Clicked += ActionItemClicked;
-      cmd.Update += (sender, args) => ActionItemUpdated(sender, args.Command);
+      cmd.Update += (sender, args) => ActionItemUpdated(sender, args);
 
       AddCommand(cmd);
     }
@@ -344,7 +344,7 @@ namespace Obnevio.BatchProcessor
       cmd.SuggestedRank = 1;
 
       cmd.Clicked += ActionItemClicked;
-      cmd.Update += (sender, args) => ActionItemUpdated(sender, args.Command);
+      cmd.Update += (sender, args) => ActionItemUpdated(sender, args);
 
       AddCommand(cmd);
     }
@@ -403,7 +403,7 @@ namespace Obnevio.BatchProcessor
             Type processType = sender as Type;
             if (processType != null)
             {
-              OnActionAddProcess(processType);
+              OnActionAddProcess(args, processType);
             }
           }
           break;
@@ -418,6 +418,53 @@ namespace Obnevio.BatchProcessor
     /// Handles determining if the item commands should be enabled or note
     /// </summary>
     /// <param name="source">The command source</param>
+    protected virtual void ActionItemUpdated(object source, CommandUpdateArgs updateArgs)
+    {
+      ActionItemUpdated(source, updateArgs.Command);
+    }
+
+    /// <summary>
+    /// Update handler for action commands added by a derived command set; the base runs the
+    /// action update.
+    /// </summary>
+    protected virtual void ActionItemUpdatedEx(object sender, CommandUpdateArgs args)
+    {
+      ActionItemUpdated(sender, args);
+    }
+
+    protected virtual bool CanRunProcess(CommandUpdateArgs args)
+    {
+      return BPManager.Instance.CurrentPage != null || BPManager.Instance.CurrentItem is Document;
+    }
+
+    protected virtual bool CanDeletePage(CommandUpdateArgs updateArgs)
+    {
+      return BPManager.Instance.CurrentPage != null;
+    }
+
+    protected virtual bool CanCreateDocument(CommandUpdateArgs args)
+    {
+      Document createFromDoc = BPManager.Instance.CurrentItem as Document;
+      return createFromDoc != null && createFromDoc.Count != BPManager.Instance.SelectedPages.Count && BPManager.Instance.SelectedPages.Count > 0;
+    }
+
+    protected virtual bool CanCreateDocument(CommandUpdateArgs args, IDocument document)
+    {
+      return document != null && ((ICollection<Page>)document).Count != BPManager.Instance.SelectedPages.Count && BPManager.Instance.SelectedPages.Count > 0;
+    }
+
+    protected virtual bool CanSplitDocument(CommandUpdateArgs args)
+    {
+      Document splitDoc = BPManager.Instance.CurrentItem as Document;
+      Page currentPage = BPManager.Instance.CurrentPage;
+      return splitDoc != null && currentPage != null && currentPage.Parent == splitDoc && splitDoc[0] != currentPage;
+    }
+
+    protected virtual bool CanSplitDocument(CommandUpdateArgs args, IDocument document, Page page)
+    {
+      return document != null && page != null && page.Parent == (object)document && ((IList<Page>)document)[0] != page;
+    }
+
     protected virtual void ActionItemUpdated(object source, Project.Command e)
     {
       // Commands default to disabled, and every case must enable them itself.
@@ -533,6 +580,15 @@ namespace Obnevio.BatchProcessor
     /// </summary>
     /// <param name="e">Command event arguements</param>
     protected virtual void OnUpdateActionClearFields(Project.Command e)
+    {
+    }
+
+    protected virtual void OnUpdateActionClearFields(CommandUpdateArgs updateArgs)
+    {
+      OnUpdateActionClearFields(updateArgs.Command);
+    }
+
+    protected virtual void OnUpdateActionClearTags(CommandUpdateArgs updateArgs)
     {
     }
 
@@ -696,7 +752,7 @@ namespace Obnevio.BatchProcessor
     /// </summary>
     /// <param name="sender">The item that triggered the run process command</param>
     /// <param name="args">The click event arguements</param>
-    private void OnRunProcess(object sender, CommandClickedArgs args)
+    protected virtual void OnRunProcess(object sender, CommandClickedArgs args)
     {
       Document doc = BPManager.Instance.CurrentItem as Document;
       Page page = null;
@@ -931,11 +987,20 @@ namespace Obnevio.BatchProcessor
     {
     }
 
+    protected virtual void OnClearTags(object sender, CommandClickedArgs args)
+    {
+    }
+
     /// <summary>
     /// Called when a process type is chosen from the add process command.
     /// </summary>
     protected virtual void OnActionAddProcess(Type type)
     {
+    }
+
+    protected virtual void OnActionAddProcess(CommandArgs args, Type processType)
+    {
+      OnActionAddProcess(processType);
     }
 
     /// <summary>

@@ -52,7 +52,7 @@ namespace Obnevio.BatchProcessor
       zoomCmd.SuggestedRank = 122;
 
       zoomCmd.Clicked += ViewItemClicked;
-      zoomCmd.Update += (sender, args) => ViewItemUpdated(sender, args.Command);
+      zoomCmd.Update += (sender, args) => ViewItemUpdated(sender, args);
 
       AddCommand(zoomCmd);
     }
@@ -76,7 +76,7 @@ namespace Obnevio.BatchProcessor
       zoomCmd.SuggestedRank = 121;
 
       zoomCmd.Clicked += ViewItemClicked;
-      zoomCmd.Update += (sender, args) => ViewItemUpdated(sender, args.Command);
+      zoomCmd.Update += (sender, args) => ViewItemUpdated(sender, args);
 
       AddCommand(zoomCmd);
     }
@@ -100,7 +100,7 @@ namespace Obnevio.BatchProcessor
       zoomCmd.SuggestedRank = 120;
 
       zoomCmd.Clicked += ViewItemClicked;
-      zoomCmd.Update += (sender, args) => ViewItemUpdated(sender, args.Command);
+      zoomCmd.Update += (sender, args) => ViewItemUpdated(sender, args);
 
       AddCommand(zoomCmd);
     }
@@ -119,7 +119,7 @@ namespace Obnevio.BatchProcessor
       cmd.SuggestedRank = 20;
 
       cmd.Clicked += ViewItemClicked;
-      cmd.Update += (sender, args) => ViewItemUpdated(sender, args.Command);
+      cmd.Update += (sender, args) => ViewItemUpdated(sender, args);
 
       AddCommand(cmd);
     }
@@ -138,7 +138,7 @@ namespace Obnevio.BatchProcessor
       cmd.SuggestedRank = 20;
 
       cmd.Clicked += ViewItemClicked;
-      cmd.Update += (sender, args) => ViewItemUpdated(sender, args.Command);
+      cmd.Update += (sender, args) => ViewItemUpdated(sender, args);
 
       AddCommand(cmd);
     }
@@ -156,7 +156,7 @@ namespace Obnevio.BatchProcessor
       cmd.SuggestedRank = 20;
 
       cmd.Clicked += ViewItemClicked;
-      cmd.Update += (sender, args) => ViewItemUpdated(sender, args.Command);
+      cmd.Update += (sender, args) => ViewItemUpdated(sender, args);
 
       AddCommand(cmd);
     }
@@ -174,7 +174,7 @@ namespace Obnevio.BatchProcessor
       cmd.SuggestedRank = 20;
 
       cmd.Clicked += ViewItemClicked;
-      cmd.Update += (sender, args) => ViewItemUpdated(sender, args.Command);
+      cmd.Update += (sender, args) => ViewItemUpdated(sender, args);
 
       AddCommand(cmd);
     }
@@ -194,7 +194,7 @@ namespace Obnevio.BatchProcessor
       cmd.SuggestedRank = 20;
 
       cmd.Clicked += ViewItemClicked;
-      cmd.Update += (sender, args) => ViewItemUpdated(sender, args.Command);
+      cmd.Update += (sender, args) => ViewItemUpdated(sender, args);
 
       AddCommand(cmd);
     }
@@ -214,7 +214,7 @@ namespace Obnevio.BatchProcessor
       cmd.SuggestedRank = 20;
 
       cmd.Clicked += ViewItemClicked;
-      cmd.Update += (sender, args) => ViewItemUpdated(sender, args.Command);
+      cmd.Update += (sender, args) => ViewItemUpdated(sender, args);
 
       AddCommand(cmd);
     }
@@ -234,7 +234,7 @@ namespace Obnevio.BatchProcessor
       cmd.SuggestedRank = 20;
 
       cmd.Clicked += ViewItemClicked;
-      cmd.Update += (sender, args) => ViewItemUpdated(sender, args.Command);
+      cmd.Update += (sender, args) => ViewItemUpdated(sender, args);
 
       AddCommand(cmd);
     }
@@ -254,7 +254,7 @@ namespace Obnevio.BatchProcessor
       cmd.SuggestedRank = 25;
 
       cmd.Clicked += ViewItemClicked;
-      cmd.Update += (sender, args) => ViewItemUpdated(sender, args.Command);
+      cmd.Update += (sender, args) => ViewItemUpdated(sender, args);
 
       AddCommand(cmd);
     }
@@ -274,7 +274,7 @@ namespace Obnevio.BatchProcessor
       cmd.SuggestedRank = 10;
 
       cmd.Clicked += ViewItemClicked;
-      cmd.Update += (sender, args) => ViewItemUpdated(sender, args.Command);
+      cmd.Update += (sender, args) => ViewItemUpdated(sender, args);
 
       AddCommand(cmd);
     }
@@ -294,9 +294,17 @@ namespace Obnevio.BatchProcessor
       cmd.SuggestedRank = 1;
 
       cmd.Clicked += ViewItemClicked;
-      cmd.Update += (sender, args) => ViewItemUpdated(sender, args.Command);
+      cmd.Update += (sender, args) => ViewItemUpdated(sender, args);
 
       AddCommand(cmd);
+      OnCreatedViewSessionTree(cmd);
+    }
+
+    /// <summary>
+    /// Called once the view session explorer command is added.
+    /// </summary>
+    protected virtual void OnCreatedViewSessionTree(Project.Command command)
+    {
     }
     #endregion View Commands
 
@@ -393,6 +401,11 @@ namespace Obnevio.BatchProcessor
     /// Handles determining if the view commands should be enabled or note
     /// </summary>
     /// <param name="source">The command source</param>
+    protected internal virtual void ViewItemUpdated(object source, CommandUpdateArgs updateArgs)
+    {
+      ViewItemUpdated(source, updateArgs.Command);
+    }
+
     protected internal virtual void ViewItemUpdated(object source, Project.Command e)
     {
       switch (e.ID)

@@ -43,7 +43,7 @@ namespace Obnevio.BatchProcessor
       cmd.Metadata.Add(new MetadataItem(ScanCommand));
       cmd.SuggestedRank = 1;
       cmd.Clicked += ScanItemClicked;
-      cmd.Update += (sender, args) => ScanItemUpdate(sender, args.Command);
+      cmd.Update += (sender, args) => ScanItemUpdate(sender, args);
       AddCommand(cmd);
     }
 
@@ -63,7 +63,7 @@ namespace Obnevio.BatchProcessor
       cmd.Metadata.Add(new MetadataItem(ScanCommand));
       cmd.SuggestedRank = 1;
       cmd.Clicked += ScanItemClicked;
-      cmd.Update += (sender, args) => ScanItemUpdate(sender, args.Command);
+      cmd.Update += (sender, args) => ScanItemUpdate(sender, args);
       AddCommand(cmd);
     }
 
@@ -81,7 +81,7 @@ namespace Obnevio.BatchProcessor
       cmd.Metadata.Add(new MetadataItem(ScanCommand));
       cmd.SuggestedRank = 1;
       cmd.Clicked += ScanItemClicked;
-      cmd.Update += (sender, args) => ScanItemUpdate(sender, args.Command);
+      cmd.Update += (sender, args) => ScanItemUpdate(sender, args);
       AddCommand(cmd);
     }
 
@@ -99,7 +99,7 @@ namespace Obnevio.BatchProcessor
       cmd.Metadata.Add(new MetadataItem(ScanCommand));
       cmd.SuggestedRank = 1;
       cmd.Clicked += ScanItemClicked;
-      cmd.Update += (sender, args) => ScanItemUpdate(sender, args.Command);
+      cmd.Update += (sender, args) => ScanItemUpdate(sender, args);
       AddCommand(cmd);
     }
 
@@ -118,7 +118,7 @@ namespace Obnevio.BatchProcessor
       cmd.Metadata.Add(new MetadataItem(ScanCommand));
       cmd.SuggestedRank = 1;
       cmd.Clicked += ScanItemClicked;
-      cmd.Update += (sender, args) => ScanItemUpdate(sender, args.Command);
+      cmd.Update += (sender, args) => ScanItemUpdate(sender, args);
       AddCommand(cmd);
     }
 
@@ -136,7 +136,7 @@ namespace Obnevio.BatchProcessor
       cmd.Metadata.Add(new MetadataItem(ScanCommand));
       cmd.SuggestedRank = 1;
       cmd.Clicked += ScanItemClicked;
-      cmd.Update += (sender, args) => ScanItemUpdate(sender, args.Command);
+      cmd.Update += (sender, args) => ScanItemUpdate(sender, args);
       AddCommand(cmd);
     }
 
@@ -154,7 +154,7 @@ namespace Obnevio.BatchProcessor
       cmd.Metadata.Add(new MetadataItem(ScanCommand));
       cmd.SuggestedRank = 1;
       cmd.Clicked += ScanItemClicked;
-      cmd.Update += (sender, args) => ScanItemUpdate(sender, args.Command);
+      cmd.Update += (sender, args) => ScanItemUpdate(sender, args);
       AddCommand(cmd);
     }
 
@@ -174,7 +174,7 @@ namespace Obnevio.BatchProcessor
       cmd.Metadata.Add(new MetadataItem(Resources.Page_Name));
       cmd.SuggestedRank = 1;
       cmd.Clicked += ScanItemClicked;
-      cmd.Update += (sender, args) => ScanItemUpdate(sender, args.Command);
+      cmd.Update += (sender, args) => ScanItemUpdate(sender, args);
       AddCommand(cmd);
     }
     #endregion Scanning Commands
@@ -185,6 +185,11 @@ namespace Obnevio.BatchProcessor
     /// </summary>
     /// <param name="source">The command source</param>
     /// <param name="e">The command being updated</param>
+    protected virtual void ScanItemUpdate(object source, CommandUpdateArgs updateArgs)
+    {
+      ScanItemUpdate(source, updateArgs.Command);
+    }
+
     protected virtual void ScanItemUpdate(object source, Obnevio.Project.Command e)
     {
       // Every command starts visible and enabled, and only the three dialog commands below can be
