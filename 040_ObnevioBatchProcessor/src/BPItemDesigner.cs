@@ -1983,7 +1983,116 @@ namespace Obnevio.BatchProcessor
 
         protected virtual bool OnDeleteItem(DeleteItemOptions deleteOptions)
         {
-            return OnDeleteItem();
+            OnBeforeItemDeleted();
+            bool deleted = OnDeleteItem();
+            if (deleted)
+                OnAfterItemDeleted(deleteOptions);
+            return deleted;
+        }
+
+        protected virtual void OnBeforeItemDeleted()
+        {
+        }
+
+        protected virtual void OnAfterItemDeleted(DeleteItemOptions deleteOptions)
+        {
+        }
+
+        protected virtual void OnUpdate(UpdateItemOptions options)
+        {
+            OnUpdate(options.ChangedProperty);
+        }
+
+        /// <summary>
+        /// Names of the viewer panels the item is shown in; none named leaves the viewer's own.
+        /// </summary>
+        public virtual string[] ViewerPanels
+        {
+            get { return null; }
+        }
+
+        /// <summary>
+        /// Whether selecting the item shows it in the viewer.
+        /// </summary>
+        protected virtual bool AutoViewItemOnSelection
+        {
+            get { return true; }
+        }
+
+        protected virtual void OnAfterViewItem(ISessionItem item)
+        {
+        }
+
+        /// <summary>
+        /// Shows the annotations the item's processes add; the base item adds none.
+        /// </summary>
+        protected virtual bool ShowItemAnnotations(bool clearOnFirst)
+        {
+            return false;
+        }
+
+        /// <summary>
+        /// Enabled state of the item: that of a process, process list or document class, else
+        /// always enabled.
+        /// </summary>
+        public virtual bool Enabled
+        {
+            get
+            {
+                ISessionItem current = Item;
+                if (current is ProcessProxy)
+                    return ((ProcessProxy)current).Enabled;
+                if (current is ProcessList)
+                    return ((ProcessList)current).Enabled;
+                if (current is DocumentClass)
+                    return ((DocumentClass)current).Enabled;
+                return true;
+            }
+            set
+            {
+                ISessionItem current = Item;
+                if (current is ProcessProxy)
+                    ((ProcessProxy)current).Enabled = value;
+                else if (current is ProcessList)
+                    ((ProcessList)current).Enabled = value;
+            }
+        }
+
+        public virtual bool SupportsEnabledProperty
+        {
+            get { return false; }
+        }
+
+        public virtual bool SupportsEnablingByUser
+        {
+            get { return SupportsEnabledProperty; }
+        }
+
+        public virtual bool ShowEnabledStateInSessonTree
+        {
+            get { return SupportsEnabledProperty; }
+        }
+
+        protected virtual void RegisterUndoEvents()
+        {
+        }
+
+        protected virtual void UnregisterUndoEvents()
+        {
+        }
+
+        /// <summary>
+        /// Adjusts an item pasted or dropped on this designer's item before it is added; returns
+        /// whether the paste goes on. The base takes the item as it is.
+        /// </summary>
+        public virtual bool ProcessPastedItem(ISessionItem originalItem, ref ISessionItem newItem, ISessionItem targetItem, int index, bool fromCopy, bool fromDrag, ref bool hasChanged)
+        {
+            return true;
+        }
+
+        public virtual void OnCancelWizard()
+        {
+            onCancelWizard();
         }
 
         protected virtual void OnLostSelection(ISessionItem newSelection, SelectItemOptions selectOptions)

@@ -169,6 +169,48 @@ namespace Obnevio.BatchProcessor.Runtime
                 MoveProcessToProcessList(item as ProcessProxy, newParent as ProcessList, suggestedIndex);
         }
 
+        public virtual void MoveItem(ISessionItem item, ISessionItem newParent, MoveItemOptions options)
+        {
+            MoveItem(item, newParent, options.SuggestedIndex);
+        }
+
+        protected virtual void OnMoveItemToItem(ISessionItem item, ISessionItem newParent, MoveItemOptions options)
+        {
+            OnMoveItemToItem(item, newParent, options.SuggestedIndex);
+        }
+
+        /// <summary>
+        /// Moves every document of one folder into another.
+        /// </summary>
+        protected virtual void MoveFolderToFolder(Folder sourceFolder, Folder targetFolder, MoveItemOptions options)
+        {
+            foreach (Document document in new List<Document>(sourceFolder))
+                MoveDocumentToFolder(document, targetFolder, options.SuggestedIndex);
+        }
+
+        public virtual bool DeleteItem(ISessionItem sessionItem, DeleteItemOptions deleteOptions)
+        {
+            return DeleteItem(sessionItem);
+        }
+
+        protected virtual void OnAfterDeleteItem(ISessionItem itemToDelete, DeleteItemOptions deleteOptions, ISessionItem modParent = null)
+        {
+            OnAfterDeleteItem(itemToDelete);
+        }
+
+        protected virtual bool OnDeleteRevisionItem(ISessionItem item, IBPDesigner designer, DeleteItemOptions deleteOptions)
+        {
+            return OnDeleteRevisionItem(item, designer);
+        }
+
+        /// <summary>
+        /// Called for a folder that a deletion changed.
+        /// </summary>
+        protected virtual void OnUpdateFolderFromDelete(Folder folder, DeleteItemOptions options)
+        {
+            UpdateItem(folder);
+        }
+
         /// <summary>
         /// Deletes an item from the solution model.
         /// </summary>

@@ -141,6 +141,21 @@ namespace Obnevio.BatchProcessor.ComponentModel.Design
             }
         }
 
+        /// <summary>
+        /// Sample images of the process's document class.
+        /// </summary>
+        protected virtual List<SampleImageInfo> GetSampleImages()
+        {
+            List<SampleImageInfo> list = new List<SampleImageInfo>();
+            DocumentClass docClass = Item == null ? null : BPManager.Instance.FindDocumentClass(Item);
+            if (docClass != null)
+            {
+                foreach (SampleImage image in docClass.SampleImages)
+                    list.Add(new SampleImageInfo(image));
+            }
+            return list;
+        }
+
         protected override string ConfirmDeleteMessage
         {
             get { return Resources.ProcessDeleteMessage; }
