@@ -217,9 +217,17 @@ namespace Obnevio.BatchProcessor.ComponentModel
         private List<T> items = new List<T>();
         private RevisionStats stats;
 
+        /// <summary>
+        /// Creates the stats object that counts this item's documents and pages.
+        /// </summary>
+        protected virtual RevisionStats CreateStats()
+        {
+            return new RevisionStats(this);
+        }
+
         RevisionStats IRevisionItem.Stats
         {
-            get { return stats ?? (stats = new RevisionStats(this)); }
+            get { return stats ?? (stats = CreateStats()); }
         }
 
         /// <summary>

@@ -73,7 +73,7 @@ namespace Obnevio.BatchProcessor.ComponentModel
             // an OnDocumentClassAdded override already sees the item attached.
             item.Parent = this;
             innerList.Insert( index, item );
-            OnDocumentClassAdded( new DocumentClassEventArgs( item ) );
+            OnDocumentClassAdded( item );
         }
 
         /// <summary/>
@@ -159,7 +159,7 @@ namespace Obnevio.BatchProcessor.ComponentModel
             item.Parent = this;
 
             innerList.Add( item );
-            OnDocumentClassAdded( new DocumentClassEventArgs( item ) );
+            OnDocumentClassAdded( item );
         }
 
         /// <summary/>
@@ -264,8 +264,13 @@ namespace Obnevio.BatchProcessor.ComponentModel
             writer.WriteStartElement( "DocumentClasses" );
 
             // Process the DocumentClasses
+            int index = 0;
             foreach ( DocumentClass docClass in this )
-                ( ( IBPPublisher ) docClass ).Publish( writer, provider );
+            {
+                if ( CanPublishDocumentClass( docClass, provider, index ) )
+                    ( ( IBPPublisher ) docClass ).Publish( writer, provider );
+                index++;
+            }
 
             // End the ClassManager
             writer.WriteEndElement();
@@ -304,6 +309,30 @@ namespace Obnevio.BatchProcessor.ComponentModel
         /// <param name="e"></param>
         protected virtual void OnDocumentClassAdded( DocumentClassEventArgs e )
         {
+        }
+
+        /// <summary>
+        /// Called when a DocumentClass is added to the Collection; raises the event-argument form.
+        /// </summary>
+        protected virtual void OnDocumentClassAdded( DocumentClass documentClass )
+        {
+            OnDocumentClassAdded( new DocumentClassEventArgs( documentClass ) );
+        }
+
+        /// <summary>
+        /// Whether a document class is published with the others; the base publishes every class.
+        /// </summary>
+        protected virtual bool CanPublishDocumentClass( DocumentClass documentClass, IServiceProvider provider, int documentClassIndex )
+        {
+            return true;
+        }
+
+        /// <summary>
+        /// Finds a document class of the given type by its id, the position it holds in the list.
+        /// </summary>
+        public virtual T FindById<T>( byte documentClassId ) where T : DocumentClass
+        {
+            return documentClassId < Count ? this[ documentClassId ] as T : null;
         }
 
         /// <summary>

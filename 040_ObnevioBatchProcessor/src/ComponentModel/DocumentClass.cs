@@ -53,8 +53,16 @@ namespace Obnevio.BatchProcessor.ComponentModel
             // set.
             InitializeFlags();
             OnInitialize();
+            InitializeTokens( tokens );
+        }
+
+        /// <summary>
+        /// Fills the class's token list, at construction.
+        /// </summary>
+        protected virtual void InitializeTokens( List<Token> list )
+        {
             // Name is still null here, because the constructor has not set it yet.
-            tokens.Add( new Token( Res.CountToken, TokenType.Numeric, Name ) );
+            list.Add( new Token( Res.CountToken, TokenType.Numeric, Name ) );
         }
         protected virtual void OnInitialize()
         {
@@ -570,6 +578,65 @@ namespace Obnevio.BatchProcessor.ComponentModel
         public virtual Document CreateDocument()
         {
             return new Document();
+        }
+
+        /// <summary>
+        /// Creates a document of this class; the base class's documents are <see cref="Document"/>
+        /// objects, handed on where they are documents of the <see cref="IDocument"/> kind.
+        /// </summary>
+        public virtual IDocument CreateDocument( TokenDictionary tokens )
+        {
+            return CreateDocument() as IDocument;
+        }
+
+        public virtual bool InitializeDocument( IDocument document )
+        {
+            return true;
+        }
+
+        protected virtual object CreateDefaultDocumentProperties()
+        {
+            return new BPDocumentProperties();
+        }
+
+        private UpdatePageOptions updatePageOptions = new UpdatePageOptions();
+        private MetadataUpdateOptions metadataUpdateOptions = new MetadataUpdateOptions();
+
+        /// <summary>
+        /// How pages are stored into a document that already exists in the repository.
+        /// </summary>
+        [Browsable( false )]
+        public virtual UpdatePageOptions UpdatePageOptions
+        {
+            get { return updatePageOptions; }
+            set { updatePageOptions = value; }
+        }
+
+        /// <summary>
+        /// How field values are written into a document that already exists in the repository.
+        /// </summary>
+        [Browsable( false )]
+        public virtual MetadataUpdateOptions MetadataUpdateOptions
+        {
+            get { return metadataUpdateOptions; }
+            set { metadataUpdateOptions = value; }
+        }
+
+        public virtual void PrepareDocumentForStore( IDocument document, IDictionary<string, object> properties, Runtime.StoreDocumentOptions options )
+        {
+            PrepareDocumentForStore( document as Document, properties );
+        }
+
+        public virtual void PrepareStoreDocumentOptions( Runtime.StoreDocumentOptions options )
+        {
+        }
+
+        public virtual void CleanupAfterStore( ISessionItem storageItem, Runtime.StoreDocumentOptions options )
+        {
+        }
+
+        public virtual void CleanupAfterDeletion( ISessionItem deletedItem )
+        {
         }
 
         #region IBPPublisher Members

@@ -3,7 +3,7 @@ namespace Obnevio.BatchProcessor.ComponentModel
     /// <summary>
     /// Cache of information about the DocumentManager.
     /// </summary>
-    public class DocumentManagerStats
+    public class DocumentManagerStats : RevisionStats
     {
         private int cachedTotalPages;
         private int cachedTotalDocuments;
@@ -31,11 +31,36 @@ namespace Obnevio.BatchProcessor.ComponentModel
         }
 
         private DocumentManagerStats()
+            : base(null)
         {
         }
 
+        /// <summary>
+        /// Stats of one revision item, for the revisions that count their own documents.
+        /// </summary>
+        protected DocumentManagerStats(IRevisionItem contextItem)
+            : base(contextItem)
+        {
+        }
+
+        /// <summary>
+        /// Whether a document counts as identified; the base takes every document as identified.
+        /// </summary>
+        protected virtual bool IsDocumentIdentified(IDocument document)
+        {
+            return true;
+        }
+
+        /// <summary>
+        /// Whether a document class identifies its documents; any class does.
+        /// </summary>
+        protected virtual bool IsDocumentIdentified(DocumentClass documentClass)
+        {
+            return documentClass != null;
+        }
+
         /// <summary/>
-        protected DocumentRevision DocumentManager
+        protected new DocumentRevision DocumentManager
         {
             get
             {
@@ -48,7 +73,7 @@ namespace Obnevio.BatchProcessor.ComponentModel
         }
 
         /// <summary/>
-        public int TotalPages
+        public new int TotalPages
         {
             get
             {
@@ -57,7 +82,7 @@ namespace Obnevio.BatchProcessor.ComponentModel
         }
 
         /// <summary/>
-        public int TotalDocuments
+        public new int TotalDocuments
         {
             get
             {
@@ -66,7 +91,7 @@ namespace Obnevio.BatchProcessor.ComponentModel
         }
 
         /// <summary/>
-        public int TotalInvalidDocuments
+        public new int TotalInvalidDocuments
         {
             get
             {
@@ -75,7 +100,7 @@ namespace Obnevio.BatchProcessor.ComponentModel
         }
 
         /// <summary/>
-        public void Refresh()
+        public new void Refresh()
         {
             // Counters are zeroed first, so all three read 0 after Refresh when there is no
             // current session.
@@ -106,7 +131,7 @@ namespace Obnevio.BatchProcessor.ComponentModel
             }
         }
 
-        private void ProcessFolder( Folder folder )
+        private new void ProcessFolder( Folder folder )
         {
             try
             {
@@ -138,7 +163,7 @@ namespace Obnevio.BatchProcessor.ComponentModel
             }
         }
 
-        private void ProcessRepository( Repository repository )
+        private new void ProcessRepository( Repository repository )
         {
             foreach ( Folder folder in repository )
             {
