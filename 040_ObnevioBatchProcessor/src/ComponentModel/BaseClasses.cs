@@ -1143,7 +1143,7 @@ namespace Obnevio.BatchProcessor.ComponentModel
         /// <returns>A copy of the Fields object.</returns>
         public object Clone()
         {
-            BPFields clonee = new BPFields();
+            BPFields clonee = CreateCloneObject();
             // The template instance is shared with the original, not copied. The values are copied
             // into the clone's own store.
             clonee.Template = this.Template;
@@ -1164,10 +1164,35 @@ namespace Obnevio.BatchProcessor.ComponentModel
             BPFieldDesign design;
             if (!fieldDesigns.TryGetValue(field.Name, out design) && !dontCreate)
             {
-                design = (BPFieldDesign)Activator.CreateInstance(FieldDesignUtility.DefaultFieldDesignType ?? typeof(BPFieldDesign), field);
+                design = CreateFieldDesign(field);
                 fieldDesigns[field.Name] = design;
             }
             return design;
+        }
+
+        /// <summary>
+        /// Creates the empty fields object that <see cref="Clone"/> fills.
+        /// </summary>
+        protected virtual BPFields CreateCloneObject()
+        {
+            return new BPFields();
+        }
+
+        protected virtual BPFieldDesign CreateFieldDesign(FieldProperties field)
+        {
+            return (BPFieldDesign)Activator.CreateInstance(FieldDesignUtility.DefaultFieldDesignType ?? typeof(BPFieldDesign), field);
+        }
+
+        protected virtual BPFieldDesign CloneFieldDesign(BPFieldDesign fieldDesign)
+        {
+            return new BPFieldDesign(fieldDesign);
+        }
+
+        /// <summary>
+        /// Formats a field's values for its design; the base keeps them as they are.
+        /// </summary>
+        protected virtual void FormatFieldValue(FieldProperties field, BPFieldDesign design, object[] value)
+        {
         }
 
         public object[] GetFieldValue(FieldProperties field)

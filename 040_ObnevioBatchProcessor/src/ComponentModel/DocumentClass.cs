@@ -670,15 +670,7 @@ namespace Obnevio.BatchProcessor.ComponentModel
             writer.WriteStartElement( "Identifications" );
             // Empty lists still produce an empty Identifications or ImageProcesses element, so
             // readers can expect it.
-            if( Identifications.Count > 0 )
-            {
-                writer.WriteStartElement( "Processes" );
-                writer.WriteStartElement( "ProcessGroup" );
-                foreach( ProcessProxy proc in Identifications )
-                    ( (IBPPublisher)proc ).Publish( writer, provider );
-                writer.WriteEndElement();
-                writer.WriteEndElement();
-            }
+            Identifications.Publish( writer, provider );
             writer.WriteEndElement();
         }
 

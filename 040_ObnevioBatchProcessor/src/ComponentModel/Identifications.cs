@@ -1,3 +1,4 @@
+using System;
 using System.ComponentModel;
 using Obnevio.BatchProcessor.ComponentModel;
 using Obnevio.BatchProcessor.ComponentModel.Design;
@@ -18,6 +19,28 @@ namespace Obnevio.BatchProcessor.ComponentModel
         /// </summary>
         public Identifications()
         {
+        }
+
+        /// <summary>
+        /// Writes the list's processes for the engine, each one through
+        /// <see cref="PublishConditionalIdentification"/>.
+        /// </summary>
+        public virtual void Publish(System.Xml.XmlWriter writer, IServiceProvider provider)
+        {
+            if (Count > 0)
+            {
+                writer.WriteStartElement("Processes");
+                writer.WriteStartElement("ProcessGroup");
+                foreach (ProcessProxy proc in this)
+                    PublishConditionalIdentification(proc, writer, provider);
+                writer.WriteEndElement();
+                writer.WriteEndElement();
+            }
+        }
+
+        protected virtual void PublishConditionalIdentification(ProcessProxy proxy, System.Xml.XmlWriter writer, IServiceProvider provider)
+        {
+            ((IBPPublisher)proxy).Publish(writer, provider);
         }
 
     }

@@ -163,5 +163,19 @@ namespace Obnevio.BatchProcessor.ComponentModel
 
         #endregion
 
+
+        /// <summary>
+        /// Sets up the repository sign-in dialog before it is shown for a store.
+        /// </summary>
+        protected virtual void PrepareLoginDialog(Obnevio.BatchProcessor.UI.LoginDialog loginDialog)
+        {
+        }
+
+        /// <summary>
+        /// Takes the user name and password given in the sign-in dialog into the store options.
+        /// </summary>
+        protected virtual void ApplyLoginChanges(StoreDocumentOptions options, string userName, System.Security.SecureString password, bool applyChanges)
+        {
+        }
     }
 }

@@ -65,6 +65,40 @@ namespace Obnevio.BatchProcessor.ComponentModel
             else if (tagValueStore != null)
                 tagValueStore.Remove(tagName);
             tagsChanged = DateTime.Now;
+            OnValueStoreChanged();
+        }
+
+        /// <summary>
+        /// Sets or clears a tag given by its definition.
+        /// </summary>
+        protected virtual void OnSetValue(TagProperties tag, bool set, string comment)
+        {
+            SetTagValue(tag.Name, set, comment);
+        }
+
+        /// <summary>
+        /// Called after a tag value is set or cleared.
+        /// </summary>
+        protected virtual void OnValueStoreChanged()
+        {
+        }
+
+        /// <summary>
+        /// Drops a tag definition and its value.
+        /// </summary>
+        public virtual void RemoveReference(TagProperties tagToDelete)
+        {
+            definitions.Remove(tagToDelete);
+            if (tagValueStore != null)
+                tagValueStore.Remove(tagToDelete.Name);
+        }
+
+        /// <summary>
+        /// Copies the tags, for a document or for a class; both copies are alike here.
+        /// </summary>
+        public virtual Tags Clone(bool forDocument)
+        {
+            return (Tags)Clone();
         }
 
 
