@@ -647,7 +647,7 @@ namespace Obnevio.BatchProcessor
             if (session != null)
             {
                 // The opened session is initialized before the processor switches to it.
-                sessionFactory.InitializeOpenedSession(session);
+                sessionFactory.InitializeOpenedSession(session, filepath);
                 ChangeSession(session);
             }
             
@@ -664,7 +664,9 @@ namespace Obnevio.BatchProcessor
             if (session != null)
             {
                 // The before-save hook runs before the file is opened.
-                sessionFactory.OnBeforeSaveSession(session);
+                SaveSessionOptions saveOptions = new SaveSessionOptions();
+                saveOptions.FilePath = filePath;
+                sessionFactory.OnBeforeSaveSession(session, saveOptions);
                 // Creates the file or overwrites an existing one.
                 using (XmlTextWriter writer = new XmlTextWriter(filePath, System.Text.Encoding.UTF8))
                 {
@@ -674,7 +676,7 @@ namespace Obnevio.BatchProcessor
                 // Runs only after the writer is closed; if writing throws, Path keeps its old
                 // value and the after-save hook is not called.
                 session.Path = filePath;
-                sessionFactory.OnAfterSaveSession(session);
+                sessionFactory.OnAfterSaveSession(session, saveOptions);
             }
         }
         #region session

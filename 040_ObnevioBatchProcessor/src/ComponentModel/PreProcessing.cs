@@ -67,6 +67,32 @@ namespace Obnevio.BatchProcessor.ComponentModel
 
 		#endregion
 
+        public override void WriteXml(XmlWriter writer, IServiceProvider provider)
+        {
+            base.WriteXml(writer, provider);
+            OnWriteXmlProperties(writer, provider);
+        }
+
+        public override void ReadXml(XmlReader reader, Version version, IServiceProvider provider)
+        {
+            base.ReadXml(reader, version, provider);
+            OnReadXmlProperties(reader, version, provider);
+        }
+
+        /// <summary>
+        /// Writes the list's own properties after its processes; the base list has none.
+        /// </summary>
+        protected virtual void OnWriteXmlProperties(XmlWriter writer, IServiceProvider provider)
+        {
+        }
+
+        /// <summary>
+        /// Reads the list's own properties after its processes; the base list has none.
+        /// </summary>
+        protected virtual void OnReadXmlProperties(XmlReader reader, Version version, IServiceProvider provider)
+        {
+        }
+
         [DesignerVisible(false)]
         [Browsable(false)]
         public SampleImage SampleImage

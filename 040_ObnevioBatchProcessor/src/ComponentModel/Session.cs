@@ -116,13 +116,52 @@ namespace Obnevio.BatchProcessor.ComponentModel
 
         {
             get { return isModified; }
-            set { isModified = value; }
+            set
+            {
+                if (isModified != value)
+                {
+                    isModified = value;
+                    OnModifiedChanged();
+                }
+            }
         }
 
         public virtual void MarkModified(ISessionItem item)
         {
-            isModified = true;
+            IsModified = true;
             Modified?.Invoke(this, new Obnevio.EventArgs<ISessionItem>(item));
+        }
+
+        /// <summary>
+        /// Called when the session's modified flag changes.
+        /// </summary>
+        protected virtual void OnModifiedChanged()
+        {
+        }
+
+        /// <summary>
+        /// Whether administration of the session asks for a password; the base session asks none.
+        /// </summary>
+        [System.ComponentModel.Browsable(false)]
+        public virtual bool IsAdministrationSecured
+        {
+            get { return false; }
+        }
+
+        /// <summary>
+        /// Whether opening the session asks for a password; the base session asks none.
+        /// </summary>
+        [System.ComponentModel.Browsable(false)]
+        public virtual bool IsSessionSecured
+        {
+            get { return false; }
+        }
+
+        /// <summary>
+        /// Reads the attributes of the Session element, before its child elements.
+        /// </summary>
+        protected virtual void OnReadSessionXmlAttributes(System.Xml.XmlReader reader, Version version, IServiceProvider provider)
+        {
         }
 
         #region Properties
@@ -240,6 +279,7 @@ namespace Obnevio.BatchProcessor.ComponentModel
         {
             if (reader.Name == "Session")
             {
+                OnReadSessionXmlAttributes(reader, version, provider);
                 reader.Read();
                 OnReadSessionXmlProperties(reader, version, provider);
             }

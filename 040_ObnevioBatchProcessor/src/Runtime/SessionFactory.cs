@@ -92,6 +92,29 @@ namespace Obnevio.BatchProcessor.Runtime
         {
         }
 
+        protected internal virtual void InitializeOpenedSession(ISession session, string filepath)
+        {
+            InitializeOpenedSession(session);
+        }
+
+        protected internal virtual void OnBeforeSaveSession(ISession session, SaveSessionOptions options)
+        {
+            OnBeforeSaveSession(session);
+        }
+
+        protected internal virtual void OnAfterSaveSession(ISession session, SaveSessionOptions options)
+        {
+            OnAfterSaveSession(session);
+        }
+
+        /// <summary>
+        /// Creates the undo systems a session keeps.
+        /// </summary>
+        public virtual IBPUndo CreateUndoManager()
+        {
+            return new BPUndo();
+        }
+
         /// <summary>
         /// Gets a list of the types of Document classes that can be created
         /// using this factory. 
