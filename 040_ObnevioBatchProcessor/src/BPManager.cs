@@ -370,10 +370,11 @@ namespace Obnevio.BatchProcessor
                         _viewToolbar.ID = "View.Toolbar." + addlToolbars[i].Id;
                         _viewToolbar.DisplayName = addlToolbars[i].Name;
                         _viewToolbar.Clicked += new CommandClickHandler(Commands.ViewItemClicked);
-                        _viewToolbar.Update += (sender, args) => Commands.ViewItemUpdated(sender, args.Command);
+                        _viewToolbar.Update += (sender, args) => Commands.ViewItemUpdated(sender, args);
                         BaseProject.CommandManager.Add(_viewToolbar);
                         // Throws if a toolbar with this Id was already added, either here or
                         // through AddToolbar.
+                        addlToolbars[i].InitializeToolbar(this);
                         Toolbars.Add(addlToolbars[i].Id, addlToolbars[i]);
                     }
                 }
@@ -416,6 +417,7 @@ namespace Obnevio.BatchProcessor
         {
             if (toolbar == null)
                 return;
+            toolbar.InitializeToolbar(this);
             BaseProject.ToolbarSystem.AddFrameToolbar(toolbar.Id, toolbar);
             ToolStrip strip = LfToolbar.GenerateToolStrip(toolbar, false);
             strip.BackColor = System.Drawing.ColorTranslator.FromHtml("#F3F3F3");
@@ -440,7 +442,7 @@ namespace Obnevio.BatchProcessor
             _viewToolbar.ID = "View.Toolbar." + toolbar.Id;
             _viewToolbar.DisplayName = toolbar.Name;
             _viewToolbar.Clicked += new CommandClickHandler(Commands.ViewItemClicked);
-            _viewToolbar.Update += (sender, args) => Commands.ViewItemUpdated(sender, args.Command);
+            _viewToolbar.Update += (sender, args) => Commands.ViewItemUpdated(sender, args);
             BaseProject.CommandManager.Add(_viewToolbar);
             Toolbars.Add(toolbar.Id, toolbar);
         }

@@ -40,6 +40,28 @@ namespace Obnevio.BatchProcessor
             set { followAppToolbarSettings = value; }
         }
 
+        private bool initialized;
+
+        /// <summary>
+        /// Initializes the toolbar once, before its strip is first generated.
+        /// </summary>
+        internal void InitializeToolbar(System.IServiceProvider provider)
+        {
+            if (!initialized)
+            {
+                initialized = true;
+                OnInitialize(provider);
+            }
+        }
+
+        /// <summary>
+        /// Called once, before the toolbar's strip is first generated; subclasses build their items
+        /// here.
+        /// </summary>
+        protected virtual void OnInitialize(System.IServiceProvider provider)
+        {
+        }
+
         #endregion
     }
     #endregion

@@ -25,6 +25,19 @@ namespace Obnevio.Collections
                 Add(item);
         }
 
+        protected override void InsertItem(int index, T item)
+        {
+            base.InsertItem(index, item);
+            OnItemInserted(index, item);
+        }
+
+        /// <summary>
+        /// Called after an item is added or inserted.
+        /// </summary>
+        protected virtual void OnItemInserted(int index, T value)
+        {
+        }
+
         public T[] ToArray()
         {
             T[] array = new T[Count];

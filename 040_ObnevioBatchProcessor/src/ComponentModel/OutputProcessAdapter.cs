@@ -174,7 +174,7 @@ namespace Obnevio.BatchProcessor.ComponentModel
         /// <summary>
         /// Takes the user name and password given in the sign-in dialog into the store options.
         /// </summary>
-        protected virtual void ApplyLoginChanges(StoreDocumentOptions options, string userName, System.Security.SecureString password, bool applyChanges)
+        protected virtual void ApplyLoginChanges(StoreDocumentOptions options, string userName, Obnevio.SecureString password, bool applyChanges)
         {
         }
     }

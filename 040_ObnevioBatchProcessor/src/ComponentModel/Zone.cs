@@ -1,3 +1,4 @@
+using System.Globalization;
 using System;
 using System.Drawing;
 using Obnevio.BatchProcessor.ComponentModel.Annotations;
@@ -48,6 +49,39 @@ namespace Obnevio.BatchProcessor.ComponentModel
                 name = value;
                 OnChanged(ZoneChangedType.Name, old);
             }
+        }
+
+        /// <summary>
+        /// Writes the zone as a Zone element with its name, unit, rectangle and text.
+        /// </summary>
+        public virtual void WriteXml(System.Xml.XmlWriter writer, IServiceProvider provider)
+        {
+            writer.WriteStartElement("Zone");
+            writer.WriteAttributeString("Name", Name ?? String.Empty);
+            writer.WriteAttributeString("Unit", ((int)UnitType).ToString(CultureInfo.InvariantCulture));
+            writer.WriteAttributeString("Left", Rectangle.Left.ToString(CultureInfo.InvariantCulture));
+            writer.WriteAttributeString("Top", Rectangle.Top.ToString(CultureInfo.InvariantCulture));
+            writer.WriteAttributeString("Width", Rectangle.Width.ToString(CultureInfo.InvariantCulture));
+            writer.WriteAttributeString("Height", Rectangle.Height.ToString(CultureInfo.InvariantCulture));
+            if (!String.IsNullOrEmpty(Text))
+                writer.WriteAttributeString("Text", Text);
+            writer.WriteEndElement();
+        }
+
+        /// <summary>
+        /// Reads what <see cref="WriteXml"/> wrote into this zone and moves past the element.
+        /// </summary>
+        public virtual void ReadXml(System.Xml.XmlReader reader, Version version, IServiceProvider provider)
+        {
+            UnitType = (ZoneExUnitEnum)System.Xml.XmlConvert.ToInt32(reader.GetAttribute("Unit") ?? "4");
+            Name = reader.GetAttribute("Name");
+            Rectangle = new Rectangle(
+                System.Xml.XmlConvert.ToInt32(reader.GetAttribute("Left") ?? "0"),
+                System.Xml.XmlConvert.ToInt32(reader.GetAttribute("Top") ?? "0"),
+                System.Xml.XmlConvert.ToInt32(reader.GetAttribute("Width") ?? "0"),
+                System.Xml.XmlConvert.ToInt32(reader.GetAttribute("Height") ?? "0"));
+            Text = reader.GetAttribute("Text");
+            reader.Skip();
         }
 
         public virtual ZoneExUnitEnum UnitType

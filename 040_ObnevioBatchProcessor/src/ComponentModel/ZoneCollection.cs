@@ -62,18 +62,7 @@ namespace Obnevio.BatchProcessor.ComponentModel
         {
             writer.WriteStartElement("Zones");
             foreach (Zone zone in this)
-            {
-                writer.WriteStartElement("Zone");
-                writer.WriteAttributeString("Name", zone.Name ?? String.Empty);
-                writer.WriteAttributeString("Unit", ((int)zone.UnitType).ToString(CultureInfo.InvariantCulture));
-                writer.WriteAttributeString("Left", zone.Rectangle.Left.ToString(CultureInfo.InvariantCulture));
-                writer.WriteAttributeString("Top", zone.Rectangle.Top.ToString(CultureInfo.InvariantCulture));
-                writer.WriteAttributeString("Width", zone.Rectangle.Width.ToString(CultureInfo.InvariantCulture));
-                writer.WriteAttributeString("Height", zone.Rectangle.Height.ToString(CultureInfo.InvariantCulture));
-                if (!String.IsNullOrEmpty(zone.Text))
-                    writer.WriteAttributeString("Text", zone.Text);
-                writer.WriteEndElement();
-            }
+                zone.WriteXml(writer, provider);
             writer.WriteEndElement();
         }
 
@@ -92,17 +81,11 @@ namespace Obnevio.BatchProcessor.ComponentModel
                 {
                     while (reader.NodeType == XmlNodeType.Element && reader.Name == "Zone")
                     {
-                        Rectangle rectangle = new Rectangle(
-                            XmlConvert.ToInt32(reader.GetAttribute("Left") ?? "0"),
-                            XmlConvert.ToInt32(reader.GetAttribute("Top") ?? "0"),
-                            XmlConvert.ToInt32(reader.GetAttribute("Width") ?? "0"),
-                            XmlConvert.ToInt32(reader.GetAttribute("Height") ?? "0"));
-                        ZoneExUnitEnum unit = (ZoneExUnitEnum)XmlConvert.ToInt32(reader.GetAttribute("Unit") ?? "4");
-                        Zone zone = new Zone(rectangle.Location, rectangle.Size, unit, true, reader.GetAttribute("Name"));
-                        zone.Text = reader.GetAttribute("Text");
+                        Zone zone = new Zone();
+                        zone.IsPersistent = true;
+                        zone.ReadXml(reader, version, provider);
                         if (maxZones <= 0 || read.Count < maxZones)
                             read.Add(zone);
-                        reader.Skip();
                     }
                     reader.ReadEndElement();
                 }

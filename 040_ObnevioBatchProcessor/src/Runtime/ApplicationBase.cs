@@ -57,10 +57,7 @@ namespace Obnevio.Base
             {
                 if (!OnInitialize(new ReadOnlyCollection<string>(arguments)))
                     return;
-                OnCreateMainForm();
-                HideSplashScreen();
-                if (MainForm != null)
-                    Application.Run(MainForm);
+                OnRun();
             }
             catch (Exception error)
             {
@@ -88,6 +85,17 @@ namespace Obnevio.Base
 
         protected virtual void OnCreateMainForm()
         {
+        }
+
+        /// <summary>
+        /// Runs the program once it is initialized: creates the main form and runs its message loop.
+        /// </summary>
+        protected virtual void OnRun()
+        {
+            OnCreateMainForm();
+            HideSplashScreen();
+            if (MainForm != null)
+                Application.Run(MainForm);
         }
 
         protected virtual void OnShutdown()

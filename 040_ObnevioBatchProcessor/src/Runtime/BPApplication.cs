@@ -124,7 +124,7 @@ namespace Obnevio.BatchProcessor.Runtime
             // This runs even when uiMainForm is null.
             BaseProject.SetActiveForm(uiMainForm, false, false);
             if (uiMainForm != null)
-                ArrangeDefaultLayout(uiMainForm);
+                ArrangeLayout(uiMainForm);
 
             if (MainForm != null)
             {
@@ -225,6 +225,14 @@ namespace Obnevio.BatchProcessor.Runtime
 
         protected virtual void ArrangeDefaultLayout(AbstractUIForm form)
         {
+        }
+
+        /// <summary>
+        /// Arranges windows and toolbars in the main form; the base uses the default arrangement.
+        /// </summary>
+        protected virtual void ArrangeLayout(AbstractUIForm form)
+        {
+            ArrangeDefaultLayout(form);
         }
 
         void form_Load(object sender, EventArgs e)

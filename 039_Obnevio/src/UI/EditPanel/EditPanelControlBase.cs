@@ -266,6 +266,13 @@ namespace Obnevio.UI.EditPanel
             Load();
         }
 
+        /// <summary>
+        /// Brings what the control shows from its context up to date.
+        /// </summary>
+        public virtual void RefreshContext()
+        {
+        }
+
         public virtual void UpdateTheme()
         {
         }
