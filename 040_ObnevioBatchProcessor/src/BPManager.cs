@@ -370,10 +370,11 @@ namespace Obnevio.BatchProcessor
                         _viewToolbar.ID = "View.Toolbar." + addlToolbars[i].Id;
                         _viewToolbar.DisplayName = addlToolbars[i].Name;
                         _viewToolbar.Clicked += new CommandClickHandler(Commands.ViewItemClicked);
-                        _viewToolbar.Update += (sender, args) => Commands.ViewItemUpdated(sender, args.Command);
+                        _viewToolbar.Update += (sender, args) => Commands.ViewItemUpdated(sender, args);
                         BaseProject.CommandManager.Add(_viewToolbar);
                         // Throws if a toolbar with this Id was already added, either here or
                         // through AddToolbar.
+                        addlToolbars[i].InitializeToolbar(this);
                         Toolbars.Add(addlToolbars[i].Id, addlToolbars[i]);
                     }
                 }
@@ -416,6 +417,7 @@ namespace Obnevio.BatchProcessor
         {
             if (toolbar == null)
                 return;
+            toolbar.InitializeToolbar(this);
             BaseProject.ToolbarSystem.AddFrameToolbar(toolbar.Id, toolbar);
             ToolStrip strip = LfToolbar.GenerateToolStrip(toolbar, false);
             strip.BackColor = System.Drawing.ColorTranslator.FromHtml("#F3F3F3");
@@ -440,7 +442,7 @@ namespace Obnevio.BatchProcessor
             _viewToolbar.ID = "View.Toolbar." + toolbar.Id;
             _viewToolbar.DisplayName = toolbar.Name;
             _viewToolbar.Clicked += new CommandClickHandler(Commands.ViewItemClicked);
-            _viewToolbar.Update += (sender, args) => Commands.ViewItemUpdated(sender, args.Command);
+            _viewToolbar.Update += (sender, args) => Commands.ViewItemUpdated(sender, args);
             BaseProject.CommandManager.Add(_viewToolbar);
             Toolbars.Add(toolbar.Id, toolbar);
         }
@@ -647,7 +649,7 @@ namespace Obnevio.BatchProcessor
             if (session != null)
             {
                 // The opened session is initialized before the processor switches to it.
-                sessionFactory.InitializeOpenedSession(session);
+                sessionFactory.InitializeOpenedSession(session, filepath);
                 ChangeSession(session);
             }
             
@@ -664,7 +666,9 @@ namespace Obnevio.BatchProcessor
             if (session != null)
             {
                 // The before-save hook runs before the file is opened.
-                sessionFactory.OnBeforeSaveSession(session);
+                SaveSessionOptions saveOptions = new SaveSessionOptions();
+                saveOptions.FilePath = filePath;
+                sessionFactory.OnBeforeSaveSession(session, saveOptions);
                 // Creates the file or overwrites an existing one.
                 using (XmlTextWriter writer = new XmlTextWriter(filePath, System.Text.Encoding.UTF8))
                 {
@@ -674,7 +678,7 @@ namespace Obnevio.BatchProcessor
                 // Runs only after the writer is closed; if writing throws, Path keeps its old
                 // value and the after-save hook is not called.
                 session.Path = filePath;
-                sessionFactory.OnAfterSaveSession(session);
+                sessionFactory.OnAfterSaveSession(session, saveOptions);
             }
         }
         #region session
