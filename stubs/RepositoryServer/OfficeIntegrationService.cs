@@ -126,6 +126,10 @@ namespace RepositoryServer
                 case "Logout":
                     Program.EndSession(c.Session);
                     return Success();
+                case "DisposeEntry":
+                    // The client lets go of an entry it worked on; this server holds nothing for it.
+                    Document(call, "entryId", false);
+                    return Success();
                 case "GetEntryById":
                     return Success(new XElement(Ns + "ResultEntry", EntryXml(Document(call, "entryId", false))));
                 case "RetrieveEntrySecurity":

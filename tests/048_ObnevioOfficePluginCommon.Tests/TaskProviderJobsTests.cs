@@ -49,6 +49,14 @@ namespace Obnevio.OfficePlugin.Common.Tests
             return true;
         }
 
+        /// <summary>The answer to "what to do with the changes"; None cancels.</summary>
+        public OperationType Operation = OperationType.None;
+
+        protected override OperationType AskOperation(DocIdentity docId, OperationType[] operations, int defaultIndex)
+        {
+            return Operation;
+        }
+
         protected override bool AskUndoCheckOut(DocIdentity docId, UndoCheckoutArgs args)
         {
             return true;
@@ -137,6 +145,26 @@ namespace Obnevio.OfficePlugin.Common.Tests
             Assert.False(provider.Connector.GetEntrySecurity(id).IsCheckOutByMe);
             Assert.Equal("second", Export(provider.Connector, id));
             Assert.True(provider.Connector.GetVersionHistory(id).Versions.Count >= 2);
+        }
+
+        [Fact]
+        public void CloseWithChanges_CancelledQuestionKeepsTheDocumentOpenAndUnsaved()
+        {
+            string document;
+            AnsweringTaskProvider provider = CreateProvider(out document);
+            DocIdentity docId = provider.OpenOfficeDoc(null, document, false);
+            provider.SaveAsNewLFDoc(docId, document, TextTypes);
+            int id = FindDocument(provider).Id;
+            File.WriteAllText(document, "changed");
+            provider.AfterSave(docId, document, TextTypes);
+
+            Assert.False(provider.CloseOfficeDoc(docId, document, TextTypes, true));
+            Assert.True(provider.IsObnevioDoc(docId));
+            Assert.Equal("first", Export(provider.Connector, id));
+
+            provider.Operation = OperationType.Overwrite;
+            Assert.True(provider.CloseOfficeDoc(docId, document, TextTypes, true));
+            Assert.False(provider.IsObnevioDoc(docId));
         }
 
         [Fact]
