@@ -130,6 +130,12 @@ namespace RepositoryServer
                     // The client lets go of an entry it worked on; this server holds nothing for it.
                     Document(call, "entryId", false);
                     return Success();
+                case "GetEntryByPath":
+                    CheckRepository(Arg(call, "repositoryName"));
+                    Entry named = Store.Resolve((Arg(call, "entryPath") ?? "").Split(new[] { '\\' }, StringSplitOptions.RemoveEmptyEntries));
+                    if (named == null)
+                        throw new ServerError(404, ServerError.NotFound, "No such entry: " + Arg(call, "entryPath"));
+                    return Success(new XElement(Ns + "ResultEntry", EntryXml(named)));
                 case "GetEntryById":
                     return Success(new XElement(Ns + "ResultEntry", EntryXml(Document(call, "entryId", false))));
                 case "RetrieveEntrySecurity":

@@ -1,7 +1,8 @@
 // Stand-in for the repository server: the repository's options ("/+LF/dboptions"), settings by
 // name that the clients read (GET) and the administrator sets (POST, the options to change); and
 // its index configuration ("/+LF/idxconfig", GET): this server has no index queue, its searches
-// read the documents' text as it is stored, so every document counts as indexed at once.
+// read the documents' text as it is stored, so every document counts as indexed at once; and its
+// security (classification) levels ("/+LF/classlevel", GET): none are defined in this server.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -22,6 +23,13 @@ namespace RepositoryServer
 
     public static class Options
     {
+        public static void HandleClassificationLevels(Context c)
+        {
+            if (c.Method != "GET")
+                throw new ServerError(405, ServerError.InvalidArgument);
+            c.SendXml(200, new XElement(Ns.Cr + "col", Ns.Declarations()));
+        }
+
         public static void HandleIndexConfiguration(Context c)
         {
             if (c.Method != "GET")

@@ -3,7 +3,8 @@
 // ("op"), queries ("query"), volumes ("vol"), the recycle bin ("recyclebin"), accounts ("trustee"),
 // user areas ("uarea"), uploads ("uploadfile", "createDoc"), the audit log ("auditlog"), stamps
 // ("stamp"), records freezes ("freeze") and locations ("location"), the repository's
-// description ("repositoryinfo"), options ("dboptions") and index configuration ("idxconfig").
+// description ("repositoryinfo"), options ("dboptions"), index configuration ("idxconfig") and
+// security levels ("classlevel").
 using System.Collections.Generic;
 using System.Xml.Linq;
 
@@ -58,6 +59,9 @@ namespace RepositoryServer
                     return true;
                 case "dboptions":
                     Options.Handle(c);
+                    return true;
+                case "classlevel":
+                    Options.HandleClassificationLevels(c);
                     return true;
                 case "idxconfig":
                     Options.HandleIndexConfiguration(c);

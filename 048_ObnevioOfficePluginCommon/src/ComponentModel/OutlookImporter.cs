@@ -234,8 +234,62 @@ namespace Obnevio.OfficePlugin.Common.ComponentModel
             return value;
         }
 
+        /// <summary>
+        /// Creates the document a file (an attachment) is imported into: the metadata dialog
+        /// (general, fields, tags) asks where and with which metadata, unless the choices apply to
+        /// all items; then the document is created in the folder chosen and its metadata set.
+        /// E-mails override this with their own dialog.
+        /// </summary>
         protected virtual void PreAddAsNewDocument()
         {
+            MetadataValue = new CommonMetadataValue
+            {
+                Options = CommonMetadataOptions.None,
+                EmptyTemplate = string.IsNullOrEmpty(Template),
+                TemplateName = Template,
+                FieldValues = FieldValues,
+                TagValues = TagValues
+            };
+            OutlookPluginGeneralService general = new OutlookPluginGeneralService(Connector, ParentEntry, VolumeId, VolumeDisplayName, EnableIndexPages, IndexPages, GenerateLFPages, GenerateText, ClassificationLevel, OperationType, FileType);
+            OfficePluginMetadataService metadata = new OfficePluginMetadataService(Connector, MetadataValue, (IMessageParser)null);
+            OfficePluginTokenService token = new OfficePluginTokenService(false);
+            MetadataProperty = new MetadataProperty
+            {
+                DocumentName = SuggestName,
+                General = general.EntryGeneralInfo,
+                TemplateFields = metadata.EntryTemplateField,
+                Tags = metadata.EntryTags,
+            };
+            if (!MetadataApplyAll)
+            {
+                ObnevioMetadataPages pages = ObnevioMetadataPages.General | ObnevioMetadataPages.Fields | ObnevioMetadataPages.Tags | ObnevioMetadataPages.ClassificationLevel;
+                MetadataPropertyDesigner property = new MetadataPropertyDesigner(MetadataProperty, pages, GetStartingPage(pages), true);
+                property.AddService(typeof(Obnevio.Metadata.Services.IGeneralService), general);
+                property.AddService(typeof(Obnevio.Metadata.Services.ITokensService), token);
+                property.AddService(typeof(Obnevio.Metadata.Services.IMetadataService), metadata);
+                using (MetadataDialog dialog = new MetadataDialog(null, property, string.Empty, ShowMetadataApplyAll))
+                {
+                    dialog.TopMost = true;
+                    dialog.Load += MetadataDialog_Load;
+                    dialog.FormClosing += MetadataDialog_Closing;
+                    if (dialog.ShowDialog() != DialogResult.OK)
+                    {
+                        Cancelled = true;
+                        return;
+                    }
+                    MetadataApplyAll = dialog.MetadataApplyAll;
+                }
+                SetStartingPage(property.SelectedPage);
+            }
+            CreateNewDocument(new CommonEntry { Path = MetadataProperty.General.ParentEntryPath }, token);
+            MetadataValue = metadata.GetUpdatedMetadataValue(MetadataProperty.TemplateFields, MetadataProperty.Tags);
+            CommitMetadata(metadata, token);
+            VolumeId = MetadataProperty.General.Volume.Id;
+            VolumeDisplayName = MetadataProperty.General.Volume.DisplayName;
+            ClassificationLevel = MetadataProperty.General.ClassificationLevel.Level;
+            Template = MetadataValue.TemplateName;
+            FieldValues = MetadataValue.FieldValues;
+            TagValues = MetadataValue.TagValues;
         }
 
         /// <summary>Asks for the new document's metadata and creates it, unless the import was cancelled.</summary>
