@@ -393,9 +393,10 @@ namespace RepositoryServer
             if (held != null && held.Sid == sid) flags.Add("IsTempLockedByMe");
             return new[]
             {
-                new XElement(Ns + "VolumeRights", int.MaxValue),
                 new XElement(Ns + "EffectiveRight", int.MaxValue),
                 new XElement(Ns + "Flags", flags.Count == 0 ? "None" : string.Join(" ", flags)),
+                // Last: clients of the older contract (EffectiveRight, Flags in order) skip it.
+                new XElement(Ns + "VolumeRights", int.MaxValue),
             };
         }
 
