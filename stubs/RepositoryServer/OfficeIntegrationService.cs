@@ -126,6 +126,16 @@ namespace RepositoryServer
                 case "Logout":
                     Program.EndSession(c.Session);
                     return Success();
+                case "DisposeEntry":
+                    // The client lets go of an entry it worked on; this server holds nothing for it.
+                    Document(call, "entryId", false);
+                    return Success();
+                case "GetEntryByPath":
+                    CheckRepository(Arg(call, "repositoryName"));
+                    Entry named = Store.Resolve((Arg(call, "entryPath") ?? "").Split(new[] { '\\' }, StringSplitOptions.RemoveEmptyEntries));
+                    if (named == null)
+                        throw new ServerError(404, ServerError.NotFound, "No such entry: " + Arg(call, "entryPath"));
+                    return Success(new XElement(Ns + "ResultEntry", EntryXml(named)));
                 case "GetEntryById":
                     return Success(new XElement(Ns + "ResultEntry", EntryXml(Document(call, "entryId", false))));
                 case "RetrieveEntrySecurity":
@@ -383,9 +393,10 @@ namespace RepositoryServer
             if (held != null && held.Sid == sid) flags.Add("IsTempLockedByMe");
             return new[]
             {
-                new XElement(Ns + "VolumeRights", int.MaxValue),
                 new XElement(Ns + "EffectiveRight", int.MaxValue),
                 new XElement(Ns + "Flags", flags.Count == 0 ? "None" : string.Join(" ", flags)),
+                // Last: clients of the older contract (EffectiveRight, Flags in order) skip it.
+                new XElement(Ns + "VolumeRights", int.MaxValue),
             };
         }
 

@@ -5,7 +5,8 @@
 // the audit log ("auditlog"), stamps ("stamp"), records freezes ("freeze"), locations ("location")
 // and the records definitions ("event", "coffcrit", "dispsched", "calcycle"), briefcases
 // ("briefcase"), change notifications ("notification"), the repository's description
-// ("repositoryinfo"), options ("dboptions") and index configuration ("idxconfig").
+// ("repositoryinfo"), options ("dboptions"), index configuration ("idxconfig") and security
+// levels ("classlevel").
 using System.Collections.Generic;
 using System.Xml.Linq;
 
@@ -74,6 +75,9 @@ namespace RepositoryServer
                     return true;
                 case "dboptions":
                     Options.Handle(c);
+                    return true;
+                case "classlevel":
+                    Options.HandleClassificationLevels(c);
                     return true;
                 case "idxconfig":
                     Options.HandleIndexConfiguration(c);
