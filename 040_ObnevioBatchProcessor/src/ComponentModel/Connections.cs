@@ -44,12 +44,14 @@ namespace Obnevio.BatchProcessor.ComponentModel
 
         public ConnectionInfo ToConnectionInfo()
         {
-            return new ConnectionInfo(this);
+            return CreateConnectionInformationObject();
         }
 
         public ConnectionInfo ToConnectionInfo(string applicationName)
         {
-            return new ConnectionInfo(this) { ApplicationName = applicationName };
+            ConnectionInfo info = CreateConnectionInformationObject();
+            info.ApplicationName = applicationName;
+            return info;
         }
 
         public void WriteXml(XmlWriter writer)
@@ -64,7 +66,47 @@ namespace Obnevio.BatchProcessor.ComponentModel
                 writer.WriteAttributeString("User", User ?? String.Empty);
                 writer.WriteAttributeString("WindowsAuthentication", WindowsAuthentication.ToString());
             }
+            XmlTextWriter textWriter = writer as XmlTextWriter;
+            if (textWriter != null)
+                OnWriteCustomElements(textWriter);
             writer.WriteEndElement();
+        }
+
+        /// <summary>
+        /// Writes a derived profile's own child elements; the base profile has none.
+        /// </summary>
+        protected virtual void OnWriteCustomElements(XmlTextWriter writer)
+        {
+        }
+
+        /// <summary>
+        /// Reads a derived profile's own child elements; the base profile has none.
+        /// </summary>
+        protected virtual void OnReadCustomElements(XmlTextReader xmlReader)
+        {
+        }
+
+        /// <summary>
+        /// Takes over the server, repository, user and sign-in settings of another profile.
+        /// </summary>
+        /// <returns>Whether there was a profile to take them from.</returns>
+        public virtual bool Assign(ConnectionProfile connectionProfile)
+        {
+            if (connectionProfile == null)
+                return false;
+            Server = connectionProfile.Server;
+            Repository = connectionProfile.Repository;
+            ProfileName = connectionProfile.ProfileName;
+            User = connectionProfile.User;
+            WindowsAuthentication = connectionProfile.WindowsAuthentication;
+            Password = connectionProfile.Password;
+            ApplicationName = connectionProfile.ApplicationName;
+            return true;
+        }
+
+        protected virtual ConnectionInfo CreateConnectionInformationObject()
+        {
+            return new ConnectionInfo(this);
         }
 
         public void ReadXml(XmlReader reader)
@@ -76,7 +118,19 @@ namespace Obnevio.BatchProcessor.ComponentModel
             Repository = reader.GetAttribute("Repository");
             User = reader.GetAttribute("User");
             WindowsAuthentication = reader.GetAttribute("WindowsAuthentication") == Boolean.TrueString;
-            reader.Skip();
+            XmlTextReader textReader = reader as XmlTextReader;
+            if (textReader != null && !reader.IsEmptyElement)
+            {
+                reader.ReadStartElement();
+                OnReadCustomElements(textReader);
+                while (reader.NodeType != XmlNodeType.EndElement && !reader.EOF)
+                    reader.Skip();
+                reader.ReadEndElement();
+            }
+            else
+            {
+                reader.Skip();
+            }
         }
 
         public override string ToString()
@@ -122,6 +176,37 @@ namespace Obnevio.BatchProcessor.ComponentModel
         public string WebDecrypt(Guid key)
         {
             return Password;
+        }
+
+        /// <summary>
+        /// Called before a connection signs in; returns whether the sign-in goes on.
+        /// </summary>
+        protected virtual bool OnBeforeLogin()
+        {
+            return true;
+        }
+
+        /// <summary>
+        /// Called when signing in with this information failed.
+        /// </summary>
+        protected virtual void NotifyLoginFailed(Exception loginException)
+        {
+        }
+
+        /// <summary>
+        /// Whether the server's serial number is one this program may connect to; any server is.
+        /// </summary>
+        protected virtual bool ValidateServerSerial(string serial)
+        {
+            return true;
+        }
+
+        protected virtual ConnectionInfo CreateClone()
+        {
+            ConnectionInfo clone = new ConnectionInfo(Profile);
+            clone.Password = Password;
+            clone.ApplicationName = ApplicationName;
+            return clone;
         }
     }
 

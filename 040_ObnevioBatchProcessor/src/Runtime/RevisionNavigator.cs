@@ -389,6 +389,16 @@ namespace Obnevio.BatchProcessor.Runtime
         /// </summary>
         /// <param name="item"></param>
         /// <returns></returns>
+        /// <summary>
+        /// Finds the next document that no class identified; the base revision identifies every
+        /// document, so there is none.
+        /// </summary>
+        protected virtual bool GetNextUnidentifiedDocument(bool invalid, IRevisionItem item, out IDocument document)
+        {
+            document = null;
+            return false;
+        }
+
         protected virtual Document GetNextInvalidDocument(IRevisionItem item)
         {
             if (item == null) return null;

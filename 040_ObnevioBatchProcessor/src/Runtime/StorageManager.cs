@@ -34,6 +34,17 @@ namespace Obnevio.BatchProcessor.Runtime
         }
 
         /// <summary>Returns an id no stored document uses yet (1, 2, 3, ...).</summary>
+        /// <summary>
+        /// The folder a document of the given type is kept in, created when asked to check it.
+        /// </summary>
+        public virtual string GenerateDocumentFolder(string documentId, string type, bool checkDirectory)
+        {
+            string folder = DocumentFolder(documentId);
+            if (checkDirectory)
+                Directory.CreateDirectory(folder);
+            return folder;
+        }
+
         public string GetNextAvailableDocumentId()
         {
             Directory.CreateDirectory(StorageDirectory);
