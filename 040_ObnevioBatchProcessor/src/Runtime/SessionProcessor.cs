@@ -431,8 +431,10 @@ namespace Obnevio.BatchProcessor.Runtime
         /// </summary>
         public virtual ISessionAdapter SessionAdapter
         {
-            get { return BPSessionAdapter.Instance as ISessionAdapter; }
+            get { return sessionAdapter ?? BPSessionAdapter.Instance as ISessionAdapter; }
+            set { sessionAdapter = value; }
         }
+        private ISessionAdapter sessionAdapter;
 
         /// <summary>
         /// Suggested folder for session output; the base suggests none.
