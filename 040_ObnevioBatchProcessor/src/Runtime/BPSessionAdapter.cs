@@ -23,7 +23,7 @@ namespace Obnevio.BatchProcessor.Runtime
     /// and properties for the BatchProcessor object, refer to the OLE API Programmers
     /// Guide help file.
     /// </remarks>
-    public class BPSessionAdapter : _IBPSessionImpl
+    public class BPSessionAdapter : _IBPSessionImpl, ISessionAdapter
     {
         private const int CLASS_E_NOTLICENSED = unchecked((int)0x80040112);
         private const int RPC_S_SERVER_UNAVAILABLE = unchecked((int)0x800706BA);
@@ -410,6 +410,87 @@ namespace Obnevio.BatchProcessor.Runtime
         }
         #endregion
 
+        #region ISessionAdapter
+        /// <summary>Starts processing with the engine already set on the session.</summary>
+        public void StartProcessing(string sessionXml)
+        {
+            StartProcessing(sessionXml, null);
+        }
+
+        /// <summary>Resumes processing with the engine already set on the session.</summary>
+        public void ResumeProcessing(string sessionXml)
+        {
+            ResumeProcessing(sessionXml, null);
+        }
+
+        public string ProcessDocument(string processesXML, string docXML)
+        {
+            return InternalProcessDocument(processesXML, docXML);
+        }
+
+        public bool IdentifyPage(string documentClass, string pageXml, out string identifiedPageXml)
+        {
+            return InternalIdentifyPage(documentClass, pageXml, out identifiedPageXml);
+        }
+
+        public bool IdentifyDocument(string documentClass, string documentXml, out string identifiedDocumentXml)
+        {
+            return InternalIdentifyDocument(documentClass, documentXml, out identifiedDocumentXml);
+        }
+
+        public string RunPreProcesses(string pageXml)
+        {
+            return InternalPreProcessPage(pageXml);
+        }
+
+        public string RunImageProcesses(string documentClassName, string pageXml, int pageNumber)
+        {
+            return InternalRunImageProcesses(documentClassName, pageXml, pageNumber);
+        }
+
+        public string RunPostProcesses(string documentClassName, string pageXml, int pageNumber)
+        {
+            return InternalPostProcessPage(documentClassName, pageXml, pageNumber);
+        }
+
+        public bool IsEndOfDocument(string documentClassName, string pageXml, int pageNumber)
+        {
+            return InternalIsEndOfDocument(documentClassName, pageXml, pageNumber);
+        }
+
+        /// <summary>
+        /// Loads the session into the engine session; false when it could not be loaded.
+        /// </summary>
+        public bool LoadSession(string sessionXml)
+        {
+            IsSessionLoaded = false;
+            try
+            {
+                if (m_pMySession == null)
+                    InternalCreate();
+                InternalLoadSession(sessionXml);
+            }
+            catch (COMException ex)
+            {
+                if (!IsRestartableError(ex.ErrorCode))
+                    throw;
+                IsSessionLoaded = false;
+            }
+            return IsSessionLoaded;
+        }
+
+        /// <summary>
+        /// Whether the engine session holds a loaded session; set by the load step.
+        /// </summary>
+        public bool IsSessionLoaded { get; protected set; }
+
+        public void Dispose()
+        {
+            Destroy();
+            GC.SuppressFinalize(this);
+        }
+        #endregion
+
         #region Session commands a derived adapter replaces
         protected virtual object InternalGetProperty(string propertyName)
         {
@@ -433,7 +514,10 @@ namespace Obnevio.BatchProcessor.Runtime
         protected virtual void InternalLoadSession(string sessionXml)
         {
             if (m_pMySession != null && !string.IsNullOrEmpty(sessionXml))
+            {
                 m_pMySession.LoadFromXML(sessionXml);
+                IsSessionLoaded = true;
+            }
         }
 
         protected virtual void InternalStartProcessing(string sessionXml)
