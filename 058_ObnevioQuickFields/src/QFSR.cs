@@ -271,7 +271,7 @@ namespace Obnevio.QuickFields
 
   internal sealed class SREditPanelHeaderAttribute : EditPanelHeaderAttribute
   {
-    public SREditPanelHeaderAttribute(string[] categories) : base(categories)
+    public SREditPanelHeaderAttribute(params string[] categories) : base(categories)
     {
     }
 

@@ -1335,7 +1335,7 @@ namespace Obnevio.QuickFields.ComponentModel
 		// Order matters here. Geo files and child pages are deleted first, then the stored XML.
 		// The loaded properties are disposed without being archived, and the flags end as Deleted
 		// and Unloaded.
-		bool IStorageItem.Delete()
+		void IStorageItem.Delete()
 		{
 			OnDelete();
 
@@ -1362,8 +1362,6 @@ namespace Obnevio.QuickFields.ComponentModel
 
 			SetState( QFDocumentState.Loaded, false );
 			SetState( QFDocumentState.Unloaded, true );
-
-			return true;
 		}
 
 		/// <summary>
@@ -1374,19 +1372,19 @@ namespace Obnevio.QuickFields.ComponentModel
 			SetState( QFDocumentState.Modified, true );
 		}
 
-		string IStorageItem.Save()
+		bool IStorageItem.Save()
 		{
-			// A deleted document is never saved and returns an empty id. A successful save clears
+			// A deleted document is never saved and returns false. A successful save clears
 			// Modified.
 			if ( !HasState( QFDocumentState.Deleted ) )
 			{
-				string id = BPManager.Instance.SessionProcessor.StorageManager.SaveDocument( this );
+				BPManager.Instance.SessionProcessor.StorageManager.SaveDocument( this );
 				SetState( QFDocumentState.Modified, false );
-				return id;
+				return true;
 			}
 			else
 			{
-				return string.Empty;
+				return false;
 			}
 		}
 
@@ -1412,6 +1410,16 @@ namespace Obnevio.QuickFields.ComponentModel
 		public bool Validate( List<string> errors )
 		{
 			return OnValidate( errors );
+		}
+
+		void IValidatedItem.Validate()
+		{
+			Validate();
+		}
+
+		void IValidatedItem.Validate( List<string> errors )
+		{
+			Validate( errors );
 		}
 
 		void IBPPublisher.Publish( XmlWriter writer, IServiceProvider provider )
@@ -1688,6 +1696,11 @@ namespace Obnevio.QuickFields.ComponentModel
 				LoadedProperties[index] = value;
 			}
 		} 
+
+		IImageItem ICompositeImageItem.this[int index]
+		{
+			get { return this[index]; }
+		}
 		#endregion
 
 		#region ICollection<Page> Members
@@ -1745,6 +1758,9 @@ namespace Obnevio.QuickFields.ComponentModel
 		#endregion
 
 		#region IStorageItem Members
+
+		[Browsable(false)]
+		string IStorageItem.XmlFile { get; set; }
 
 		[Browsable(false)]
 		string IStorageItem.Id

@@ -11,7 +11,7 @@ namespace Obnevio.QuickFields.ComponentModel
 	/// <summary>
 	/// Declarative syntax for a collection of RevisionProcesses. This allows names to be assigned to groups of actions.
 	/// </summary>
-	public class RevisionProcessCollection : IList<RevisionProcess>, ICompositeTreeItem, ISessionXmlSerialize
+	public class RevisionProcessCollection : IList<RevisionProcess>, ICompositeTreeItem, ISessionXmlSerialize, IEnumerable<ISessionItem>
 	{
 		/// <summary>
 		/// Held weakly so that this collection does not keep its owner alive; Parent returns null

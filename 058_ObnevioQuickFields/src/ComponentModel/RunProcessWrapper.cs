@@ -169,5 +169,15 @@ namespace Obnevio.QuickFields.ComponentModel
 		{
 			return document.GetImageItem(index);
 		}
+
+		int ICompositeImageItem.Count
+		{
+			get { return ImageCount; }
+		}
+
+		IImageItem ICompositeImageItem.this[int index]
+		{
+			get { return GetImageItem(index); }
+		}
 	}
 }

@@ -818,6 +818,16 @@ namespace Obnevio.QuickFields.Runtime
                 throw new NotSupportedException();
             }
 
+            void IValidatedItem.Validate()
+            {
+                throw new NotSupportedException();
+            }
+
+            void IValidatedItem.Validate(List<string> errors)
+            {
+                throw new NotSupportedException();
+            }
+
             public bool CanStore
             {
                 get { throw new NotSupportedException(); }
@@ -877,6 +887,11 @@ namespace Obnevio.QuickFields.Runtime
             {
                 get { throw new NotSupportedException(); }
                 set { throw new NotSupportedException(); }
+            }
+
+            IImageItem ICompositeImageItem.this[int index]
+            {
+                get { throw new NotSupportedException(); }
             }
 
             public void Add(Page item)
@@ -943,14 +958,20 @@ namespace Obnevio.QuickFields.Runtime
             }
 
 
-            public bool Delete()
+            public void Delete()
             {
                 throw new NotSupportedException();
             }
 
-            public string Save()
+            public bool Save()
             {
                 throw new NotSupportedException();
+            }
+
+            public string XmlFile
+            {
+                get { throw new NotSupportedException(); }
+                set { throw new NotSupportedException(); }
             }
 
             public Page CreatePage()

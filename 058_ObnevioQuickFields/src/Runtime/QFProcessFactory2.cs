@@ -182,6 +182,13 @@ namespace Obnevio.QuickFields.Runtime
             return newRank;
         }
 
+        // The one-argument form names the process within the current item, as the link list that
+        // calls it holds the current process list.
+        public object CreateProcess(Type processType)
+        {
+            return CreateProcess(processType, BPManager.Instance.CurrentItem);
+        }
+
         public object CreateProcess(Type processType, Obnevio.BatchProcessor.ISessionItem contextItem)
         {
             // The type map fills only after a successful load, so an empty map is taken to mean
