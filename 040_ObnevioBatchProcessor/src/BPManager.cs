@@ -149,6 +149,186 @@ namespace Obnevio.BatchProcessor
         }
 
 
+        /// <summary>
+        /// Whether the item and each of its ancestors is enabled (a disabled process, process
+        /// list or document class disables what it holds); no item is not enabled.
+        /// </summary>
+        public bool IsItemEnabled(ISessionItem item)
+        {
+            if (item == null)
+            {
+                return false;
+            }
+            for (ISessionItem current = item; current != null; current = current.Parent)
+            {
+                if ((current is ProcessProxy && !((ProcessProxy)current).Enabled)
+                    || (current is ProcessList && !((ProcessList)current).Enabled)
+                    || (current is DocumentClass && !((DocumentClass)current).Enabled))
+                {
+                    return false;
+                }
+            }
+            return true;
+        }
+
+        /// <summary>
+        /// The settings of the application (the project's settings manager).
+        /// </summary>
+        public SettingsManager Settings
+        {
+            get { return BaseProject.Settings; }
+        }
+
+        /// <summary>
+        /// The window that holds the backend items (this manager).
+        /// </summary>
+        public IBackend WindowBackend
+        {
+            get { return this; }
+        }
+
+        private BPTipManager tipManager;
+
+        public BPTipManager TipManager
+        {
+            get
+            {
+                if (tipManager == null)
+                {
+                    tipManager = new BPTipManager();
+                }
+                return tipManager;
+            }
+            set { tipManager = value; }
+        }
+
+        /// <summary>
+        /// Whether the session is being published to a server, so its scripts are written whole.
+        /// </summary>
+        public bool IsRemotePublishing { get; set; }
+
+        /// <summary>
+        /// Lets a toolbar that is not placed on the main form (e.g. a viewer's) set up its commands.
+        /// </summary>
+        public void InitializeToolbar(BPToolbar toolbar)
+        {
+            if (toolbar != null)
+            {
+                toolbar.InitializeToolbar(this);
+            }
+        }
+
+        /// <summary>
+        /// The session tree pane (the session tree viewer).
+        /// </summary>
+        public ISessionTreeViewer SessionTree
+        {
+            get { return SessionTreeViewer; }
+            set { SessionTreeViewer = value; }
+        }
+
+        private ISessionTreeViewer revisionTree;
+
+        /// <summary>
+        /// The revision tree pane.
+        /// </summary>
+        public ISessionTreeViewer RevisionTree
+        {
+            get { return revisionTree; }
+            set { SetUIItem(ref revisionTree, value); }
+        }
+
+        /// <summary>
+        /// The process results pane (the output message viewer).
+        /// </summary>
+        public IBackendItem ProcessResults
+        {
+            get { return OutputMessageViewer as IBackendItem; }
+            set { OutputMessageViewer = (IOutputMessageView)value; }
+        }
+
+        private IBackendItem findDocumentsWindow;
+
+        /// <summary>
+        /// The find documents pane.
+        /// </summary>
+        public IBackendItem FindDocumentsWindow
+        {
+            get { return findDocumentsWindow; }
+            set { SetUIItem(ref findDocumentsWindow, value); }
+        }
+
+        /// <summary>
+        /// Replaces the pane in the field and in the backend items.
+        /// </summary>
+        private void SetUIItem<T>(ref T field, T value) where T : class, IBackendItem
+        {
+            if (field != value)
+            {
+                if (field != null && uiItems.Contains(field))
+                    uiItems.Remove(field);
+                field = value;
+                if (field != null && !uiItems.Contains(field))
+                    uiItems.Add(field);
+            }
+        }
+
+        private int openSessionLockReferences;
+
+        /// <summary>
+        /// Takes a reference to the open-session lock; only the first holder may open a session.
+        /// </summary>
+        public OpenSessionLock RequestOpenSessionLock()
+        {
+            return new OpenSessionLock(this);
+        }
+
+        /// <summary>
+        /// Gives back one reference to the open-session lock.
+        /// </summary>
+        public void ReleaseRefToOpenSessionLock()
+        {
+            if (openSessionLockReferences > 0)
+            {
+                openSessionLockReferences--;
+            }
+        }
+
+        /// <summary>
+        /// Frees the open-session lock whatever references are held.
+        /// </summary>
+        public void FreeOpenSessionLock()
+        {
+            openSessionLockReferences = 0;
+        }
+
+        /// <summary>
+        /// A reference to the open-session lock, given back when disposed. CanOpenSession is true
+        /// for the request that found the lock free, so nested opens are refused.
+        /// </summary>
+        public sealed class OpenSessionLock : IDisposable
+        {
+            private BPManager manager;
+
+            internal OpenSessionLock(BPManager manager)
+            {
+                this.manager = manager;
+                manager.openSessionLockReferences++;
+                CanOpenSession = manager.openSessionLockReferences == 1;
+            }
+
+            public bool CanOpenSession { get; private set; }
+
+            public void Dispose()
+            {
+                if (manager != null)
+                {
+                    manager.ReleaseRefToOpenSessionLock();
+                    manager = null;
+                }
+            }
+        }
+
         private BPAnnotationManager annotationManager;
         private Obnevio.UI.Viewer.IViewer itemViewer;
 

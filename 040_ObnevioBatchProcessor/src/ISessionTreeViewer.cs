@@ -7,8 +7,13 @@ namespace Obnevio.BatchProcessor;
 /// <summary>
 /// Provides methods to support manipulating items on a tree.
 /// </summary>
-public interface ISessionTreeViewer : IBackendItemWithKey, IBackendItem
+public interface ISessionTreeViewer : IBackendItemWithKey, IBackendItem, ISessionTree
 {
+    /// <summary>
+    /// A property of the viewer's control by name ("IsControlSelected"), else the default.
+    /// </summary>
+    object GetControlProperty( string propertyName, object defaultValue );
+
     /// <summary>
     /// Sets the Session whose items we are displaying on the tree.
     /// </summary>

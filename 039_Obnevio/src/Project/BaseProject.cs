@@ -173,8 +173,7 @@ namespace Obnevio.Project
             {
                 return;
             }
-            TraceDebugError(error);
-            ShowErrorMessage(error.Message, showInDialog);
+            ShowErrorMessage(error.Message, error, showInDialog);
         }
 
         /// <summary>
@@ -182,11 +181,7 @@ namespace Obnevio.Project
         /// </summary>
         public static void ShowErrorMessage(string message, bool showInDialog = false)
         {
-            SetStatusMessage(null, message);
-            if (showInDialog)
-            {
-                RtlMessageBox.ShowError(activeForm, message, name);
-            }
+            ShowErrorMessage(message, null, showInDialog);
         }
 
         /// <summary>
@@ -198,7 +193,12 @@ namespace Obnevio.Project
             {
                 TraceDebugError(error);
             }
-            ShowErrorMessage(message, showInDialog);
+            RaiseShowError(message, error);
+            SetStatusMessage(null, message);
+            if (showInDialog)
+            {
+                RtlMessageBox.ShowError(activeForm, message, name);
+            }
         }
 
         /// <summary>

@@ -12,6 +12,8 @@ namespace Obnevio.Project
         private readonly Settings applicationOptions = new Settings("ApplicationOptions", true, false);
         private readonly Settings prompts = new Settings("Prompts", true, false);
         private readonly Settings customHotKeys = new Settings("CustomHotKeys", true, false);
+        private readonly Settings commonOptions = new Settings("CommonOptions", true, false);
+        private readonly Settings content = new Settings("Content", false, false);
         private readonly Dictionary<string, Settings> contentSettings = new Dictionary<string, Settings>();
 
         /// <summary>
@@ -32,6 +34,22 @@ namespace Obnevio.Project
         public Settings CustomHotKeys
         {
             get { return customHotKeys; }
+        }
+
+        /// <summary>
+        /// The options shared by the applications of the suite.
+        /// </summary>
+        public Settings CommonOptions
+        {
+            get { return commonOptions; }
+        }
+
+        /// <summary>
+        /// The settings of the open content (the document or session being worked on).
+        /// </summary>
+        public Settings Content
+        {
+            get { return content; }
         }
 
         /// <summary>
