@@ -241,10 +241,10 @@ namespace Obnevio.BatchProcessor
         /// <summary>
         /// The process results pane (the output message viewer).
         /// </summary>
-        public IBackendItem ProcessResults
+        public IProcessResults ProcessResults
         {
-            get { return OutputMessageViewer as IBackendItem; }
-            set { OutputMessageViewer = (IOutputMessageView)value; }
+            get { return OutputMessageViewer as IProcessResults; }
+            set { OutputMessageViewer = value; }
         }
 
         private IBackendItem findDocumentsWindow;

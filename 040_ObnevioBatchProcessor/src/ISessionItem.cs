@@ -71,12 +71,33 @@ public enum SessionItemType
     ScannedPage,
     IdentificationItem,
     ImageItem,
+    // Items of the capture application: its unidentified folder and documents, electronic and
+    // sample electronic documents, zone items, rules, variables and templates.
+    UnidentifiedFolder,
+    UnidentifiedDocument,
+    QFUnidentifiedDocument,
+    Electronic,
+    SampleEDoc,
+    PagedProcess,
+    RevisionProcesses,
+    Identification,
+    Rule,
+    CommonRuleset,
+    Variable,
+    TemplateClass,
+    MetadataItem,
+    BarcodeItem,
     // Names other versions of the callers give the same items: a process in a list, a profile
     // of processes, the personal and the public profile collections and their root.
     ProcessGroup = Process,
     ComponentProfile = ProcessProfile,
     LocalProcessProfile = PersonalProcessProfiles,
     RemoteProcessProfile = PublicProcessProfiles,
-    ProcessProfilesRoot = ProcessProfileClasses
+    ProcessProfilesRoot = ProcessProfileClasses,
+    ProcessProxy = Process,
+    ProcessList = ProcessCollection,
+    PersonalProfiles = PersonalProcessProfiles,
+    PublicProfiles = PublicProcessProfiles,
+    None = Unknown
 }
 

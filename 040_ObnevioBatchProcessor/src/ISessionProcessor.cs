@@ -14,7 +14,7 @@ public interface ISessionProcessor
     /// CurrentScanDocument describe the current session's state, so check them before switching;
     /// otherwise work in progress on the old session is left behind.
     /// </summary>
-    void ChangeSession( ISession newSession );
+    bool ChangeSession( ISession newSession );
 
     /// <summary>
     /// Creates a new document with an initial Id and masterxml.

@@ -85,6 +85,11 @@ namespace Obnevio.BatchProcessor.Runtime
         }
 
         /// <summary>
+        /// Whether the application is running its work (set by the application while it runs).
+        /// </summary>
+        public bool IsRunning { get; protected set; }
+
+        /// <summary>
         /// Gets the application's primary form.
         /// </summary>
         public virtual AbstractUIForm Form

@@ -647,13 +647,24 @@ namespace Obnevio.BatchProcessor.Runtime
 
         }
 
-        public void ChangeSession(ISession newSession)
+        /// <summary>
+        /// Makes the session current, unless the change or the closing of the current session is
+        /// refused; returns whether the session was changed.
+        /// </summary>
+        public bool ChangeSession(ISession newSession)
         {
+            if (!OnBeforeChangeSession(newSession))
+                return false;
+            ISession current = BPManager.Instance.CurrentSession;
+            if (current != null && current != newSession && !OnClosingSession(current))
+                return false;
+
             OnBeforeSessionChanged(BPManager.Instance.CurrentSession);
 
             BPManager.Instance.CurrentSession = newSession;
 
             OnSessionChanged(BPManager.Instance.CurrentSession);
+            return true;
         }
 
         public void ChangeEngine(Type engineType)
