@@ -1540,7 +1540,7 @@ namespace Obnevio.QuickFields
                             e.Command.Enabled = true;
                             // An empty document is bookmarked as a whole; a document with pages
                             // offers to add to page 1 or to remove its page bookmarks.
-                            if (bookmarkItem is IDocument && ((IDocument)bookmarkItem).Count == 0)
+                            if (bookmarkItem is IDocument && ((ICollection<Page>)bookmarkItem).Count == 0)
                             {
                                 e.Command.DisplayName = ((IDocument)bookmarkItem).IsBookmarked ? Resources.Command_Bookmark_DocumentRemove : Resources.Command_Bookmark_DocumentAdd;
                             }
@@ -3638,7 +3638,7 @@ namespace Obnevio.QuickFields
             if ((bookmarkItem == null) && (BPManager.Instance.CurrentItem is IDocument))
             {
                 // Find the page under bookmark; if no page don't use to bookmark but this
-                if ((BPManager.Instance.ThumbnailViewer.CurrentPage > 0) && (((IDocument)(BPManager.Instance.CurrentItem)).Count > 0))
+                if ((BPManager.Instance.ThumbnailViewer.CurrentPage > 0) && (((ICollection<Page>)(BPManager.Instance.CurrentItem)).Count > 0))
                 {
                     List<Page> pages = new List<Page>(((IDocument)(BPManager.Instance.CurrentItem)).Pages);
                     int pageNum = BPManager.Instance.ThumbnailViewer.CurrentPage - 1;

@@ -283,7 +283,7 @@ namespace Obnevio.QuickFields
                         IDocument docStart = startDocument as IDocument;
                         // Without looping, the show stops at the last page of the starting
                         // document.
-                        if (docStart != null && (docStart.IndexOf(page) == docStart.Count - 1))
+                        if (docStart != null && (docStart.IndexOf(page) == ((System.Collections.Generic.ICollection<Page>)docStart).Count - 1))
                         {
                             return true;
                         }
@@ -325,7 +325,7 @@ namespace Obnevio.QuickFields
                     // Looping does not continue, and the slideshow can now end.
                     currentLoopCount = 0;
                 }
-                else if (startPage == index || index == doc.Count - 1)
+                else if (startPage == index || index == ((System.Collections.Generic.ICollection<Page>)doc).Count - 1)
                 {
                     currentLoopCount++;
                 }
@@ -375,14 +375,14 @@ namespace Obnevio.QuickFields
                 IDocument doc = page.Parent as IDocument;
 
                 // If the current page is the last page
-                if (doc.IndexOf(page) == doc.Count - 1)
+                if (doc.IndexOf(page) == ((System.Collections.Generic.ICollection<Page>)doc).Count - 1)
                 {
                     if (currentLoopCount < loopCount)
                     {
                         // Navigation runs asynchronously on the UI thread, so the increment below
                         // reads CurrentPage before the jump has happened.
                         BPManager.Instance.MainForm.BeginInvoke(
-                              new GotoPageDelegate(GotoPage), doc[0]);
+                              new GotoPageDelegate(GotoPage), ((System.Collections.Generic.IList<Page>)doc)[0]);
                         CheckLoopIncrement();
                         return true;
                     }
@@ -446,7 +446,7 @@ namespace Obnevio.QuickFields
                 if (page != null)
                 {
                     IDocument doc = page.Parent as IDocument;
-                    docName = doc.Name;
+                    docName = ((INamedItem)doc).Name;
                     // Page numbers shown to the user start at 1.
                     pageNumber = doc.IndexOf(page) + 1;
 

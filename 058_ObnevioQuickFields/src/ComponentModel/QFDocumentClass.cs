@@ -720,16 +720,16 @@ namespace Obnevio.QuickFields.ComponentModel
       foreach (KeyValuePair<string, string> documentProperty in sourceDocument.DocumentProperties)
         targetDocument.DocumentProperties.Add(documentProperty.Key, documentProperty.Value);
       // An empty source has no pages to move, but tokens and properties are still copied first.
-      if (sourceDocument.Count <= 0)
+      if (((ICollection<Page>)sourceDocument).Count <= 0)
         return;
       List<Page> pageList = new List<Page>();
       BPINTERFACES81Lib.IBPPageRange ibpPageRange = (BPINTERFACES81Lib.IBPPageRange) System.Activator.CreateInstance(pageRangeType);
       ibpPageRange.Range = pageRange;
       // Page ranges are 1-based, while the document index is 0-based.
-      for (int index = 0; index < sourceDocument.Count; ++index)
+      for (int index = 0; index < ((ICollection<Page>)sourceDocument).Count; ++index)
       {
         if (ibpPageRange.InRange(index + 1))
-          pageList.Add(sourceDocument[index]);
+          pageList.Add(((IList<Page>)sourceDocument)[index]);
       }
       if (pageList.Count <= 0)
         return;

@@ -76,7 +76,7 @@ namespace Obnevio.QuickFields.ComponentModel
                 }
                 else if (item.ItemType == SessionItemType.Document && type == SessionItemType.Page)
                 {
-                    count += ((IDocument)item).Count;
+                    count += ((System.Collections.Generic.ICollection<Page>)item).Count;
                 }
             }
 

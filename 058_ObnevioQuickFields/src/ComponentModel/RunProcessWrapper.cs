@@ -121,7 +121,7 @@ namespace Obnevio.QuickFields.ComponentModel
 		{
 			get
 			{
-				return document.ImageCount;
+				return ((ICompositeImageItem)document).Count;
 			}
 		}
 
@@ -155,9 +155,9 @@ namespace Obnevio.QuickFields.ComponentModel
 			{
 				// With no page list, every page of the document is processed, updating only the
 				// status bar, not thumbnails or the sample image.
-				for (int i = 0; i < document.Count; i++)
+				for (int i = 0; i < ((ICollection<Page>)document).Count; i++)
 				{
-					Obnevio.BatchProcessor.ComponentModel.Page p = (Obnevio.BatchProcessor.ComponentModel.Page)document[i];
+					Obnevio.BatchProcessor.ComponentModel.Page p = (Obnevio.BatchProcessor.ComponentModel.Page)((IList<Page>)document)[i];
 					this.runner.ApplyProcessOnPage(proxy, p);
 					if (Obnevio.BatchProcessor.BPManager.Instance.StatusBar != null)
 						Obnevio.BatchProcessor.BPManager.Instance.StatusBar.StepStatusEvent();
@@ -167,7 +167,7 @@ namespace Obnevio.QuickFields.ComponentModel
 
 		public IImageItem GetImageItem(int index)
 		{
-			return document.GetImageItem(index);
+			return ((ICompositeImageItem)document)[index];
 		}
 
 		int ICompositeImageItem.Count

@@ -105,7 +105,7 @@ namespace Obnevio.QuickFields.Runtime
                 // Total steps are enabled processes times page count. With no document the count
                 // is taken as 1 even when several pages are selected, so the bar may overrun; for
                 // example 3 enabled processes on a 4-page document give 12 steps.
-                int count = doc != null ? doc.Count : 1;
+                int count = doc != null ? ((ICollection<Page>)doc).Count : 1;
                 int processesToRun = 0;
                 foreach (ProcessProxy p in processes)
                 {

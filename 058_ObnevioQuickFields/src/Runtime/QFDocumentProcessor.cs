@@ -318,11 +318,11 @@ namespace Obnevio.QuickFields.Runtime
             int pageNumber = 0;
             IDictionary<string, string> vars = null;
 
-            for (int pageIndex = 0; pageIndex < document.Count; pageIndex++)
+            for (int pageIndex = 0; pageIndex < ((ICollection<Page>)document).Count; pageIndex++)
             {
                 // The document can shrink while looping (RemovePage), so Count is read again on
                 // every pass.
-                Page currentPage = document[pageIndex];
+                Page currentPage = ((IList<Page>)document)[pageIndex];
 
                 pageNumber = pageIndex + 1;
 

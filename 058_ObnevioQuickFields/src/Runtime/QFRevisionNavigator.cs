@@ -90,12 +90,12 @@ namespace Obnevio.QuickFields.Runtime
                     ((Page)item).IsBookmarked = true;
                     doc.HasBookmarkedPages = true;
                 }
-                else if (doc.Count > 0)
+                else if (((ICollection<Page>)doc).Count > 0)
                 {
                     // Bookmarking a document that has pages bookmarks its first page instead of
                     // the document itself. For example, a three-page document ends up with page 0
                     // flagged and HasBookmarkedPages set, while IsBookmarked stays false.
-                    doc[0].IsBookmarked = true;
+                    ((IList<Page>)doc)[0].IsBookmarked = true;
                     doc.HasBookmarkedPages = true;
                 }
                 else
@@ -208,17 +208,17 @@ namespace Obnevio.QuickFields.Runtime
                 if (item is IDocument)
                 {
                     IDocument document = item as IDocument;
-                    if (document.HasBookmarkedPages && document.Count > 0)
+                    if (document.HasBookmarkedPages && ((ICollection<Page>)document).Count > 0)
                     {
                         Page page = BPManager.Instance.CurrentPage;
                         // IndexOf gives -1 when the current page is not in this document, so the
                         // search then starts at page 0. Otherwise it starts just after the current
                         // page.
-                        for (int i = document.IndexOf(page) + 1; i < document.Count; i++)
+                        for (int i = document.IndexOf(page) + 1; i < ((ICollection<Page>)document).Count; i++)
                         {
-                            if (document[i].IsBookmarked)
+                            if (((IList<Page>)document)[i].IsBookmarked)
                             {
-                                BPManager.Instance.ItemProcessor.SelectItem(document[i]);
+                                BPManager.Instance.ItemProcessor.SelectItem(((IList<Page>)document)[i]);
                                 return true;
                             }
                         }
@@ -258,7 +258,7 @@ namespace Obnevio.QuickFields.Runtime
                 if (item is IDocument)
                 {
                     IDocument document = item as IDocument;
-                    if (document.HasBookmarkedPages && document.Count > 0)
+                    if (document.HasBookmarkedPages && ((ICollection<Page>)document).Count > 0)
                     {
                         Page page = BPManager.Instance.CurrentPage;
                         // When the current page is not in this document, the index is set to
@@ -266,12 +266,12 @@ namespace Obnevio.QuickFields.Runtime
                         // example, with 4 pages the search checks pages 3, 2, 1 and 0.
                         int index = document.IndexOf(page);
                         if (index == -1)
-                            index = document.Count;
+                            index = ((ICollection<Page>)document).Count;
                         for (int i = index - 1; i >= 0; i--)
                         {
-                            if (document[i].IsBookmarked)
+                            if (((IList<Page>)document)[i].IsBookmarked)
                             {
-                                BPManager.Instance.ItemProcessor.SelectItem(document[i]);
+                                BPManager.Instance.ItemProcessor.SelectItem(((IList<Page>)document)[i]);
                                 return true;
                             }
                         }

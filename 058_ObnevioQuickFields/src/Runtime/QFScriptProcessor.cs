@@ -147,7 +147,7 @@ namespace Obnevio.QuickFields.Runtime
                 // The page count is 0 when there is no current document. The script's Cancel and
                 // Xml are both copied back into args.
                 var scriptData = CreateScriptEventArg<ICancelableXmlScriptEvent>(
-                  "Page.Identified.Before", args.Value, shouldIdentifyPage, (currentScanDocument == null) ? 0 : currentScanDocument.Count);
+                  "Page.Identified.Before", args.Value, shouldIdentifyPage, (currentScanDocument == null) ? 0 : ((System.Collections.Generic.ICollection<Page>)currentScanDocument).Count);
                 InvokeScript("Page.Identified.Before", scriptData);
                 args.Cancel = scriptData.Cancel;
                 args.Value = scriptData.Xml;

@@ -3033,8 +3033,8 @@ namespace Obnevio.QuickFields.Runtime
 			if (document != null)
 			{
 				TokenDictionary tokens = new TokenDictionary();
-				tokens[Resources.PageToken] = document.Count;
-				tokens[Resources.PageCountToken] = document.Count;
+				tokens[Resources.PageToken] = ((ICollection<Page>)document).Count;
+				tokens[Resources.PageCountToken] = ((ICollection<Page>)document).Count;
 
 				QFDocumentClass docClass = document.DocumentClass as QFDocumentClass;
 				if (docClass != null)
@@ -4001,7 +4001,7 @@ namespace Obnevio.QuickFields.Runtime
 					documentTokens[fieldValueTokenName] = (object[])document.Fields.FieldValueStore[fieldName];
 			}
 
-			return this.RunPostProcesses(documentClassName, pageXml, document.Id, pageNumber, documentTokens, document.Count);
+			return this.RunPostProcesses(documentClassName, pageXml, document.Id, pageNumber, documentTokens, ((ICollection<Page>)document).Count);
 		}
 
 		/// <summary>
@@ -4402,8 +4402,8 @@ namespace Obnevio.QuickFields.Runtime
 				string unidentifiedDocumentName = QFSettings.Current.SessionUnidentifiedDocuments.DocumentName;
 
 				//OMPP-374 - Don't overwrite the document name if it already had one
-				if (string.IsNullOrEmpty(document.Name))
-					document.Name = unidentifiedDocumentName;
+				if (string.IsNullOrEmpty(((INamedItem)document).Name))
+					((INamedItem)document).Name = unidentifiedDocumentName;
 			}
 
 			if (this.ScanningStats != null)
@@ -4572,7 +4572,7 @@ namespace Obnevio.QuickFields.Runtime
 
 		protected override bool OnDeleteDocument(IDocument document, DeleteItemOptions options)
 		{
-			int numPages = document.Count;
+			int numPages = ((ICollection<Page>)document).Count;
 
 			QFDocument qfDoc = document as QFDocument;
 			bool result = true;
@@ -4851,7 +4851,7 @@ namespace Obnevio.QuickFields.Runtime
 			{
 				if (result.Success)
 				{
-					OutputMessage outputMessage = new OutputMessage(string.Format(Resources.DocumentStoredReport, document.Name, result.Item.Path), OutputMessageType.Success);
+					OutputMessage outputMessage = new OutputMessage(string.Format(Resources.DocumentStoredReport, ((INamedItem)document).Name, result.Item.Path), OutputMessageType.Success);
 					BPManager.Instance.OutputViewer.AddMessage(outputMessage);
 				}
 			}

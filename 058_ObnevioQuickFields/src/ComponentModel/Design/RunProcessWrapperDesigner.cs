@@ -63,7 +63,7 @@ namespace Obnevio.QuickFields.ComponentModel.Design
 					// progress, with one step per page of the document (wrapper.Document.Count).
 					BPManager.Instance.SessionProcessor.IgnoreProgressEvents = true;
 					string name = CreateItemDesigner(wrapper.Proxy).PropertyViewerTitle;
-					BPManager.Instance.StatusBar.StartStatusEvent(string.Format(Resources.RunningProcess, name), 0, wrapper.Document.Count, 1, false);
+					BPManager.Instance.StatusBar.StartStatusEvent(string.Format(Resources.RunningProcess, name), 0, ((System.Collections.Generic.ICollection<Page>)wrapper.Document).Count, 1, false);
 				}
 
 				// If RunProxy throws, only the cursor is restored; the status event and
