@@ -323,7 +323,7 @@ namespace Obnevio.QuickFields
                     }
 
                     // Update the SessionMetaInfo
-                    QFSessionManager.Instance.UpdateSessionInfo(session, options);
+                    QFSessionManager.Instance.UpdateSessionInfo(session, qfOptions);
                 }
             }
         }

@@ -46,9 +46,10 @@ namespace Obnevio.QuickFields {
             }
         }
 
-        internal static string AddBookmark {
+        internal static global::System.Drawing.Icon AddBookmark {
             get {
-                return ResourceManager.GetString("AddBookmark", resourceCulture);
+                object obj = ResourceManager.GetObject("AddBookmark", resourceCulture);
+                return ((global::System.Drawing.Icon)(obj));
             }
         }
 
@@ -77,21 +78,24 @@ namespace Obnevio.QuickFields {
             }
         }
 
-        internal static string AssignDocument {
+        internal static global::System.Drawing.Icon AssignDocument {
             get {
-                return ResourceManager.GetString("AssignDocument", resourceCulture);
+                object obj = ResourceManager.GetObject("AssignDocument", resourceCulture);
+                return ((global::System.Drawing.Icon)(obj));
             }
         }
 
-        internal static string AssignDocumentFolder {
+        internal static global::System.Drawing.Icon AssignDocumentFolder {
             get {
-                return ResourceManager.GetString("AssignDocumentFolder", resourceCulture);
+                object obj = ResourceManager.GetObject("AssignDocumentFolder", resourceCulture);
+                return ((global::System.Drawing.Icon)(obj));
             }
         }
 
-        internal static string AssignDocumentLast {
+        internal static global::System.Drawing.Icon AssignDocumentLast {
             get {
-                return ResourceManager.GetString("AssignDocumentLast", resourceCulture);
+                object obj = ResourceManager.GetObject("AssignDocumentLast", resourceCulture);
+                return ((global::System.Drawing.Icon)(obj));
             }
         }
 
@@ -174,9 +178,10 @@ namespace Obnevio.QuickFields {
             }
         }
 
-        internal static string ClearBookmark {
+        internal static global::System.Drawing.Icon ClearBookmark {
             get {
-                return ResourceManager.GetString("ClearBookmark", resourceCulture);
+                object obj = ResourceManager.GetObject("ClearBookmark", resourceCulture);
+                return ((global::System.Drawing.Icon)(obj));
             }
         }
 
@@ -1062,9 +1067,10 @@ namespace Obnevio.QuickFields {
             }
         }
 
-        internal static string Connected {
+        internal static global::System.Drawing.Bitmap Connected {
             get {
-                return ResourceManager.GetString("Connected", resourceCulture);
+                object obj = ResourceManager.GetObject("Connected", resourceCulture);
+                return ((global::System.Drawing.Bitmap)(obj));
             }
         }
 
@@ -1092,9 +1098,10 @@ namespace Obnevio.QuickFields {
             }
         }
 
-        internal static string CreateSampleFromTest {
+        internal static global::System.Drawing.Icon CreateSampleFromTest {
             get {
-                return ResourceManager.GetString("CreateSampleFromTest", resourceCulture);
+                object obj = ResourceManager.GetObject("CreateSampleFromTest", resourceCulture);
+                return ((global::System.Drawing.Icon)(obj));
             }
         }
 
@@ -1134,9 +1141,10 @@ namespace Obnevio.QuickFields {
             }
         }
 
-        internal static string DeleteSessions {
+        internal static global::System.Drawing.Icon DeleteSessions {
             get {
-                return ResourceManager.GetString("DeleteSessions", resourceCulture);
+                object obj = ResourceManager.GetObject("DeleteSessions", resourceCulture);
+                return ((global::System.Drawing.Icon)(obj));
             }
         }
 
@@ -1177,9 +1185,10 @@ namespace Obnevio.QuickFields {
             }
         }
 
-        internal static string Disconnected {
+        internal static global::System.Drawing.Bitmap Disconnected {
             get {
-                return ResourceManager.GetString("Disconnected", resourceCulture);
+                object obj = ResourceManager.GetObject("Disconnected", resourceCulture);
+                return ((global::System.Drawing.Bitmap)(obj));
             }
         }
 
@@ -1244,9 +1253,10 @@ namespace Obnevio.QuickFields {
             }
         }
 
-        internal static string DownloadSession {
+        internal static global::System.Drawing.Icon DownloadSession {
             get {
-                return ResourceManager.GetString("DownloadSession", resourceCulture);
+                object obj = ResourceManager.GetObject("DownloadSession", resourceCulture);
+                return ((global::System.Drawing.Icon)(obj));
             }
         }
 
@@ -1268,15 +1278,17 @@ namespace Obnevio.QuickFields {
             }
         }
 
-        internal static string ElectronicDocumentImage {
+        internal static global::System.Drawing.Icon ElectronicDocumentImage {
             get {
-                return ResourceManager.GetString("ElectronicDocumentImage", resourceCulture);
+                object obj = ResourceManager.GetObject("ElectronicDocumentImage", resourceCulture);
+                return ((global::System.Drawing.Icon)(obj));
             }
         }
 
-        internal static string EndSlideshow {
+        internal static global::System.Drawing.Icon EndSlideshow {
             get {
-                return ResourceManager.GetString("EndSlideshow", resourceCulture);
+                object obj = ResourceManager.GetObject("EndSlideshow", resourceCulture);
+                return ((global::System.Drawing.Icon)(obj));
             }
         }
 
@@ -1353,9 +1365,10 @@ namespace Obnevio.QuickFields {
             }
         }
 
-        internal static string FullScreenSlideshow {
+        internal static global::System.Drawing.Icon FullScreenSlideshow {
             get {
-                return ResourceManager.GetString("FullScreenSlideshow", resourceCulture);
+                object obj = ResourceManager.GetObject("FullScreenSlideshow", resourceCulture);
+                return ((global::System.Drawing.Icon)(obj));
             }
         }
 
@@ -1384,51 +1397,59 @@ namespace Obnevio.QuickFields {
             }
         }
 
-        internal static string GotoNextBookmark {
+        internal static global::System.Drawing.Icon GotoNextBookmark {
             get {
-                return ResourceManager.GetString("GotoNextBookmark", resourceCulture);
+                object obj = ResourceManager.GetObject("GotoNextBookmark", resourceCulture);
+                return ((global::System.Drawing.Icon)(obj));
             }
         }
 
-        internal static string GotoPreviousBookmark {
+        internal static global::System.Drawing.Icon GotoPreviousBookmark {
             get {
-                return ResourceManager.GetString("GotoPreviousBookmark", resourceCulture);
+                object obj = ResourceManager.GetObject("GotoPreviousBookmark", resourceCulture);
+                return ((global::System.Drawing.Icon)(obj));
             }
         }
 
-        internal static string HasNoScripts {
+        internal static global::System.Drawing.Bitmap HasNoScripts {
             get {
-                return ResourceManager.GetString("HasNoScripts", resourceCulture);
+                object obj = ResourceManager.GetObject("HasNoScripts", resourceCulture);
+                return ((global::System.Drawing.Bitmap)(obj));
             }
         }
 
-        internal static string HasScriptErrors {
+        internal static global::System.Drawing.Bitmap HasScriptErrors {
             get {
-                return ResourceManager.GetString("HasScriptErrors", resourceCulture);
+                object obj = ResourceManager.GetObject("HasScriptErrors", resourceCulture);
+                return ((global::System.Drawing.Bitmap)(obj));
             }
         }
 
-        internal static string HasScripts {
+        internal static global::System.Drawing.Bitmap HasScripts {
             get {
-                return ResourceManager.GetString("HasScripts", resourceCulture);
+                object obj = ResourceManager.GetObject("HasScripts", resourceCulture);
+                return ((global::System.Drawing.Bitmap)(obj));
             }
         }
 
-        internal static string HasScriptsCompiling {
+        internal static global::System.Drawing.Bitmap HasScriptsCompiling {
             get {
-                return ResourceManager.GetString("HasScriptsCompiling", resourceCulture);
+                object obj = ResourceManager.GetObject("HasScriptsCompiling", resourceCulture);
+                return ((global::System.Drawing.Bitmap)(obj));
             }
         }
 
-        internal static string HasScriptsDisabled {
+        internal static global::System.Drawing.Bitmap HasScriptsDisabled {
             get {
-                return ResourceManager.GetString("HasScriptsDisabled", resourceCulture);
+                object obj = ResourceManager.GetObject("HasScriptsDisabled", resourceCulture);
+                return ((global::System.Drawing.Bitmap)(obj));
             }
         }
 
-        internal static string HasScriptsExecuting {
+        internal static global::System.Drawing.Bitmap HasScriptsExecuting {
             get {
-                return ResourceManager.GetString("HasScriptsExecuting", resourceCulture);
+                object obj = ResourceManager.GetObject("HasScriptsExecuting", resourceCulture);
+                return ((global::System.Drawing.Bitmap)(obj));
             }
         }
 
@@ -1457,27 +1478,31 @@ namespace Obnevio.QuickFields {
             }
         }
 
-        internal static string HowToCreateDocumentClass {
+        internal static global::System.Drawing.Icon HowToCreateDocumentClass {
             get {
-                return ResourceManager.GetString("HowToCreateDocumentClass", resourceCulture);
+                object obj = ResourceManager.GetObject("HowToCreateDocumentClass", resourceCulture);
+                return ((global::System.Drawing.Icon)(obj));
             }
         }
 
-        internal static string HowToCreateProcess {
+        internal static global::System.Drawing.Icon HowToCreateProcess {
             get {
-                return ResourceManager.GetString("HowToCreateProcess", resourceCulture);
+                object obj = ResourceManager.GetObject("HowToCreateProcess", resourceCulture);
+                return ((global::System.Drawing.Icon)(obj));
             }
         }
 
-        internal static string HowToCreateSampleImage {
+        internal static global::System.Drawing.Icon HowToCreateSampleImage {
             get {
-                return ResourceManager.GetString("HowToCreateSampleImage", resourceCulture);
+                object obj = ResourceManager.GetObject("HowToCreateSampleImage", resourceCulture);
+                return ((global::System.Drawing.Icon)(obj));
             }
         }
 
-        internal static string HowToCreateZoomField {
+        internal static global::System.Drawing.Icon HowToCreateZoomField {
             get {
-                return ResourceManager.GetString("HowToCreateZoomField", resourceCulture);
+                object obj = ResourceManager.GetObject("HowToCreateZoomField", resourceCulture);
+                return ((global::System.Drawing.Icon)(obj));
             }
         }
 
@@ -1499,9 +1524,10 @@ namespace Obnevio.QuickFields {
             }
         }
 
-        internal static string ImportSession {
+        internal static global::System.Drawing.Icon ImportSession {
             get {
-                return ResourceManager.GetString("ImportSession", resourceCulture);
+                object obj = ResourceManager.GetObject("ImportSession", resourceCulture);
+                return ((global::System.Drawing.Icon)(obj));
             }
         }
 
@@ -1733,9 +1759,10 @@ namespace Obnevio.QuickFields {
             }
         }
 
-        internal static string New {
+        internal static global::System.Drawing.Icon New {
             get {
-                return ResourceManager.GetString("New", resourceCulture);
+                object obj = ResourceManager.GetObject("New", resourceCulture);
+                return ((global::System.Drawing.Icon)(obj));
             }
         }
 
@@ -1787,9 +1814,10 @@ namespace Obnevio.QuickFields {
             }
         }
 
-        internal static string Open {
+        internal static global::System.Drawing.Icon Open {
             get {
-                return ResourceManager.GetString("Open", resourceCulture);
+                object obj = ResourceManager.GetObject("Open", resourceCulture);
+                return ((global::System.Drawing.Icon)(obj));
             }
         }
 
@@ -1817,9 +1845,10 @@ namespace Obnevio.QuickFields {
             }
         }
 
-        internal static string Options {
+        internal static global::System.Drawing.Icon Options {
             get {
-                return ResourceManager.GetString("Options", resourceCulture);
+                object obj = ResourceManager.GetObject("Options", resourceCulture);
+                return ((global::System.Drawing.Icon)(obj));
             }
         }
 
@@ -1946,9 +1975,10 @@ namespace Obnevio.QuickFields {
             }
         }
 
-        internal static string PublishSession {
+        internal static global::System.Drawing.Icon PublishSession {
             get {
-                return ResourceManager.GetString("PublishSession", resourceCulture);
+                object obj = ResourceManager.GetObject("PublishSession", resourceCulture);
+                return ((global::System.Drawing.Icon)(obj));
             }
         }
 
@@ -2136,9 +2166,10 @@ namespace Obnevio.QuickFields {
             }
         }
 
-        internal static string Save {
+        internal static global::System.Drawing.Icon Save {
             get {
-                return ResourceManager.GetString("Save", resourceCulture);
+                object obj = ResourceManager.GetObject("Save", resourceCulture);
+                return ((global::System.Drawing.Icon)(obj));
             }
         }
 
@@ -2160,9 +2191,10 @@ namespace Obnevio.QuickFields {
             }
         }
 
-        internal static string ScanIntoDocument {
+        internal static global::System.Drawing.Icon ScanIntoDocument {
             get {
-                return ResourceManager.GetString("ScanIntoDocument", resourceCulture);
+                object obj = ResourceManager.GetObject("ScanIntoDocument", resourceCulture);
+                return ((global::System.Drawing.Icon)(obj));
             }
         }
 
@@ -2584,9 +2616,10 @@ namespace Obnevio.QuickFields {
             }
         }
 
-        internal static string SlideShowOptionsIcon {
+        internal static global::System.Drawing.Icon SlideShowOptionsIcon {
             get {
-                return ResourceManager.GetString("SlideShowOptionsIcon", resourceCulture);
+                object obj = ResourceManager.GetObject("SlideShowOptionsIcon", resourceCulture);
+                return ((global::System.Drawing.Icon)(obj));
             }
         }
 
@@ -2602,9 +2635,10 @@ namespace Obnevio.QuickFields {
             }
         }
 
-        internal static string StartSlideshow {
+        internal static global::System.Drawing.Icon StartSlideshow {
             get {
-                return ResourceManager.GetString("StartSlideshow", resourceCulture);
+                object obj = ResourceManager.GetObject("StartSlideshow", resourceCulture);
+                return ((global::System.Drawing.Icon)(obj));
             }
         }
 
@@ -2626,15 +2660,17 @@ namespace Obnevio.QuickFields {
             }
         }
 
-        internal static string StoreImmediate {
+        internal static global::System.Drawing.Bitmap StoreImmediate {
             get {
-                return ResourceManager.GetString("StoreImmediate", resourceCulture);
+                object obj = ResourceManager.GetObject("StoreImmediate", resourceCulture);
+                return ((global::System.Drawing.Bitmap)(obj));
             }
         }
 
-        internal static string StoreManual {
+        internal static global::System.Drawing.Bitmap StoreManual {
             get {
-                return ResourceManager.GetString("StoreManual", resourceCulture);
+                object obj = ResourceManager.GetObject("StoreManual", resourceCulture);
+                return ((global::System.Drawing.Bitmap)(obj));
             }
         }
 
@@ -2692,9 +2728,10 @@ namespace Obnevio.QuickFields {
             }
         }
 
-        internal static string TestThisProcess {
+        internal static global::System.Drawing.Icon TestThisProcess {
             get {
-                return ResourceManager.GetString("TestThisProcess", resourceCulture);
+                object obj = ResourceManager.GetObject("TestThisProcess", resourceCulture);
+                return ((global::System.Drawing.Icon)(obj));
             }
         }
 
@@ -2849,15 +2886,17 @@ namespace Obnevio.QuickFields {
             }
         }
 
-        internal static string ViewDocClassImages {
+        internal static global::System.Drawing.Icon ViewDocClassImages {
             get {
-                return ResourceManager.GetString("ViewDocClassImages", resourceCulture);
+                object obj = ResourceManager.GetObject("ViewDocClassImages", resourceCulture);
+                return ((global::System.Drawing.Icon)(obj));
             }
         }
 
-        internal static string ViewDocClassOptions {
+        internal static global::System.Drawing.Icon ViewDocClassOptions {
             get {
-                return ResourceManager.GetString("ViewDocClassOptions", resourceCulture);
+                object obj = ResourceManager.GetObject("ViewDocClassOptions", resourceCulture);
+                return ((global::System.Drawing.Icon)(obj));
             }
         }
 
@@ -2867,9 +2906,10 @@ namespace Obnevio.QuickFields {
             }
         }
 
-        internal static string ViewMasterFormToolbarImage {
+        internal static global::System.Drawing.Icon ViewMasterFormToolbarImage {
             get {
-                return ResourceManager.GetString("ViewMasterFormToolbarImage", resourceCulture);
+                object obj = ResourceManager.GetObject("ViewMasterFormToolbarImage", resourceCulture);
+                return ((global::System.Drawing.Icon)(obj));
             }
         }
 

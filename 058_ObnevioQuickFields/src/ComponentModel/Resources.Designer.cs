@@ -40,9 +40,10 @@ namespace Obnevio.QuickFields.ComponentModel {
             }
         }
 
-        internal static string AddMasterForm {
+        internal static global::System.Drawing.Icon AddMasterForm {
             get {
-                return ResourceManager.GetString("AddMasterForm", resourceCulture);
+                object obj = ResourceManager.GetObject("AddMasterForm", resourceCulture);
+                return ((global::System.Drawing.Icon)(obj));
             }
         }
 
@@ -130,9 +131,10 @@ namespace Obnevio.QuickFields.ComponentModel {
             }
         }
 
-        internal static string CopyMasterFormFromSampleImage {
+        internal static global::System.Drawing.Icon CopyMasterFormFromSampleImage {
             get {
-                return ResourceManager.GetString("CopyMasterFormFromSampleImage", resourceCulture);
+                object obj = ResourceManager.GetObject("CopyMasterFormFromSampleImage", resourceCulture);
+                return ((global::System.Drawing.Icon)(obj));
             }
         }
 
@@ -178,9 +180,10 @@ namespace Obnevio.QuickFields.ComponentModel {
             }
         }
 
-        internal static string DeleteMasterForm {
+        internal static global::System.Drawing.Icon DeleteMasterForm {
             get {
-                return ResourceManager.GetString("DeleteMasterForm", resourceCulture);
+                object obj = ResourceManager.GetObject("DeleteMasterForm", resourceCulture);
+                return ((global::System.Drawing.Icon)(obj));
             }
         }
 
@@ -214,9 +217,10 @@ namespace Obnevio.QuickFields.ComponentModel {
             }
         }
 
-        internal static string ElectronicDocumentImage {
+        internal static global::System.Drawing.Icon ElectronicDocumentImage {
             get {
-                return ResourceManager.GetString("ElectronicDocumentImage", resourceCulture);
+                object obj = ResourceManager.GetObject("ElectronicDocumentImage", resourceCulture);
+                return ((global::System.Drawing.Icon)(obj));
             }
         }
 
@@ -250,9 +254,10 @@ namespace Obnevio.QuickFields.ComponentModel {
             }
         }
 
-        internal static string FieldVerbUnverified {
+        internal static global::System.Drawing.Bitmap FieldVerbUnverified {
             get {
-                return ResourceManager.GetString("FieldVerbUnverified", resourceCulture);
+                object obj = ResourceManager.GetObject("FieldVerbUnverified", resourceCulture);
+                return ((global::System.Drawing.Bitmap)(obj));
             }
         }
 
@@ -292,9 +297,10 @@ namespace Obnevio.QuickFields.ComponentModel {
             }
         }
 
-        internal static string ImportMasterFormImage {
+        internal static global::System.Drawing.Icon ImportMasterFormImage {
             get {
-                return ResourceManager.GetString("ImportMasterFormImage", resourceCulture);
+                object obj = ResourceManager.GetObject("ImportMasterFormImage", resourceCulture);
+                return ((global::System.Drawing.Icon)(obj));
             }
         }
 
@@ -334,9 +340,10 @@ namespace Obnevio.QuickFields.ComponentModel {
             }
         }
 
-        internal static string RecentSampleImage {
+        internal static global::System.Drawing.Icon RecentSampleImage {
             get {
-                return ResourceManager.GetString("RecentSampleImage", resourceCulture);
+                object obj = ResourceManager.GetObject("RecentSampleImage", resourceCulture);
+                return ((global::System.Drawing.Icon)(obj));
             }
         }
 
@@ -364,9 +371,10 @@ namespace Obnevio.QuickFields.ComponentModel {
             }
         }
 
-        internal static string SampleImages {
+        internal static global::System.Drawing.Icon SampleImages {
             get {
-                return ResourceManager.GetString("SampleImages", resourceCulture);
+                object obj = ResourceManager.GetObject("SampleImages", resourceCulture);
+                return ((global::System.Drawing.Icon)(obj));
             }
         }
 
@@ -418,9 +426,10 @@ namespace Obnevio.QuickFields.ComponentModel {
             }
         }
 
-        internal static string ScanMasterFormImage {
+        internal static global::System.Drawing.Icon ScanMasterFormImage {
             get {
-                return ResourceManager.GetString("ScanMasterFormImage", resourceCulture);
+                object obj = ResourceManager.GetObject("ScanMasterFormImage", resourceCulture);
+                return ((global::System.Drawing.Icon)(obj));
             }
         }
 

@@ -25,7 +25,7 @@ namespace Obnevio.QuickFields.UI
             this.publisher = publisher;
             downloader.GetRootItem();
 
-            Text = Obnevio.QuickFields.Resources.PublishSession;
+            Text = Obnevio.QuickFields.Resources.Command_PublishSession;
             ClientSize = new System.Drawing.Size(560, 380);
             FormBorderStyle = FormBorderStyle.Sizable;
             uxSessions.SetBounds(8, 8, 544, 290);

@@ -699,9 +699,10 @@ namespace Obnevio.QuickFields.UI {
             }
         }
 
-        internal static string ThumbnailError {
+        internal static global::System.Drawing.Bitmap ThumbnailError {
             get {
-                return ResourceManager.GetString("ThumbnailError", resourceCulture);
+                object obj = ResourceManager.GetObject("ThumbnailError", resourceCulture);
+                return ((global::System.Drawing.Bitmap)(obj));
             }
         }
 
