@@ -276,10 +276,88 @@ namespace Obnevio.Project
     {
         public event EventHandler IdleUpdate;
 
+        private string imageKey;
+        private string tooltip;
+
+        /// <summary>
+        /// Raised when the label is clicked.
+        /// </summary>
+        public event EventHandler Clicked;
+
         public LfToolbarStatusItem()
             : base(new Command())
         {
             ItemType = LfToolbarItemType.StatusLabel;
+        }
+
+        /// <summary>
+        /// A label that shows only its image when imageOnly is set.
+        /// </summary>
+        public LfToolbarStatusItem(bool imageOnly)
+            : this()
+        {
+            ShowText = !imageOnly;
+        }
+
+        /// <summary>
+        /// Whether the label has a border on its left.
+        /// </summary>
+        public bool ShowLeftBorder { get; set; }
+
+        /// <summary>
+        /// The least width of the label, in pixels.
+        /// </summary>
+        public int MinWidth { get; set; }
+
+        /// <summary>
+        /// The key of the label's image in the project's small image list.
+        /// </summary>
+        public string ImageKey
+        {
+            get { return imageKey; }
+            set
+            {
+                imageKey = value;
+                RaiseOnDirty();
+            }
+        }
+
+        /// <summary>
+        /// The image under ImageKey, else the command's.
+        /// </summary>
+        public override Image Icon
+        {
+            get
+            {
+                if (!string.IsNullOrEmpty(imageKey))
+                {
+                    return BaseProject.SmallImageList.Images.ContainsKey(imageKey) ? BaseProject.SmallImageList.Images[imageKey] : null;
+                }
+                return base.Icon;
+            }
+        }
+
+        /// <summary>
+        /// The tool tip set with SetTooltip, else the command's.
+        /// </summary>
+        public override string Tooltip
+        {
+            get { return tooltip ?? base.Tooltip; }
+        }
+
+        public void SetTooltip(string text)
+        {
+            tooltip = text;
+            RaiseOnDirty();
+        }
+
+        public override void Click()
+        {
+            base.Click();
+            if (Clicked != null)
+            {
+                Clicked(this, EventArgs.Empty);
+            }
         }
 
         /// <summary>
@@ -308,13 +386,17 @@ namespace Obnevio.Project
         {
             ToolStripStatusLabel label = new ToolStripStatusLabel();
             label.Spring = item.Spring;
-            label.BorderSides = item.ShowRightBorder ? ToolStripStatusLabelBorderSides.Right : ToolStripStatusLabelBorderSides.None;
+            label.BorderSides = (item.ShowRightBorder ? ToolStripStatusLabelBorderSides.Right : ToolStripStatusLabelBorderSides.None)
+                | (item.ShowLeftBorder ? ToolStripStatusLabelBorderSides.Left : ToolStripStatusLabelBorderSides.None);
             label.TextAlign = item.TextAlignment;
             label.Text = item.ShowText ? item.Text : string.Empty;
+            label.Image = item.Icon;
             if (!string.IsNullOrEmpty(item.Tooltip))
             {
                 label.ToolTipText = item.Tooltip;
             }
+            label.Click += delegate { item.Click(); };
+            ApplyMinWidth(label, item.MinWidth);
             return label;
         }
 
@@ -324,7 +406,7 @@ namespace Obnevio.Project
         public static ToolStripItem GenerateStatusProgressItem(LfToolbarProgressItem item)
         {
             ToolStripProgressBar bar = new ToolStripProgressBar();
-            bar.Style = item.Marquee ? ProgressBarStyle.Marquee : ProgressBarStyle.Blocks;
+            bar.Style = item.Marquee ? ProgressBarStyle.Marquee : (item.Block ? ProgressBarStyle.Blocks : ProgressBarStyle.Continuous);
             bar.Minimum = item.Min;
             bar.Maximum = item.Max;
             bar.Value = Math.Max(item.Min, Math.Min(item.Max, item.Position));
@@ -346,7 +428,7 @@ namespace Obnevio.Project
             if (progress != null && ui is ToolStripProgressBar)
             {
                 ToolStripProgressBar bar = (ToolStripProgressBar)ui;
-                bar.Style = progress.Marquee ? ProgressBarStyle.Marquee : ProgressBarStyle.Blocks;
+                bar.Style = progress.Marquee ? ProgressBarStyle.Marquee : (progress.Block ? ProgressBarStyle.Blocks : ProgressBarStyle.Continuous);
                 bar.Minimum = progress.Min;
                 bar.Maximum = progress.Max;
                 bar.Value = Math.Max(progress.Min, Math.Min(progress.Max, progress.Position));
@@ -356,9 +438,26 @@ namespace Obnevio.Project
                 ui.Text = item.ShowText ? item.Text : string.Empty;
                 ui.Image = item.Icon;
                 ui.ToolTipText = item.Tooltip;
+                if (item is LfToolbarStatusItem)
+                {
+                    ApplyMinWidth(ui, ((LfToolbarStatusItem)item).MinWidth);
+                }
             }
             ui.Enabled = item.Enabled;
             ui.Visible = item.IsVisibleEffective;
+        }
+
+        /// <summary>
+        /// Keeps the label at least minWidth wide, else lets it size to its content.
+        /// </summary>
+        private static void ApplyMinWidth(ToolStripItem ui, int minWidth)
+        {
+            ui.AutoSize = true;
+            if (minWidth > 0 && ui.GetPreferredSize(Size.Empty).Width < minWidth)
+            {
+                ui.AutoSize = false;
+                ui.Width = minWidth;
+            }
         }
 
         /// <summary>
@@ -400,6 +499,21 @@ namespace Obnevio.Project
         public LfToolbarProgressItem()
         {
             ItemType = LfToolbarItemType.ProgressBar;
+            Block = true;
+        }
+
+        /// <summary>
+        /// Whether the bar fills in blocks rather than continuously.
+        /// </summary>
+        public bool Block { get; set; }
+
+        /// <summary>
+        /// The amount Increment moves the bar on.
+        /// </summary>
+        public int Step
+        {
+            get { return step; }
+            set { step = value; }
         }
 
         public bool Marquee { get; set; }
@@ -419,6 +533,7 @@ namespace Obnevio.Project
         public int Position
         {
             get { return position; }
+            set { SetPosition(value); }
         }
 
         /// <summary>

@@ -188,12 +188,35 @@ namespace Obnevio.BatchProcessor.Runtime
             };
         }
 
+        /// <summary>
+        /// Ends the run and closes its progress window.
+        /// </summary>
         public void Stop()
         {
             this.endTime = DateTime.Now;
             this.isActive = false;
+            if (ProgressEvent != null)
+            {
+                ProgressEvent.Dispose();
+                ProgressEvent = null;
+            }
             BaseProject.SetStatusMessage();
         }
+
+        /// <summary>
+        /// The number of documents the run is expected to store.
+        /// </summary>
+        public int ExpectedTotalDocuments { get; set; }
+
+        /// <summary>
+        /// Whether the run shows its progress window.
+        /// </summary>
+        public bool ShowProgress { get; set; }
+
+        /// <summary>
+        /// The progress window of the run, if shown.
+        /// </summary>
+        public Obnevio.UI.ProgressEvent ProgressEvent { get; set; }
 
         public void RecordPage()
         {
