@@ -230,7 +230,7 @@ namespace Obnevio.QuickFields.Scripting
             }
             catch (Exception exception)
             {
-                BaseProject.ShowErrorMessage(Resources.Scripting_EditorWentBoom, exception);
+                Obnevio.Project.BaseProject.ShowErrorMessage(Resources.Scripting_EditorWentBoom, exception);
                 BPManager.Instance.MainForm.Activate(BPManager.Instance.ErrorLogView);
             }
             finally
@@ -343,7 +343,7 @@ namespace Obnevio.QuickFields.Scripting
                             this.State = ProjectState.Ready;
                             if (error != null)
                             {
-                                BaseProject.ShowErrorMessage(error, true);
+                                Obnevio.Project.BaseProject.ShowErrorMessage(error, true);
                             }
                             // Every entry point gets a result slot even when it failed, so the
                             // dictionary holds one entry per invoked point; a failed call stores
