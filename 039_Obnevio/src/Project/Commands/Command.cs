@@ -134,6 +134,19 @@ namespace Obnevio.Project
             get { return GetCommandImage(16); }
         }
 
+        /// <summary>
+        /// Adds a value that groups the command (a category name, an item type).
+        /// </summary>
+        public void AddMetadata(string value)
+        {
+            metadata.Add(new MetadataItem(value));
+        }
+
+        public void AddMetadata(object value)
+        {
+            metadata.Add(value);
+        }
+
         public bool HasMetadata(object value)
 
         {
