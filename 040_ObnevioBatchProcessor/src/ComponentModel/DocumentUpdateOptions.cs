@@ -58,7 +58,9 @@ namespace Obnevio.BatchProcessor.ComponentModel
         public enum FieldOverwriteOptions
         {
             Overwrite,
-            Retain,
+            OverwriteIfNotEmpty,
+            RetainExisting,
+            RetainExistingIfNotEmpty,
             Append
         }
 
@@ -66,10 +68,10 @@ namespace Obnevio.BatchProcessor.ComponentModel
         public bool AddIndependentFields { get; set; }
         public FieldOverwriteOptions FieldOptions { get; set; } = FieldOverwriteOptions.Overwrite;
         public FieldOverwriteOptions MVFieldOptions { get; set; } = FieldOverwriteOptions.Overwrite;
-        /// <summary>Fields that take the opposite of <see cref="FieldOptions"/>.</summary>
-        public System.Collections.Generic.List<string> FieldExceptions { get; } = new System.Collections.Generic.List<string>();
-        /// <summary>Multi-value fields that take the opposite of <see cref="MVFieldOptions"/>.</summary>
-        public System.Collections.Generic.List<string> MultiValueFieldExceptions { get; } = new System.Collections.Generic.List<string>();
+        /// <summary>Fields that take their own option instead of <see cref="FieldOptions"/>.</summary>
+        public System.Collections.Generic.Dictionary<string, FieldOverwriteOptions> FieldExceptions { get; } = new System.Collections.Generic.Dictionary<string, FieldOverwriteOptions>();
+        /// <summary>Multi-value fields that take their own option instead of <see cref="MVFieldOptions"/>.</summary>
+        public System.Collections.Generic.Dictionary<string, FieldOverwriteOptions> MultiValueFieldExceptions { get; } = new System.Collections.Generic.Dictionary<string, FieldOverwriteOptions>();
 
         public void WriteXml(XmlWriter writer, IServiceProvider provider)
         {
@@ -78,10 +80,8 @@ namespace Obnevio.BatchProcessor.ComponentModel
             writer.WriteAttributeString("AddIndependentFields", AddIndependentFields.ToString());
             writer.WriteAttributeString("FieldOptions", FieldOptions.ToString());
             writer.WriteAttributeString("MVFieldOptions", MVFieldOptions.ToString());
-            foreach (string field in FieldExceptions)
-                writer.WriteElementString("FieldException", field);
-            foreach (string field in MultiValueFieldExceptions)
-                writer.WriteElementString("MultiValueFieldException", field);
+            WriteExceptions(writer, "FieldException", FieldExceptions);
+            WriteExceptions(writer, "MultiValueFieldException", MultiValueFieldExceptions);
             writer.WriteEndElement();
         }
 
@@ -100,11 +100,30 @@ namespace Obnevio.BatchProcessor.ComponentModel
             reader.Read();
             while (reader.NodeType == XmlNodeType.Element)
             {
-                if (reader.Name == "FieldException") FieldExceptions.Add(reader.ReadElementContentAsString());
-                else if (reader.Name == "MultiValueFieldException") MultiValueFieldExceptions.Add(reader.ReadElementContentAsString());
+                if (reader.Name == "FieldException") ReadException(reader, FieldExceptions);
+                else if (reader.Name == "MultiValueFieldException") ReadException(reader, MultiValueFieldExceptions);
                 else reader.Skip();
             }
             reader.ReadEndElement();
+        }
+
+        private static void WriteExceptions(XmlWriter writer, string name, System.Collections.Generic.Dictionary<string, FieldOverwriteOptions> exceptions)
+        {
+            foreach (System.Collections.Generic.KeyValuePair<string, FieldOverwriteOptions> exception in exceptions)
+            {
+                writer.WriteStartElement(name);
+                writer.WriteAttributeString("Option", exception.Value.ToString());
+                writer.WriteString(exception.Key);
+                writer.WriteEndElement();
+            }
+        }
+
+        private static void ReadException(XmlReader reader, System.Collections.Generic.Dictionary<string, FieldOverwriteOptions> exceptions)
+        {
+            FieldOverwriteOptions option;
+            bool known = Enum.TryParse(reader.GetAttribute("Option"), out option);
+            string field = reader.ReadElementContentAsString();
+            if (known) exceptions[field] = option;
         }
     }
 }

@@ -15,6 +15,7 @@ public enum OutputMessageType
 	Information,
 	Token,
 	ProcessingSummary,
-	ProcessName
+	ProcessName,
+	Success
 }
 

@@ -8,7 +8,7 @@ namespace Obnevio.BatchProcessor.ComponentModel
     [BPItem(AdminItem = false)]
     [Designer(typeof(PageDesigner), typeof(BPItemDesigner))]
     [SRBitmap("PageImage")]
-    public class Page : BaseTreeItemImpl, IRevisionItem, ISessionItem, INamedItem, IImageItem, IStorageItem
+    public class Page : BaseTreeItemImpl, IRevisionItem, ISessionItem, INamedItem, IImageItem, IStorageItem, IBookmark
     {
         /// <summary>
         /// Paths of the page's files. Any may be null or empty, and the storage delete skips those.
@@ -104,6 +104,27 @@ namespace Obnevio.BatchProcessor.ComponentModel
         {
             get { return this.id; }
             set { this.id = value; }
+        }
+
+        /// <summary>
+        /// Whether the user has bookmarked the page.
+        /// </summary>
+        public bool IsBookmarked { get; set; }
+
+        /// <summary>
+        /// The page's key (its session item key).
+        /// </summary>
+        public string Key
+        {
+            get { return ((ISessionItem)this).Key; }
+        }
+
+        /// <summary>
+        /// Deletes the page's files (see IStorageItem.Delete).
+        /// </summary>
+        public void Delete()
+        {
+            ((IStorageItem)this).Delete();
         }
 
         /// <summary>

@@ -44,7 +44,14 @@ namespace Obnevio.UI
         /// <summary>
         /// Top, outer.
         /// </summary>
-        TopOuter = 9
+        TopOuter = 9,
+        // The names other callers give: beside the target as a tab, the document (client) area,
+        // and the inner sides.
+        Tab = Attach,
+        Client = Attach,
+        Bottom = BottomInner,
+        Left = LeftInner,
+        Right = RightInner
     }
 
     /// <summary>
