@@ -2024,6 +2024,51 @@ namespace Obnevio.BatchProcessor
         }
 
         /// <summary>
+        /// Shows the designer's item in the item viewer.
+        /// </summary>
+        public void ViewItem()
+        {
+            ViewItem(Item);
+        }
+
+        /// <summary>
+        /// Shows the item in the item viewer with the options its designer sets.
+        /// </summary>
+        public void ViewItem(ISessionItem item)
+        {
+            if (item != null && BPManager.Instance.ItemViewer != null)
+            {
+                ViewItem(item, BPViewerOptions.CreateItemOptions(item));
+            }
+        }
+
+        /// <summary>
+        /// Makes the sample image the current one and shows it.
+        /// </summary>
+        public void ViewSampleImage(ISampleImage sampleImage)
+        {
+            if (sampleImage != null && BPManager.Instance.ItemViewer != null)
+            {
+                ViewSampleImage(sampleImage, BPViewerOptions.CreateItemOptions(sampleImage));
+            }
+        }
+
+        public void ViewSampleImage(ISampleImage sampleImage, BPViewerOptions options)
+        {
+            CurrentSampleImage = sampleImage;
+            ViewItem(sampleImage, options);
+        }
+
+        private void ViewItem(ISessionItem item, BPViewerOptions options)
+        {
+            if (item != null && BPManager.Instance.ItemViewer != null)
+            {
+                BPManager.Instance.ItemViewer.ViewItem(item, options);
+                OnAfterViewItem(item);
+            }
+        }
+
+        /// <summary>
         /// Shows the annotations the item's processes add; the base item adds none.
         /// </summary>
         protected virtual bool ShowItemAnnotations(bool clearOnFirst)

@@ -816,6 +816,25 @@ namespace Obnevio.BatchProcessor.ComponentModel
         }
 
         /// <summary>
+        /// All the fields: those of the template, then the additional fields.
+        /// </summary>
+        [Browsable(false)]
+        [System.Xml.Serialization.XmlIgnore]
+        public IList<FieldProperties> Fields
+        {
+            get
+            {
+                List<FieldProperties> fields = new List<FieldProperties>();
+                for (int i = 0; i < Template.Count; i++)
+                {
+                    fields.Add(Template[i]);
+                }
+                fields.AddRange(additionalFields);
+                return fields;
+            }
+        }
+
+        /// <summary>
         /// The field of that name: a template field before an additional field; null when there
         /// is none.
         /// </summary>
