@@ -17,6 +17,16 @@ public interface ISessionProcessor
     bool ChangeSession( ISession newSession );
 
     /// <summary>
+    /// While set, progress is not shown on the status bar.
+    /// </summary>
+    bool IgnoreProgressEvents { get; set; }
+
+    /// <summary>
+    /// The folder the session's scanned and stored files go to.
+    /// </summary>
+    string SessionOutputDirectory { get; }
+
+    /// <summary>
     /// Creates a new document with an initial Id and masterxml.
     /// </summary>
     /// <param name="documentXml">Master xml to represent the document</param>

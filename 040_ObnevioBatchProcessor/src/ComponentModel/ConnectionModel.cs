@@ -45,6 +45,8 @@ namespace Obnevio.BatchProcessor.ComponentModel
         public PageStore PageStore { get { return pageStore; } }
         /// <summary>The signature to sign the stored document with; null for none.</summary>
         public SignatureProperties Signature { get; set; }
+        /// <summary>The folder the document is stored in.</summary>
+        public FolderProperties ParentFolder { get; set; }
     }
 
     /// <summary>A folder entry.</summary>

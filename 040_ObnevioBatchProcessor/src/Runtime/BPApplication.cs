@@ -90,6 +90,16 @@ namespace Obnevio.BatchProcessor.Runtime
         public bool IsRunning { get; protected set; }
 
         /// <summary>
+        /// Whether the application runs in test mode (on a data directory of its own).
+        /// </summary>
+        public bool IsTest { get; set; }
+
+        /// <summary>
+        /// Whether a session is being downloaded from the server.
+        /// </summary>
+        public bool IsDownloading { get; set; }
+
+        /// <summary>
         /// Gets the application's primary form.
         /// </summary>
         public virtual AbstractUIForm Form

@@ -379,21 +379,34 @@ namespace Obnevio.BatchProcessor.Runtime
             ReportProcessingSummary();
         }
 
+        /// <summary>
+        /// Whether the application runs without its user interface.
+        /// </summary>
+        public bool IsSilent
+        {
+            get { return BPManager.Application != null && BPManager.Application.IsSilent; }
+        }
+
+        /// <summary>
+        /// While set, progress is not shown on the status bar.
+        /// </summary>
+        public bool IgnoreProgressEvents { get; set; }
+
         public virtual void StartProgress(string itemName, int minimum, int maximum, int step)
         {
-            if (BPManager.Instance.StatusBar != null)
+            if (BPManager.Instance.StatusBar != null && !IgnoreProgressEvents)
                 BPManager.Instance.StatusBar.StartStatusEvent(itemName, minimum, maximum, step);
         }
 
         public virtual void UpdateProgress(string itemName, int progress)
         {
-            if (BPManager.Instance.StatusBar != null)
+            if (BPManager.Instance.StatusBar != null && !IgnoreProgressEvents)
                 BPManager.Instance.StatusBar.UpdateStatusEvent(itemName, progress);
         }
 
         public virtual void CompleteProgress(string itemName)
         {
-            if (BPManager.Instance.StatusBar != null)
+            if (BPManager.Instance.StatusBar != null && !IgnoreProgressEvents)
                 BPManager.Instance.StatusBar.StopStatusEvent();
         }
 
