@@ -27,6 +27,16 @@ public interface ISessionProcessor
     string SessionOutputDirectory { get; }
 
     /// <summary>
+    /// Whether the session's engine is scanning.
+    /// </summary>
+    bool IsScanning { get; }
+
+    /// <summary>
+    /// The engine adapter the processor drives.
+    /// </summary>
+    ISessionAdapter SessionAdapter { get; set; }
+
+    /// <summary>
     /// Creates a new document with an initial Id and masterxml.
     /// </summary>
     /// <param name="documentXml">Master xml to represent the document</param>

@@ -12,8 +12,73 @@ namespace Obnevio.Project
     public class CommandGroup : Command
     {
         private LfMenu menu;
+        private readonly System.Collections.Generic.List<Command> commands = new System.Collections.Generic.List<Command>();
 
         public event EventHandler MenuChanged;
+
+        public CommandGroup()
+        {
+            // A click on the group runs its active command only, or else each of its commands.
+            Clicked += (sender, e) =>
+            {
+                if (ClickActiveCommandOnly)
+                {
+                    if (ActiveCommand != null)
+                    {
+                        ActiveCommand.Click(sender);
+                    }
+                }
+                else
+                {
+                    foreach (Command command in commands.ToArray())
+                    {
+                        command.Click(sender);
+                    }
+                }
+            };
+        }
+
+        /// <summary>
+        /// The command a click on the group runs when ClickActiveCommandOnly is set.
+        /// </summary>
+        public Command ActiveCommand { get; set; }
+
+        public bool ClickActiveCommandOnly { get; set; }
+
+        /// <summary>
+        /// Puts the command of that id into the group and its menu; returns the command (null
+        /// when no command has that id).
+        /// </summary>
+        public Command AddCommand(string id)
+        {
+            Command command = BaseProject.CommandManager[id];
+            if (command != null)
+            {
+                commands.Add(command);
+            }
+            if (Menu == null)
+            {
+                Menu = new LfMenu();
+            }
+            Menu.Items.Add(id);
+            return command;
+        }
+
+        /// <summary>
+        /// Brings the group's commands up to date; the group stays visible only while one of
+        /// them is, and becomes enabled when one of them is visible and enabled.
+        /// </summary>
+        public void RequestGroupUpdate(object source, ref bool visible, ref bool enabled)
+        {
+            bool anyVisible = false;
+            foreach (Command command in commands)
+            {
+                command.RequestUpdate(source);
+                anyVisible |= command.Visible;
+                enabled |= command.Visible && command.Enabled;
+            }
+            visible &= anyVisible;
+        }
 
         public LfMenu Menu
         {

@@ -392,6 +392,14 @@ namespace Obnevio.BatchProcessor.Runtime
         /// </summary>
         public bool IgnoreProgressEvents { get; set; }
 
+        /// <summary>
+        /// Whether the current session's engine is scanning (see BPManager.IsScanning).
+        /// </summary>
+        public bool IsScanning
+        {
+            get { return BPManager.Instance.CurrentSession != null && BPManager.IsScanning; }
+        }
+
         public virtual void StartProgress(string itemName, int minimum, int maximum, int step)
         {
             if (BPManager.Instance.StatusBar != null && !IgnoreProgressEvents)

@@ -186,6 +186,11 @@ namespace Obnevio.Project
         /// <summary>
         /// Asks the update handlers to bring the command's state up to date.
         /// </summary>
+        public void RequestUpdate(object sender)
+        {
+            RequestUpdate(sender, null, CommandSource.Unknown);
+        }
+
         public void RequestUpdate(object sender, object userData, CommandSource source)
         {
             CommandUpdateHandler handler = Update;
