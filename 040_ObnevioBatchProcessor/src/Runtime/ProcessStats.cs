@@ -76,6 +76,74 @@ namespace Obnevio.BatchProcessor.Runtime
                 totalDocs ++;
         }
 
+        private int totalUnidentifiedDocs;
+        private readonly System.Collections.Generic.Dictionary<string, int> pageCountByClass = new System.Collections.Generic.Dictionary<string, int>();
+        private readonly System.Collections.Generic.Dictionary<string, int> documentCountByClass = new System.Collections.Generic.Dictionary<string, int>();
+
+        /// <summary>
+        /// Counts a page of a document of the class.
+        /// </summary>
+        public void RecordPage(string documentClassName)
+        {
+            if (IsActive)
+            {
+                totalPages ++;
+                Increment(pageCountByClass, documentClassName);
+            }
+        }
+
+        /// <summary>
+        /// Counts a document of the class.
+        /// </summary>
+        public void RecordDocument(string documentClassName)
+        {
+            if (IsActive)
+            {
+                totalDocs ++;
+                Increment(documentCountByClass, documentClassName);
+            }
+        }
+
+        public void RecordUnidentifiedPage()
+        {
+            RecordPage(true);
+        }
+
+        /// <summary>
+        /// Counts a document that no class identified (it is one of the total documents too).
+        /// </summary>
+        public void RecordUnidentifiedDocument()
+        {
+            if (IsActive)
+            {
+                totalDocs ++;
+                totalUnidentifiedDocs ++;
+            }
+        }
+
+        public int TotalUnidentifiedDocuments
+        {
+            get { return totalUnidentifiedDocs; }
+        }
+
+        public System.Collections.Generic.IDictionary<string, int> PageCountByClass
+        {
+            get { return pageCountByClass; }
+        }
+
+        public System.Collections.Generic.IDictionary<string, int> DocumentCountByClass
+        {
+            get { return documentCountByClass; }
+        }
+
+        private static void Increment(System.Collections.Generic.Dictionary<string, int> counts, string key)
+        {
+            key = key ?? string.Empty;
+            int count;
+            counts.TryGetValue(key, out count);
+            counts[key] = count + 1;
+        }
+
         public void Resume()
         {
             this.isActive = true;
