@@ -13,6 +13,53 @@ namespace Obnevio.BatchProcessor.ComponentModel.Design
     public class ProcessDesigner : BPTypedItemDesigner<ProcessProxy>, Obnevio.ComponentModel.ISupportEditMenu
     {
         /// <summary>
+        /// A name no other process of the type has in any document class of the session, made
+        /// from the proposed name the way DocumentClassDesigner.GetUniqueName makes class names.
+        /// </summary>
+        public static string GetUniqueName(string proposedName, bool useCopyFormat, ProcessProxy process, Type processType)
+        {
+            string testName = proposedName;
+            for (int i = 1; ProcessNameInUse(testName, process, processType); i++)
+            {
+                if (useCopyFormat)
+                {
+                    testName = i == 1 ? string.Format(Resources.CopyFormat, proposedName) : string.Format(Resources.CopyFormat2, proposedName, i);
+                }
+                else
+                {
+                    testName = string.Format(Resources.DuplicateNameFormat, proposedName, i + 1);
+                }
+            }
+            return testName;
+        }
+
+        private static bool ProcessNameInUse(string name, ProcessProxy process, Type processType)
+        {
+            if (BPManager.Instance.CurrentSession == null || BPManager.Instance.CurrentSession.ClassManager == null)
+            {
+                return false;
+            }
+            foreach (DocumentClass documentClass in BPManager.Instance.CurrentSession.ClassManager)
+            {
+                foreach (ProcessList list in new ProcessList[] { documentClass.Identifications, documentClass.ImageProcesses, documentClass.PostProcesses, documentClass.EndIdentifications })
+                {
+                    if (list == null)
+                    {
+                        continue;
+                    }
+                    foreach (ProcessProxy other in list)
+                    {
+                        if (other != process && other.GetType() == processType && string.Equals(other.Name, name, StringComparison.CurrentCultureIgnoreCase))
+                        {
+                            return true;
+                        }
+                    }
+                }
+            }
+            return false;
+        }
+
+        /// <summary>
         /// Shows again the properties of the process that depend on whether it identifies pages
         /// (after it moved between identifications and processes).
         /// </summary>
