@@ -834,6 +834,19 @@ namespace Obnevio.BatchProcessor
         private static Dictionary<Type, Type> designerTypeCache;
 
         /// <summary>
+        /// Makes CreateItemDesigner use the designer type for items of the type, in place of the
+        /// one the item type's Designer attribute names.
+        /// </summary>
+        public static void SetDesignerType(Type itemType, Type designerType)
+        {
+            if (designerTypeCache == null)
+            {
+                designerTypeCache = new Dictionary<Type, Type>();
+            }
+            designerTypeCache[itemType] = designerType;
+        }
+
+        /// <summary>
         /// Creates an item designer
         /// </summary>
         /// <param name="item"></param>
