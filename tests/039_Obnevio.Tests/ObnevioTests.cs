@@ -286,3 +286,39 @@ public class TokenEditorTests
         }
     }
 }
+
+public class ProjectSettingsTests
+{
+    [Fact]
+    public void CommonOptionsSavedToTheirFileAreReadBackByTheNextRun()
+    {
+        string file = Path.Combine(Path.GetTempPath(), "obnevio-tests-" + Guid.NewGuid().ToString("N"), "common.xml");
+        SettingsManager first = new SettingsManager();
+        first.CommonOptionsFile = file;
+        first.CommonOptions["Server"] = "capture01";
+        first.SaveCommonSettings();
+
+        SettingsManager next = new SettingsManager();
+        next.CommonOptionsFile = file;
+
+        Assert.Equal("capture01", next.CommonOptions["Server"]);
+    }
+
+    [Fact]
+    public void ShownErrorsAreReportedWithTheirException()
+    {
+        List<Exception> reported = new List<Exception>();
+        EventHandler<Obnevio.ErrorEventArgs> handler = (sender, e) => reported.Add(e.Exception);
+        BaseProject.ShowError += handler;
+        try
+        {
+            InvalidOperationException error = new InvalidOperationException("store failed");
+            BaseProject.ShowErrorMessage(error);
+            Assert.Same(error, Assert.Single(reported));
+        }
+        finally
+        {
+            BaseProject.ShowError -= handler;
+        }
+    }
+}
