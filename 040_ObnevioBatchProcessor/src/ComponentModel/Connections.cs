@@ -36,6 +36,12 @@ namespace Obnevio.BatchProcessor.ComponentModel
         public string Password { get { return password; } set { password = value; } }
         /// <summary>The program the connection is opened for, as the repository shows it.</summary>
         public string ApplicationName { get; set; }
+        /// <summary>Whether the user signs in each time (the password is not saved).</summary>
+        public bool RequireLogin { get; set; }
+        /// <summary>Whether sign-in information for this run has been given; cleared when a sign-in fails.</summary>
+        [NonSerialized]
+        bool loginInformationAvailable;
+        public bool LoginInformationAvailable { get { return loginInformationAvailable; } set { loginInformationAvailable = value; } }
 
         public bool IsEmpty()
         {
@@ -65,6 +71,7 @@ namespace Obnevio.BatchProcessor.ComponentModel
                 writer.WriteAttributeString("Repository", Repository ?? String.Empty);
                 writer.WriteAttributeString("User", User ?? String.Empty);
                 writer.WriteAttributeString("WindowsAuthentication", WindowsAuthentication.ToString());
+                writer.WriteAttributeString("RequireLogin", RequireLogin.ToString());
             }
             XmlTextWriter textWriter = writer as XmlTextWriter;
             if (textWriter != null)
@@ -99,6 +106,7 @@ namespace Obnevio.BatchProcessor.ComponentModel
             ProfileName = connectionProfile.ProfileName;
             User = connectionProfile.User;
             WindowsAuthentication = connectionProfile.WindowsAuthentication;
+            RequireLogin = connectionProfile.RequireLogin;
             Password = connectionProfile.Password;
             ApplicationName = connectionProfile.ApplicationName;
             return true;
@@ -118,6 +126,7 @@ namespace Obnevio.BatchProcessor.ComponentModel
             Repository = reader.GetAttribute("Repository");
             User = reader.GetAttribute("User");
             WindowsAuthentication = reader.GetAttribute("WindowsAuthentication") == Boolean.TrueString;
+            RequireLogin = reader.GetAttribute("RequireLogin") == Boolean.TrueString;
             XmlTextReader textReader = reader as XmlTextReader;
             if (textReader != null && !reader.IsEmptyElement)
             {
@@ -148,6 +157,11 @@ namespace Obnevio.BatchProcessor.ComponentModel
         public string AuthenticationDisplayText()
         {
             return WindowsAuthentication ? "Windows authentication" : String.Format("User: {0}", User);
+        }
+
+        public string AuthenticationToString()
+        {
+            return AuthenticationDisplayText();
         }
     }
 
