@@ -486,6 +486,51 @@ namespace Obnevio.BatchProcessor.ComponentModel
             return values.Remove(fieldName);
         }
 
+        /// <summary>Removes the field's value (see Remove); its verification marks stay.</summary>
+        public void DeleteFieldValue(string fieldName)
+        {
+            Remove(fieldName);
+        }
+
+        FieldVerificationMap verificationMap;
+
+        /// <summary>The verification marks of the fields, by field name.</summary>
+        public FieldVerificationMap VerificationMap
+        {
+            get { return verificationMap ?? (verificationMap = new FieldVerificationMap()); }
+        }
+
+        public bool HasVerificationMap
+        {
+            get { return verificationMap != null && verificationMap.Count > 0; }
+        }
+
+        /// <summary>Puts the mark on the field, in place of the field's mark of the same mark id.</summary>
+        public void SetVerificationMark(string fieldName, FieldVerificationMark mark)
+        {
+            FieldVerificationMarkMap marks;
+            if (!VerificationMap.TryGetValue(fieldName, out marks))
+            {
+                marks = new FieldVerificationMarkMap();
+                VerificationMap[fieldName] = marks;
+            }
+            marks[mark.MarkId] = mark;
+        }
+
+        /// <summary>Whether the field has verification marks and all of them are Verified.</summary>
+        public bool GetIsFieldVerified(string fieldName)
+        {
+            FieldVerificationMarkMap marks;
+            if (verificationMap == null || !verificationMap.TryGetValue(fieldName, out marks) || marks.Count == 0)
+                return false;
+            foreach (FieldVerificationMark mark in marks.Values)
+            {
+                if (mark.Status != FieldVerificationStatus.Verified)
+                    return false;
+            }
+            return true;
+        }
+
         public void Clear()
         {
             names.Clear();

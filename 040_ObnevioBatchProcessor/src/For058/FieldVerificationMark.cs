@@ -36,4 +36,21 @@ namespace Obnevio.BatchProcessor.ComponentModel
     public class FieldVerificationMarkMap : Dictionary<string, FieldVerificationMark>
     {
     }
+
+    /// <summary>The marks of the fields of a document, by field name.</summary>
+    [Serializable]
+    public class FieldVerificationMap : Dictionary<string, FieldVerificationMarkMap>
+    {
+        /// <summary>Gives the field a copy of the marks.</summary>
+        public void Assign(string fieldName, FieldVerificationMarkMap marks)
+        {
+            FieldVerificationMarkMap copy = new FieldVerificationMarkMap();
+            if (marks != null)
+            {
+                foreach (KeyValuePair<string, FieldVerificationMark> mark in marks)
+                    copy[mark.Key] = mark.Value;
+            }
+            this[fieldName] = copy;
+        }
+    }
 }
