@@ -98,6 +98,12 @@ namespace Obnevio.BatchProcessor.ComponentModel
 
         public FieldType Type { get; set; }
 
+        /// <summary>The field's name in lower case (invariant culture), the key field lists match by.</summary>
+        public string InvariantName
+        {
+            get { return Name == null ? null : Name.ToLowerInvariant(); }
+        }
+
         /// <summary>The messages of the last validation of the field's value.</summary>
         public List<string> ValidationErrors
         {
@@ -204,6 +210,12 @@ namespace Obnevio.BatchProcessor.ComponentModel
         {
             get { return fields.Count; }
         }
+
+        /// <summary>The invariant names of the fields the template requires.</summary>
+        public List<string> TemplateRequiredFields { get; } = new List<string>();
+
+        /// <summary>The template's default field, by name.</summary>
+        public string DefaultFieldName { get; set; }
 
         public FieldProperties this[int index]
         {
