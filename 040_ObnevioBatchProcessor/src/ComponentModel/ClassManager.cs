@@ -186,6 +186,12 @@ namespace Obnevio.BatchProcessor.ComponentModel
         {
             get { return innerList.Count; }
         }
+        /// <summary>The number of enabled document classes.</summary>
+        [Browsable( false )]
+        public int EnabledCount
+        {
+            get { return innerList.FindAll( c => c.Enabled ).Count; }
+        }
         /// <summary/>
         [Browsable( false )]
         public bool IsReadOnly

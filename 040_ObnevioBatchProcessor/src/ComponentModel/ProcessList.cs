@@ -382,6 +382,13 @@ namespace Obnevio.BatchProcessor.ComponentModel
             get { return innerList.Count; }
         }
 
+        /// <summary>The number of enabled processes in the list.</summary>
+        [System.ComponentModel.Browsable(false)]
+        public int EnabledCount
+        {
+            get { return innerList.FindAll(p => p.Enabled).Count; }
+        }
+
         [System.ComponentModel.Browsable(false)]
         public bool IsReadOnly
         {
