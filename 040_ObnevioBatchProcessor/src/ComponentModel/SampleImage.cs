@@ -93,6 +93,42 @@ namespace Obnevio.BatchProcessor.ComponentModel
             get { return !String.IsNullOrEmpty(TextFile) && File.Exists(TextFile) ? File.ReadAllText(TextFile) : String.Empty; }
         }
 
+        /// <summary>Gets whether the sample's image file exists.</summary>
+        [Browsable(false)]
+        public bool HasImage
+        {
+            get { return !String.IsNullOrEmpty(ImageFile) && File.Exists(ImageFile); }
+        }
+
+        /// <summary>Gets whether the sample's OCR text file exists.</summary>
+        [Browsable(false)]
+        public bool HasText
+        {
+            get { return !String.IsNullOrEmpty(TextFile) && File.Exists(TextFile); }
+        }
+
+        /// <summary>
+        /// Deletes the sample's OCR text and its word locations (they belong to an image that is
+        /// being replaced).
+        /// </summary>
+        public void DeleteText()
+        {
+            foreach (string file in new[] { TextFile, LocFile })
+            {
+                try
+                {
+                    if (!String.IsNullOrEmpty(file) && File.Exists(file))
+                        File.Delete(file);
+                }
+                catch (IOException ex)
+                {
+                    BaseProject.ShowErrorMessage(ex);
+                }
+            }
+            TextFile = null;
+            LocFile = null;
+        }
+
         /// <summary>Gets whether the sample is an electronic document that is converted to an image; an image file is not.</summary>
         [Browsable(false)]
         public virtual bool IsConvertible
