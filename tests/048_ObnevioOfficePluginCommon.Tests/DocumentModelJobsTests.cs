@@ -10,44 +10,11 @@ using Obnevio.OfficePlugin.Connector;
 using Obnevio.OfficePlugin.Connector.LFSOWrapper;
 using Obnevio.RepositoryAccess;
 using Obnevio.WebAccess.ClientLib;
+using Obnevio.OfficePlugin.Connector.Tests;
 using Xunit;
 
 namespace Obnevio.OfficePlugin.Common.Tests
 {
-    /// <summary>The repository server stand-in (stubs/RepositoryServer) on a free port and an empty store.</summary>
-    public sealed class RepositoryServerProcess : IDisposable
-    {
-        private readonly Process process;
-        private readonly string dataDirectory = Path.Combine(Path.GetTempPath(), "docmodel-test-" + Guid.NewGuid().ToString("N"));
-
-        public RepositoryServerProcess()
-        {
-            TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
-            probe.Start();
-            Port = ((IPEndPoint)probe.LocalEndpoint).Port;
-            probe.Stop();
-            DirectoryInfo dir = new DirectoryInfo(Path.GetDirectoryName(typeof(RepositoryServerProcess).Assembly.Location));
-            while (!File.Exists(Path.Combine(dir.FullName, "stubs/RepositoryServer/bin/Debug/RepositoryServer.exe")))
-                dir = dir.Parent;
-            process = Process.Start(new ProcessStartInfo("mono", string.Format("\"{0}\" -port {1} -data \"{2}\"",
-                Path.Combine(dir.FullName, "stubs/RepositoryServer/bin/Debug/RepositoryServer.exe"), Port, dataDirectory))
-                { UseShellExecute = false, RedirectStandardOutput = true });
-            System.Threading.ManualResetEventSlim listening = new System.Threading.ManualResetEventSlim();
-            process.OutputDataReceived += (sender, e) => listening.Set();
-            process.BeginOutputReadLine();
-            listening.Wait(TimeSpan.FromSeconds(60));
-        }
-
-        public int Port { get; private set; }
-
-        public void Dispose()
-        {
-            process.Kill();
-            process.WaitForExit();
-            Directory.Delete(dataDirectory, true);
-        }
-    }
-
     /// <summary>
     /// The document model's jobs on a repository document opened through Web Access: metadata
     /// committed from the metadata dialog, and check-out then check-in as a new version.
@@ -61,15 +28,7 @@ namespace Obnevio.OfficePlugin.Common.Tests
 
         public DocumentModelJobsTests(RepositoryServerProcess server)
         {
-            Session session = new Session();
-            session.LogIn("admin", "admin", new RepositoryRegistration("127.0.0.1:" + server.Port, "REPO"));
-            FieldInfo field = Field.Create(new FieldInfo(FieldType.String) { Name = "Client" + unique, Length = 40 }, false, session);
-            TemplateInfo template = new TemplateInfo { Name = "Letters" + unique };
-            template.AddField(field.Name);
-            Template.Create(template, false, session);
-            session.LogOut();
-            fieldName = field.Name;
-            templateName = template.Name;
+            templateName = server.CreateTemplate(unique, out fieldName);
             connector = new ConnectorProxy(App.Instance.CreateConnector(new RepositoryAdapter { Name = "REPO", WAURL = "http://127.0.0.1:" + server.Port + "/WebAccess/OfficeIntegrationService.asmx" }));
             connector.Login("admin", "admin");
         }

@@ -5,6 +5,7 @@ using Obnevio.OfficePlugin.Common.ComponentModel;
 using Obnevio.OfficePlugin.Connector;
 using Obnevio.OfficePlugin.Connector.LFSOWrapper;
 using Obnevio.WebAccess.ClientLib;
+using Obnevio.OfficePlugin.Connector.Tests;
 using Xunit;
 
 namespace Obnevio.OfficePlugin.Common.Tests

@@ -8,6 +8,7 @@ using Obnevio.OfficePlugin.Common.DocModel;
 using Obnevio.OfficePlugin.Connector;
 using Obnevio.OfficePlugin.Connector.LFSOWrapper;
 using Obnevio.WebAccess.ClientLib;
+using Obnevio.OfficePlugin.Connector.Tests;
 using Xunit;
 
 namespace Obnevio.OfficePlugin.Common.Tests
