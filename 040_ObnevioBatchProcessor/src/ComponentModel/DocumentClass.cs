@@ -33,7 +33,7 @@ namespace Obnevio.BatchProcessor.ComponentModel
         /// -1 is the starting value.
         /// </summary>
         private int insertAfterPageNumber = -1;
-        private SendingDocumentOptions sendingOptions;
+        private SendingDocumentOptions sendingOptions = new SendingDocumentOptions();
         private int entryID;
         private Identifications identifications;
         private ImageProcesses imageProcesses;
@@ -165,7 +165,6 @@ namespace Obnevio.BatchProcessor.ComponentModel
             }
         }
 
-        [Obnevio.ComponentModel.EditControl( typeof( Obnevio.UI.EditPanel.EditRadioEnumControl ), new Object[] { typeof( SendingDocumentOptions ) }, false )]
         [Obnevio.ComponentModel.Sortable( 21 )]
         [SRDisplayName( "SendingDocumentOptions_DisplayName" )]
         [SRInstructions( "SendingDocumentOptions_Instructions" )]
@@ -428,7 +427,8 @@ namespace Obnevio.BatchProcessor.ComponentModel
             writer.WriteElementString( "Name", Name );
             writer.WriteElementString( "DocumentLength", DocumentLength.ToString() );
             writer.WriteElementString( "Count", Count.ToString() );
-            writer.WriteElementString( "SendingOptions", SendingDocumentOptions.ToString() );
+            // Create, or Replace when documents merge into the existing ones.
+            writer.WriteElementString( "SendingOptions", SendingDocumentOptions.ReplaceExisting ? "Replace" : "Create" );
             base.OnWriteSessionXmlProperties( writer, provider );
 
             //*------------------Identifications------------*
@@ -455,8 +455,8 @@ namespace Obnevio.BatchProcessor.ComponentModel
                 name = reader.ReadElementContentAsString();
                 documentLength = reader.ReadElementContentAsInt();
                 count = reader.ReadElementContentAsString();
-                // Enum.Parse throws if the stored name is not a SendingDocumentOptions value.
-                sendingOptions = (SendingDocumentOptions)Enum.Parse( typeof( SendingDocumentOptions ), reader.ReadElementContentAsString() );
+                // Every stored option but Create (Replace, Append, Prepend) adds to the existing document.
+                sendingOptions = new SendingDocumentOptions { ReplaceExisting = reader.ReadElementContentAsString() != "Create" };
                 base.OnReadSessionXmlProperties( reader, version, provider );
 
                 //*------------------Identifications----*

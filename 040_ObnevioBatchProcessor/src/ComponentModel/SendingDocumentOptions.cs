@@ -1,20 +1,51 @@
+using System;
+using System.Xml;
+
 namespace Obnevio.BatchProcessor.ComponentModel;
 
 /// <summary>
-/// Processed document disposition options.
+/// Processed document disposition options: whether a document replaces (merges into) the one
+/// already in the repository or is created anew, and how new and merged documents are versioned.
 /// </summary>
-public enum SendingDocumentOptions
+[Serializable]
+public class SendingDocumentOptions
 {
     /// <summary>
-    /// SRInstructions gives each option a resource key for instruction text rather than a display
-    /// name.
+    /// Whether the document is merged into the existing one of the same name rather than created.
     /// </summary>
-    [SRInstructions( "SendingDocument_CreateInstr" )]
-    Create,
-    [SRInstructions( "SendingDocument_AppendInstr" )]
-    Append,
-    [SRInstructions( "SendingDocument_ReplaceInstr" )]
-    Replace,
-    [SRInstructions( "SendingDocument_PrependInstr" )]
-    Prepend
+    public bool ReplaceExisting { get; set; }
+
+    public bool VersionNewDocuments { get; set; }
+
+    public bool VersionMergedDocuments { get; set; }
+
+    public string VersionComment { get; set; } = String.Empty;
+
+    /// <summary>
+    /// Whether the folders of the document's path must already exist.
+    /// </summary>
+    public bool ValidateFolderStructure { get; set; }
+
+    public void WriteXml(XmlWriter writer, IServiceProvider provider)
+    {
+        writer.WriteStartElement("SendingDocumentOptions");
+        writer.WriteAttributeString("ReplaceExisting", ReplaceExisting.ToString());
+        writer.WriteAttributeString("VersionNewDocuments", VersionNewDocuments.ToString());
+        writer.WriteAttributeString("VersionMergedDocuments", VersionMergedDocuments.ToString());
+        writer.WriteAttributeString("VersionComment", VersionComment ?? String.Empty);
+        writer.WriteAttributeString("ValidateFolderStructure", ValidateFolderStructure.ToString());
+        writer.WriteEndElement();
+    }
+
+    public void ReadXml(XmlReader reader, Version version, IServiceProvider provider)
+    {
+        reader.MoveToContent();
+        if (reader.Name != "SendingDocumentOptions") return;
+        ReplaceExisting = reader.GetAttribute("ReplaceExisting") == Boolean.TrueString;
+        VersionNewDocuments = reader.GetAttribute("VersionNewDocuments") == Boolean.TrueString;
+        VersionMergedDocuments = reader.GetAttribute("VersionMergedDocuments") == Boolean.TrueString;
+        VersionComment = reader.GetAttribute("VersionComment") ?? String.Empty;
+        ValidateFolderStructure = reader.GetAttribute("ValidateFolderStructure") == Boolean.TrueString;
+        reader.Skip();
+    }
 }
