@@ -536,6 +536,15 @@ namespace Obnevio.BatchProcessor.ComponentModel
             }
         }
 
+        /// <summary>The item's key in the session tree (see <see cref="ISessionItem.Key"/>).</summary>
+        [Obnevio.ComponentModel.DesignerVisibleAttribute(false)]
+        [Browsable(false)]
+        public string Key
+        {
+            get { return treekey; }
+            set { treekey = value; }
+        }
+
         [Browsable(false)]
         protected abstract SessionItemType ItemType { get;}
 
@@ -1160,7 +1169,7 @@ namespace Obnevio.BatchProcessor.ComponentModel
         /// Creates a new Fields object with the same template and a copy of the field values.
         /// </summary>
         /// <returns>A copy of the Fields object.</returns>
-        public object Clone()
+        public BPFields Clone()
         {
             BPFields clonee = CreateCloneObject();
             // The template instance is shared with the original, not copied. The values are copied
@@ -1171,8 +1180,26 @@ namespace Obnevio.BatchProcessor.ComponentModel
 
         }
 
+        object ICloneable.Clone()
+        {
+            return Clone();
+        }
+
         [NonSerialized]
         Dictionary<string, BPFieldDesign> fieldDesigns = new Dictionary<string, BPFieldDesign>();
+
+        /// <summary>The designs made for the fields, by field name in lower case (invariant culture).</summary>
+        [Browsable(false)]
+        public IDictionary<string, BPFieldDesign> Designs
+        {
+            get { return fieldDesigns; }
+        }
+
+        /// <summary>The design of a field, created on first request (see <see cref="GetFieldDesign(FieldProperties, bool)"/>).</summary>
+        public BPFieldDesign GetFieldDesign(FieldProperties field)
+        {
+            return GetFieldDesign(field, false);
+        }
 
         /// <summary>
         /// Gets the design (rank, visibility, masks) of a field for these fields, created on first
@@ -1181,10 +1208,10 @@ namespace Obnevio.BatchProcessor.ComponentModel
         public BPFieldDesign GetFieldDesign(FieldProperties field, bool dontCreate)
         {
             BPFieldDesign design;
-            if (!fieldDesigns.TryGetValue(field.Name, out design) && !dontCreate)
+            if (!fieldDesigns.TryGetValue(field.InvariantName, out design) && !dontCreate)
             {
                 design = CreateFieldDesign(field);
-                fieldDesigns[field.Name] = design;
+                fieldDesigns[field.InvariantName] = design;
             }
             return design;
         }
@@ -1223,6 +1250,121 @@ namespace Obnevio.BatchProcessor.ComponentModel
         public bool TryGetFieldValue(string fieldName, out object[] fieldValue)
         {
             return this.FieldValueStore.TryGetValue(fieldName, out fieldValue);
+        }
+
+        /// <summary>Whether there are any fields (of the template or additional).</summary>
+        [Browsable(false)]
+        public bool HasFields
+        {
+            get { return Template.Count > 0 || additionalFields.Count > 0; }
+        }
+
+        /// <summary>The names of the fields the template requires a value for.</summary>
+        [Browsable(false)]
+        [System.Xml.Serialization.XmlIgnore]
+        public List<string> TemplateRequiredFields { get; } = new List<string>();
+
+        /// <summary>
+        /// The fields the options choose (template and/or additional ones; hidden template fields
+        /// only when asked; no binary fields when printable ones are asked for), in the order the
+        /// sort methods give.
+        /// </summary>
+        public IList<FieldProperties> GetFields(GetFieldOptions options, SortFieldMethods sortMethods)
+        {
+            List<FieldProperties> templateFields = new List<FieldProperties>();
+            List<FieldProperties> independentFields = new List<FieldProperties>();
+            if ((options & GetFieldOptions.Template) != 0)
+            {
+                foreach (FieldProperties field in Template.Fields)
+                {
+                    if ((options & GetFieldOptions.IncludeHiddenTemplateFields) == 0 && IsHiddenField(field))
+                        continue;
+                    if ((options & GetFieldOptions.Printable) != 0 && field.Type == FieldType.Binary)
+                        continue;
+                    templateFields.Add(field);
+                }
+            }
+            if ((options & GetFieldOptions.Independent) != 0)
+            {
+                foreach (FieldProperties field in additionalFields)
+                {
+                    if ((options & GetFieldOptions.Printable) != 0 && field.Type == FieldType.Binary)
+                        continue;
+                    independentFields.Add(field);
+                }
+            }
+            List<FieldProperties> fields = new List<FieldProperties>();
+            if ((sortMethods & SortFieldMethods.TemplateAfterIndependent) != 0)
+            {
+                fields.AddRange(independentFields);
+                fields.AddRange(templateFields);
+            }
+            else
+            {
+                fields.AddRange(templateFields);
+                fields.AddRange(independentFields);
+            }
+            // Enumerable.OrderBy keeps the order of fields that sort alike.
+            IEnumerable<FieldProperties> sorted = fields;
+            if ((sortMethods & SortFieldMethods.Alphabetically) != 0)
+                sorted = System.Linq.Enumerable.OrderBy(sorted, f => f.Name, StringComparer.CurrentCultureIgnoreCase);
+            else if ((sortMethods & SortFieldMethods.SortableProperty) != 0)
+                sorted = System.Linq.Enumerable.OrderBy(sorted, f => GetFieldDesign(f).RankEffective);
+            if ((sortMethods & SortFieldMethods.HiddenLast) != 0)
+                sorted = System.Linq.Enumerable.OrderBy(sorted, f => IsHiddenField(f));
+            return new List<FieldProperties>(sorted);
+        }
+
+        bool IsHiddenField(FieldProperties field)
+        {
+            BPFieldDesign design = GetFieldDesign(field, true);
+            return design != null && design.IsHiddenEffective;
+        }
+
+        /// <summary>The mark id of the verification status set by <see cref="SetFieldVerificationStatus"/>.</summary>
+        const string VerificationStatusMarkId = "Verification";
+
+        /// <summary>Marks the field's value as verified, or as failing verification.</summary>
+        public void SetFieldVerificationStatus(string fieldName, bool verified)
+        {
+            FieldValueStore.SetVerificationMark(fieldName, new FieldVerificationMark(VerificationStatusMarkId, String.Empty,
+                verified ? FieldVerificationStatus.Verified : FieldVerificationStatus.Failed));
+        }
+
+        /// <summary>Removes the field's value.</summary>
+        public void DeleteFieldValue(FieldProperties field)
+        {
+            FieldValueStore.DeleteFieldValue(field.Name);
+        }
+
+        /// <summary>Copies the field values into another store, in place of its values.</summary>
+        public void CopyFieldValuesTo(FieldValueStore target)
+        {
+            target.Assign(FieldValueStore);
+        }
+
+        /// <summary>Takes a copy of another store's values, in place of these fields' values.</summary>
+        public void CopyFieldValuesFrom(FieldValueStore source)
+        {
+            FieldValueStore.Assign(source);
+        }
+
+        /// <summary>Reads field values written by <see cref="FieldValueStore.WriteXml"/> into these fields' values.</summary>
+        public void ReadFieldValueStore(XmlReader reader, Version version, IServiceProvider provider)
+        {
+            FieldValueStore.ReadXml(reader, version, provider);
+        }
+
+        /// <summary>Writes the template and the values, as the session does.</summary>
+        public void WriteXml(XmlWriter writer, IServiceProvider provider)
+        {
+            OnWriteSessionXml(writer, provider);
+        }
+
+        /// <summary>Reads what <see cref="WriteXml"/> wrote.</summary>
+        public void ReadXml(XmlReader reader, Version version, IServiceProvider provider)
+        {
+            OnReadSessionXml(reader, version, provider);
         }
 
     }

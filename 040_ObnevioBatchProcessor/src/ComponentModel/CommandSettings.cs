@@ -52,6 +52,9 @@ namespace Obnevio.BatchProcessor.ComponentModel
         /// The stamp is a image stamp
         /// </summary>
         [SRDisplayName("StampTypeImageDisplayName")]
-        Image
+        Image,
+
+        // The name the QuickFields session exporter gives Image.
+        Graphic = Image
     }
 }

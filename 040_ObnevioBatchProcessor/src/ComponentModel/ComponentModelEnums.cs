@@ -61,7 +61,7 @@ namespace Obnevio.BatchProcessor.ComponentModel
         /// Leaves the selection where it was.
         /// </summary>
         [SRDisplayName("SelectionAfterCreation_NoChange")]
-        NoChange,
+        Stay,
     }
 
     /// <summary>
@@ -73,7 +73,7 @@ namespace Obnevio.BatchProcessor.ComponentModel
         /// Selects the target folder after the move.
         /// </summary>
         [SRDisplayName("SelectionAfterFolderMove_TargetFolder")]
-        TargetFolder,
+        MoveToNew,
 
         /// <summary>
         /// Selects the moved document.
@@ -97,7 +97,7 @@ namespace Obnevio.BatchProcessor.ComponentModel
         /// Leaves the selection where it was after the split.
         /// </summary>
         [SRDisplayName("SelectionAfterSplit_NoChange")]
-        NoChange,
+        Stay,
     }
 
     /// <summary>
@@ -118,6 +118,18 @@ namespace Obnevio.BatchProcessor.ComponentModel
         /// A high bit, so it can be combined with any ordering.
         /// </summary>
         HiddenLast = 0x1000,
+        /// <summary>
+        /// By field name, whatever the sortable property says.
+        /// </summary>
+        Alphabetically = 8,
+        /// <summary>
+        /// Template fields, then the independent ones (no field is left out by the sort).
+        /// </summary>
+        AllFields = TemplateBeforeIndependent,
+        /// <summary>
+        /// The order the fields are displayed in: by the sortable property.
+        /// </summary>
+        DisplayOrder = SortableProperty,
         /// <summary>
         /// The default sort uses only the sortable property.
         /// </summary>

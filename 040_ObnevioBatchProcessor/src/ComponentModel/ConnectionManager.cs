@@ -39,6 +39,22 @@ namespace Obnevio.BatchProcessor
                 connections.RemoveAll(c => SameConnection(c, repository, user));
         }
 
+        /// <summary>
+        /// Disconnects all repositories: the connections kept are dropped, and each opens again
+        /// (and is reported again) when it is next used.
+        /// </summary>
+        public static void Restart()
+        {
+            lock (connections)
+                connections.Clear();
+        }
+
+        /// <summary>Drops all the connections kept, as the program ends.</summary>
+        public static void ShutDown()
+        {
+            Restart();
+        }
+
         /// <summary>Returns the connections open now.</summary>
         public static List<ConnectionStatusData> RetrieveConnectionStatus()
         {

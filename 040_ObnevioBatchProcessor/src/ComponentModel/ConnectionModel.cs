@@ -142,8 +142,23 @@ namespace Obnevio.BatchProcessor.ComponentModel
     {
     }
 
+    /// <summary>How a document is created in the repository.</summary>
     public class CreateDocumentOptions
     {
+        /// <summary>The id of the link type that relates a new document to the existing one of its name; 0 for none.</summary>
+        public int Link { get; set; }
+        public bool VersionMergedDocuments { get; set; }
+        public bool VersionNewDocuments { get; set; }
+        /// <summary>Whether the document is merged into the existing one of the same name rather than created.</summary>
+        public bool ReplaceExisting { get; set; }
+        /// <summary>Whether a document whose name is taken is created under a new name.</summary>
+        public bool AutoRename { get; set; } = true;
+        /// <summary>Whether the stored document's text is indexed for search.</summary>
+        public bool IndexDocument { get; set; } = true;
+        /// <summary>Whether the folders of the document's path must already exist.</summary>
+        public bool VerifyFolderExists { get; set; }
+        /// <summary>Whether a blank document name is an error (else the default name is taken).</summary>
+        public bool ReportBlankNames { get; set; } = true;
     }
 
     /// <summary>Told of each step while a document is stored.</summary>
@@ -153,7 +168,7 @@ namespace Obnevio.BatchProcessor.ComponentModel
     }
 
     /// <summary>Stores documents and folders into a repository; made by the connection factory.</summary>
-    public interface IDocumentStore
+    public interface IDocumentStore : IDisposable
     {
         Obnevio.BatchProcessor.Runtime.DocumentStoreResult<FolderProperties> CreateFolder(FolderProperties folder, CreateFolderOptions options);
         Obnevio.BatchProcessor.Runtime.DocumentStoreResult<DocumentProperties> CreateDocument(DocumentProperties document, FolderProperties parentFolder, CreateDocumentOptions options, bool silent, IDocumentStoreEvents storeEvents);
@@ -206,6 +221,15 @@ namespace Obnevio.BatchProcessor
         }
 
         public int ErrorCode { get { return HResult; } }
+
+        /// <summary>The repository's error code for a wrong user name or password.</summary>
+        const int InvalidPasswordCode = 9117;
+
+        /// <summary>Whether the repository refused the sign-in (a wrong user name or password).</summary>
+        public bool IsLoginException
+        {
+            get { return (ErrorCode & 0xFFFF) == InvalidPasswordCode; }
+        }
 
         /// <summary>Whether a COM error carries a repository error code (facility ITF, as the repository's codes do).</summary>
         public static bool IsLFSOException(System.Runtime.InteropServices.COMException e)

@@ -61,7 +61,11 @@ namespace Obnevio.BatchProcessor.ComponentModel
             OverwriteIfNotEmpty,
             RetainExisting,
             RetainExistingIfNotEmpty,
-            Append
+            Append,
+            // The names the QuickFields merging options give these.
+            Existing = RetainExisting,
+            ExistingIfNotEmpty = RetainExistingIfNotEmpty,
+            AppendMultivalue = Append
         }
 
         public bool PreserveTemplate { get; set; }

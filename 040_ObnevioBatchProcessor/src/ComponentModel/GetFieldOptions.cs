@@ -39,6 +39,11 @@ namespace Obnevio.BatchProcessor.ComponentModel
         IncludeHiddenTemplateFields = 8,
 
         /// <summary>
+        /// Leave out fields whose values don't print as text (binary fields).
+        /// </summary>
+        Printable = 0x10,
+
+        /// <summary>
         /// Fast operation for a full list.
         /// </summary>
         AllFast = 0x1000,
@@ -47,5 +52,17 @@ namespace Obnevio.BatchProcessor.ComponentModel
         /// Default field options.
         /// </summary>
         Default = Template | Independent | IncludeHiddenTemplateFields,  // 1 + 2 + 8
+
+        // Names the QuickFields callers give these sets.
+        IndependentAndTemplate = Template | Independent,
+        All = Default,
+        /// <summary>
+        /// Every repository field: these fields hold no built-in (program) fields.
+        /// </summary>
+        NoBuiltIn = Default,
+        /// <summary>
+        /// The fields that may be filled and printed: no hidden template fields, no binary fields.
+        /// </summary>
+        UsablePrintableNotHidden = Template | Independent | Printable,
     }
 }

@@ -49,6 +49,18 @@ namespace Obnevio.BatchProcessor.ComponentModel
             set { displayName = value; }
         }
 
+        /// <summary>
+        /// The item as it was before it was brought over (migrated) from another repository
+        /// version, under its name then; null for an item that was not migrated.
+        /// </summary>
+        public ObnevioItemProperties OriginalItem { get; set; }
+
+        /// <summary>Whether the item was brought over from another repository version (see <see cref="OriginalItem"/>).</summary>
+        public bool IsMigrated
+        {
+            get { return OriginalItem != null; }
+        }
+
         public override string ToString()
         {
             return Name;
@@ -132,6 +144,12 @@ namespace Obnevio.BatchProcessor.ComponentModel
         public bool ContainsValue(string value)
         {
             return ListValues.Contains(value);
+        }
+
+        /// <summary>Whether the field's security grants all the rights given.</summary>
+        public bool HasRight(FieldSecurity right)
+        {
+            return (FieldSecurity & right) == right;
         }
 
         internal void WriteXml(XmlWriter writer)
@@ -314,6 +332,9 @@ namespace Obnevio.BatchProcessor.ComponentModel
             return new VolumeProperties(id, name);
         }
 
+        /// <summary>The repository the volume belongs to.</summary>
+        public string Repository { get; set; }
+
         /// <summary>The "no volume chosen" entry (id -1): a document goes to the volume of its folder.</summary>
         public bool IsFolderVolumeTemplate
         {
@@ -436,6 +457,18 @@ namespace Obnevio.BatchProcessor.ComponentModel
         readonly Dictionary<string, object[]> values = new Dictionary<string, object[]>();
         readonly List<string> names = new List<string>();
 
+        public FieldValueStore()
+        {
+        }
+
+        /// <summary>A store holding a copy of another's values (see <see cref="Assign"/>).</summary>
+        public FieldValueStore(FieldValueStore other)
+        {
+            Assign(other);
+            if (other != null)
+                TemplateProperties = other.TemplateProperties;
+        }
+
         /// <summary>The template the values belong to.</summary>
         public TemplateProperties TemplateProperties { get; set; }
 
@@ -465,6 +498,13 @@ namespace Obnevio.BatchProcessor.ComponentModel
                     names.Add(fieldName);
                 values[fieldName] = value;
             }
+        }
+
+        /// <summary>The values of a field, by its name.</summary>
+        public object[] this[FieldProperties field]
+        {
+            get { return this[field.Name]; }
+            set { this[field.Name] = value; }
         }
 
         public int FieldCount
@@ -556,6 +596,61 @@ namespace Obnevio.BatchProcessor.ComponentModel
                 Remove(name);
         }
 
+        /// <summary>Writes the values as a Fields element: a Field (by name) with a Value per value.</summary>
+        public void WriteXml(XmlWriter writer, IServiceProvider provider)
+        {
+            writer.WriteStartElement("Fields");
+            foreach (string name in names)
+            {
+                writer.WriteStartElement("Field");
+                writer.WriteAttributeString("Name", name);
+                if (values[name] != null)
+                    foreach (object value in values[name])
+                        writer.WriteElementString("Value", value == null ? String.Empty : value.ToString());
+                writer.WriteEndElement();
+            }
+            writer.WriteEndElement();
+        }
+
+        /// <summary>Reads what <see cref="WriteXml"/> wrote into the store (values come back as text).</summary>
+        public void ReadXml(XmlReader reader, Version version, IServiceProvider provider)
+        {
+            reader.MoveToContent();
+            if (reader.Name != "Fields") return;
+            bool empty = reader.IsEmptyElement;
+            reader.Read();
+            if (empty) return;
+            reader.MoveToContent();
+            while (reader.NodeType == XmlNodeType.Element)
+            {
+                if (reader.Name != "Field")
+                {
+                    reader.Skip();
+                    reader.MoveToContent();
+                    continue;
+                }
+                string name = reader.GetAttribute("Name");
+                List<object> fieldValues = new List<object>();
+                bool emptyField = reader.IsEmptyElement;
+                reader.Read();
+                reader.MoveToContent();
+                while (!emptyField && reader.NodeType == XmlNodeType.Element)
+                {
+                    if (reader.Name == "Value")
+                        fieldValues.Add(reader.ReadElementContentAsString());
+                    else
+                        reader.Skip();
+                    reader.MoveToContent();
+                }
+                if (!emptyField)
+                    reader.ReadEndElement();
+                reader.MoveToContent();
+                if (!String.IsNullOrEmpty(name))
+                    this[name] = fieldValues.ToArray();
+            }
+            reader.ReadEndElement();
+        }
+
         /// <summary>Replaces this store's values with a copy of another's.</summary>
         public void Assign(FieldValueStore other)
         {
@@ -563,6 +658,40 @@ namespace Obnevio.BatchProcessor.ComponentModel
             if (other == null) return;
             foreach (string name in other.names)
                 this[name] = other.values[name] == null ? null : (object[])other.values[name].Clone();
+        }
+    }
+
+    /// <summary>
+    /// A repository link type, which relates two documents: its id and name, and the names the
+    /// link goes by at its source and at its target.
+    /// </summary>
+    [Serializable]
+    public class LinkProperties : ObnevioItemProperties
+    {
+        public LinkProperties()
+        {
+        }
+
+        public LinkProperties(int id, string name)
+            : base(id, name)
+        {
+        }
+
+        public string SourceName { get; set; }
+        public string TargetName { get; set; }
+
+        protected override void WriteXmlAttributes(XmlWriter writer)
+        {
+            base.WriteXmlAttributes(writer);
+            writer.WriteAttributeString("SourceName", SourceName ?? String.Empty);
+            writer.WriteAttributeString("TargetName", TargetName ?? String.Empty);
+        }
+
+        protected override void ReadXmlAttributes(XmlReader reader)
+        {
+            base.ReadXmlAttributes(reader);
+            SourceName = reader.GetAttribute("SourceName");
+            TargetName = reader.GetAttribute("TargetName");
         }
     }
 }

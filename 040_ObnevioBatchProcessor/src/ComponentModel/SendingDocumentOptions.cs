@@ -26,6 +26,12 @@ public class SendingDocumentOptions
     /// </summary>
     public bool ValidateFolderStructure { get; set; }
 
+    /// <summary>
+    /// The link type that relates a new document to the existing one of its name (when documents
+    /// are not merged); null for none.
+    /// </summary>
+    public LinkProperties Link { get; set; }
+
     public void WriteXml(XmlWriter writer, IServiceProvider provider)
     {
         writer.WriteStartElement("SendingDocumentOptions");
@@ -34,6 +40,8 @@ public class SendingDocumentOptions
         writer.WriteAttributeString("VersionMergedDocuments", VersionMergedDocuments.ToString());
         writer.WriteAttributeString("VersionComment", VersionComment ?? String.Empty);
         writer.WriteAttributeString("ValidateFolderStructure", ValidateFolderStructure.ToString());
+        if (Link != null)
+            Link.WriteXml(writer, provider);
         writer.WriteEndElement();
     }
 
@@ -46,6 +54,27 @@ public class SendingDocumentOptions
         VersionMergedDocuments = reader.GetAttribute("VersionMergedDocuments") == Boolean.TrueString;
         VersionComment = reader.GetAttribute("VersionComment") ?? String.Empty;
         ValidateFolderStructure = reader.GetAttribute("ValidateFolderStructure") == Boolean.TrueString;
-        reader.Skip();
+        Link = null;
+        if (reader.IsEmptyElement)
+        {
+            reader.Read();
+            return;
+        }
+        reader.Read();
+        reader.MoveToContent();
+        while (reader.NodeType == XmlNodeType.Element)
+        {
+            if (reader.Name == typeof(LinkProperties).Name)
+            {
+                Link = new LinkProperties();
+                Link.ReadXml(reader, version, provider);
+            }
+            else
+            {
+                reader.Skip();
+            }
+            reader.MoveToContent();
+        }
+        reader.ReadEndElement();
     }
 }

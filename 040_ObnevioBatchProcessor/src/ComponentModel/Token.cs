@@ -54,6 +54,21 @@ namespace Obnevio.BatchProcessor.ComponentModel
       this.displayName = this.name;
     }
 
+    /// <summary>A token of an item (process, document class).</summary>
+    public Token(string name, TokenType type, ISessionItem parent)
+      : this(name, type)
+    {
+      this.Parent = parent;
+    }
+
+    /// <summary>A token of an item, listed under the category and shown by its display name.</summary>
+    public Token(string name, TokenType type, ISessionItem parent, string category, string displayName)
+      : this(name, type, category)
+    {
+      this.Parent = parent;
+      this.displayName = displayName;
+    }
+
     public Token(string name, Type type, string category)
     {
       this.name = name;

@@ -102,6 +102,17 @@ namespace Obnevio.BatchProcessor.ComponentModel
         MV_Date = Date | MultiValued,
         MultivalueNumber = Numeric | MultiValued,
         MV_String = String | MultiValued,
+        Integer = Numeric,
+        // The tokens the QuickFields callers name by what they give: a user name, an id, a count,
+        // the parent's name, a page number, a page count, a file name, and a field value (any type).
+        Username = String,
+        ID = String,
+        Count = Numeric,
+        Parent = String,
+        Page = Numeric,
+        PageCount = Numeric,
+        FileName = String,
+        DynamicToken = Variant,
 
         /// <summary>
         /// Every value type at once: a token that takes any field.

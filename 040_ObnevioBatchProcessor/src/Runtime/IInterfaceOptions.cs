@@ -36,5 +36,7 @@ namespace Obnevio.BatchProcessor.Runtime
         XmlFile,
         XmlString,
         RealObject,
+        // The name the QuickFields output process gives RealObject.
+        DocumentObject = RealObject,
     }
 }
