@@ -334,11 +334,43 @@ namespace Obnevio.BatchProcessor.ComponentModel
         }
 
         /// <summary>
-        /// Finds a document class of the given type by its id, the position it holds in the list.
+        /// Finds a document class of the given type by its id (<see cref="DocumentClass.DocumentClassId"/>).
         /// </summary>
         public virtual T FindById<T>( byte documentClassId ) where T : DocumentClass
         {
-            return documentClassId < Count ? this[ documentClassId ] as T : null;
+            for( int i = 0; i < Count; i++ )
+            {
+                if( this[ i ].DocumentClassId == documentClassId )
+                    return this[ i ] as T;
+            }
+            return null;
+        }
+
+        /// <summary>
+        /// Finds a document class by its id (see <see cref="FindById{T}(byte)"/>).
+        /// </summary>
+        public DocumentClass FindById( byte documentClassId )
+        {
+            return FindById<DocumentClass>( documentClassId );
+        }
+
+        /// <summary>
+        /// Gives the class the lowest id (1 to 254) no other class of the list has; 0 (none) and
+        /// 255 (the unidentified documents' class) are never given.
+        /// </summary>
+        public void AssignId( DocumentClass documentClass )
+        {
+            for( int id = 1; id < 255; id++ )
+            {
+                bool used = false;
+                for( int i = 0; i < Count && !used; i++ )
+                    used = this[ i ] != documentClass && this[ i ].DocumentClassId == id;
+                if( !used )
+                {
+                    documentClass.DocumentClassId = (byte)id;
+                    return;
+                }
+            }
         }
 
         /// <summary>

@@ -536,6 +536,156 @@ namespace Obnevio.BatchProcessor.ComponentModel
             }
         }
 
+        /// <summary>Whether the repository has tags to put on documents (its tags are read when none are kept).</summary>
+        public bool SupportsTags
+        {
+            get { return GetTags(false).Count > 0; }
+        }
+
+        readonly List<LinkProperties> linkTypes = new List<LinkProperties>();
+
+        /// <summary>The link types the repository relates documents by.</summary>
+        public IList<LinkProperties> LinkTypes { get { return linkTypes; } }
+
+        /// <summary>
+        /// The link types, sorted by name when asked; those without a target name only when asked.
+        /// </summary>
+        public IList<LinkProperties> GetLinkTypes(bool sorted, bool includeUnnamed)
+        {
+            List<LinkProperties> list = linkTypes.FindAll(l => includeUnnamed || !String.IsNullOrEmpty(l.TargetName));
+            if (sorted)
+                list.Sort((a, b) => String.Compare(a.Name, b.Name, StringComparison.CurrentCultureIgnoreCase));
+            return list;
+        }
+
+        /// <summary>
+        /// Every field known of the repository: those of its templates, then the archived ones (each
+        /// field once, by id).
+        /// </summary>
+        public IList<FieldProperties> GetAllFields()
+        {
+            List<FieldProperties> fields = new List<FieldProperties>();
+            HashSet<int> ids = new HashSet<int>();
+            foreach (TemplateProperties template in templates)
+                foreach (FieldProperties field in template.Fields)
+                    if (ids.Add(field.Id)) fields.Add(field);
+            foreach (FieldProperties field in LongTermFields)
+                if (ids.Add(field.Id)) fields.Add(field);
+            return fields;
+        }
+
+        /// <summary>Takes over what another repository information holds (name, lists, archive and stamps).</summary>
+        public virtual void Assign(RepositoryInfo other)
+        {
+            if (other == null || other == this)
+                return;
+            Name = other.Name;
+            templates.Clear();
+            templates.AddRange(other.templates);
+            volumes.Clear();
+            volumes.AddRange(other.volumes);
+            tags.Clear();
+            tags.AddRange(other.tags);
+            linkTypes.Clear();
+            linkTypes.AddRange(other.linkTypes);
+            archivedTemplates.Clear();
+            archivedTemplates.AddRange(other.archivedTemplates);
+            archivedFields.Clear();
+            archivedFields.AddRange(other.archivedFields);
+            stamps.Clear();
+            stamps.AddRange(other.stamps);
+            SupportsPublicStamps = other.SupportsPublicStamps;
+            OnModified();
+        }
+
+        /// <summary>
+        /// Brings a document's template to its archived copy (found by id): the template takes the
+        /// archived name and fields, a field renamed since keeps its former self as its original
+        /// item, and the fields the archived copy no longer has are given back. True when the
+        /// template changed.
+        /// </summary>
+        public bool RestoreFromArchive(TemplateProperties template, out IList<FieldProperties> removedFields)
+        {
+            removedFields = null;
+            if (template == null)
+                return false;
+            TemplateProperties archived = null;
+            foreach (TemplateProperties candidate in LongTermTemplates)
+                if (candidate.Id == template.Id) { archived = candidate; break; }
+            if (archived == null || archived == template)
+                return false;
+            List<FieldProperties> current = new List<FieldProperties>(template.Fields);
+            List<FieldProperties> removed = current.FindAll(f => !ContainsId(archived.Fields, f.Id));
+            IList<FieldProperties> restored;
+            bool changed = RestoreFromArchive(current, archived.Fields, out restored);
+            changed |= removed.Count > 0 || current.Count != archived.Fields.Count || template.Name != archived.Name;
+            template.Name = archived.Name;
+            template.Fields.Clear();
+            foreach (FieldProperties field in archived.Fields)
+            {
+                int index = IndexOfId(current, field.Id);
+                template.Fields.Add(index < 0 ? field : restored[index]);
+            }
+            removedFields = removed;
+            return changed;
+        }
+
+        /// <summary>
+        /// Brings fields to their archived copies (found by id), keeping a renamed field's former
+        /// self as its original item. The restored fields are given back in the same order (a
+        /// field with no archived copy stays as it is). True when any field was renamed.
+        /// </summary>
+        public bool RestoreFromArchive(IList<FieldProperties> fields, out IList<FieldProperties> restoredFields)
+        {
+            List<FieldProperties> archive = new List<FieldProperties>(LongTermFields);
+            foreach (TemplateProperties template in LongTermTemplates)
+                archive.AddRange(template.Fields);
+            IList<FieldProperties> restored;
+            bool changed = RestoreFromArchive(fields, archive, out restored);
+            for (int i = 0; i < restored.Count; i++)
+                restored[i] = restored[i] ?? fields[i];
+            if (fields != null && !fields.IsReadOnly)
+                for (int i = 0; i < restored.Count; i++)
+                    fields[i] = restored[i];
+            restoredFields = restored;
+            return changed;
+        }
+
+        /// <summary>The archived copy of each field (null where there is none); renamed ones marked migrated.</summary>
+        static bool RestoreFromArchive(IList<FieldProperties> fields, IList<FieldProperties> archive, out IList<FieldProperties> restored)
+        {
+            bool changed = false;
+            List<FieldProperties> result = new List<FieldProperties>();
+            if (fields != null)
+            {
+                foreach (FieldProperties field in fields)
+                {
+                    int index = IndexOfId(archive, field.Id);
+                    FieldProperties archived = index < 0 ? null : archive[index];
+                    if (archived != null && archived.Name != field.Name)
+                    {
+                        archived = (FieldProperties)archived.CopyMigratedFrom(field);
+                        changed = true;
+                    }
+                    result.Add(archived);
+                }
+            }
+            restored = result;
+            return changed;
+        }
+
+        static bool ContainsId(IList<FieldProperties> fields, int id)
+        {
+            return IndexOfId(fields, id) >= 0;
+        }
+
+        static int IndexOfId(IList<FieldProperties> fields, int id)
+        {
+            for (int i = 0; i < fields.Count; i++)
+                if (fields[i].Id == id) return i;
+            return -1;
+        }
+
         readonly List<StampProperties> stamps = new List<StampProperties>();
 
         /// <summary>Gets or sets whether the repository keeps stamps every user may put on documents.</summary>

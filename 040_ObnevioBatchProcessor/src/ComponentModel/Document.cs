@@ -321,6 +321,80 @@ namespace Obnevio.BatchProcessor.ComponentModel
         }
 
         /// <summary>
+        /// The document's storage id (see <see cref="IStorageItem.Id"/>).
+        /// </summary>
+        [Browsable( false )]
+        public string Id
+        {
+            get { return id; }
+            set { id = value; }
+        }
+
+        /// <summary>
+        /// The path of the folder the document is put in (the same as <see cref="SendImmediatelyFolderPath"/>).
+        /// </summary>
+        [Browsable( false )]
+        public string FolderPath
+        {
+            get { return folderpath; }
+            set { folderpath = value; }
+        }
+
+        private readonly TokenDictionary tokens = new TokenDictionary();
+
+        /// <summary>
+        /// The token values the processing of the document and its pages gave.
+        /// </summary>
+        [Browsable( false )]
+        public TokenDictionary Tokens
+        {
+            get { return tokens; }
+        }
+
+        /// <summary>
+        /// Whether the user has bookmarked the document.
+        /// </summary>
+        [Browsable( false )]
+        public bool IsBookmarked { get; set; }
+
+        /// <summary>
+        /// Whether any of the document's pages is bookmarked.
+        /// </summary>
+        [Browsable( false )]
+        public bool HasBookmarkedPages
+        {
+            get
+            {
+                foreach( Page page in this )
+                {
+                    if( page.IsBookmarked )
+                        return true;
+                }
+                return false;
+            }
+        }
+
+        private SendingDocumentOptions sendingDocumentOptions;
+
+        /// <summary>
+        /// How the document is sent to the repository: its own options once set, else those of its
+        /// document class.
+        /// </summary>
+        [Browsable( false )]
+        public SendingDocumentOptions SendingDocumentOptions
+        {
+            get
+            {
+                if( sendingDocumentOptions != null )
+                    return sendingDocumentOptions;
+                ISession session = BPManager.Instance.CurrentSession;
+                DocumentClass documentClass = session != null && session.ClassManager.Count > 0 ? DocumentClass : null;
+                return documentClass != null ? documentClass.SendingDocumentOptions : new SendingDocumentOptions();
+            }
+            set { sendingDocumentOptions = value; }
+        }
+
+        /// <summary>
         /// Current folderpath all pages will be written to.
         /// </summary>
         [Browsable( false )]

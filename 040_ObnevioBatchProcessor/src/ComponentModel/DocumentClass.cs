@@ -182,6 +182,21 @@ namespace Obnevio.BatchProcessor.ComponentModel
             }
         }
 
+        /// <summary>
+        /// The class's id, which its documents name it by; 0 until the class manager assigns one
+        /// (see <see cref="ClassManager.AssignId"/>), 255 for the unidentified documents' class.
+        /// </summary>
+        [Browsable( false )]
+        public byte DocumentClassId { get; set; }
+
+        /// <summary>The name given to the class's new documents (see <see cref="BPDocumentProperties.DocumentName"/>).</summary>
+        [Browsable( false )]
+        public virtual string DocumentName
+        {
+            get { return DocumentProperties.DocumentName; }
+            set { DocumentProperties.DocumentName = value; }
+        }
+
         [Browsable( false )]
         public int EntryID
         {

@@ -98,6 +98,33 @@ namespace Obnevio.BatchProcessor.ComponentModel
             }
         }
 
+        /// <summary>
+        /// Whether a document of the class is in the revision (in any repository or folder).
+        /// </summary>
+        public bool HasDocumentOfClass(DocumentClass documentClass)
+        {
+            return HasDocumentOfClass(this, documentClass);
+        }
+
+        static bool HasDocumentOfClass(System.Collections.IEnumerable items, DocumentClass documentClass)
+        {
+            foreach (object item in items)
+            {
+                IDocument document = item as IDocument;
+                Document batchDocument = item as Document;
+                if (document != null || batchDocument != null)
+                {
+                    if ((document != null ? document.DocumentClass : batchDocument.DocumentClass) == documentClass)
+                        return true;
+                }
+                else if ((item is Repository || item is Folder) && HasDocumentOfClass((System.Collections.IEnumerable)item, documentClass))
+                {
+                    return true;
+                }
+            }
+            return false;
+        }
+
         #region ISessionItem Members
 
         /// <summary>

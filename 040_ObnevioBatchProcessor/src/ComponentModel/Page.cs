@@ -55,6 +55,17 @@ namespace Obnevio.BatchProcessor.ComponentModel
             set { this.annotationFile = value; }
         }
 
+        private TokenDictionary tokens = new TokenDictionary();
+
+        /// <summary>
+        /// The token values the processing of the page gave.
+        /// </summary>
+        [Browsable(false)]
+        public TokenDictionary Tokens
+        {
+            get { return this.tokens; }
+        }
+
         #endregion public properties
 
         protected override SessionItemType ItemType

@@ -1,3 +1,4 @@
+using System;
 using System.ComponentModel;
 
 namespace Obnevio.BatchProcessor.ComponentModel
@@ -38,12 +39,69 @@ namespace Obnevio.BatchProcessor.ComponentModel
         /// </summary>
         public Folder GetFolder(string folderName)
         {
+            Folder indexed;
+            // The index is checked against the list, so a folder removed or renamed since is not
+            // returned from it.
+            if (folderIndex != null && folderName != null && folderIndex.TryGetValue(folderName, out indexed))
+            {
+                if (this.Contains(indexed) && string.Compare(folderName, indexed.Name, true) == 0)
+                    return indexed;
+                folderIndex.Remove(folderName);
+            }
             foreach (IRevisionItem folder in this)
             {
                 if (string.Compare(folderName, folder.Name, true) == 0)
+                {
+                    if (folderIndex != null && folder is Folder)
+                        folderIndex[folderName] = (Folder)folder;
                     return (folder as Folder);
+                }
             }
             return null;
+        }
+
+        System.Collections.Generic.Dictionary<string, Folder> folderIndex;
+
+        /// <summary>
+        /// Whether folders are found through a search index (see <see cref="CreateSearchIndex"/>).
+        /// </summary>
+        [Browsable(false)]
+        public bool IsIndexed
+        {
+            get { return folderIndex != null; }
+        }
+
+        /// <summary>
+        /// Makes <see cref="GetFolder"/> find the repository's folders by name through an index
+        /// (for the many look-ups of a processing run) until the returned object is disposed.
+        /// </summary>
+        public IDisposable CreateSearchIndex()
+        {
+            folderIndex = new System.Collections.Generic.Dictionary<string, Folder>(StringComparer.OrdinalIgnoreCase);
+            foreach (IRevisionItem item in this)
+            {
+                Folder folder = item as Folder;
+                if (folder != null && folder.Name != null && !folderIndex.ContainsKey(folder.Name))
+                    folderIndex.Add(folder.Name, folder);
+            }
+            return new SearchIndex(this);
+        }
+
+        sealed class SearchIndex : IDisposable
+        {
+            Repository repository;
+
+            public SearchIndex(Repository repository)
+            {
+                this.repository = repository;
+            }
+
+            public void Dispose()
+            {
+                if (repository != null)
+                    repository.folderIndex = null;
+                repository = null;
+            }
         }
 
         /// <summary>

@@ -55,6 +55,14 @@ namespace Obnevio.BatchProcessor.ComponentModel
         /// </summary>
         public ObnevioItemProperties OriginalItem { get; set; }
 
+        /// <summary>A copy of the item that names the given item as its original (the item as it was before).</summary>
+        internal ObnevioItemProperties CopyMigratedFrom(ObnevioItemProperties original)
+        {
+            ObnevioItemProperties copy = (ObnevioItemProperties)MemberwiseClone();
+            copy.OriginalItem = original;
+            return copy;
+        }
+
         /// <summary>Whether the item was brought over from another repository version (see <see cref="OriginalItem"/>).</summary>
         public bool IsMigrated
         {

@@ -24,6 +24,45 @@ namespace Obnevio.BatchProcessor.ComponentModel
             return ContainsKey(name);
         }
 
+        /// <summary>Whether each token's value is known to be verified (true) or not (false), by token name.</summary>
+        readonly Dictionary<string, bool> verification = new Dictionary<string, bool>(StringComparer.InvariantCultureIgnoreCase);
+
+        /// <summary>
+        /// Whether the token's value was verified; null when that is not known.
+        /// </summary>
+        public bool? IsTokenVerified(string name)
+        {
+            bool verified;
+            if (name != null && verification.TryGetValue(name, out verified))
+                return verified;
+            return null;
+        }
+
+        /// <summary>Sets a token (its value and, where known, whether it was verified), in place of one of its name.</summary>
+        public void SetToken(TokenDictionaryEntry token)
+        {
+            SetToken(token, true);
+        }
+
+        /// <summary>Sets a token; a token of that name is replaced only when asked.</summary>
+        public void SetToken(TokenDictionaryEntry token, bool replaceIfExists)
+        {
+            if (token == null || (!replaceIfExists && ContainsKey(token.TokenName)))
+                return;
+            this[token.TokenName] = token.Value;
+            if (token.IsVerified.HasValue)
+                verification[token.TokenName] = token.IsVerified.Value;
+            else
+                verification.Remove(token.TokenName);
+        }
+
+        /// <summary>The tokens, each with its value and whether it was verified.</summary>
+        public new IEnumerator<TokenDictionaryEntry> GetEnumerator()
+        {
+            foreach (KeyValuePair<string, object> pair in (Dictionary<string, object>)this)
+                yield return new TokenDictionaryEntry(pair.Key, pair.Value, IsTokenVerified(pair.Key));
+        }
+
         /// <summary>The engine data type matching the stored value of a token.</summary>
         public BPTokenDataType GetDataType(string name)
         {
@@ -73,6 +112,9 @@ namespace Obnevio.BatchProcessor.ComponentModel
             {
                 writer.WriteStartElement("Token");
                 writer.WriteAttributeString("Name", token.Key);
+                bool? verified = IsTokenVerified(token.Key);
+                if (verified.HasValue)
+                    writer.WriteAttributeString("Verified", verified.Value.ToString());
                 if (token.Value is Array array)
                 {
                     foreach (object item in array)
@@ -116,6 +158,9 @@ namespace Obnevio.BatchProcessor.ComponentModel
             while (reader.NodeType == XmlNodeType.Element && reader.Name == "Token")
             {
                 string name = reader.GetAttribute("Name");
+                bool verified;
+                if (Boolean.TryParse(reader.GetAttribute("Verified"), out verified))
+                    tokens.verification[name] = verified;
                 if (reader.IsEmptyElement)
                 {
                     tokens[name] = String.Empty;
@@ -138,6 +183,28 @@ namespace Obnevio.BatchProcessor.ComponentModel
             }
             reader.ReadEndElement();
             return tokens;
+        }
+    }
+
+    /// <summary>A token of a <see cref="TokenDictionary"/>: its name, its value and whether the value was verified (null when not known).</summary>
+    [Serializable]
+    public class TokenDictionaryEntry
+    {
+        public TokenDictionaryEntry(string tokenName, object value, bool? isVerified)
+        {
+            TokenName = tokenName;
+            Value = value;
+            IsVerified = isVerified;
+        }
+
+        public string TokenName { get; private set; }
+        public object Value { get; private set; }
+        public bool? IsVerified { get; private set; }
+
+        /// <summary>The token as a name and value pair, as the dictionary holds it.</summary>
+        public static implicit operator KeyValuePair<string, object>(TokenDictionaryEntry entry)
+        {
+            return new KeyValuePair<string, object>(entry.TokenName, entry.Value);
         }
     }
 }
