@@ -660,7 +660,7 @@ namespace Obnevio.BatchProcessor.ComponentModel
     [EditPanelHeader]
     [SRBitmap("FieldsIcon")]
     [SRDisplayName("FieldsDisplayName")]
-    public class BPFields : BaseTreeItemImpl, ICustomType, ICustomPropertyDescriptor, IValidatedItem, System.ICloneable
+    public class BPFields : BaseTreeItemImpl, ICustomType, ICustomPropertyDescriptor, IValidatedItem, System.ICloneable, IFieldService
     {
         /// <summary>
         /// The validator is static and shared by all instances. Validate uses this one, not the

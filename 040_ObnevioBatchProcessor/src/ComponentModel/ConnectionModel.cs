@@ -1,6 +1,7 @@
 // Batch Processor connection model: the entries, pages, stores and locks a connection provider (021) works with.
 using System;
 using System.Collections.Generic;
+using System.Xml.Linq;
 
 namespace Obnevio.BatchProcessor.ComponentModel
 {
@@ -27,6 +28,10 @@ namespace Obnevio.BatchProcessor.ComponentModel
         /// <summary>The entry's template; the empty template (no template) until one is set.</summary>
         public TemplateProperties Template { get; set; } = new TemplateProperties();
         public bool IsMetadataReadOnly { get; set; }
+        /// <summary>The entry's global id in the repository.</summary>
+        public Guid EntryGuid { get; set; }
+        /// <summary>The repository the entry is in.</summary>
+        public string Repository { get; set; }
     }
 
     /// <summary>A document entry, with the pages to store into it.</summary>
@@ -47,6 +52,66 @@ namespace Obnevio.BatchProcessor.ComponentModel
         public SignatureProperties Signature { get; set; }
         /// <summary>The folder the document is stored in.</summary>
         public FolderProperties ParentFolder { get; set; }
+        /// <summary>The fields the document has beyond those of its template.</summary>
+        public List<FieldProperties> AdditionalFields { get; } = new List<FieldProperties>();
+
+        /// <summary>
+        /// Reads a document as it is published (a Document element: its name, then in
+        /// DocumentProperties its folder path, volume, tags, field values, template and additional
+        /// fields, then its Pages with their files); the reader ends after the element.
+        /// </summary>
+        public void ReadXml(System.Xml.XmlReader reader, Version version, IServiceProvider provider)
+        {
+            reader.MoveToContent();
+            if (reader.Name != "Document")
+                return;
+            XElement document = (XElement)XNode.ReadFrom(reader);
+            Name = (string)document.Attribute("Name") ?? Name;
+            XElement properties = document.Element("DocumentProperties");
+            if (properties != null)
+            {
+                XElement folder = properties.Element("Folder");
+                if (folder != null)
+                {
+                    if (ParentFolder == null)
+                        ParentFolder = new FolderProperties();
+                    ParentFolder.Name = (string)folder.Element("Path") ?? String.Empty;
+                }
+                XElement volume = properties.Element("Volume");
+                if (volume != null)
+                    Volume = new VolumeProperties(IdOf(volume), volume.Value);
+                foreach (XElement tag in Children(properties, "Tags", "Tag"))
+                {
+                    if (tag.Attribute("Name") != null)
+                        TagValues[(string)tag.Attribute("Name")] = tag.Value;
+                }
+                XElement fields = properties.Element("Fields");
+                if (fields != null)
+                {
+                    using (System.Xml.XmlReader fieldReader = fields.CreateReader())
+                        FieldValues.ReadXml(fieldReader, version, provider);
+                }
+                XElement template = properties.Element("Template");
+                if (template != null)
+                    Template = new TemplateProperties(IdOf(template), template.Value);
+                foreach (XElement field in Children(properties, "AdditionalFields", "Field"))
+                    AdditionalFields.Add(new FieldProperties { Id = IdOf(field), Name = (string)field.Attribute("Name") });
+            }
+            foreach (XElement page in Children(document, "Pages", "Page"))
+                PageStore.Add(new LfPage { ImagePath = (string)page.Element("ImageFile"), TextPath = (string)page.Element("TextFile"), LocationsPath = (string)page.Element("LocationFile") });
+        }
+
+        static IEnumerable<XElement> Children(XElement parent, string listName, string itemName)
+        {
+            XElement list = parent.Element(listName);
+            return list == null ? new XElement[0] : list.Elements(itemName);
+        }
+
+        static int IdOf(XElement element)
+        {
+            int id;
+            return Int32.TryParse((string)element.Attribute("Id"), out id) ? id : -1;
+        }
     }
 
     /// <summary>A folder entry.</summary>

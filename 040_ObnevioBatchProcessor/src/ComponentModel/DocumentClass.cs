@@ -37,7 +37,7 @@ namespace Obnevio.BatchProcessor.ComponentModel
         private int entryID;
         private Identifications identifications;
         private ImageProcesses imageProcesses;
-        private BPDocumentProperties documentProperties;
+        private object documentProperties;
         private IDestinationProcess destinationProperties;
         private SampleImages sampleImages;
         private IScannedDocumentProcessor scannedDocumentProcessor;
@@ -189,12 +189,21 @@ namespace Obnevio.BatchProcessor.ComponentModel
         [Browsable( false )]
         public byte DocumentClassId { get; set; }
 
-        /// <summary>The name given to the class's new documents (see <see cref="BPDocumentProperties.DocumentName"/>).</summary>
+        /// <summary>The name given to the class's new documents (see <see cref="BPDocumentProperties.DocumentName"/>); null where the properties keep none.</summary>
         [Browsable( false )]
         public virtual string DocumentName
         {
-            get { return DocumentProperties.DocumentName; }
-            set { DocumentProperties.DocumentName = value; }
+            get
+            {
+                BPDocumentProperties properties = DocumentProperties as BPDocumentProperties;
+                return properties != null ? properties.DocumentName : null;
+            }
+            set
+            {
+                BPDocumentProperties properties = DocumentProperties as BPDocumentProperties;
+                if( properties != null )
+                    properties.DocumentName = value;
+            }
         }
 
         [Browsable( false )]
@@ -321,21 +330,21 @@ namespace Obnevio.BatchProcessor.ComponentModel
 
 
         [Browsable( false )]
-        public virtual BPDocumentProperties DocumentProperties
+        public virtual object DocumentProperties
         {
             get
             {
                 if( documentProperties == null )
                 {
-                    documentProperties = new BPDocumentProperties();
-                    SetItemParent( documentProperties );
+                    documentProperties = CreateDefaultDocumentProperties();
+                    SetItemParent( documentProperties as ISessionItem );
                 }
                 return documentProperties;
             }
             protected set
             {
                 documentProperties = value;
-                SetItemParent( value );
+                SetItemParent( value as ISessionItem );
             }
         }
 
@@ -660,7 +669,7 @@ namespace Obnevio.BatchProcessor.ComponentModel
         {
             writer.WriteStartElement( "DocumentClass" );
             writer.WriteAttributeString( "Name", Name );
-            writer.WriteAttributeString( "DocumentName", this.DocumentProperties.DocumentName );
+            writer.WriteAttributeString( "DocumentName", this.DocumentName ?? String.Empty );
             writer.WriteAttributeString( "EndPage", DocumentLength.ToString() );
             // The raw count text is published as it stands.
             writer.WriteAttributeString( "Count", this.count );

@@ -216,9 +216,41 @@ namespace Obnevio.BatchProcessor.ComponentModel
         {
         }
 
+        /// <summary>
+        /// A copy of a template: its id, names, settings and (the same) fields, in a list of its own.
+        /// </summary>
+        public TemplateProperties(TemplateProperties template)
+            : base(template.Id, template.Name)
+        {
+            DisplayName = template.DisplayName;
+            OriginalItem = template.OriginalItem;
+            fields.AddRange(template.fields);
+            TemplateRequiredFields.AddRange(template.TemplateRequiredFields);
+            DefaultFieldName = template.DefaultFieldName;
+            IsInitialized = template.IsInitialized;
+            IsReadOnly = template.IsReadOnly;
+            Repository = template.Repository;
+            User = template.User;
+            TimeStamp = template.TimeStamp;
+        }
+
         public static TemplateProperties Create(int id, string name, string displayName)
         {
             return new TemplateProperties(id, name) { DisplayName = displayName };
+        }
+
+        /// <summary>
+        /// 0 when both stand for the same template (see <see cref="TemplatesAreEquivalent"/>), else
+        /// the order of their ids (then names).
+        /// </summary>
+        public int CompareTo(TemplateProperties other)
+        {
+            if (TemplatesAreEquivalent(this, other))
+                return 0;
+            if (other == null)
+                return 1;
+            int result = Id.CompareTo(other.Id);
+            return result != 0 ? result : String.Compare(Name, other.Name, StringComparison.OrdinalIgnoreCase);
         }
 
         /// <summary>True when a field's list depends on the values of other fields (a form field).</summary>
@@ -465,6 +497,12 @@ namespace Obnevio.BatchProcessor.ComponentModel
         readonly Dictionary<string, object[]> values = new Dictionary<string, object[]>();
         readonly List<string> names = new List<string>();
 
+        /// <summary>A store whose field names compare by the given comparer.</summary>
+        protected FieldValueStore(IEqualityComparer<string> fieldNameComparer)
+        {
+            values = new Dictionary<string, object[]>(fieldNameComparer);
+        }
+
         public FieldValueStore()
         {
         }
@@ -542,7 +580,7 @@ namespace Obnevio.BatchProcessor.ComponentModel
 
         public bool Remove(string fieldName)
         {
-            names.Remove(fieldName);
+            names.RemoveAll(name => values.Comparer.Equals(name, fieldName));
             return values.Remove(fieldName);
         }
 
@@ -604,14 +642,21 @@ namespace Obnevio.BatchProcessor.ComponentModel
                 Remove(name);
         }
 
-        /// <summary>Writes the values as a Fields element: a Field (by name) with a Value per value.</summary>
+        /// <summary>
+        /// Writes the values as a Fields element: a Field (by name, and by id where the provider's
+        /// <see cref="IFieldService"/> knows the field) with a Value per value.
+        /// </summary>
         public void WriteXml(XmlWriter writer, IServiceProvider provider)
         {
+            IFieldService fieldService = provider == null ? null : provider.GetService(typeof(IFieldService)) as IFieldService;
             writer.WriteStartElement("Fields");
             foreach (string name in names)
             {
                 writer.WriteStartElement("Field");
                 writer.WriteAttributeString("Name", name);
+                FieldProperties field = fieldService == null ? null : fieldService.FindField(name);
+                if (field != null)
+                    writer.WriteAttributeString("Id", field.Id.ToString());
                 if (values[name] != null)
                     foreach (object value in values[name])
                         writer.WriteElementString("Value", value == null ? String.Empty : value.ToString());
@@ -700,6 +745,25 @@ namespace Obnevio.BatchProcessor.ComponentModel
             base.ReadXmlAttributes(reader);
             SourceName = reader.GetAttribute("SourceName");
             TargetName = reader.GetAttribute("TargetName");
+        }
+    }
+
+    /// <summary>Finds the fields of a document or class by name (a service of the fields, see <see cref="BPFields"/>).</summary>
+    public interface IFieldService
+    {
+        FieldProperties FindField(string name);
+    }
+
+    /// <summary>
+    /// The field values of a document read for storing: field names compare without regard to case,
+    /// as the field tokens that name them do.
+    /// </summary>
+    [Serializable]
+    public class StorageFieldValueStore : FieldValueStore
+    {
+        public StorageFieldValueStore()
+            : base(StringComparer.OrdinalIgnoreCase)
+        {
         }
     }
 }
