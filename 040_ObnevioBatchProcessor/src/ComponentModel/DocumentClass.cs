@@ -307,6 +307,27 @@ namespace Obnevio.BatchProcessor.ComponentModel
             protected set { enabled = value; }
         }
 
+        /// <summary>Whether the class's settings may not be changed: a class that is not enabled keeps them as they are.</summary>
+        [Browsable( false )]
+        public bool ReadOnly
+        {
+            get { return !Enabled; }
+        }
+
+        /// <summary>Whether the post-processes run when a document is stored (else when the document is finished).</summary>
+        [Browsable( false )]
+        public bool RunAtStore { get; set; } = true;
+
+        private RunWorkflowOptions runWorkflowOptions;
+
+        /// <summary>The workflow started for each stored document of the class.</summary>
+        [Browsable( false )]
+        public RunWorkflowOptions RunWorkflowOptions
+        {
+            get { return runWorkflowOptions ?? ( runWorkflowOptions = new RunWorkflowOptions() ); }
+            set { runWorkflowOptions = value; }
+        }
+
         [Browsable( false )]
         public virtual ImageProcesses ImageProcesses
         {

@@ -144,6 +144,15 @@ namespace Obnevio.BatchProcessor.ComponentModel
             }
         }
         /// <summary>
+        /// Shows a UI dialog that allows the user to select a volume of the item's repository (see
+        /// <see cref="ChangeVolume(IConnectionFactory, ConnectionInfo, VolumeProperties)"/>).
+        /// </summary>
+        public static VolumeProperties ChangeVolume(ISupportConnections item, VolumeProperties volume)
+        {
+            return ChangeVolume(item.ConnectionFactory, item.ConnectionInfo, volume);
+        }
+
+        /// <summary>
         /// Shows a UI dialog that allows the user to select a volume.
         /// </summary>
         /// <param name="factory">The factory to create an instance of an <see cref="IRepositoryInfoProvider"/>.</param>

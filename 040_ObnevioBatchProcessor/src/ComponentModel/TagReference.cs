@@ -22,6 +22,35 @@ namespace Obnevio.BatchProcessor.ComponentModel
             set { referencedId = value; }
         }
 
+        /// <summary>
+        /// The referenced tag as the repository knows it (by id, else by what the reference
+        /// matches); for a full reference the repository doesn't know, the tag it names.
+        /// </summary>
+        public TagProperties GetTagProperties(RepositoryInfo repository)
+        {
+            TagProperties tag = null;
+            if (repository != null)
+            {
+                tag = repository.GetTag(referencedId);
+                if (tag == null)
+                {
+                    foreach (TagProperties candidate in repository.Tags)
+                        if (IsReferenceTo(candidate)) { tag = candidate; break; }
+                }
+            }
+            FullTagReference full = this as FullTagReference;
+            if (tag == null && full != null)
+                tag = new TagProperties(referencedId, full.TagName);
+            return tag;
+        }
+
+        /// <summary>The referenced tag in the repository of the document class (see <see cref="GetTagProperties(RepositoryInfo)"/>).</summary>
+        public TagProperties GetTagProperties(DocumentClass documentClass)
+        {
+            ISupportConnections connections = documentClass as ISupportConnections;
+            return GetTagProperties(connections != null ? connections.Repository : null);
+        }
+
         /// <summary>Called when a name is read, for references that keep the tag's name.</summary>
         protected virtual void OnAssignTagName(string tagName)
         {

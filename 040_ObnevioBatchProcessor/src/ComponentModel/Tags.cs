@@ -132,6 +132,18 @@ namespace Obnevio.BatchProcessor.ComponentModel
                 }
             }
             writer.WriteEndElement();
+            if (designs.Count > 0)
+            {
+                writer.WriteStartElement("Designs");
+                foreach (KeyValuePair<string, TagDesign> design in designs)
+                {
+                    writer.WriteStartElement("Design");
+                    writer.WriteAttributeString("Name", design.Key);
+                    writer.WriteAttributeString("Hidden", design.Value.IsHidden.ToString());
+                    writer.WriteEndElement();
+                }
+                writer.WriteEndElement();
+            }
             base.OnWriteSessionXmlProperties(writer, provider);
         }
 
@@ -154,7 +166,136 @@ namespace Obnevio.BatchProcessor.ComponentModel
                     reader.ReadEndElement();
                 }
             }
+            designs.Clear();
+            if (reader.Name == "Designs")
+            {
+                bool empty = reader.IsEmptyElement;
+                reader.Read();
+                if (!empty)
+                {
+                    while (reader.NodeType == XmlNodeType.Element && reader.Name == "Design")
+                    {
+                        designs[reader.GetAttribute("Name") ?? String.Empty] = new TagDesign { IsHidden = reader.GetAttribute("Hidden") == Boolean.TrueString };
+                        reader.Skip();
+                    }
+                    reader.ReadEndElement();
+                }
+            }
             base.OnReadSessionXmlProperties(reader, version, provider);
+        }
+
+        /// <summary>
+        /// References to the tags known for the document (by id and name), in their order.
+        /// </summary>
+        public IList<TagReference> References
+        {
+            get
+            {
+                List<TagReference> references = new List<TagReference>();
+                for (int i = 0; i < definitions.Count; i++)
+                    references.Add(new FullTagReference(definitions[i], i));
+                return references;
+            }
+        }
+
+        /// <summary>
+        /// Makes the referenced tags the ones known for the document, in place of those known.
+        /// </summary>
+        public void SetTagReferences(IEnumerable<TagReference> references)
+        {
+            List<TagProperties> tags = new List<TagProperties>();
+            if (references != null)
+            {
+                foreach (TagReference reference in references)
+                {
+                    TagProperties known = definitions.Find(reference.IsReferenceTo);
+                    FullTagReference full = reference as FullTagReference;
+                    tags.Add(known ?? new TagProperties(reference.ReferencedId, full != null ? full.TagName : null));
+                }
+            }
+            Definitions = tags;
+            tagsChanged = DateTime.Now;
+        }
+
+        /// <summary>
+        /// Sets the tag with its comment, or clears it (through <see cref="OnSetValue"/>).
+        /// </summary>
+        public void SetTagValue(TagProperties tag, bool isSet, string comment)
+        {
+            OnSetValue(tag, isSet, comment);
+        }
+
+        public string GetTagComment(TagProperties tag)
+        {
+            return GetTagComment(tag.Name);
+        }
+
+        /// <summary>
+        /// Gives another tags object these tags' definitions and values, in place of its own.
+        /// </summary>
+        protected void CloneReferencesAndValues(Tags clone)
+        {
+            clone.definitions.Clear();
+            clone.definitions.AddRange(definitions);
+            clone.tagValueStore = null;
+            if (tagValueStore != null)
+                foreach (string name in tagValueStore.TagNames)
+                    clone.TagValueStore[name] = tagValueStore[name];
+            foreach (KeyValuePair<string, TagDesign> design in designs)
+                clone.designs[design.Key] = design.Value;
+        }
+
+        /// <summary>Marks the document (or other stored item) the tags belong to as changed.</summary>
+        public void MarkModified()
+        {
+            tagsChanged = DateTime.Now;
+            IStorageItem owner = Parent as IStorageItem;
+            if (owner != null)
+                owner.MarkModified();
+        }
+
+        readonly Dictionary<string, TagDesign> designs = new Dictionary<string, TagDesign>(StringComparer.OrdinalIgnoreCase);
+
+        /// <summary>How a tag is shown (by its name); null when no design was made for it.</summary>
+        public TagDesign GetDesignProperties(TagProperties tag)
+        {
+            TagDesign design;
+            return tag != null && designs.TryGetValue(tag.Name, out design) ? design : null;
+        }
+
+        /// <summary>Writes the tags as the session keeps them.</summary>
+        public void WriteXml(XmlWriter writer, IServiceProvider provider)
+        {
+            OnWriteSessionXml(writer, provider);
+        }
+
+        /// <summary>Reads what <see cref="WriteXml"/> wrote.</summary>
+        public void ReadXml(XmlReader reader, Version version, IServiceProvider provider)
+        {
+            OnReadSessionXml(reader, version, provider);
+        }
+    }
+
+    /// <summary>How a tag is shown to the user.</summary>
+    [Serializable]
+    public class TagDesign
+    {
+        /// <summary>Whether the tag is hidden from the user.</summary>
+        public bool IsHidden { get; set; }
+    }
+
+    /// <summary>Compares tag values, each given as the tag, whether it is set, and its comment.</summary>
+    public static class TagValueUtility
+    {
+        /// <summary>
+        /// Whether the two values differ: one is set and the other not, or both are set with
+        /// different comments (an empty comment and none count as the same).
+        /// </summary>
+        public static bool CheckIfTagValueDiffers(Obnevio.Collections.Tuple<TagProperties, bool, string> oldValue, Obnevio.Collections.Tuple<TagProperties, bool, string> newValue)
+        {
+            if (oldValue.Second != newValue.Second)
+                return true;
+            return oldValue.Second && !String.Equals(oldValue.Third ?? String.Empty, newValue.Third ?? String.Empty, StringComparison.Ordinal);
         }
     }
 }
