@@ -1246,6 +1246,22 @@ namespace Obnevio.BatchProcessor.ComponentModel
             return FieldValueStore[field.Name];
         }
 
+        /// <summary>The values of the field of that name.</summary>
+        public object[] GetFieldValue(string fieldName)
+        {
+            return FieldValueStore[fieldName];
+        }
+
+        /// <summary>Sets the values of the field of that name (see <see cref="OnSetValue"/> for a known field).</summary>
+        public void SetFieldValue(string fieldName, object[] value)
+        {
+            FieldProperties field = FindField(fieldName);
+            if (field != null)
+                OnSetValue(field, value);
+            else
+                FieldValueStore[fieldName] = value;
+        }
+
 
         public bool TryGetFieldValue(string fieldName, out object[] fieldValue)
         {

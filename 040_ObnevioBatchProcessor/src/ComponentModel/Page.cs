@@ -8,7 +8,7 @@ namespace Obnevio.BatchProcessor.ComponentModel
     [BPItem(AdminItem = false)]
     [Designer(typeof(PageDesigner), typeof(BPItemDesigner))]
     [SRBitmap("PageImage")]
-    public class Page : BaseTreeItemImpl, IRevisionItem, ISessionItem, INamedItem, IImageItem, IStorageItem, IBookmark
+    public class Page : BaseTreeItemImpl, IRevisionItem, ISessionItem, INamedItem, IImageItem, IStorageItem, IBookmark, IBPPublisher
     {
         /// <summary>
         /// Paths of the page's files. Any may be null or empty, and the storage delete skips those.
@@ -128,6 +128,30 @@ namespace Obnevio.BatchProcessor.ComponentModel
         public string Key
         {
             get { return ((ISessionItem)this).Key; }
+        }
+
+        /// <summary>
+        /// Writes the page as the engine takes it: a Page element (its one-based number in its
+        /// document, whether bookmarked) with its files and its tokens.
+        /// </summary>
+        void IBPPublisher.Publish(System.Xml.XmlWriter writer, System.IServiceProvider provider)
+        {
+            writer.WriteStartElement("Page");
+            int index = 0;
+            if (Parent is IDocument)
+                index = ((IDocument)Parent).IndexOf(this) + 1;
+            else if (Parent is Document)
+                index = ((Document)Parent).IndexOf(this) + 1;
+            if (index > 0)
+                writer.WriteAttributeString("PageNumber", index.ToString());
+            if (IsBookmarked)
+                writer.WriteAttributeString("Bookmarked", IsBookmarked.ToString());
+            writer.WriteElementString("ImageFile", ImageFile);
+            writer.WriteElementString("TextFile", TextFile);
+            writer.WriteElementString("LocationFile", LocationFile);
+            writer.WriteElementString("AnnotationFile", AnnotationFile);
+            Tokens.Publish(writer, provider);
+            writer.WriteEndElement();
         }
 
         /// <summary>

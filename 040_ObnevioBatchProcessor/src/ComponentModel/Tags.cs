@@ -107,7 +107,12 @@ namespace Obnevio.BatchProcessor.ComponentModel
             return tagValueStore == null ? null : tagValueStore[tagName];
         }
 
-        public object Clone()
+        object ICloneable.Clone()
+        {
+            return Clone();
+        }
+
+        public Tags Clone()
         {
             Tags copy = new Tags();
             copy.definitions.AddRange(definitions);

@@ -17,6 +17,31 @@ namespace Obnevio.BatchProcessor.ComponentModel.Design
         /// </summary>
         /// <param name="props">Template properties.</param>
         /// <returns>Modified template properties.</returns>
+        /// <summary>
+        /// Gets the template with its fields from the repository the item connects to; the template
+        /// as given where there is no item or an error occurs (the error is shown).
+        /// </summary>
+        public static Obnevio.BatchProcessor.ComponentModel.TemplateProperties GetFullTemplate(ISupportConnections connections, Obnevio.BatchProcessor.ComponentModel.TemplateProperties props)
+        {
+            if (connections == null)
+                return props;
+            try
+            {
+                System.Windows.Forms.Cursor.Current = System.Windows.Forms.Cursors.WaitCursor;
+                using (IRepositoryInfoProvider repositoryProvider = connections.ConnectionFactory.CreateRepositoryInformationProvider(connections.ConnectionInfo))
+                    return repositoryProvider.RetrieveFullTemplate(props, true, true, null);
+            }
+            catch (Exception x)
+            {
+                BaseProject.ShowErrorMessage(x);
+            }
+            finally
+            {
+                System.Windows.Forms.Cursor.Current = System.Windows.Forms.Cursors.Default;
+            }
+            return props;
+        }
+
         public static Obnevio.BatchProcessor.ComponentModel.TemplateProperties GetFullTemplate(Obnevio.BatchProcessor.ComponentModel.TemplateProperties props)
         {
             // The wait cursor is always reset in finally, and errors are shown to the user rather
