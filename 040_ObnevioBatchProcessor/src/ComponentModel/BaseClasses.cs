@@ -1325,10 +1325,17 @@ namespace Obnevio.BatchProcessor.ComponentModel
             if ((sortMethods & SortFieldMethods.Alphabetically) != 0)
                 sorted = System.Linq.Enumerable.OrderBy(sorted, f => f.Name, StringComparer.CurrentCultureIgnoreCase);
             else if ((sortMethods & SortFieldMethods.SortableProperty) != 0)
-                sorted = System.Linq.Enumerable.OrderBy(sorted, f => GetFieldDesign(f).RankEffective);
+                sorted = System.Linq.Enumerable.OrderBy(sorted, f => RankOf(f));
             if ((sortMethods & SortFieldMethods.HiddenLast) != 0)
                 sorted = System.Linq.Enumerable.OrderBy(sorted, f => IsHiddenField(f));
             return new List<FieldProperties>(sorted);
+        }
+
+        /// <summary>The field's rank: its design's where it has one, else its own.</summary>
+        int RankOf(FieldProperties field)
+        {
+            BPFieldDesign design = GetFieldDesign(field, true);
+            return design != null ? design.RankEffective : field.Rank;
         }
 
         bool IsHiddenField(FieldProperties field)
