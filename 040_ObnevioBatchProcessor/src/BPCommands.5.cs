@@ -81,6 +81,11 @@ namespace Obnevio.BatchProcessor
     /// Handles determining if the help commands should be enabled or note
     /// </summary>
     /// <param name="source">The command source</param>
+    protected void HelpItemUpdate(object source, CommandUpdateArgs updateArgs)
+    {
+      HelpItemUpdate(source, updateArgs.Command);
+    }
+
     protected virtual void HelpItemUpdate(object source, Project.Command e)
     {
       e.Visible = true;

@@ -78,7 +78,7 @@ namespace Obnevio.BatchProcessor
     /// </summary>
     /// <param name="cmd">The command to assign to.</param>
     /// <param name="icon">The icon to assign.</param>
-    private void AssignIconToCommand(Command cmd, System.Drawing.Icon icon)
+    protected void AssignIconToCommand(Command cmd, System.Drawing.Icon icon)
     {
       // Both sizes are set on the same Icon property, so the 32-pixel image replaces the 16-pixel
       // one. In right-to-left mode the image is mirrored horizontally.

@@ -230,6 +230,76 @@ namespace Obnevio.BatchProcessor
     /// <param name="args">Arguments for the click event</param>
     protected virtual void ScanItemClicked(object sender, CommandClickedArgs args)
     {
+      switch (args.Command.ID)
+      {
+        case "Scan.ShowSetup":
+          ShowSetupDialog();
+          break;
+        case "Scan.ShowOptions":
+          ShowScanOptions();
+          break;
+        case "Scan.ShowSettings":
+          ShowScanSettings();
+          break;
+      }
+    }
+
+    /// <summary>
+    /// Gets whether a sample image is being scanned (scan commands wait for it to end).
+    /// </summary>
+    protected bool IsScanningSampleImage { get; set; }
+
+    /// <summary>
+    /// The engine of the current session, or null.
+    /// </summary>
+    private ComponentModel.EngineProxy CurrentEngine
+    {
+      get
+      {
+        ISession session = BPManager.Instance.CurrentSession;
+        return session == null || session.EngineManager == null ? null : session.EngineManager.CurrentEngine;
+      }
+    }
+
+    /// <summary>
+    /// Shows the setup dialog of the current engine.
+    /// </summary>
+    protected virtual void ShowSetupDialog()
+    {
+      if (CurrentEngine != null)
+        CurrentEngine.ShowSetupDialog(BPManager.Instance.MainFormHandle);
+    }
+
+    /// <summary>
+    /// Shows the options dialog of the current engine.
+    /// </summary>
+    protected virtual void ShowScanOptions()
+    {
+      if (CurrentEngine != null)
+        CurrentEngine.ShowOptionsDialog(BPManager.Instance.MainFormHandle);
+    }
+
+    /// <summary>
+    /// Shows the advanced settings dialog of the current engine.
+    /// </summary>
+    protected virtual void ShowScanSettings()
+    {
+      if (CurrentEngine != null)
+        CurrentEngine.ShowAdvancedDialog(BPManager.Instance.MainFormHandle);
+    }
+
+    /// <summary>
+    /// The item a command acts on: the item it was clicked for, else the item of the context
+    /// menu it came from, else the current item.
+    /// </summary>
+    protected ISessionItem GetCommandContextItem(CommandArgs args)
+    {
+      ISessionItem item = args.UserData as ISessionItem;
+      if (item != null)
+        return item;
+      if (args.EventContext != null && args.EventContext.Source == Obnevio.Project.Design.CommandSource.ContextMenu && UI.LfContextMenu.Context is ISessionItem)
+        return (ISessionItem)UI.LfContextMenu.Context;
+      return BPManager.Instance.CurrentItem;
     }
 
     #endregion Scanning UI

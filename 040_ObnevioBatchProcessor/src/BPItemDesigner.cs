@@ -1926,7 +1926,7 @@ namespace Obnevio.BatchProcessor
         }
 
         /// <summary>Finds the default sample image of the document class the item belongs to.</summary>
-        protected virtual ISampleImage FindDefaultSampleImage()
+        public virtual ISampleImage FindDefaultSampleImage()
         {
             DocumentClass documentClass = BPManager.Instance.FindDocumentClass(Item) as DocumentClass;
             if (documentClass == null)
@@ -1975,6 +1975,82 @@ namespace Obnevio.BatchProcessor
         public virtual bool SupportsSampleImageViewing
         {
             get { return false; }
+        }
+
+        /// <summary>
+        /// Gets the sample images that may be viewed for the item: those of its document class.
+        /// </summary>
+        public virtual IEnumerable<SampleImageInfo> AvailableSampleImages
+        {
+            get
+            {
+                List<SampleImageInfo> infos = new List<SampleImageInfo>();
+                DocumentClass documentClass = BPManager.Instance.FindDocumentClass(Item) as DocumentClass;
+                if (documentClass != null)
+                {
+                    foreach (SampleImage image in documentClass.SampleImages)
+                        infos.Add(new SampleImageInfo(image));
+                }
+                infos.Sort(SampleImageInfo.Comparer.Default);
+                return infos;
+            }
+        }
+
+        /// <summary>
+        /// Gets the text of the sample image toolbar button: the current sample's name when sample
+        /// images can be viewed for the item.
+        /// </summary>
+        public virtual string SampleImageToolbarText
+        {
+            get
+            {
+                if (!SupportsSampleImageViewing)
+                    return Resources.SampleImageToolbarText_NotSupported;
+                if (CurrentSampleImage != null)
+                    return CurrentSampleImage.Name;
+                return Resources.SampleImageToolbarText;
+            }
+        }
+
+        /// <summary>
+        /// Gets the samples that processes were tested on for the item or one of its parents,
+        /// the latest first.
+        /// </summary>
+        public List<SampleImage> GetRecentlyTestedSampleImages()
+        {
+            List<string> contextKeys = new List<string>();
+            for (ISessionItem item = Item; item != null; item = item.Parent)
+                contextKeys.Add(item.Key);
+
+            List<SampleImage> tested = new List<SampleImage>();
+            SampleImages temporarySamples = BPManager.Instance.TemporarySamples;
+            for (int i = temporarySamples.Count - 1; i >= 0; i--)
+            {
+                SampleImage sample = temporarySamples[i];
+                if (sample.IsTestedSample && contextKeys.Contains(sample.TestContextKey))
+                    tested.Add(sample);
+            }
+            return tested;
+        }
+
+        static readonly List<ItemContextMenuDesigner> globalSubContextMenus = new List<ItemContextMenuDesigner>();
+
+        /// <summary>
+        /// Registers a designer that adds to the keyed context menus (such as "Image") of every item.
+        /// </summary>
+        public static void RegisterGlobalSubContextMenu(ItemContextMenuDesigner contextMenuDesigner)
+        {
+            if (!globalSubContextMenus.Contains(contextMenuDesigner))
+                globalSubContextMenus.Add(contextMenuDesigner);
+        }
+
+        /// <summary>
+        /// Lets each registered context menu designer add its entries to the keyed context menu.
+        /// </summary>
+        public static void ProcessGlobalSubContextMenus(ISessionItem sessionItem, BPItemDesigner itemDesigner, LfMenu contextMenu, string contextMenuKey, object contextItem)
+        {
+            foreach (ItemContextMenuDesigner contextMenuDesigner in globalSubContextMenus)
+                contextMenuDesigner.ProcessContextMenu(sessionItem, itemDesigner, contextMenu, contextMenuKey, contextItem);
         }
 
         /// <summary>Gets the item the viewer shows when this item is selected.</summary>
@@ -2072,7 +2148,7 @@ namespace Obnevio.BatchProcessor
             ViewItem(sampleImage, options);
         }
 
-        private void ViewItem(ISessionItem item, BPViewerOptions options)
+        public void ViewItem(ISessionItem item, BPViewerOptions options)
         {
             if (item != null && BPManager.Instance.ItemViewer != null)
             {

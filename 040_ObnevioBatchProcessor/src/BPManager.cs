@@ -526,6 +526,14 @@ namespace Obnevio.BatchProcessor
         /// connected directly to the form.  </param>
         /// <param name="uiStatusBar">The status bar.</param>
         /// <remarks>When the main menu loses focus the form toolbars will be displayed.</remarks>
+        /// <summary>
+        /// Builds the menu, the form toolbars and the status bar, with no additional toolbars.
+        /// </summary>
+        public void InitializeUI(BPMainMenu menu, BPToolbar[] formToolbars, BPStatusBar uiStatusBar)
+        {
+            InitializeUI(menu, formToolbars, null, uiStatusBar);
+        }
+
         public void InitializeUI(BPMainMenu menu, BPToolbar[] formToolbars, BPToolbar[] addlToolbars, BPStatusBar uiStatusBar)
         {
             // Does nothing at all when the application has no main form yet.

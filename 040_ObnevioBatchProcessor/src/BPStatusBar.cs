@@ -119,13 +119,7 @@ namespace Obnevio.BatchProcessor
         /// </summary>
         protected internal virtual void ConstructItems()
         {
-            springItem = new LfToolbarStatusItem();
-            springItem.IdleUpdate += new EventHandler(springItem_IdleUpdate);
-            springItem.Text = DefaultStatusMessage;
-            springItem.Spring = true;
-            springItem.TextAlignment = ContentAlignment.MiddleLeft;
-            BaseProject.ApplicationStatusMessageChanged += (sender, e) => BaseProject_ApplicationStatusMessageChanged(sender, new StringArgs(e.Value));
-            Items.Add(springItem);
+            AddSpringItem();
 
             progressItem = new LfToolbarProgressItem();
             progressItem.Marquee = false;
@@ -136,20 +130,10 @@ namespace Obnevio.BatchProcessor
             progressItem.Visible = false;
             Items.Add(progressItem);
 
-            current = new LfToolbarStatusItem();
-            current.Text = string.Empty;
-            current.ShowTextOnRight = true;
-            current.TextAlignment = ContentAlignment.MiddleLeft;
-            current.IdleUpdate += new EventHandler(current_IdleUpdate);
-            current.ShowRightBorder = true;
-            Items.Add(current);
+            AddCurrentItem();
             Items.AddSeparator();
       
-            //status text
-            details = new LfToolbarStatusItem();
-            details.Text = string.Empty;
-            details.TextAlignment = ContentAlignment.MiddleLeft;
-            Items.Add(details);
+            AddDetailsItem();
 
             //connection
             connected = new LfToolbarStatusItem();
@@ -157,6 +141,46 @@ namespace Obnevio.BatchProcessor
             connected.IdleUpdate += new EventHandler(connected_IdleUpdate);
             connected.Command.IconFile = Resources.Connected;
             Items.Add(connected);
+        }
+
+        /// <summary>
+        /// Adds the item that shows the status message, or the scanning speed while scanning.
+        /// </summary>
+        protected void AddSpringItem()
+        {
+            springItem = new LfToolbarStatusItem();
+            springItem.IdleUpdate += new EventHandler(springItem_IdleUpdate);
+            springItem.Text = DefaultStatusMessage;
+            springItem.Spring = true;
+            springItem.TextAlignment = ContentAlignment.MiddleLeft;
+            BaseProject.ApplicationStatusMessageChanged += (sender, e) => BaseProject_ApplicationStatusMessageChanged(sender, new StringArgs(e.Value));
+            Items.Add(springItem);
+        }
+
+        /// <summary>
+        /// Adds the item that shows the current page of the document, or the pages acquired while scanning.
+        /// </summary>
+        protected void AddCurrentItem()
+        {
+            current = new LfToolbarStatusItem();
+            current.Text = string.Empty;
+            current.ShowTextOnRight = true;
+            current.TextAlignment = ContentAlignment.MiddleLeft;
+            current.IdleUpdate += new EventHandler(current_IdleUpdate);
+            current.ShowRightBorder = true;
+            Items.Add(current);
+        }
+
+        /// <summary>
+        /// Adds the item that shows <see cref="Details"/>.
+        /// </summary>
+        protected void AddDetailsItem()
+        {
+            //status text
+            details = new LfToolbarStatusItem();
+            details.Text = string.Empty;
+            details.TextAlignment = ContentAlignment.MiddleLeft;
+            Items.Add(details);
         }
 
         void connected_IdleUpdate(object sender, EventArgs e)

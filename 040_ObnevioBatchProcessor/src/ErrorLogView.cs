@@ -23,6 +23,32 @@ namespace Obnevio.BatchProcessor
 
         public string Title { get; set; }
 
+        readonly ErrorEmailSettings emailSettings = new ErrorEmailSettings();
+
+        /// <summary>
+        /// Settings for sending the listed errors by email; its help keyword is the pane's help topic.
+        /// </summary>
+        public ErrorEmailSettings EmailSettings
+        {
+            get { return emailSettings; }
+        }
+
+        protected override void OnHelpRequested(HelpEventArgs hevent)
+        {
+            if (!String.IsNullOrEmpty(emailSettings.HelpKeyword))
+            {
+                Obnevio.Project.DordaRio.ShowHelp(this, HelpNavigator.KeywordIndex, emailSettings.HelpKeyword);
+                hevent.Handled = true;
+            }
+            base.OnHelpRequested(hevent);
+        }
+
+        public class ErrorEmailSettings
+        {
+            /// <summary>Gets or sets the help keyword shown for the error log.</summary>
+            public string HelpKeyword { get; set; }
+        }
+
         public string Description { get; set; }
 
         public Image Image

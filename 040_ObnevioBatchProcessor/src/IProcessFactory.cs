@@ -19,4 +19,10 @@ public interface IProcessFactory
     /// </summary>
     /// <param name="processType">Type of process to create</param>
     object CreateProcess( Type processType );
+
+    /// <summary>
+    /// Creates a process of the type to add to the context item (such as a process list), named
+    /// so that no process of the type in the session or the list has its name.
+    /// </summary>
+    object CreateProcess( Type processType, ISessionItem contextItem );
 }

@@ -48,7 +48,7 @@ public interface ISession : ISessionItem, ISessionXmlSerialize
     /// Document revision of the session, exposed under the name DocumentManager; read-only like
     /// ClassManager.
     /// </summary>
-    DocumentRevision DocumentManager { get; }
+    DocumentRevision DocumentManager { get; set; }
 
     /// <summary>
     /// Gets the root of the session's process profiles (personal and public)
@@ -70,6 +70,10 @@ public interface ISession : ISessionItem, ISessionXmlSerialize
     /// Gets whether the session has changed since it was loaded or saved.
     /// </summary>
     bool IsModified { get; set; }
+
+    bool IsAdministrationSecured { get; }
+
+    bool IsSessionSecured { get; }
 
     /// <summary>
     /// Records that an item of the session changed, so the session needs saving.

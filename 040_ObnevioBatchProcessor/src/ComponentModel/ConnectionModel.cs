@@ -66,6 +66,7 @@ namespace Obnevio.BatchProcessor.ComponentModel
         public string ImagePath { get; set; }
         public string TextPath { get; set; }
         public string LocationsPath { get; set; }
+        public string AnnotationPath { get; set; }
     }
 
     /// <summary>The pages of a document to store.</summary>

@@ -32,7 +32,7 @@ namespace Obnevio.BatchProcessor.ComponentModel
         /// Writes the list's processes for the engine, each one through
         /// <see cref="PublishConditionalIdentification"/>.
         /// </summary>
-        public virtual void Publish(System.Xml.XmlWriter writer, IServiceProvider provider)
+        public override void Publish(System.Xml.XmlWriter writer, IServiceProvider provider)
         {
             if (Count > 0)
             {

@@ -19,6 +19,9 @@ namespace Obnevio.BatchProcessor.ComponentModel
         public event EventHandler EngineStarted;
         public event EventHandler EngineStopped;
 
+        // event that is called when the current engine is disposed because another one replaces it
+        public event EventHandler<EventArgs<EngineProxy>> EngineDisposed;
+
         #endregion
         #region Variables
 
@@ -131,6 +134,8 @@ namespace Obnevio.BatchProcessor.ComponentModel
                 engineProxy.EngineStarted -= new EventHandler(engineProxy_EngineStarted);
                 engineProxy.EngineStopped -= new EventHandler(engineProxy_EngineStopped);
                 engineProxy.Dispose();
+                if (EngineDisposed != null)
+                    EngineDisposed(this, new EventArgs<EngineProxy>(engineProxy));
             }
 
             engineProxy = CreateEngine(engineType);
@@ -258,7 +263,7 @@ namespace Obnevio.BatchProcessor.ComponentModel
         /// <summary>
         /// Determine whether the attribute types requires the engine to be installed.  If the verification returns no installation attributes, it will return true.
         /// </summary>
-        private bool IsEngineInstalled(Type engineType)
+        protected bool IsEngineInstalled(Type engineType)
         {
             // Tracks whether any installation attribute exists: no attributes means installed,
             // attributes present but none satisfied means not installed.

@@ -241,9 +241,132 @@ namespace Obnevio.BatchProcessor.ComponentModel
             {
                 lock (this.BPEngineEx)
                 {
-                    this.BPEngineEx.StartEngine();
+                    try
+                    {
+                        this.BPEngineEx.StartEngine();
+                    }
+                    catch (Exception ex)
+                    {
+                        // kept so that a caller waiting for the engine to start can stop waiting
+                        this.EngineStartError = ex;
+                        throw;
+                    }
                 }
             }
+        }
+
+        /// <summary>
+        /// The error that kept the engine from starting, or null.  Callers clear it before a start.
+        /// </summary>
+        public Exception EngineStartError { get; set; }
+
+        /// <summary>
+        /// Indicates whether anything listens to the pages and documents this engine creates.
+        /// </summary>
+        public bool IsEngineConnected
+        {
+            get { return this.PageCreated != null || this.DocumentCreated != null; }
+        }
+
+        /// <summary>
+        /// Indicates whether pages scanned by this engine may be added into an existing document.
+        /// </summary>
+        public bool CanScanIntoDocument
+        {
+            get { return canScanIntoDocument; }
+            set { canScanIntoDocument = value; }
+        }
+
+        /// <summary>
+        /// The JPEG quality (1-100) the engine uses when JPEG compression is on.
+        /// </summary>
+        public int JPGQuality
+        {
+            get { return jpgQuality; }
+
+            set
+            {
+                this[Prop_JPGQuality] = value;
+                this.jpgQuality = value;
+            }
+        }
+
+        /// <summary>
+        /// Indicates whether the engine keeps the entries it retrieves as separate documents.
+        /// </summary>
+        public virtual bool Presort
+        {
+            get { return false; }
+        }
+
+        /// <summary>
+        /// Indicates whether the engine can import PDF files; the PDF settings below apply only then.
+        /// </summary>
+        public virtual bool SupportsPDFImport
+        {
+            get { return false; }
+        }
+
+        public virtual bool ImportPDF
+        {
+            get { return false; }
+        }
+
+        public virtual bool ImportPDFKeepEdoc
+        {
+            get { return false; }
+        }
+
+        /// <summary>
+        /// Indicates whether the engine limits how many items it queues ahead of processing.
+        /// </summary>
+        public virtual bool SupportsQueueLimits
+        {
+            get { return false; }
+        }
+
+        /// <summary>
+        /// Hands the configured queue limit to an engine that supports queue limits.
+        /// </summary>
+        public virtual void SetQueueLimit()
+        {
+        }
+
+        /// <summary>
+        /// Tells an engine that supports queue limits that its queue was emptied.
+        /// </summary>
+        public virtual void ResetQueue()
+        {
+        }
+
+        /// <summary>
+        /// Called while items are processed so an engine that times out when idle stays in use.
+        /// </summary>
+        public virtual void MarkInUse()
+        {
+        }
+
+        /// <summary>
+        /// Reads an engine property; false when there is no engine or the property has no value.
+        /// </summary>
+        /// <exception cref="InvalidCastException">The value is not a T.</exception>
+        public bool TryGetEngineProperty<T>(string propertyName, out T value)
+        {
+            value = default(T);
+            if (this.BPEngineEx == null)
+                return false;
+
+            object propertyValue = this[propertyName];
+            if (propertyValue == null)
+                return false;
+
+            value = (T)propertyValue;
+            return true;
+        }
+
+        public void SetEngineProperty(string propertyName, object value)
+        {
+            this[propertyName] = value;
         }
        
         public string ScanDirectory
@@ -479,6 +602,9 @@ namespace Obnevio.BatchProcessor.ComponentModel
         
         private bool useJPEGCompression; // flag indicating if the user requests jpeg compression
         private const string Prop_UseJPEG = "USEJPEG";
+        private int jpgQuality = 100;
+        private const string Prop_JPGQuality = "JPGQUALITY";
+        private bool canScanIntoDocument = true;
 
 
         private bool supportsSetupDialog; // query the engine for its dialog support

@@ -40,6 +40,19 @@ namespace Obnevio.BatchProcessor.ComponentModel
             this.documentClassKey = documentClassKey;
         }
 
+        /// <summary>
+        /// A message about a whole document (such as its creation), naming the document and its class.
+        /// </summary>
+        public OutputMessage(string message, OutputMessageType type, IDocument document)
+        {
+            this.message = message;
+            this.type = type;
+            this.documentName = ((INamedItem)document).Name;
+            // Document keys must be GUID strings; any other format throws FormatException.
+            this.documentKey = new Guid(document.Key);
+            this.documentClassName = document.DocumentClassName;
+        }
+
         public OutputMessage(string message, OutputMessageType type, int number, Document document)
         {
             this.message = message;

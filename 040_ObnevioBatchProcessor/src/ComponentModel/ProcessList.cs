@@ -504,6 +504,40 @@ namespace Obnevio.BatchProcessor.ComponentModel
         /// </summary>
         /// <param name="currentItemKey">the current processProxy's key </param>
         /// <returns>Strongly-typed user-visible tokens</returns>
+        /// <summary>
+        /// Gets the tokens of all the processes of the list.
+        /// </summary>
+        public System.Collections.ObjectModel.ReadOnlyCollection<Token> GetAvailableTokens()
+        {
+            return GetAvailableTokens((string)null);
+        }
+
+        /// <summary>
+        /// Creates the temporary list that processes are copied into to be tested.
+        /// </summary>
+        public static ProcessList CreateTestProcessList()
+        {
+            ProcessList testList = new ProcessList();
+            testList.IsTemporary = true;
+            return testList;
+        }
+
+        /// <summary>
+        /// Writes the list's processes for the engine, in list order in one process group.
+        /// </summary>
+        public virtual void Publish(System.Xml.XmlWriter writer, IServiceProvider provider)
+        {
+            if (Count > 0)
+            {
+                writer.WriteStartElement("Processes");
+                writer.WriteStartElement("ProcessGroup");
+                foreach (ProcessProxy proc in this)
+                    proc.Publish(writer, provider);
+                writer.WriteEndElement();
+                writer.WriteEndElement();
+            }
+        }
+
         public virtual System.Collections.ObjectModel.ReadOnlyCollection<Token> GetAvailableTokens(string currentItemKey)
         {
             List<Token> tokens = new List<Token>();

@@ -474,7 +474,7 @@ namespace Obnevio.BatchProcessor.ComponentModel
         #region ISessionItem Members
 
 
-        string ISessionItem.Key
+        public string Key
         {
             // A new GUID per instance, so copies and reloaded profiles get fresh keys unless one
             // is assigned.

@@ -206,6 +206,39 @@ namespace Obnevio.BatchProcessor.ComponentModel
             set { enabled = value; }
         }
 
+        /// <summary>
+        /// If <code>true</code>, the process can receive the image of the current context.
+        /// By default, this value is <code>false</code>.
+        /// </summary>
+        [System.ComponentModel.Browsable(false)]
+        [System.ComponentModel.EditorBrowsable(EditorBrowsableState.Never)]
+        public virtual bool IsImageRelevant
+        {
+            get { return false; }
+        }
+
+        /// <summary>
+        /// If <code>true</code>, the process can receive the text of the current context.
+        /// By default, this value is <code>false</code>.
+        /// </summary>
+        [System.ComponentModel.Browsable(false)]
+        [System.ComponentModel.EditorBrowsable(EditorBrowsableState.Never)]
+        public virtual bool IsTextRelevant
+        {
+            get { return false; }
+        }
+
+        /// <summary>
+        /// If <code>true</code>, the process can receive the electronic document of the current context.
+        /// By default, this value is <code>false</code>.
+        /// </summary>
+        [System.ComponentModel.Browsable(false)]
+        [System.ComponentModel.EditorBrowsable(EditorBrowsableState.Never)]
+        public virtual bool IsEDocRelevant
+        {
+            get { return false; }
+        }
+
         #endregion
         #region ISessionXmlSerialize 成员
         protected override void OnReadSessionXml(System.Xml.XmlReader reader, Version version, IServiceProvider provider)
@@ -275,7 +308,7 @@ namespace Obnevio.BatchProcessor.ComponentModel
 
         #region IBPPublisher 成员
 
-        void IBPPublisher.Publish(System.Xml.XmlWriter writer, IServiceProvider provider)
+        public void Publish(System.Xml.XmlWriter writer, IServiceProvider provider)
         {
             writer.WriteStartElement("Process");
             // to the dispatcher

@@ -4,6 +4,7 @@ using Obnevio.Project;
 using System;
 using System.ComponentModel;
 using System.Drawing;
+using System.Drawing.Imaging;
 using System.IO;
 using System.Windows.Forms;
 using System.Xml;
@@ -38,7 +39,29 @@ namespace Obnevio.BatchProcessor.ComponentModel
             return SampleImages.SampleImageDirectory + now.Ticks.ToString();
         }
 
+        /// <summary>
+        /// A new file path, without extension, in the sample image directory.
+        /// </summary>
+        public static string GenerateSampleFilePath()
+        {
+            return GenerateSampleImageFile();
+        }
+
+        /// <summary>
+        /// The installed image encoder for the MIME type (such as "image/tiff"), or null.
+        /// </summary>
+        public static ImageCodecInfo GetEncoderInfo(string mimeType)
+        {
+            foreach (ImageCodecInfo encoder in ImageCodecInfo.GetImageEncoders())
+            {
+                if (string.Equals(encoder.MimeType, mimeType, StringComparison.OrdinalIgnoreCase))
+                    return encoder;
+            }
+            return null;
+        }
+
         private int number = UnassignedNumber;
+        private string testedName;
         private Size cachedSize = Size.Empty;
 
         /// <summary>
@@ -76,6 +99,59 @@ namespace Obnevio.BatchProcessor.ComponentModel
             ImageFile = imageFile;
             TextFile = textFile;
             LocFile = locFile;
+        }
+
+        /// <summary>
+        /// Creates a temporary sample image that refers to the given image, text and location
+        /// files themselves rather than to copies of them.
+        /// </summary>
+        public SampleImage(string imageFile, string textFile, string locFile) : this(true)
+        {
+            this.tempFile = imageFile;
+            TextFile = textFile;
+            LocFile = locFile;
+        }
+
+        /// <summary>Gets or sets whether the image file is kept when the sample is disposed (it is not the sample's own copy).</summary>
+        [Browsable(false)]
+        public bool KeepImage { get; set; }
+
+        /// <summary>Gets or sets the page that testing processes on this sample produced.</summary>
+        [Browsable(false)]
+        public Page TestedPage { get; set; }
+
+        /// <summary>Gets whether this sample holds the result of a process test.</summary>
+        [Browsable(false)]
+        public bool IsTestedSample
+        {
+            get { return TestedPage != null; }
+        }
+
+        /// <summary>Gets or sets the key of the item whose processes were tested on this sample.</summary>
+        [Browsable(false)]
+        public string TestContextKey { get; set; }
+
+        /// <summary>Gets or sets the sample image a tested sample was made from.</summary>
+        [Browsable(false)]
+        public ISampleImage ParentImage { get; set; }
+
+        /// <summary>Gets or sets the repository ids of the stored image, text and location files.</summary>
+        [Browsable(false)]
+        public int RemoteId { get; set; }
+
+        [Browsable(false)]
+        public int TextRemoteId { get; set; }
+
+        [Browsable(false)]
+        public int LocRemoteId { get; set; }
+
+        /// <summary>
+        /// Deletes the sample's files: its OCR text, its word locations and its image.
+        /// </summary>
+        public void Delete()
+        {
+            DeleteText();
+            Dispose();
         }
 
         /// <summary>Gets or sets the OCR text file of the sample image.</summary>
@@ -310,6 +386,9 @@ namespace Obnevio.BatchProcessor.ComponentModel
         {
             get
             {
+                if (this.testedName != null)
+                    return this.testedName;
+
                 if (this.IsDefault)
                     return String.Format(Resources.DefaultSampleImageFormat, this.number);
 
@@ -317,6 +396,13 @@ namespace Obnevio.BatchProcessor.ComponentModel
             }
             set
             {
+                // A tested sample is named after its test.
+                if (this.IsTestedSample)
+                {
+                    this.testedName = value;
+                    return;
+                }
+
                 // Names are derived from the number and default status, so renaming is not
                 // supported.
                 throw ER.NewNotSupportedException();
@@ -382,7 +468,7 @@ namespace Obnevio.BatchProcessor.ComponentModel
         {
             try
             {
-                if (File.Exists(this.tempFile))
+                if (!this.KeepImage && File.Exists(this.tempFile))
                     File.Delete(this.tempFile);
             }
             catch (IOException ex)

@@ -69,6 +69,46 @@ namespace Obnevio.BatchProcessor.ComponentModel
 
         private SampleImage defaultSampleImage;
 
+        public SampleImages()
+        {
+        }
+
+        /// <summary>
+        /// Creates a working copy that holds the same sample images and default as
+        /// <paramref name="source"/>; the images keep their parent until added elsewhere.
+        /// </summary>
+        public SampleImages(SampleImages source)
+        {
+            this.images.AddRange(source.images);
+            this.defaultSampleImage = source.DefaultSampleImage;
+        }
+
+        /// <summary>
+        /// Gets the numbers of the sample images in the collection.
+        /// </summary>
+        [Browsable(false)]
+        public List<int> ExistingPageNumbers
+        {
+            get { return this.images.ConvertAll(image => image.SampleImageNumber); }
+        }
+
+        /// <summary>
+        /// Replaces the sample images and the default with those of <paramref name="source"/>.
+        /// </summary>
+        public void CopySamples(SampleImages source)
+        {
+            List<SampleImage> samples = new List<SampleImage>(source.images);
+            this.images.Clear();
+            this.AddRange(samples);
+            this.defaultSampleImage = source.DefaultSampleImage;
+        }
+
+        public void AddRange(IEnumerable<SampleImage> samples)
+        {
+            foreach (SampleImage sample in samples)
+                this.Add(sample);
+        }
+
         #region public properties
 
         /// <summary>
@@ -128,7 +168,7 @@ namespace Obnevio.BatchProcessor.ComponentModel
         /// Returns the smallest positive number not in use. With numbers {1,2,4} the result is 3,
         /// and with {1,2,3} it is 4.
         /// </summary>
-        protected internal virtual int GetNextPageNumber()
+        public virtual int GetNextPageNumber()
         {
             List<int> numbers = new List<int>(this.images.Count);
             foreach (SampleImage img in this.images)
@@ -168,7 +208,7 @@ namespace Obnevio.BatchProcessor.ComponentModel
         /// Returns an enumerator over a copy of the list, so changing the collection during
         /// enumeration does not break it.
         /// </summary>
-        public IEnumerator<ISessionItem> GetEnumerator()
+        IEnumerator<ISessionItem> IEnumerable<ISessionItem>.GetEnumerator()
         {
             List<ISessionItem> apsessions = new List<ISessionItem>();
             foreach (SampleImage item in this.images)
@@ -262,7 +302,7 @@ namespace Obnevio.BatchProcessor.ComponentModel
 
         #region IEnumerable<SampleImage> Members
 
-        IEnumerator<SampleImage> IEnumerable<SampleImage>.GetEnumerator()
+        public IEnumerator<SampleImage> GetEnumerator()
         {
             return this.images.GetEnumerator();
         }

@@ -26,7 +26,7 @@ namespace Obnevio.BatchProcessor.ComponentModel
 
         protected EngineManager engineManager;
         private readonly ClassManager classManager;
-        private readonly Obnevio.BatchProcessor.ComponentModel.DocumentRevision docManager;
+        private Obnevio.BatchProcessor.ComponentModel.DocumentRevision docManager;
         private bool sendImmediately = false;
         [NonSerialized]
         private string path;
@@ -270,6 +270,10 @@ namespace Obnevio.BatchProcessor.ComponentModel
             get
             {
                 return this.docManager;
+            }
+            set
+            {
+                this.docManager = value;
             }
         }
 

@@ -43,6 +43,14 @@ namespace Obnevio.BatchProcessor.Runtime
             return null;
         }
 
+        public object CreateProcess(Type processType, ISessionItem contextItem)
+        {
+            ProcessProxy process = CreateProcess(processType) as ProcessProxy;
+            if (process != null && !string.IsNullOrEmpty(process.Name))
+                process.Name = ComponentModel.Design.ProcessDesigner.GetUniqueName(process.Name, contextItem, processType);
+            return process;
+        }
+
         #endregion
     }
 }

@@ -254,6 +254,14 @@ public class BPProcessFactoryBase : IProcessFactory, IOcrProcessFactory
         return nextRank;
     }
 
+    public object CreateProcess(Type processType, ISessionItem contextItem)
+    {
+        ProcessProxy process = CreateProcess(processType) as ProcessProxy;
+        if (process != null && !string.IsNullOrEmpty(process.Name))
+            process.Name = Obnevio.BatchProcessor.ComponentModel.Design.ProcessDesigner.GetUniqueName(process.Name, contextItem, processType);
+        return process;
+    }
+
     public object CreateProcess(Type processType)
     {
         // Set default name on the process. If that name is already in use, look for the first unused name in a sequence

@@ -657,6 +657,14 @@ namespace Obnevio.BatchProcessor.ComponentModel.Conditions
         /// <param name="writer">
         /// Stream to receive the xml serialization output.
         /// </param>
+        /// <summary>
+        /// Writes the condition for the engine, as the value of a process property.
+        /// </summary>
+        public void Publish(XmlWriter writer, IServiceProvider provider)
+        {
+            WriteXml(writer);
+        }
+
         public void WriteXml(XmlWriter writer)
         {
             writer.WriteElementString("Name", name);

@@ -19,6 +19,16 @@ namespace Obnevio.BatchProcessor.ComponentModel.Design
         /// The explanation for why the user can't drag the node.
         /// </summary>
         DragCancelled,
+
+        /// <summary>
+        /// Other name of <see cref="CancelledExpand"/>.
+        /// </summary>
+        Expand = CancelledExpand,
+
+        /// <summary>
+        /// Other name of <see cref="DragCancelled"/>: why items can't be dragged and dropped here.
+        /// </summary>
+        DragDrop = DragCancelled,
     }
 
     /// <summary>

@@ -33,6 +33,37 @@ namespace Obnevio.BatchProcessor.ComponentModel.Design
             return testName;
         }
 
+        /// <summary>
+        /// A name for a new process of the type that no other process of the type has in the
+        /// session, nor any process of the list the process is created in.
+        /// </summary>
+        public static string GetUniqueName(string proposedName, ISessionItem contextItem, Type processType)
+        {
+            ProcessList contextList = contextItem as ProcessList;
+            if (contextList == null && contextItem != null)
+                contextList = contextItem.Parent as ProcessList;
+
+            string testName = proposedName;
+            for (int i = 1; ProcessNameInUse(testName, null, processType) || (contextList != null && ProcessList.CheckProcessListForDuplicateName(contextList, testName)); i++)
+            {
+                testName = string.Format(Resources.DuplicateNameFormat, proposedName, i + 1);
+            }
+            return testName;
+        }
+
+        /// <summary>
+        /// Gets or sets the item the viewer shows instead of a sample image when the process is selected.
+        /// </summary>
+        public ISessionItem ItemToView { get; set; }
+
+        /// <summary>
+        /// The options the viewer shows the process's item to view (or else the process) with.
+        /// </summary>
+        protected virtual Obnevio.UI.Viewer.ViewerOptions CreateViewerOptions()
+        {
+            return BPViewerOptions.CreateItemOptions(ItemToView ?? Item);
+        }
+
         private static bool ProcessNameInUse(string name, ProcessProxy process, Type processType)
         {
             if (BPManager.Instance.CurrentSession == null || BPManager.Instance.CurrentSession.ClassManager == null)
@@ -152,6 +183,11 @@ namespace Obnevio.BatchProcessor.ComponentModel.Design
                     ((!BPManager.Instance.Options.ShowProcessWizardInitial && !BPManager.Instance.Options.ShowProcessWizardAlways) && BPManager.Instance.Options.AutoTestProcess))
                 {
                     BPManager.CommandManager["Action.TestProcess"].Click(this, Item, CommandSource.Unknown);
+                }
+                else if (ItemToView != null && BPManager.Instance.ItemViewer != null)
+                {
+                    // The item given to view (such as the current page) is shown instead of a sample image.
+                    BPManager.Instance.ItemViewer.ViewItem(ItemToView, CreateViewerOptions());
                 }
                 else
                 {
