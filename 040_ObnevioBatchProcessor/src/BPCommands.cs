@@ -297,8 +297,8 @@ namespace Obnevio.BatchProcessor
       ISessionItem item = args.UserData as ISessionItem;
       if (item != null)
         return item;
-      if (args.EventContext != null && args.EventContext.Source == Obnevio.Project.Design.CommandSource.ContextMenu && UI.LfContextMenu.Context is ISessionItem)
-        return (ISessionItem)UI.LfContextMenu.Context;
+      if (args.EventContext != null && args.EventContext.Source == Obnevio.Project.Design.CommandSource.ContextMenu && Obnevio.Project.LfContextMenu.Context is ISessionItem)
+        return (ISessionItem)Obnevio.Project.LfContextMenu.Context;
       return BPManager.Instance.CurrentItem;
     }
 

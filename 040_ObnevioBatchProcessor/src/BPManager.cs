@@ -429,6 +429,16 @@ namespace Obnevio.BatchProcessor
                         buttons, icon);
         }
 
+        public static DialogResult ShowMessageBox(string message, string caption, MessageBoxButtons buttons, MessageBoxIcon icon)
+        {
+            return RtlMessageBox.Show(Instance.MainForm, message, caption, buttons, icon);
+        }
+
+        public static DialogResult ShowMessageBox(string message, string caption, MessageBoxButtons buttons, MessageBoxIcon icon, MessageBoxDefaultButton defaultButton)
+        {
+            return RtlMessageBox.Show(Instance.MainForm, message, caption, buttons, icon, defaultButton, (MessageBoxOptions)0);
+        }
+
         /// <summary>
         /// Passes no owner window, so this works without depending on MainForm.
         /// </summary>
@@ -759,12 +769,16 @@ namespace Obnevio.BatchProcessor
         /// <summary>
         /// Same as passing an empty parameter set.
         /// </summary>
-        public void OpenNewSession()
+        public ISession OpenNewSession()
         {
-            OpenNewSession(new Dictionary<string, object>());
+            return OpenNewSession(new Dictionary<string, object>());
         }
 
-        public void OpenNewSession(Dictionary<string, object> createParams)
+        /// <summary>
+        /// Creates a new session and makes it current; returns it, or null when the processor
+        /// refused the change.
+        /// </summary>
+        public ISession OpenNewSession(Dictionary<string, object> createParams)
         {
             // Requires SessionFactory to be set; the constructor leaves it null.
             ISession session = sessionFactory.CreateSession();
@@ -777,12 +791,14 @@ namespace Obnevio.BatchProcessor
 
             // The session is fully initialized before the processor switches to it.
             SessionFactory.InitializeNewSession(session);
-            ChangeSession(session);
+            if (!ChangeSession(session))
+                return null;
             // when new session is created, the engine is set to null
             if (session.EngineManager.CurrentEngine != null)
             {
                 SessionProcessor.ChangeEngine(null);
             }
+            return session;
         }
         #endregion
 
@@ -808,7 +824,16 @@ namespace Obnevio.BatchProcessor
         /// A missing file, or a file without a Session element, leaves the current session as it is
         /// and reports nothing.
         /// </summary>
-        public void OpenNewSession(string filepath)
+        public ISession OpenNewSession(string filepath)
+        {
+            return OpenNewSession(filepath, null);
+        }
+
+        /// <summary>
+        /// Opens the session file and makes it current, handing the create parameters to a session
+        /// that takes them; returns the session, or null when it was not opened.
+        /// </summary>
+        public ISession OpenNewSession(string filepath, Dictionary<string, object> createParams)
         {
             ISession session = null;
             if (File.Exists(filepath))
@@ -836,11 +861,16 @@ namespace Obnevio.BatchProcessor
 
             if (session != null)
             {
+                ISupportCreateParams supportCreateParams = session as ISupportCreateParams;
+                if (supportCreateParams != null && createParams != null)
+                    supportCreateParams.SetCreateParams(createParams);
+
                 // The opened session is initialized before the processor switches to it.
                 sessionFactory.InitializeOpenedSession(session, filepath);
-                ChangeSession(session);
+                if (!ChangeSession(session))
+                    return null;
             }
-            
+            return session;
         }
 
         /// <summary>
@@ -869,10 +899,40 @@ namespace Obnevio.BatchProcessor
                 sessionFactory.OnAfterSaveSession(session, saveOptions);
             }
         }
-        #region session
-        private void ChangeSession(ISession newSession)
+        /// <summary>
+        /// Saves the session at the path with the options; while remote publishing, the session's
+        /// items write what the server needs (see <see cref="IsRemotePublishing"/>).
+        /// </summary>
+        public void SaveSession(ISession session, string filePath, SaveSessionOptions saveOptions, bool isRemotePublish)
         {
-            SessionProcessor.ChangeSession(newSession);
+            if (session == null)
+                return;
+            if (saveOptions == null)
+                saveOptions = new SaveSessionOptions();
+            saveOptions.FilePath = filePath;
+            sessionFactory.OnBeforeSaveSession(session, saveOptions);
+            bool wasRemotePublishing = IsRemotePublishing;
+            IsRemotePublishing = isRemotePublish;
+            try
+            {
+                using (XmlTextWriter writer = new XmlTextWriter(filePath, System.Text.Encoding.UTF8))
+                {
+                    writer.Formatting = Formatting.Indented;
+                    SessionSerializeHelper.WriteObject(session, writer, this);
+                }
+            }
+            finally
+            {
+                IsRemotePublishing = wasRemotePublishing;
+            }
+            session.Path = filePath;
+            sessionFactory.OnAfterSaveSession(session, saveOptions);
+        }
+
+        #region session
+        private bool ChangeSession(ISession newSession)
+        {
+            return SessionProcessor.ChangeSession(newSession);
         }
 
         /// <summary>

@@ -32,4 +32,19 @@ public interface IRevisionNavigator
     /// <param name="forward">Direction to move.</param>
     /// <param name="invalid">Returns an invalid page rather than a valid one.</param>
     void NavigateDocument( bool forward, bool invalid );
+
+    /// <summary>
+    /// The document after the item in the batch, or null at the end.
+    /// </summary>
+    ComponentModel.IRevisionItem GetNextDocument( ComponentModel.IRevisionItem item );
+
+    /// <summary>
+    /// The document before the item in the batch, or null at the start.
+    /// </summary>
+    ComponentModel.IRevisionItem GetPreviousDocument( ComponentModel.IRevisionItem item );
+
+    /// <summary>
+    /// Selects the page.
+    /// </summary>
+    void GotoPage( ComponentModel.Page page );
 }

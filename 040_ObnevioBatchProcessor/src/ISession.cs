@@ -6,7 +6,7 @@ namespace Obnevio.BatchProcessor;
 /// <summary>
 /// Defines properties and methods that all Session objects must implement.
 /// </summary>
-public interface ISession : ISessionItem, ISessionXmlSerialize
+public interface ISession : ISessionItem, ISessionXmlSerialize, IBPPublisher
 {
     /// <summary>
     /// Gets/Sets the name of this Batch Processor session

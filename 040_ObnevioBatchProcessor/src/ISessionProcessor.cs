@@ -56,6 +56,8 @@ public interface ISessionProcessor
     /// <returns></returns>
     Page CreatePage( Document document, string pageXml );
 
+    Page CreatePage( Document document, string pageXml, bool recordPage );
+
     /// <summary>
     /// Changes the engine being used by the session.
     /// </summary>
@@ -86,6 +88,16 @@ public interface ISessionProcessor
     /// <param name="processesXml">Sequential process collection to test.</param>
     /// <returns>Returns a copy of the input page with results for each process.</returns>
     Page TestProcesses( string processesXml, string imageFile );
+
+    /// <summary>
+    /// Runs the processes on a sample page made of the image with its OCR text and word locations.
+    /// </summary>
+    Page TestProcesses( string processesXml, string imageFile, string textFile, string locFile, int parentImageId );
+
+    /// <summary>
+    /// Runs the processes on a document made of the electronic file.
+    /// </summary>
+    IDocument TestEDocProcess( string processesXml, string edocFile );
 
     /// <summary>
     /// Go to scanning and get a single page only, but keep in a background until a new document gets
@@ -175,6 +187,8 @@ public interface ISessionProcessor
 
     // Cleans up a document or class
     bool CleanupItem( ISessionItem item );
+
+    bool CleanupItem( ISessionItem item, DeleteItemOptions options );
 
     /// <summary>
     /// Whether the scanning can be resumed or not.

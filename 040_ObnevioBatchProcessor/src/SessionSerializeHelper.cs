@@ -65,6 +65,21 @@ namespace Obnevio.BatchProcessor
             }
         }
 
+        /// <summary>
+        /// Reads a list whose item types are named in the XML, allowing the kind of type the list
+        /// holds: engines, document classes, else processes.
+        /// </summary>
+        public static void ReadDynamicList<T>(ISessionItem parent, System.Collections.Generic.List<T> list, string elementName, XmlReader reader,
+            Version version, IServiceProvider provider)
+        {
+            ReflectType reflectType = ReflectType.Process;
+            if (typeof(ComponentModel.EngineProxy).IsAssignableFrom(typeof(T)))
+                reflectType = ReflectType.Engine;
+            else if (typeof(ComponentModel.DocumentClass).IsAssignableFrom(typeof(T)))
+                reflectType = ReflectType.DocumentClass;
+            ReadDynamicList(parent, list, elementName, reader, version, provider, reflectType);
+        }
+
         public static void ReadList<T>(ISessionItem parent, System.Collections.Generic.List<T> list, string elementName, XmlReader reader,
             Version version, IServiceProvider provider)
         {

@@ -3,7 +3,7 @@ using System.Collections.ObjectModel;
 using System.Threading;
 using System.Windows.Forms;
 
-namespace Obnevio.Base
+namespace Obnevio.Project
 {
     /// <summary>
     /// Start-up frame of a WinForms program: initialize from the command line, create the main form,
@@ -16,6 +16,12 @@ namespace Obnevio.Base
         Mutex instanceMutex;
 
         public bool IsSingleInstance { get; set; }
+
+        /// <summary>
+        /// Gets or sets the culture the user interface is shown in (that of the thread that
+        /// created the application unless set), for work run on other threads.
+        /// </summary>
+        public System.Globalization.CultureInfo UICulture { get; set; } = Thread.CurrentThread.CurrentUICulture;
 
         public Form MainForm { get; protected set; }
 

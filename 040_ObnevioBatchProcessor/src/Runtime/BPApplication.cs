@@ -100,6 +100,17 @@ namespace Obnevio.BatchProcessor.Runtime
         public bool IsDownloading { get; set; }
 
         /// <summary>
+        /// Places a toolbar added after start-up (such as the engine's) where the saved window
+        /// layout has it; without a saved layout it stays where it was added.
+        /// </summary>
+        public virtual void LoadToolbarLayout(string toolbarId)
+        {
+            AbstractUIForm form = Form;
+            if (form != null && AppInfo != null && BaseProject.ToolbarSystem.GetFrameToolbar(toolbarId) != null && System.IO.File.Exists(AppInfo.LayoutPath))
+                form.LoadWindowLayout(AppInfo.LayoutPath);
+        }
+
+        /// <summary>
         /// Gets the application's primary form.
         /// </summary>
         public virtual AbstractUIForm Form

@@ -72,6 +72,21 @@ namespace Obnevio.BatchProcessor.Runtime
             if (page!=null) BPManager.Instance.ItemProcessor.SelectItem(page);
         }
 
+        public void GotoPage(Page page)
+        {
+            if (page != null) BPManager.Instance.ItemProcessor.SelectItem(page);
+        }
+
+        IRevisionItem IRevisionNavigator.GetNextDocument(IRevisionItem item)
+        {
+            return GetNextDocument(item);
+        }
+
+        IRevisionItem IRevisionNavigator.GetPreviousDocument(IRevisionItem item)
+        {
+            return GetPreviousDocument(item);
+        }
+
         #endregion
 
         /// <summary>

@@ -361,6 +361,21 @@ namespace Obnevio.BatchProcessor.Runtime
         public bool IsProcessing
         {
             get { return isProcessing; }
+            set { isProcessing = value; }
+        }
+
+        /// <summary>
+        /// Whether documents left from an earlier run are being read back from the storage manager.
+        /// </summary>
+        protected bool IsRecoveringDocuments { get; set; }
+
+        /// <summary>
+        /// Starts the scanning and storing totals afresh.
+        /// </summary>
+        protected void ResetStats()
+        {
+            currentStats = ScanningStats.Start();
+            currentStoringStats = Runtime.StoringStats.Start();
         }
 
         public virtual void OnProcessingStarted()
@@ -498,6 +513,29 @@ namespace Obnevio.BatchProcessor.Runtime
         {
         }
 
+        /// <summary>
+        /// Reads a document from its XML, of the given class or else of the class the XML names;
+        /// <paramref name="pageReader"/> is handed the XML of each of its pages. Returns null, after
+        /// <see cref="ErrorReadingDocument"/>, when no document could be read.
+        /// </summary>
+        public virtual IDocument ConstructDocument(string documentXml, DocumentClass docClass, PageReader pageReader)
+        {
+            IDocument document = null;
+            if (!String.IsNullOrEmpty(documentXml))
+            {
+                XmlReaderSettings settings = new XmlReaderSettings();
+                settings.IgnoreWhitespace = true;
+                settings.IgnoreComments = true;
+                using (XmlReader reader = XmlReader.Create(new StringReader(documentXml), settings))
+                {
+                    document = ReadDocumentData(reader, docClass, pageReader);
+                }
+            }
+            if (document == null)
+                ErrorReadingDocument(documentXml);
+            return document;
+        }
+
         protected virtual void RunPostProcesses(string docClassName, IDocument document)
         {
         }
@@ -573,6 +611,15 @@ namespace Obnevio.BatchProcessor.Runtime
 
         public virtual Page CreatePage(Document document, string pageXml)
         {
+            return CreatePage(document, pageXml, true);
+        }
+
+        /// <summary>
+        /// Creates the page from its XML and adds it to the document; <paramref name="recordPage"/>
+        /// false leaves it out of the scanning totals (a page that only carries file paths).
+        /// </summary>
+        public virtual Page CreatePage(Document document, string pageXml, bool recordPage)
+        {
             try
             {
                 Page page = ConstructPage(pageXml, document);
@@ -590,7 +637,7 @@ namespace Obnevio.BatchProcessor.Runtime
                     document.Add(page);
                 }
 
-                if (currentStats != null)
+                if (currentStats != null && recordPage)
                 {
                     currentStats.RecordPage();
                 }
@@ -914,6 +961,113 @@ namespace Obnevio.BatchProcessor.Runtime
         }
 
         /// <summary>
+        /// Runs the processes on a sample page made of the image with its OCR text and word
+        /// locations; <paramref name="parentImageId"/> is the number of the sample image the page
+        /// was made from (-1 for none).
+        /// </summary>
+        public virtual Page TestProcesses(string processesXml, string imageFile, string textFile, string locFile, int parentImageId)
+        {
+            if (String.IsNullOrEmpty(imageFile) || String.IsNullOrEmpty(processesXml) || !File.Exists(imageFile) || new FileInfo(imageFile).Length == 0)
+                return null;
+            try
+            {
+                this.isProcessing = true;
+                string retXml = BPSessionAdapter.Instance.ProcessPage(processesXml, this.CreatePageXml(imageFile, textFile, locFile, parentImageId));
+                if (!String.IsNullOrEmpty(retXml))
+                    return ConstructPage(retXml, null, null, true);
+            }
+            finally
+            {
+                this.isProcessing = false;
+            }
+            return null;
+        }
+
+        /// <summary>
+        /// Runs the processes on a document made of the electronic file and returns the document
+        /// they give, with its pages; null when there is nothing to test.
+        /// </summary>
+        public virtual IDocument TestEDocProcess(string processesXml, string edocFile)
+        {
+            if (String.IsNullOrEmpty(edocFile) || String.IsNullOrEmpty(processesXml) || !File.Exists(edocFile))
+                return null;
+            try
+            {
+                this.isProcessing = true;
+                string docXml;
+                using (StringWriter stringWriter = new StringWriter())
+                {
+                    using (XmlWriter writer = XmlWriter.Create(stringWriter))
+                    {
+                        writer.WriteStartElement("Document");
+                        writer.WriteAttributeString("Name", Path.GetFileNameWithoutExtension(edocFile));
+                        writer.WriteElementString("ElectronicFile", edocFile);
+                        writer.WriteEndElement();
+                    }
+                    docXml = stringWriter.ToString();
+                }
+                string retXml = BPSessionAdapter.Instance.ProcessDocument(processesXml, docXml);
+                if (String.IsNullOrEmpty(retXml))
+                    return null;
+                return ConstructDocument(retXml, null, (document, pageNumber, pageXml) => document.Add(ConstructPage(pageXml, document, null, true)));
+            }
+            finally
+            {
+                this.isProcessing = false;
+            }
+        }
+
+        /// <summary>
+        /// Stores the item with the options: the hooks before and after the store run around it,
+        /// and a document or folder is stored through the hooks that take the options.
+        /// </summary>
+        public bool StoreItem(IRevisionItem item, StoreDocumentOptions options)
+        {
+            if (item == null)
+                return false;
+            if (options == null)
+                options = new StoreDocumentOptions();
+
+            OnBeforeStoreItem(item, options);
+            try
+            {
+                IDocument document = item as IDocument;
+                if (document != null)
+                {
+                    if (!OnBeforeStoreDocument(document, options))
+                        return false;
+                    StoreDocumentResult result = OnStoreDocument(document, options);
+                    bool stored = OnAfterStoreDocument(result, document, options) && result.Success;
+                    if (result.Success)
+                        DeleteDocumentAfterStore(document, options);
+                    return stored;
+                }
+                Folder folder = item as Folder;
+                if (folder != null)
+                    return OnStoreFolder(folder, options);
+                return OnStoreItem(item);
+            }
+            finally
+            {
+                OnAfterStoreItem(item, options);
+            }
+        }
+
+        /// <summary>
+        /// Reports an error met while storing the document: it is shown, given against the
+        /// document in the output view and counted as a storing error.
+        /// </summary>
+        protected virtual void ShowError(Exception ex, IDocument document, StoreDocumentOptions options)
+        {
+            BaseProject.ShowErrorMessage(ex);
+            IOutputView outputView = BPManager.Instance.OutputViewer;
+            if (outputView != null && document != null)
+                outputView.AddMessage(new OutputMessage(ex.Message, OutputMessageType.Error, document));
+            if (currentStoringStats != null)
+                currentStoringStats.RecordError();
+        }
+
+        /// <summary>
         /// Scan a page and insert it into the current session at the location specified by the pageNumber zero-based index.
         /// </summary>
         /// <param name="pageNumber"></param>
@@ -1205,6 +1359,95 @@ namespace Obnevio.BatchProcessor.Runtime
             }
         }
 
+        /// <summary>
+        /// Reads a page from its XML for the document and gives it the key; with
+        /// <paramref name="readStatusMessages"/> the status messages the processes wrote into the XML
+        /// are reported.
+        /// </summary>
+        public virtual Page ConstructPage(string pageXml, IDocument document, string pageKey, bool readStatusMessages)
+        {
+            Page page = CreatePageObject();
+            if (!String.IsNullOrEmpty(pageKey))
+                ((ISessionItem)page).Key = pageKey;
+
+            XmlReaderSettings settings = new XmlReaderSettings();
+            settings.IgnoreWhitespace = true;
+            settings.IgnoreComments = true;
+            using (XmlReader pageReader = XmlReader.Create(new StringReader(pageXml), settings))
+            {
+                ReadPageFiles(pageReader, page);
+            }
+
+            if (readStatusMessages)
+            {
+                int pageNumber = document == null ? 0 : ((ICollection<Page>)document).Count + 1;
+                ReadStatusMessages(pageXml, document, page, pageNumber, pageKey, false);
+            }
+            return page;
+        }
+
+        /// <summary>
+        /// Reports the status messages that the processes wrote into the page XML, as messages of
+        /// the page of the document (a zero page number gives the shorter format). Unless
+        /// <paramref name="force"/> is set, they are reported only while a message view is shown.
+        /// </summary>
+        protected virtual void ReadStatusMessages(string pageXml, IDocument document, Page page, int pageNumber, string pageKey, bool force)
+        {
+            if (!force && BPManager.Instance.OutputMessageViewer == null)
+                return;
+
+            string documentName = document == null ? String.Empty : ((INamedItem)document).Name;
+            Guid documentKey = Guid.Empty;
+            if (document != null)
+                Guid.TryParse(document.Key, out documentKey);
+            Guid pageGuid = Guid.Empty;
+            Guid.TryParse(String.IsNullOrEmpty(pageKey) && page != null ? ((ISessionItem)page).Key : pageKey, out pageGuid);
+
+            XmlReaderSettings settings = new XmlReaderSettings();
+            settings.IgnoreWhitespace = true;
+            settings.IgnoreComments = true;
+            using (XmlReader reader = XmlReader.Create(new StringReader(pageXml), settings))
+            {
+                if (!reader.ReadToFollowing("StatusMessages") || reader.IsEmptyElement || !reader.ReadToDescendant("StatusMessage"))
+                    return;
+                do
+                {
+                    string processName = reader.GetAttribute("ProcessName");
+                    string msgType = reader.GetAttribute("MessageType");
+                    if (reader.ReadToDescendant("Message"))
+                    {
+                        string msgStr = reader.ReadString();
+                        int msgInt;
+                        OutputMessageType type = OutputMessageType.Information;
+                        if (int.TryParse(msgType, out msgInt))
+                        {
+                            if ((StatusMessageType)msgInt == StatusMessageType.Error)
+                                type = OutputMessageType.Error;
+                            else if ((StatusMessageType)msgInt == StatusMessageType.Warning)
+                                type = OutputMessageType.Warning;
+                        }
+                        ReportMessage(new OutputMessage(msgStr, type, -1, processName, documentName, documentKey, pageNumber, pageGuid, String.Empty, Guid.Empty));
+                        reader.Read();
+                    }
+                } while (reader.ReadToNextSibling("StatusMessage"));
+            }
+        }
+
+        /// <summary>
+        /// Reads the image, text, location and annotation files of the page, in that order.
+        /// </summary>
+        private static void ReadPageFiles(XmlReader reader, Page page)
+        {
+            if (reader.ReadToFollowing("ImageFile"))
+                page.ImageFile = reader.ReadElementString();
+            if (String.Compare(reader.Name, "TextFile") == 0 || reader.ReadToNextSibling("TextFile"))
+                page.TextFile = reader.ReadElementString();
+            if (String.Compare(reader.Name, "LocationFile") == 0 || reader.ReadToNextSibling("LocationFile"))
+                page.LocationFile = reader.ReadElementString();
+            if (String.Compare(reader.Name, "AnnotationFile") == 0 || reader.ReadToNextSibling("AnnotationFile"))
+                page.AnnotationFile = reader.ReadElementString();
+        }
+
         protected virtual Page ConstructPage(string pageXml, Document document)
         {
             Page page = CreatePageObject();
@@ -1352,6 +1595,11 @@ namespace Obnevio.BatchProcessor.Runtime
         #region Utility Methods
         string CreatePageXml(string imageFile)
         {
+            return CreatePageXml(imageFile, String.Empty, String.Empty, -1);
+        }
+
+        string CreatePageXml(string imageFile, string textFile, string locFile, int parentImageId)
+        {
             using (StringWriter stringWriter = new StringWriter())
             {
                 // The element order ImageFile, TextFile, LocationFile, AnnotationFile matches what
@@ -1359,9 +1607,11 @@ namespace Obnevio.BatchProcessor.Runtime
                 using (XmlWriter writer = XmlWriter.Create(stringWriter))
                 {
                     writer.WriteStartElement("Page");
+                    if (parentImageId >= 0)
+                        writer.WriteAttributeString("ParentImageID", parentImageId.ToString());
                     writer.WriteElementString("ImageFile", imageFile);
-                    writer.WriteElementString("TextFile", String.Empty);
-                    writer.WriteElementString("LocationFile", String.Empty);
+                    writer.WriteElementString("TextFile", textFile ?? String.Empty);
+                    writer.WriteElementString("LocationFile", locFile ?? String.Empty);
                     writer.WriteElementString("AnnotationFile", String.Empty);
                     writer.WriteElementString("TokenManager", String.Empty);
                     writer.WriteElementString("StatusMessages", String.Empty);
@@ -1716,6 +1966,9 @@ namespace Obnevio.BatchProcessor.Runtime
 
         protected virtual void OnBeforeStoreItem(IRevisionItem item, StoreDocumentOptions options)
         {
+            // Totals run from the first item of a store request.
+            if (currentStoringStats == null || !currentStoringStats.IsActive)
+                currentStoringStats = Runtime.StoringStats.Start();
         }
 
         protected virtual void OnAfterStoreItem(IRevisionItem item, StoreDocumentOptions options)

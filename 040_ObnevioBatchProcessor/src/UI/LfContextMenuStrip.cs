@@ -11,6 +11,11 @@ namespace Obnevio.BatchProcessor.UI
 
         public object ContextItem { get; set; }
     }
+}
+
+namespace Obnevio.Project
+{
+    using Obnevio.BatchProcessor.UI;
 
     /// <summary>Builds context menus from menu definitions; <see cref="Context"/> is the item the commands act on.</summary>
     public static class LfContextMenu
