@@ -790,6 +790,23 @@ namespace Obnevio.BatchProcessor
         /// </summary>
         /// <param name="item"></param>
         /// <returns></returns>
+        /// <summary>
+        /// Operation under which a rename goes into the global undo; its data is the item's key
+        /// and old name.
+        /// </summary>
+        protected const string ItemRenamed = "Item Renamed";
+
+        /// <summary>
+        /// The display name of the item; with <paramref name="useItemName"/> false a named item is
+        /// also given the display name of its type rather than its own name.
+        /// </summary>
+        public static string GetItemDisplayName(ISessionItem item, bool useItemName)
+        {
+            if (useItemName || !(item is INamedItem))
+                return GetItemDisplayName(item);
+            return GetTypeDisplayName(item.GetType());
+        }
+
         public static string GetItemDisplayName(ISessionItem item)
         {
             if (item == null)
@@ -803,11 +820,15 @@ namespace Obnevio.BatchProcessor
             if (namedItem != null)
                 return namedItem.Name;
 
+            return GetTypeDisplayName(item.GetType());
+        }
+
+        private static string GetTypeDisplayName(Type itemType)
+        {
             if (displayNameCache == null)
             {
                 displayNameCache = new Dictionary<Type, string>();
             }
-            Type itemType = item.GetType();
             if (displayNameCache.ContainsKey(itemType))
             {
                 return displayNameCache[itemType];

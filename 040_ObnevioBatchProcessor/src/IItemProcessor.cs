@@ -49,6 +49,11 @@ public interface IItemProcessor
     bool DeleteItem(ISessionItem item);
 
     /// <summary>
+    /// Delete the item with the options
+    /// </summary>
+    bool DeleteItem(ISessionItem sessionItem, DeleteItemOptions deleteOptions);
+
+    /// <summary>
     /// Updates UI to select an item.
     /// </summary>
     /// <param name="item">The item to select.</param>

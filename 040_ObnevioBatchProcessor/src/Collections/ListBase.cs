@@ -19,6 +19,14 @@ namespace Obnevio.Collections
                 Add(item);
         }
 
+        /// <summary>
+        /// The list itself, whose changes subclasses make without the change notifications.
+        /// </summary>
+        protected IList<T> InnerList
+        {
+            get { return Items; }
+        }
+
         public void AddRange(IEnumerable<T> items)
         {
             foreach (T item in items)

@@ -538,6 +538,45 @@ namespace Obnevio.BatchProcessor.ComponentModel
             }
         }
 
+        /// <summary>
+        /// Gets whether an enabled process of the list changes the image (its type is marked
+        /// with <see cref="Design.ProcessContextAttribute.ModifyImage"/>).
+        /// </summary>
+        protected bool CheckImageModifiedAttributes()
+        {
+            foreach (ProcessProxy proc in this)
+            {
+                if (!proc.Enabled)
+                    continue;
+                foreach (Design.ProcessContextAttribute context in proc.GetType().GetCustomAttributes(typeof(Design.ProcessContextAttribute), true))
+                {
+                    if (context.ModifyImage)
+                        return true;
+                }
+            }
+            return false;
+        }
+
+        /// <summary>
+        /// Writes a process into the open process group, opening one first when none is open
+        /// (or a new one when <paramref name="newGroup"/> is set); returns whether a group is open.
+        /// </summary>
+        protected bool PublishProcess(System.Xml.XmlWriter writer, IServiceProvider provider, bool groupOpen, IBPPublisher publisher, bool newGroup)
+        {
+            if (newGroup && groupOpen)
+            {
+                writer.WriteEndElement();
+                groupOpen = false;
+            }
+            if (!groupOpen)
+            {
+                writer.WriteStartElement("ProcessGroup");
+                groupOpen = true;
+            }
+            publisher.Publish(writer, provider);
+            return groupOpen;
+        }
+
         public virtual System.Collections.ObjectModel.ReadOnlyCollection<Token> GetAvailableTokens(string currentItemKey)
         {
             List<Token> tokens = new List<Token>();

@@ -223,6 +223,7 @@ namespace Obnevio.BatchProcessor.ComponentModel
         public Guid SessionId
         {
             get { return this.sessionId; }
+            protected set { this.sessionId = value; }
         }
 
         [System.ComponentModel.Browsable(false)]

@@ -180,6 +180,28 @@ namespace Obnevio.BatchProcessor.Runtime
         }
 
         /// <summary>
+        /// Moves a local process of a conditional process into the local processes of another
+        /// conditional process (or to another place in the same one), at the suggested index or
+        /// else at the end.
+        /// </summary>
+        protected virtual void MoveLocalProcessToProcess(ProcessProxy process, ProcessProxy conditionalProcess, MoveItemOptions options)
+        {
+            ProcessProxy oldOwner = process.Parent as ProcessProxy;
+            if (oldOwner == null || !oldOwner.LocalProcesses.Remove(process))
+                return;
+
+            if (options.SuggestedIndex < 0 || options.SuggestedIndex >= conditionalProcess.LocalProcesses.Count)
+                conditionalProcess.LocalProcesses.Add(process);
+            else
+                conditionalProcess.LocalProcesses.Insert(options.SuggestedIndex, process);
+
+            int newIndex = conditionalProcess.LocalProcesses.IndexOf(process);
+            if (BPManager.Instance.SessionTreeViewer != null)
+                ((ISessionTree)BPManager.Instance.SessionTreeViewer).MoveItem(process, conditionalProcess, newIndex);
+            process.Parent = conditionalProcess;
+        }
+
+        /// <summary>
         /// Moves every document of one folder into another.
         /// </summary>
         protected virtual void MoveFolderToFolder(Folder sourceFolder, Folder targetFolder, MoveItemOptions options)
