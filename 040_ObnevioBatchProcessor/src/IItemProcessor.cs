@@ -42,6 +42,11 @@ public interface IItemProcessor
     void MoveItem(ISessionItem item, ISessionItem newParent, int suggestedIndex);
 
     /// <summary>
+    /// Moves the item from one parent to another with the options.
+    /// </summary>
+    void MoveItem(ISessionItem item, ISessionItem newParent, MoveItemOptions options);
+
+    /// <summary>
     /// Delete the item
     /// </summary>
     /// <param name="item"></param>
