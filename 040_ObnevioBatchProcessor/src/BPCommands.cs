@@ -230,18 +230,6 @@ namespace Obnevio.BatchProcessor
     /// <param name="args">Arguments for the click event</param>
     protected virtual void ScanItemClicked(object sender, CommandClickedArgs args)
     {
-      switch (args.Command.ID)
-      {
-        case "Scan.ShowSetup":
-          ShowSetupDialog();
-          break;
-        case "Scan.ShowOptions":
-          ShowScanOptions();
-          break;
-        case "Scan.ShowSettings":
-          ShowScanSettings();
-          break;
-      }
     }
 
     /// <summary>

@@ -925,7 +925,11 @@ namespace Obnevio.BatchProcessor
             {
                 IsRemotePublishing = wasRemotePublishing;
             }
-            session.Path = filePath;
+            // Only a save or save-as moves the session to the file; a copy saved as an export,
+            // autosave or for the server leaves the session's path as it is.
+            string saveType = saveOptions.GetSaveOption("SaveType") as string;
+            if (saveType == null || saveType == "Save" || saveType == "SaveAs")
+                session.Path = filePath;
             sessionFactory.OnAfterSaveSession(session, saveOptions);
         }
 
