@@ -790,6 +790,23 @@ namespace Obnevio.BatchProcessor
         /// </summary>
         /// <param name="item"></param>
         /// <returns></returns>
+        /// <summary>
+        /// Operation under which a rename goes into the global undo; its data is the item's key
+        /// and old name.
+        /// </summary>
+        protected const string ItemRenamed = "Item Renamed";
+
+        /// <summary>
+        /// The display name of the item; with <paramref name="useItemName"/> false a named item is
+        /// also given the display name of its type rather than its own name.
+        /// </summary>
+        public static string GetItemDisplayName(ISessionItem item, bool useItemName)
+        {
+            if (useItemName || !(item is INamedItem))
+                return GetItemDisplayName(item);
+            return GetTypeDisplayName(item.GetType());
+        }
+
         public static string GetItemDisplayName(ISessionItem item)
         {
             if (item == null)
@@ -803,11 +820,15 @@ namespace Obnevio.BatchProcessor
             if (namedItem != null)
                 return namedItem.Name;
 
+            return GetTypeDisplayName(item.GetType());
+        }
+
+        private static string GetTypeDisplayName(Type itemType)
+        {
             if (displayNameCache == null)
             {
                 displayNameCache = new Dictionary<Type, string>();
             }
-            Type itemType = item.GetType();
             if (displayNameCache.ContainsKey(itemType))
             {
                 return displayNameCache[itemType];
@@ -1926,7 +1947,7 @@ namespace Obnevio.BatchProcessor
         }
 
         /// <summary>Finds the default sample image of the document class the item belongs to.</summary>
-        protected virtual ISampleImage FindDefaultSampleImage()
+        public virtual ISampleImage FindDefaultSampleImage()
         {
             DocumentClass documentClass = BPManager.Instance.FindDocumentClass(Item) as DocumentClass;
             if (documentClass == null)
@@ -1975,6 +1996,82 @@ namespace Obnevio.BatchProcessor
         public virtual bool SupportsSampleImageViewing
         {
             get { return false; }
+        }
+
+        /// <summary>
+        /// Gets the sample images that may be viewed for the item: those of its document class.
+        /// </summary>
+        public virtual IEnumerable<SampleImageInfo> AvailableSampleImages
+        {
+            get
+            {
+                List<SampleImageInfo> infos = new List<SampleImageInfo>();
+                DocumentClass documentClass = BPManager.Instance.FindDocumentClass(Item) as DocumentClass;
+                if (documentClass != null)
+                {
+                    foreach (SampleImage image in documentClass.SampleImages)
+                        infos.Add(new SampleImageInfo(image));
+                }
+                infos.Sort(SampleImageInfo.Comparer.Default);
+                return infos;
+            }
+        }
+
+        /// <summary>
+        /// Gets the text of the sample image toolbar button: the current sample's name when sample
+        /// images can be viewed for the item.
+        /// </summary>
+        public virtual string SampleImageToolbarText
+        {
+            get
+            {
+                if (!SupportsSampleImageViewing)
+                    return Resources.SampleImageToolbarText_NotSupported;
+                if (CurrentSampleImage != null)
+                    return CurrentSampleImage.Name;
+                return Resources.SampleImageToolbarText;
+            }
+        }
+
+        /// <summary>
+        /// Gets the samples that processes were tested on for the item or one of its parents,
+        /// the latest first.
+        /// </summary>
+        public List<SampleImage> GetRecentlyTestedSampleImages()
+        {
+            List<string> contextKeys = new List<string>();
+            for (ISessionItem item = Item; item != null; item = item.Parent)
+                contextKeys.Add(item.Key);
+
+            List<SampleImage> tested = new List<SampleImage>();
+            SampleImages temporarySamples = BPManager.Instance.TemporarySamples;
+            for (int i = temporarySamples.Count - 1; i >= 0; i--)
+            {
+                SampleImage sample = temporarySamples[i];
+                if (sample.IsTestedSample && contextKeys.Contains(sample.TestContextKey))
+                    tested.Add(sample);
+            }
+            return tested;
+        }
+
+        static readonly List<ItemContextMenuDesigner> globalSubContextMenus = new List<ItemContextMenuDesigner>();
+
+        /// <summary>
+        /// Registers a designer that adds to the keyed context menus (such as "Image") of every item.
+        /// </summary>
+        public static void RegisterGlobalSubContextMenu(ItemContextMenuDesigner contextMenuDesigner)
+        {
+            if (!globalSubContextMenus.Contains(contextMenuDesigner))
+                globalSubContextMenus.Add(contextMenuDesigner);
+        }
+
+        /// <summary>
+        /// Lets each registered context menu designer add its entries to the keyed context menu.
+        /// </summary>
+        public static void ProcessGlobalSubContextMenus(ISessionItem sessionItem, BPItemDesigner itemDesigner, LfMenu contextMenu, string contextMenuKey, object contextItem)
+        {
+            foreach (ItemContextMenuDesigner contextMenuDesigner in globalSubContextMenus)
+                contextMenuDesigner.ProcessContextMenu(sessionItem, itemDesigner, contextMenu, contextMenuKey, contextItem);
         }
 
         /// <summary>Gets the item the viewer shows when this item is selected.</summary>
@@ -2072,7 +2169,7 @@ namespace Obnevio.BatchProcessor
             ViewItem(sampleImage, options);
         }
 
-        private void ViewItem(ISessionItem item, BPViewerOptions options)
+        public void ViewItem(ISessionItem item, BPViewerOptions options)
         {
             if (item != null && BPManager.Instance.ItemViewer != null)
             {
