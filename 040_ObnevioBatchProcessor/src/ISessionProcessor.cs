@@ -54,7 +54,7 @@ public interface ISessionProcessor
     /// <param name="document"></param>
     /// <param name="pageXml"></param>
     /// <returns></returns>
-    Page CreatePage( Document document, string pageXml );
+    Page CreatePage( IDocument document, string pageXml );
 
     /// <summary>
     /// Changes the engine being used by the session.
@@ -109,7 +109,7 @@ public interface ISessionProcessor
     /// </summary>
     /// <param name="parentDocument"></param>
     /// <param name="page">Page to rescan.</param>
-    void RescanPage( Document parentDocument, Page page );
+    void RescanPage( IDocument parentDocument, Page page );
 
     /// <summary>
     /// Sent from the ScanProcesses.exe to indicate the server should
@@ -171,7 +171,7 @@ public interface ISessionProcessor
     /// mid-document, so clearing it ends any chance to resume. Settable, so callers can attach a
     /// document before scanning starts.
     /// </summary>
-    Document? CurrentScanDocument { get; set; }
+    IDocument CurrentScanDocument { get; set; }
 
     // Cleans up a document or class
     bool CleanupItem( ISessionItem item );

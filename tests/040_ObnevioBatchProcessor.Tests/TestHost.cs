@@ -69,7 +69,7 @@ namespace Obnevio.BatchProcessor.Tests
 
         public override void CompleteDocument(string documentXml)
         {
-            CompletedDocuments.Add(CurrentScanDocument);
+            CompletedDocuments.Add((Document)CurrentScanDocument);
         }
 
         public override void OnProcessingStopped()

@@ -19,7 +19,7 @@ namespace Obnevio.BatchProcessor.ComponentModel
     [SRBitmap( "DocumentImage" )]
     [Obnevio.ComponentModel.WizardIgnoreAttribute( true )]
     [StandardCommandSupport( SupportDelete = true, SupportRename = true, SupportCut = true, SupportPaste = true )]
-    public class Document : BaseRevisionItem<Page>, ICompositeImageItem, IStorageItem, IEnumerable, IValidatedItem
+    public class Document : BaseRevisionItem<Page>, IDocument, ICompositeImageItem, IStorageItem, IEnumerable, IValidatedItem
     {
         private string documentClass;
         private string xmlFile;
@@ -303,20 +303,20 @@ namespace Obnevio.BatchProcessor.ComponentModel
         /// empty; the source's fields, tags and name are not carried over. Cloning is not supported
         /// and throws.
         /// </summary>
-        public void AppendPages( Document document, bool clone )
+        public void AppendPages( IDocument document, bool clone )
         {
             if( clone )
                 throw ER.NewNotImplementedException();
             //move - but do not copy document level metadata
-            foreach( var page in document )
+            foreach( var page in document.Pages )
                 page.Parent = this;
 
             // Parents are set before the pages join this list, and the source is emptied only
             // after the add, so no page is ever out of both lists.
-            InnerList.AddRange( document );
+            InnerList.AddRange( document.Pages );
 
             // Removes from the end so the remaining indexes stay valid while the source shrinks.
-            for( int i = document.Count - 1; i >= 0; i-- )
+            for( int i = ( (ICollection<Page>)document ).Count - 1; i >= 0; i-- )
                 document.RemoveAt( i );
         }
 
@@ -334,6 +334,167 @@ namespace Obnevio.BatchProcessor.ComponentModel
             {
                 folderpath = value;
             }
+        }
+
+        // The members below make this the capture model's IDocument, the kind of document the
+        // session processor, folders and designers hand on; they keep their values as set.
+        private string documentFolderPath;
+        private readonly TokenDictionary tokens = new TokenDictionary();
+        private byte documentClassId;
+        private SendingDocumentOptions sendingDocumentOptions;
+        private MetadataUpdateOptions metadataUpdateOptions;
+        private UpdatePageOptions updatePageOptions;
+        private bool isBookmarked;
+        private bool hasBookmarkedPages;
+
+        string IDocument.FolderPath
+        {
+            get { return documentFolderPath; }
+            set { documentFolderPath = value; }
+        }
+
+        IEnumerable<Page> IDocument.Pages
+        {
+            get { return this; }
+        }
+
+        Tags IDocument.Tags
+        {
+            get { return tags; }
+            set
+            {
+                tags = value;
+                SetItemParent( tags );
+            }
+        }
+
+        TokenDictionary IDocument.Tokens
+        {
+            get { return tokens; }
+        }
+
+        byte IDocument.DocumentClassId
+        {
+            get { return documentClassId; }
+            set { documentClassId = value; }
+        }
+
+        BPFields IDocument.Fields
+        {
+            get { return fields; }
+            set
+            {
+                fields = value;
+                SetItemParent( fields );
+            }
+        }
+
+        SendingDocumentOptions IDocument.SendingDocumentOptions
+        {
+            get { return sendingDocumentOptions; }
+            set { sendingDocumentOptions = value; }
+        }
+
+        MetadataUpdateOptions IDocument.MetadataUpdateOptions
+        {
+            get { return metadataUpdateOptions; }
+            set { metadataUpdateOptions = value; }
+        }
+
+        UpdatePageOptions IDocument.UpdatePageOptions
+        {
+            get { return updatePageOptions; }
+            set { updatePageOptions = value; }
+        }
+
+        bool IDocument.HasBookmarkedPages
+        {
+            get { return hasBookmarkedPages; }
+            set { hasBookmarkedPages = value; }
+        }
+
+        bool IBookmark.IsBookmarked
+        {
+            get { return isBookmarked; }
+            set { isBookmarked = value; }
+        }
+
+        /// <summary>
+        /// Takes the name and folder path of the class's document properties.
+        /// </summary>
+        void IDocument.AssignProperties( object documentProperties )
+        {
+            BPDocumentProperties properties = documentProperties as BPDocumentProperties;
+            if( properties != null )
+            {
+                Name = properties.DocumentName;
+                documentFolderPath = properties.FolderPath;
+                MarkModified();
+            }
+        }
+
+        /// <summary>
+        /// A document can be dropped only on a document of the same kind.
+        /// </summary>
+        bool IDocument.CanDrop( IDocument targetDoc )
+        {
+            return targetDoc != null && targetDoc.GetType() == GetType();
+        }
+
+        IDocument IDocument.CreateCopy( bool metadata, bool movePages, int indexOfFirstPage )
+        {
+            return CreateCopy( metadata, movePages, indexOfFirstPage );
+        }
+
+        IDocument IDocument.CreateCopy( bool metadata, bool movePages, List<Page> pages )
+        {
+            return CreateCopy( metadata, movePages, pages );
+        }
+
+        /// <summary>
+        /// The document as it is sent to the repository: name, volume, page files and the folder
+        /// it stands in (else its folder path).
+        /// </summary>
+        DocumentProperties IDocument.CreateDocumentProperties()
+        {
+            DocumentProperties documentProperties = new DocumentProperties();
+            documentProperties.Name = Name;
+            documentProperties.PageNumber = -1;
+            documentProperties.Volume = volume;
+            foreach( Page page in this )
+            {
+                LfPage lfPage = new LfPage();
+                lfPage.ImagePath = page.ImageFile;
+                lfPage.TextPath = page.TextFile;
+                lfPage.LocationsPath = page.LocationFile;
+                documentProperties.PageStore.Add( lfPage );
+            }
+            documentProperties.ParentFolder = new FolderProperties();
+            Folder folder = Parent as Folder;
+            documentProperties.ParentFolder.Name = folder != null ? folder.Name : ( documentFolderPath ?? string.Empty );
+            return documentProperties;
+        }
+
+        int IDocument.IndexOf( ISessionItem pageItem )
+        {
+            return IndexOf( pageItem as Page );
+        }
+
+        Page IDocument.CreatePage()
+        {
+            return CreatePage();
+        }
+
+        bool IValidatableItem.Validate()
+        {
+            Validate();
+            return isValid;
+        }
+
+        bool IValidatableItem.Validate( List<string> errors )
+        {
+            Validate( errors );
+            return isValid;
         }
 
         #endregion

@@ -9,6 +9,11 @@ namespace Obnevio.BatchProcessor.ComponentModel
     public interface IDocument : IRevisionItem, ISessionItem, INamedItem, IList<Page>, ICompositeImageItem, IStorageItem, IValidatedItem, IValidatableItem, IBookmark
     {
         /// <summary>
+        /// The document's name, settable as for any named item.
+        /// </summary>
+        new string Name { get; set; }
+
+        /// <summary>
         /// The folder path of the document.
         /// </summary>
         string FolderPath { get; set; }

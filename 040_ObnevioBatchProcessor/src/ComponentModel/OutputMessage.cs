@@ -40,7 +40,7 @@ namespace Obnevio.BatchProcessor.ComponentModel
             this.documentClassKey = documentClassKey;
         }
 
-        public OutputMessage(string message, OutputMessageType type, int number, Document document)
+        public OutputMessage(string message, OutputMessageType type, int number, IDocument document)
         {
             this.message = message;
             this.type = type;
@@ -60,7 +60,7 @@ namespace Obnevio.BatchProcessor.ComponentModel
             this.number = number;
 
             ISessionItem pageItem = page;
-            Document parentDocument = pageItem.Parent as Document;
+            IDocument parentDocument = pageItem.Parent as IDocument;
             if (parentDocument != null)
             {
                 this.documentName = parentDocument.Name;
@@ -78,7 +78,7 @@ namespace Obnevio.BatchProcessor.ComponentModel
             this.documentClassKey = Guid.Empty;
         }
 
-        public OutputMessage(string message, OutputMessageType type, int number, string process, Document document, Page page)
+        public OutputMessage(string message, OutputMessageType type, int number, string process, IDocument document, Page page)
         {
             this.message = message;
             this.type = type;
@@ -95,7 +95,7 @@ namespace Obnevio.BatchProcessor.ComponentModel
             // The page's own parent document overrides any document passed in.
             if (pageItem != null && pageItem.Parent != null)
             {
-                Document parentDocument = pageItem.Parent as Document;
+                IDocument parentDocument = pageItem.Parent as IDocument;
                 if (parentDocument != null)
                 {
                     this.documentName = parentDocument.Name;
@@ -113,7 +113,7 @@ namespace Obnevio.BatchProcessor.ComponentModel
             this.documentClassKey = Guid.Empty;
         }
 
-        public OutputMessage(string message, OutputMessageType type, int number, string process, Document document, Page page, int pageNumber)
+        public OutputMessage(string message, OutputMessageType type, int number, string process, IDocument document, Page page, int pageNumber)
         {
             this.message = message;
             this.type = type;

@@ -79,7 +79,7 @@ namespace Obnevio.BatchProcessor.Runtime
             }
         }
 
-        protected virtual void SetDocumentProperties(DocumentClass documentClass, Document document, TextReader documentXml, bool readPages, out string folderPath)
+        protected virtual void SetDocumentProperties(DocumentClass documentClass, IDocument document, TextReader documentXml, bool readPages, out string folderPath)
         {
             folderPath = string.Empty;
             FieldValueStore fieldData = new FieldValueStore();
@@ -92,7 +92,10 @@ namespace Obnevio.BatchProcessor.Runtime
                 {
                     document.Name = docReader.GetAttribute("Name");
 
-                    document.DocumentClassName = docReader.GetAttribute("DocumentClass");
+                    // Only the base document keeps a class name of its own; other documents take it from their class.
+                    Document baseDocument = document as Document;
+                    if (baseDocument != null)
+                        baseDocument.DocumentClassName = docReader.GetAttribute("DocumentClass");
 
                     //  Document Properties
                     if (docReader.ReadToFollowing("DocumentProperties"))
@@ -418,9 +421,9 @@ namespace Obnevio.BatchProcessor.Runtime
                 BPManager.Instance.StatusBar.StopStatusEvent();
         }
 
-        Document currentDocument;
+        IDocument currentDocument;
 
-        public virtual Document CurrentScanDocument
+        public virtual IDocument CurrentScanDocument
         {
             get
             {
@@ -433,7 +436,7 @@ namespace Obnevio.BatchProcessor.Runtime
                 if (currentDocument != value)
                 {
                     OnBeforeChangeScanDocument();
-                    Document oldDocument = currentDocument;
+                    IDocument oldDocument = currentDocument;
                     currentDocument = value;
 
                     OnScanDocumentChanged(oldDocument);
@@ -513,7 +516,7 @@ namespace Obnevio.BatchProcessor.Runtime
         }
         #endregion
 
-        protected virtual void OnScanDocumentChanged(Document oldDocument)
+        protected virtual void OnScanDocumentChanged(IDocument oldDocument)
         {
             // new doc?
             if (oldDocument == null)
@@ -571,7 +574,7 @@ namespace Obnevio.BatchProcessor.Runtime
             get { return storageManager; }
         }
 
-        public virtual Page CreatePage(Document document, string pageXml)
+        public virtual Page CreatePage(IDocument document, string pageXml)
         {
             try
             {
@@ -935,7 +938,7 @@ namespace Obnevio.BatchProcessor.Runtime
             return ConstructPage(pageXml, parDocument);
         }
 
-        public virtual void RescanPage(Document parentDocument, Page page)
+        public virtual void RescanPage(IDocument parentDocument, Page page)
         {
             string docId = ((IStorageItem)parentDocument).Id;
             string pageId = ((IStorageItem)page).Id;
@@ -1205,7 +1208,7 @@ namespace Obnevio.BatchProcessor.Runtime
             }
         }
 
-        protected virtual Page ConstructPage(string pageXml, Document document)
+        protected virtual Page ConstructPage(string pageXml, IDocument document)
         {
             Page page = CreatePageObject();
 
@@ -1219,7 +1222,7 @@ namespace Obnevio.BatchProcessor.Runtime
             return page;
         }
 
-        protected void ReadPageData(XmlReader reader, Page page, Document document)
+        protected void ReadPageData(XmlReader reader, Page page, IDocument document)
         {
             int pageNumber = 0;
             if (document != null)
@@ -1227,7 +1230,7 @@ namespace Obnevio.BatchProcessor.Runtime
                 // One-based number the page will get once it is added, because this runs before
                 // document.Add. Zero means no document, and ReportMessage then uses the shorter
                 // format without document and page.
-                pageNumber = document.Count + 1;
+                pageNumber = ((ICollection<Page>)document).Count + 1;
             }
 
             if (reader.ReadToFollowing("ImageFile"))

@@ -727,7 +727,7 @@ namespace Obnevio.QuickFields.Runtime
 				base.DeleteDocumentAfterStore(document, options);
 		}
 
-		public override void RescanPage(Document parentDocument, Page page)
+		public override void RescanPage(IDocument parentDocument, Page page)
 		{
 			try
 			{
@@ -3686,7 +3686,7 @@ namespace Obnevio.QuickFields.Runtime
 			return String.Empty;
 		}
 
-		protected override void OnScanDocumentChanged(Document oldDocument)
+		protected override void OnScanDocumentChanged(IDocument oldDocument)
 		{
 			try
 			{
@@ -4048,7 +4048,7 @@ namespace Obnevio.QuickFields.Runtime
 			}
 		}
 
-		protected override void SetDocumentProperties(DocumentClass documentClass, Document document, TextReader documentXml, bool readPages, out string folderPath)
+		protected override void SetDocumentProperties(DocumentClass documentClass, IDocument document, TextReader documentXml, bool readPages, out string folderPath)
 		{
 			if (documentClass == null)
 			{
