@@ -300,7 +300,7 @@ namespace Obnevio.BatchProcessor.ComponentModel
             if (ReportStats)
             {
                 if (item.ItemType == SessionItemType.Document)
-                    DocumentManagerStats.Instance.AddDocument((item as Document).IsValid);
+                    DocumentManagerStats.Instance.AddDocument((item as IDocument).IsValid);
                 if (item.ItemType == SessionItemType.Page)
                     DocumentManagerStats.Instance.AddPage();
             }
@@ -318,8 +318,8 @@ namespace Obnevio.BatchProcessor.ComponentModel
                 if (item.ItemType == SessionItemType.Document)
                 {
                     // Removing a document also removes its pages from the page count.
-                    DocumentManagerStats.Instance.RemoveDocuments(1, (item as Document).IsValid ? 0 : 1);
-                    DocumentManagerStats.Instance.RemovePages((item as Document).Count);
+                    DocumentManagerStats.Instance.RemoveDocuments(1, (item as IDocument).IsValid ? 0 : 1);
+                    DocumentManagerStats.Instance.RemovePages((item as IDocument).Count);
                 }
 
                 if (item.ItemType == SessionItemType.Page)
@@ -361,7 +361,7 @@ namespace Obnevio.BatchProcessor.ComponentModel
             if (ReportStats)
             {
                 if (item.ItemType == SessionItemType.Document)
-                    DocumentManagerStats.Instance.AddDocument((item as Document).IsValid);
+                    DocumentManagerStats.Instance.AddDocument((item as IDocument).IsValid);
                 if (item.ItemType == SessionItemType.Page)
                     DocumentManagerStats.Instance.AddPage();
             }
@@ -374,14 +374,14 @@ namespace Obnevio.BatchProcessor.ComponentModel
             {
                 // This is more optimized than removing each item individually because it reports the total count of the collection in one notification
                 // rather than for each item.
-                if (typeof(Document).IsAssignableFrom(typeof(T)))
+                if (typeof(IDocument).IsAssignableFrom(typeof(T)))
                 {
                     int numInvalids = 0;
                     int totalPages = 0;
                     foreach (T item in items)
                     {
-                        numInvalids += (item as Document).IsValid ? 0 : 1;
-                        totalPages += (item as Document).Count;
+                        numInvalids += (item as IDocument).IsValid ? 0 : 1;
+                        totalPages += (item as IDocument).Count;
                     }
 
                     // Count is read before items.Clear, so it reports the number being removed.
@@ -424,8 +424,8 @@ namespace Obnevio.BatchProcessor.ComponentModel
         {
             if (item.ItemType == SessionItemType.Document)
             {
-                DocumentManagerStats.Instance.RemoveDocuments(1, (item as Document).IsValid ? 0 : 1);
-                DocumentManagerStats.Instance.RemovePages((item as Document).Count);
+                DocumentManagerStats.Instance.RemoveDocuments(1, (item as IDocument).IsValid ? 0 : 1);
+                DocumentManagerStats.Instance.RemovePages((item as IDocument).Count);
             }
             if (item.ItemType == SessionItemType.Page)
             {

@@ -199,7 +199,7 @@ namespace Obnevio.BatchProcessor.ComponentModel
         /// </summary>
         public virtual Document CreateCopy( bool metadata, bool movePages, int indexOfFirstPage )
         {
-            var newDoc = this.DocumentClass.CreateDocument();
+            var newDoc = (Document)this.DocumentClass.CreateDocument();
             newDoc.fields = fields.Clone() as BPFields;
             newDoc.tags = tags.Clone() as Tags;
             newDoc.Name = Name;
@@ -243,7 +243,7 @@ namespace Obnevio.BatchProcessor.ComponentModel
         /// </summary>
         public virtual Document CreateCopy( bool metadata, bool movePages, List<Page> pages )
         {
-            var newDoc = this.DocumentClass.CreateDocument();
+            var newDoc = (Document)this.DocumentClass.CreateDocument();
             newDoc.fields = fields.Clone() as BPFields;
             newDoc.tags = tags.Clone() as Tags;
             newDoc.Name = Name;
@@ -308,15 +308,15 @@ namespace Obnevio.BatchProcessor.ComponentModel
             if( clone )
                 throw ER.NewNotImplementedException();
             //move - but do not copy document level metadata
-            foreach( var page in document.Pages )
+            foreach( var page in document )
                 page.Parent = this;
 
             // Parents are set before the pages join this list, and the source is emptied only
             // after the add, so no page is ever out of both lists.
-            InnerList.AddRange( document.Pages );
+            InnerList.AddRange( document );
 
             // Removes from the end so the remaining indexes stay valid while the source shrinks.
-            for( int i = ( (ICollection<Page>)document ).Count - 1; i >= 0; i-- )
+            for( int i = document.Count - 1; i >= 0; i-- )
                 document.RemoveAt( i );
         }
 

@@ -575,18 +575,18 @@ namespace Obnevio.BatchProcessor.ComponentModel
 
         #endregion
 
-        public virtual Document CreateDocument()
+        public virtual IDocument CreateDocument()
         {
-            return new Document();
+            return CreateDocument( (TokenDictionary)null );
         }
 
         /// <summary>
         /// Creates a document of this class; the base class's documents are <see cref="Document"/>
-        /// objects, handed on where they are documents of the <see cref="IDocument"/> kind.
+        /// objects, a derived class's are of its own <see cref="IDocument"/> kind.
         /// </summary>
         public virtual IDocument CreateDocument( TokenDictionary tokens )
         {
-            return CreateDocument() as IDocument;
+            return new Document();
         }
 
         public virtual bool InitializeDocument( IDocument document )

@@ -79,7 +79,7 @@ namespace Obnevio.BatchProcessor.ComponentModel
                 }
                 else if (item.ItemType == SessionItemType.Document && type == SessionItemType.Page)
                 {
-                    count += ((Document) item).Count;
+                    count += ((IDocument) item).Count;
                 }
             }
 

@@ -16,7 +16,7 @@ namespace Obnevio.BatchProcessor.ComponentModel
     [Obnevio.ComponentModel.WizardIgnore(true)]
     [Obnevio.ComponentModel.EditPanelHeader]
     [Designer(typeof(FolderDesigner), typeof(BPItemDesigner))]
-    public class Folder : BaseRevisionItem<Document>
+    public class Folder : BaseRevisionItem<IDocument>
     {
         [Browsable(false)]
         protected override SessionItemType ItemType
@@ -92,7 +92,7 @@ namespace Obnevio.BatchProcessor.ComponentModel
                 // are counted.
                 if (type == SessionItemType.Page)
                 {
-                    count += ((Document) item).Count;
+                    count += ((IDocument) item).Count;
                 }
             }
 

@@ -14,6 +14,16 @@ namespace Obnevio.BatchProcessor.ComponentModel
         new string Name { get; set; }
 
         /// <summary>
+        /// The number of pages (the same count as the image count).
+        /// </summary>
+        new int Count { get; }
+
+        /// <summary>
+        /// The page at the index (the same item as the image at that index).
+        /// </summary>
+        new Page this[int index] { get; set; }
+
+        /// <summary>
         /// The folder path of the document.
         /// </summary>
         string FolderPath { get; set; }

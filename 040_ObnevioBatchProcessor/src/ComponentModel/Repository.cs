@@ -63,7 +63,7 @@ namespace Obnevio.BatchProcessor.ComponentModel
                     count += ((Folder)item).GetTotalCount(type);
                 else if (item.ItemType == SessionItemType.Document &&
                     type == SessionItemType.Page)
-                    count += ((Document)item).Count;
+                    count += ((IDocument)item).Count;
             }
 
             return count;

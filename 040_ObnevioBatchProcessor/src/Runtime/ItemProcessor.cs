@@ -127,7 +127,7 @@ namespace Obnevio.BatchProcessor.Runtime
             // other pairing goes through the virtual OnMoveItemToItem so derived classes can
             // extend it.
             if (item.ItemType == SessionItemType.Document && newParent.ItemType == SessionItemType.Folder)
-                MoveDocumentToFolder(item as Document, newParent as Folder, suggestedIndex);
+                MoveDocumentToFolder(item as IDocument, newParent as Folder, suggestedIndex);
             else if (item.ItemType == SessionItemType.Process && newParent.ItemType == SessionItemType.ProcessCollection)
                 MoveProcessToProcessList(item as ProcessProxy, newParent as ProcessList, suggestedIndex);
             else
@@ -147,8 +147,8 @@ namespace Obnevio.BatchProcessor.Runtime
             if ((item.ItemType == SessionItemType.Page) && (newParent.ItemType == SessionItemType.Document))
             {
                 Page page = item as Page;
-                Document oldDocument = page.Parent as Document;
-                Document curDocument = newParent as Document;
+                IDocument oldDocument = page.Parent as IDocument;
+                IDocument curDocument = newParent as IDocument;
 
                 // The page is removed from its old document before it is added to the new one.
                 // Both documents are then refreshed; the "Pages" property is passed only for the
@@ -184,7 +184,7 @@ namespace Obnevio.BatchProcessor.Runtime
         /// </summary>
         protected virtual void MoveFolderToFolder(Folder sourceFolder, Folder targetFolder, MoveItemOptions options)
         {
-            foreach (Document document in new List<Document>(sourceFolder))
+            foreach (IDocument document in new List<IDocument>(sourceFolder))
                 MoveDocumentToFolder(document, targetFolder, options.SuggestedIndex);
         }
 
@@ -302,7 +302,7 @@ namespace Obnevio.BatchProcessor.Runtime
                 if (item.ItemType == SessionItemType.Page)
                 {
                     Page page = (Page)item;
-                    Document document = (Document)item.Parent;
+                    IDocument document = (IDocument)item.Parent;
                     // Whether the page was current and its index are both captured before removal,
                     // because neither can be recovered afterwards.
                     selectNewItem = (BPManager.Instance.CurrentPage == page); // We will need to select another item.
@@ -330,7 +330,7 @@ namespace Obnevio.BatchProcessor.Runtime
                 // Deleting a document from within a folder.
                 if (item.ItemType == SessionItemType.Document)
                 {
-                    Document document = (Document)item;
+                    IDocument document = (IDocument)item;
                     Folder folder = (Folder)document.Parent;
                     // Same neighbour rule as for pages, applied one level up. When the folder is
                     // null, nothing is removed or selected at this level.
@@ -1117,7 +1117,7 @@ namespace Obnevio.BatchProcessor.Runtime
         /// <param name="document">The document.</param>
         /// <param name="folder">The target folder.</param>
         /// <param name="suggestedIndex">The suggested target index to insert <paramref name="document"/> at.</param>
-        protected virtual void MoveDocumentToFolder(Document document, Folder folder, int suggestedIndex)
+        protected virtual void MoveDocumentToFolder(IDocument document, Folder folder, int suggestedIndex)
         {
             // The document is removed from its source first. The suggested index is therefore
             // measured against the target after removal, which matters when source and target are

@@ -52,7 +52,7 @@ namespace Obnevio.BatchProcessor.Runtime
         /// <remarks>Uses the current Repository/Folder/Document to determine the next document to select.</remarks>
         public void NavigateDocument(bool forward, bool invalid)
         {
-            Document document = GetDocument(forward, invalid);
+            IDocument document = GetDocument(forward, invalid);
             // Documents without pages are never selected, even when the search returns one. The
             // Can method still reports true for such a document, so a caller can see a move that
             // then does nothing.
@@ -118,7 +118,7 @@ namespace Obnevio.BatchProcessor.Runtime
             // first page below.
             if (item.ItemType == SessionItemType.Page)
             {
-                Document document = item.Parent as Document;
+                IDocument document = item.Parent as IDocument;
                 if (document == null) return null;
                 // IndexOf returning -1 for a page not in its parent's list gives i + 1 == 0, so
                 // the first page of the document is returned.
@@ -146,7 +146,7 @@ namespace Obnevio.BatchProcessor.Runtime
             {
                 // Skips documents with no pages. With documents A(0 pages), B(3 pages), starting
                 // at A returns B[0].
-                for (Document document = item as Document; document != null; document = this.GetNextDocument(document))
+                for (IDocument document = item as IDocument; document != null; document = this.GetNextDocument(document))
                     if (document.Count > 0) return document[0];
             }
             
@@ -165,7 +165,7 @@ namespace Obnevio.BatchProcessor.Runtime
             // has pages.
             if (item.ItemType == SessionItemType.Page)
             {
-                Document document = item.Parent as Document;
+                IDocument document = item.Parent as IDocument;
                 if (document == null) return null;
                 int i = document.IndexOf(item as Page);
                 if (i != 0)
@@ -184,7 +184,7 @@ namespace Obnevio.BatchProcessor.Runtime
 
             if (item.ItemType == SessionItemType.Document)
             {
-                for (Document document = item as Document; document != null; document = this.GetPreviousDocument(document))
+                for (IDocument document = item as IDocument; document != null; document = this.GetPreviousDocument(document))
                     if (document.Count > 0) return document[document.Count - 1];
             }
                 
@@ -195,9 +195,9 @@ namespace Obnevio.BatchProcessor.Runtime
         /// Selects between plain and invalid-only search in either direction, starting from the
         /// current item or, when nothing is selected, from the first item of the document manager.
         /// </summary>
-        private Document GetDocument(bool forward, bool invalid)
+        private IDocument GetDocument(bool forward, bool invalid)
         {
-            Document document = null;
+            IDocument document = null;
             IRevisionItem item = BPManager.Instance.CurrentItem as IRevisionItem;
             if (item == null)
             {
@@ -231,7 +231,7 @@ namespace Obnevio.BatchProcessor.Runtime
         /// </summary>
         /// <param name="item"></param>
         /// <returns></returns>
-        protected virtual Document GetPreviousDocument(IRevisionItem item)
+        protected virtual IDocument GetPreviousDocument(IRevisionItem item)
         {
             if (item == null) return null;
             // Pages are reduced to their document, so the result is never the page's own document.
@@ -242,7 +242,7 @@ namespace Obnevio.BatchProcessor.Runtime
                 Folder folder = item.Parent as Folder;
                 if (folder != null)
                 {
-                    int i = folder.IndexOf(item as Document);
+                    int i = folder.IndexOf(item as IDocument);
                     // When the document is first in its folder, the search continues from the
                     // folder to earlier folders.
                     if (i > 0) return folder[i - 1];
@@ -297,7 +297,7 @@ namespace Obnevio.BatchProcessor.Runtime
         /// </summary>
         /// <param name="item"></param>
         /// <returns></returns>
-        protected virtual Document GetNextDocument(IRevisionItem item)
+        protected virtual IDocument GetNextDocument(IRevisionItem item)
         {
             if (item == null) return null;
             // These flags record that the search has already moved up a level. When set, the
@@ -313,7 +313,7 @@ namespace Obnevio.BatchProcessor.Runtime
                 Folder folder = item.Parent as Folder;
                 if (folder != null)
                 {
-                    int i = folder.IndexOf(item as Document);
+                    int i = folder.IndexOf(item as IDocument);
                     // Rejects the last index. An IndexOf of -1 would fall through to folder[0].
                     if (i != folder.Count - 1)
                         return folder[i + 1];
@@ -399,7 +399,7 @@ namespace Obnevio.BatchProcessor.Runtime
             return false;
         }
 
-        protected virtual Document GetNextInvalidDocument(IRevisionItem item)
+        protected virtual IDocument GetNextInvalidDocument(IRevisionItem item)
         {
             if (item == null) return null;
             // Same traversal as GetNextDocument, but a document is returned only when IsValid is
@@ -413,7 +413,7 @@ namespace Obnevio.BatchProcessor.Runtime
                 Folder folder = item.Parent as Folder;
                 if (folder != null)
                 {
-                    int k = folder.IndexOf(item as Document);
+                    int k = folder.IndexOf(item as IDocument);
                     for (int i = k + 1; i < folder.Count; i++)
                     {
                         if (!folder[i].IsValid) return folder[i];
@@ -486,7 +486,7 @@ namespace Obnevio.BatchProcessor.Runtime
         /// </summary>
         /// <param name="item"></param>
         /// <returns></returns>
-        protected virtual Document GetPreviousInvalidDocument(IRevisionItem item)
+        protected virtual IDocument GetPreviousInvalidDocument(IRevisionItem item)
         {
             // Unlike the forward search, there is no null guard. A null item, or a page whose
             // parent is not an IRevisionItem, throws NullReferenceException.
@@ -498,7 +498,7 @@ namespace Obnevio.BatchProcessor.Runtime
                 Folder folder = item.Parent as Folder;
                 if (folder != null)
                 {
-                    int i = folder.IndexOf(item as Document);
+                    int i = folder.IndexOf(item as IDocument);
                     // Starts with the preceding document, so the current document is excluded from
                     // the search.
                     i--;

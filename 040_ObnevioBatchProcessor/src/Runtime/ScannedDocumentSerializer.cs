@@ -26,7 +26,7 @@ namespace Obnevio.BatchProcessor.Runtime
             if (docClass == null)
                 doc = new Document();
             else
-                doc = docClass.CreateDocument();
+                doc = (Document)docClass.CreateDocument();
 
             doc.Name = reader.GetAttribute("Name");
 

@@ -617,7 +617,7 @@ namespace Obnevio.BatchProcessor.Runtime
 
             if (docClass != null)
             {
-                newDoc = docClass.CreateDocument();
+                newDoc = (Document)docClass.CreateDocument();
             }
             else
             {
@@ -1230,7 +1230,7 @@ namespace Obnevio.BatchProcessor.Runtime
                 // One-based number the page will get once it is added, because this runs before
                 // document.Add. Zero means no document, and ReportMessage then uses the shorter
                 // format without document and page.
-                pageNumber = ((ICollection<Page>)document).Count + 1;
+                pageNumber = document.Count + 1;
             }
 
             if (reader.ReadToFollowing("ImageFile"))
@@ -1631,7 +1631,7 @@ namespace Obnevio.BatchProcessor.Runtime
             // index on.
             while (currentCount > 0 && currentIndex < currentCount && successfulStore)
             {
-                Document document = folder[currentIndex];
+                Document document = (Document)folder[currentIndex];
                 successfulStore &= OnStoreDocument(document);
                 if (folder.Count == currentCount)
                 {
