@@ -10,7 +10,7 @@ namespace Obnevio.BatchProcessor.ComponentModel.Design
 	/// Tree designer for a document node; keeps the current page inside the selected document and
 	/// shows an error icon while the document is invalid.
 	/// </summary>
-	public class DocumentDesigner : BPTypedItemDesigner<Document>
+	public class DocumentDesigner : BPTypedItemDesigner<IDocument>
 	{
 		public static Image InvalidImage;
 		#region Events
@@ -56,7 +56,7 @@ namespace Obnevio.BatchProcessor.ComponentModel.Design
 				// The tree node is refreshed only when validity flips, because the icon is the
 				// only thing that depends on it.
 				bool previous = Item.IsValid;
-				Item.Validate();
+				((IValidatedItem)Item).Validate();
 				if (previous != Item.IsValid && BPManager.Instance.SessionTreeViewer != null)
 					BPManager.Instance.SessionTreeViewer.UpdateItem(Item);
 			}
