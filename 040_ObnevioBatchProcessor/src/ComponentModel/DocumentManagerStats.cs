@@ -124,7 +124,7 @@ namespace Obnevio.BatchProcessor.ComponentModel
                             this.ProcessFolder( item as Folder );
                             break;
                         case SessionItemType.Document:
-                            this.ProcessDocument( item as Document );
+                            this.ProcessDocument( item as IDocument );
                             break;
                     }
                 }
@@ -139,7 +139,7 @@ namespace Obnevio.BatchProcessor.ComponentModel
                 // from each Document. If an exception occurs part-way, the totals gathered so far
                 // are kept.
                 this.cachedTotalDocuments += folder.Count;
-                foreach ( Document doc in folder )
+                foreach ( IDocument doc in folder )
                 {
                     this.ProcessDocument( doc );
                 }
@@ -149,7 +149,7 @@ namespace Obnevio.BatchProcessor.ComponentModel
             }
         }
 
-        private void ProcessDocument( Document document )
+        private new void ProcessDocument( IDocument document )
         {
             // A null here comes from an 'as' cast in Refresh whose item is not of the type its
             // ItemType names. Such items are skipped.

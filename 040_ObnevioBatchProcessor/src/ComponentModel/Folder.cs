@@ -29,7 +29,7 @@ namespace Obnevio.BatchProcessor.ComponentModel
         /// </summary>
         public bool HasDocument(string docName)
         {
-            foreach (Document d in this)
+            foreach (IDocument d in this)
             {
                 if (String.Compare(docName, d.Name, true) == 0)
                     return true;
@@ -43,7 +43,7 @@ namespace Obnevio.BatchProcessor.ComponentModel
             // The key comparer is the default one, so this map is case-sensitive, unlike
             // HasDocument.
             Dictionary<string, bool> retVal = new Dictionary<string,bool>();
-            foreach(Document d in this)
+            foreach(IDocument d in this)
             {
                 retVal[d.Name] = true;
             }

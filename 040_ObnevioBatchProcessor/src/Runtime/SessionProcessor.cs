@@ -934,7 +934,7 @@ namespace Obnevio.BatchProcessor.Runtime
             if (String.IsNullOrEmpty(pageXml))
                 return null;
 
-            Document parDocument = BPManager.Instance.CurrentItem as Document;
+            IDocument parDocument = BPManager.Instance.CurrentItem as IDocument;
             return ConstructPage(pageXml, parDocument);
         }
 
@@ -1094,7 +1094,7 @@ namespace Obnevio.BatchProcessor.Runtime
 
         protected virtual bool OnDeleteDocument(IDocument document, DeleteItemOptions options)
         {
-            this.OnDeleteDocument(document as Document);
+            this.OnDeleteDocument(document);
             return true;
         }
 
@@ -1104,7 +1104,7 @@ namespace Obnevio.BatchProcessor.Runtime
                 OnDeletePage(item as Page);
 
             if (item.ItemType == SessionItemType.Document)
-                OnDeleteDocument(item as Document);
+                OnDeleteDocument(item as IDocument);
 
             // Only document revisions are cast directly; page and document items use "as", so a
             // mismatched type passes null to their handlers.
@@ -1114,7 +1114,7 @@ namespace Obnevio.BatchProcessor.Runtime
             return true;
         }
 
-        protected virtual void OnDeleteDocument(Document document)
+        protected virtual void OnDeleteDocument(IDocument document)
         {
             try
             {
@@ -1162,7 +1162,7 @@ namespace Obnevio.BatchProcessor.Runtime
                 {
                     this.DeleteFolderDocuments((Folder)revItem);
                 }
-                else if (revItem is Document)
+                else if (revItem is IDocument)
                 {
                     ((IStorageItem)revItem).Delete();
                 }
@@ -1171,7 +1171,7 @@ namespace Obnevio.BatchProcessor.Runtime
 
         void DeleteFolderDocuments(Folder fol)
         {
-            foreach (Document doc in fol)
+            foreach (IDocument doc in fol)
             {
                 this.OnDeleteDocument(doc);
             }
