@@ -339,13 +339,13 @@ namespace Obnevio.BatchProcessor.ComponentModel
         // The members below make this the capture model's IDocument, the kind of document the
         // session processor, folders and designers hand on; they keep their values as set.
         private string documentFolderPath;
-        private readonly TokenDictionary tokens = new TokenDictionary();
+        private readonly TokenDictionary documentTokens = new TokenDictionary();
         private byte documentClassId;
-        private SendingDocumentOptions sendingDocumentOptions;
-        private MetadataUpdateOptions metadataUpdateOptions;
-        private UpdatePageOptions updatePageOptions;
-        private bool isBookmarked;
-        private bool hasBookmarkedPages;
+        private SendingDocumentOptions documentSendingOptions;
+        private MetadataUpdateOptions documentMetadataUpdateOptions;
+        private UpdatePageOptions documentUpdatePageOptions;
+        private bool documentIsBookmarked;
+        private bool documentHasBookmarkedPages;
 
         string IDocument.FolderPath
         {
@@ -370,7 +370,7 @@ namespace Obnevio.BatchProcessor.ComponentModel
 
         TokenDictionary IDocument.Tokens
         {
-            get { return tokens; }
+            get { return documentTokens; }
         }
 
         byte IDocument.DocumentClassId
@@ -391,32 +391,32 @@ namespace Obnevio.BatchProcessor.ComponentModel
 
         SendingDocumentOptions IDocument.SendingDocumentOptions
         {
-            get { return sendingDocumentOptions; }
-            set { sendingDocumentOptions = value; }
+            get { return documentSendingOptions; }
+            set { documentSendingOptions = value; }
         }
 
         MetadataUpdateOptions IDocument.MetadataUpdateOptions
         {
-            get { return metadataUpdateOptions; }
-            set { metadataUpdateOptions = value; }
+            get { return documentMetadataUpdateOptions; }
+            set { documentMetadataUpdateOptions = value; }
         }
 
         UpdatePageOptions IDocument.UpdatePageOptions
         {
-            get { return updatePageOptions; }
-            set { updatePageOptions = value; }
+            get { return documentUpdatePageOptions; }
+            set { documentUpdatePageOptions = value; }
         }
 
         bool IDocument.HasBookmarkedPages
         {
-            get { return hasBookmarkedPages; }
-            set { hasBookmarkedPages = value; }
+            get { return documentHasBookmarkedPages; }
+            set { documentHasBookmarkedPages = value; }
         }
 
         bool IBookmark.IsBookmarked
         {
-            get { return isBookmarked; }
-            set { isBookmarked = value; }
+            get { return documentIsBookmarked; }
+            set { documentIsBookmarked = value; }
         }
 
         /// <summary>
