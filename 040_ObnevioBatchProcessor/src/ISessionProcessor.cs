@@ -54,9 +54,9 @@ public interface ISessionProcessor
     /// <param name="document"></param>
     /// <param name="pageXml"></param>
     /// <returns></returns>
-    Page CreatePage( Document document, string pageXml );
+    Page CreatePage( IDocument document, string pageXml );
 
-    Page CreatePage( Document document, string pageXml, bool recordPage );
+    Page CreatePage( IDocument document, string pageXml, bool recordPage );
 
     /// <summary>
     /// Changes the engine being used by the session.
@@ -121,7 +121,7 @@ public interface ISessionProcessor
     /// </summary>
     /// <param name="parentDocument"></param>
     /// <param name="page">Page to rescan.</param>
-    void RescanPage( Document parentDocument, Page page );
+    void RescanPage( IDocument parentDocument, Page page );
 
     /// <summary>
     /// Sent from the ScanProcesses.exe to indicate the server should
@@ -183,7 +183,7 @@ public interface ISessionProcessor
     /// mid-document, so clearing it ends any chance to resume. Settable, so callers can attach a
     /// document before scanning starts.
     /// </summary>
-    Document? CurrentScanDocument { get; set; }
+    IDocument CurrentScanDocument { get; set; }
 
     // Cleans up a document or class
     bool CleanupItem( ISessionItem item );

@@ -19,7 +19,7 @@ namespace Obnevio.BatchProcessor.ComponentModel
     [SRBitmap( "DocumentImage" )]
     [Obnevio.ComponentModel.WizardIgnoreAttribute( true )]
     [StandardCommandSupport( SupportDelete = true, SupportRename = true, SupportCut = true, SupportPaste = true )]
-    public class Document : BaseRevisionItem<Page>, ICompositeImageItem, IStorageItem, IEnumerable, IValidatedItem
+    public class Document : BaseRevisionItem<Page>, IDocument, ICompositeImageItem, IStorageItem, IEnumerable, IValidatedItem
     {
         private string documentClass;
         private string xmlFile;
@@ -199,7 +199,7 @@ namespace Obnevio.BatchProcessor.ComponentModel
         /// </summary>
         public virtual Document CreateCopy( bool metadata, bool movePages, int indexOfFirstPage )
         {
-            var newDoc = this.DocumentClass.CreateDocument();
+            var newDoc = (Document)this.DocumentClass.CreateDocument();
             newDoc.fields = fields.Clone() as BPFields;
             newDoc.tags = tags.Clone() as Tags;
             newDoc.Name = Name;
@@ -243,7 +243,7 @@ namespace Obnevio.BatchProcessor.ComponentModel
         /// </summary>
         public virtual Document CreateCopy( bool metadata, bool movePages, List<Page> pages )
         {
-            var newDoc = this.DocumentClass.CreateDocument();
+            var newDoc = (Document)this.DocumentClass.CreateDocument();
             newDoc.fields = fields.Clone() as BPFields;
             newDoc.tags = tags.Clone() as Tags;
             newDoc.Name = Name;
@@ -303,7 +303,7 @@ namespace Obnevio.BatchProcessor.ComponentModel
         /// empty; the source's fields, tags and name are not carried over. Cloning is not supported
         /// and throws.
         /// </summary>
-        public void AppendPages( Document document, bool clone )
+        public void AppendPages( IDocument document, bool clone )
         {
             if( clone )
                 throw ER.NewNotImplementedException();
@@ -408,6 +408,167 @@ namespace Obnevio.BatchProcessor.ComponentModel
             {
                 folderpath = value;
             }
+        }
+
+        // The members below make this the capture model's IDocument, the kind of document the
+        // session processor, folders and designers hand on; they keep their values as set.
+        private string documentFolderPath;
+        private readonly TokenDictionary documentTokens = new TokenDictionary();
+        private byte documentClassId;
+        private SendingDocumentOptions documentSendingOptions;
+        private MetadataUpdateOptions documentMetadataUpdateOptions;
+        private UpdatePageOptions documentUpdatePageOptions;
+        private bool documentIsBookmarked;
+        private bool documentHasBookmarkedPages;
+
+        string IDocument.FolderPath
+        {
+            get { return documentFolderPath; }
+            set { documentFolderPath = value; }
+        }
+
+        IEnumerable<Page> IDocument.Pages
+        {
+            get { return this; }
+        }
+
+        Tags IDocument.Tags
+        {
+            get { return tags; }
+            set
+            {
+                tags = value;
+                SetItemParent( tags );
+            }
+        }
+
+        TokenDictionary IDocument.Tokens
+        {
+            get { return documentTokens; }
+        }
+
+        byte IDocument.DocumentClassId
+        {
+            get { return documentClassId; }
+            set { documentClassId = value; }
+        }
+
+        BPFields IDocument.Fields
+        {
+            get { return fields; }
+            set
+            {
+                fields = value;
+                SetItemParent( fields );
+            }
+        }
+
+        SendingDocumentOptions IDocument.SendingDocumentOptions
+        {
+            get { return documentSendingOptions; }
+            set { documentSendingOptions = value; }
+        }
+
+        MetadataUpdateOptions IDocument.MetadataUpdateOptions
+        {
+            get { return documentMetadataUpdateOptions; }
+            set { documentMetadataUpdateOptions = value; }
+        }
+
+        UpdatePageOptions IDocument.UpdatePageOptions
+        {
+            get { return documentUpdatePageOptions; }
+            set { documentUpdatePageOptions = value; }
+        }
+
+        bool IDocument.HasBookmarkedPages
+        {
+            get { return documentHasBookmarkedPages; }
+            set { documentHasBookmarkedPages = value; }
+        }
+
+        bool IBookmark.IsBookmarked
+        {
+            get { return documentIsBookmarked; }
+            set { documentIsBookmarked = value; }
+        }
+
+        /// <summary>
+        /// Takes the name and folder path of the class's document properties.
+        /// </summary>
+        void IDocument.AssignProperties( object documentProperties )
+        {
+            BPDocumentProperties properties = documentProperties as BPDocumentProperties;
+            if( properties != null )
+            {
+                Name = properties.DocumentName;
+                documentFolderPath = properties.FolderPath;
+                MarkModified();
+            }
+        }
+
+        /// <summary>
+        /// A document can be dropped only on a document of the same kind.
+        /// </summary>
+        bool IDocument.CanDrop( IDocument targetDoc )
+        {
+            return targetDoc != null && targetDoc.GetType() == GetType();
+        }
+
+        IDocument IDocument.CreateCopy( bool metadata, bool movePages, int indexOfFirstPage )
+        {
+            return CreateCopy( metadata, movePages, indexOfFirstPage );
+        }
+
+        IDocument IDocument.CreateCopy( bool metadata, bool movePages, List<Page> pages )
+        {
+            return CreateCopy( metadata, movePages, pages );
+        }
+
+        /// <summary>
+        /// The document as it is sent to the repository: name, volume, page files and the folder
+        /// it stands in (else its folder path).
+        /// </summary>
+        DocumentProperties IDocument.CreateDocumentProperties()
+        {
+            DocumentProperties documentProperties = new DocumentProperties();
+            documentProperties.Name = Name;
+            documentProperties.PageNumber = -1;
+            documentProperties.Volume = volume;
+            foreach( Page page in this )
+            {
+                LfPage lfPage = new LfPage();
+                lfPage.ImagePath = page.ImageFile;
+                lfPage.TextPath = page.TextFile;
+                lfPage.LocationsPath = page.LocationFile;
+                documentProperties.PageStore.Add( lfPage );
+            }
+            documentProperties.ParentFolder = new FolderProperties();
+            Folder folder = Parent as Folder;
+            documentProperties.ParentFolder.Name = folder != null ? folder.Name : ( documentFolderPath ?? string.Empty );
+            return documentProperties;
+        }
+
+        int IDocument.IndexOf( ISessionItem pageItem )
+        {
+            return IndexOf( pageItem as Page );
+        }
+
+        Page IDocument.CreatePage()
+        {
+            return CreatePage();
+        }
+
+        bool IValidatableItem.Validate()
+        {
+            Validate();
+            return isValid;
+        }
+
+        bool IValidatableItem.Validate( List<string> errors )
+        {
+            Validate( errors );
+            return isValid;
         }
 
         #endregion

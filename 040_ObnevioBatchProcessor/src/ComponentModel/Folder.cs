@@ -16,7 +16,7 @@ namespace Obnevio.BatchProcessor.ComponentModel
     [Obnevio.ComponentModel.WizardIgnore(true)]
     [Obnevio.ComponentModel.EditPanelHeader]
     [Designer(typeof(FolderDesigner), typeof(BPItemDesigner))]
-    public class Folder : BaseRevisionItem<Document>
+    public class Folder : BaseRevisionItem<IDocument>
     {
         [Browsable(false)]
         protected override SessionItemType ItemType
@@ -29,7 +29,7 @@ namespace Obnevio.BatchProcessor.ComponentModel
         /// </summary>
         public bool HasDocument(string docName)
         {
-            foreach (Document d in this)
+            foreach (IDocument d in this)
             {
                 if (String.Compare(docName, d.Name, true) == 0)
                     return true;
@@ -43,7 +43,7 @@ namespace Obnevio.BatchProcessor.ComponentModel
             // The key comparer is the default one, so this map is case-sensitive, unlike
             // HasDocument.
             Dictionary<string, bool> retVal = new Dictionary<string,bool>();
-            foreach(Document d in this)
+            foreach(IDocument d in this)
             {
                 retVal[d.Name] = true;
             }
@@ -92,7 +92,7 @@ namespace Obnevio.BatchProcessor.ComponentModel
                 // are counted.
                 if (type == SessionItemType.Page)
                 {
-                    count += ((Document) item).Count;
+                    count += ((IDocument) item).Count;
                 }
             }
 

@@ -9,6 +9,21 @@ namespace Obnevio.BatchProcessor.ComponentModel
     public interface IDocument : IRevisionItem, ISessionItem, INamedItem, IList<Page>, ICompositeImageItem, IStorageItem, IValidatedItem, IValidatableItem, IBookmark
     {
         /// <summary>
+        /// The document's name, settable as for any named item.
+        /// </summary>
+        new string Name { get; set; }
+
+        /// <summary>
+        /// The number of pages (the same count as the image count).
+        /// </summary>
+        new int Count { get; }
+
+        /// <summary>
+        /// The page at the index (the same item as the image at that index).
+        /// </summary>
+        new Page this[int index] { get; set; }
+
+        /// <summary>
         /// The folder path of the document.
         /// </summary>
         string FolderPath { get; set; }

@@ -53,7 +53,7 @@ namespace Obnevio.BatchProcessor.ComponentModel
             this.documentClassName = document.DocumentClassName;
         }
 
-        public OutputMessage(string message, OutputMessageType type, int number, Document document)
+        public OutputMessage(string message, OutputMessageType type, int number, IDocument document)
         {
             this.message = message;
             this.type = type;
@@ -73,7 +73,7 @@ namespace Obnevio.BatchProcessor.ComponentModel
             this.number = number;
 
             ISessionItem pageItem = page;
-            Document parentDocument = pageItem.Parent as Document;
+            IDocument parentDocument = pageItem.Parent as IDocument;
             if (parentDocument != null)
             {
                 this.documentName = parentDocument.Name;
@@ -91,7 +91,7 @@ namespace Obnevio.BatchProcessor.ComponentModel
             this.documentClassKey = Guid.Empty;
         }
 
-        public OutputMessage(string message, OutputMessageType type, int number, string process, Document document, Page page)
+        public OutputMessage(string message, OutputMessageType type, int number, string process, IDocument document, Page page)
         {
             this.message = message;
             this.type = type;
@@ -108,7 +108,7 @@ namespace Obnevio.BatchProcessor.ComponentModel
             // The page's own parent document overrides any document passed in.
             if (pageItem != null && pageItem.Parent != null)
             {
-                Document parentDocument = pageItem.Parent as Document;
+                IDocument parentDocument = pageItem.Parent as IDocument;
                 if (parentDocument != null)
                 {
                     this.documentName = parentDocument.Name;
@@ -126,7 +126,7 @@ namespace Obnevio.BatchProcessor.ComponentModel
             this.documentClassKey = Guid.Empty;
         }
 
-        public OutputMessage(string message, OutputMessageType type, int number, string process, Document document, Page page, int pageNumber)
+        public OutputMessage(string message, OutputMessageType type, int number, string process, IDocument document, Page page, int pageNumber)
         {
             this.message = message;
             this.type = type;

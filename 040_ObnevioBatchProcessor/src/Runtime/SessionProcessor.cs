@@ -79,7 +79,7 @@ namespace Obnevio.BatchProcessor.Runtime
             }
         }
 
-        protected virtual void SetDocumentProperties(DocumentClass documentClass, Document document, TextReader documentXml, bool readPages, out string folderPath)
+        protected virtual void SetDocumentProperties(DocumentClass documentClass, IDocument document, TextReader documentXml, bool readPages, out string folderPath)
         {
             folderPath = string.Empty;
             FieldValueStore fieldData = new FieldValueStore();
@@ -92,7 +92,10 @@ namespace Obnevio.BatchProcessor.Runtime
                 {
                     document.Name = docReader.GetAttribute("Name");
 
-                    document.DocumentClassName = docReader.GetAttribute("DocumentClass");
+                    // Only the base document keeps a class name of its own; other documents take it from their class.
+                    Document baseDocument = document as Document;
+                    if (baseDocument != null)
+                        baseDocument.DocumentClassName = docReader.GetAttribute("DocumentClass");
 
                     //  Document Properties
                     if (docReader.ReadToFollowing("DocumentProperties"))
@@ -433,9 +436,9 @@ namespace Obnevio.BatchProcessor.Runtime
                 BPManager.Instance.StatusBar.StopStatusEvent();
         }
 
-        Document currentDocument;
+        IDocument currentDocument;
 
-        public virtual Document CurrentScanDocument
+        public virtual IDocument CurrentScanDocument
         {
             get
             {
@@ -448,7 +451,7 @@ namespace Obnevio.BatchProcessor.Runtime
                 if (currentDocument != value)
                 {
                     OnBeforeChangeScanDocument();
-                    Document oldDocument = currentDocument;
+                    IDocument oldDocument = currentDocument;
                     currentDocument = value;
 
                     OnScanDocumentChanged(oldDocument);
@@ -551,7 +554,7 @@ namespace Obnevio.BatchProcessor.Runtime
         }
         #endregion
 
-        protected virtual void OnScanDocumentChanged(Document oldDocument)
+        protected virtual void OnScanDocumentChanged(IDocument oldDocument)
         {
             // new doc?
             if (oldDocument == null)
@@ -609,7 +612,7 @@ namespace Obnevio.BatchProcessor.Runtime
             get { return storageManager; }
         }
 
-        public virtual Page CreatePage(Document document, string pageXml)
+        public virtual Page CreatePage(IDocument document, string pageXml)
         {
             return CreatePage(document, pageXml, true);
         }
@@ -618,7 +621,7 @@ namespace Obnevio.BatchProcessor.Runtime
         /// Creates the page from its XML and adds it to the document; <paramref name="recordPage"/>
         /// false leaves it out of the scanning totals (a page that only carries file paths).
         /// </summary>
-        public virtual Page CreatePage(Document document, string pageXml, bool recordPage)
+        public virtual Page CreatePage(IDocument document, string pageXml, bool recordPage)
         {
             try
             {
@@ -661,7 +664,7 @@ namespace Obnevio.BatchProcessor.Runtime
 
             if (docClass != null)
             {
-                newDoc = docClass.CreateDocument();
+                newDoc = (Document)docClass.CreateDocument();
             }
             else
             {
@@ -1085,11 +1088,11 @@ namespace Obnevio.BatchProcessor.Runtime
             if (String.IsNullOrEmpty(pageXml))
                 return null;
 
-            Document parDocument = BPManager.Instance.CurrentItem as Document;
+            IDocument parDocument = BPManager.Instance.CurrentItem as IDocument;
             return ConstructPage(pageXml, parDocument);
         }
 
-        public virtual void RescanPage(Document parentDocument, Page page)
+        public virtual void RescanPage(IDocument parentDocument, Page page)
         {
             string docId = ((IStorageItem)parentDocument).Id;
             string pageId = ((IStorageItem)page).Id;
@@ -1245,7 +1248,7 @@ namespace Obnevio.BatchProcessor.Runtime
 
         protected virtual bool OnDeleteDocument(IDocument document, DeleteItemOptions options)
         {
-            this.OnDeleteDocument(document as Document);
+            this.OnDeleteDocument(document);
             return true;
         }
 
@@ -1255,7 +1258,7 @@ namespace Obnevio.BatchProcessor.Runtime
                 OnDeletePage(item as Page);
 
             if (item.ItemType == SessionItemType.Document)
-                OnDeleteDocument(item as Document);
+                OnDeleteDocument(item as IDocument);
 
             // Only document revisions are cast directly; page and document items use "as", so a
             // mismatched type passes null to their handlers.
@@ -1265,7 +1268,7 @@ namespace Obnevio.BatchProcessor.Runtime
             return true;
         }
 
-        protected virtual void OnDeleteDocument(Document document)
+        protected virtual void OnDeleteDocument(IDocument document)
         {
             try
             {
@@ -1313,7 +1316,7 @@ namespace Obnevio.BatchProcessor.Runtime
                 {
                     this.DeleteFolderDocuments((Folder)revItem);
                 }
-                else if (revItem is Document)
+                else if (revItem is IDocument)
                 {
                     ((IStorageItem)revItem).Delete();
                 }
@@ -1322,7 +1325,7 @@ namespace Obnevio.BatchProcessor.Runtime
 
         void DeleteFolderDocuments(Folder fol)
         {
-            foreach (Document doc in fol)
+            foreach (IDocument doc in fol)
             {
                 this.OnDeleteDocument(doc);
             }
@@ -1448,7 +1451,7 @@ namespace Obnevio.BatchProcessor.Runtime
                 page.AnnotationFile = reader.ReadElementString();
         }
 
-        protected virtual Page ConstructPage(string pageXml, Document document)
+        protected virtual Page ConstructPage(string pageXml, IDocument document)
         {
             Page page = CreatePageObject();
 
@@ -1462,7 +1465,7 @@ namespace Obnevio.BatchProcessor.Runtime
             return page;
         }
 
-        protected void ReadPageData(XmlReader reader, Page page, Document document)
+        protected void ReadPageData(XmlReader reader, Page page, IDocument document)
         {
             int pageNumber = 0;
             if (document != null)
@@ -1878,7 +1881,7 @@ namespace Obnevio.BatchProcessor.Runtime
             // index on.
             while (currentCount > 0 && currentIndex < currentCount && successfulStore)
             {
-                Document document = folder[currentIndex];
+                Document document = (Document)folder[currentIndex];
                 successfulStore &= OnStoreDocument(document);
                 if (folder.Count == currentCount)
                 {
