@@ -22,7 +22,11 @@ namespace BPINTERFACES81Lib
         bpZoneExUnitInches = 2,
         bpZoneExUnitPixels = 4,
         bpZoneExUnitCharacters = 8,
-        bpZoneExUnitPercent = 16
+        bpZoneExUnitPercent = 16,
+        // The names other callers give the same units.
+        ZONE_UNIT_PIXELS = bpZoneExUnitPixels,
+        ZONE_UNIT_PERCENTAGE = bpZoneExUnitPercent,
+        ZoneUnitPercent = bpZoneExUnitPercent
     }
 
     /// <summary>

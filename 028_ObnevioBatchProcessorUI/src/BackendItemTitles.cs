@@ -52,7 +52,7 @@ namespace Obnevio.BatchProcessor.UI
     {
         private readonly TitleChangedRelay titleRelay = new TitleChangedRelay();
 
-        string IBackendItem.Title
+        public string Title
         {
             get { return this.Name; }
             set { this.Name = value; }
@@ -69,7 +69,7 @@ namespace Obnevio.BatchProcessor.UI
     {
         private readonly TitleChangedRelay titleRelay = new TitleChangedRelay();
 
-        string IBackendItem.Title
+        public string Title
         {
             get { return this.Name; }
             set { this.Name = value; }

@@ -326,6 +326,17 @@ namespace Obnevio.BatchProcessor.UI
                 }
             }
 
+            /// <summary>
+            /// The design of the field in the fields being edited; null when there are none.
+            /// </summary>
+            public BPFieldDesign FieldDesign
+            {
+                get
+                {
+                    return host.BPFields == null ? null : host.BPFields.GetFieldDesign(properties, false);
+                }
+            }
+
             public FieldProperties Properties
             {
                 get

@@ -151,6 +151,12 @@ namespace Obnevio.BatchProcessor.UI
     }
 
     /// <summary>
+    /// Whether the processes of the application's own categories (those of CategoryOrder) are listed
+    /// together under the default category, the custom categories apart; read by SetProcesses.
+    /// </summary>
+    public bool UseMasterCategory { get; set; }
+
+    /// <summary>
     /// Lists the process types as links, sorted by name under their categories; the categories named in
     /// CategoryOrder come first, in that order, the others after them. A type without a category goes
     /// under the default one. Each type's description and before/after images become its tooltip.
@@ -188,6 +194,15 @@ namespace Obnevio.BatchProcessor.UI
             if (!string.IsNullOrEmpty(categoryAttr.Category) && !categories.Contains(categoryAttr.Category))
               categories.Add(categoryAttr.Category);
           }
+        }
+        if (this.UseMasterCategory && this.categoryOrder != null)
+        {
+          for (int i = 0; i < categories.Count; i++)
+          {
+            if (Array.IndexOf(this.categoryOrder, categories[i]) >= 0)
+              categories[i] = Resources.ProcessList_DefaultCategory;
+          }
+          categories = new List<string>(new HashSet<string>(categories));
         }
         if (categories.Count == 0)
           categories.Add(Resources.ProcessList_DefaultCategory);

@@ -103,6 +103,16 @@ namespace Obnevio.BatchProcessor.UI
             get { return this.ProcessList.DisableToolTips; }
             set { this.ProcessList.DisableToolTips = value; }
         }
+
+        /// <summary>
+        /// Whether the process list shows the processes of the application's own categories under
+        /// one common category, with the custom categories apart.
+        /// </summary>
+        public bool UseProcessListMasterCategory
+        {
+            get { return this.ProcessList.UseMasterCategory; }
+            set { this.ProcessList.UseMasterCategory = value; }
+        }
         ///<summary>
         /// True to specify that properties should be shown,
         /// False to specify that the process list should be shown.

@@ -19,6 +19,9 @@ namespace Obnevio.ComponentModel
         [SRDisplayName("ScriptLanguage_VB")]
         [Sortable(1)]
         VB,
+        // The names other callers give Visual Basic.
+        VisualBasic = VB,
+        VBNet = VB,
     }
 
     /// <summary>

@@ -38,6 +38,32 @@ namespace Obnevio.Configuration
         }
 
         /// <summary>
+        /// The finer grouping within the category: the SubCategory attribute of its element, or
+        /// null.
+        /// </summary>
+        public string SubCategory
+        {
+            get
+            {
+                string subCategory;
+                return otherAttributes.TryGetValue("SubCategory", out subCategory) ? subCategory : null;
+            }
+        }
+
+        /// <summary>
+        /// Whether this is the category's default type: the IsDefault attribute of its element.
+        /// </summary>
+        public bool IsDefault
+        {
+            get
+            {
+                string isDefault;
+                bool value;
+                return otherAttributes.TryGetValue("IsDefault", out isDefault) && bool.TryParse(isDefault, out value) && value;
+            }
+        }
+
+        /// <summary>
         /// The assembly-qualified name of the configured type.
         /// </summary>
         public string Type { get; set; }

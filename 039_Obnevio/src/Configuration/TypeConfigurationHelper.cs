@@ -21,7 +21,11 @@ namespace Obnevio.Configuration
         /// <summary>
         /// Specifies the current user ID archive.
         /// </summary>
-        User
+        User,
+        /// <summary>
+        /// Specifies the defaults the application itself registers.
+        /// </summary>
+        DefaultConfiguration
     }
 
     /// <summary>

@@ -12,6 +12,10 @@ namespace Obnevio.Encryption
         /// <summary>
         /// Uses/Specifies the AES encryption algorithm.
         /// </summary>
-        AES = 2
+        AES = 2,
+        /// <summary>
+        /// The name the activation details give AES with the provider's own key.
+        /// </summary>
+        AesCmuamid5151 = AES
     }
 }

@@ -517,14 +517,14 @@ namespace Obnevio.Project
                 return;
             }
 
-            if (helpMethod == HelpProviderMethod.None)
+            if (helpMethod == HelpProviderMethod.None || helpMethod == HelpProviderMethod.Unknown)
             {
                 if (NeedProviderMethod != null)
                 {
                     NeedProviderMethod.Invoke(null, EventArgs.Empty);
                     // Update the method
                     helpMethod = providerMethod;
-                    if (helpMethod == HelpProviderMethod.None)
+                    if (helpMethod == HelpProviderMethod.None || helpMethod == HelpProviderMethod.Unknown)
                     {
                         return;
                     }

@@ -27,7 +27,18 @@ namespace Obnevio.Project
         /// <summary>
         /// Shows only a custom web method. If the Url property is not set, nothing will happen.
         /// </summary>
-        CustomWeb
+        CustomWeb,
+        /// <summary>
+        /// The method could not be determined; like None, the user is asked for one.
+        /// </summary>
+        Unknown,
+        // The names other callers give the same methods.
+        NotChecked = None,
+        Unavailable = Chm,
+        WebBrowser = Web,
+        UseDirectly = Web,
+        CallForHelp = Local,
+        Custom = CustomWeb
     }
 
     /// <summary>
@@ -50,7 +61,11 @@ namespace Obnevio.Project
         /// <summary>
         /// Use the <see cref="CultureRegion"/> format string.
         /// </summary>
-        CultureRegion
+        CultureRegion,
+        /// <summary>
+        /// The name other callers give <see cref="CultureRegion"/>.
+        /// </summary>
+        CultureInfo = CultureRegion
     }
 
     /// <summary>

@@ -42,6 +42,12 @@ namespace Obnevio.UI
                 }
             }
 
+            /// <summary>
+            /// The item to select once the supplied items are in the list; null keeps the
+            /// current selection.
+            /// </summary>
+            public object SelectedItem { get; set; }
+
             public bool HasItems
             {
                 get
@@ -168,6 +174,7 @@ namespace Obnevio.UI
         private TimeSpan keyStrikeTimeout = TimeSpan.FromSeconds( 3 );
         private int selectedIndexBeforeDropDownClose = -1;
         private Timer valueChangedTimer;
+        private Font instructionTextFont;
 
         [Browsable(true)]
         [DisplayName("Delay Load")]
@@ -317,6 +324,35 @@ namespace Obnevio.UI
                     Invalidate();
                 }
             }
+        }
+
+        /// <summary>
+        /// The font of the instruction text; the control's font when none is set.
+        /// </summary>
+        [Browsable(false)]
+        [DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
+        public Font InstructionTextFont
+        {
+            get
+            {
+                return instructionTextFont ?? Font;
+            }
+            set
+            {
+                instructionTextFont = value;
+                Invalidate();
+            }
+        }
+
+        /// <summary>
+        /// How long, in milliseconds, the selection must stay put before it counts as the new
+        /// value.
+        /// </summary>
+        [DefaultValue(500)]
+        public int ValueChangedTimerTick
+        {
+            get { return valueChangedTimer.Interval; }
+            set { valueChangedTimer.Interval = value; }
         }
 
         [Browsable(true)]
@@ -691,7 +727,7 @@ namespace Obnevio.UI
                     if( RightToLeft == RightToLeft.Yes )
                         flags |= TextFormatFlags.Right | TextFormatFlags.RightToLeft;
 
-                    TextRenderer.DrawText( e.Graphics, instructionText, e.Font, e.Bounds, foreColor, flags );
+                    TextRenderer.DrawText( e.Graphics, instructionText, InstructionTextFont, e.Bounds, foreColor, flags );
                 }
             }
             else if( e.Index != -1 )
@@ -772,6 +808,11 @@ namespace Obnevio.UI
                                 }
                                 catch (ArgumentException) { }
                             }
+                        }
+
+                        if (e.SelectedItem != null && Items.Contains(e.SelectedItem))
+                        {
+                            indexToSelect = Items.IndexOf(e.SelectedItem);
                         }
 
                         if (indexToSelect != -1)

@@ -532,6 +532,13 @@ namespace Obnevio.UI
             this.inputControl.Anchor = AnchorStyles.Left | AnchorStyles.Right | AnchorStyles.Top;
         }
 
+        /// <summary>
+        /// Whether an input shorter than the token button is centred against it; otherwise the
+        /// input's top is its own margin.
+        /// </summary>
+        [DefaultValue(true)]
+        public bool UseCustomMarginsOnInputControl { get; set; } = true;
+
         protected void CalculateLayout()
         {
             if (this.ShowTokenList)
@@ -559,7 +566,13 @@ namespace Obnevio.UI
                     // 20-pixel button plus 6 spacing puts the input at Left 26.
                     this.inputControl.Left = this.ShowTokenList ? this.uxShowTokenMenu.Right + this.spacing : 0;
                 }
-                if (this.inputControl.Height < uxShowTokenMenu.Height)
+                if (!this.UseCustomMarginsOnInputControl)
+                {
+                    // The input keeps the top its own margin gives.
+                    if (this.inputControl.Top != this.inputControl.Margin.Top)
+                        this.inputControl.Top = this.inputControl.Margin.Top;
+                }
+                else if (this.inputControl.Height < uxShowTokenMenu.Height)
                 {
                     // Centres a shorter input against the button, rounding up. For example, a
                     // 20-pixel button and a 17-pixel input give Top = ceil(3 / 2.0) = 2. An input

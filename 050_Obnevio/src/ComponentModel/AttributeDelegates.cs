@@ -19,7 +19,18 @@ namespace Obnevio.ComponentModel
         Create = 2,
 
         /// <summary>The field is editable for documents and for new values to be added to list fields.</summary>
-        Edit = 4
+        Edit = 4,
+
+        // The names other callers give these rights: Write to fill the field of a new document,
+        // ReadWrite and Administrator to change it in an existing one.
+        /// <summary>The field can be filled in for new documents.</summary>
+        Write = Create,
+
+        /// <summary>The field can be read and changed in existing documents.</summary>
+        ReadWrite = Read | Edit,
+
+        /// <summary>Every right on the field.</summary>
+        Administrator = Read | Create | Edit
     }
 
     /// <summary>FieldType enumeration.</summary>
@@ -100,6 +111,13 @@ namespace Obnevio.ComponentModel
         /// <summary>A date shown in the short date format.</summary>
         DateTimeField = Date,
         DateTimeNonLocalized = DateTime,
-        TimeNonLocalized = Time
+        TimeNonLocalized = Time,
+        /// <summary>A date field whose value is taken, and shown, as a date.</summary>
+        CurrentDate = Date,
+        /// <summary>A date and time field whose value is taken, and shown, as a date and time.</summary>
+        CurrentDateTime = DateTime,
+
+        /// <summary>A table of rows of values (a group of fields), which holds no value of its own.</summary>
+        Table = 15
     }
 }

@@ -18,6 +18,12 @@ namespace Obnevio.Project
         /// <summary>
         /// Only show in the given layout, no matter what culture is in effect.
         /// </summary>
-        Exactly = 2
+        Exactly = 2,
+
+        /// <summary>
+        /// The layout of another culture is used when there is none of this one; as a layout is
+        /// kept once a name, the same as <see cref="None"/>.
+        /// </summary>
+        FallbackAllowed = None
     }
 }

@@ -222,6 +222,14 @@ namespace Obnevio.Project
         }
         #endregion Rank
 
+        /// <summary>
+        /// The attribute of that type the toolbar's class carries, or null.
+        /// </summary>
+        public T GetAttribute<T>()
+        {
+            return AttributeHelper.GetAttribute<T>(this);
+        }
+
         #region UIItem
         /// <summary>
         /// Returns the Control that is attached to it.. this should always be safe to call, if 

@@ -497,11 +497,11 @@ namespace Obnevio.UI
             {
                 // A relayout happens only in a direction the fitting flags allow. Otherwise it
                 // happens only when the overlap check reports overlapping children.
-                if (Width < previousWidth && ResizeControlsToFitHorizontally.HasFlag(AutoResize.Shrink))
+                if (Width < previousWidth && Resizes(ResizeControlsToFitHorizontally, AutoResize.Shrink))
                 {
                     UpdateLayout();
                 }
-                else if (Width > previousWidth && ResizeControlsToFitHorizontally.HasFlag(AutoResize.Grow))
+                else if (Width > previousWidth && Resizes(ResizeControlsToFitHorizontally, AutoResize.Grow))
                 {
                     UpdateLayout();
                 }
@@ -518,11 +518,11 @@ namespace Obnevio.UI
             // Same rule as the width branch. previousHeight also starts at zero.
             if (previousHeight != Height)
             {
-                if (Height < previousHeight && ResizeControlsToFitVertically.HasFlag(AutoResize.Shrink))
+                if (Height < previousHeight && Resizes(ResizeControlsToFitVertically, AutoResize.Shrink))
                 {
                     UpdateLayout();
                 }
-                else if (Height > previousHeight && ResizeControlsToFitVertically.HasFlag(AutoResize.Grow))
+                else if (Height > previousHeight && Resizes(ResizeControlsToFitVertically, AutoResize.Grow))
                 {
                     UpdateLayout();
                 }
@@ -836,15 +836,32 @@ namespace Obnevio.UI
             Dictionary<Control, Size> controlsToScaleWidth = new Dictionary<Control, Size>();
             Dictionary<Control, Size> controlsToScaleHeight = new Dictionary<Control, Size>();
 
+            List<Control> shownControls = new List<Control>();
+            foreach (Control control in Controls)
+            {
+                if (LeaveSpaceForHiddenControls || control.Visible)
+                {
+                    shownControls.Add(control);
+                }
+            }
+            bool firstOrLast = (ResizeControlsToFitHorizontally & (AutoResize.First | AutoResize.Last)) != AutoResize.None;
+
             foreach (Control control in Controls)
             {
                 if (LeaveSpaceForHiddenControls || control.Visible)
                 {
                     // A child takes part in horizontal fitting when it is anchored both Left and
                     // Right, or when it asks to stretch through IWantToFillRemainingSpaceToo.
-                    // Every other width counts as fixed space.
+                    // Every other width counts as fixed space. With First or Last only that
+                    // child takes part.
                     bool stretchedHorizontally = (control.Anchor.HasFlag(AnchorStyles.Left) && control.Anchor.HasFlag(AnchorStyles.Right));
                     bool fillRemainingHorizontally = (control is IWantToFillRemainingSpaceToo fillRemainingControl && fillRemainingControl.StretchHorizontally);
+                    if (firstOrLast)
+                    {
+                        stretchedHorizontally = (ResizeControlsToFitHorizontally.HasFlag(AutoResize.First) && control == shownControls[0])
+                            || (ResizeControlsToFitHorizontally.HasFlag(AutoResize.Last) && control == shownControls[shownControls.Count - 1]);
+                        fillRemainingHorizontally = false;
+                    }
                     if (ResizeControlsToFitHorizontally != AutoResize.None && (stretchedHorizontally || fillRemainingHorizontally))
                     {
                         controlsToScaleWidth.Add(control, control.Size);
@@ -892,11 +909,11 @@ namespace Obnevio.UI
                     // gives -16 each, leaving the row 2 px too wide. A sign not allowed by the
                     // flags gives a delta of 0.
                     int remainingWidth = proposedWidth - maxX;
-                    if (remainingWidth > 0 && ResizeControlsToFitHorizontally.HasFlag(AutoResize.Grow))
+                    if (remainingWidth > 0 && Resizes(ResizeControlsToFitHorizontally, AutoResize.Grow))
                     {
                         extraWidthPerControl = (int)Math.Floor(((decimal)remainingWidth / controlsToScaleWidth.Count));
                     }
-                    if (remainingWidth < 0 && ResizeControlsToFitHorizontally.HasFlag(AutoResize.Shrink))
+                    if (remainingWidth < 0 && Resizes(ResizeControlsToFitHorizontally, AutoResize.Shrink))
                     {
                         extraWidthPerControl = (int)Math.Ceiling(((decimal)remainingWidth / controlsToScaleWidth.Count));
                     }
@@ -908,11 +925,11 @@ namespace Obnevio.UI
                     // Vertical fitting measures against the current Height, not against a proposed
                     // value like width does.
                     var remainingHeight = Height - maxY;
-                    if (remainingHeight > 0 && ResizeControlsToFitVertically.HasFlag(AutoResize.Grow))
+                    if (remainingHeight > 0 && Resizes(ResizeControlsToFitVertically, AutoResize.Grow))
                     {
                         extraHeightPerControl = (int)Math.Floor(((decimal)(remainingHeight) / controlsToScaleHeight.Count));
                     }
-                    if (remainingHeight < 0 && ResizeControlsToFitVertically.HasFlag(AutoResize.Shrink))
+                    if (remainingHeight < 0 && Resizes(ResizeControlsToFitVertically, AutoResize.Shrink))
                     {
                         extraHeightPerControl = (int)Math.Ceiling(((decimal)remainingHeight / controlsToScaleHeight.Count));
                     }
@@ -1141,6 +1158,35 @@ namespace Obnevio.UI
             /// Controls are resized to either shrink or grow.
             /// </summary>
             GrowAndShrink = Grow | Shrink,
+            /// <summary>
+            /// Only the first shown control is resized (whatever its anchors); with neither Grow
+            /// nor Shrink it both grows and shrinks.
+            /// </summary>
+            First = (Grow << 8),
+            /// <summary>
+            /// Only the last shown control is resized, as with <see cref="First"/>.
+            /// </summary>
+            Last = (Grow << 9),
+            // The names other callers give the same choices: resize when the panel is wider
+            // (grow) or narrower (shrink) than the controls; at their normal width nothing changes.
+            FirstControl = First,
+            ExpandToFit = Grow,
+            Wide = Grow,
+            Narrow = Shrink,
+            Normal = None,
+        }
+
+        /// <summary>
+        /// Whether the fitting flags resize in that direction (Grow or Shrink); First and Last
+        /// alone resize both ways.
+        /// </summary>
+        private static bool Resizes(AutoResize fit, AutoResize direction)
+        {
+            if ((fit & AutoResize.GrowAndShrink) == AutoResize.None && (fit & (AutoResize.First | AutoResize.Last)) != AutoResize.None)
+            {
+                return true;
+            }
+            return (fit & direction) == direction;
         }
 
         /// <summary>

@@ -148,7 +148,11 @@ namespace Obnevio.UI
         /// <summary>
         /// Has title bars.
         /// </summary>
-        HaveTitleBars = 12
+        HaveTitleBars = 12,
+        /// <summary>
+        /// The name other callers give <see cref="CanAutoHide"/>.
+        /// </summary>
+        AutoHide = CanAutoHide
     }
 
     /// <summary>

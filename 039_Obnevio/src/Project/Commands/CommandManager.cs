@@ -133,6 +133,14 @@ namespace Obnevio.Project
             return result;
         }
 
+        /// <summary>
+        /// The categories that have a key map.
+        /// </summary>
+        public IEnumerable<string> KeyMapIds
+        {
+            get { return new List<string>(keyMaps.Keys); }
+        }
+
         public CommandIdMap GetIdMap(string category)
         {
             category = category ?? string.Empty;
@@ -257,6 +265,25 @@ namespace Obnevio.Project
             }
 
             /// <summary>
+            /// The ids of the commands of the category and of the application.
+            /// </summary>
+            public IEnumerable<string> Keys
+            {
+                get
+                {
+                    List<string> ids = new List<string>(commands.Keys);
+                    foreach (string id in manager.commands.Keys)
+                    {
+                        if (!commands.ContainsKey(id))
+                        {
+                            ids.Add(id);
+                        }
+                    }
+                    return ids;
+                }
+            }
+
+            /// <summary>
             /// Adds to the collection the commands of the category, and of the application,
             /// that carry a metadata value of the type.
             /// </summary>
@@ -362,6 +389,29 @@ namespace Obnevio.Project
                 loaded[key] = commandId;
                 keys[key] = commandId;
                 ShowKey(commandId);
+            }
+
+            /// <summary>
+            /// Assigns the keys loaded from the user's settings to the command.
+            /// </summary>
+            public void SetLoadedKey(string commandId, IEnumerable<Keys> keys)
+            {
+                foreach (Keys key in keys)
+                {
+                    SetLoadedKey(commandId, key);
+                }
+            }
+
+            /// <summary>
+            /// Makes these keys, by command id, the loaded keys in place of those loaded before.
+            /// </summary>
+            public void SetLoadedKeys(Dictionary<string, List<Keys>> loadedKeys)
+            {
+                loaded = new Dictionary<Keys, string>();
+                foreach (KeyValuePair<string, List<Keys>> pair in loadedKeys)
+                {
+                    SetLoadedKey(pair.Key, pair.Value);
+                }
             }
 
             /// <summary>

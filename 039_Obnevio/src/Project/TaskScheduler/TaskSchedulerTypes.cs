@@ -33,7 +33,15 @@ namespace Obnevio.Project.TaskScheduler
         Saturday = 0x40,
         Weekdays = Monday | Tuesday | Wednesday | Thursday | Friday,
         Weekends = Sunday | Saturday,
-        AllDays = Weekdays | Weekends
+        AllDays = Weekdays | Weekends,
+        // The names other callers give the same days.
+        SundayFlag = Sunday,
+        MondayFlag = Monday,
+        TuesdayFlag = Tuesday,
+        WednesdayFlag = Wednesday,
+        ThursdayFlag = Thursday,
+        FridayFlag = Friday,
+        SaturdayFlag = Saturday
     }
 
     /// <summary>
@@ -164,6 +172,32 @@ namespace Obnevio.Project.TaskScheduler
         internal StartableWindowsTrigger(ITaskTrigger trigger)
             : base(trigger)
         {
+        }
+
+        /// <summary>
+        /// The hour of the day the trigger starts at.
+        /// </summary>
+        public short StartHour
+        {
+            get { return (short)TaskTrigger.StartHour; }
+            set
+            {
+                TaskTrigger.StartHour = (ushort)value;
+                SyncTrigger();
+            }
+        }
+
+        /// <summary>
+        /// The minute of the hour the trigger starts at.
+        /// </summary>
+        public short StartMinute
+        {
+            get { return (short)TaskTrigger.StartMinute; }
+            set
+            {
+                TaskTrigger.StartMinute = (ushort)value;
+                SyncTrigger();
+            }
         }
 
         public void SetStartTime(ushort hour, ushort minute)

@@ -22,6 +22,8 @@ namespace Obnevio.UI.Properties
         private EditPanelDisplayOptionsAttribute defaultDisplayOptions = new EditPanelDisplayOptionsAttribute();
         private bool autoSelectProperties = true;
         private bool updateAfterCacheLoad = true;
+        private List<string> noShowCategories = new List<string>();
+        private string selectedCategory;
 
         public PropertyEditPanelContainer()
         {
@@ -180,6 +182,127 @@ namespace Obnevio.UI.Properties
                         handler(this, new ChangedEventArgs<PropertyEditPanel>(old, value));
                     }
                 }
+            }
+        }
+
+        /// <summary>
+        /// The categories whose properties are not shown (compared without case).
+        /// </summary>
+        [Browsable(false)]
+        [DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
+        public List<string> NoShowCategories
+        {
+            get { return noShowCategories; }
+            set
+            {
+                noShowCategories = value ?? new List<string>();
+                ApplyCategories();
+            }
+        }
+
+        /// <summary>
+        /// The category whose properties are shown; null or empty shows every category.
+        /// Setting it raises <see cref="CategoryChanged"/>.
+        /// </summary>
+        [Browsable(false)]
+        [DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
+        public string SelectedCategory
+        {
+            get { return selectedCategory; }
+            set
+            {
+                selectedCategory = value;
+                ApplyCategories();
+                OnCategoryChanged(EventArgs.Empty);
+            }
+        }
+
+        /// <summary>
+        /// The categories of the shown properties, in the order of their first property.
+        /// </summary>
+        private List<string> Categories
+        {
+            get
+            {
+                List<string> categories = new List<string>();
+                foreach (PropertyEditPanel panel in properties.Values)
+                {
+                    if (!IsHiddenCategory(panel.Category) && categories.FindIndex(c => string.Compare(c, panel.Category, true) == 0) < 0)
+                    {
+                        categories.Add(panel.Category);
+                    }
+                }
+                return categories;
+            }
+        }
+
+        /// <summary>
+        /// The position of the category among the shown ones; -1 when it is not shown.
+        /// </summary>
+        public int IndexOfCategory(string category)
+        {
+            return Categories.FindIndex(c => string.Compare(c, category, true) == 0);
+        }
+
+        /// <summary>
+        /// The shown category at that position.
+        /// </summary>
+        public string CategoryAtIndex(int index)
+        {
+            return Categories[index];
+        }
+
+        /// <summary>
+        /// Selects the first property that is shown.
+        /// </summary>
+        public void SelectFirstProperty()
+        {
+            foreach (PropertyEditPanel panel in properties.Values)
+            {
+                if (IsShownPanel(panel))
+                {
+                    SelectedProperty = panel;
+                    return;
+                }
+            }
+        }
+
+        private bool IsHiddenCategory(string category)
+        {
+            return noShowCategories.Exists(c => string.Compare(c, category, true) == 0);
+        }
+
+        private bool IsShownPanel(PropertyEditPanel panel)
+        {
+            return !IsHiddenCategory(panel.Category) &&
+                (string.IsNullOrEmpty(selectedCategory) || IndexOfCategory(selectedCategory) < 0 || string.Compare(panel.Category, selectedCategory, true) == 0);
+        }
+
+        /// <summary>
+        /// Hides the panels of the hidden categories and, when a shown category is selected, of
+        /// the others; shows the rest again.
+        /// </summary>
+        private void ApplyCategories()
+        {
+            if (noShowCategories.Count == 0 && string.IsNullOrEmpty(selectedCategory))
+            {
+                return;
+            }
+            foreach (PropertyEditPanel panel in properties.Values)
+            {
+                bool shown = IsShownPanel(panel);
+                if (!shown && IsPanelVisible(panel))
+                {
+                    HidePanel(panel);
+                }
+                else if (shown && !IsPanelVisible(panel))
+                {
+                    ShowPanel(panel);
+                }
+            }
+            if (selectedProperty != null && !IsShownPanel(selectedProperty))
+            {
+                SelectedProperty = null;
             }
         }
 
@@ -369,13 +492,10 @@ namespace Obnevio.UI.Properties
                 panel.PropertyValueChanged += Panel_PropertyValueChanged;
                 AddPanel(panel);
             }
+            ApplyCategories();
             if (autoSelectProperties && properties.Count > 0)
             {
-                foreach (PropertyEditPanel first in properties.Values)
-                {
-                    SelectedProperty = first;
-                    break;
-                }
+                SelectFirstProperty();
             }
             if (PropertiesCreated != null)
             {

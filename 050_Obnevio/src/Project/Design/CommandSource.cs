@@ -32,6 +32,14 @@ namespace Obnevio.Project.Design
         /// <summary>
         /// A user control.
         /// </summary>
-        UserControl = 6
+        UserControl = 6,
+        /// <summary>
+        /// A docked pop-up window.
+        /// </summary>
+        DockPopup = 7,
+        /// <summary>
+        /// The name other callers give <see cref="MainMenu"/>.
+        /// </summary>
+        Menu = MainMenu
     }
 }
