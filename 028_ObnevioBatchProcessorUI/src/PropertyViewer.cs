@@ -105,6 +105,25 @@ namespace Obnevio.BatchProcessor.UI
         }
 
         /// <summary>
+        /// Set when pages were dropped in the thumbnails, so that the item shown next is shown
+        /// with the focus left in the thumbnails; the viewer clears it once it has done so.
+        /// </summary>
+        public bool LastSetItemCallDueToPageDrop { get; set; }
+
+        /// <summary>
+        /// Shows the property values again, after something outside the viewer (a dialog of the
+        /// engine, say) may have changed them; a context object given becomes the object shown.
+        /// </summary>
+        public void RefreshContext(object context)
+        {
+            if (context != null)
+            {
+                this.PropertiesControl.SelectedObject = context;
+            }
+            this.PropertiesControl.UpdatePropertyValues(false);
+        }
+
+        /// <summary>
         /// Whether the process list shows the processes of the application's own categories under
         /// one common category, with the custom categories apart.
         /// </summary>

@@ -1629,6 +1629,12 @@ namespace Obnevio.BatchProcessor.UI
             {
                 // gets the point where it was dropped
                 Obnevio.BatchProcessor.IImageItem[] droppedItems = (Obnevio.BatchProcessor.IImageItem[])e.Data.GetData(typeof(Obnevio.BatchProcessor.IImageItem[]));
+                // The property viewer keeps the focus here when it shows the item the move selects.
+                PropertyViewer propertyViewer = BPManager.Instance.PropertyViewer as PropertyViewer;
+                if (propertyViewer != null)
+                {
+                    propertyViewer.LastSetItemCallDueToPageDrop = true;
+                }
                 // The Copy effect is not told apart from Move here; Move runs either way.
                 Move(dragDropIndex, droppedItems);
             }

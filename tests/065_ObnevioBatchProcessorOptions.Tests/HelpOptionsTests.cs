@@ -1,6 +1,7 @@
 using System.Windows.Forms;
 using Obnevio.BatchProcessor.Options;
 using Obnevio.BatchProcessor.Scanning;
+using Obnevio.Project;
 using Xunit;
 
 namespace Obnevio.BatchProcessor.Options.Tests

@@ -38,6 +38,22 @@ namespace Obnevio.Globalization
         }
 
         /// <summary>
+        /// A date and time text written again in the masked field's form; other text as it is.
+        /// </summary>
+        public static string FormatDateTime(string text, bool includeSeconds)
+        {
+            return DateTimeUtility.FormatDateTime(text, includeSeconds);
+        }
+
+        /// <summary>
+        /// A date text written again in the masked field's form; other text as it is.
+        /// </summary>
+        public static string FormatDate(string text)
+        {
+            return DateTimeUtility.FormatDate(text);
+        }
+
+        /// <summary>
         /// The input mask of a date in the current culture.
         /// </summary>
         public static string GetDateMask()

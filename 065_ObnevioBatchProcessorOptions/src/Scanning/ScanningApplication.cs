@@ -1,5 +1,6 @@
 using System;
 using Obnevio.BatchProcessor.Runtime;
+using Obnevio.Project;
 
 namespace Obnevio.BatchProcessor.Scanning
 {
