@@ -20,8 +20,44 @@ namespace Obnevio.BatchProcessor.UI
     /// The grid is virtual and reads every cell from visibleMessages, which is the filtered and
     /// sorted view of outputMessages.
     /// </summary>
-    public partial class ProcessResults : UserControl, IOutputMessageView, IBackendItemWithKey, IBackendItem
+    public partial class ProcessResults : UserControl, IOutputMessageView, IBackendItemWithKey, IBackendItem, IProcessResults
     {
+        private bool autoShowEnabled = true;
+        private bool autoShowOnlyOnce;
+        private bool autoShown;
+
+        /// <summary>
+        /// Whether the view brings itself to the front in the main form when results arrive.
+        /// </summary>
+        public bool AutoShowEnabled
+        {
+            get { return autoShowEnabled; }
+            set { autoShowEnabled = value; }
+        }
+
+        /// <summary>
+        /// When set, the view brings itself to the front only for the first results that arrive
+        /// after it was set.
+        /// </summary>
+        public bool AutoShowOnlyOnce
+        {
+            get { return autoShowOnlyOnce; }
+            set
+            {
+                autoShowOnlyOnce = value;
+                autoShown = false;
+            }
+        }
+
+        private void AutoShow()
+        {
+            if (autoShowEnabled && !(autoShowOnlyOnce && autoShown) && BPManager.Instance.MainForm != null)
+            {
+                autoShown = true;
+                BPManager.Instance.MainForm.Activate(this);
+            }
+        }
+
         public ProcessResults()
         {
             InitializeComponent();
@@ -164,6 +200,7 @@ namespace Obnevio.BatchProcessor.UI
         private void ProcessQueue()
         {
             processingQueue = true;
+            int countBefore = outputMessages.Count;
             while (messagesToAdd.Count > 0)
             {
                 OutputMessage eachMessage = messagesToAdd.Dequeue();
@@ -182,6 +219,10 @@ namespace Obnevio.BatchProcessor.UI
             UpdateRowVisibility();
             Sort();
             processingQueue = false;
+            if (outputMessages.Count > countBefore)
+            {
+                AutoShow();
+            }
         }
 
         private void Sort()

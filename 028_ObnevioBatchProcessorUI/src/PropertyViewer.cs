@@ -491,6 +491,21 @@ namespace Obnevio.BatchProcessor.UI
         }
 
         /// <summary>
+        /// Shows the value as the named property's value; nothing when the property is not shown.
+        /// </summary>
+        public void Load(string propertyName, object value)
+        {
+            PropertyEditPanel panel = PropertiesControl.GetProperty(propertyName);
+            if (panel == null)
+            {
+                return;
+            }
+            panel.EditControl.Value = value;
+            // The same object is no new Value, so the control loads it again itself.
+            panel.EditControl.RefreshValue();
+        }
+
+        /// <summary>
         /// After values are reloaded, the shown name is refreshed for items that have one.
         /// </summary>
         public void Load(bool fullReload)

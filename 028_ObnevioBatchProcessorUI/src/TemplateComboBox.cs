@@ -53,6 +53,15 @@ namespace Obnevio.BatchProcessor.UI
         }
 
         /// <summary>
+        /// Initializes a new instance that starts read-only or not.
+        /// </summary>
+        public TemplateComboBox(bool readOnly)
+            : this()
+        {
+            this.ReadOnly = readOnly;
+        }
+
+        /// <summary>
         /// Reset Delay loaded so we know to reload the templates.
         /// </summary>
         /// <param name="sender"><see cref="System.Object"/>.</param>

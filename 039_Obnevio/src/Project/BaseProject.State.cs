@@ -76,6 +76,18 @@ namespace Obnevio.Project
         }
 
         /// <summary>
+        /// Adds the icon to the shared small (or large) image list under the key, unless the key is there.
+        /// </summary>
+        public static void EnsureImage(string key, Icon icon, bool large)
+        {
+            ImageList list = large ? LargeImageList : SmallImageList;
+            if (icon != null && !list.Images.ContainsKey(key))
+            {
+                list.Images.Add(key, icon);
+            }
+        }
+
+        /// <summary>
         /// Writes the message to the debug listeners.
         /// </summary>
         public static void ShowDebugMessage(string message)

@@ -177,6 +177,29 @@ namespace Obnevio.Project
         }
 
         /// <summary>
+        /// Reports the error as <see cref="ShowErrorMessage(Exception, bool)"/> does, shown in a
+        /// message box unless showInDialog is off; with showTechnicalDetails the box also holds
+        /// the exception's type and stack trace.
+        /// </summary>
+        public static void ShowErrorMessage(Exception error, bool showTechnicalDetails, bool showInDialog = true)
+        {
+            if (error == null)
+            {
+                return;
+            }
+            if (!showTechnicalDetails)
+            {
+                ShowErrorMessage(error.Message, error, showInDialog);
+                return;
+            }
+            ShowErrorMessage(error.Message, error, false);
+            if (showInDialog)
+            {
+                RtlMessageBox.ShowError(activeForm, error.Message + Environment.NewLine + Environment.NewLine + error.ToString(), name);
+            }
+        }
+
+        /// <summary>
         /// Shows the error text in the status bar, and with showInDialog in a message box.
         /// </summary>
         public static void ShowErrorMessage(string message, bool showInDialog = false)

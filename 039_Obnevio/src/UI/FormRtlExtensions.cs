@@ -8,7 +8,7 @@ namespace Obnevio
     /// </summary>
     public static class FormRtlExtensions
     {
-        public static DialogResult ShowDialogRtl(this Form form, IWin32Window owner)
+        public static DialogResult ShowDialogRtl(this Form form, IWin32Window owner = null)
         {
             ApplyRtl(form, owner);
             return owner == null ? form.ShowDialog() : form.ShowDialog(owner);

@@ -38,6 +38,14 @@ namespace Obnevio.UI
             this.rightToLeft = rightToLeft;
         }
 
+        /// <summary>
+        /// A tooltip laid out in the reading direction of the user interface culture.
+        /// </summary>
+        public ToolTip()
+            : this(System.Globalization.CultureInfo.CurrentUICulture.TextInfo.IsRightToLeft)
+        {
+        }
+
         #endregion
 
         #region Properties

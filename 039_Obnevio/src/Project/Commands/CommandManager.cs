@@ -41,6 +41,15 @@ namespace Obnevio.Project
         }
 
         /// <summary>
+        /// The command with the id in the key category, or else the application's; null when
+        /// there is none.
+        /// </summary>
+        public Command this[string category, string id]
+        {
+            get { return GetIdMap(category)[id]; }
+        }
+
+        /// <summary>
         /// The active form whose keys run commands.
         /// </summary>
         public CommandBaseForm CommandForm
