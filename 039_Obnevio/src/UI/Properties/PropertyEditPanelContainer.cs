@@ -245,11 +245,12 @@ namespace Obnevio.UI.Properties
         }
 
         /// <summary>
-        /// The shown category at that position.
+        /// The shown category at that position; null when there is none there.
         /// </summary>
         public string CategoryAtIndex(int index)
         {
-            return Categories[index];
+            List<string> categories = Categories;
+            return index >= 0 && index < categories.Count ? categories[index] : null;
         }
 
         /// <summary>
