@@ -103,6 +103,35 @@ namespace Obnevio.BatchProcessor.UI
             get { return this.ProcessList.DisableToolTips; }
             set { this.ProcessList.DisableToolTips = value; }
         }
+
+        /// <summary>
+        /// Set when pages were dropped in the thumbnails, so that the item shown next is shown
+        /// with the focus left in the thumbnails; the viewer clears it once it has done so.
+        /// </summary>
+        public bool LastSetItemCallDueToPageDrop { get; set; }
+
+        /// <summary>
+        /// Shows the property values again, after something outside the viewer (a dialog of the
+        /// engine, say) may have changed them; a context object given becomes the object shown.
+        /// </summary>
+        public void RefreshContext(object context)
+        {
+            if (context != null)
+            {
+                this.PropertiesControl.SelectedObject = context;
+            }
+            this.PropertiesControl.UpdatePropertyValues(false);
+        }
+
+        /// <summary>
+        /// Whether the process list shows the processes of the application's own categories under
+        /// one common category, with the custom categories apart.
+        /// </summary>
+        public bool UseProcessListMasterCategory
+        {
+            get { return this.ProcessList.UseMasterCategory; }
+            set { this.ProcessList.UseMasterCategory = value; }
+        }
         ///<summary>
         /// True to specify that properties should be shown,
         /// False to specify that the process list should be shown.
@@ -459,6 +488,21 @@ namespace Obnevio.BatchProcessor.UI
         public void Save()
         {
             this.propertiesControl.SaveCurrentValue();
+        }
+
+        /// <summary>
+        /// Shows the value as the named property's value; nothing when the property is not shown.
+        /// </summary>
+        public void Load(string propertyName, object value)
+        {
+            PropertyEditPanel panel = PropertiesControl.GetProperty(propertyName);
+            if (panel == null)
+            {
+                return;
+            }
+            panel.EditControl.Value = value;
+            // The same object is no new Value, so the control loads it again itself.
+            panel.EditControl.RefreshValue();
         }
 
         /// <summary>
