@@ -852,6 +852,40 @@ namespace Obnevio.BatchProcessor.UI
             }
         }
         /// <summary>
+        /// Shows the item selected with the given options.
+        /// </summary>
+        public virtual void SelectItem(ISessionItem selectedItem, SelectItemOptions selectOptions)
+        {
+            Item = selectedItem;
+        }
+
+        private bool readOnly;
+
+        /// <summary>
+        /// Whether the shown properties may not be changed.
+        /// </summary>
+        public bool ReadOnly
+        {
+            get { return readOnly; }
+            set
+            {
+                if (readOnly != value)
+                {
+                    readOnly = value;
+                    OnReadOnlyChanged();
+                }
+            }
+        }
+
+        /// <summary>
+        /// Called when ReadOnly changes; the properties are disabled while read only.
+        /// </summary>
+        protected virtual void OnReadOnlyChanged()
+        {
+            PropertiesControl.Enabled = !ReadOnly;
+        }
+
+        /// <summary>
         /// True if one of the properties group is selected, false if not.
         /// </summary>
         public bool IsPropertySelected

@@ -171,6 +171,60 @@ namespace Obnevio.BatchProcessor.UI {
         }
         
         /// <summary>
+        ///   Looks up a localized string similar to Rotate Right
+        /// </summary>
+        internal static string Command_ImageRotate90 {
+            get {
+                return ResourceManager.GetString("Command_ImageRotate90", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Rotates the image 90 degrees clockwise.
+        /// </summary>
+        internal static string Command_ImageRotate90Desc {
+            get {
+                return ResourceManager.GetString("Command_ImageRotate90Desc", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Rotate 180 Degrees
+        /// </summary>
+        internal static string Command_ImageRotate180 {
+            get {
+                return ResourceManager.GetString("Command_ImageRotate180", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Rotates the image 180 degrees.
+        /// </summary>
+        internal static string Command_ImageRotate180Desc {
+            get {
+                return ResourceManager.GetString("Command_ImageRotate180Desc", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Rotate Left
+        /// </summary>
+        internal static string Command_ImageRotate270 {
+            get {
+                return ResourceManager.GetString("Command_ImageRotate270", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Rotates the image 90 degrees counterclockwise.
+        /// </summary>
+        internal static string Command_ImageRotate270Desc {
+            get {
+                return ResourceManager.GetString("Command_ImageRotate270Desc", resourceCulture);
+            }
+        }
+        
+        /// <summary>
         ///   Looks up a localized System.Drawing.Icon similar to (Icon).
         /// </summary>
         internal static System.Drawing.Icon Cones {

@@ -368,6 +368,14 @@ namespace Obnevio.BatchProcessor.UI
             }
         }
 
+        /// <summary>
+        /// Creates the control that edits one tag.
+        /// </summary>
+        protected virtual TagEditControl2 CreateTagEditControl()
+        {
+            return new TagEditControl2();
+        }
+
         void InitializeTagProperties(TagProperties property, TagEditControl tagCtl)
         {
             tagCtl.Description = property.Description;

@@ -380,49 +380,85 @@ namespace Obnevio.BatchProcessor.ComponentModel
         }
     }
 
-    /// <summary>The values of the tags put on a document, by tag name.</summary>
+    /// <summary>The values of the tags put on a document, by tag; by name, tags compare case-insensitively.</summary>
     [Serializable]
-    public class TagValueStore
+    public class TagValueStore : Obnevio.Metadata.Services.ITagValueStore
     {
-        readonly Dictionary<string, string> values = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
-        readonly List<string> names = new List<string>();
+        IDictionary<TagProperties, string> internalStore;
+
+        /// <summary>The values by tag, made by CreateInternalStore on first use.</summary>
+        protected IDictionary<TagProperties, string> InternalStore
+        {
+            get
+            {
+                if (internalStore == null)
+                    internalStore = CreateInternalStore();
+                return internalStore;
+            }
+        }
+
+        /// <summary>Makes the dictionary that holds the values; tags compare as its comparer says.</summary>
+        protected virtual IDictionary<TagProperties, string> CreateInternalStore()
+        {
+            return new Dictionary<TagProperties, string>();
+        }
+
+        /// <summary>The stored tag of that name, or null.</summary>
+        TagProperties FindTag(string tagName)
+        {
+            foreach (TagProperties tag in InternalStore.Keys)
+            {
+                if (String.Equals(tag.Name, tagName, StringComparison.OrdinalIgnoreCase))
+                    return tag;
+            }
+            return null;
+        }
 
         public string this[string tagName]
         {
             get
             {
-                string value;
-                values.TryGetValue(tagName, out value);
-                return value;
+                TagProperties tag = FindTag(tagName);
+                return tag == null ? null : InternalStore[tag];
             }
             set
             {
-                if (!values.ContainsKey(tagName))
-                    names.Add(tagName);
-                values[tagName] = value;
+                TagProperties tag = FindTag(tagName);
+                if (tag == null)
+                {
+                    tag = new TagProperties();
+                    tag.Name = tagName;
+                }
+                InternalStore[tag] = value;
             }
         }
 
         public bool ContainsTag(string tagName)
         {
-            return values.ContainsKey(tagName);
+            return FindTag(tagName) != null;
         }
 
         public int TagCount
 
         {
-            get { return names.Count; }
+            get { return InternalStore.Count; }
         }
 
         public IList<string> TagNames
         {
-            get { return names.AsReadOnly(); }
+            get
+            {
+                List<string> names = new List<string>();
+                foreach (TagProperties tag in InternalStore.Keys)
+                    names.Add(tag.Name);
+                return names.AsReadOnly();
+            }
         }
 
         public bool Remove(string tagName)
         {
-            names.Remove(tagName);
-            return values.Remove(tagName);
+            TagProperties tag = FindTag(tagName);
+            return tag != null && InternalStore.Remove(tag);
         }
     }
 

@@ -50,9 +50,17 @@ namespace Obnevio.BatchProcessor.ComponentModel
             get
             {
                 if (tagValueStore == null)
-                    tagValueStore = new TagValueStore();
+                    tagValueStore = (TagValueStore)CreateValueStore();
                 return tagValueStore;
             }
+        }
+
+        /// <summary>
+        /// Makes the store of the tag values on first use.
+        /// </summary>
+        protected virtual Obnevio.Metadata.Services.ITagValueStore CreateValueStore()
+        {
+            return new TagValueStore();
         }
 
         /// <summary>

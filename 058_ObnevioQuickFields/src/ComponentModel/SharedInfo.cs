@@ -184,7 +184,7 @@ namespace Obnevio.QuickFields.ComponentModel
             // Do nothing.
         }
 
-        protected new ITagValueStore CreateValueStore()
+        protected override ITagValueStore CreateValueStore()
         {
             return new DocumentTagValueStore();
         }
@@ -196,7 +196,7 @@ namespace Obnevio.QuickFields.ComponentModel
                 get { return this.InternalStore.Keys; }
             }
 
-            protected virtual IDictionary<TagProperties, string> CreateInternalStore()
+            protected override IDictionary<TagProperties, string> CreateInternalStore()
             {
                 // The dictionary uses this class as its comparer, so keys match by name and Id
                 // rather than by reference.

@@ -31,7 +31,7 @@ namespace Obnevio.QuickFields.UI
     {
     }
 
-    protected virtual Obnevio.BatchProcessor.UI.TagEditControl2 CreateTagEditControl()
+    protected override Obnevio.BatchProcessor.UI.TagEditControl2 CreateTagEditControl()
     {
       return new RevisionTagEditControl();
     }

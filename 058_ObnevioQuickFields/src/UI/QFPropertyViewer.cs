@@ -131,7 +131,7 @@ namespace Obnevio.QuickFields.UI
             }
         }
 
-        public virtual void SelectItem(ISessionItem selectedItem, SelectItemOptions selectOptions)
+        public override void SelectItem(ISessionItem selectedItem, SelectItemOptions selectOptions)
         {
             // The options are cast to ItemProcessorOptions; any other non-null options type throws
             // InvalidCastException here.
@@ -140,7 +140,7 @@ namespace Obnevio.QuickFields.UI
             base.SelectItem(selectedItem, selectOptions); 
         }
 
-        protected virtual void OnReadOnlyChanged()
+        protected override void OnReadOnlyChanged()
         {
             if (!ReadOnly)
             {
