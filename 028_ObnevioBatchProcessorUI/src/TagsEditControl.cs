@@ -31,6 +31,7 @@ namespace Obnevio.BatchProcessor.UI
 
         readonly Image secureImage;
         readonly Image infoImage;
+        readonly System.Windows.Forms.ToolTip toolTip = new System.Windows.Forms.ToolTip();
 
         /// <summary>
         /// True while UpdateValues pushes store values into the child controls, so the check and
@@ -173,9 +174,9 @@ namespace Obnevio.BatchProcessor.UI
 
             // Clear every control first, then check only the tags present in the store, so a tag
             // missing from the store ends up unchecked with an empty comment.
-            foreach (TagEditControl c in this.Controls)
+            foreach (TagEditControl2 c in this.TagControls)
             {
-                c.IsChecked = false;
+                c.Checked = false;
                 c.TagComment = string.Empty;
             }
 
@@ -185,10 +186,10 @@ namespace Obnevio.BatchProcessor.UI
             {
                 // Controls are looked up by Name, which UpdateTags sets to the definition's
                 // invariant Name.
-                TagEditControl c = this.Controls[tagName] as TagEditControl;
+                TagEditControl2 c = this.Controls[tagName] as TagEditControl2;
                 if (c != null)
                 {
-                    c.IsChecked = true;
+                    c.Checked = true;
                     c.TagComment = this.tags.TagValueStore[tagName];
                 }
             }
@@ -198,17 +199,17 @@ namespace Obnevio.BatchProcessor.UI
 
         void TagCheckChanged(Object sender, EventArgs empty)
         {
-            if (sender is TagEditControl tagCtl)
+            if (sender is TagEditControl2 tagCtl)
             {
-                // show or hide the comment textbox
-                if (tagCtl.CommentVisible != tagCtl.IsChecked)
+                // enable or disable the comment textbox
+                if (tagCtl.CommentEnabled != tagCtl.Checked)
                 {
-                    tagCtl.CommentVisible = tagCtl.IsChecked;
+                    tagCtl.CommentEnabled = tagCtl.Checked;
                 }
 
                 if (!this.updating)
                 {
-                    this.tags.SetTagValue(tagCtl.Name, tagCtl.IsChecked, tagCtl.TagComment);
+                    this.tags.SetTagValue(tagCtl.Name, tagCtl.Checked, tagCtl.TagComment);
                 }
             }
         }
@@ -232,13 +233,13 @@ namespace Obnevio.BatchProcessor.UI
 
                 this.tagsChangedTime = this.tags.TagsChanged;
 
-                var currentTagsByTagDefinitionProperties = new Dictionary<TagProperties, TagEditControl>();
+                var currentTagsByTagDefinitionProperties = new Dictionary<TagProperties, TagEditControl2>();
                 var checkChangedDelegate = new EventHandler(this.TagCheckChanged);
                 var gotFocus = new EventHandler<Obnevio.EventArgs<Control>>(this.TagGotFocus);
                 var tagCommentChanged = new EventHandler(this.TagCommentChanged);
-                // Every child must be a TagEditControl holding a distinct, non-null TagProperties
-                // in Tag; otherwise the cast or Dictionary.Add throws.
-                foreach (TagEditControl tagControl in this.Controls)
+                // Every tag control must hold a distinct, non-null TagProperties in Tag; otherwise
+                // Dictionary.Add throws.
+                foreach (TagEditControl2 tagControl in this.TagControls)
                 {
                     currentTagsByTagDefinitionProperties.Add(tagControl.Tag as TagProperties, tagControl);
                 }
@@ -255,10 +256,9 @@ namespace Obnevio.BatchProcessor.UI
                         if (currentTagsByTagDefinitionProperties.ContainsKey(property))
                         {
                             // Reuse the existing control
-                            TagEditControl tagCtl = currentTagsByTagDefinitionProperties[property];
+                            TagEditControl2 tagCtl = currentTagsByTagDefinitionProperties[property];
                             
-                            tagCtl.Location = new System.Drawing.Point(0, currentLocation);
-                            currentLocation += tagCtl.Height;
+                            currentLocation = this.PlaceTagControl(tagCtl, currentLocation);
 
                             // Whatever remains in the dictionary after this loop has no definition
                             // and is removed below.
@@ -266,36 +266,35 @@ namespace Obnevio.BatchProcessor.UI
                         }
                         else
                         {
-                            TagEditControl tagCtl = new TagEditControl();
+                            TagEditControl2 tagCtl = this.CreateTagEditControl();
                             this.InitializeTagProperties(property, tagCtl);
                             tagCtl.Tag = property;
                             tagCtl.Name = property.Name;
                             tagCtl.Width = this.Width;
-                            tagCtl.Location = new Point(0, currentLocation);
                             tagCtl.Anchor = AnchorStyles.Left | AnchorStyles.Top | AnchorStyles.Right;
 
                             // Starts false, so new controls do not show the token list.
                             tagCtl.TokenControl.ShowTokenList = showTagList;
 
-                            tagCtl.CheckChanged += checkChangedDelegate;
+                            tagCtl.CheckedChanged += checkChangedDelegate;
                             tagCtl.GotFocus += gotFocus;
                             tagCtl.TagCommentChanged += tagCommentChanged;
                             tagCtl.TokenControl.ShowingMenu += TokenControl_ShowingMenu;
 
 
                             this.Controls.Add(tagCtl);
-                            currentLocation += tagCtl.Height;
+                            currentLocation = this.PlaceTagControl(tagCtl, currentLocation);
                         }
                     }
 
                     // Get rid of spare controls.
-                    foreach (KeyValuePair<TagProperties, TagEditControl> entry in currentTagsByTagDefinitionProperties)
+                    foreach (KeyValuePair<TagProperties, TagEditControl2> entry in currentTagsByTagDefinitionProperties)
                     {
-                        TagEditControl tagCtl = entry.Value;
+                        TagEditControl2 tagCtl = entry.Value;
 
                         // These are new delegate instances, but delegates with the same target and
                         // method compare equal, so -= detaches the handlers added earlier.
-                        tagCtl.CheckChanged -= checkChangedDelegate;
+                        tagCtl.CheckedChanged -= checkChangedDelegate;
                         tagCtl.GotFocus -= gotFocus;
                         tagCtl.TagCommentChanged -= tagCommentChanged;
                         tagCtl.TokenControl.ShowingMenu -= TokenControl_ShowingMenu;
@@ -305,16 +304,16 @@ namespace Obnevio.BatchProcessor.UI
                 }
                 else
                 {
-                    foreach (TagEditControl tagCtl in this.Controls)
+                    // Each tag control takes its comment box with it when it is removed.
+                    foreach (TagEditControl2 tagCtl in this.TagControls)
                     {
-                        tagCtl.CheckChanged -= checkChangedDelegate;
+                        tagCtl.CheckedChanged -= checkChangedDelegate;
                         tagCtl.GotFocus -= gotFocus;
                         tagCtl.TagCommentChanged -= tagCommentChanged;
                         tagCtl.TokenControl.ShowingMenu -= TokenControl_ShowingMenu;
 
+                        this.Controls.Remove(tagCtl);
                     }
-
-                    this.Controls.Clear();
                 }
 
                 // The panel height is the sum of the child heights, which is 0 when there are no
@@ -376,11 +375,39 @@ namespace Obnevio.BatchProcessor.UI
             return new TagEditControl2();
         }
 
-        void InitializeTagProperties(TagProperties property, TagEditControl tagCtl)
+        /// <summary>
+        /// The tag controls among the children, which also hold each tag's comment box.
+        /// </summary>
+        List<TagEditControl2> TagControls
         {
-            tagCtl.Description = property.Description;
+            get
+            {
+                var tagControls = new List<TagEditControl2>();
+                foreach (Control child in this.Controls)
+                {
+                    if (child is TagEditControl2 tagCtl)
+                        tagControls.Add(tagCtl);
+                }
+                return tagControls;
+            }
+        }
+
+        /// <summary>
+        /// Puts the tag control at the location and its comment box under it; returns the location
+        /// below both.
+        /// </summary>
+        int PlaceTagControl(TagEditControl2 tagCtl, int location)
+        {
+            tagCtl.Location = new Point(0, location);
+            tagCtl.TokenControl.Location = new Point(20, tagCtl.Bottom + 3);
+            return location + tagCtl.GetHeight(this.Width);
+        }
+
+        void InitializeTagProperties(TagProperties property, TagEditControl2 tagCtl)
+        {
+            this.toolTip.SetToolTip(tagCtl, property.Description);
             tagCtl.TagName = property.DisplayName;
-            tagCtl.TagInvariantName = property.Name;
+            tagCtl.TagProperties = property;
             // Any tag type other than Informational gets the secure image.
             tagCtl.TagImage = (property.TagType == TagType.Informational) ? this.infoImage : this.secureImage;
         }
@@ -397,7 +424,7 @@ namespace Obnevio.BatchProcessor.UI
                 }
             }
 
-            TagEditControl control = sender as TagEditControl;
+            TagEditControl2 control = sender as TagEditControl2;
             if (control != null)
             {
                 // Remembers the focused tag and its inner control by name, so Save and
@@ -411,10 +438,10 @@ namespace Obnevio.BatchProcessor.UI
         {
             if (!this.updating)
             {
-                if (sender is TagEditControl control)
+                if (sender is TagEditControl2 control)
                 {
                     // Editing a comment records the tag as set with that comment.
-                    this.tags.SetTagValue(control.TagInvariantName, true, control.TagComment);
+                    this.tags.SetTagValue(control.TagProperties.Name, true, control.TagComment);
                 }
             }
         }
@@ -448,15 +475,15 @@ namespace Obnevio.BatchProcessor.UI
             // comment.
             if (!String.IsNullOrEmpty(this.selectedTagCtl) && this.Controls.ContainsKey(this.selectedTagCtl))
             {
-                TagEditControl tagCtl = this.Controls[this.selectedTagCtl] as TagEditControl;
+                TagEditControl2 tagCtl = this.Controls[this.selectedTagCtl] as TagEditControl2;
 
-                if (tagCtl.IsChecked)
+                if (tagCtl.Checked)
                 {
-                    this.tags.SetTagValue(tagCtl.TagInvariantName, true, tagCtl.TagComment);
+                    this.tags.SetTagValue(tagCtl.TagProperties.Name, true, tagCtl.TagComment);
                 }
                 else
                 {
-                    this.tags.SetTagValue(tagCtl.TagInvariantName, false, string.Empty);
+                    this.tags.SetTagValue(tagCtl.TagProperties.Name, false, string.Empty);
                 }
             }
         }
@@ -547,12 +574,12 @@ namespace Obnevio.BatchProcessor.UI
             // first child.
             if (!String.IsNullOrEmpty(this.selectedTagCtl) && this.Controls.ContainsKey(this.selectedTagCtl))
             {
-                TagEditControl tagCtl = this.Controls[this.selectedTagCtl] as TagEditControl;
+                TagEditControl2 tagCtl = this.Controls[this.selectedTagCtl] as TagEditControl2;
                 tagCtl.SetFocus(this.selectedTagCtlComponent);
             }
-            else if (this.Controls.Count > 0 && this.Controls[0] is TagEditControl)
+            else if (this.Controls.Count > 0 && this.Controls[0] is TagEditControl2)
             {
-                ((TagEditControl)this.Controls[0]).SetFocus(String.Empty);
+                ((TagEditControl2)this.Controls[0]).SetFocus(String.Empty);
             }
         }
 
