@@ -852,6 +852,14 @@ namespace Obnevio.BatchProcessor.UI
             }
         }
         /// <summary>
+        /// Shows the item selected with the default options.
+        /// </summary>
+        public void SelectItem(ISessionItem selectedItem)
+        {
+            SelectItem(selectedItem, SelectItemOptions.Default);
+        }
+
+        /// <summary>
         /// Shows the item selected with the given options.
         /// </summary>
         public virtual void SelectItem(ISessionItem selectedItem, SelectItemOptions selectOptions)
