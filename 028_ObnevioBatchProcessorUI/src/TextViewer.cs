@@ -1,75 +1,69 @@
 using System;
 using System.Drawing;
 using System.IO;
-using System.Text;
 using System.Windows.Forms;
 using Obnevio.UI.Viewer;
 
 namespace Obnevio.BatchProcessor.UI
 {
     /// <summary>
-    /// The viewer panel of a page's text (its OCR results): shows the page's text file and, when
-    /// it is not read-only, writes the user's changes back to the file.
+    /// The item viewer's panel that shows a page's text file; an editable text is written back to
+    /// its file when another file is shown or the panel loses focus.
     /// </summary>
     public class TextViewer : ViewerPanel, ITextViewer
     {
-        private readonly TextBox uxText;
-        private string currentTextFile;
+        private readonly TextBox textBox;
+        private string currentTextFile = String.Empty;
 
         public TextViewer()
         {
-            uxText = new TextBox();
-            uxText.Multiline = true;
-            uxText.ScrollBars = ScrollBars.Both;
-            uxText.WordWrap = false;
-            uxText.ReadOnly = true;
-            uxText.Dock = DockStyle.Fill;
-            uxText.Leave += (sender, e) => SaveText();
-            Controls.Add(uxText);
-            Name = "TextViewer";
+            textBox = new TextBox();
+            textBox.Name = "uxText";
+            textBox.Multiline = true;
+            textBox.ScrollBars = ScrollBars.Both;
+            textBox.WordWrap = false;
+            textBox.Dock = DockStyle.Fill;
+            textBox.Leave += (sender, e) => SaveText();
+            Controls.Add(textBox);
         }
 
         /// <summary>
-        /// The text file shown; null or a missing file shows no text. Changes to the text shown
-        /// before are written to its file first.
-        /// </summary>
-        public string CurrentTextFile
-        {
-            get { return currentTextFile; }
-            set
-            {
-                SaveText();
-                currentTextFile = value;
-                uxText.Text = !string.IsNullOrEmpty(value) && File.Exists(value) ? File.ReadAllText(value, Encoding.UTF8) : string.Empty;
-                uxText.Modified = false;
-            }
-        }
-
-        public Font TextFont
-        {
-            set { uxText.Font = value; }
-        }
-
-        public bool IsReadOnly
-        {
-            get { return uxText.ReadOnly; }
-            set { uxText.ReadOnly = value; }
-        }
-
-        /// <summary>
-        /// The viewer answers for ITextViewer, so the host finds it as that service.
+        /// The panel answers for the interfaces it implements, so the viewer finds it as the text panel.
         /// </summary>
         protected override bool UseOwnInterfacesAsServices
         {
             get { return true; }
         }
 
+        public string CurrentTextFile
+        {
+            get { return currentTextFile; }
+            set
+            {
+                SaveText();
+                currentTextFile = value ?? String.Empty;
+                textBox.Text = File.Exists(currentTextFile) ? File.ReadAllText(currentTextFile) : String.Empty;
+                textBox.Modified = false;
+            }
+        }
+
+        public Font TextFont
+        {
+            set { textBox.Font = value; }
+        }
+
+        public bool IsReadOnly
+        {
+            get { return textBox.ReadOnly; }
+            set { textBox.ReadOnly = value; }
+        }
+
         private void SaveText()
         {
-            if (uxText.Modified && !uxText.ReadOnly && !string.IsNullOrEmpty(currentTextFile))
+            if (textBox.Modified && !textBox.ReadOnly && !String.IsNullOrEmpty(currentTextFile))
             {
-                File.WriteAllText(currentTextFile, uxText.Text, Encoding.UTF8);
-                uxText.Modified = false;
+                File.WriteAllText(currentTextFile, textBox.Text);
+                textBox.Modified = false;
             }
         }
     }
