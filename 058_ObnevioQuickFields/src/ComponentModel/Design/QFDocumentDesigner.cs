@@ -680,7 +680,7 @@ namespace Obnevio.QuickFields.ComponentModel.Design
             }
 
             if (BPManager.Instance.SessionProcessor.IsProcessing
-                    && BPManager.Instance.SessionProcessor.CurrentScanDocument == this)
+                    && BPManager.Instance.SessionProcessor.CurrentScanDocument == this.Item)
             {
                 // Disallow deleting document being scanned (BUG #51916)
                 return false;
