@@ -42,11 +42,21 @@ public interface IItemProcessor
     void MoveItem(ISessionItem item, ISessionItem newParent, int suggestedIndex);
 
     /// <summary>
+    /// Moves the item from one parent to another with the options.
+    /// </summary>
+    void MoveItem(ISessionItem item, ISessionItem newParent, MoveItemOptions options);
+
+    /// <summary>
     /// Delete the item
     /// </summary>
     /// <param name="item"></param>
     /// <returns></returns>
     bool DeleteItem(ISessionItem item);
+
+    /// <summary>
+    /// Delete the item with the options
+    /// </summary>
+    bool DeleteItem(ISessionItem sessionItem, DeleteItemOptions deleteOptions);
 
     /// <summary>
     /// Updates UI to select an item.

@@ -37,7 +37,7 @@ namespace Obnevio.BatchProcessor.ComponentModel
         private int entryID;
         private Identifications identifications;
         private ImageProcesses imageProcesses;
-        private BPDocumentProperties documentProperties;
+        private object documentProperties;
         private IDestinationProcess destinationProperties;
         private SampleImages sampleImages;
         private IScannedDocumentProcessor scannedDocumentProcessor;
@@ -182,6 +182,30 @@ namespace Obnevio.BatchProcessor.ComponentModel
             }
         }
 
+        /// <summary>
+        /// The class's id, which its documents name it by; 0 until the class manager assigns one
+        /// (see <see cref="ClassManager.AssignId"/>), 255 for the unidentified documents' class.
+        /// </summary>
+        [Browsable( false )]
+        public byte DocumentClassId { get; set; }
+
+        /// <summary>The name given to the class's new documents (see <see cref="BPDocumentProperties.DocumentName"/>); null where the properties keep none.</summary>
+        [Browsable( false )]
+        public virtual string DocumentName
+        {
+            get
+            {
+                BPDocumentProperties properties = DocumentProperties as BPDocumentProperties;
+                return properties != null ? properties.DocumentName : null;
+            }
+            set
+            {
+                BPDocumentProperties properties = DocumentProperties as BPDocumentProperties;
+                if( properties != null )
+                    properties.DocumentName = value;
+            }
+        }
+
         [Browsable( false )]
         public int EntryID
         {
@@ -283,6 +307,27 @@ namespace Obnevio.BatchProcessor.ComponentModel
             protected set { enabled = value; }
         }
 
+        /// <summary>Whether the class's settings may not be changed: a class that is not enabled keeps them as they are.</summary>
+        [Browsable( false )]
+        public bool ReadOnly
+        {
+            get { return !Enabled; }
+        }
+
+        /// <summary>Whether the post-processes run when a document is stored (else when the document is finished).</summary>
+        [Browsable( false )]
+        public bool RunAtStore { get; set; } = true;
+
+        private RunWorkflowOptions runWorkflowOptions;
+
+        /// <summary>The workflow started for each stored document of the class.</summary>
+        [Browsable( false )]
+        public RunWorkflowOptions RunWorkflowOptions
+        {
+            get { return runWorkflowOptions ?? ( runWorkflowOptions = new RunWorkflowOptions() ); }
+            set { runWorkflowOptions = value; }
+        }
+
         [Browsable( false )]
         public virtual ImageProcesses ImageProcesses
         {
@@ -306,21 +351,21 @@ namespace Obnevio.BatchProcessor.ComponentModel
 
 
         [Browsable( false )]
-        public virtual BPDocumentProperties DocumentProperties
+        public virtual object DocumentProperties
         {
             get
             {
                 if( documentProperties == null )
                 {
-                    documentProperties = new BPDocumentProperties();
-                    SetItemParent( documentProperties );
+                    documentProperties = CreateDefaultDocumentProperties();
+                    SetItemParent( documentProperties as ISessionItem );
                 }
                 return documentProperties;
             }
             protected set
             {
                 documentProperties = value;
-                SetItemParent( value );
+                SetItemParent( value as ISessionItem );
             }
         }
 
@@ -645,7 +690,7 @@ namespace Obnevio.BatchProcessor.ComponentModel
         {
             writer.WriteStartElement( "DocumentClass" );
             writer.WriteAttributeString( "Name", Name );
-            writer.WriteAttributeString( "DocumentName", this.DocumentProperties.DocumentName );
+            writer.WriteAttributeString( "DocumentName", this.DocumentName ?? String.Empty );
             writer.WriteAttributeString( "EndPage", DocumentLength.ToString() );
             // The raw count text is published as it stands.
             writer.WriteAttributeString( "Count", this.count );

@@ -49,6 +49,26 @@ namespace Obnevio.BatchProcessor.ComponentModel
             set { displayName = value; }
         }
 
+        /// <summary>
+        /// The item as it was before it was brought over (migrated) from another repository
+        /// version, under its name then; null for an item that was not migrated.
+        /// </summary>
+        public ObnevioItemProperties OriginalItem { get; set; }
+
+        /// <summary>A copy of the item that names the given item as its original (the item as it was before).</summary>
+        internal ObnevioItemProperties CopyMigratedFrom(ObnevioItemProperties original)
+        {
+            ObnevioItemProperties copy = (ObnevioItemProperties)MemberwiseClone();
+            copy.OriginalItem = original;
+            return copy;
+        }
+
+        /// <summary>Whether the item was brought over from another repository version (see <see cref="OriginalItem"/>).</summary>
+        public bool IsMigrated
+        {
+            get { return OriginalItem != null; }
+        }
+
         public override string ToString()
         {
             return Name;
@@ -134,6 +154,12 @@ namespace Obnevio.BatchProcessor.ComponentModel
             return ListValues.Contains(value);
         }
 
+        /// <summary>Whether the field's security grants all the rights given.</summary>
+        public bool HasRight(FieldSecurity right)
+        {
+            return (FieldSecurity & right) == right;
+        }
+
         internal void WriteXml(XmlWriter writer)
         {
             writer.WriteStartElement("Field");
@@ -190,9 +216,41 @@ namespace Obnevio.BatchProcessor.ComponentModel
         {
         }
 
+        /// <summary>
+        /// A copy of a template: its id, names, settings and (the same) fields, in a list of its own.
+        /// </summary>
+        public TemplateProperties(TemplateProperties template)
+            : base(template.Id, template.Name)
+        {
+            DisplayName = template.DisplayName;
+            OriginalItem = template.OriginalItem;
+            fields.AddRange(template.fields);
+            TemplateRequiredFields.AddRange(template.TemplateRequiredFields);
+            DefaultFieldName = template.DefaultFieldName;
+            IsInitialized = template.IsInitialized;
+            IsReadOnly = template.IsReadOnly;
+            Repository = template.Repository;
+            User = template.User;
+            TimeStamp = template.TimeStamp;
+        }
+
         public static TemplateProperties Create(int id, string name, string displayName)
         {
             return new TemplateProperties(id, name) { DisplayName = displayName };
+        }
+
+        /// <summary>
+        /// 0 when both stand for the same template (see <see cref="TemplatesAreEquivalent"/>), else
+        /// the order of their ids (then names).
+        /// </summary>
+        public int CompareTo(TemplateProperties other)
+        {
+            if (TemplatesAreEquivalent(this, other))
+                return 0;
+            if (other == null)
+                return 1;
+            int result = Id.CompareTo(other.Id);
+            return result != 0 ? result : String.Compare(Name, other.Name, StringComparison.OrdinalIgnoreCase);
         }
 
         /// <summary>True when a field's list depends on the values of other fields (a form field).</summary>
@@ -313,6 +371,9 @@ namespace Obnevio.BatchProcessor.ComponentModel
         {
             return new VolumeProperties(id, name);
         }
+
+        /// <summary>The repository the volume belongs to.</summary>
+        public string Repository { get; set; }
 
         /// <summary>The "no volume chosen" entry (id -1): a document goes to the volume of its folder.</summary>
         public bool IsFolderVolumeTemplate
@@ -436,6 +497,24 @@ namespace Obnevio.BatchProcessor.ComponentModel
         readonly Dictionary<string, object[]> values = new Dictionary<string, object[]>();
         readonly List<string> names = new List<string>();
 
+        /// <summary>A store whose field names compare by the given comparer.</summary>
+        protected FieldValueStore(IEqualityComparer<string> fieldNameComparer)
+        {
+            values = new Dictionary<string, object[]>(fieldNameComparer);
+        }
+
+        public FieldValueStore()
+        {
+        }
+
+        /// <summary>A store holding a copy of another's values (see <see cref="Assign"/>).</summary>
+        public FieldValueStore(FieldValueStore other)
+        {
+            Assign(other);
+            if (other != null)
+                TemplateProperties = other.TemplateProperties;
+        }
+
         /// <summary>The template the values belong to.</summary>
         public TemplateProperties TemplateProperties { get; set; }
 
@@ -467,6 +546,13 @@ namespace Obnevio.BatchProcessor.ComponentModel
             }
         }
 
+        /// <summary>The values of a field, by its name.</summary>
+        public object[] this[FieldProperties field]
+        {
+            get { return this[field.Name]; }
+            set { this[field.Name] = value; }
+        }
+
         public int FieldCount
         {
             get { return names.Count; }
@@ -494,7 +580,7 @@ namespace Obnevio.BatchProcessor.ComponentModel
 
         public bool Remove(string fieldName)
         {
-            names.Remove(fieldName);
+            names.RemoveAll(name => values.Comparer.Equals(name, fieldName));
             return values.Remove(fieldName);
         }
 
@@ -556,6 +642,68 @@ namespace Obnevio.BatchProcessor.ComponentModel
                 Remove(name);
         }
 
+        /// <summary>
+        /// Writes the values as a Fields element: a Field (by name, and by id where the provider's
+        /// <see cref="IFieldService"/> knows the field) with a Value per value.
+        /// </summary>
+        public void WriteXml(XmlWriter writer, IServiceProvider provider)
+        {
+            IFieldService fieldService = provider == null ? null : provider.GetService(typeof(IFieldService)) as IFieldService;
+            writer.WriteStartElement("Fields");
+            foreach (string name in names)
+            {
+                writer.WriteStartElement("Field");
+                writer.WriteAttributeString("Name", name);
+                FieldProperties field = fieldService == null ? null : fieldService.FindField(name);
+                if (field != null)
+                    writer.WriteAttributeString("Id", field.Id.ToString());
+                if (values[name] != null)
+                    foreach (object value in values[name])
+                        writer.WriteElementString("Value", value == null ? String.Empty : value.ToString());
+                writer.WriteEndElement();
+            }
+            writer.WriteEndElement();
+        }
+
+        /// <summary>Reads what <see cref="WriteXml"/> wrote into the store (values come back as text).</summary>
+        public void ReadXml(XmlReader reader, Version version, IServiceProvider provider)
+        {
+            reader.MoveToContent();
+            if (reader.Name != "Fields") return;
+            bool empty = reader.IsEmptyElement;
+            reader.Read();
+            if (empty) return;
+            reader.MoveToContent();
+            while (reader.NodeType == XmlNodeType.Element)
+            {
+                if (reader.Name != "Field")
+                {
+                    reader.Skip();
+                    reader.MoveToContent();
+                    continue;
+                }
+                string name = reader.GetAttribute("Name");
+                List<object> fieldValues = new List<object>();
+                bool emptyField = reader.IsEmptyElement;
+                reader.Read();
+                reader.MoveToContent();
+                while (!emptyField && reader.NodeType == XmlNodeType.Element)
+                {
+                    if (reader.Name == "Value")
+                        fieldValues.Add(reader.ReadElementContentAsString());
+                    else
+                        reader.Skip();
+                    reader.MoveToContent();
+                }
+                if (!emptyField)
+                    reader.ReadEndElement();
+                reader.MoveToContent();
+                if (!String.IsNullOrEmpty(name))
+                    this[name] = fieldValues.ToArray();
+            }
+            reader.ReadEndElement();
+        }
+
         /// <summary>Replaces this store's values with a copy of another's.</summary>
         public void Assign(FieldValueStore other)
         {
@@ -563,6 +711,59 @@ namespace Obnevio.BatchProcessor.ComponentModel
             if (other == null) return;
             foreach (string name in other.names)
                 this[name] = other.values[name] == null ? null : (object[])other.values[name].Clone();
+        }
+    }
+
+    /// <summary>
+    /// A repository link type, which relates two documents: its id and name, and the names the
+    /// link goes by at its source and at its target.
+    /// </summary>
+    [Serializable]
+    public class LinkProperties : ObnevioItemProperties
+    {
+        public LinkProperties()
+        {
+        }
+
+        public LinkProperties(int id, string name)
+            : base(id, name)
+        {
+        }
+
+        public string SourceName { get; set; }
+        public string TargetName { get; set; }
+
+        protected override void WriteXmlAttributes(XmlWriter writer)
+        {
+            base.WriteXmlAttributes(writer);
+            writer.WriteAttributeString("SourceName", SourceName ?? String.Empty);
+            writer.WriteAttributeString("TargetName", TargetName ?? String.Empty);
+        }
+
+        protected override void ReadXmlAttributes(XmlReader reader)
+        {
+            base.ReadXmlAttributes(reader);
+            SourceName = reader.GetAttribute("SourceName");
+            TargetName = reader.GetAttribute("TargetName");
+        }
+    }
+
+    /// <summary>Finds the fields of a document or class by name (a service of the fields, see <see cref="BPFields"/>).</summary>
+    public interface IFieldService
+    {
+        FieldProperties FindField(string name);
+    }
+
+    /// <summary>
+    /// The field values of a document read for storing: field names compare without regard to case,
+    /// as the field tokens that name them do.
+    /// </summary>
+    [Serializable]
+    public class StorageFieldValueStore : FieldValueStore
+    {
+        public StorageFieldValueStore()
+            : base(StringComparer.OrdinalIgnoreCase)
+        {
         }
     }
 }
