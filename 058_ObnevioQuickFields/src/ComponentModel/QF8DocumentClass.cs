@@ -44,7 +44,6 @@ namespace Obnevio.QuickFields.ComponentModel
             options.Add(new RunWorkflowOption());
             ReviewerOptions = new ReviewerOptions();
             DocumentAccessRightsOptions = new DocumentAccessRightsOptions();
-            RunWorkflowOptions = new RunWorkflowOptions();
         }
 
         private bool isnewItem = true;
@@ -129,17 +128,6 @@ namespace Obnevio.QuickFields.ComponentModel
         [DesignerVisible(false)]
         [Browsable(false)]
         public bool ViewOnly { get; private set; }
-
-        /// <summary>
-        /// Whether the settings of this class may not be changed: a view-only class, or one that
-        /// is disabled.
-        /// </summary>
-        [DesignerVisible(false)]
-        [Browsable(false)]
-        public bool ReadOnly
-        {
-            get { return ViewOnly || !Enabled; }
-        }
 
         [EditControl(typeof(Obnevio.QuickFields.UI.QFFolderPathEditControl), false, Location = EditPanelLocation.Above, ShowInstructions = false)]
         [SRDisplayName("FolderPath")]
@@ -303,10 +291,6 @@ namespace Obnevio.QuickFields.ComponentModel
 
         [Browsable(false)]
         public DocumentAccessRightsOptions DocumentAccessRightsOptions { get; private set; }
-
-        /// <summary>The workflow started on each document of this class after it is stored.</summary>
-        [Browsable(false)]
-        public RunWorkflowOptions RunWorkflowOptions { get; private set; }
 
         [Browsable(false)]
         public RepositoryInfo Repository

@@ -26,7 +26,6 @@ namespace Obnevio.QuickFields.ComponentModel
     private bool isModified;
     private SessionConnectionProfile connectionProfile = new SessionConnectionProfile();
     private string count = 1.ToString();
-    private bool runAtStore = true;
 
     protected QFDocumentClass()
     {
@@ -148,18 +147,6 @@ namespace Obnevio.QuickFields.ComponentModel
         isModified = value;
         OnModifiedChanged();
       }
-    }
-
-    /// <summary>
-    /// Whether the post processes run when a document is stored (true) or as soon as its
-    /// processing finishes (false).
-    /// </summary>
-    [Browsable(false)]
-    [DesignerVisible(false)]
-    public bool RunAtStore
-    {
-      get => runAtStore;
-      set => runAtStore = value;
     }
 
     [Browsable(false)]

@@ -166,7 +166,6 @@ namespace Obnevio.QuickFields.ComponentModel.Design
         }
 
         private const string SessionPropertyChanged = "Session Property Changed";
-        private const string ItemRenamed = "Item Renamed";
 
         /// <summary>
         /// Restores the recorded old value on the current session; data must hold the type each
