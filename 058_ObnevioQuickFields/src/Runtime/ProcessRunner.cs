@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using Obnevio.BatchProcessor.ComponentModel;
 using Obnevio.Project;
 using Obnevio.BatchProcessor;
-using Obnevio.BatchProcessor.UI;
 using Obnevio.QuickFields.ComponentModel;
 using System.IO;
 using System.Xml;

@@ -66,7 +66,6 @@ namespace Obnevio.QuickFields.Runtime
 		private bool firstTimeLoadingScannerToolbar = true;
 		private bool shouldLoadQueue = false;
 		private bool suppressPageDisplay = false;
-		private bool isRecoveringDocuments = false;
 
 		/// <summary>
 		/// Collects folders that may have become empty after their documents were moved during
@@ -223,16 +222,6 @@ namespace Obnevio.QuickFields.Runtime
 		{
 			get { return scanningIntoDocument; }
 			set { scanningIntoDocument = value; }
-		}
-
-		/// <summary>
-		/// Gets or sets whether documents are being recovered from the storage directory; they are
-		/// then read back as they were saved rather than built from their document class.
-		/// </summary>
-		protected bool IsRecoveringDocuments
-		{
-			get { return isRecoveringDocuments; }
-			set { isRecoveringDocuments = value; }
 		}
 
 		internal QFScriptProcessor ScriptProcessor
@@ -3089,42 +3078,11 @@ namespace Obnevio.QuickFields.Runtime
 		}
 
 		/// <summary>
-		/// Builds a document from its XML through ReadDocumentData. XML that cannot be read is
-		/// reported through ErrorReadingDocument and gives null.
+		/// Reads the page as a <see cref="QFPage"/>, with the tokens and page id of its XML as well
+		/// as its files. The page is not added to the document; the document only gives the number
+		/// the page will have in it.
 		/// </summary>
-		/// <param name="documentXml">The document XML.</param>
-		/// <param name="docClass">The class the document belongs to, or null to take it from the XML.</param>
-		/// <param name="pageReader">Receives each page of the document, or null.</param>
-		/// <returns>The document, or null.</returns>
-		public virtual IDocument ConstructDocument(string documentXml, DocumentClass docClass, PageReader pageReader)
-		{
-			XmlReaderSettings settings = new XmlReaderSettings();
-			settings.IgnoreWhitespace = true;
-			settings.IgnoreComments = true;
-			try
-			{
-				using (XmlReader reader = XmlReader.Create(new StringReader(documentXml), settings))
-				{
-					return this.ReadDocumentData(reader, docClass, pageReader);
-				}
-			}
-			catch (XmlException)
-			{
-				this.ErrorReadingDocument(documentXml);
-				return null;
-			}
-		}
-
-		/// <summary>
-		/// Builds a page from its XML. The page is not added to the document; the document only
-		/// gives the number the page will have in it.
-		/// </summary>
-		/// <param name="pageXml">The page XML.</param>
-		/// <param name="document">The document the page is meant for, or null.</param>
-		/// <param name="pageKey">The key the page takes, or empty to keep a new one.</param>
-		/// <param name="readStatusMessages">Whether the status messages in the XML are reported.</param>
-		/// <returns>The page.</returns>
-		public virtual Page ConstructPage(string pageXml, IDocument document, string pageKey, bool readStatusMessages)
+		public override Page ConstructPage(string pageXml, IDocument document, string pageKey, bool readStatusMessages)
 		{
 			QFPage page = (QFPage)this.CreatePageObject();
 
@@ -3143,80 +3101,10 @@ namespace Obnevio.QuickFields.Runtime
 			if (readStatusMessages)
 			{
 				int pageNumber = (document != null) ? ((ICollection<Page>)document).Count + 1 : 0;
-				this.ReadStatusMessages(pageXml, document, page, pageNumber, pageKey, true);
+				this.ReadStatusMessages(pageXml, document, page, pageNumber, pageKey, false);
 			}
 
 			return page;
-		}
-
-		/// <summary>
-		/// Reports each status message that the processes wrote into the XML of a page, document or
-		/// context. MessageType 1 is an error, 2 a warning, anything else information.
-		/// </summary>
-		/// <param name="objectXml">The XML holding StatusMessage elements.</param>
-		/// <param name="document">The document the messages are about, or null.</param>
-		/// <param name="page">The page the messages are about, or null.</param>
-		/// <param name="pageNumber">The page's number in the document, or 0.</param>
-		/// <param name="pageKey">The page's key when no page is given, or empty.</param>
-		/// <param name="recordInStats">Whether errors and warnings are counted in the scanning stats.</param>
-		protected virtual void ReadStatusMessages(string objectXml, IDocument document, Page page, int pageNumber, string pageKey, bool recordInStats)
-		{
-			if (string.IsNullOrEmpty(objectXml))
-				return;
-
-			string documentName = string.Empty;
-			Guid documentKey = Guid.Empty;
-			string documentClassName = string.Empty;
-			Guid documentClassKey = Guid.Empty;
-			if (document != null)
-			{
-				documentName = ((INamedItem)document).Name;
-				documentKey = ParseKey(((ISessionItem)document).Key);
-				if (document.DocumentClass != null)
-				{
-					documentClassName = document.DocumentClass.Name;
-					documentClassKey = ParseKey(((ISessionItem)document.DocumentClass).Key);
-				}
-			}
-			Guid pageGuid = ParseKey((page != null && string.IsNullOrEmpty(pageKey)) ? ((ISessionItem)page).Key : pageKey);
-
-			XmlReaderSettings settings = new XmlReaderSettings();
-			settings.IgnoreWhitespace = true;
-			settings.IgnoreComments = true;
-			settings.CheckCharacters = false;
-			using (XmlReader reader = XmlReader.Create(new StringReader(objectXml), settings))
-			{
-				while (reader.ReadToFollowing("StatusMessage"))
-				{
-					string processName = reader.GetAttribute("ProcessName");
-					string messageType = reader.GetAttribute("MessageType");
-					if (reader.IsEmptyElement || !reader.ReadToDescendant("Message"))
-						continue;
-					string message = reader.ReadString();
-
-					OutputMessageType type = OutputMessageType.Information;
-					if (messageType == "1")
-						type = OutputMessageType.Error;
-					else if (messageType == "2")
-						type = OutputMessageType.Warning;
-
-					if (recordInStats && this.ScanningStats != null)
-					{
-						if (type == OutputMessageType.Error)
-							this.ScanningStats.RecordError();
-						else if (type == OutputMessageType.Warning)
-							this.ScanningStats.RecordWarning();
-					}
-
-					this.ReportMessage(new OutputMessage(message, type, -1, processName, documentName, documentKey, pageNumber, pageGuid, documentClassName, documentClassKey));
-				}
-			}
-		}
-
-		private static Guid ParseKey(string key)
-		{
-			Guid guid;
-			return Guid.TryParse(key, out guid) ? guid : Guid.Empty;
 		}
 
 		protected override IDocument ReadDocumentData(XmlReader reader, DocumentClass docClass, PageReader pageReader)
@@ -5040,28 +4928,6 @@ namespace Obnevio.QuickFields.Runtime
 			}
 
 			return base.OnAfterStoreDocument(result, document, options);
-		}
-
-		/// <summary>
-		/// Reports an error met while storing the document in the ways the store options name: in
-		/// the process results, and in the error log and, unless silent, a message box. The error
-		/// is counted in the storing stats.
-		/// </summary>
-		protected virtual void ShowError(Exception error, IDocument document, StoreDocumentOptions options)
-		{
-			if (this.StoringStats != null)
-				this.StoringStats.RecordError();
-
-			IProcessResults processResults = BPManager.Instance.ProcessResults;
-			if (processResults != null && options.HasReportMethod(StoreErrorReportMethods.ProcessResults))
-			{
-				processResults.AddMessage(new OutputMessage(error.Message, OutputMessageType.Error, -1, string.Empty,
-					((INamedItem)document).Name, ParseKey(((ISessionItem)document).Key), 0, Guid.Empty, document.DocumentClassName, Guid.Empty));
-			}
-
-			bool showMessageBox = options.HasReportMethod(StoreErrorReportMethods.MessageBox) && !this.IsSilent;
-			if (showMessageBox || options.HasReportMethod(StoreErrorReportMethods.ErrorLog))
-				BaseProject.ShowErrorMessage(error, showMessageBox);
 		}
 
 		protected override bool OnBeforeStoreDocument(IDocument document, StoreDocumentOptions options)
