@@ -3077,6 +3077,36 @@ namespace Obnevio.QuickFields.Runtime
 			base.ErrorReadingDocument(documentXml);
 		}
 
+		/// <summary>
+		/// Reads the page as a <see cref="QFPage"/>, with the tokens and page id of its XML as well
+		/// as its files. The page is not added to the document; the document only gives the number
+		/// the page will have in it.
+		/// </summary>
+		public override Page ConstructPage(string pageXml, IDocument document, string pageKey, bool readStatusMessages)
+		{
+			QFPage page = (QFPage)this.CreatePageObject();
+
+			XmlReaderSettings settings = new XmlReaderSettings();
+			settings.IgnoreWhitespace = true;
+			settings.IgnoreComments = true;
+			settings.CheckCharacters = false;
+			using (XmlReader reader = XmlReader.Create(new StringReader(pageXml), settings))
+			{
+				QFPage.CreatePage(reader, page, null);
+			}
+
+			if (!string.IsNullOrEmpty(pageKey))
+				((ISessionItem)page).Key = pageKey;
+
+			if (readStatusMessages)
+			{
+				int pageNumber = (document != null) ? ((ICollection<Page>)document).Count + 1 : 0;
+				this.ReadStatusMessages(pageXml, document, page, pageNumber, pageKey, false);
+			}
+
+			return page;
+		}
+
 		protected override IDocument ReadDocumentData(XmlReader reader, DocumentClass docClass, PageReader pageReader)
 		{
 			QFDocument qfDocument = null;
