@@ -23,6 +23,9 @@ using Obnevio.UI.Viewer;
 
 namespace Obnevio.QuickFields
 {
+    // inside the namespace, so the name is not taken by the Obnevio.HelpProviderMethod of the same assembly
+    using HelpProviderMethod = Obnevio.Project.HelpProviderMethod;
+
     /// <summary>
     /// Manages the application instance.
     /// </summary>

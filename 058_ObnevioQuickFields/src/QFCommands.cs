@@ -2778,6 +2778,62 @@ namespace Obnevio.QuickFields
             }
         }
 
+        /// <summary>
+        /// Shows the setup dialog of the current engine, once the command has returned.
+        /// </summary>
+        protected virtual void ShowSetupDialog()
+        {
+            EngineProxy engine = BPManager.Instance.CurrentSession.EngineManager.CurrentEngine;
+            if (engine != null)
+            {
+                ThreadPool.QueueUserWorkItem(new WaitCallback(ShowEngineDialog), new ShowEngineDialogCallback(engine.ShowSetupDialog));
+            }
+        }
+
+        /// <summary>
+        /// Shows the options dialog of the current engine, once the command has returned.
+        /// </summary>
+        protected virtual void ShowScanOptions()
+        {
+            EngineProxy engine = BPManager.Instance.CurrentSession.EngineManager.CurrentEngine;
+            if (engine != null)
+            {
+                ThreadPool.QueueUserWorkItem(new WaitCallback(ShowEngineDialog), new ShowEngineDialogCallback(engine.ShowOptionsDialog));
+            }
+        }
+
+        /// <summary>
+        /// Shows the advanced settings dialog of the current engine, once the command has returned.
+        /// </summary>
+        protected virtual void ShowScanSettings()
+        {
+            EngineProxy engine = BPManager.Instance.CurrentSession.EngineManager.CurrentEngine;
+            if (engine != null)
+            {
+                ThreadPool.QueueUserWorkItem(new WaitCallback(ShowEngineDialog), new ShowEngineDialogCallback(engine.ShowAdvancedDialog));
+            }
+        }
+
+        /// <summary>
+        /// The item a command acts on: the item handed in with the command, else the item the
+        /// context menu was opened for when the command comes from one, else the current item.
+        /// </summary>
+        protected ISessionItem GetCommandContextItem(CommandArgs args)
+        {
+            ISessionItem item = args.UserData as ISessionItem;
+            if ((item == null) && (args.EventContext != null) && (args.EventContext.Source == CommandSource.ContextMenu))
+            {
+                item = LfContextMenu.Context as ISessionItem;
+            }
+
+            return item ?? BPManager.Instance.CurrentItem;
+        }
+
+        /// <summary>
+        /// True while the scan-with-OCR of a sample image is under way.
+        /// </summary>
+        protected bool IsScanningSampleImage { get; set; }
+
         protected virtual void StartScanning()
         {
             try
@@ -3729,7 +3785,7 @@ namespace Obnevio.QuickFields
         protected virtual bool IsGenericProcess(Type processType)
         {
             object[] attrs = processType.GetCustomAttributes(typeof(ProcessTypeAttribute), true);
-            if ((attrs != null) && (attrs.Length > 0) && (((ProcessTypeAttribute)attrs[0]).ProcessType & ProcessType.Generic) == ProcessType.Generic)
+            if ((attrs != null) && (attrs.Length > 0) && (((ProcessTypeAttribute)attrs[0]).ProcessType & ProcessTypes.Generic) == ProcessTypes.Generic)
             {
                 ProcessSupportAttribute support = AttributeHelper.GetAttribute<ProcessSupportAttribute>(processType);
                 // A generic process with no support attribute counts as supported.
@@ -3869,7 +3925,7 @@ namespace Obnevio.QuickFields
             helpReactivate.SuggestedRank = 11;
 
             helpReactivate.Clicked += new CommandClickHandler(HelpItemClicked);
-            helpReactivate.Update += new CommandUpdateHandler(HelpItemUpdate);
+            helpReactivate.Update += (sender, args) => HelpItemUpdate(sender, args.Command);
 
             base.AddCommand(helpReactivate);
         }

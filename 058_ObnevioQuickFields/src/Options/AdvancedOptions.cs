@@ -65,7 +65,7 @@ namespace Obnevio.QuickFields.Options
         {
             if (this.uxVB.Checked)
             {
-                QFSettings.Current.DefaultScriptLanguage = new ScriptLanguage?(ScriptLanguage.VisualBasic);
+                QFSettings.Current.DefaultScriptLanguage = new ScriptLanguage?(ScriptLanguage.VB);
             }
             else if (this.uxCSharp.Checked)
             {
@@ -343,7 +343,7 @@ namespace Obnevio.QuickFields.Options
             // lifted == comparisons return false, so only uxPrompt is set.
             this.uxPrompt.Checked = !QFSettings.Current.DefaultScriptLanguage.HasValue;
             this.uxCSharp.Checked = QFSettings.Current.DefaultScriptLanguage == ScriptLanguage.CSharp;
-            this.uxVB.Checked = QFSettings.Current.DefaultScriptLanguage == ScriptLanguage.VisualBasic;
+            this.uxVB.Checked = QFSettings.Current.DefaultScriptLanguage == ScriptLanguage.VB;
             this.uxOutputDirectory.Text = QFSettings.Current.OutputDirectory;
             this.uxEnableTokenTextBoxFeatures.Checked = QFSettings.Current.EnableTokenTextBoxFeatures;
             this.uxUnderlineInvalidTokens.Checked = QFSettings.Current.UnderlineInvalidTokens;

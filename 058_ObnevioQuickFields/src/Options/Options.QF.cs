@@ -10,6 +10,9 @@ using Obnevio.UI;
 
 namespace Obnevio.QuickFields.Options
 {
+    // inside the namespace, so the name is not taken by the Obnevio.HelpProviderMethod of the same assembly
+    using HelpProviderMethod = Obnevio.Project.HelpProviderMethod;
+
     #region Export/Import Session Options
 
     /// <summary>

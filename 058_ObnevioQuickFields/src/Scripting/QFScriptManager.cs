@@ -64,7 +64,7 @@ namespace Obnevio.QuickFields.Scripting
                     }
                 }
                 // With no session or no language chosen yet, VB.NET is reported as the language.
-                return ScriptLanguage.VBNet;
+                return ScriptLanguage.VB;
             }
             set
             {

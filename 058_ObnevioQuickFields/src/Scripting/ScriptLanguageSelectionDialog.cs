@@ -28,7 +28,7 @@ namespace Obnevio.QuickFields.Scripting
                 // including closing the dialog, reads as C#.
                 if (DialogResult == DialogResult.Yes)
                 {
-                    return ScriptLanguage.VisualBasic;
+                    return ScriptLanguage.VB;
                 }
 
                 return ScriptLanguage.CSharp;

@@ -142,6 +142,12 @@ namespace Obnevio.QuickFields.UI
             tabControl.Selected += (s, e) => OnTabSelected(s, e);
         }
 
+        /// <summary>A dialog for the item being edited.</summary>
+        public ManageMetadataDialog(object contextInstance) : this()
+        {
+            ContextInstance = contextInstance;
+        }
+
         public TabControl TabControl { get { return tabControl; } }
         public object ContextInstance { get; set; }
         public Image DialogImage { get { return uxImage.Image; } set { uxImage.Image = value; } }

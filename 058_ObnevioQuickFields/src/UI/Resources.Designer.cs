@@ -437,10 +437,10 @@ namespace Obnevio.QuickFields.UI {
             }
         }
 
-        internal static global::System.Drawing.Bitmap NoMasterFormSetIcon {
+        internal static global::System.Drawing.Icon NoMasterFormSetIcon {
             get {
                 object obj = ResourceManager.GetObject("NoMasterFormSetIcon", resourceCulture);
-                return ((global::System.Drawing.Bitmap)(obj));
+                return ((global::System.Drawing.Icon)(obj));
             }
         }
 

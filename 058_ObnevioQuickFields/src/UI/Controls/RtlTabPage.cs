@@ -7,5 +7,12 @@ namespace Obnevio.UI
     /// </summary>
     public class RtlTabPage : TabPage, ICustomRtl
     {
+        public RtlTabPage()
+        {
+        }
+
+        public RtlTabPage(string text) : base(text)
+        {
+        }
     }
 }

@@ -10,7 +10,7 @@ namespace Obnevio.UI
     /// </summary>
     public class ValidationButton : Control
     {
-        private readonly ToolTip toolTip = new ToolTip();
+        private readonly ToolTip toolTip = new ToolTip(false);
         private string errorMessage = string.Empty;
         private int disabledAlpha = 128;
         private bool rightToLeftLayout;

@@ -373,7 +373,7 @@ namespace Obnevio.QuickFields.UI.DocumentClassOptions
 				DoingProcessing = true;
 				using (QFSampleImageImporter qFSampleImageImporter = new QFSampleImageImporter())
 				{
-					List<SampleImage> list = qFSampleImageImporter.ImportNewSampleImages(showDialogIfMultipages: false, new List<int>(), 1, new SampleImageImportOptions());
+					List<SampleImage> list = qFSampleImageImporter.ImportNewSampleImages(doOCR: false, new List<int>(), 1, new SampleImageImportOptions());
 					if (list != null)
 					{
 						SamplePage selectedSamplePage = uxPagesControl.SelectedSamplePage;
@@ -432,7 +432,7 @@ namespace Obnevio.QuickFields.UI.DocumentClassOptions
 				OnBeforeScanImage();
 				using (QFSampleImageImporter qFSampleImageImporter = new QFSampleImageImporter())
 				{
-					SampleImage sampleImage = qFSampleImageImporter.ScanNewSampleImage(showDialogForMultipleImages: false);
+					SampleImage sampleImage = qFSampleImageImporter.ScanNewSampleImage(doOCR: false);
 					if (sampleImage != null)
 					{
 						filesMadeObsolete.Add(uxPagesControl.SelectedSamplePage.Image.ImageFile);
@@ -512,7 +512,7 @@ namespace Obnevio.QuickFields.UI.DocumentClassOptions
 					// succeeds.
 					string textFile = image.TextFile;
 					string locFile = image.LocFile;
-					if (qFSampleImageImporter.DoOCR(image, askUser: true))
+					if (qFSampleImageImporter.DoOCR(image, force: true))
 					{
 						filesMadeObsolete.Add(textFile);
 						filesMadeObsolete.Add(locFile);

@@ -235,7 +235,7 @@ namespace Obnevio.QuickFields.UI.DocumentClassOptions
                 QF8DocumentClassDesigner designer = this.serviceProvider.GetService(typeof(BPItemDesigner)) as QF8DocumentClassDesigner;
                 if (designer != null)
                 {
-                    e.Value = designer.GetTokenList(includeScanEventTokens: true, includeExportEventTokens:true, includeScriptActionTokens: false).ToArray();
+                    e.Value = designer.GetTokenList(includePostProcessing: true).ToArray();
                 }
             }
         }
