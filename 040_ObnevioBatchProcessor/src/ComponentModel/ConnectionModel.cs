@@ -83,7 +83,7 @@ namespace Obnevio.BatchProcessor.ComponentModel
                 foreach (XElement tag in Children(properties, "Tags", "Tag"))
                 {
                     if (tag.Attribute("Name") != null)
-                        TagValues[(string)tag.Attribute("Name")] = tag.Value;
+                        TagValues[new TagProperties(IdOf(tag), (string)tag.Attribute("Name"))] = tag.Value;
                 }
                 XElement fields = properties.Element("Fields");
                 if (fields != null)

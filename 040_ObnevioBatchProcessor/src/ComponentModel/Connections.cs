@@ -302,6 +302,12 @@ namespace Obnevio.BatchProcessor.ComponentModel
             return tags.Find(t => t.Id == id);
         }
 
+        /// <summary>The tag of that name (ignoring case), or null.</summary>
+        public TagProperties GetTag(string name)
+        {
+            return tags.Find(t => String.Equals(t.Name, name, StringComparison.OrdinalIgnoreCase));
+        }
+
         /// <summary>
         /// Opens the repository for this information; null where there is no connection, and then
         /// the lists stay as they are.

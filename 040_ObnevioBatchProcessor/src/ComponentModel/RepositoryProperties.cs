@@ -521,6 +521,80 @@ namespace Obnevio.BatchProcessor.ComponentModel
             TagProperties tag = FindTag(tagName);
             return tag != null && InternalStore.Remove(tag);
         }
+
+        /// <summary>
+        /// The value of a tag (the stored tag the store's comparer matches, else the one of its
+        /// name); setting it replaces the value kept under the tag's name.
+        /// </summary>
+        public string this[TagProperties tag]
+        {
+            get
+            {
+                string value;
+                return InternalStore.TryGetValue(tag, out value) ? value : this[tag.Name];
+            }
+            set
+            {
+                if (!InternalStore.ContainsKey(tag))
+                {
+                    TagProperties named = FindTag(tag.Name);
+                    if (named != null)
+                        InternalStore.Remove(named);
+                }
+                InternalStore[tag] = value;
+            }
+        }
+
+        /// <summary>The tags that have a value.</summary>
+        public IEnumerable<TagProperties> Tags
+        {
+            get { return new List<TagProperties>(InternalStore.Keys).AsReadOnly(); }
+        }
+
+        /// <summary>Takes the values of another store, in place of these.</summary>
+        public void Assign(TagValueStore other)
+        {
+            Clear();
+            if (other == null)
+                return;
+            foreach (KeyValuePair<TagProperties, string> value in other.InternalStore)
+                InternalStore[value.Key] = value.Value;
+        }
+
+        public void Clear()
+        {
+            InternalStore.Clear();
+        }
+
+        /// <summary>Removes the tag's value (found as by the indexer).</summary>
+        public bool RemoveTag(TagProperties tag)
+        {
+            return InternalStore.Remove(tag) || Remove(tag.Name);
+        }
+
+        /// <summary>
+        /// Each tag with its value: all of them, or those of the tags given (a tag without a value
+        /// is left out).
+        /// </summary>
+        public IList<Obnevio.Collections.Pair<TagProperties, string>> GetAssignedTagValues(IEnumerable<TagProperties> tags)
+        {
+            List<Obnevio.Collections.Pair<TagProperties, string>> values = new List<Obnevio.Collections.Pair<TagProperties, string>>();
+            if (tags == null)
+            {
+                foreach (KeyValuePair<TagProperties, string> value in InternalStore)
+                    values.Add(new Obnevio.Collections.Pair<TagProperties, string>(value.Key, value.Value));
+            }
+            else
+            {
+                foreach (TagProperties tag in tags)
+                {
+                    string value;
+                    if (InternalStore.TryGetValue(tag, out value) || (FindTag(tag.Name) != null && (value = this[tag.Name]) != null))
+                        values.Add(new Obnevio.Collections.Pair<TagProperties, string>(tag, value));
+                }
+            }
+            return values;
+        }
     }
 
     /// <summary>

@@ -53,6 +53,12 @@ namespace Obnevio.BatchProcessor.ComponentModel
                     tagValueStore = (TagValueStore)CreateValueStore();
                 return tagValueStore;
             }
+            set
+            {
+                tagValueStore = value;
+                tagsChanged = DateTime.Now;
+                OnValueStoreChanged();
+            }
         }
 
         /// <summary>
@@ -252,8 +258,7 @@ namespace Obnevio.BatchProcessor.ComponentModel
             clone.definitions.AddRange(definitions);
             clone.tagValueStore = null;
             if (tagValueStore != null)
-                foreach (string name in tagValueStore.TagNames)
-                    clone.TagValueStore[name] = tagValueStore[name];
+                clone.TagValueStore.Assign(tagValueStore);
             foreach (KeyValuePair<string, TagDesign> design in designs)
                 clone.designs[design.Key] = design.Value;
         }
