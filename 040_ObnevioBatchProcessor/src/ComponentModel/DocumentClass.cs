@@ -104,6 +104,18 @@ namespace Obnevio.BatchProcessor.ComponentModel
             return new OutputProcessAdapter( this, OutputProcessType );
         }
 
+        /// <summary>
+        /// Stores the document through the class's output process (made by PrepareDocumentForStore)
+        /// with the options; the default result until the process is made.
+        /// </summary>
+        public virtual Runtime.StoreDocumentResult StoreDocument( IDocument document, Runtime.StoreDocumentOptions options )
+        {
+            if( outputProcess == null )
+                return Runtime.StoreDocumentResult.DefaultResult;
+            options.FormatType = Runtime.DocumentFormatType.RealObject;
+            return outputProcess.StoreDocument( document, options );
+        }
+
         public virtual void StoreDocument( Document document )
         {
             // Does nothing until PrepareDocumentForStore has created the adapter.

@@ -38,7 +38,9 @@ namespace Obnevio.BatchProcessor.ComponentModel
         {
             try
             {
-                outputProcess = Activator.CreateInstance(outputProcessType) as IBPOutputProcessEx;
+                object instance = Activator.CreateInstance(outputProcessType);
+                outputProcess = instance as IBPOutputProcessEx;
+                managedProcess = instance as IOutputProcess;
 
                 ConnectEvents();
             }
@@ -56,7 +58,7 @@ namespace Obnevio.BatchProcessor.ComponentModel
                 }
             }
 
-            if (outputProcess == null)
+            if (outputProcess == null && managedProcess == null)
             {
                 try
                 {
@@ -78,6 +80,27 @@ namespace Obnevio.BatchProcessor.ComponentModel
             // Does nothing when no process could be created.
             if (outputProcess != null)
                 outputProcess.Store(documentFile);
+        }
+
+        /// <summary>The output process when it is a managed one (an <see cref="IOutputProcess"/>); null otherwise.</summary>
+        private IOutputProcess managedProcess;
+        private bool managedProcessOpen;
+
+        /// <summary>
+        /// Stores a document (an <see cref="IDocument"/>, or an XML file or string, as the options'
+        /// format says) through a managed output process, opening it on first use; the default
+        /// result where the process is not a managed one.
+        /// </summary>
+        public StoreDocumentResult StoreDocument(object document, StoreDocumentOptions options)
+        {
+            if (managedProcess == null)
+                return StoreDocumentResult.DefaultResult;
+            if (!managedProcessOpen)
+            {
+                managedProcess.Open(options);
+                managedProcessOpen = true;
+            }
+            return managedProcess.Store(document, options);
         }
 
         internal IBPOutputProcessEx OutputProcess
@@ -157,6 +180,13 @@ namespace Obnevio.BatchProcessor.ComponentModel
         public void Dispose()
         {
             DisconnectEvents();
+            if (managedProcess != null)
+            {
+                if (managedProcessOpen)
+                    managedProcess.Close();
+                managedProcess.Dispose();
+                managedProcess = null;
+            }
 
         }
 
