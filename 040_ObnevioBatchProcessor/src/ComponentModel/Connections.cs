@@ -153,6 +153,17 @@ namespace Obnevio.BatchProcessor.ComponentModel
             return ToString();
         }
 
+        /// <summary>
+        /// Where the profile connects, followed, when asked, by how it signs in (which tells apart
+        /// profiles of the same repository).
+        /// </summary>
+        public string LocationToString(bool includeAuthentication)
+        {
+            if (!includeAuthentication || IsEmpty())
+                return LocationToString();
+            return String.Format("{0} ({1})", LocationToString(), AuthenticationDisplayText());
+        }
+
         /// <summary>How the profile signs in: Windows authentication, or the user it names.</summary>
         public string AuthenticationDisplayText()
         {

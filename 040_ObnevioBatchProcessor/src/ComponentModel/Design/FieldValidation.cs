@@ -23,6 +23,12 @@ namespace Obnevio.BatchProcessor.ComponentModel.Design
         public static IFieldFactory FieldFactory = null;
         public static bool PerformListFieldContentsValidation = true;
 
+        /// <summary>
+        /// Names (in lower case, invariant culture) of the tokens a value may consist of without the
+        /// token syntax; such a value is taken as a token and not validated.
+        /// </summary>
+        public static readonly List<string> SpecialTokenList = new List<string>();
+
         public bool ValidateField(FieldProperties field, object[] value, List<FieldValidationError> errors, Dictionary<int, IReadOnlyList<string>> listValues = null)
         {
             // Boolean fields are never checked; the result only reflects errors already in the
@@ -301,6 +307,9 @@ namespace Obnevio.BatchProcessor.ComponentModel.Design
         {
             if (string.IsNullOrEmpty(stringValue))
                 return false;
+
+            if (SpecialTokenList.Contains(stringValue.Trim().ToLowerInvariant()))
+                return true;
 
             // Matches any value that contains "%(" followed later by ")".
             return Regex.IsMatch(stringValue, ".*\\%\\(.*\\)"); //match any value string which has token pattern in it
