@@ -193,6 +193,37 @@ namespace Obnevio.BatchProcessor.ComponentModel
         public ConnectionProfile Profile { get; set; }
         public string Password { get; set; }
         public string ApplicationName { get; set; }
+
+        /// <summary>The program the connection is opened for (see <see cref="ApplicationName"/>).</summary>
+        public string AppName
+        {
+            get { return ApplicationName; }
+            set { ApplicationName = value; }
+        }
+
+        string instanceId = Guid.NewGuid().ToString();
+
+        /// <summary>The id of this connection's instance, which its copies share.</summary>
+        public string InstanceId
+        {
+            get { return instanceId; }
+        }
+
+        public void SetInstanceId(string id)
+        {
+            instanceId = id;
+        }
+
+        /// <summary>Takes over another connection information's profile, password, program and instance id.</summary>
+        public void Assign(ConnectionInfo other)
+        {
+            if (other == null)
+                return;
+            Profile = other.Profile;
+            Password = other.Password;
+            ApplicationName = other.ApplicationName;
+            instanceId = other.instanceId;
+        }
         public string Repository { get { return Profile == null ? null : Profile.Repository; } }
         public string User { get { return Profile == null ? null : Profile.User; } }
         public bool WindowsAuthentication { get { return Profile != null && Profile.WindowsAuthentication; } }
@@ -229,8 +260,7 @@ namespace Obnevio.BatchProcessor.ComponentModel
         protected virtual ConnectionInfo CreateClone()
         {
             ConnectionInfo clone = new ConnectionInfo(Profile);
-            clone.Password = Password;
-            clone.ApplicationName = ApplicationName;
+            clone.Assign(this);
             return clone;
         }
     }
