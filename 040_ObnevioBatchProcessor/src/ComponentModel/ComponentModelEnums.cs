@@ -26,6 +26,10 @@ namespace Obnevio.BatchProcessor.ComponentModel
         Enhancement = 1,
         Process = 2,
         DataProcess = 4,
+        /// <summary>
+        /// A process of no particular kind, offered wherever processes are (when supported).
+        /// </summary>
+        Generic = 8,
     }
 
     /// <summary>

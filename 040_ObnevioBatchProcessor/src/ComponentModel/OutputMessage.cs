@@ -53,6 +53,19 @@ namespace Obnevio.BatchProcessor.ComponentModel
             this.documentClassName = document.DocumentClassName;
         }
 
+        /// <summary>
+        /// A message about a page of a document (such as its addition), naming the document and the
+        /// page's number in it.
+        /// </summary>
+        public OutputMessage(string message, OutputMessageType type, IDocument document, Page page)
+            : this(message, type, document)
+        {
+            ISessionItem pageItem = page;
+            this.pageNumber = document.IndexOf(pageItem) + 1;
+            // Page keys must be GUID strings, as document keys.
+            this.pageNumberKey = new Guid(pageItem.Key);
+        }
+
         public OutputMessage(string message, OutputMessageType type, int number, IDocument document)
         {
             this.message = message;

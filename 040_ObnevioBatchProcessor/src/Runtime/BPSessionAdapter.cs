@@ -135,58 +135,11 @@ namespace Obnevio.BatchProcessor.Runtime
 
         protected virtual void InternalCreate()
         {
-            // The ProgID must be registered on the machine. Otherwise the session is reported as
-            // not configured.
-            System.Type t = Obnevio.Project.LicensedCOMBuilder.GetTypeFromProgID(this.SessionProgID);
-            if (t == null)
-                throw ER.NewException(ER.CantCreateBPSession);
+            m_pMySession = (IBPSession)ConstructSessionObject();
 
-            try
-            {
-                //creating instance with no license.
-                m_pMySession = (IBPSession)Activator.CreateInstance(t);
-            }
-            catch (COMException exc)
-            {
-                // Only a licensing failure falls back to licensed creation. Any other COM error
-                // propagates.
-                if (exc.ErrorCode == CLASS_E_NOTLICENSED)
-                    m_pMySession = null;
-                else
-                    throw;
-            }
-
-            if (m_pMySession == null)
-            {
-                try
-                {
-                    //creating instance with license.
-                    Guid guid = t.GUID;
-                    
-                    m_pMySession = (IBPSession)LicensedCOMBuilder.GetObject(guid, "<license-key>") ;
-                }
-                catch (Exception exception)
-                {
-                    // A failure here is shown to the user and not rethrown, so the adapter can
-                    // exist with a null session. Later calls either re-create it or quietly do
-                    // nothing.
-                    Obnevio.Project.BaseProject.ShowErrorMessage(exception);
-                }
-            }
-            
             if (m_pMySession != null)
             {
-                // Subscribes this object to both the session and process event sources. The
-                // cookies are kept so DisconnectEvents can unsubscribe.
-                IConnectionPointContainer cpc = (IConnectionPointContainer)m_pMySession;  //cast to the interface 
-                System.Guid guid = typeof(_IBPSessionEvents).GUID;
-                cpc.FindConnectionPoint(ref guid, out _SessionEvents);   //find the connection point server
-                _SessionEvents.Advise(this, out cookie);                    //connect
-
-                guid = typeof(_IBPProcessExEvents).GUID;
-                cpc.FindConnectionPoint(ref guid, out _ProcessEvents);
-
-                _ProcessEvents.Advise(this, out processEventsCookie);
+                ConnectEvents(m_pMySession);
 
                 try
                 {
@@ -199,6 +152,72 @@ namespace Obnevio.BatchProcessor.Runtime
                 }
             }
         }
+
+        /// <summary>
+        /// Creates the session object of <see cref="SessionProgID"/>, with its licence when it
+        /// refuses to be created without; null when even that fails (the failure is shown).
+        /// </summary>
+        protected object ConstructSessionObject()
+        {
+            object session = null;
+            // The ProgID must be registered on the machine. Otherwise the session is reported as
+            // not configured.
+            System.Type t = Obnevio.Project.LicensedCOMBuilder.GetTypeFromProgID(this.SessionProgID);
+            if (t == null)
+                throw ER.NewException(ER.CantCreateBPSession);
+
+            try
+            {
+                //creating instance with no license.
+                session = Activator.CreateInstance(t);
+            }
+            catch (COMException exc)
+            {
+                // Only a licensing failure falls back to licensed creation. Any other COM error
+                // propagates.
+                if (exc.ErrorCode == CLASS_E_NOTLICENSED)
+                    session = null;
+                else
+                    throw;
+            }
+
+            if (session == null)
+            {
+                try
+                {
+                    //creating instance with license.
+                    Guid guid = t.GUID;
+                    
+                    session = LicensedCOMBuilder.GetObject(guid, "<license-key>") ;
+                }
+                catch (Exception exception)
+                {
+                    // A failure here is shown to the user and not rethrown, so the adapter can
+                    // exist with a null session. Later calls either re-create it or quietly do
+                    // nothing.
+                    Obnevio.Project.BaseProject.ShowErrorMessage(exception);
+                }
+            }
+            
+            return session;
+        }
+
+        /// <summary>
+        /// Subscribes this object to both the session and process event sources of the session
+        /// object. The cookies are kept so DisconnectEvents can unsubscribe.
+        /// </summary>
+        protected void ConnectEvents(object session)
+        {
+            IConnectionPointContainer cpc = (IConnectionPointContainer)session;  //cast to the interface 
+            System.Guid guid = typeof(_IBPSessionEvents).GUID;
+            cpc.FindConnectionPoint(ref guid, out _SessionEvents);   //find the connection point server
+            _SessionEvents.Advise(this, out cookie);                    //connect
+
+            guid = typeof(_IBPProcessExEvents).GUID;
+            cpc.FindConnectionPoint(ref guid, out _ProcessEvents);
+
+            _ProcessEvents.Advise(this, out processEventsCookie);
+        }
         
         /// <summary>
         /// Runs on the finalizer thread and releases the event connections through COM there.
@@ -208,7 +227,7 @@ namespace Obnevio.BatchProcessor.Runtime
             Destroy();
         }
 
-        private void Destroy()
+        protected void Destroy()
         {
             InternalDestroy();
         }
