@@ -322,10 +322,10 @@ namespace Obnevio.BatchProcessor
       switch (args.Command.ID)
       {
         case "View.Session":
-          if (BPManager.Instance.MainForm.IsActive(BPManager.Instance.SessionTreeViewer))
-            BPManager.Instance.MainForm.CloseWindow(BPManager.Instance.SessionTreeViewer);
+          if (BPManager.Instance.MainForm.IsActive(BPManager.Instance.SessionTree))
+            BPManager.Instance.MainForm.CloseWindow(BPManager.Instance.SessionTree);
           else
-            BPManager.Instance.MainForm.Activate(BPManager.Instance.SessionTreeViewer);
+            BPManager.Instance.MainForm.Activate(BPManager.Instance.SessionTree);
           break;
         case "View.Properties":
           if (BPManager.Instance.MainForm.IsActive(BPManager.Instance.PropertyViewer))
@@ -412,7 +412,7 @@ namespace Obnevio.BatchProcessor
       {
         case "View.Session":
           e.Enabled = BPManager.Instance.CurrentSession != null;
-          e.Checked = BPManager.Instance.MainForm.IsActive(BPManager.Instance.SessionTreeViewer);
+          e.Checked = BPManager.Instance.MainForm.IsActive(BPManager.Instance.SessionTree);
           break;
         case "View.Properties":
           e.Enabled = BPManager.Instance.CurrentSession != null;

@@ -56,7 +56,8 @@ namespace Obnevio.BatchProcessor
         private ISession currentSession;
         private ISessionProcessor sessionProcessor;
         private SessionFactory sessionFactory;
-        private ISessionTreeViewer sessionTreeViewer;
+        private ISessionTree sessionTreeViewer;
+        private ISessionTreeViewer sessionTree;
         private ISessionItem currentItem;
         private BPItemDesigner currentItemDesigner;
         private BPItemDesigner currentPageDesigner;
@@ -219,12 +220,12 @@ namespace Obnevio.BatchProcessor
         }
 
         /// <summary>
-        /// The session tree pane (the session tree viewer).
+        /// The session tree pane; without a pane of its own, the session tree viewer when it is one.
         /// </summary>
         public ISessionTreeViewer SessionTree
         {
-            get { return SessionTreeViewer; }
-            set { SessionTreeViewer = value; }
+            get { return sessionTree ?? (SessionTreeViewer as ISessionTreeViewer); }
+            set { SetUIItem(ref sessionTree, value); }
         }
 
         private ISessionTreeViewer revisionTree;
@@ -953,18 +954,24 @@ namespace Obnevio.BatchProcessor
         /// <summary>
         /// Gets and sets the session tree viewer
         /// </summary>
-        public ISessionTreeViewer SessionTreeViewer
+        /// <remarks>
+        /// Either the session tree pane itself or a tree manager that passes the changes on to
+        /// the session and revision tree panes.
+        /// </remarks>
+        public ISessionTree SessionTreeViewer
         {
             get { return sessionTreeViewer; }
             set
             {
                 if (sessionTreeViewer != value)
                 {
-                    if (sessionTreeViewer != null && Items.Contains(sessionTreeViewer))
-                        uiItems.Remove(sessionTreeViewer);
+                    IBackendItem oldItem = sessionTreeViewer as IBackendItem;
+                    if (oldItem != null && Items.Contains(oldItem))
+                        uiItems.Remove(oldItem);
                     sessionTreeViewer = value;
-                    if (sessionTreeViewer != null)
-                        uiItems.Add(sessionTreeViewer);
+                    IBackendItem newItem = sessionTreeViewer as IBackendItem;
+                    if (newItem != null)
+                        uiItems.Add(newItem);
                 }
             }
         }

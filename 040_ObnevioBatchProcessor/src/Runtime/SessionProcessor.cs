@@ -561,7 +561,7 @@ namespace Obnevio.BatchProcessor.Runtime
             {
                 if (BPManager.Instance.Options.ShowRevisionPaneOnNew)
                 {
-                    ISessionTreeViewer trv = BPManager.Instance.SessionTreeViewer;
+                    ISessionTreeViewer trv = BPManager.Instance.SessionTree;
                     if (trv != null && trv.ToggleState != TreeToggleState.Split)
                     {
                         trv.ToggleState = TreeToggleState.Revision;
@@ -1656,7 +1656,8 @@ namespace Obnevio.BatchProcessor.Runtime
             if (BPManager.Instance.SessionTreeViewer != null)
             {
                 BPManager.Instance.SessionTreeViewer.SetSession(session);
-                BPManager.Instance.SessionTreeViewer.Visible = (session != null);
+                if (BPManager.Instance.SessionTree != null)
+                    BPManager.Instance.SessionTree.Visible = (session != null);
                 BPManager.Instance.SessionTreeViewer.SelectedItem = StartupItem;
             }
 
