@@ -25,6 +25,15 @@ namespace Obnevio.BatchProcessor.ComponentModel
         {
         }
 
+        /// <summary>
+        /// A zone with the annotation id given (that of the zone it copies).
+        /// </summary>
+        public Zone(int id, Point location, Size size, string name)
+            : this(location, size, name)
+        {
+            Id = id;
+        }
+
         public Zone(Point location, Size size, ZoneExUnitEnum unitType, bool isPersistent, string name)
             : base(location, size)
         {

@@ -50,6 +50,11 @@ namespace Obnevio.BatchProcessor.ComponentModel
         {
         }
 
+        public ZoneCollection(object owner)
+            : base(owner)
+        {
+        }
+
         public ZoneCollection(object owner, ZonePropertiesTemplate propertiesTemplate)
             : base(owner, propertiesTemplate)
         {
