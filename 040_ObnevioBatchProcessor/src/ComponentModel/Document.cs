@@ -412,20 +412,9 @@ namespace Obnevio.BatchProcessor.ComponentModel
 
         // The members below make this the capture model's IDocument, the kind of document the
         // session processor, folders and designers hand on; they keep their values as set.
-        private string documentFolderPath;
-        private readonly TokenDictionary documentTokens = new TokenDictionary();
         private byte documentClassId;
-        private SendingDocumentOptions documentSendingOptions;
         private MetadataUpdateOptions documentMetadataUpdateOptions;
         private UpdatePageOptions documentUpdatePageOptions;
-        private bool documentIsBookmarked;
-        private bool documentHasBookmarkedPages;
-
-        string IDocument.FolderPath
-        {
-            get { return documentFolderPath; }
-            set { documentFolderPath = value; }
-        }
 
         IEnumerable<Page> IDocument.Pages
         {
@@ -440,11 +429,6 @@ namespace Obnevio.BatchProcessor.ComponentModel
                 tags = value;
                 SetItemParent( tags );
             }
-        }
-
-        TokenDictionary IDocument.Tokens
-        {
-            get { return documentTokens; }
         }
 
         byte IDocument.DocumentClassId
@@ -463,12 +447,6 @@ namespace Obnevio.BatchProcessor.ComponentModel
             }
         }
 
-        SendingDocumentOptions IDocument.SendingDocumentOptions
-        {
-            get { return documentSendingOptions; }
-            set { documentSendingOptions = value; }
-        }
-
         MetadataUpdateOptions IDocument.MetadataUpdateOptions
         {
             get { return documentMetadataUpdateOptions; }
@@ -483,14 +461,9 @@ namespace Obnevio.BatchProcessor.ComponentModel
 
         bool IDocument.HasBookmarkedPages
         {
-            get { return documentHasBookmarkedPages; }
-            set { documentHasBookmarkedPages = value; }
-        }
-
-        bool IBookmark.IsBookmarked
-        {
-            get { return documentIsBookmarked; }
-            set { documentIsBookmarked = value; }
+            get { return HasBookmarkedPages; }
+            // The flag follows the pages' own bookmarks, so there is nothing to set.
+            set { }
         }
 
         /// <summary>
@@ -502,7 +475,7 @@ namespace Obnevio.BatchProcessor.ComponentModel
             if( properties != null )
             {
                 Name = properties.DocumentName;
-                documentFolderPath = properties.FolderPath;
+                FolderPath = properties.FolderPath;
                 MarkModified();
             }
         }
@@ -545,7 +518,7 @@ namespace Obnevio.BatchProcessor.ComponentModel
             }
             documentProperties.ParentFolder = new FolderProperties();
             Folder folder = Parent as Folder;
-            documentProperties.ParentFolder.Name = folder != null ? folder.Name : ( documentFolderPath ?? string.Empty );
+            documentProperties.ParentFolder.Name = folder != null ? folder.Name : ( FolderPath ?? string.Empty );
             return documentProperties;
         }
 
