@@ -111,10 +111,9 @@ namespace Obnevio.BatchProcessor.ComponentModel
             foreach (object item in items)
             {
                 IDocument document = item as IDocument;
-                Document batchDocument = item as Document;
-                if (document != null || batchDocument != null)
+                if (document != null)
                 {
-                    if ((document != null ? document.DocumentClass : batchDocument.DocumentClass) == documentClass)
+                    if (document.DocumentClass == documentClass)
                         return true;
                 }
                 else if ((item is Repository || item is Folder) && HasDocumentOfClass((System.Collections.IEnumerable)item, documentClass))

@@ -140,8 +140,6 @@ namespace Obnevio.BatchProcessor.ComponentModel
             int index = 0;
             if (Parent is IDocument)
                 index = ((IDocument)Parent).IndexOf(this) + 1;
-            else if (Parent is Document)
-                index = ((Document)Parent).IndexOf(this) + 1;
             if (index > 0)
                 writer.WriteAttributeString("PageNumber", index.ToString());
             if (IsBookmarked)
