@@ -240,7 +240,7 @@ namespace Obnevio.BatchProcessor
     /// <param name="pageNumber">Page number to view</param>
     protected virtual void GotoPage(int pageNumber)
     {
-      Document doc = BPManager.Instance.CurrentItem as Document;
+      IDocument doc = BPManager.Instance.CurrentItem as IDocument;
       if (doc != null)
       {
         // The page number is 1-based. Numbers past the end go to the last page, and zero goes to
@@ -291,7 +291,7 @@ namespace Obnevio.BatchProcessor
           BPManager.Instance.Navigator.NavigatePage(false);
           break;
         case "Navigate.FirstPage":
-          Document doc = BPManager.Instance.CurrentItem as Document;
+          IDocument doc = BPManager.Instance.CurrentItem as IDocument;
           if (doc != null && doc.Count > 0)
           {
             Page page = doc[0];
@@ -299,7 +299,7 @@ namespace Obnevio.BatchProcessor
           }
           break;
         case "Navigate.LastPage":
-          Document lastDoc = BPManager.Instance.CurrentItem as Document;
+          IDocument lastDoc = BPManager.Instance.CurrentItem as IDocument;
           if (lastDoc != null && lastDoc.Count > 0)
           {
             Page page = lastDoc[lastDoc.Count - 1];
@@ -307,7 +307,7 @@ namespace Obnevio.BatchProcessor
           }
           break;
         case "Navigate.GotoPage":
-          Document goDoc = BPManager.Instance.CurrentItem as Document;
+          IDocument goDoc = BPManager.Instance.CurrentItem as IDocument;
           // ShowGotoPageDialog returns the index it was given here, so this only reselects the
           // current page unless a subclass overrides it.
           if (goDoc != null && goDoc.Count != 0)
@@ -365,7 +365,7 @@ namespace Obnevio.BatchProcessor
           e.Enabled = BPManager.Instance.Navigator.CanNavigateDocument(false/* forward */, false);
           break;
         case "Navigate.GotoPage":
-          Document goDoc = BPManager.Instance.CurrentItem as Document;
+          IDocument goDoc = BPManager.Instance.CurrentItem as IDocument;
           e.Enabled = goDoc != null;
           if (goDoc != null)
           {
@@ -378,15 +378,17 @@ namespace Obnevio.BatchProcessor
               currentPageIndex = goDoc.IndexOf(currentPage) + 1;
             }
             // With PageOffset 2 on page 3, the resource format gets the arguments 3 and 5.
-            // GotoPageTextChanged later reads only the first number back.
-            if (goDoc.PageOffset == 0)
+            // GotoPageTextChanged later reads only the first number back. Only the base document
+            // has a page offset.
+            int pageOffset = goDoc is Document ? ((Document)goDoc).PageOffset : 0;
+            if (pageOffset == 0)
             {
               ((Project.CommandText)e).SelectedText = currentPageIndex.ToString();
             }
             else
             {
               ((Project.CommandText)e).SelectedText =
-                String.Format(Resources.GotoNavigateTextBoxWithPageOffset, currentPageIndex, currentPageIndex + goDoc.PageOffset);
+                String.Format(Resources.GotoNavigateTextBoxWithPageOffset, currentPageIndex, currentPageIndex + pageOffset);
             }
           }
           else
@@ -395,7 +397,7 @@ namespace Obnevio.BatchProcessor
           }
           break;
         case "Navigate.FirstPage":
-          Document doc = BPManager.Instance.CurrentItem as Document;
+          IDocument doc = BPManager.Instance.CurrentItem as IDocument;
           if (doc != null)
           {
             Page currentPage = BPManager.Instance.CurrentPage;
@@ -408,7 +410,7 @@ namespace Obnevio.BatchProcessor
           }
           break;
         case "Navigate.LastPage":
-          Document lastDoc = BPManager.Instance.CurrentItem as Document;
+          IDocument lastDoc = BPManager.Instance.CurrentItem as IDocument;
           if (lastDoc != null)
           {
             Page currentPage = BPManager.Instance.CurrentPage;

@@ -324,7 +324,7 @@ namespace Obnevio.BatchProcessor
           e.Enabled = target.CanDelete();
           break;
         case "Edit.DeletePage":
-          if (!(BPManager.Instance.CurrentItem is Document))
+          if (!(BPManager.Instance.CurrentItem is IDocument))
           {
             e.Enabled = false;
             break;
@@ -475,7 +475,7 @@ namespace Obnevio.BatchProcessor
       }
       if (deleteIt)
       {
-        Document doc = BPManager.Instance.CurrentItem as Document;
+        IDocument doc = BPManager.Instance.CurrentItem as IDocument;
         // If every page is selected, the whole document is deleted instead of leaving an empty
         // one.
         if (doc != null && doc.Count == deletedPages.Count)
@@ -519,7 +519,7 @@ namespace Obnevio.BatchProcessor
     /// <returns>A formated string</returns>
     protected virtual string FormatPageMessage(List<Page> pages)
     {
-      Document doc = BPManager.Instance.CurrentItem as Document;
+      IDocument doc = BPManager.Instance.CurrentItem as IDocument;
       if (doc == null)
       {
         return Resources.ConfirmDeletePage;

@@ -434,7 +434,7 @@ namespace Obnevio.BatchProcessor
 
     protected virtual bool CanRunProcess(CommandUpdateArgs args)
     {
-      return BPManager.Instance.CurrentPage != null || BPManager.Instance.CurrentItem is Document;
+      return BPManager.Instance.CurrentPage != null || BPManager.Instance.CurrentItem is IDocument;
     }
 
     protected virtual bool CanDeletePage(CommandUpdateArgs updateArgs)
@@ -444,7 +444,7 @@ namespace Obnevio.BatchProcessor
 
     protected virtual bool CanCreateDocument(CommandUpdateArgs args)
     {
-      Document createFromDoc = BPManager.Instance.CurrentItem as Document;
+      IDocument createFromDoc = BPManager.Instance.CurrentItem as IDocument;
       return createFromDoc != null && createFromDoc.Count != BPManager.Instance.SelectedPages.Count && BPManager.Instance.SelectedPages.Count > 0;
     }
 
@@ -455,7 +455,7 @@ namespace Obnevio.BatchProcessor
 
     protected virtual bool CanSplitDocument(CommandUpdateArgs args)
     {
-      Document splitDoc = BPManager.Instance.CurrentItem as Document;
+      IDocument splitDoc = BPManager.Instance.CurrentItem as IDocument;
       Page currentPage = BPManager.Instance.CurrentPage;
       return splitDoc != null && currentPage != null && currentPage.Parent == splitDoc && splitDoc[0] != currentPage;
     }
@@ -482,7 +482,7 @@ namespace Obnevio.BatchProcessor
           break;
         case "Action.MoveToNewFolder":
           // Document's folder has a parent repository
-          Document moveDoc = BPManager.Instance.CurrentItem as Document;
+          IDocument moveDoc = BPManager.Instance.CurrentItem as IDocument;
           if (moveDoc != null)
           {
             Folder folder = moveDoc.Parent as Folder;
@@ -496,12 +496,12 @@ namespace Obnevio.BatchProcessor
           break;
         case "Action.RunProcess":
           {
-            Document runProcessDoc = BPManager.Instance.CurrentItem as Document;
+            IDocument runProcessDoc = BPManager.Instance.CurrentItem as IDocument;
             e.Enabled = BPManager.Instance.CurrentPage != null || runProcessDoc != null;
           }
           break;
         case "Action.CreateDocument":
-          Document createFromDoc = BPManager.Instance.CurrentItem as Document;
+          IDocument createFromDoc = BPManager.Instance.CurrentItem as IDocument;
           if (createFromDoc != null)
           {
             // This is enabled only for some but not all pages. Taking every page would only copy
@@ -510,7 +510,7 @@ namespace Obnevio.BatchProcessor
           }
           break;
         case "Action.SplitDocument":
-          Document splitDoc = BPManager.Instance.CurrentItem as Document;
+          IDocument splitDoc = BPManager.Instance.CurrentItem as IDocument;
           Page currentPage = BPManager.Instance.CurrentPage;
           if (splitDoc != null && currentPage != null && currentPage.Parent == splitDoc)
           {
@@ -519,7 +519,7 @@ namespace Obnevio.BatchProcessor
           }
           break;
         case "Action.SplitDocumentHere":
-          Document splitHere = BPManager.Instance.CurrentItem as Document;
+          IDocument splitHere = BPManager.Instance.CurrentItem as IDocument;
           Page selectedPage = null;
           if (BPManager.Instance.SelectedPages.Count > 0)
           {
@@ -557,7 +557,7 @@ namespace Obnevio.BatchProcessor
           // A document can be stored only when it is valid and no store is in progress. Folders
           // and repositories are allowed even during a store. This reads CurrentItem without a
           // null check.
-          e.Enabled = ((!BPManager.Instance.SessionProcessor.IsStoring && BPManager.Instance.CurrentItem.ItemType == SessionItemType.Document && ((Document)BPManager.Instance.CurrentItem).IsValid)
+          e.Enabled = ((!BPManager.Instance.SessionProcessor.IsStoring && BPManager.Instance.CurrentItem.ItemType == SessionItemType.Document && ((IDocument)BPManager.Instance.CurrentItem).IsValid)
                        || BPManager.Instance.CurrentItem.ItemType == SessionItemType.Folder || BPManager.Instance.CurrentItem.ItemType == SessionItemType.Repository);
           break;
         case "Action.AddProcess":
@@ -712,7 +712,7 @@ namespace Obnevio.BatchProcessor
     /// </summary>
     private void OnMoveToNewFolder()
     {
-      Document doc = BPManager.Instance.CurrentItem as Document;
+      IDocument doc = BPManager.Instance.CurrentItem as IDocument;
       if (doc != null)
       {
         OnMoveToNewFolder(doc);
@@ -724,7 +724,7 @@ namespace Obnevio.BatchProcessor
     /// document to a new folder in the repository of the current document's folder.
     /// </summary>
     /// <param name="doc">The document to move</param>
-    protected virtual void OnMoveToNewFolder(Document doc)
+    protected virtual void OnMoveToNewFolder(IDocument doc)
     {
       Folder parentFolder = doc.Parent as Folder;
       if (parentFolder != null)
@@ -754,7 +754,7 @@ namespace Obnevio.BatchProcessor
     /// <param name="args">The click event arguements</param>
     protected virtual void OnRunProcess(object sender, CommandClickedArgs args)
     {
-      Document doc = BPManager.Instance.CurrentItem as Document;
+      IDocument doc = BPManager.Instance.CurrentItem as IDocument;
       Page page = null;
       if (doc == null)
       {
@@ -813,7 +813,7 @@ namespace Obnevio.BatchProcessor
     /// <param name="doc">The doc to run the process on</param>
     /// <param name="showWizard">If true show wizard if process supports one
     ///  if false simply configure with default settings</param>
-    protected virtual void OnRunProcess(object process, Document doc, bool showWizard)
+    protected virtual void OnRunProcess(object process, IDocument doc, bool showWizard)
     {
     }
     /// <summary>
@@ -841,7 +841,7 @@ namespace Obnevio.BatchProcessor
     /// <param name="fromContextMenu">True to use the first selected page</param>
     private void OnSplitDocumentFromPage(bool fromContextMenu)
     {
-      Document doc = BPManager.Instance.CurrentItem as Document;
+      IDocument doc = BPManager.Instance.CurrentItem as IDocument;
 
       // From the context menu the first selected page is used, so an empty selection would fail on
       // the index; the update rule disables the command in that case.
@@ -858,7 +858,7 @@ namespace Obnevio.BatchProcessor
     /// </summary>
     private void OnCreateDocumentFromPage()
     {
-      Document doc = BPManager.Instance.CurrentItem as Document;
+      IDocument doc = BPManager.Instance.CurrentItem as IDocument;
       List<Page> pages = new List<Page>(BPManager.Instance.SelectedPages);
       // Same rule as the update: at least one page, but not all of them.
       if (doc != null && pages.Count != 0 && pages.Count != doc.Count)
@@ -872,7 +872,7 @@ namespace Obnevio.BatchProcessor
     /// </summary>
     /// <param name="doc">Document with the pages</param>
     /// <param name="pages">Pages selected</param>
-    protected virtual void OnCreateDocumentFromPage(Document doc, List<Page> pages)
+    protected virtual void OnCreateDocumentFromPage(IDocument doc, List<Page> pages)
     {
       bool createIt = true;
       if (ShouldPromptToCreateDocument)
@@ -891,7 +891,7 @@ namespace Obnevio.BatchProcessor
 
         // The copy is made from the selected pages only, and the new document is added beside the
         // original under the same parent.
-        Document newDoc = doc.CreateCopy(true, true, pages);
+        IDocument newDoc = doc.CreateCopy(true, true, pages);
         BPManager.Instance.ItemProcessor.AddItem(doc.Parent, newDoc);
         BPManager.Instance.ItemProcessor.SelectItem(newDoc);
 
@@ -916,7 +916,7 @@ namespace Obnevio.BatchProcessor
     /// </summary>
     /// <param name="doc">The document to split</param>
     /// <param name="page">The page to start the new document with</param>
-    protected virtual void OnSplitDocumentFromPage(Document doc, Page page)
+    protected virtual void OnSplitDocumentFromPage(IDocument doc, Page page)
     {
       if (doc == null || page == null)
         return;
@@ -925,7 +925,7 @@ namespace Obnevio.BatchProcessor
       {
         // The copy is taken from startPage onward. For a 5-page document split at index 2, the new
         // document gets pages 3 to 5.
-        Document newDoc = doc.CreateCopy(true, true, startPage);
+        IDocument newDoc = doc.CreateCopy(true, true, startPage);
         bool selectAfterAdd = true;
         AddItemOptions args = new AddItemOptions() { SelectAfterAdd = selectAfterAdd };
         BPManager.Instance.ItemProcessor.AddItem(doc.Parent, newDoc, args);
