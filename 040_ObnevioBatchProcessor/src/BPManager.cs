@@ -990,7 +990,7 @@ namespace Obnevio.BatchProcessor
             IRevisionItem revisionItem = item as IRevisionItem;
             if (revisionItem != null)
             {
-                Document doc = revisionItem as Document;
+                IDocument doc = revisionItem as IDocument;
                 if (doc != null)
                 {
                     return CurrentSession.ClassManager[doc.DocumentClassName];

@@ -55,9 +55,9 @@ namespace Obnevio.BatchProcessor.Runtime
 			ISessionItem item = page as ISessionItem;
 			string parentName = string.Empty;
 			// The message uses the parent document's page count, not its name.
-			if (item.Parent is Document)
+			if (item.Parent is IDocument)
 			{
-				parentName = ((Document)item.Parent).Count.ToString();
+				parentName = ((IDocument)item.Parent).Count.ToString();
 			}
 			string message = string.Format(Resources.PageCreationMessage, parentName);
 			IOutputView view = GetOutputView();
