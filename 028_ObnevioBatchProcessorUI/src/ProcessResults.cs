@@ -381,6 +381,30 @@ namespace Obnevio.BatchProcessor.UI
             Refresh();
         }
 
+        /// <summary>
+        /// Selects, and scrolls to, the first shown message of the document with the key; an
+        /// empty key or one with no shown message leaves the selection as it is.
+        /// </summary>
+        public void Select(string keyToSelect)
+        {
+            if (InvokeRequired)
+            {
+                Invoke(new Action<string>(Select), keyToSelect);
+                return;
+            }
+            if (string.IsNullOrEmpty(keyToSelect))
+            {
+                return;
+            }
+            int rowIndex = visibleMessages.FindIndex(message => message.DocumentKey.ToString() == keyToSelect);
+            if (rowIndex >= 0)
+            {
+                messagesGrid.Rows[rowIndex].Selected = true;
+                messagesGrid.CurrentCell = messagesGrid.Rows[rowIndex].Cells[0];
+                messagesGrid.FirstDisplayedScrollingRowIndex = rowIndex;
+            }
+        }
+
         private void UpdateButtonText()
         {
             UpdateButtonText(OutputMessageType.Error);

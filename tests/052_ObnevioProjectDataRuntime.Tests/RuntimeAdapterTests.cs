@@ -58,7 +58,7 @@ namespace Obnevio.Project.Data.Runtime.Tests
         {
             SourceInformation source = new SourceInformation();
             source.DsnSource = DataSourceType.Direct;
-            source.AdapterType = new TypeConfigurationFile { Type = adapterType.AssemblyQualifiedName };
+            source.AdapterType = new TypeConfigurationFile { TypeName = adapterType.AssemblyQualifiedName };
             source.HostName = host;
             source.DatabaseName = database;
             source.UserName = User;

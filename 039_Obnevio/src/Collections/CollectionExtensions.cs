@@ -29,17 +29,6 @@ namespace Obnevio
         }
 
         /// <summary>
-        /// Whether the sequence holds no item.
-        /// </summary>
-        public static bool IsEmpty<T>(this IEnumerable<T> values)
-        {
-            using (IEnumerator<T> enumerator = values.GetEnumerator())
-            {
-                return !enumerator.MoveNext();
-            }
-        }
-
-        /// <summary>
         /// Whether the list holds the text, compared the given way.
         /// </summary>
         public static bool Contains(this IEnumerable<string> values, string value, StringComparison comparison)

@@ -66,7 +66,16 @@ namespace Obnevio.Configuration
         /// <summary>
         /// The assembly-qualified name of the configured type.
         /// </summary>
-        public string Type { get; set; }
+        public string TypeName { get; set; }
+
+        /// <summary>
+        /// The configured type, found by its name among the loaded and loadable assemblies; null
+        /// when it cannot be found.
+        /// </summary>
+        public System.Type Type
+        {
+            get { return TypeGetter.GetType(TypeName); }
+        }
 
         /// <summary>
         /// Where the file was found.
@@ -92,7 +101,7 @@ namespace Obnevio.Configuration
         /// </summary>
         public T CreateInstance<T>()
         {
-            object instance = Activator.CreateInstance(System.Type.GetType(Type, true));
+            object instance = Activator.CreateInstance(System.Type.GetType(TypeName, true));
             IInitConfig init = instance as IInitConfig;
             if (init != null)
             {
@@ -133,7 +142,7 @@ namespace Obnevio.Configuration
                             Category = reader.Value;
                             break;
                         case "Type":
-                            Type = reader.Value;
+                            TypeName = reader.Value;
                             break;
                         default:
                             otherAttributes[reader.Name] = reader.Value;
@@ -169,9 +178,9 @@ namespace Obnevio.Configuration
             {
                 writer.WriteAttributeString("Category", Category);
             }
-            if (Type != null)
+            if (TypeName != null)
             {
-                writer.WriteAttributeString("Type", Type);
+                writer.WriteAttributeString("Type", TypeName);
             }
             foreach (KeyValuePair<string, string> attribute in otherAttributes)
             {

@@ -6,7 +6,7 @@ namespace Obnevio.UI
     /// <summary>
     /// A set of externed functions from the win32 API.
     /// </summary>
-    public static class WinAPI
+    internal static class WinAPI
     {
         #region Windows Messages
 
@@ -279,7 +279,7 @@ namespace Obnevio.UI
         /// <summary>
         /// Stops the control from painting until ResumeDrawing.
         /// </summary>
-        public static void SuspendDrawing(System.Windows.Forms.Control control)
+        internal static void SuspendDrawing(System.Windows.Forms.Control control)
         {
             control.SuspendDrawing();
         }
@@ -287,7 +287,7 @@ namespace Obnevio.UI
         /// <summary>
         /// Lets the control paint again and repaints it.
         /// </summary>
-        public static void ResumeDrawing(System.Windows.Forms.Control control)
+        internal static void ResumeDrawing(System.Windows.Forms.Control control)
         {
             control.ResumeDrawing();
         }

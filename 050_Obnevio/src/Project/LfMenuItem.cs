@@ -677,7 +677,7 @@ namespace Obnevio.Project
         /// <param name="userData">Any data associated with this button, accessable through the <see cref="Command.ContextMenuObject"/>.</param>
         /// <param name="id">ID of the command</param>
         /// <returns></returns>
-        public static LfMenuItem CreateDynamicMenuItem(string text, string tooltip, Icon image, object userData, string id, CommandClickHandler clickHandler, CommandUpdateHandler updateHandler)
+        public static LfMenuItem CreateDynamicMenuItem(string text, string tooltip, Icon image, object userData, string id, CommandClickHandler clickHandler, CommandUpdateHandler updateHandler = null)
         {
             LfMenuItem newItem = new LfMenuItem();
 

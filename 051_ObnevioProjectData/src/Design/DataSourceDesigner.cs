@@ -148,7 +148,7 @@ namespace Obnevio.Project.Data.Design
                             // Construction or Initialize failures are shown to the user, not
                             // rethrown, and the attribute-based path is tried instead.
                             DataSourceDesigner dsd = (DataSourceDesigner)Activator.CreateInstance(innerType);
-                            dsd.Initialize(TypeGetter.GetType(typeConfigurationFile.Type));
+                            dsd.Initialize(typeConfigurationFile.Type);
                             return dsd;
                         }
                         catch (Exception ex)
@@ -161,11 +161,10 @@ namespace Obnevio.Project.Data.Design
 
             // Only reached when no configured designer was produced. Without a resolved adapter
             // type there is nothing to read attributes from.
-            Type adapterType = TypeGetter.GetType(typeConfigurationFile.Type);
-            if (adapterType == null)
-                throw new NotLocalizedException(string.Format("The data source type '{0}' could not be found.", typeConfigurationFile.Type));
+            if (typeConfigurationFile.Type == null)
+                throw new NotLocalizedException(string.Format("The data source type '{0}' could not be found.", typeConfigurationFile.TypeName));
 
-            return Create(adapterType);
+            return Create(typeConfigurationFile.Type);
         }
 
 
