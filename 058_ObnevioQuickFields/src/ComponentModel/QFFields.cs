@@ -51,6 +51,63 @@ namespace Obnevio.QuickFields.ComponentModel
         }
 
         /// <summary>
+        /// Gives these fields the template and the fields chosen in the metadata dialog: each chosen
+        /// field that the template lacks becomes an additional field. A field that already had a
+        /// design keeps it; a new field takes a copy of the design it was chosen with. With
+        /// keepValues, every field that stays keeps its value (else all values start over from the
+        /// template's defaults). The repository, when there is one, keeps the template and the
+        /// additional fields for the long term.
+        /// </summary>
+        public void ChangeTemplate(RepositoryInfo repository, TemplateProperties template, IEnumerable<Pair<FieldProperties, BPFieldDesign>> designedFields, bool keepValues)
+        {
+            IDictionary<string, BPFieldDesign> oldDesigns = GetFieldDesigns();
+            FieldValueStore oldValues = new FieldValueStore(this.FieldValueStore);
+            if (!keepValues)
+            {
+                this.FieldValueStore.Clear();
+            }
+
+            // The template setter keeps the values of its own fields and fills in their defaults.
+            Template = template ?? new TemplateProperties();
+            TemplateRequiredFields.Clear();
+            TemplateRequiredFields.AddRange(Template.TemplateRequiredFields);
+
+            List<FieldProperties> additionalFields = new List<FieldProperties>();
+            Dictionary<string, BPFieldDesign> newDesigns = new Dictionary<string, BPFieldDesign>();
+            foreach (Pair<FieldProperties, BPFieldDesign> designedField in designedFields)
+            {
+                FieldProperties field = designedField.First;
+                if (!Template.ContainsField(field.Name))
+                {
+                    additionalFields.Add(field);
+                    object[] values = null;
+                    if (keepValues && oldValues.TryGetValue(field.Name, out values))
+                    {
+                        this.FieldValueStore[field.Name] = values;
+                    }
+                }
+
+                string key = field.Name.ToLowerInvariant();
+                BPFieldDesign design = null;
+                if (!oldDesigns.TryGetValue(key, out design))
+                {
+                    design = designedField.Second != null ? CloneFieldDesign(designedField.Second) : CreateFieldDesign(field);
+                }
+                design.DesignedField = field;
+                design.IsTemplateRequiredField = TemplateRequiredFields.Contains(field.InvariantName);
+                newDesigns[key] = design;
+            }
+            AdditionalFields = additionalFields;
+            SetFieldDesigns(newDesigns);
+
+            if (repository != null)
+            {
+                repository.ArchiveTemplate(Template);
+                repository.ArchiveAdditionalFields(AdditionalFields);
+            }
+        }
+
+        /// <summary>
         /// Rebuilds the value store from the current field list. Whatever is returned is the set of
         /// old values that no field claimed.
         /// </summary>
