@@ -36,7 +36,7 @@ namespace Obnevio.QuickFields.Runtime
             // Focusing events are suspended only while a run-process item is selected. Any other
             // selection clears the flag, so it cannot stay on after the selection changes.
             bool suspendFocusingEvents = (item is RunProcessWrapper);
-            SessionTreeView sessionTreeView = BPManager.Instance.SessionTreeViewer as SessionTreeView;
+            SessionTreeViewer sessionTreeView = BPManager.Instance.SessionTreeViewer as SessionTreeViewer;
             // Supress the focus event because we cant clear focus because we need a round of Events 
             // event to finish before we can take focus
             if (sessionTreeView != null && suspendFocusingEvents)

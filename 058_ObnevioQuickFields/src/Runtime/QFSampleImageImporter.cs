@@ -125,7 +125,7 @@ namespace Obnevio.QuickFields.Runtime
             if (options == null)
                 options = new SampleImageImportOptions();
 
-            ItemViewer viewer = BPManager.Instance.ItemViewer;
+            Obnevio.UI.Viewer.IViewer viewer = BPManager.Instance.ItemViewer;
 
             ISessionItem selectedItem = null;
 
