@@ -165,9 +165,10 @@ namespace Obnevio.QuickFields {
             }
         }
 
-        internal static string ChangeTemplate {
+        internal static global::System.Drawing.Icon ChangeTemplate {
             get {
-                return ResourceManager.GetString("ChangeTemplate", resourceCulture);
+                object obj = ResourceManager.GetObject("ChangeTemplate", resourceCulture);
+                return ((global::System.Drawing.Icon)(obj));
             }
         }
 
@@ -1347,9 +1348,10 @@ namespace Obnevio.QuickFields {
             }
         }
 
-        internal static string FindDocuments {
+        internal static global::System.Drawing.Icon FindDocuments {
             get {
-                return ResourceManager.GetString("FindDocuments", resourceCulture);
+                object obj = ResourceManager.GetObject("FindDocuments", resourceCulture);
+                return ((global::System.Drawing.Icon)(obj));
             }
         }
 

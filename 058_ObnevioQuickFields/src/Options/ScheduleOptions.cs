@@ -360,7 +360,7 @@ namespace Obnevio.QuickFields.Options
 			{
 				// The prompt carries a don't-show-again option, so the notice may be skipped after
 				// the first time.
-				using (MessageBoxPrompt messageBoxPrompt = new MessageBoxPrompt("ShowNotSupportedNotice_SendOnSchedule", "NotSupportedNotice_SendOnSchedule", DialogResult.OK, dontShowAgain: true, MessageBoxIcon.Asterisk, MessageBoxButtons.OK, MessageBoxDefaultButton.Button1))
+				using (MessageBoxPrompt messageBoxPrompt = new MessageBoxPrompt("ShowNotSupportedNotice_SendOnSchedule", "NotSupportedNotice_SendOnSchedule", DialogResult.OK, isShown: true, MessageBoxIcon.Asterisk, MessageBoxButtons.OK, MessageBoxDefaultButton.Button1))
 				{
 					MessageBoxPrompt messageBoxPrompt2 = messageBoxPrompt;
 					messageBoxPrompt2.Show(this, Resources.NotSupportedNotice_SendOnSchedule, Resources.NotSupportedNotice_Title);

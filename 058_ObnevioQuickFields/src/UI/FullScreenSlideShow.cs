@@ -15,6 +15,8 @@ namespace Obnevio.QuickFields.UI
     {
         readonly PictureBox uxImage = new PictureBox();
         readonly Label uxLabel = new Label();
+        readonly Panel uxView = new Panel();
+        Obnevio.UI.ImageZoomFit zoomFit = Obnevio.UI.ImageZoomFit.FitHorizontally;
 
         public FullScreenSlideShow()
         {
@@ -23,22 +25,42 @@ namespace Obnevio.QuickFields.UI
             BackColor = Color.Black;
             ShowInTaskbar = false;
             KeyPreview = true;
-            uxImage.Dock = DockStyle.Fill;
+            uxView.Dock = DockStyle.Fill;
+            uxView.AutoScroll = true;
+            uxView.Controls.Add(uxImage);
+            uxView.Resize += (s, e) => LayoutImage();
             uxImage.SizeMode = PictureBoxSizeMode.Zoom;
             uxLabel.Dock = DockStyle.Bottom;
             uxLabel.ForeColor = Color.White;
             uxLabel.TextAlign = ContentAlignment.MiddleCenter;
             uxLabel.Height = 24;
-            Controls.Add(uxImage);
+            Controls.Add(uxView);
             Controls.Add(uxLabel);
             KeyDown += (s, e) => { if (e.KeyCode == Keys.Escape) Hide(); };
         }
 
-        /// <summary>A fit (to the page, width, height or window) scales the page to the screen; no zoom shows it at its own size, centred.</summary>
-        public void SetZoomFit(ImageZoomOption zoom)
+        /// <summary>The page fills the width of the screen (scrolling down when taller) or its height.</summary>
+        public void SetZoomFit(Obnevio.UI.ImageZoomFit zoom)
         {
-            bool fit = zoom != null && zoom.ZoomAction != ImageZoomOption.ZoomMethod.None;
-            uxImage.SizeMode = fit ? PictureBoxSizeMode.Zoom : PictureBoxSizeMode.CenterImage;
+            zoomFit = zoom;
+            LayoutImage();
+        }
+
+        /// <summary>Sizes the page to the chosen side of the screen, keeping its proportions, and centres it.</summary>
+        void LayoutImage()
+        {
+            Image image = uxImage.Image;
+            Size view = uxView.ClientSize;
+            uxView.AutoScrollPosition = Point.Empty;
+            if (image == null || image.Width == 0 || image.Height == 0)
+            {
+                uxImage.Bounds = new Rectangle(Point.Empty, view);
+                return;
+            }
+            Size size = zoomFit == Obnevio.UI.ImageZoomFit.FitVertically
+                ? new Size(Math.Max(1, (int)((long)image.Width * view.Height / image.Height)), view.Height)
+                : new Size(view.Width, Math.Max(1, (int)((long)image.Height * view.Width / image.Width)));
+            uxImage.Bounds = new Rectangle(Math.Max(0, (view.Width - size.Width) / 2), Math.Max(0, (view.Height - size.Height) / 2), size.Width, size.Height);
         }
 
         /// <summary>Shows the image file with its label.</summary>
@@ -54,6 +76,7 @@ namespace Obnevio.QuickFields.UI
             if (old != null)
                 old.Dispose();
             uxLabel.Text = label;
+            LayoutImage();
         }
 
         /// <summary>Reads the file into memory, so the file is not held open while shown.</summary>
