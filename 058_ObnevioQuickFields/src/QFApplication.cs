@@ -653,12 +653,12 @@ namespace Obnevio.QuickFields
                 // viewer
                 if (BPManager.Instance.ImageViewer != null)
                 {
-                    form.SetToolWindowState(BPManager.Instance.ImageViewer, DockingState.Docked);
+                    form.SetToolWindowState(BPManager.Instance.ImageViewer, ToolWindowState.Docked);
                     form.DockTo(BPManager.Instance.ImageViewer, null, DockLocation.Client);
                 }
                 else if (BPManager.Instance.ItemViewer != null)
                 {
-                    form.SetToolWindowState(BPManager.Instance.ItemViewer, DockingState.Docked);
+                    form.SetToolWindowState(BPManager.Instance.ItemViewer, ToolWindowState.Docked);
                     form.DockTo(BPManager.Instance.ItemViewer, null, DockLocation.Client);
                 }
 
