@@ -77,7 +77,7 @@ namespace Obnevio.BatchProcessor.ComponentModel
         /// OutputProcessType throws error 215. Every given property is then pushed into the output
         /// process.
         /// </summary>
-        public virtual void PrepareDocumentForStore( Document document, IDictionary<string, object> properties )
+        public virtual void PrepareDocumentForStore( IDocument document, IDictionary<string, object> properties )
         {
             if( outputProcess == null )
             {
@@ -116,7 +116,7 @@ namespace Obnevio.BatchProcessor.ComponentModel
             return outputProcess.StoreDocument( document, options );
         }
 
-        public virtual void StoreDocument( Document document )
+        public virtual void StoreDocument( IDocument document )
         {
             // Does nothing until PrepareDocumentForStore has created the adapter.
             if( outputProcess != null )
@@ -681,7 +681,7 @@ namespace Obnevio.BatchProcessor.ComponentModel
 
         public virtual void PrepareDocumentForStore( IDocument document, IDictionary<string, object> properties, Runtime.StoreDocumentOptions options )
         {
-            PrepareDocumentForStore( document as Document, properties );
+            PrepareDocumentForStore( document, properties );
         }
 
         public virtual void PrepareStoreDocumentOptions( Runtime.StoreDocumentOptions options )
