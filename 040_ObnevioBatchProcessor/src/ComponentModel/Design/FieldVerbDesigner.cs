@@ -29,7 +29,7 @@ namespace Obnevio.BatchProcessor.ComponentModel.Design
 
 		public abstract class FieldVerbDesignerBase : FieldVerbDesigner
 		{
-			protected abstract void CheckAndAddFieldVerb(FieldProperties field, Document document, BPItemDesigner designer, List<FieldVerb> verbs);
+			protected abstract void CheckAndAddFieldVerb(FieldProperties field, IDocument document, BPItemDesigner designer, List<FieldVerb> verbs);
 			protected abstract void CheckAndAddFieldVerb(FieldProperties field, DocumentClass documentClass, ISessionItem item, BPItemDesigner designer, List<FieldVerb> verbs);
 
 			/// <summary>
@@ -41,7 +41,7 @@ namespace Obnevio.BatchProcessor.ComponentModel.Design
 				List<FieldVerb> verbs = new List<FieldVerb>();
 				if (item.ItemType == SessionItemType.Document)
 				{
-					InitializeDocumentVerbs(item as Document, designer, verbs);
+					InitializeDocumentVerbs(item as IDocument, designer, verbs);
 				}
 				else
 				{
@@ -55,7 +55,7 @@ namespace Obnevio.BatchProcessor.ComponentModel.Design
 				return verbs.ToArray();
 			}
 
-			protected virtual void InitializeDocumentVerbs(Document document, BPItemDesigner designer, List<FieldVerb> verbs)
+			protected virtual void InitializeDocumentVerbs(IDocument document, BPItemDesigner designer, List<FieldVerb> verbs)
 			{
 				IList<FieldProperties> fields = this.GetDocumentFields(document);
 				if (fields != null)
@@ -98,7 +98,7 @@ namespace Obnevio.BatchProcessor.ComponentModel.Design
 			/// </summary>
 			/// <param name="document">The document to get the fields from</param>
 			/// <returns>Fields of the document's template</returns>
-			protected virtual IList<FieldProperties> GetDocumentFields(Document document)
+			protected virtual IList<FieldProperties> GetDocumentFields(IDocument document)
 			{
 				// Null is returned unless the document, its Fields and its Template are all set.
 				if (document != null)

@@ -18,7 +18,7 @@ namespace Obnevio.BatchProcessor.ComponentModel.Design
         /// A field can receive both verbs: the constrained verb when it has a regex, the required
         /// verb when it is required.
         /// </summary>
-        protected override void CheckAndAddFieldVerb(FieldProperties field, Document document, BPItemDesigner designer, List<FieldVerb> verbs)
+        protected override void CheckAndAddFieldVerb(FieldProperties field, IDocument document, BPItemDesigner designer, List<FieldVerb> verbs)
         {
             if (field != null && !String.IsNullOrEmpty(field.Regex)) 
             {

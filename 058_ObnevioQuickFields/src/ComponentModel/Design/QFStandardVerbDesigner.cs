@@ -47,7 +47,7 @@ namespace Obnevio.QuickFields.ComponentModel.Design
 		}
 
 
-		protected override void CheckAndAddFieldVerb(FieldProperties field, Document document, BPItemDesigner designer, List<FieldVerb> verbs)
+		protected override void CheckAndAddFieldVerb(FieldProperties field, IDocument document, BPItemDesigner designer, List<FieldVerb> verbs)
 		{
 			// The base verbs are added first, then the unverified verb and the zoom verb after
 			// them.
