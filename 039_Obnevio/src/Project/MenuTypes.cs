@@ -21,6 +21,13 @@ namespace Obnevio.Project
     /// </summary>
     public class LfMenuCollection : List<LfMenu>
     {
+        /// <summary>
+        /// The menu with the key, or else the first with the name; null when there is none.
+        /// </summary>
+        public LfMenu this[string keyOrName]
+        {
+            get { return Find(menu => menu.Key == keyOrName) ?? Find(menu => menu.Name == keyOrName); }
+        }
     }
 
     /// <summary>Names the menu that was added to or removed from a menu collection.</summary>
