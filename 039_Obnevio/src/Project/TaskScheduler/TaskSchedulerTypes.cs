@@ -33,15 +33,7 @@ namespace Obnevio.Project.TaskScheduler
         Saturday = 0x40,
         Weekdays = Monday | Tuesday | Wednesday | Thursday | Friday,
         Weekends = Sunday | Saturday,
-        AllDays = Weekdays | Weekends,
-        // The names other callers give the same days.
-        SundayFlag = Sunday,
-        MondayFlag = Monday,
-        TuesdayFlag = Tuesday,
-        WednesdayFlag = Wednesday,
-        ThursdayFlag = Thursday,
-        FridayFlag = Friday,
-        SaturdayFlag = Saturday
+        AllDays = Weekdays | Weekends
     }
 
     /// <summary>
