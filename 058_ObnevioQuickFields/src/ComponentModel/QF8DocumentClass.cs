@@ -58,7 +58,7 @@ namespace Obnevio.QuickFields.ComponentModel
             Border = 0, SelectionStyle = SelectionStyle.SelectEntireRow, TitleBorderOnly = false, TitleFontSize = 8f,
             MarginTop = 3, MarginBottom = 0, MarginLeft = 3, MarginRight = 3)]
         [Sortable(0)]
-        public virtual string DocumentName
+        public override string DocumentName
         {
             get
             {
