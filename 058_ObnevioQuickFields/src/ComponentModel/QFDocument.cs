@@ -332,7 +332,7 @@ namespace Obnevio.QuickFields.ComponentModel
 				var session = BPManager.Instance.CurrentSession;
 				if ( session == null )
 					return null;
-				return session.ClassManager.FindById<DocumentClass>( documentClassId );
+				return session.ClassManager.FindById( documentClassId );
 			}
 		}
 
