@@ -1488,7 +1488,7 @@ namespace Obnevio.BatchProcessor.UI
             if (message != null)
              {
                  // FindItem runs even when the message has a page key. The document is found
-                 // first, and then its pages are searched for the one whose PermanentKey matches.
+                 // first, and then its pages are searched for the one whose session key matches.
                  ISessionItem item = BPManager.Instance.ItemFinder.FindItem(message.DocumentKey.ToString());
                  // navigate to page if link is page and correct subdesigner is opened for select
                  if (message.PageNumberKey != Guid.Empty)
@@ -1500,7 +1500,7 @@ namespace Obnevio.BatchProcessor.UI
                          // goes there.
                          foreach (Page page in document.Pages)
                          {
-                             if (page.PermanentKey.ToString() == message.PageNumberKey.ToString())
+                             if (new Guid(((ISessionItem)page).Key) == message.PageNumberKey)
                              {
                                  item = page;
                                  break;

@@ -250,13 +250,29 @@ namespace Obnevio.BatchProcessor.ComponentModel
             get { return stats ?? (stats = new RevisionStats(this)); }
         }
 
+        private int permanentKey;
+        private static int lastPermanentKey;
+
         /// <summary>
-        /// The page's session key as a Guid, the key output messages name the page by.
+        /// The page's number that stays with it across saves (its PageId); keys read back raise the
+        /// last one given, so a new key never repeats one already in use.
         /// </summary>
         [Browsable(false)]
-        public System.Guid PermanentKey
+        public int PermanentKey
         {
-            get { return new System.Guid(((ISessionItem)this).Key); }
+            get { return permanentKey; }
+            set
+            {
+                permanentKey = value;
+                if (value > lastPermanentKey)
+                    lastPermanentKey = value;
+            }
+        }
+
+        /// <summary>Gives the page the next unused permanent key.</summary>
+        public void CreateNewPermanentKey()
+        {
+            permanentKey = System.Threading.Interlocked.Increment(ref lastPermanentKey);
         }
 
     }
