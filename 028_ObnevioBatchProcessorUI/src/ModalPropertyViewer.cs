@@ -509,6 +509,37 @@ namespace Obnevio.BatchProcessor.UI
             return;
         }
 
+        /// <summary>
+        /// Shows the value as the named property's value; nothing when the property is not shown.
+        /// </summary>
+        public void Load(string propertyName, object value)
+        {
+            PropertyEditPanel panel = PropertiesControl.GetProperty(propertyName);
+            if (panel == null)
+            {
+                return;
+            }
+            panel.EditControl.Value = value;
+            panel.EditControl.RefreshValue();
+        }
+
+        /// <summary>
+        /// Shows the item selected.
+        /// </summary>
+        public void SelectItem(ISessionItem selectedItem)
+        {
+            Item = selectedItem;
+        }
+
+        /// <summary>
+        /// Whether the shown properties may not be changed; they are disabled while read only.
+        /// </summary>
+        public bool ReadOnly
+        {
+            get { return !PropertiesControl.Enabled; }
+            set { PropertiesControl.Enabled = !value; }
+        }
+
         #endregion
 
         #region Wizard Related

@@ -928,6 +928,45 @@ namespace Obnevio.BatchProcessor.UI
         }
 
         /// <summary>
+        /// Whether the view shows itself when a message needs attention.
+        /// </summary>
+        public bool AutoShowEnabled { get; set; } = true;
+
+        public bool ContainsText
+        {
+            get { return this.TextLength > 0; }
+        }
+
+        /// <summary>
+        /// Asks for a file and writes the shown text to it, as rich text when that filter is chosen.
+        /// </summary>
+        public bool SaveToText()
+        {
+            BaseProject.ModalWindowDisplaying = true;
+            try
+            {
+                using (SaveFileDialog dialog = new SaveFileDialog())
+                {
+                    dialog.Filter = Resources.RichTextFileFilter;
+                    dialog.FilterIndex = 1;
+                    if (dialog.ShowDialog(this.FindForm()) != DialogResult.OK)
+                        return false;
+                    SaveFile(dialog.FileName, dialog.FilterIndex == 1 ? RichTextBoxStreamType.RichText : RichTextBoxStreamType.PlainText);
+                    return true;
+                }
+            }
+            catch (Exception e)
+            {
+                BaseProject.ShowErrorMessage(Resources.OutputView_SaveFailed, e);
+                return false;
+            }
+            finally
+            {
+                BaseProject.ModalWindowDisplaying = false;
+            }
+        }
+
+        /// <summary>
         /// Setting base.Visible raises VisibleChanged again. The flag lets the stored visibility be
         /// pushed back only once and then clears on that second event, which avoids a loop.
         /// </summary>

@@ -32,6 +32,21 @@ public interface IPropertyViewer : IBackendItemWithKey, IBackendItem
     void Load( bool fullReload );
 
     /// <summary>
+    /// Shows the value as the named property's value
+    /// </summary>
+    void Load( string propertyName, object value );
+
+    /// <summary>
+    /// Shows the item selected
+    /// </summary>
+    void SelectItem( ISessionItem selectedItem );
+
+    /// <summary>
+    /// Whether the shown properties may not be changed
+    /// </summary>
+    bool ReadOnly { get; set; }
+
+    /// <summary>
     /// Does the viewer support wizards?
     /// </summary>
     bool IsWizard { get; }

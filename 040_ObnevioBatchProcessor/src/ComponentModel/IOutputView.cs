@@ -54,4 +54,19 @@ public interface IOutputView: IOutputMessageView, IBackendItemWithKey, IBackendI
     /// </summary>
     /// <param name="message"></param>
     void Write( IEnumerable<string> message );
+
+    /// <summary>
+    /// Whether the view shows itself when a message needs attention
+    /// </summary>
+    bool AutoShowEnabled { get; set; }
+
+    /// <summary>
+    /// Lets the user save the shown text to a file; false when nothing was saved
+    /// </summary>
+    bool SaveToText();
+
+    /// <summary>
+    /// Whether the view shows any text
+    /// </summary>
+    bool ContainsText { get; }
 }
