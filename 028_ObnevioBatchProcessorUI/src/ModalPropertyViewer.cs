@@ -510,6 +510,14 @@ namespace Obnevio.BatchProcessor.UI
         }
 
         /// <summary>
+        /// Shows the named property's value anew from the shown object.
+        /// </summary>
+        public void Load(string propertyName)
+        {
+            PropertiesControl.UpdatePropertyValue(propertyName);
+        }
+
+        /// <summary>
         /// Shows the value as the named property's value; nothing when the property is not shown.
         /// </summary>
         public void Load(string propertyName, object value)

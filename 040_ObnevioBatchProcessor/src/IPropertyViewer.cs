@@ -32,6 +32,11 @@ public interface IPropertyViewer : IBackendItemWithKey, IBackendItem
     void Load( bool fullReload );
 
     /// <summary>
+    /// Shows the named property's value anew from the item
+    /// </summary>
+    void Load( string propertyName );
+
+    /// <summary>
     /// Shows the value as the named property's value
     /// </summary>
     void Load( string propertyName, object value );

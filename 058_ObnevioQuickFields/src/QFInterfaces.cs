@@ -25,7 +25,7 @@ namespace Obnevio.QuickFields
     /// </summary>
     public interface IElectronicDocument
     {
-        string ElectronicFile { get; }
+        string ElectronicFile { get; set; }
     }
 
     /// <summary>

@@ -34,6 +34,9 @@ namespace Obnevio.BatchProcessor.ComponentModel
         [NonSerialized]
         string password;
         public string Password { get { return password; } set { password = value; } }
+        /// <summary>Whether a derived profile keeps its password for this run only (set by the profile that asks for it).</summary>
+        [NonSerialized]
+        protected bool securePassword;
         /// <summary>The program the connection is opened for, as the repository shows it.</summary>
         public string ApplicationName { get; set; }
         /// <summary>Whether the user signs in each time (the password is not saved).</summary>

@@ -712,7 +712,7 @@ namespace Obnevio.QuickFields.Runtime
 
 		protected override bool OnStoreFolder(Folder folder, StoreDocumentOptions options)
 		{
-			if ((folder.ItemType == SessionItemType.UnidentifiedFolder) &&
+			if ((((ISessionItem)folder).ItemType == SessionItemType.UnidentifiedFolder) &&
 				(!QFLicenseManager.HasFeature("Unidentified Classification")))
 			{
 				return false;
@@ -734,7 +734,7 @@ namespace Obnevio.QuickFields.Runtime
 				this.isRescanning = true;
 
 				string documentKey = parentDocument.Id;
-				string pageKey = page.Id;
+				string pageKey = ((IStorageItem)page).Id;
 
 				string pageXml = BPManager.Instance.CurrentSession.EngineManager.CurrentEngine.ScanSinglePage();
 
