@@ -185,6 +185,38 @@ namespace Obnevio.Connection.Web
         }
 
         /// <summary>
+        /// As the other overload; the web service takes no page-merge or metadata-update options, so
+        /// pageOptions and metaOptions are not sent. pageStored is called after each page imported.
+        /// </summary>
+        public DocumentStoreResult<DocumentProperties> CreateDocument(
+            DocumentProperties document,
+            FolderProperties parentFolder,
+            CreateDocumentOptions options,
+            UpdatePageOptions pageOptions,
+            MetadataUpdateOptions metaOptions,
+            bool silent,
+            Obnevio.BatchProcessor.Scanning.Output.ScanningOutputEvents.OnPageStoredEventHandler pageStored)
+        {
+            return CreateDocument(document, parentFolder, options, silent, pageStored == null ? null : new PageStoredEvents(pageStored));
+        }
+
+        /// <summary>Hands each stored page on to an OnPageStored handler.</summary>
+        class PageStoredEvents : IDocumentStoreEvents
+        {
+            readonly Obnevio.BatchProcessor.Scanning.Output.ScanningOutputEvents.OnPageStoredEventHandler handler;
+
+            public PageStoredEvents(Obnevio.BatchProcessor.Scanning.Output.ScanningOutputEvents.OnPageStoredEventHandler handler)
+            {
+                this.handler = handler;
+            }
+
+            public void FireOnPageStored(string documentName, int pageNumber)
+            {
+                handler(documentName, pageNumber);
+            }
+        }
+
+        /// <summary>
         /// When working with a web-services adapter, we need to make sure that the
         /// string representations of each date time field value uses the locale of the server
         /// machine, NOT the locale of our own machine.

@@ -238,6 +238,10 @@ namespace Obnevio.BatchProcessor.ComponentModel
     {
         Obnevio.BatchProcessor.Runtime.DocumentStoreResult<FolderProperties> CreateFolder(FolderProperties folder, CreateFolderOptions options);
         Obnevio.BatchProcessor.Runtime.DocumentStoreResult<DocumentProperties> CreateDocument(DocumentProperties document, FolderProperties parentFolder, CreateDocumentOptions options, bool silent, IDocumentStoreEvents storeEvents);
+        /// <summary>Stores a document, merging its pages and field values into an existing one by the options; pageStored is called after each page.</summary>
+        Obnevio.BatchProcessor.Runtime.DocumentStoreResult<DocumentProperties> CreateDocument(DocumentProperties document, FolderProperties parentFolder, CreateDocumentOptions options, UpdatePageOptions pageOptions, MetadataUpdateOptions metaOptions, bool silent, Obnevio.BatchProcessor.Scanning.Output.ScanningOutputEvents.OnPageStoredEventHandler pageStored);
+        /// <summary>Forgets what the store kept from earlier documents.</summary>
+        void ClearCache();
     }
 
     /// <summary>A lock on a repository entry, released when disposed.</summary>

@@ -281,6 +281,11 @@ namespace Obnevio.BatchProcessor.ComponentModel
         IEnumerable<VolumeProperties> Volumes { get; }
         IEnumerable<TemplateProperties> Templates { get; }
         IEnumerable<TagProperties> Tags { get; }
+        IEnumerable<FieldProperties> Fields { get; }
+        /// <summary>The field's definition read again from the repository, or the error that kept it from being read.</summary>
+        UpdateResult<FieldProperties> UpdateField(FieldProperties field);
+        /// <summary>The entry matched again against the repository (id, name, path), or the error.</summary>
+        UpdateResult<EntryProperties> UpdateEntry(EntryProperties entry, UpdateEntryFlags flags);
         TemplateProperties RetrieveFullTemplate(TemplateProperties template, bool getEditableFields, bool getCreatableFields, FieldValueStore fieldValues = null);
         /// <summary>Applies the repository's form-field rules after a field's value changed; the ids of the fields they changed.</summary>
         IList<int> UpdateFormFields(TemplateProperties template, FieldValueStore fieldStore, FieldProperties updatedField, object[] fieldValue, int index, bool updateParent);

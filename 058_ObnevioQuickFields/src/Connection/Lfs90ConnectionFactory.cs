@@ -4,6 +4,7 @@ using System.IO;
 using System.Windows.Forms;
 
 using Obnevio.BatchProcessor.Runtime;
+using OnPageStoredEventHandler = Obnevio.BatchProcessor.Scanning.Output.ScanningOutputEvents.OnPageStoredEventHandler;
 using Obnevio.ComponentModel;
 using Lf = Obnevio.RepositoryAccess;
 
@@ -162,6 +163,43 @@ namespace Obnevio.BatchProcessor.ComponentModel
                     while (reader.Read())
                         tags.Add(TagProperties.Create(reader.Item.Id, reader.Item.Name, reader.Item.Description, reader.Item.IsSecure, reader.Item.Name));
                 return tags;
+            }
+        }
+
+        /// <summary>Every field the repository defines.</summary>
+        public IEnumerable<FieldProperties> Fields
+        {
+            get
+            {
+                List<FieldProperties> fields = new List<FieldProperties>();
+                using (Lf.FieldInfoReader reader = Lf.Field.EnumAll(session))
+                    while (reader.Read())
+                        fields.Add(Lfs90Connection.ToFieldProperties(reader.Item, false, 0));
+                return fields;
+            }
+        }
+
+        /// <summary>
+        /// Reads a field's definition again from the repository, by id, else by name; the field
+        /// returned replaces the one given. The error when the repository has no such field.
+        /// </summary>
+        public UpdateResult<FieldProperties> UpdateField(FieldProperties field)
+        {
+            try
+            {
+                Lf.FieldInfo info = field.Id > 0 ? Lf.Field.GetInfo(field.Id, session) : Lf.Field.GetInfo(field.Name, session);
+                FieldProperties updated = Lfs90Connection.ToFieldProperties(info, field.IsRequired, field.GroupId);
+                updated.Rank = field.Rank;
+                UpdateResults results = UpdateResults.DestroyingUpdate;
+                if (field.Id != updated.Id)
+                    results |= UpdateResults.IDUpdated;
+                if (field.Name != updated.Name)
+                    results |= UpdateResults.NameUpdated;
+                return new UpdateResult<FieldProperties>(updated, results, UpdateProperties.None);
+            }
+            catch (Exception ex)
+            {
+                return new UpdateResult<FieldProperties>(field, ex);
             }
         }
 
@@ -356,6 +394,21 @@ namespace Obnevio.BatchProcessor.ComponentModel
 
         public DocumentStoreResult<DocumentProperties> CreateDocument(DocumentProperties document, FolderProperties parentFolder, CreateDocumentOptions options, bool silent, IDocumentStoreEvents storeEvents)
         {
+            return CreateDocument(document, parentFolder, options, null, null, silent, storeEvents == null ? null : new OnPageStoredEventHandler(storeEvents.FireOnPageStored));
+        }
+
+        /// <summary>This store keeps nothing between documents but its signed-in session: there is no cache to clear.</summary>
+        public void ClearCache()
+        {
+        }
+
+        /// <summary>
+        /// Stores the document as the other overload does; into an existing document its pages go as
+        /// pageOptions merge them and its field values as metaOptions say (null: pages appended,
+        /// values overwritten). pageStored is called after each page stored.
+        /// </summary>
+        public DocumentStoreResult<DocumentProperties> CreateDocument(DocumentProperties document, FolderProperties parentFolder, CreateDocumentOptions options, UpdatePageOptions pageOptions, MetadataUpdateOptions metaOptions, bool silent, OnPageStoredEventHandler pageStored)
+        {
             DocumentStoreResult<DocumentProperties> result = new DocumentStoreResult<DocumentProperties> { Item = document, Server = info.Profile.Server, UserName = Session.UserName };
             try
             {
@@ -372,32 +425,47 @@ namespace Obnevio.BatchProcessor.ComponentModel
                 {
                     if (document.Template != null && !document.Template.IsEmptyTemplate)
                     {
+                        bool merge = !result.CreatedNew && metaOptions != null;
+                        Lf.FieldValueCollection existing = merge ? stored.GetFieldValues() : null;
                         Lf.FieldValueCollection values = new Lf.FieldValueCollection();
                         foreach (KeyValuePair<string, object[]> value in document.FieldValues)
                         {
                             FieldProperties field = document.Template.GetFieldByName(value.Key);
-                            if (value.Value == null || value.Value.Length == 0)
+                            bool multiValued = field != null && field.IsMultiValued;
+                            object[] newValue = value.Value;
+                            if (merge && existing.ContainsField(value.Key))
+                                newValue = MergeFieldValue(metaOptions, value.Key, multiValued, ToValues(existing[value.Key]), newValue);
+                            if (newValue == null || newValue.Length == 0)
                                 continue;
-                            values[value.Key] = field != null && field.IsMultiValued ? (object)value.Value : value.Value[0];
+                            values[value.Key] = multiValued ? (object)newValue : newValue[0];
                         }
-                        stored.SetTemplate(document.Template.Name, values);
+                        string templateName = merge && metaOptions.PreserveTemplate && !String.IsNullOrEmpty(stored.TemplateName) ? stored.TemplateName : document.Template.Name;
+                        stored.SetTemplate(templateName, values);
                     }
                     foreach (string tag in document.TagValues.TagNames)
                         stored.AssignTag(Lf.Tag.GetInfo(tag, Session), document.TagValues[tag]);
                     stored.Save();
 
+                    UpdatePageOptions.MergeAction action = pageOptions == null ? UpdatePageOptions.MergeAction.Append : pageOptions.PagesMergeAction;
+                    if (!result.CreatedNew && stored.PageCount > 0 && (pageOptions == null || pageOptions.StorePages)
+                        && action != UpdatePageOptions.MergeAction.Append && action != UpdatePageOptions.MergeAction.Prepend)
+                        stored.DeletePages(new Lf.PageRange(1, stored.PageCount));
                     int pageNumber = document.PageNumber;
-                    foreach (LfPage page in document.PageStore)
+                    int inserted = 0;
+                    foreach (LfPage page in (pageOptions == null || pageOptions.StorePages) ? document.PageStore : new PageStore())
                     {
-                        Lf.PageInfo stored_page = stored.AppendPage();
-                        WritePart(stored_page, Lf.PagePart.Image, page.ImagePath);
-                        WritePart(stored_page, Lf.PagePart.Locations, page.LocationsPath);
-                        if (!String.IsNullOrEmpty(page.TextPath) && File.Exists(page.TextPath))
+                        Lf.PageInfo stored_page = action == UpdatePageOptions.MergeAction.Prepend && !result.CreatedNew ? stored.InsertPage(++inserted) : stored.AppendPage();
+                        if (pageOptions == null || pageOptions.StorePageImage)
+                        {
+                            WritePart(stored_page, Lf.PagePart.Image, page.ImagePath);
+                            WritePart(stored_page, Lf.PagePart.Locations, page.LocationsPath);
+                        }
+                        if ((pageOptions == null || pageOptions.StorePageText) && !String.IsNullOrEmpty(page.TextPath) && File.Exists(page.TextPath))
                             using (TextWriter writer = stored_page.WriteTextPagePart())
                                 writer.Write(File.ReadAllText(page.TextPath));
                         pageNumber++;
-                        if (storeEvents != null)
-                            storeEvents.FireOnPageStored(document.Name, pageNumber);
+                        if (pageStored != null)
+                            pageStored(document.Name, pageNumber);
                     }
                 }
                 finally
@@ -413,6 +481,39 @@ namespace Obnevio.BatchProcessor.ComponentModel
                 result.Errors.Add(e);
             }
             return result;
+        }
+
+        /// <summary>The values a field of an existing document keeps, by the field's overwrite option.</summary>
+        static object[] MergeFieldValue(MetadataUpdateOptions metaOptions, string fieldName, bool multiValued, object[] existing, object[] value)
+        {
+            MetadataUpdateOptions.FieldOverwriteOptions option;
+            if (!(multiValued ? metaOptions.MultiValueFieldExceptions : metaOptions.FieldExceptions).TryGetValue(fieldName, out option))
+                option = multiValued ? metaOptions.MVFieldOptions : metaOptions.FieldOptions;
+            bool noValue = value == null || value.Length == 0;
+            switch (option)
+            {
+                case MetadataUpdateOptions.FieldOverwriteOptions.OverwriteIfNotEmpty:
+                    return noValue ? existing : value;
+                case MetadataUpdateOptions.FieldOverwriteOptions.RetainExisting:
+                    return existing;
+                case MetadataUpdateOptions.FieldOverwriteOptions.RetainExistingIfNotEmpty:
+                    return existing.Length == 0 ? value : existing;
+                case MetadataUpdateOptions.FieldOverwriteOptions.Append:
+                    if (!multiValued || noValue)
+                        return noValue ? existing : value;
+                    List<object> all = new List<object>(existing);
+                    all.AddRange(value);
+                    return all.ToArray();
+                default:
+                    return value;
+            }
+        }
+
+        static object[] ToValues(object value)
+        {
+            if (value == null || (value as string) == String.Empty)
+                return new object[0];
+            return value as object[] ?? new[] { value };
         }
 
         static void WritePart(Lf.PageInfo page, Lf.PagePart part, string path)

@@ -9,6 +9,7 @@ using Obnevio.BatchProcessor.ComponentModel;
 using Obnevio.BatchProcessor;
 using Globalization = System.Globalization;
 using Base = Obnevio.Base;
+using OnPageStoredEventHandler = Obnevio.BatchProcessor.Scanning.Output.ScanningOutputEvents.OnPageStoredEventHandler;
 namespace Obnevio.QuickFields.Runtime
 {
 	public class QFOutputProcess : IOutputProcess, IDisposable, IOutputProcessEvents
