@@ -358,6 +358,12 @@ namespace Obnevio.BatchProcessor.UI
         private System.ComponentModel.IContainer components;
         private ControlWithTokens uxTokenControl;
         private SelneDorBox uxDocumentName;
+
+        /// <summary>The text box holding the document name.</summary>
+        protected SelneDorBox DocumentNameTextBox
+        {
+            get { return uxDocumentName; }
+        }
         private System.Windows.Forms.PictureBox uxErrorBox;
         private System.Windows.Forms.ToolTip uxToolTip;
 

@@ -30,6 +30,12 @@ namespace Obnevio.BatchProcessor.UI
 
         private System.ComponentModel.IContainer components;
         private Obnevio.UI.SelneDorBox uxFolderPath;
+
+        /// <summary>The text box holding the folder path.</summary>
+        protected Obnevio.UI.SelneDorBox FolderPathTextBox
+        {
+            get { return uxFolderPath; }
+        }
         private Obnevio.UI.EvsaTroLabel uxBrowseLink;
         private Obnevio.UI.ControlWithTokens uxTokenControl;
 

@@ -465,6 +465,21 @@ namespace Obnevio.UI
 		}
 
 		/// <include file='EntDocs.xml' path='doc/members/member[@name="SelneDorBox.InsertText(System.String)"]/*'/>
+		/// <summary>
+		/// The plain box keeps no cache of the tokens in its text: there is nothing to clear.
+		/// </summary>
+		public void ResetTokenCache()
+		{
+		}
+
+		/// <summary>
+		/// Has the text's handlers check the text again (such as its tokens against changed fields).
+		/// </summary>
+		public void ReparseTokens()
+		{
+			OnTextChanged(EventArgs.Empty);
+		}
+
 		public void InsertText(string text)
 		{
 			InsertText(text, SelectionStart, SelectionLength);

@@ -133,6 +133,14 @@ namespace Obnevio.BatchProcessor.ComponentModel
         }
 
         /// <summary>
+        /// Marks the session modified for a change of its engine, which is no session item.
+        /// </summary>
+        public void MarkModified(EngineProxy engine)
+        {
+            MarkModified((ISessionItem)null);
+        }
+
+        /// <summary>
         /// Called when the session's modified flag changes.
         /// </summary>
         protected virtual void OnModifiedChanged()

@@ -76,7 +76,7 @@ namespace Obnevio.QuickFields.UI.Display
 			IAnnotationViewer annotationService = serviceContainer.GetService(typeof(IAnnotationViewer)) as IAnnotationViewer;
 			if (annotationService == null)
 			{
-				annotationService = new AnnotationManagerEx();
+				annotationService = new BPAnnotationManager();
 				serviceContainer.AddService(typeof(IAnnotationViewer), annotationService);
 			}
 			BPManager.Instance.AnnotationManager.RegisterViewer(annotationService);
