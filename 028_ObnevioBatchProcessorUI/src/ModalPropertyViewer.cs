@@ -509,6 +509,25 @@ namespace Obnevio.BatchProcessor.UI
             return;
         }
 
+        private bool rtlLayout;
+
+        /// <summary>
+        /// Whether the viewer's children are laid out mirrored; a change mirrors them.
+        /// </summary>
+        [System.ComponentModel.Browsable(false)]
+        public bool RightToLeftLayout
+        {
+            get { return rtlLayout; }
+            set
+            {
+                if (rtlLayout != value)
+                {
+                    rtlLayout = value;
+                    Obnevio.UI.RtlConverter.ConvertChildren(this);
+                }
+            }
+        }
+
         /// <summary>
         /// Shows the named property's value anew from the shown object.
         /// </summary>
