@@ -386,7 +386,8 @@ namespace Obnevio.QuickFields
 
         protected virtual bool IsParamFlagged(string param)
         {
-            return !string.IsNullOrEmpty(param) && (param.StartsWith("-") || param.StartsWith("/"));
+            // where "/" starts a path (Mono on Unix), only "-" starts a switch
+            return !string.IsNullOrEmpty(param) && (param.StartsWith("-") || (param.StartsWith("/") && Path.DirectorySeparatorChar != '/'));
         }
         #endregion
     }

@@ -214,10 +214,14 @@ namespace Obnevio.QuickFields.Configuration
                         writer.WriteEndElement();
                     }
 
-                    using (new Mutex(true, "Quick Fields 8 Activation Mutex", out createdNew))
+                    using (Mutex mutex = new Mutex(true, "Quick Fields 8 Activation Mutex", out createdNew))
                     {
                         if (createdNew)
-                            File.Copy(tempFilePath, file.FullName, true);
+                        {
+                            // released, or the mutex outlives its handle (Mono) and no later save is written
+                            try { File.Copy(tempFilePath, file.FullName, true); }
+                            finally { mutex.ReleaseMutex(); }
+                        }
                     }
                 }
                 finally
@@ -261,7 +265,8 @@ namespace Obnevio.QuickFields.Configuration
                         {
                             if (mutex.WaitOne(5/*ms*/, false))
                             {
-                                File.Copy(filepath, tempFilePath, true);
+                                try { File.Copy(filepath, tempFilePath, true); }
+                                finally { mutex.ReleaseMutex(); }
                                 readFilePath = tempFilePath; // read from the temporary copy
                                 break; // stop while loop
                             }
