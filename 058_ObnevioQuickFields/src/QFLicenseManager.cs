@@ -296,11 +296,9 @@ namespace Obnevio.QuickFields
             {
                 if (!string.IsNullOrEmpty(information.LicenseFile))
                 {
-                    QFLicenseManager.LoadLicenseFile(information.LicenseFile);
-
-                    // An evaluation license loaded from a file is recorded as an error, but
-                    // processing continues.
-                    if (QFLicenseManager.IsEvaluationLicense)
+                    // A file that is missing or holds no entry for this product (leaving at most the
+                    // evaluation license) is recorded as an error, but processing continues.
+                    if (!QFLicenseManager.LoadLicenseFile(information.LicenseFile))
                     {
                         lastActivationError = ER.NewInvalidOperationException(105);
                     }

@@ -97,11 +97,23 @@ namespace Obnevio.QuickFields.Tests
         }
 
         [Fact]
+        public void ALicenceFileForAnotherProductLeavesTheInstallInvalid()
+        {
+            string licenseFile = MakeLicenceFile(5);
+            Assert.False(QFLicenseManager.ValidateLicenseFile(licenseFile));
+
+            Exception error = QFLicenseManager.ValidateLicense(licenseFile, true);
+            Assert.IsType<InvalidOperationException>(error);
+
+            QFLicenseInformation information = QFLicenseManager.GetLicenseStateFromConfiguration();
+            Assert.Equal(QFLicenseState.InvalidLicense, information.LicenseState);
+            Assert.Equal(error.Message, information.InvalidLicenseDetails);
+            Assert.False(QFLicenseManager.HasFeature("Quick Fields Agent"));
+        }
+
+        [Fact]
         public void AnUnsignedLicenceFileIsRefusedAndLeavesTheInstallInvalid()
         {
-            // a licence for another product is not the program's
-            Assert.False(QFLicenseManager.ValidateLicenseFile(MakeLicenceFile(5)));
-
             string licenseFile = MakeLicenceFile(26);
             ApplicationValidationException refused =
                 Assert.Throws<ApplicationValidationException>(() => QFLicenseManager.ValidateLicenseFile(licenseFile));
