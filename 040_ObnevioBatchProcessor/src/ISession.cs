@@ -79,4 +79,9 @@ public interface ISession : ISessionItem, ISessionXmlSerialize, IBPPublisher
     /// Records that an item of the session changed, so the session needs saving.
     /// </summary>
     void MarkModified(ISessionItem item);
+
+    /// <summary>
+    /// Marks the session modified by a change of its engine's settings.
+    /// </summary>
+    void MarkModified(EngineProxy engine);
 }

@@ -133,6 +133,14 @@ namespace Obnevio.BatchProcessor.ComponentModel
         }
 
         /// <summary>
+        /// The engine is no item of the session tree, so the session stands for it as the modified item.
+        /// </summary>
+        public void MarkModified(EngineProxy engine)
+        {
+            MarkModified((ISessionItem)this);
+        }
+
+        /// <summary>
         /// Called when the session's modified flag changes.
         /// </summary>
         protected virtual void OnModifiedChanged()
