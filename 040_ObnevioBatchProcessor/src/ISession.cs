@@ -81,7 +81,7 @@ public interface ISession : ISessionItem, ISessionXmlSerialize, IBPPublisher
     void MarkModified(ISessionItem item);
 
     /// <summary>
-    /// Marks the session modified for a change of its engine.
+    /// Marks the session modified by a change of its engine's settings.
     /// </summary>
-    void MarkModified(ComponentModel.EngineProxy engine);
+    void MarkModified(EngineProxy engine);
 }
