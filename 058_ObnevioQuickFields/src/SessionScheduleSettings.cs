@@ -469,13 +469,13 @@ namespace Obnevio.QuickFields
                 // Each selected day adds its flag; if no days are selected the weekly trigger is
                 // built with None.
                 DaysOfTheWeek daysOfWeek = DaysOfTheWeek.None;
-                if (SendDocumentsSchedule.IncludesDayOfWeek(DayOfWeek.Sunday)) daysOfWeek |= DaysOfTheWeek.SundayFlag;
-                if (SendDocumentsSchedule.IncludesDayOfWeek(DayOfWeek.Monday)) daysOfWeek |= DaysOfTheWeek.MondayFlag;
-                if (SendDocumentsSchedule.IncludesDayOfWeek(DayOfWeek.Tuesday)) daysOfWeek |= DaysOfTheWeek.TuesdayFlag;
-                if (SendDocumentsSchedule.IncludesDayOfWeek(DayOfWeek.Wednesday)) daysOfWeek |= DaysOfTheWeek.WednesdayFlag;
-                if (SendDocumentsSchedule.IncludesDayOfWeek(DayOfWeek.Thursday)) daysOfWeek |= DaysOfTheWeek.ThursdayFlag;
-                if (SendDocumentsSchedule.IncludesDayOfWeek(DayOfWeek.Friday)) daysOfWeek |= DaysOfTheWeek.FridayFlag;
-                if (SendDocumentsSchedule.IncludesDayOfWeek(DayOfWeek.Saturday)) daysOfWeek |= DaysOfTheWeek.SaturdayFlag;
+                if (SendDocumentsSchedule.IncludesDayOfWeek(DayOfWeek.Sunday)) daysOfWeek |= DaysOfTheWeek.Sunday;
+                if (SendDocumentsSchedule.IncludesDayOfWeek(DayOfWeek.Monday)) daysOfWeek |= DaysOfTheWeek.Monday;
+                if (SendDocumentsSchedule.IncludesDayOfWeek(DayOfWeek.Tuesday)) daysOfWeek |= DaysOfTheWeek.Tuesday;
+                if (SendDocumentsSchedule.IncludesDayOfWeek(DayOfWeek.Wednesday)) daysOfWeek |= DaysOfTheWeek.Wednesday;
+                if (SendDocumentsSchedule.IncludesDayOfWeek(DayOfWeek.Thursday)) daysOfWeek |= DaysOfTheWeek.Thursday;
+                if (SendDocumentsSchedule.IncludesDayOfWeek(DayOfWeek.Friday)) daysOfWeek |= DaysOfTheWeek.Friday;
+                if (SendDocumentsSchedule.IncludesDayOfWeek(DayOfWeek.Saturday)) daysOfWeek |= DaysOfTheWeek.Saturday;
 
                 trigger = new WeeklyWindowsTrigger(daysOfWeek);
                 trigger.SetStartTime((ushort)SendDocumentsSchedule.StartTime.Hour, (ushort)SendDocumentsSchedule.StartTime.Minute);
