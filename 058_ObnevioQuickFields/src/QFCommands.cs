@@ -2781,7 +2781,7 @@ namespace Obnevio.QuickFields
         /// <summary>
         /// Shows the setup dialog of the current engine, once the command has returned.
         /// </summary>
-        protected virtual void ShowSetupDialog()
+        protected override void ShowSetupDialog()
         {
             EngineProxy engine = BPManager.Instance.CurrentSession.EngineManager.CurrentEngine;
             if (engine != null)
@@ -2793,7 +2793,7 @@ namespace Obnevio.QuickFields
         /// <summary>
         /// Shows the options dialog of the current engine, once the command has returned.
         /// </summary>
-        protected virtual void ShowScanOptions()
+        protected override void ShowScanOptions()
         {
             EngineProxy engine = BPManager.Instance.CurrentSession.EngineManager.CurrentEngine;
             if (engine != null)
@@ -2805,7 +2805,7 @@ namespace Obnevio.QuickFields
         /// <summary>
         /// Shows the advanced settings dialog of the current engine, once the command has returned.
         /// </summary>
-        protected virtual void ShowScanSettings()
+        protected override void ShowScanSettings()
         {
             EngineProxy engine = BPManager.Instance.CurrentSession.EngineManager.CurrentEngine;
             if (engine != null)
@@ -2813,26 +2813,6 @@ namespace Obnevio.QuickFields
                 ThreadPool.QueueUserWorkItem(new WaitCallback(ShowEngineDialog), new ShowEngineDialogCallback(engine.ShowAdvancedDialog));
             }
         }
-
-        /// <summary>
-        /// The item a command acts on: the item handed in with the command, else the item the
-        /// context menu was opened for when the command comes from one, else the current item.
-        /// </summary>
-        protected ISessionItem GetCommandContextItem(CommandArgs args)
-        {
-            ISessionItem item = args.UserData as ISessionItem;
-            if ((item == null) && (args.EventContext != null) && (args.EventContext.Source == CommandSource.ContextMenu))
-            {
-                item = LfContextMenu.Context as ISessionItem;
-            }
-
-            return item ?? BPManager.Instance.CurrentItem;
-        }
-
-        /// <summary>
-        /// True while the scan-with-OCR of a sample image is under way.
-        /// </summary>
-        protected bool IsScanningSampleImage { get; set; }
 
         protected virtual void StartScanning()
         {
