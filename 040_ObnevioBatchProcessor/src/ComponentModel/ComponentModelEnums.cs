@@ -30,6 +30,15 @@ namespace Obnevio.BatchProcessor.ComponentModel
         /// A process of no particular kind, offered wherever processes are (when supported).
         /// </summary>
         Generic = 8,
+
+        // Names other versions of the callers give the same kinds: an image-enhancing
+        // pre-process, a process, a data (source) process and a desktop program run on the pages.
+        Preprocess = Enhancement,
+        Serialization = Process,
+        WithBatchProcessor = Process,
+        User = DataProcess,
+        Identification = DataProcess,
+        Desktop = Generic,
     }
 
     /// <summary>

@@ -45,5 +45,30 @@ namespace Obnevio.BatchProcessor.ComponentModel.Design
         Processes = 2,
         Identifications = 4,
         All = PreProcesses | Processes | Identifications,
+
+        // Names other versions of the callers give the same categories: the single (not paged)
+        // pre-process list, the paged process list and the identification list.
+        PreProcess = PreProcesses,
+        Preprocess = PreProcesses,
+        PostProcess = PreProcesses,
+        SingleProcess = PreProcesses,
+        HostProcess = PreProcesses,
+        Primary = PreProcesses,
+        Session = PreProcesses,
+        Image = PreProcesses,
+        RepositoryConnector = PreProcesses,
+        Serialization = PreProcesses,
+        Process = Processes,
+        Paged = Processes,
+        PagedProcess = Processes,
+        PagedDocument = Processes,
+        DocumentAndPage = Processes,
+        ProxyProcess = Processes,
+        Container = Processes,
+        Identification = Identifications,
+        IdentificationProcess = Identifications,
+        Document = Identifications,
+        Item = Identifications,
+        ModifyTokens = Identifications,
     }
 }
