@@ -162,7 +162,7 @@ namespace Obnevio.BatchProcessor.ComponentModel
         /// This can be used to supply a custom help function.
         /// </summary>
         /// <param name="dialog"></param>
-        protected void NotifyDialogShown(EngineDialogs dialog)
+        protected virtual void NotifyDialogShown(EngineDialogs dialog)
         {
             if (DialogShown != null)
                 DialogShown(this, new EngineDialogArgs(dialog));
@@ -181,7 +181,7 @@ namespace Obnevio.BatchProcessor.ComponentModel
         #endregion
 
 
-        public bool SupportsDialog(EngineDialogs dialog)
+        public virtual bool SupportsDialog(EngineDialogs dialog)
         {
             // Dialog support is asked of the engine once and cached until a session load sets
             // loadDialogSupports again.
@@ -214,6 +214,12 @@ namespace Obnevio.BatchProcessor.ComponentModel
         /// <exception cref="System.Runtime.InteropServices.COMException">Implementation of dialog throws a COMException.</exception>
         public virtual void ShowSetupDialog(IntPtr handle)
         {
+            if (this.ProxySupportsDialog(EngineDialogs.Setup))
+            {
+                this.ShowSetupProxyDialog();
+                this.NotifyDialogShown(EngineDialogs.Setup);
+                return;
+            }
             this.ShowDialogInternal(SelsaTo.DialogExTypeEnum.CDLG_SETTINGS, handle);
         }
 
@@ -223,7 +229,38 @@ namespace Obnevio.BatchProcessor.ComponentModel
         /// <exception cref="System.Runtime.InteropServices.COMException">Implementation of dialog throws a COMException.</exception>
         public virtual void ShowOptionsDialog(IntPtr handle)
         {
+            if (this.ProxySupportsDialog(EngineDialogs.Options))
+            {
+                this.ShowOptionsProxyDialog();
+                this.NotifyDialogShown(EngineDialogs.Options);
+                return;
+            }
             this.ShowDialogInternal(SelsaTo.DialogExTypeEnum.CDLG_OPTIONS, handle);
+        }
+
+        /// <summary>
+        /// Gets whether the proxy shows a dialog of its own for the given dialog instead of the
+        /// engine's; none by default.
+        /// </summary>
+        public virtual bool ProxySupportsDialog(EngineDialogs dialogType)
+        {
+            return false;
+        }
+
+        /// <summary>
+        /// Shows the proxy's own setup dialog (see <see cref="ProxySupportsDialog"/>); a proxy
+        /// without one shows nothing.
+        /// </summary>
+        public virtual void ShowSetupProxyDialog()
+        {
+        }
+
+        /// <summary>
+        /// Shows the proxy's own options dialog (see <see cref="ProxySupportsDialog"/>); a proxy
+        /// without one shows nothing.
+        /// </summary>
+        public virtual void ShowOptionsProxyDialog()
+        {
         }
 
         /// <summary>
@@ -235,7 +272,7 @@ namespace Obnevio.BatchProcessor.ComponentModel
             this.ShowDialogInternal(SelsaTo.DialogExTypeEnum.CDLG_ADVANCED, handle);
         }
 
-        public void StartScanning()
+        public virtual void StartScanning()
         {
             if (this.BPEngineEx != null)
             {
@@ -313,6 +350,14 @@ namespace Obnevio.BatchProcessor.ComponentModel
         }
 
         public virtual bool ImportPDFKeepEdoc
+        {
+            get { return false; }
+        }
+
+        /// <summary>
+        /// Indicates whether the text of an imported PDF is imported with its pages.
+        /// </summary>
+        public virtual bool ImportPDFText
         {
             get { return false; }
         }
@@ -479,6 +524,8 @@ namespace Obnevio.BatchProcessor.ComponentModel
                 // the PageCreated event.
                 if (this.BPEngineEx != null)
                 {
+                    this.OnBeforeScanSinglePage();
+
                     // prime the engine to return a single page
                     this.BPEngineEx.SinglePage = true;
 
@@ -530,8 +577,25 @@ namespace Obnevio.BatchProcessor.ComponentModel
                 this.m_ScanningSinglePage = false;
                 this.m_finishedScanning = true;
                 this.BPEngineEx.SinglePage = false;
+                this.OnAfterScanSinglePage();
             }
             return null;
+        }
+
+        /// <summary>
+        /// Called before the engine scans a single page, so a proxy can set engine properties
+        /// for that scan.
+        /// </summary>
+        protected virtual void OnBeforeScanSinglePage()
+        {
+        }
+
+        /// <summary>
+        /// Called after a single page was scanned (or failed), so a proxy can restore what
+        /// <see cref="OnBeforeScanSinglePage"/> changed.
+        /// </summary>
+        protected virtual void OnAfterScanSinglePage()
+        {
         }
 
         public string ScanSingleImage(string path)
@@ -657,7 +721,7 @@ namespace Obnevio.BatchProcessor.ComponentModel
         /// <summary>
         /// Gets or sets the single page timeout in milliseconds.
         /// </summary>
-        public int SinglePageTimeout
+        public virtual int SinglePageTimeout
         {
             [System.Diagnostics.DebuggerStepThrough]
             get { return this.m_SinglePageTimeout; }
@@ -790,6 +854,7 @@ namespace Obnevio.BatchProcessor.ComponentModel
             {
                 writer.WriteElementString("Engine", string.Empty);
             }
+            this.WriteAdditionalXml(writer, provider);
         }
 
         /// <summary>
@@ -818,25 +883,7 @@ namespace Obnevio.BatchProcessor.ComponentModel
                                 // The subtree is copied into a string because the engine loads
                                 // properties from its own markup reader, not from an XmlReader.
                                 xmlWriter.WriteNode(sxr, false);
-                                SelsaTo.IBPXMLMarkup internalReader = new BPXMLMarkup();
-
-                                try
-                                {
-                                    internalReader.SetDocument(s.ToString());
-                                    if (internalReader.FindElement("Engine"))
-                                    {
-                                        internalReader.ReadAttribute("Name");
-                                        internalReader.ReadAttribute("ProgID");
-                                        this.m_InternalEngine.GetEngine().LoadProperties(internalReader);
-                                        // Settings may change dialog support, so it is queried
-                                        // again on the next SupportsDialog call.
-                                        this.loadDialogSupports = true;
-                                    }
-                                }
-                                finally
-                                {
-                                    internalReader.Close();
-                                }
+                                this.LoadProperties(s.ToString());
                             }
                         }
                     }
@@ -848,7 +895,48 @@ namespace Obnevio.BatchProcessor.ComponentModel
                 {
                     reader.Read();
                 }
+                this.ReadAdditionalXml(reader, version, provider);
             }
+        }
+
+        /// <summary>
+        /// Loads the engine's properties from the text of its Engine element.
+        /// </summary>
+        protected virtual void LoadProperties(string text)
+        {
+            SelsaTo.IBPXMLMarkup internalReader = new BPXMLMarkup();
+
+            try
+            {
+                internalReader.SetDocument(text);
+                if (internalReader.FindElement("Engine"))
+                {
+                    internalReader.ReadAttribute("Name");
+                    internalReader.ReadAttribute("ProgID");
+                    this.m_InternalEngine.GetEngine().LoadProperties(internalReader);
+                    // Settings may change dialog support, so it is queried
+                    // again on the next SupportsDialog call.
+                    this.loadDialogSupports = true;
+                }
+            }
+            finally
+            {
+                internalReader.Close();
+            }
+        }
+
+        /// <summary>
+        /// Reads what a proxy keeps in the session file after the Engine element; nothing by default.
+        /// </summary>
+        protected virtual void ReadAdditionalXml(XmlReader reader, Version version, IServiceProvider provider)
+        {
+        }
+
+        /// <summary>
+        /// Writes what a proxy keeps in the session file after the Engine element; nothing by default.
+        /// </summary>
+        protected virtual void WriteAdditionalXml(XmlWriter writer, IServiceProvider provider)
+        {
         }
 
         #endregion

@@ -18,7 +18,7 @@ namespace Obnevio.BatchProcessor.ComponentModel
 		}
 
 		[EditControl("Obnevio.BatchProcessor.UI.PageRangeEditControl, Obnevio.BatchProcessor.UI", false, ShowInstructions=false)]
-		public string PageRange
+		public virtual string PageRange
 		{
 			get { return pageRange; }
 			set { pageRange = value; }

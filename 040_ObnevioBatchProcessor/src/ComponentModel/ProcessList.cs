@@ -532,7 +532,8 @@ namespace Obnevio.BatchProcessor.ComponentModel
                 writer.WriteStartElement("Processes");
                 writer.WriteStartElement("ProcessGroup");
                 foreach (ProcessProxy proc in this)
-                    proc.Publish(writer, provider);
+                    if (proc.ShouldPublish)
+                        proc.Publish(writer, provider);
                 writer.WriteEndElement();
                 writer.WriteEndElement();
             }

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Collections.ObjectModel;
 using System.Reflection;
 using System.Xml;
 using System.ComponentModel;
@@ -16,7 +17,7 @@ namespace Obnevio.BatchProcessor.ComponentModel
     [BPItem(AdminItem = true)]
     [StandardCommandSupport(SupportDelete = true, SupportRename = true, SupportCopy = true, SupportCut = true, SupportPaste = true)]
     [Designer(typeof(ProcessDesigner), typeof(BPItemDesigner))]
-    public abstract class ProcessProxy : BaseTreeItemImpl, INamedItem, IBPPublisher
+    public abstract class ProcessProxy : BaseTreeItemImpl, INamedItem, IBPPublisher, ISupportTokens
     {
         /// <summary>Gets whether the process runs its child processes on a condition (a conditional process).</summary>
         [System.ComponentModel.Browsable(false)]
@@ -40,6 +41,7 @@ namespace Obnevio.BatchProcessor.ComponentModel
         [NonSerialized]
         private bool newlyCreated = false;
         private bool enabled = true;
+        private List<Token> tokens = new List<Token>();
         private static Dictionary<Type, Dictionary<string, string>> propertyDisplayNames
             = new Dictionary<Type, Dictionary<string, string>>();
 
@@ -215,6 +217,16 @@ namespace Obnevio.BatchProcessor.ComponentModel
         public virtual bool IsImageRelevant
         {
             get { return false; }
+        }
+
+        /// <summary>
+        /// Gets whether the process is written when its list is published; a process the list
+        /// publishes in its own way returns false.
+        /// </summary>
+        [System.ComponentModel.Browsable(false)]
+        public virtual bool ShouldPublish
+        {
+            get { return true; }
         }
 
         /// <summary>
@@ -412,6 +424,85 @@ namespace Obnevio.BatchProcessor.ComponentModel
                     oldValue,
                     newValue));
             }
+        }
+        #endregion
+
+        #region ISupportTokens
+        /// <summary>
+        /// Fires when one of the process token's name is modified.
+        /// </summary>
+        [field: NonSerialized]
+        public event TokenNameChangedEventHandler TokenNameChanged;
+
+        /// <summary>
+        /// Occurs when a process token is deleted.
+        /// </summary>
+        [field: NonSerialized]
+        public event TokenDeletedEventHandler TokenRemoved;
+
+        /// <summary>
+        /// Raises the TokenNameChanged event.
+        /// </summary>
+        protected virtual void OnTokenNameChanged(string oldName, string newName)
+        {
+            if (TokenNameChanged != null)
+            {
+                TokenNameChanged(oldName, newName);
+            }
+        }
+
+        /// <summary>
+        /// Raises the TokenRemoved event.
+        /// </summary>
+        protected virtual void OnTokenRemoved(string tokenName)
+        {
+            if (TokenRemoved != null)
+            {
+                TokenRemoved(tokenName);
+            }
+        }
+
+        /// <summary>
+        /// Adds a token to the process tokens; a token whose name is already held (ignoring
+        /// case) is not added again.
+        /// </summary>
+        /// <returns>Whether the token was added.</returns>
+        protected bool AddToken(Token token)
+        {
+            if (token == null)
+                return false;
+            foreach (Token existing in this.tokens)
+            {
+                if (string.Compare(existing.Name, token.Name, true) == 0)
+                    return false;
+            }
+            this.tokens.Add(token);
+            return true;
+        }
+
+        /// <summary>
+        /// Removes all of the process tokens, so that GetTokens can build them again.
+        /// </summary>
+        protected void ClearTokens()
+        {
+            this.tokens.Clear();
+        }
+
+        /// <summary>
+        /// Gets the tokens this process makes; a process that makes tokens overrides this to
+        /// add them (ClearTokens, AddToken) before returning the base list.
+        /// </summary>
+        public virtual ReadOnlyCollection<Token> GetTokens()
+        {
+            return new List<Token>(this.tokens).AsReadOnly();
+        }
+
+        /// <summary>
+        /// Gets the tokens of this process.
+        /// </summary>
+        public virtual ReadOnlyCollection<Token> GetAvailableTokens(string currentItemKey)
+        {
+            return GetTokens();
         }
         #endregion
         #region IBPAPI Property  Methods

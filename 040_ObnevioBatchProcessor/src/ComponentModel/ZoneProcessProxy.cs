@@ -207,9 +207,20 @@ namespace Obnevio.BatchProcessor.ComponentModel
         /// Gets the collection of zones.
         /// </summary>
         [System.ComponentModel.Browsable(false)]
-        public ZoneCollection Zones
+        public virtual ZoneCollection Zones
         {
             get { return zones; }
+        }
+
+        /// <summary>
+        /// Gets or sets the pages a paged zone process (one that is <see cref="IPageRange"/>)
+        /// works on; it is kept in the session file after the zones.
+        /// </summary>
+        [System.ComponentModel.Browsable(false)]
+        public virtual string PageRange
+        {
+            get { return pageRange; }
+            set { pageRange = value; }
         }
 
 
@@ -278,11 +289,15 @@ namespace Obnevio.BatchProcessor.ComponentModel
         /// <param name="writer">The <see cref="XmlWriter"/> to save the zones to.</param>
         protected override void OnPublishZones(XmlWriter writer)
         {
+            // A process that does not support zones publishes none.
+            if (!SupportsZones)
+                return;
+            IList<Zone> publishedZones = GetZonesToPublish();
             // Units is always written as the fixed value "4", whatever the zone's own size units.
             writer.WriteStartElement("ZoneManager");
-            for (int i = 0; i < zones.Count; i++)
+            for (int i = 0; i < publishedZones.Count; i++)
             {
-                Zone zone = zones[i];
+                Zone zone = publishedZones[i];
                 writer.WriteStartElement("Zone");
                 writer.WriteAttributeString("Name",
                     zone.Name);
@@ -300,6 +315,28 @@ namespace Obnevio.BatchProcessor.ComponentModel
             }
             writer.WriteEndElement();
         }
+
+        /// <summary>
+        /// Gets whether the process publishes its zones; one that works on the whole page (or on
+        /// zones of its own elsewhere) returns false.
+        /// </summary>
+        [System.ComponentModel.Browsable(false)]
+        protected virtual bool SupportsZones
+        {
+            get { return true; }
+        }
+
+        /// <summary>
+        /// Gets the zones that are published, in order: a new list of the process's zones, which
+        /// a derived process may add to.
+        /// </summary>
+        protected virtual IList<Zone> GetZonesToPublish()
+        {
+            List<Zone> published = new List<Zone>();
+            for (int i = 0; i < zones.Count; i++)
+                published.Add(zones[i]);
+            return published;
+        }
         #endregion
 
         #region Batch Properties
@@ -311,6 +348,7 @@ namespace Obnevio.BatchProcessor.ComponentModel
         private int maxZones = 1;
         private ZoneCollection zones = new ZoneCollection();
         bool showZones = true;
+        private string pageRange;
 
         /// <summary>
         /// Adds the zone to the Zones collection.
@@ -322,6 +360,12 @@ namespace Obnevio.BatchProcessor.ComponentModel
 
         /// <summary>Creates the zone collection of the process; called once, by the constructor.</summary>
         protected virtual ZoneCollection CreateZoneCollection()
+        {
+            return CreateZoneCollectionObject();
+        }
+
+        /// <summary>Creates the zone collection object itself, which a process may give its own collection type.</summary>
+        protected virtual ZoneCollection CreateZoneCollectionObject()
         {
             return new ZoneCollection(this, CreateZonePropertiesTemplate());
         }
@@ -387,6 +431,10 @@ namespace Obnevio.BatchProcessor.ComponentModel
             // Clearing first drops the constructor's default zone so the loaded zones replace it
             // instead of adding to it; ZonesCleared also goes into the undo history here.
             zones.ReadXml(reader, provider, version, minZones, maxZones);
+
+            // Written only by paged zone processes; a process converted from one reads it too.
+            if (reader.IsStartElement("PageRange"))
+                this.PageRange = reader.ReadElementString("PageRange");
         }
 
         /// <summary>
@@ -402,6 +450,9 @@ namespace Obnevio.BatchProcessor.ComponentModel
 
             // store the Zones
             zones.WriteXml(writer, provider);
+
+            if (this is IPageRange)
+                writer.WriteElementString("PageRange", this.PageRange);
         }
         #endregion
     }
