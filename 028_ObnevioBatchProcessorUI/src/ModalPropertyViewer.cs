@@ -670,22 +670,22 @@ namespace Obnevio.BatchProcessor.UI
                 // The last step offers Finish instead of Next, and the first offers Cancel instead
                 // of Back. A single-panel wizard shows Finish and Cancel. Because of this, Next
                 // and Back never index outside wizardPanels.
-                if (CurrentPropertyIndex == wizardPanels.Count - 1)
+                if (CurrentPropertyIndex == wizardPanels.Count - 1 || itemDesigner.AlwaysShowFinishInWizard)
                 {
                     string text = itemDesigner.FinishText;
                     CommandList.AddLink("Finish", text, finishImage, text, FinishClickHandler);
                 }
-                else
+                if (CurrentPropertyIndex != wizardPanels.Count - 1)
                 {
                     CommandList.AddLink("Next", string.Format(Resources.WizardNext, wizardPanels[CurrentPropertyIndex + 1].Title),
                         nextImage, Resources.WizardNext, NextClickHandler);
                 }
-                if (CurrentPropertyIndex == 0)
+                if (CurrentPropertyIndex == 0 || itemDesigner.AlwaysShowCancelInWizard)
                 {
                     string text = itemDesigner.CancelText;
                     CommandList.AddLink("Cancel", text, cancelImage, text, CancelClickHandler);
                 }
-                else
+                if (CurrentPropertyIndex != 0)
                 {
                     CommandList.AddLink("Back", string.Format(Resources.WizardBack, wizardPanels[CurrentPropertyIndex - 1].Title),
                         backImage, Resources.WizardBack, BackClickHandler);

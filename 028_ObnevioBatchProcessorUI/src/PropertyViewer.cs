@@ -617,23 +617,23 @@ namespace Obnevio.BatchProcessor.UI
             {
                 // The step is 1-based: index 2 of 5 panels passes 3 and 5 to the header format.
                 CommandList.Instructions = string.Format(Resources.WizardHeader, CurrentPropertyIndex + 1, wizardPanels.Count);
-                if (CurrentPropertyIndex == wizardPanels.Count - 1)
+                if (CurrentPropertyIndex == wizardPanels.Count - 1 || itemDesigner.AlwaysShowFinishInWizard)
                 {
                     string finishText = itemDesigner.FinishText;
                     CommandList.AddLink("Finish", finishText, finishImage, finishText, FinishClickHandler);
                 }
-                else
+                if (CurrentPropertyIndex != wizardPanels.Count - 1)
                 {
                     // Next is offered only when a later step exists, so index + 1 stays in range.
                     // Back below follows the same rule with index - 1.
                     CommandList.AddLink("Next", string.Format(Resources.WizardNext, wizardPanels[CurrentPropertyIndex + 1].Title), nextImage, Resources.WizardNext, NextClickHandler);
                 }
-                if (CurrentPropertyIndex == 0)
+                if (CurrentPropertyIndex == 0 || itemDesigner.AlwaysShowCancelInWizard)
                 {
                     string cancelText = itemDesigner.CancelText;
                     CommandList.AddLink("Cancel", cancelText, cancelImage, cancelText, CancelClickHandler);
                 }
-                else
+                if (CurrentPropertyIndex != 0)
                 {
                     CommandList.AddLink("Back", string.Format(Resources.WizardBack, wizardPanels[CurrentPropertyIndex - 1].Title), backImage, Resources.WizardBack, BackClickHandler);
                 }

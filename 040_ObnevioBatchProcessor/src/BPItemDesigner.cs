@@ -434,6 +434,22 @@ namespace Obnevio.BatchProcessor
         }
 
         /// <summary>
+        /// Gets whether the wizard offers Finish on every step, not only on the last.
+        /// </summary>
+        public virtual bool AlwaysShowFinishInWizard
+        {
+            get { return false; }
+        }
+
+        /// <summary>
+        /// Gets whether the wizard offers Cancel on every step, not only on the first.
+        /// </summary>
+        public virtual bool AlwaysShowCancelInWizard
+        {
+            get { return false; }
+        }
+
+        /// <summary>
         /// Gets the Finish text that will be used in the finish button
         /// </summary>
         public virtual string FinishText
@@ -2163,10 +2179,11 @@ namespace Obnevio.BatchProcessor
             }
         }
 
-        public void ViewSampleImage(ISampleImage sampleImage, BPViewerOptions options)
+        public virtual void ViewSampleImage(ISampleImage sampleImage, Obnevio.UI.Viewer.ViewerOptions options)
         {
             CurrentSampleImage = sampleImage;
-            ViewItem(sampleImage, options);
+            // Options that are not the batch processor's own are replaced by the item's defaults.
+            ViewItem(sampleImage, options as BPViewerOptions ?? BPViewerOptions.CreateItemOptions(sampleImage));
         }
 
         public void ViewItem(ISessionItem item, BPViewerOptions options)
@@ -2242,7 +2259,20 @@ namespace Obnevio.BatchProcessor
         /// </summary>
         public virtual bool ProcessPastedItem(ISessionItem originalItem, ref ISessionItem newItem, ISessionItem targetItem, int index, bool fromCopy, bool fromDrag, ref bool hasChanged)
         {
+            // A copy (not a move) gets its own sub-items, such as new token names.
+            if (fromCopy)
+            {
+                ProcessCopiedSubItems(originalItem, newItem, targetItem);
+            }
             return true;
+        }
+
+        /// <summary>
+        /// Adjusts the sub-items of a copied item, such as the tokens it makes, so they do not
+        /// clash with those of the original in the target; the base item has none.
+        /// </summary>
+        protected virtual void ProcessCopiedSubItems(ISessionItem originalItem, ISessionItem newItem, ISessionItem targetItem)
+        {
         }
 
         public virtual void OnCancelWizard()

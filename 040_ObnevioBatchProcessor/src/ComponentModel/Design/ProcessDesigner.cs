@@ -12,6 +12,11 @@ namespace Obnevio.BatchProcessor.ComponentModel.Design
 {
     public class ProcessDesigner : BPTypedItemDesigner<ProcessProxy>, Obnevio.ComponentModel.ISupportEditMenu
     {
+        // Undo names of the child processes of a composite (conditional) process.
+        private const string LocalProcessAdded = "Local Process Added";
+        private const string LocalProcessMoved = "Local Process Moved";
+        private const string LocalProcessRemoved = "Local Process Removed";
+
         /// <summary>
         /// A name no other process of the type has in any document class of the session, made
         /// from the proposed name the way DocumentClassDesigner.GetUniqueName makes class names.
@@ -204,9 +209,105 @@ namespace Obnevio.BatchProcessor.ComponentModel.Design
                         BPManager.Instance.ImageViewer.CurrentImageFile = images[0].ImageFile;
                     }
                 }
-                BPManager.Instance.ImageViewer.ZoneItem = zoneItem;
+                ViewProcessZones(zoneItem);
             }
         }
+
+        /// <summary>
+        /// Shows the zones of the process on the image (none when the item has no zones), then
+        /// selects the first zone when <see cref="SelectFirstZoneAfterViewing"/>.
+        /// </summary>
+        protected virtual void ViewProcessZones(IZoneItem zonedItem)
+        {
+            BPManager.Instance.ImageViewer.ZoneItem = zonedItem;
+            if (zonedItem != null && SelectFirstZoneAfterViewing && zonedItem.Zones.Count > 0)
+            {
+                zonedItem.Zones.SelectedIndex = 0;
+            }
+        }
+
+        /// <summary>
+        /// Gets whether the first zone is selected when the process's zones are shown.
+        /// </summary>
+        protected virtual bool SelectFirstZoneAfterViewing
+        {
+            get { return true; }
+        }
+
+        /// <summary>
+        /// Gets the token menu of the process: the tokens of the items before it.
+        /// </summary>
+        public virtual List<Obnevio.UI.ControlWithTokens.TokenListMenuItem> GetTokenList()
+        {
+            List<Obnevio.UI.ControlWithTokens.TokenListMenuItem> list = new List<Obnevio.UI.ControlWithTokens.TokenListMenuItem>();
+            if (Item != null)
+            {
+                TokenHelper.AddTokensToMenu(Item.GetAvailableProcessTokens(), list);
+            }
+            return list;
+        }
+
+        /// <summary>
+        /// Gets the factory of the process list the item is in (or under), with the categories
+        /// that list takes; null and zero when the item is in no list.
+        /// </summary>
+        protected IProcessFactory GetConversionTargetProcessFactory(ISessionItem item, out ProcessCategoryTypes category)
+        {
+            ISessionItem current = item;
+            while (current != null && !(current is ProcessList))
+            {
+                current = current.Parent;
+            }
+            ProcessList list = current as ProcessList;
+            category = list != null ? list.SupportedProcessTypes : (ProcessCategoryTypes)0;
+            return list != null ? list.Factory : null;
+        }
+
+        #region ICompositeItemDesigner Members
+
+        /// <summary>
+        /// Called after a child process has been added to a composite process.
+        /// </summary>
+        public virtual void OnChildAdded(ISessionItem child)
+        {
+            ProcessListDesigner.HandleOnChildAdded(this.Item, child, LocalProcessAdded);
+        }
+
+        /// <summary>
+        /// Called after a child process has been removed from a composite process.
+        /// </summary>
+        public virtual void OnChildRemoved(ISessionItem child, int previousIndex)
+        {
+            ProcessListDesigner.HandleOnChildRemoved(this.Item, child, previousIndex, LocalProcessRemoved);
+        }
+
+        /// <summary>
+        /// Called after a child process has moved within a composite process.
+        /// </summary>
+        public virtual void OnChildMoved(ISessionItem child, int previousIndex)
+        {
+            ProcessListDesigner.HandleOnChildMoved(this.Item, child, previousIndex, LocalProcessMoved);
+        }
+
+        /// <summary>
+        /// Called after a child process has moved into a composite process from another parent.
+        /// </summary>
+        public virtual void OnChildMoved(ISessionItem child, ISessionItem previousParent, int previousIndex)
+        {
+            ProcessListDesigner.HandleOnChildMoved(this.Item, child, previousParent, previousIndex, LocalProcessMoved);
+        }
+
+        protected override void OnInitialize(ISessionItem value)
+        {
+            base.OnInitialize(value);
+            // Only a composite process has child processes whose changes can be undone.
+            if (value is ProcessProxy && ((ProcessProxy)value).LocalProcesses != null)
+            {
+                ProcessListDesigner.RegisterUndoHandlers(LocalProcessAdded, LocalProcessMoved, LocalProcessRemoved);
+            }
+        }
+
+        #endregion
 
         protected override bool DefaultToPropertyWizard
         {
