@@ -61,6 +61,33 @@ namespace Obnevio.BatchProcessor.ComponentModel
         }
 
         /// <summary>
+        /// Gets or sets the template the zones of the collection take their defaults and limits
+        /// from; null when the collection has none or it is not a zone template.
+        /// </summary>
+        public new ZonePropertiesTemplate Template
+        {
+            get { return base.Template as ZonePropertiesTemplate; }
+            set { base.Template = value; }
+        }
+
+        /// <summary>
+        /// Creates a new zone from the template (not yet added), with a name no zone of the
+        /// collection has.
+        /// </summary>
+        public Zone CreateNewZone()
+        {
+            return Template.CreateNewZone(this);
+        }
+
+        /// <summary>
+        /// Suggests a name for the zone to add next from the template's default zone name.
+        /// </summary>
+        public string SuggestNewZoneName()
+        {
+            return Template.SuggestNewName(Template.DefaultZoneName, this);
+        }
+
+        /// <summary>
         /// Writes the zones as a Zones element: one Zone per zone with its name, unit and rectangle.
         /// </summary>
         public void WriteXml(XmlWriter writer, IServiceProvider provider)

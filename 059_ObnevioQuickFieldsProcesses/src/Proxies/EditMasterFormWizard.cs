@@ -149,6 +149,29 @@ namespace Obnevio.QuickFields.Processes.Proxies
             get { return this.currentForm.Zones; }
         }
 
+        /// <summary>
+        /// Gets the fewest and most zones, the limits of the zone template.
+        /// </summary>
+        [Browsable(false)]
+        public int MinimumZones
+        {
+            get { return Zones.Template.MinimumZones; }
+        }
+
+        [Browsable(false)]
+        public int MaximumZones
+        {
+            get { return Zones.Template.MaximumZones; }
+        }
+
+        /// <summary>
+        /// Suggests a name for the zone to add next.
+        /// </summary>
+        public string SuggestNewZoneName()
+        {
+            return Zones.SuggestNewZoneName();
+        }
+
         [Browsable(false)]
         public bool ShowZones
         {

@@ -699,6 +699,38 @@ namespace Obnevio.QuickFields.Processes.Proxies
             }
         }
 
+        /// <summary>
+        /// Gets whether the zones are shown on the image.
+        /// </summary>
+        [Browsable(false)]
+        public bool ShowZones
+        {
+            get { return Zones.Visible; }
+        }
+
+        /// <summary>
+        /// Gets the fewest and most zones, the limits of the zone template.
+        /// </summary>
+        [Browsable(false)]
+        public int MinimumZones
+        {
+            get { return Zones.Template.MinimumZones; }
+        }
+
+        [Browsable(false)]
+        public int MaximumZones
+        {
+            get { return Zones.Template.MaximumZones; }
+        }
+
+        /// <summary>
+        /// Suggests a name for the zone to add next.
+        /// </summary>
+        public string SuggestNewZoneName()
+        {
+            return Zones.SuggestNewZoneName();
+        }
+
         #endregion
 
         #region public methods
