@@ -55,7 +55,7 @@ namespace Obnevio.QuickFields.Processes.Proxies
         /// <summary>
         /// Raised just before OK or Cancel closes the drop-down, with the button's result.
         /// </summary>
-        public event EventHandler<Obnevio.ComponentModel.EventArgs<DialogResult>> OnBeforeCloseByRequest;
+        public event EventHandler<Obnevio.EventArgs<DialogResult>> OnBeforeCloseByRequest;
 
         /// <summary>
         /// The kinds checked.
@@ -129,7 +129,7 @@ namespace Obnevio.QuickFields.Processes.Proxies
 
         private void Close(DialogResult result)
         {
-            OnBeforeCloseByRequest?.Invoke(this, new Obnevio.ComponentModel.EventArgs<DialogResult>(result));
+            OnBeforeCloseByRequest?.Invoke(this, new Obnevio.EventArgs<DialogResult>(result));
             if (menu != null)
             {
                 menu.Close(result == DialogResult.OK ? ToolStripDropDownCloseReason.ItemClicked : ToolStripDropDownCloseReason.CloseCalled);

@@ -20,7 +20,7 @@ namespace Obnevio.QuickFields.Processes.Proxies
 
 		public event EventHandler DeleteClicked;
 
-        public event EventHandler<Obnevio.ComponentModel.EventArgs<Control>> ControlGotFocus;
+        public event EventHandler<Obnevio.EventArgs<Control>> ControlGotFocus;
 
 		public ProcessingGroupControl(string[] suggestedFolderPaths, bool confirmDeletion)
 		{
@@ -439,7 +439,7 @@ namespace Obnevio.QuickFields.Processes.Proxies
             Control control = (Control)sender;
             if (ControlGotFocus != null)
             {
-                ControlGotFocus.Invoke(this, new Obnevio.ComponentModel.EventArgs<Control>(control));
+                ControlGotFocus.Invoke(this, new Obnevio.EventArgs<Control>(control));
             }
         }
 
@@ -623,7 +623,7 @@ namespace Obnevio.QuickFields.Processes.Proxies
 			}
 		}
 
-        private void HandleEntryTypesHost_OnBeforeCloseByRequest(object sender, Obnevio.ComponentModel.EventArgs<DialogResult> e)
+        private void HandleEntryTypesHost_OnBeforeCloseByRequest(object sender, Obnevio.EventArgs<DialogResult> e)
         {
             menuCloseWasDueToCancel = (e.Value == DialogResult.Cancel);
         }
