@@ -51,7 +51,7 @@ namespace Obnevio.UI.EditPanel
             get { return value; }
             set
             {
-                if (!Equals(this.value, value))
+                if (!AreValuesEqual(this.value, value))
                 {
                     object oldValue = this.value;
                     this.value = value;
@@ -62,6 +62,14 @@ namespace Obnevio.UI.EditPanel
                     OnValueChanged(new PropertyValueChangedEventArgs(Context, oldValue, value));
                 }
             }
+        }
+
+        /// <summary>
+        /// Whether a newly set value is the same as the current one, so that no change is raised.
+        /// </summary>
+        protected virtual bool AreValuesEqual(object oldValue, object newValue)
+        {
+            return Equals(oldValue, newValue);
         }
 
         /// <summary>
