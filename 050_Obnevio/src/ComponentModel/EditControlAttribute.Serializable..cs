@@ -44,6 +44,11 @@ namespace Obnevio.ComponentModel
 	    {
 	    }
 
+	    public EditControlAttribute(Type control, object[] args)
+	        : this(control, args, true)
+	    {
+	    }
+
 	    /// <summary>
 	    /// A null control leaves ControlType unset and ControlTypeName empty. An invalid type
 	    /// throws from ControlType when the attribute is constructed.

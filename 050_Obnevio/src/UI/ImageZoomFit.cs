@@ -12,6 +12,10 @@ namespace Obnevio.UI
         /// <summary>
         /// The image fills the height of the view.
         /// </summary>
-        FitVertically
+        FitVertically,
+        /// <summary>
+        /// The image is shown at its own size.
+        /// </summary>
+        ActualSize
     }
 }

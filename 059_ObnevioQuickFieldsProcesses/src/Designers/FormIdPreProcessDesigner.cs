@@ -216,7 +216,7 @@ namespace Obnevio.QuickFields.Processes.Designers
 			return BPManager.Instance.PropertyViewer.Item is EditMasterFormWizard;
 		}
 
-		private string ResolveNameCollisions(ComponentModel.MasterFormContainer forms, ComponentModel.MasterForm newForm)
+		private string ResolveNameCollisions(Obnevio.QuickFields.ComponentModel.MasterFormContainer forms, Obnevio.QuickFields.ComponentModel.MasterForm newForm)
 		{
 			string formName = newForm.Name;
 

@@ -1533,6 +1533,14 @@ namespace Obnevio.QuickFields.Processes.Revision.UI
             }
 
             /// <summary>
+            /// A copy of a process is a clone with a key of its own.
+            /// </summary>
+            protected override object Copy(object item)
+            {
+                return ((DataRevisionProcess)item).Clone(false);
+            }
+
+            /// <summary>
             /// Gets the item for the specified key.
             /// </summary>
             protected override object GetItemFromKey(string key)
