@@ -115,7 +115,14 @@ namespace Obnevio.UI.EditPanel
         public virtual IServiceProvider Provider
         {
             get { return provider; }
-            set { provider = value; }
+            set
+            {
+                if (provider != value)
+                {
+                    provider = value;
+                    OnProviderChanged();
+                }
+            }
         }
 
         [Browsable(false)]
@@ -326,6 +333,13 @@ namespace Obnevio.UI.EditPanel
         /// Called when the control is given the context of another property.
         /// </summary>
         protected virtual void OnContextChanged()
+        {
+        }
+
+        /// <summary>
+        /// Called when the control is given another service provider.
+        /// </summary>
+        protected virtual void OnProviderChanged()
         {
         }
 
