@@ -66,6 +66,19 @@ namespace Obnevio.UI
         public event HandledEventHandler ShowTokenDialog;
 
         /// <summary>
+        /// Raised when the token dialog item is clicked and no ShowTokenDialog handler shows a
+        /// dialog of its own, before the default token dialog opens; handlers may change the
+        /// tokens it offers.
+        /// </summary>
+        public event EventHandler<DefaultTokenDialogEventArgs> BeforeShowDefaultTokenDialog;
+
+        /// <summary>
+        /// Raised by the default token dialog for a token of the input that none of its tokens
+        /// is; a handler that sets Value makes the dialog offer that token too.
+        /// </summary>
+        public event EventHandler<RequestEventArgs<TokenListMenuItem, TokenParserMatch>> UnknownToken;
+
+        /// <summary>
         /// Raised before the token menu is built; a handler that sets Value gives the tokens of
         /// the menu.
         /// </summary>
@@ -830,6 +843,109 @@ namespace Obnevio.UI
             HandledEventArgs args = new HandledEventArgs(false);
             if (this.ShowTokenDialog != null)
                 this.ShowTokenDialog(this, args);
+            if (!args.Handled)
+                this.ShowDefaultTokenDialog();
+        }
+
+        /// <summary>
+        /// Shows all tokens (or those of the menu) in a tree; the token chosen is reported as a
+        /// token clicked in the menu is. Delay-loaded items load their tokens when opened.
+        /// </summary>
+        protected virtual void ShowDefaultTokenDialog()
+        {
+            this.OnGetAvailableTokens();
+            List<TokenListMenuItem> tokens = new List<TokenListMenuItem>(this.allTokens ?? this.menuTokenList.AsReadOnly());
+            if (this.InputControl != null)
+            {
+                foreach (TokenParserMatch match in TokenParser.RetrieveTokens(this.InputControl.Text))
+                {
+                    if (FindToken(tokens, match.TokenName) != null || this.UnknownToken == null)
+                        continue;
+                    RequestEventArgs<TokenListMenuItem, TokenParserMatch> unknown = new RequestEventArgs<TokenListMenuItem, TokenParserMatch>(null, match);
+                    this.UnknownToken(this, unknown);
+                    if (unknown.Value != null)
+                        tokens.Add(unknown.Value);
+                }
+            }
+            if (this.BeforeShowDefaultTokenDialog != null)
+                this.BeforeShowDefaultTokenDialog(this, new DefaultTokenDialogEventArgs(tokens));
+
+            using (Form dialog = new Form())
+            using (TreeView tree = new TreeView())
+            {
+                dialog.Text = Obnevio.Resource.TokenDialogMenuItem.Replace("&", string.Empty).TrimEnd('.');
+                dialog.StartPosition = FormStartPosition.CenterParent;
+                dialog.Size = new Size(350, 450);
+                dialog.MinimizeBox = false;
+                dialog.MaximizeBox = false;
+                dialog.ShowInTaskbar = false;
+                dialog.RightToLeft = this.RightToLeft;
+                dialog.RightToLeftLayout = this.RightToLeftLayout;
+                tree.Dock = DockStyle.Fill;
+                tree.HideSelection = false;
+                AddTokenNodes(tree.Nodes, tokens);
+                tree.BeforeExpand += delegate (object s, TreeViewCancelEventArgs args)
+                {
+                    TokenListMenuItem item = args.Node.Tag as TokenListMenuItem;
+                    if (item != null && item.IsDelayLoaded && args.Node.Nodes.Count == 1 && args.Node.Nodes[0].Tag == null)
+                    {
+                        args.Node.Nodes.Clear();
+                        AddTokenNodes(args.Node.Nodes, item.InvokeCallback() ?? new List<TokenListMenuItem>());
+                    }
+                };
+                FlowLayoutPanel buttons = new FlowLayoutPanel { Dock = DockStyle.Bottom, FlowDirection = FlowDirection.RightToLeft, AutoSize = true };
+                Button cancel = new Button { Text = "Cancel", DialogResult = DialogResult.Cancel };
+                Button ok = new Button { Text = "OK", DialogResult = DialogResult.OK };
+                buttons.Controls.Add(cancel);
+                buttons.Controls.Add(ok);
+                dialog.AcceptButton = ok;
+                dialog.CancelButton = cancel;
+                tree.NodeMouseDoubleClick += delegate (object s, TreeNodeMouseClickEventArgs args)
+                {
+                    if (args.Node.Nodes.Count == 0)
+                        dialog.DialogResult = DialogResult.OK;
+                };
+                dialog.Controls.Add(tree);
+                dialog.Controls.Add(buttons);
+
+                TokenListMenuItem chosen = null;
+                if (dialog.ShowDialog(this.FindForm()) == DialogResult.OK && tree.SelectedNode != null)
+                    chosen = tree.SelectedNode.Tag as TokenListMenuItem;
+                if (chosen != null && chosen.SubMenu == null && !chosen.IsDelayLoaded)
+                    this.ChooseToken(chosen);
+            }
+        }
+
+        private static void AddTokenNodes(TreeNodeCollection nodes, List<TokenListMenuItem> tokens)
+        {
+            foreach (TokenListMenuItem token in tokens)
+            {
+                TreeNode node = nodes.Add(token.ToString());
+                node.Tag = token;
+                node.ImageKey = token.ImageKey;
+                node.SelectedImageKey = token.ImageKey;
+                if (token.SubMenu != null)
+                    AddTokenNodes(node.Nodes, token.SubMenu);
+                else if (token.IsDelayLoaded)
+                    node.Nodes.Add(string.Empty);
+            }
+        }
+
+        /// <summary>
+        /// The token among the items (sub-menus included, delay-loaded items left unopened) whose
+        /// value is the token name; null when none is.
+        /// </summary>
+        private static TokenListMenuItem FindToken(List<TokenListMenuItem> tokens, string tokenName)
+        {
+            foreach (TokenListMenuItem token in tokens)
+            {
+                if (token.Value != null && string.Equals(token.Value.ToString(), tokenName, StringComparison.OrdinalIgnoreCase))
+                    return token;
+                TokenListMenuItem found = token.SubMenu == null ? null : FindToken(token.SubMenu, tokenName);
+                if (found != null)
+                    return found;
+            }
+            return null;
         }
 
         private void BuildTokenItems(ContextMenuStrip menu)
@@ -904,22 +1020,27 @@ namespace Obnevio.UI
             TokenListMenuItem token = toolstripItem.Tag as TokenListMenuItem;
             if (token != null)
             {
-                // A TokenClicked handler may take the token itself; otherwise it is reported as
-                // its text, wrapped as a token when the item asks for the token syntax.
-                HandledEventArgs<TokenListMenuItem> args = new HandledEventArgs<TokenListMenuItem>(token);
-                if (this.TokenClicked != null)
-                    this.TokenClicked(this, args);
-                if (!args.Handled)
-                {
-                    string value = token.Value == null ? token.Display : token.Value.ToString();
-                    this.OnTokenSelected(token.IncludeTokenSyntax ? TokenParser.CreateToken(value) : value);
-                }
+                this.ChooseToken(token);
                 return;
             }
             if (toolstripItem.Tag != null)
                 this.OnTokenSelected(toolstripItem.Tag.ToString());
             else
                 this.OnTokenSelected(toolstripItem.Text);
+        }
+
+        private void ChooseToken(TokenListMenuItem token)
+        {
+            // A TokenClicked handler may take the token itself; otherwise it is reported as
+            // its text, wrapped as a token when the item asks for the token syntax.
+            HandledEventArgs<TokenListMenuItem> args = new HandledEventArgs<TokenListMenuItem>(token);
+            if (this.TokenClicked != null)
+                this.TokenClicked(this, args);
+            if (!args.Handled)
+            {
+                string value = token.Value == null ? token.Display : token.Value.ToString();
+                this.OnTokenSelected(token.IncludeTokenSyntax ? TokenParser.CreateToken(value) : value);
+            }
         }
 
         protected void HandleMenuItemClicked(MenuItem item)
@@ -1054,6 +1175,31 @@ namespace Obnevio.UI
         /// Asks for the tokens of a delay-loaded menu item (UserData); the handler sets Value to
         /// them, or null when they could not be loaded.
         /// </summary>
+        /// <summary>
+        /// The tokens the default token dialog is about to offer; handlers may add or remove some.
+        /// </summary>
+        public class DefaultTokenDialogEventArgs : EventArgs
+        {
+            public DefaultTokenDialogEventArgs(List<TokenListMenuItem> allTokens)
+            {
+                this.AllTokens = allTokens;
+            }
+
+            public List<TokenListMenuItem> AllTokens { get; private set; }
+        }
+
+        /// <summary>
+        /// A menu item whose sub-tokens are loaded by Callback only when it is opened.
+        /// </summary>
+        public class DelayLoadedTokenListMenuItem : TokenListMenuItem
+        {
+            public Func<List<TokenListMenuItem>> Callback
+            {
+                get { return this.DelayLoadCallback; }
+                set { this.DelayLoadCallback = value; }
+            }
+        }
+
         public class ResolveDelayLoadedTokenEventArgs : RequestEventArgs<List<TokenListMenuItem>>
         {
             public ResolveDelayLoadedTokenEventArgs(TokenListMenuItem item)
@@ -1117,6 +1263,11 @@ namespace Obnevio.UI
             /// Whether the token holds a list of values.
             /// </summary>
             public bool IsMultivalued { get; set; }
+
+            /// <summary>
+            /// The key of the image shown beside the item in the token dialog; null for none.
+            /// </summary>
+            public string ImageKey { get; set; }
 
             /// <summary>
             /// Whether the value is inserted wrapped as a token (%(value)) rather than as it is.
