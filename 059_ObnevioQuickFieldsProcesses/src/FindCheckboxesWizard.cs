@@ -266,32 +266,6 @@ namespace Obnevio.QuickFields.Processes
             }
         }
 
-        [Browsable(false)]
-        public bool ShowZones
-        {
-            get { return zones.Visible; }
-        }
-
-        [Browsable(false)]
-        public int MinimumZones
-        {
-            get { return ((ZonePropertiesTemplate)zones.Template).MinimumZones; }
-        }
-
-        [Browsable(false)]
-        public int MaximumZones
-        {
-            get { return ((ZonePropertiesTemplate)zones.Template).MaximumZones; }
-        }
-
-        /// <summary>
-        /// Zone names are not unique in this wizard, so every new zone takes the template's default name.
-        /// </summary>
-        public string SuggestNewZoneName()
-        {
-            return ((ZonePropertiesTemplate)zones.Template).DefaultZoneName;
-        }
-
         /// <summary>
         /// Refreshes the quickfields zone definitions.
         /// </summary>

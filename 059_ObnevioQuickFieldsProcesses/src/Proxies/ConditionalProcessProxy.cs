@@ -255,42 +255,6 @@ namespace Obnevio.QuickFields.Processes.Proxies
         /// </summary>
         public class ConditionalProcessDesigner : ProcessDesigner, ICompositeItemDesigner
         {
-            private const string ConditionalProcessAdded = "Conditional Process Added";
-            private const string ConditionalProcessRemoved = "Conditional Process Removed";
-            private const string ConditionalProcessMoved = "Conditional Process Moved";
-
-            public virtual void OnChildAdded(ISessionItem child)
-            {
-                ProcessListDesigner.HandleOnChildAdded(this.Item, child, ConditionalProcessAdded);
-            }
-
-            public virtual void OnChildRemoved(ISessionItem child, int previousIndex)
-            {
-                ProcessListDesigner.HandleOnChildRemoved(this.Item, child, previousIndex, ConditionalProcessRemoved);
-            }
-
-            public virtual void OnChildMoved(ISessionItem child, int previousIndex)
-            {
-                ProcessListDesigner.HandleOnChildMoved(this.Item, child, previousIndex, ConditionalProcessMoved);
-            }
-
-            public virtual void OnChildMoved(ISessionItem child, ISessionItem previousParent, int previousIndex)
-            {
-                ProcessListDesigner.HandleOnChildMoved(this.Item, child, previousParent, previousIndex, ConditionalProcessMoved);
-            }
-
-            protected override void OnInitialize(ISessionItem value)
-            {
-                base.OnInitialize(value);
-                ProcessListDesigner.RegisterUndoHandlers(ConditionalProcessAdded, ConditionalProcessMoved, ConditionalProcessRemoved);
-            }
-
-            protected override void Dispose(bool disposing)
-            {
-                ProcessListDesigner.UnregisterUndoHandlers(ConditionalProcessAdded, ConditionalProcessMoved, ConditionalProcessRemoved);
-                base.Dispose(disposing);
-            }
-
             protected override bool CanPasteItem(SessionItemType sessionItemType, ISessionItem clipboardItem)
             {
                 // A conditional process cannot be pasted inside another conditional process, which

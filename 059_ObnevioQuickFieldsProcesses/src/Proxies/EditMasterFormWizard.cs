@@ -161,23 +161,6 @@ namespace Obnevio.QuickFields.Processes.Proxies
         }
 
         [Browsable(false)]
-        public int MinimumZones
-        {
-            get { return this.currentForm.MinimumZones; }
-        }
-
-        [Browsable(false)]
-        public int MaximumZones
-        {
-            get { return this.currentForm.MaximumZones; }
-        }
-
-        public string SuggestNewZoneName()
-        {
-            return this.currentForm.SuggestNewZoneName();
-        }
-
-        [Browsable(false)]
         internal MasterFormContainer NewFormContainer
         {
             get { return this.newFormContainer; }

@@ -699,29 +699,6 @@ namespace Obnevio.QuickFields.Processes.Proxies
             }
         }
 
-        public bool ShowZones
-        {
-            get { return this.Zones.Visible; }
-        }
-
-        public int MinimumZones
-        {
-            get { return ((ZonePropertiesTemplate)this.Zones.Template).MinimumZones; }
-        }
-
-        public int MaximumZones
-        {
-            get { return ((ZonePropertiesTemplate)this.Zones.Template).MaximumZones; }
-        }
-
-        /// <summary>
-        /// The template keeps zone names non-unique, so every new zone takes its default name.
-        /// </summary>
-        public string SuggestNewZoneName()
-        {
-            return ((ZonePropertiesTemplate)this.Zones.Template).DefaultZoneName;
-        }
-
         #endregion
 
         #region public methods

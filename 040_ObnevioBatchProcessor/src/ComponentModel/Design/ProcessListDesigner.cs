@@ -403,7 +403,7 @@ namespace Obnevio.BatchProcessor.ComponentModel.Design
         }
 
         #region Design events
-        public static void HandleOnChildAdded(ISessionItem processList, ISessionItem child, string operation)
+        internal static void HandleOnChildAdded(ISessionItem processList, ISessionItem child, string operation)
         {
             if (UndoManager != null)
             {
@@ -420,7 +420,7 @@ namespace Obnevio.BatchProcessor.ComponentModel.Design
             }
         }
 
-        public static void HandleOnChildRemoved(ISessionItem processList, ISessionItem child, int previousIndex, string operation)
+        internal static void HandleOnChildRemoved(ISessionItem processList, ISessionItem child, int previousIndex, string operation)
         {
             // Outside a transaction, selection moves to the item now at the removed position, or
             // the last item if the removed one was at the end, or the list itself when it is empty
@@ -466,7 +466,7 @@ namespace Obnevio.BatchProcessor.ComponentModel.Design
             }
         }
 
-        public static void HandleOnChildMoved(ISessionItem processList, ISessionItem child, int previousIndex, string operation)
+        internal static void HandleOnChildMoved(ISessionItem processList, ISessionItem child, int previousIndex, string operation)
         {
             if (UndoManager != null)
             {
@@ -490,7 +490,7 @@ namespace Obnevio.BatchProcessor.ComponentModel.Design
         /// The old parent is recorded, so undoing the move puts the item back under the parent it
         /// came from.
         /// </summary>
-        public static void HandleOnChildMoved(ISessionItem processList, ISessionItem child, ISessionItem previousParent, int previousIndex, string operation)
+        internal static void HandleOnChildMoved(ISessionItem processList, ISessionItem child, ISessionItem previousParent, int previousIndex, string operation)
         {
             ProcessListDesigner.HandleOnChildMoved(previousParent, child, previousIndex, operation);
         }
@@ -501,7 +501,7 @@ namespace Obnevio.BatchProcessor.ComponentModel.Design
         /// Batch handlers use the prefixed keys that EndTransaction records under. Nothing is
         /// registered when there is no undo manager.
         /// </summary>
-        public static void RegisterUndoHandlers(string addedKey, string movedKey, string removedKey)
+        internal static void RegisterUndoHandlers(string addedKey, string movedKey, string removedKey)
         {
             if (UndoManager != null)
             {
@@ -514,7 +514,7 @@ namespace Obnevio.BatchProcessor.ComponentModel.Design
             }
         }
 
-        public static void UnregisterUndoHandlers(string addedKey, string movedKey, string removedKey)
+        internal static void UnregisterUndoHandlers(string addedKey, string movedKey, string removedKey)
         {
         }
 
