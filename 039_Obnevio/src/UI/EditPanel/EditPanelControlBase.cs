@@ -51,7 +51,7 @@ namespace Obnevio.UI.EditPanel
             get { return value; }
             set
             {
-                if (!Equals(this.value, value))
+                if (!AreValuesEqual(this.value, value))
                 {
                     object oldValue = this.value;
                     this.value = value;
@@ -62,6 +62,14 @@ namespace Obnevio.UI.EditPanel
                     OnValueChanged(new PropertyValueChangedEventArgs(Context, oldValue, value));
                 }
             }
+        }
+
+        /// <summary>
+        /// Whether a newly set value is the same as the current one, so that no change is raised.
+        /// </summary>
+        protected virtual bool AreValuesEqual(object oldValue, object newValue)
+        {
+            return Equals(oldValue, newValue);
         }
 
         /// <summary>
@@ -107,7 +115,14 @@ namespace Obnevio.UI.EditPanel
         public virtual IServiceProvider Provider
         {
             get { return provider; }
-            set { provider = value; }
+            set
+            {
+                if (provider != value)
+                {
+                    provider = value;
+                    OnProviderChanged();
+                }
+            }
         }
 
         [Browsable(false)]
@@ -318,6 +333,13 @@ namespace Obnevio.UI.EditPanel
         /// Called when the control is given the context of another property.
         /// </summary>
         protected virtual void OnContextChanged()
+        {
+        }
+
+        /// <summary>
+        /// Called when the control is given another service provider.
+        /// </summary>
+        protected virtual void OnProviderChanged()
         {
         }
 
