@@ -85,7 +85,7 @@ namespace Obnevio.BatchProcessor {
  /// <summary> AdvancedOptions </summary>
  internal  const string AdvancedOptions = "AdvancedOptions";
  /// <summary> Obnevio\Quick Fields\Logs </summary>
- internal  const string LogsFolderName = "Obnevio\\Quick Fields\\Logs";
+ internal  const string LogsFolderName = "Obnevio/Quick Fields/Logs";
  /// <summary> {0}_{1}.txt </summary>
  internal  const string LogFilePath = "{0}_{1}.txt";
  /// <summary> Resume </summary>

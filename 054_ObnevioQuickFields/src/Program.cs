@@ -376,7 +376,7 @@ namespace Obnevio.QuickFields
             // We will use Common App Data Errors folder on ALL operating systems.
             string errorFolderName = Path.Combine(Environment.GetFolderPath(
                 Environment.SpecialFolder.CommonApplicationData),
-                @"Obnevio\Quick Fields\Errors\");
+                @"Obnevio/Quick Fields/Errors/");
 
             // While no application is running normally, or while a session dialog is open, the
             // error goes to a file and the event log. Otherwise it goes to the agent error log,

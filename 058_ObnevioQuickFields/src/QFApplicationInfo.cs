@@ -31,9 +31,9 @@ namespace Obnevio.QuickFields
                 // the user folder neither exists nor can be created, so callers always get a path
                 // ending in a separator.
                 string userApplicationFolder = Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData)
-                    + "\\Obnevio\\Quick Fields\\";
+                    + "/Obnevio/Quick Fields/";
                 string commonApplicationFolder = Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData)
-                    + "\\Obnevio\\Quick Fields\\";
+                    + "/Obnevio/Quick Fields/";
 
                 // The existence check comes first so the directory is only created on first use; a
                 // creation failure is swallowed by TryCreateDirectory rather than thrown.
@@ -55,7 +55,7 @@ namespace Obnevio.QuickFields
                 // callers must handle a missing settings file.
                 string userSettingsFile = UserSettingsFilePath;
                 string commonSettingsFile = Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData)
-                    + "\\Obnevio\\Quick Fields\\Settings.xml";
+                    + "/Obnevio/Quick Fields/Settings.xml";
 
                 if (File.Exists(userSettingsFile))
                     return userSettingsFile;
@@ -74,7 +74,7 @@ namespace Obnevio.QuickFields
             get
             {
                 return Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData)
-                    + "\\Obnevio\\Quick Fields\\Settings.xml";
+                    + "/Obnevio/Quick Fields/Settings.xml";
             }
         }
 
@@ -89,7 +89,7 @@ namespace Obnevio.QuickFields
                 // The file name carries the current UI culture name, so each UI language has its
                 // own layout file and a culture change points to a different file.
                 string commonLayoutFile = Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData)
-                    + "\\Obnevio\\Quick Fields\\"
+                    + "/Obnevio/Quick Fields/"
                     + string.Format(CultureInfo.CurrentUICulture, "Layout.{0}.xml", CultureInfo.CurrentUICulture.Name);
 
                 // Same lookup order as the settings file: user, then machine-wide, else null.
@@ -110,7 +110,7 @@ namespace Obnevio.QuickFields
             get
             {
                 return Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData)
-                    + "\\Obnevio\\Quick Fields\\"
+                    + "/Obnevio/Quick Fields/"
                     + string.Format(CultureInfo.CurrentUICulture, "Layout.{0}.xml", CultureInfo.CurrentUICulture.Name);
             }
         }
@@ -126,7 +126,7 @@ namespace Obnevio.QuickFields
                 // separate file and is not part of this fallback.
                 string userOptionsFile = UserOptionsFilePath;
                 string commonOptionsFile = Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData)
-                    + "\\Obnevio\\Quick Fields\\Options.xml";
+                    + "/Obnevio/Quick Fields/Options.xml";
 
                 if (File.Exists(userOptionsFile))
                     return userOptionsFile;
@@ -146,7 +146,7 @@ namespace Obnevio.QuickFields
             {
                 // Always the machine-wide path, whether or not the file exists.
                 return Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData)
-                    + "\\Obnevio\\Quick Fields\\CommonOptions.xml";
+                    + "/Obnevio/Quick Fields/CommonOptions.xml";
             }
         }
 
@@ -158,7 +158,7 @@ namespace Obnevio.QuickFields
             get
             {
                 return Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData)
-                    + "\\Obnevio\\Quick Fields\\Options.xml";
+                    + "/Obnevio/Quick Fields/Options.xml";
             }
         }
 
@@ -171,7 +171,7 @@ namespace Obnevio.QuickFields
                 // Unlike SettingsPath, this is always under the per-user folder and is not created
                 // here.
                 return Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData)
-                    + "\\Obnevio\\Quick Fields\\Documents\\";
+                    + "/Obnevio/Quick Fields/Documents/";
             }
         }
 

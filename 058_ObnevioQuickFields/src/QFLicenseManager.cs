@@ -417,7 +417,7 @@ namespace Obnevio.QuickFields
             try
             {
                 String commonAppPath = Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData);
-                commonAppPath = Path.Combine(commonAppPath, "Obnevio\\Quick Fields\\Licenses");
+                commonAppPath = Path.Combine(commonAppPath, "Obnevio/Quick Fields/Licenses");
                 if (!Directory.Exists(commonAppPath))
                 {
                     Directory.CreateDirectory(commonAppPath);
@@ -726,7 +726,7 @@ namespace Obnevio.QuickFields
             {
                 commonAppPath += "\\";
             }
-            commonAppPath += "Obnevio\\Quick Fields\\Lf.licx";
+            commonAppPath += "Obnevio/Quick Fields/Lf.licx";
             licensePaths.Add(commonAppPath);
 
             commonAppPath = Path.GetTempPath();

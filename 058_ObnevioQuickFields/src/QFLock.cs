@@ -178,7 +178,7 @@ namespace Obnevio.QuickFields
         public static void Save(QFLock saveLock)
         {
             string commonAppPath = Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData);
-            commonAppPath = Path.Combine(commonAppPath, "Obnevio\\Quick Fields\\Locks");
+            commonAppPath = Path.Combine(commonAppPath, "Obnevio/Quick Fields/Locks");
             if (!Directory.Exists(commonAppPath))
             {
                 try
@@ -357,7 +357,7 @@ namespace Obnevio.QuickFields
         public static IEnumerable<QFLock> LoadAllLocks(QFLock lockToCheck)
         {
             string commonAppPath = Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData);
-            commonAppPath = Path.Combine(commonAppPath, "Obnevio\\Quick Fields\\Locks");
+            commonAppPath = Path.Combine(commonAppPath, "Obnevio/Quick Fields/Locks");
             if (!Directory.Exists(commonAppPath))
             {
                 try

@@ -58,7 +58,7 @@ namespace Obnevio.QuickFields
         {
             // The folder and file names are tokens, resolved later by the token parser, so this
             // string is a template rather than a literal path.
-            get { return Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData) + string.Format("\\Obnevio\\Quick Fields\\Output Pane\\{0}\\{1}.txt", TokenParser.CreateToken(Resources.Token_SessionFile), TokenParser.CreateToken(Resources.Token_Date)); }
+            get { return Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData) + string.Format("/Obnevio/Quick Fields/Output Pane/{0}/{1}.txt", TokenParser.CreateToken(Resources.Token_SessionFile), TokenParser.CreateToken(Resources.Token_Date)); }
         }
 
         /// <summary>

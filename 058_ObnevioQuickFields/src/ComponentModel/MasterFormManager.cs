@@ -121,7 +121,7 @@ namespace Obnevio.QuickFields.ComponentModel
                 if (string.IsNullOrEmpty(masterFormDirectory))
                 {
                     masterFormDirectory = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData),
-                        "Obnevio\\Quick Fields\\Master Forms\\");
+                        "Obnevio/Quick Fields/Master Forms/");
                 }
 
                 // A failure to create the folder is reported to the user, but the path is still

@@ -239,7 +239,7 @@ namespace Obnevio.QuickFields.Runtime
 		{
 			get
 			{
-				string folder = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData), "Obnevio\\Quick Fields\\SessionVariables");
+				string folder = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData), "Obnevio/Quick Fields/SessionVariables");
 				if (!Directory.Exists(folder))
 					Directory.CreateDirectory(folder);
 

@@ -248,7 +248,7 @@ namespace Obnevio.QuickFields.Runtime
 							// The stamp folder is keyed by the new session id plus the current
 							// ticks, so repeated imports never collide with stamp files already
 							// there.
-							string graphicsPath = System.Environment.GetFolderPath(System.Environment.SpecialFolder.CommonApplicationData) + "\\Obnevio\\Quick Fields\\Imported Stamps\\" + QFManager.CurrentSession.SessionId.ToString() + "\\" + time + "\\";
+							string graphicsPath = System.Environment.GetFolderPath(System.Environment.SpecialFolder.CommonApplicationData) + "/Obnevio/Quick Fields/Imported Stamps/" + QFManager.CurrentSession.SessionId.ToString() + "/" + time + "/";
 							Directory.CreateDirectory(graphicsPath);
 							Dictionary<string, string> mapper = new Dictionary<string, string>();
 

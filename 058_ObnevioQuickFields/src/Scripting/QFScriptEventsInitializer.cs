@@ -46,7 +46,7 @@ namespace Obnevio.QuickFields.Scripting
             {
                 // The file lives in the per-user roaming application data folder, so each Windows
                 // user has their own custom events.
-                return Path.Combine(System.Environment.GetFolderPath(System.Environment.SpecialFolder.ApplicationData), "Obnevio\\Quick Fields\\Scripts\\Events.xml");
+                return Path.Combine(System.Environment.GetFolderPath(System.Environment.SpecialFolder.ApplicationData), "Obnevio/Quick Fields/Scripts/Events.xml");
             }
         }
 
