@@ -180,6 +180,9 @@ namespace Obnevio.QuickFields.Agent
                         return new ServiceFault(ServiceFaultCode.LicenseUnknown, quickFields);
                     }
                     exitCode = process.ExitCode;
+                    // a Unix exit status holds one byte: -1 arrives as 255
+                    if (Path.DirectorySeparatorChar == '/')
+                        exitCode = (sbyte)exitCode;
                 }
             }
             catch (Exception ex)

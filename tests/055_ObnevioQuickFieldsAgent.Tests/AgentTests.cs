@@ -36,6 +36,10 @@ namespace QuickFieldsAgentTests
             }
             AppInfo.BaseDirectory = this.DataDirectory;
             this.Folder = folder;
+            // the agent runs the Quick Fields program (054) that the build put beside the sources
+            string config = Path.Combine(folder, "QuickFieldsAgent.exe.config");
+            string quickFields = Path.GetFullPath(Path.Combine(folder, "../../../../054_ObnevioQuickFields/bin/Debug/QuickFields.exe"));
+            File.WriteAllText(config, File.ReadAllText(config).Replace("key=\"QuickFieldsPath\" value=\"QuickFields.exe\"", "key=\"QuickFieldsPath\" value=\"" + quickFields + "\""));
             ProcessStartInfo start = new ProcessStartInfo("mono-service", "--debug -d:. -l:agent-test.lock QuickFieldsAgent.exe");
             start.WorkingDirectory = folder;
             start.UseShellExecute = false;
@@ -192,9 +196,9 @@ namespace QuickFieldsAgentTests
             FaultException<ServiceFault> invalid = Assert.Throws<FaultException<ServiceFault>>(() => this.agent.Client.AddSchedule(NewSchedule("bad.name", Starting(new DailyTrigger(2, 0), DateTime.Today))));
             Assert.Equal(ServiceFaultCode.ScheduleNameInvalid, invalid.Detail.FaultCode);
 
-            // Without Quick Fields there is no licence to check: the agent says so and queues nothing.
+            // Quick Fields -agentActivate finds no licence with the agent feature (exit -1): the agent says so and queues nothing.
             ConnectResult connection = this.agent.Client.Connect(null);
-            Assert.Equal(ServiceFaultCode.QuickFieldsNotFound, connection.StartupFault.FaultCode);
+            Assert.Equal(ServiceFaultCode.NotLicensed, connection.StartupFault.FaultCode);
             ChannelFactory<IAgentService2> monitor = new ChannelFactory<IAgentService2>(RunningAgent.Binding(), new EndpointAddress("net.tcp://localhost:8091/QuickFieldsAgent8Monitor"));
             Assert.False(monitor.CreateChannel().QueueSchedule("Twice", null));
             monitor.Close();
