@@ -8,7 +8,7 @@ namespace Obnevio.BatchProcessor.ComponentModel
   /// <summary>
   /// Provides methods related to the batch processor property bag
   /// </summary>
-  public class BPPropertyBagHelper
+  public static class BPPropertyBagHelper
   {
     internal const int version = 710;
 
@@ -17,7 +17,7 @@ namespace Obnevio.BatchProcessor.ComponentModel
     /// </summary>
     /// <param name="writer">Where to write the start element</param>
     /// <param name="size">The size of the property bag</param>
-    public static void WritePropertyBagStartElement(XmlWriter writer, int size)
+    public static void WritePropertyBagStartElement(this XmlWriter writer, int size)
     {
       writer.WriteStartElement("PropertyBag");
       writer.WriteAttributeString("Version", version.ToString());
@@ -32,7 +32,7 @@ namespace Obnevio.BatchProcessor.ComponentModel
     /// <param name="writer">Where to write the property</param>
     /// <param name="propertyName">Name of the property to write</param>
     /// <param name="propValue">Value to write for the property</param>
-    public static void WritePropertyElement(XmlWriter writer, string propertyName, object propValue)
+    public static void WritePropertyElement(this XmlWriter writer, string propertyName, object propValue)
     {
       WritePropertyElement(writer, propertyName, propValue, false);
     }
@@ -45,7 +45,7 @@ namespace Obnevio.BatchProcessor.ComponentModel
     /// <param name="propertyName">Name of the property to write</param>
     /// <param name="propValue">Value to write for the property</param>
     /// <param name="preserveWhitespace">Whether or not to write the value preserving whitespaces</param>
-    public static void WritePropertyElement(XmlWriter writer, string propertyName, object propValue, bool preserveWhitespace)
+    public static void WritePropertyElement(this XmlWriter writer, string propertyName, object propValue, bool preserveWhitespace)
     {
       // The type is resolved before anything is written, so an unsupported value type throws
       // without leaving a partial Property element. A null value also throws here.
@@ -97,7 +97,7 @@ namespace Obnevio.BatchProcessor.ComponentModel
     /// Writes an end element for a property bag element to the <paramref name="writer"/>
     /// </summary>
     /// <param name="writer">Where to write the end element</param>
-    public static void WritePropertyBagEndElement(XmlWriter writer)
+    public static void WritePropertyBagEndElement(this XmlWriter writer)
     {
       writer.WriteEndElement();
     }

@@ -272,6 +272,28 @@ namespace Obnevio.BatchProcessor.ComponentModel
             this.ShowDialogInternal(SelsaTo.DialogExTypeEnum.CDLG_ADVANCED, handle);
         }
 
+        private bool isModified;
+
+        /// <summary>
+        /// Gets whether the engine's settings were changed since they were loaded or saved.
+        /// </summary>
+        protected bool IsModified
+        {
+            get { return this.isModified; }
+        }
+
+        /// <summary>
+        /// Marks the engine's settings changed, and the session that keeps them modified.
+        /// </summary>
+        protected void MarkModified()
+        {
+            this.isModified = true;
+            if (BPManager.Instance.CurrentSession != null)
+            {
+                BPManager.Instance.CurrentSession.MarkModified(this);
+            }
+        }
+
         public virtual void StartScanning()
         {
             if (this.BPEngineEx != null)
@@ -855,6 +877,7 @@ namespace Obnevio.BatchProcessor.ComponentModel
                 writer.WriteElementString("Engine", string.Empty);
             }
             this.WriteAdditionalXml(writer, provider);
+            this.isModified = false;
         }
 
         /// <summary>

@@ -62,6 +62,12 @@ namespace Obnevio.BatchProcessor.ComponentModel
     }
 
     /// <summary>A token of an item, listed under the category and shown by its display name.</summary>
+    public Token(string name, TokenType type, ISessionItem parent, string category)
+      : this(name, type, category)
+    {
+      this.Parent = parent;
+    }
+
     public Token(string name, TokenType type, ISessionItem parent, string category, string displayName)
       : this(name, type, category)
     {

@@ -26,6 +26,22 @@ namespace Obnevio.BatchProcessor.ComponentModel
         }
 
         /// <summary>
+        /// A zone over the rectangle given, in pixels.
+        /// </summary>
+        public Zone(Rectangle region, string name)
+            : this(region.Location, region.Size, name)
+        {
+        }
+
+        /// <summary>
+        /// A zone with no rectangle yet.
+        /// </summary>
+        public Zone(string name)
+        {
+            this.name = name;
+        }
+
+        /// <summary>
         /// A zone with the annotation id given (that of the zone it copies).
         /// </summary>
         public Zone(int id, Point location, Size size, string name)
@@ -138,6 +154,16 @@ namespace Obnevio.BatchProcessor.ComponentModel
         public int Top
         {
             get { return Rectangle.Top; }
+        }
+
+        public int Right
+        {
+            get { return Rectangle.Right; }
+        }
+
+        public int Bottom
+        {
+            get { return Rectangle.Bottom; }
         }
 
         /// <summary>

@@ -45,6 +45,14 @@ namespace Obnevio.BatchProcessor.ComponentModel
             }
         }
 
+        /// <summary>
+        /// The selected zone, null when none is selected.
+        /// </summary>
+        public Zone SelectedZone
+        {
+            get { return selectedIndex >= 0 ? this[selectedIndex] : null; }
+        }
+
         public ZoneCollection()
             : base(null)
         {
