@@ -113,6 +113,25 @@ namespace Obnevio.BatchProcessor.ComponentModel
         PageCount = Numeric,
         FileName = String,
         DynamicToken = Variant,
+        // Names the QuickFields process callers give: the multi-value flag (also where a token
+        // menu asks whether a token takes several values), appended values, and what a process's
+        // token holds (a text value, a form or page-size name, a condition or OMR result).
+        MultiValue = MultiValued,
+        MultipleValues = MultiValued,
+        BuiltIn = MultiValued,
+        DefaultToken = MultiValued,
+        OutputActionStep = MultiValued,
+        AppendToExistingValues = AppendValues,
+        Value = String,
+        AdministrativeResult = String,
+        IDName = String,
+        LFA = String,
+        QFVariable = String,
+        CustomNamevalue = String,
+        ConditionPassed = Boolean,
+        Global = Boolean,
+        OMRAnnotationResult = Boolean,
+        PDFValidation = Boolean,
 
         /// <summary>
         /// Every value type at once: a token that takes any field.
