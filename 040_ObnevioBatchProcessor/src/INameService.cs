@@ -30,6 +30,10 @@ public interface INameService
     /// Guarantee: the suggested name will be validated as valid via <see cref="ValidateName"/>
     /// </remarks>
     string SuggestName( SessionItemType itemType );
+
+    bool ValidateTokenName( ISessionItem owner, string name, out string validationError );
+
+    string SuggestTokenName( ISessionItem owner, string originalName );
 }
 
 /// <summary>

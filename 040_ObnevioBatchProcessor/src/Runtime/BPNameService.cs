@@ -68,6 +68,50 @@ namespace Obnevio.BatchProcessor.Runtime
             return name;
         }
 
+        /// <summary>
+        /// Validates the name of a token the owner makes: it must not be blank, nor the name of
+        /// another token of the session (compared ignoring case).
+        /// </summary>
+        public virtual bool ValidateTokenName(ISessionItem owner, string name, out string validationError)
+        {
+            if (name != null) name = name.Trim();
+            if (string.IsNullOrEmpty(name))
+            {
+                validationError = ER.GetValidationError(900);
+                return false;
+            }
+            if (TokenNameInUse(name))
+            {
+                validationError = ER.GetValidationError(901, name);
+                return false;
+            }
+            validationError = null;
+            return true;
+        }
+
+        /// <summary>
+        /// Suggests a token name no token of the session has: a "{0}" in the original name takes
+        /// nothing, then 2, 3, ...; without one, " 2", " 3", ... are appended.
+        /// </summary>
+        public virtual string SuggestTokenName(ISessionItem owner, string originalName)
+        {
+            bool hasSlot = originalName.Contains("{0}");
+            string name = hasSlot ? string.Format(originalName, string.Empty).Trim() : originalName;
+            for (int counter = 2; TokenNameInUse(name); counter++)
+                name = hasSlot ? string.Format(originalName, counter) : originalName + " " + counter;
+            return name;
+        }
+
+        static bool TokenNameInUse(string name)
+        {
+            if (BPManager.Instance.CurrentSession == null)
+                return false;
+            foreach (Token token in ComponentModel.Design.TokenHelper.GetAllTokens())
+                if (String.Compare(token.Name, name, true) == 0)
+                    return true;
+            return false;
+        }
+
         static bool ContainsZone(ZoneCollection zones, string name)
         {
             foreach (Zone zone in zones)
