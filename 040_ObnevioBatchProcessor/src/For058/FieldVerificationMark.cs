@@ -9,7 +9,9 @@ namespace Obnevio.BatchProcessor.ComponentModel
         None,
         Verified,
         Failed,
-        Warning
+        Warning,
+        // The name 059's revision process gives a field that did not pass verification.
+        Suspect = Failed
     }
 
     /// <summary>

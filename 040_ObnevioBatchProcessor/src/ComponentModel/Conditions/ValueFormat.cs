@@ -28,6 +28,10 @@ namespace Obnevio.BatchProcessor.ComponentModel.Conditions
         List,
 
         /// <summary>The name other versions of the callers give Pair.</summary>
-        Tuple = Pair
+        Tuple = Pair,
+
+        /// <summary>The names 059's OMR conditions give a single (checked) value and a list of values.</summary>
+        FormattedBoolMode = Single,
+        MultipleValueFormat = List
     }
 }
