@@ -57,6 +57,15 @@ namespace Obnevio.BatchProcessor.ComponentModel
         /// A message about a page of a document (such as its addition), naming the document and the
         /// page's number in it.
         /// </summary>
+        /// <summary>
+        /// A message about a document from the process named.
+        /// </summary>
+        public OutputMessage(string message, OutputMessageType type, IDocument document, string process)
+            : this(message, type, document)
+        {
+            this.process = process;
+        }
+
         public OutputMessage(string message, OutputMessageType type, IDocument document, Page page)
             : this(message, type, document)
         {

@@ -68,6 +68,23 @@ namespace Obnevio.BatchProcessor.ComponentModel
       this.Parent = parent;
     }
 
+    public Token(string name, TokenType type, ISessionItem parent, string category, bool prefixName)
+      : this(name, type, category, prefixName)
+    {
+      this.Parent = parent;
+    }
+
+    public Token(string name, Type type, ISessionItem parent)
+      : this(name, type)
+    {
+      this.Parent = parent;
+    }
+
+    public Token(string name, Type type, ISessionItem parent, string category, string displayName)
+      : this(name, ConvertTypeToTokenType(type), parent, category, displayName)
+    {
+    }
+
     public Token(string name, TokenType type, ISessionItem parent, string category, string displayName)
       : this(name, type, category)
     {

@@ -10,11 +10,13 @@ namespace Obnevio.BatchProcessor.ComponentModel
     /// A named rectangular region on a page that a zone process works on. Zones are drawn and edited
     /// like textbox annotations; the text of the zone is its label.
     /// </summary>
-    public class Zone : TextboxAnnotation
+    [Serializable]
+    public class Zone : TextboxAnnotation, System.Runtime.Serialization.ISerializable
     {
         string name;
         ZoneExUnitEnum unitType = ZoneExUnitEnum.bpZoneExUnitPixels;
         bool isPersistent;
+        Obnevio.Collections.PropertyBag properties = new Obnevio.Collections.PropertyBag();
 
         public Zone()
         {
@@ -56,6 +58,32 @@ namespace Obnevio.BatchProcessor.ComponentModel
             this.unitType = unitType;
             this.isPersistent = isPersistent;
             this.name = name;
+        }
+
+        /// <summary>
+        /// A zone read back from the data <see cref="GetObjectData"/> stored.
+        /// </summary>
+        protected Zone(System.Runtime.Serialization.SerializationInfo info, System.Runtime.Serialization.StreamingContext context)
+        {
+            this.name = info.GetString("Name");
+            this.unitType = (ZoneExUnitEnum)info.GetInt32("Unit");
+            this.isPersistent = info.GetBoolean("Persistent");
+            Rectangle = (Rectangle)info.GetValue("Rectangle", typeof(Rectangle));
+            Text = info.GetString("Text");
+            this.properties = (Obnevio.Collections.PropertyBag)info.GetValue("Properties", typeof(Obnevio.Collections.PropertyBag));
+        }
+
+        /// <summary>
+        /// Stores the zone's name, unit, rectangle, text and settings.
+        /// </summary>
+        public virtual void GetObjectData(System.Runtime.Serialization.SerializationInfo info, System.Runtime.Serialization.StreamingContext context)
+        {
+            info.AddValue("Name", name);
+            info.AddValue("Unit", (int)unitType);
+            info.AddValue("Persistent", isPersistent);
+            info.AddValue("Rectangle", Rectangle);
+            info.AddValue("Text", Text);
+            info.AddValue("Properties", properties);
         }
 
         /// <summary>Raised when a property of the zone changes; the collection turns it into <see cref="ZoneCollection.ZoneChanged"/>.</summary>
@@ -181,6 +209,22 @@ namespace Obnevio.BatchProcessor.ComponentModel
             Rectangle = unitType == ZoneExUnitEnum.bpZoneExUnitPercent ? absoluteRectangle.PixelsToPercent() : absoluteRectangle;
         }
 
+        /// <summary>Sets the rectangle as given in the unit given, which becomes the unit of the zone.</summary>
+        public void SetRectangle(Rectangle rectangle, ZoneExUnitEnum unit)
+        {
+            unitType = unit;
+            Rectangle = rectangle;
+        }
+
+        /// <summary>
+        /// Gets the settings a process keeps for the zone (such as its OCR options); the process
+        /// stores them with its own settings.
+        /// </summary>
+        public Obnevio.Collections.PropertyBag Properties
+        {
+            get { return properties; }
+        }
+
         /// <summary>Gets whether a point (in pixels of the current image) lies in the zone.</summary>
         public bool Contains(Point point)
         {
@@ -207,6 +251,10 @@ namespace Obnevio.BatchProcessor.ComponentModel
             zone.name = name;
             zone.unitType = unitType;
             zone.isPersistent = isPersistent;
+            // The copy gets its own settings, so changing one zone's leaves the other's.
+            zone.properties = new Obnevio.Collections.PropertyBag();
+            foreach (System.Collections.Generic.KeyValuePair<string, object> setting in properties)
+                zone.properties.Add(setting.Key, setting.Value);
             return zone;
         }
     }
