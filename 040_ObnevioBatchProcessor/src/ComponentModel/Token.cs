@@ -68,6 +68,14 @@ namespace Obnevio.BatchProcessor.ComponentModel
       this.Parent = parent;
     }
 
+    /// <summary>
+    /// A token of the engine given, listed under the engine's name as the engine's own tokens are.
+    /// </summary>
+    public Token(string name, TokenType type, EngineProxy engine)
+      : this(name, type, engine.Name)
+    {
+    }
+
     public Token(string name, TokenType type, ISessionItem parent, string category, bool prefixName)
       : this(name, type, category, prefixName)
     {

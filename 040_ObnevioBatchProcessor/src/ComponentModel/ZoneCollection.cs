@@ -156,6 +156,23 @@ namespace Obnevio.BatchProcessor.ComponentModel
                 ZonesAdded?.Invoke(this, new Obnevio.EventArgs<Zone[]>(added.ToArray()));
         }
 
+        /// <summary>
+        /// Inserts the zones in order from the index given, as one addition.
+        /// </summary>
+        public void InsertRange(IEnumerable<Zone> zones, int index)
+        {
+            List<Zone> added = new List<Zone>(zones);
+            inRange = true;
+            try
+            {
+                for (int i = 0; i < added.Count; i++)
+                    Insert(index + i, added[i]);
+            }
+            finally { inRange = false; }
+            if (added.Count > 0)
+                ZonesAdded?.Invoke(this, new Obnevio.EventArgs<Zone[]>(added.ToArray()));
+        }
+
         public void RemoveRange(IEnumerable<Zone> zones)
         {
             List<Zone> removed = new List<Zone>();

@@ -40,6 +40,14 @@ namespace Obnevio.BatchProcessor.ComponentModel.Design
             }
         }
 
+        /// <summary>
+        /// Shows the menu at the point given, opening in the default direction.
+        /// </summary>
+        public void Show(int x, int y, Control control)
+        {
+            Show(x, y, control, ToolStripDropDownDirection.Default);
+        }
+
         public void Show(int x, int y, Control control, ToolStripDropDownDirection direction)
         {
             // The menu is generated once and reused on every later Show.

@@ -19,6 +19,14 @@ namespace Obnevio.BatchProcessor.ComponentModel.Design
     public class ZoneDesigner : AnnotationCollectionDesigner
     {
         /// <summary>
+        /// Gets the zone collection this designer works against.
+        /// </summary>
+        protected new ZoneCollection Collection
+        {
+            get { return base.Collection as ZoneCollection; }
+        }
+
+        /// <summary>
         /// Base record for one undoable zone change; it holds the zone itself, so undo acts on that
         /// same object rather than on a copy.
         /// </summary>
