@@ -24,6 +24,23 @@ namespace Obnevio.BatchProcessor
     {
         static readonly List<ConnectionStatusData> connections = new List<ConnectionStatusData>();
 
+        /// <summary>
+        /// Checks that the connection information names what a connection needs: a profile with
+        /// a server and a repository, and a user unless Windows, cloud or directory sign-in is used.
+        /// </summary>
+        /// <exception cref="ArgumentNullException">Something the connection needs is missing.</exception>
+        public static void Validate(ComponentModel.ConnectionInfo info)
+        {
+            if (info == null || info.Profile == null)
+                throw new ArgumentNullException("info");
+            if (String.IsNullOrEmpty(info.Profile.Server))
+                throw new ArgumentNullException("Server");
+            if (String.IsNullOrEmpty(info.Profile.Repository))
+                throw new ArgumentNullException("Repository");
+            if (String.IsNullOrEmpty(info.User) && !info.WindowsAuthentication && !info.IsCloud && !info.UseLFDS)
+                throw new ArgumentNullException("User");
+        }
+
         public static void ConnectionOpened(string repository, string user)
         {
             lock (connections)

@@ -24,6 +24,25 @@ namespace Obnevio.BatchProcessor.ComponentModel
             Repository = repository;
         }
 
+        /// <summary>
+        /// An empty profile whose password is kept for this run only when <paramref name="securePassword"/> is set.
+        /// </summary>
+        public ConnectionProfile(bool securePassword)
+        {
+            this.securePassword = securePassword;
+        }
+
+        /// <summary>Whether the connection to the server is encrypted.</summary>
+        public bool UseSSL { get; set; }
+        /// <summary>Whether the repository is a hosted (cloud) one, signed in to with a token.</summary>
+        public bool UseCloud { get; set; }
+        /// <summary>Whether the user signs in through the directory server, which gives a token.</summary>
+        public bool UseLfds { get; set; }
+        /// <summary>The sign-in token of a cloud or directory sign-in.</summary>
+        public string SamlToken { get; set; }
+        /// <summary>The key of the repository session the sign-in opened.</summary>
+        public string SessionKey { get; set; }
+
         public string Server { get; set; }
         public string Repository { get; set; }
         /// <summary>The name the profile is chosen by, such as the document class it belongs to.</summary>
@@ -229,6 +248,21 @@ namespace Obnevio.BatchProcessor.ComponentModel
         }
         public string Repository { get { return Profile == null ? null : Profile.Repository; } }
         public string User { get { return Profile == null ? null : Profile.User; } }
+        /// <summary>Whether the profile signs in through the directory server.</summary>
+        public bool UseLFDS { get { return Profile != null && Profile.UseLfds; } }
+        /// <summary>Whether the profile's repository is a hosted (cloud) one.</summary>
+        public bool IsCloud { get { return Profile != null && Profile.UseCloud; } }
+        /// <summary>The sign-in token the profile holds.</summary>
+        public string SamlToken { get { return Profile == null ? null : Profile.SamlToken; } }
+
+        /// <summary>
+        /// The token of the directory-server sign-in. No directory server is part of this build:
+        /// the token the profile was given at sign-in is the one returned (empty when none).
+        /// </summary>
+        public string GetLFDSSAML()
+        {
+            return SamlToken ?? String.Empty;
+        }
         public bool WindowsAuthentication { get { return Profile != null && Profile.WindowsAuthentication; } }
 
         /// <summary>The password as the web service takes it (the client encrypted it for the server, if at all).</summary>
@@ -293,6 +327,20 @@ namespace Obnevio.BatchProcessor.ComponentModel
         /// <summary>Applies the repository's form-field rules after a field's value changed; the ids of the fields they changed.</summary>
         IList<int> UpdateFormFields(TemplateProperties template, FieldValueStore fieldStore, FieldProperties updatedField, object[] fieldValue, int index, bool updateParent);
         string BrowseForFolder(IWin32Window owner);
+    }
+
+    /// <summary>Folder browsing that starts from a path the caller keeps.</summary>
+    public static class RepositoryInfoProviderExtensions
+    {
+        /// <summary>
+        /// Shows the repository's folder browser over the owner window; a cancelled browse gives
+        /// the current path back.
+        /// </summary>
+        public static string BrowseForFolder(this IRepositoryInfoProvider provider, IWin32Window owner, string currentPath)
+        {
+            string folder = provider.BrowseForFolder(owner);
+            return String.IsNullOrEmpty(folder) ? currentPath : folder;
+        }
     }
 
     /// <summary>An item (document class, destination) that stores into a repository.</summary>
