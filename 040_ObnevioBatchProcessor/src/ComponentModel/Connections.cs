@@ -812,6 +812,35 @@ namespace Obnevio.BatchProcessor.ComponentModel
                 copy.ImageBytes = found.ImageBytes;
             return copy;
         }
+
+        /// <summary>
+        /// Returns copies of the repository's public stamps, with their images when asked.
+        /// </summary>
+        public IList<StampProperties> GetPublicStampList(bool includeImages)
+        {
+            List<StampProperties> list = new List<StampProperties>();
+            foreach (StampProperties stamp in stamps)
+                list.Add(RequestLongTermStamp(stamp, includeImages));
+            return list;
+        }
+
+        /// <summary>
+        /// Returns the repository's public stamp with the id given, with its image; null when there is none.
+        /// </summary>
+        public StampProperties GetPublicStamp(int id)
+        {
+            StampProperties found = stamps.Find(s => s.Id == id);
+            return found == null ? null : RequestLongTermStamp(found, true);
+        }
+
+        /// <summary>
+        /// Keeps the stamp as one of the repository's long-term stamps, unless one with its id is kept already.
+        /// </summary>
+        public void AddLongTermStamp(StampProperties stamp)
+        {
+            if (stamp != null && !stamps.Exists(s => s.Id == stamp.Id))
+                stamps.Add(stamp);
+        }
     }
 
     /// <summary>A stamp kept in a repository.</summary>
@@ -828,6 +857,18 @@ namespace Obnevio.BatchProcessor.ComponentModel
         }
 
         public byte[] ImageBytes { get; set; }
+
+        /// <summary>
+        /// The stamp's image as it is stored (an indexed image keeps its palette), or null when
+        /// the stamp has no image.
+        /// </summary>
+        public System.Drawing.Bitmap CreateBitmap()
+        {
+            if (ImageBytes == null || ImageBytes.Length == 0)
+                return null;
+            // The stream stays open for the life of the image, as GDI+ needs.
+            return (System.Drawing.Bitmap)System.Drawing.Image.FromStream(new System.IO.MemoryStream(ImageBytes));
+        }
     }
 
     /// <summary>Where a document class sends its finished documents.</summary>

@@ -1175,7 +1175,7 @@ namespace Obnevio.BatchProcessor.ComponentModel
         }
         #endregion
 
-        private class RefreshThread : IDisposable 
+        protected class RefreshThread : IDisposable 
         {
             #region Variables
 
