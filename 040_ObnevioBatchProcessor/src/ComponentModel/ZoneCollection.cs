@@ -159,9 +159,11 @@ namespace Obnevio.BatchProcessor.ComponentModel
         /// <summary>
         /// Inserts the zones in order from the index given, as one addition.
         /// </summary>
-        public void InsertRange(IEnumerable<Zone> zones, int index)
+        public void InsertRange(IEnumerable<Annotation> zones, int index)
         {
-            List<Zone> added = new List<Zone>(zones);
+            List<Zone> added = new List<Zone>();
+            foreach (Annotation zone in zones)
+                added.Add((Zone)zone);
             inRange = true;
             try
             {
