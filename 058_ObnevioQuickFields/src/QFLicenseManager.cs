@@ -415,7 +415,7 @@ namespace Obnevio.QuickFields
             try
             {
                 String commonAppPath = Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData);
-                commonAppPath = Path.Combine(commonAppPath, "Obnevio\\Quick Fields\\Licenses");
+                commonAppPath = Path.Combine(commonAppPath, "Obnevio/Quick Fields/Licenses");
                 if (!Directory.Exists(commonAppPath))
                 {
                     Directory.CreateDirectory(commonAppPath);
@@ -724,7 +724,7 @@ namespace Obnevio.QuickFields
             {
                 commonAppPath += "\\";
             }
-            commonAppPath += "Obnevio\\Quick Fields\\Lf.licx";
+            commonAppPath += "Obnevio/Quick Fields/Lf.licx";
             licensePaths.Add(commonAppPath);
 
             commonAppPath = Path.GetTempPath();

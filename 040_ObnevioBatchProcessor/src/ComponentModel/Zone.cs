@@ -52,6 +52,27 @@ namespace Obnevio.BatchProcessor.ComponentModel
             Id = id;
         }
 
+        /// <summary>
+        /// A zone read back from what <see cref="GetObjectData"/> wrote.
+        /// </summary>
+        protected Zone(System.Runtime.Serialization.SerializationInfo info, System.Runtime.Serialization.StreamingContext context)
+        {
+            name = info.GetString("Name");
+            unitType = (ZoneExUnitEnum)info.GetInt32("Unit");
+            isPersistent = info.GetBoolean("IsPersistent");
+            Rectangle = (Rectangle)info.GetValue("Rectangle", typeof(Rectangle));
+            Text = info.GetString("Text");
+        }
+
+        public virtual void GetObjectData(System.Runtime.Serialization.SerializationInfo info, System.Runtime.Serialization.StreamingContext context)
+        {
+            info.AddValue("Name", name);
+            info.AddValue("Unit", (int)unitType);
+            info.AddValue("IsPersistent", isPersistent);
+            info.AddValue("Rectangle", Rectangle);
+            info.AddValue("Text", Text);
+        }
+
         public Zone(Point location, Size size, ZoneExUnitEnum unitType, bool isPersistent, string name)
             : base(location, size)
         {
