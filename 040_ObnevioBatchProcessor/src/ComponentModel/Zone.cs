@@ -62,6 +62,7 @@ namespace Obnevio.BatchProcessor.ComponentModel
             isPersistent = info.GetBoolean("IsPersistent");
             Rectangle = (Rectangle)info.GetValue("Rectangle", typeof(Rectangle));
             Text = info.GetString("Text");
+            properties = (Obnevio.Collections.PropertyBag)info.GetValue("Properties", typeof(Obnevio.Collections.PropertyBag));
         }
 
         public virtual void GetObjectData(System.Runtime.Serialization.SerializationInfo info, System.Runtime.Serialization.StreamingContext context)
@@ -71,6 +72,7 @@ namespace Obnevio.BatchProcessor.ComponentModel
             info.AddValue("IsPersistent", isPersistent);
             info.AddValue("Rectangle", Rectangle);
             info.AddValue("Text", Text);
+            info.AddValue("Properties", properties);
         }
 
         public Zone(Point location, Size size, ZoneExUnitEnum unitType, bool isPersistent, string name)
@@ -79,32 +81,6 @@ namespace Obnevio.BatchProcessor.ComponentModel
             this.unitType = unitType;
             this.isPersistent = isPersistent;
             this.name = name;
-        }
-
-        /// <summary>
-        /// A zone read back from the data <see cref="GetObjectData"/> stored.
-        /// </summary>
-        protected Zone(System.Runtime.Serialization.SerializationInfo info, System.Runtime.Serialization.StreamingContext context)
-        {
-            this.name = info.GetString("Name");
-            this.unitType = (ZoneExUnitEnum)info.GetInt32("Unit");
-            this.isPersistent = info.GetBoolean("Persistent");
-            Rectangle = (Rectangle)info.GetValue("Rectangle", typeof(Rectangle));
-            Text = info.GetString("Text");
-            this.properties = (Obnevio.Collections.PropertyBag)info.GetValue("Properties", typeof(Obnevio.Collections.PropertyBag));
-        }
-
-        /// <summary>
-        /// Stores the zone's name, unit, rectangle, text and settings.
-        /// </summary>
-        public virtual void GetObjectData(System.Runtime.Serialization.SerializationInfo info, System.Runtime.Serialization.StreamingContext context)
-        {
-            info.AddValue("Name", name);
-            info.AddValue("Unit", (int)unitType);
-            info.AddValue("Persistent", isPersistent);
-            info.AddValue("Rectangle", Rectangle);
-            info.AddValue("Text", Text);
-            info.AddValue("Properties", properties);
         }
 
         /// <summary>Raised when a property of the zone changes; the collection turns it into <see cref="ZoneCollection.ZoneChanged"/>.</summary>
