@@ -57,6 +57,21 @@ namespace Obnevio.BatchProcessor.ComponentModel
         /// </summary>
         [SRDisplayName("RegionDisplayName")]
         Region,
+
+        // Names 059's OMR processes give the whole page and a part of it; not offered as choices
+        // of their own.
+        [System.ComponentModel.Browsable(false)]
+        WholePage = EntirePage,
+        [System.ComponentModel.Browsable(false)]
+        EntireImage = EntirePage,
+        [System.ComponentModel.Browsable(false)]
+        Rectangle = Region,
+        [System.ComponentModel.Browsable(false)]
+        DefinedArea = Region,
+        [System.ComponentModel.Browsable(false)]
+        PartOfPage = Region,
+        [System.ComponentModel.Browsable(false)]
+        PercentZone = Region,
     }
 
     /// <summary>

@@ -21,6 +21,9 @@ namespace Obnevio.BatchProcessor.ComponentModel.Annotations
         /// Private
         /// </summary>
         [SRDisplayNameAttribute("AnnotationProtectionPrivate")]
-        Private = 2
+        Private = 2,
+        // The name 059's annotation processes give no protection; not offered as a choice of its own.
+        [System.ComponentModel.Browsable(false)]
+        None = Public
     }
 }
