@@ -24,6 +24,25 @@ namespace Obnevio.BatchProcessor.ComponentModel
             Repository = repository;
         }
 
+        /// <summary>
+        /// An empty profile whose password is kept for this run only when <paramref name="securePassword"/> is set.
+        /// </summary>
+        public ConnectionProfile(bool securePassword)
+        {
+            this.securePassword = securePassword;
+        }
+
+        /// <summary>Whether the connection to the server is encrypted.</summary>
+        public bool UseSSL { get; set; }
+        /// <summary>Whether the repository is a hosted (cloud) one, signed in to with a token.</summary>
+        public bool UseCloud { get; set; }
+        /// <summary>Whether the user signs in through the directory server, which gives a token.</summary>
+        public bool UseLfds { get; set; }
+        /// <summary>The sign-in token of a cloud or directory sign-in.</summary>
+        public string SamlToken { get; set; }
+        /// <summary>The key of the repository session the sign-in opened.</summary>
+        public string SessionKey { get; set; }
+
         public string Server { get; set; }
         public string Repository { get; set; }
         /// <summary>The name the profile is chosen by, such as the document class it belongs to.</summary>
@@ -229,6 +248,21 @@ namespace Obnevio.BatchProcessor.ComponentModel
         }
         public string Repository { get { return Profile == null ? null : Profile.Repository; } }
         public string User { get { return Profile == null ? null : Profile.User; } }
+        /// <summary>Whether the profile signs in through the directory server.</summary>
+        public bool UseLFDS { get { return Profile != null && Profile.UseLfds; } }
+        /// <summary>Whether the profile's repository is a hosted (cloud) one.</summary>
+        public bool IsCloud { get { return Profile != null && Profile.UseCloud; } }
+        /// <summary>The sign-in token the profile holds.</summary>
+        public string SamlToken { get { return Profile == null ? null : Profile.SamlToken; } }
+
+        /// <summary>
+        /// The token of the directory-server sign-in. No directory server is part of this build:
+        /// the token the profile was given at sign-in is the one returned (empty when none).
+        /// </summary>
+        public string GetLFDSSAML()
+        {
+            return SamlToken ?? String.Empty;
+        }
         public bool WindowsAuthentication { get { return Profile != null && Profile.WindowsAuthentication; } }
 
         /// <summary>The password as the web service takes it (the client encrypted it for the server, if at all).</summary>
@@ -293,6 +327,20 @@ namespace Obnevio.BatchProcessor.ComponentModel
         /// <summary>Applies the repository's form-field rules after a field's value changed; the ids of the fields they changed.</summary>
         IList<int> UpdateFormFields(TemplateProperties template, FieldValueStore fieldStore, FieldProperties updatedField, object[] fieldValue, int index, bool updateParent);
         string BrowseForFolder(IWin32Window owner);
+    }
+
+    /// <summary>Folder browsing that starts from a path the caller keeps.</summary>
+    public static class RepositoryInfoProviderExtensions
+    {
+        /// <summary>
+        /// Shows the repository's folder browser over the owner window; a cancelled browse gives
+        /// the current path back.
+        /// </summary>
+        public static string BrowseForFolder(this IRepositoryInfoProvider provider, IWin32Window owner, string currentPath)
+        {
+            string folder = provider.BrowseForFolder(owner);
+            return String.IsNullOrEmpty(folder) ? currentPath : folder;
+        }
     }
 
     /// <summary>An item (document class, destination) that stores into a repository.</summary>
@@ -764,6 +812,35 @@ namespace Obnevio.BatchProcessor.ComponentModel
                 copy.ImageBytes = found.ImageBytes;
             return copy;
         }
+
+        /// <summary>
+        /// Returns copies of the repository's public stamps, with their images when asked.
+        /// </summary>
+        public IList<StampProperties> GetPublicStampList(bool includeImages)
+        {
+            List<StampProperties> list = new List<StampProperties>();
+            foreach (StampProperties stamp in stamps)
+                list.Add(RequestLongTermStamp(stamp, includeImages));
+            return list;
+        }
+
+        /// <summary>
+        /// Returns the repository's public stamp with the id given, with its image; null when there is none.
+        /// </summary>
+        public StampProperties GetPublicStamp(int id)
+        {
+            StampProperties found = stamps.Find(s => s.Id == id);
+            return found == null ? null : RequestLongTermStamp(found, true);
+        }
+
+        /// <summary>
+        /// Keeps the stamp as one of the repository's long-term stamps, unless one with its id is kept already.
+        /// </summary>
+        public void AddLongTermStamp(StampProperties stamp)
+        {
+            if (stamp != null && !stamps.Exists(s => s.Id == stamp.Id))
+                stamps.Add(stamp);
+        }
     }
 
     /// <summary>A stamp kept in a repository.</summary>
@@ -780,6 +857,18 @@ namespace Obnevio.BatchProcessor.ComponentModel
         }
 
         public byte[] ImageBytes { get; set; }
+
+        /// <summary>
+        /// The stamp's image as it is stored (an indexed image keeps its palette), or null when
+        /// the stamp has no image.
+        /// </summary>
+        public System.Drawing.Bitmap CreateBitmap()
+        {
+            if (ImageBytes == null || ImageBytes.Length == 0)
+                return null;
+            // The stream stays open for the life of the image, as GDI+ needs.
+            return (System.Drawing.Bitmap)System.Drawing.Image.FromStream(new System.IO.MemoryStream(ImageBytes));
+        }
     }
 
     /// <summary>Where a document class sends its finished documents.</summary>

@@ -62,6 +62,37 @@ namespace Obnevio.BatchProcessor.ComponentModel
     }
 
     /// <summary>A token of an item, listed under the category and shown by its display name.</summary>
+    public Token(string name, TokenType type, ISessionItem parent, string category)
+      : this(name, type, category)
+    {
+      this.Parent = parent;
+    }
+
+    /// <summary>
+    /// A token of the engine given, listed under the engine's name as the engine's own tokens are.
+    /// </summary>
+    public Token(string name, TokenType type, EngineProxy engine)
+      : this(name, type, engine.Name)
+    {
+    }
+
+    public Token(string name, TokenType type, ISessionItem parent, string category, bool prefixName)
+      : this(name, type, category, prefixName)
+    {
+      this.Parent = parent;
+    }
+
+    public Token(string name, Type type, ISessionItem parent)
+      : this(name, type)
+    {
+      this.Parent = parent;
+    }
+
+    public Token(string name, Type type, ISessionItem parent, string category, string displayName)
+      : this(name, ConvertTypeToTokenType(type), parent, category, displayName)
+    {
+    }
+
     public Token(string name, TokenType type, ISessionItem parent, string category, string displayName)
       : this(name, type, category)
     {

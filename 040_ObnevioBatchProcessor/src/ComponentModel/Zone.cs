@@ -16,6 +16,7 @@ namespace Obnevio.BatchProcessor.ComponentModel
         string name;
         ZoneExUnitEnum unitType = ZoneExUnitEnum.bpZoneExUnitPixels;
         bool isPersistent;
+        Obnevio.Collections.PropertyBag properties = new Obnevio.Collections.PropertyBag();
 
         public Zone()
         {
@@ -24,6 +25,22 @@ namespace Obnevio.BatchProcessor.ComponentModel
         public Zone(Point location, Size size, string name)
             : this(location, size, ZoneExUnitEnum.bpZoneExUnitPixels, false, name)
         {
+        }
+
+        /// <summary>
+        /// A zone over the rectangle given, in pixels.
+        /// </summary>
+        public Zone(Rectangle region, string name)
+            : this(region.Location, region.Size, name)
+        {
+        }
+
+        /// <summary>
+        /// A zone with no rectangle yet.
+        /// </summary>
+        public Zone(string name)
+        {
+            this.name = name;
         }
 
         /// <summary>
@@ -45,6 +62,7 @@ namespace Obnevio.BatchProcessor.ComponentModel
             isPersistent = info.GetBoolean("IsPersistent");
             Rectangle = (Rectangle)info.GetValue("Rectangle", typeof(Rectangle));
             Text = info.GetString("Text");
+            properties = (Obnevio.Collections.PropertyBag)info.GetValue("Properties", typeof(Obnevio.Collections.PropertyBag));
         }
 
         public virtual void GetObjectData(System.Runtime.Serialization.SerializationInfo info, System.Runtime.Serialization.StreamingContext context)
@@ -54,6 +72,7 @@ namespace Obnevio.BatchProcessor.ComponentModel
             info.AddValue("IsPersistent", isPersistent);
             info.AddValue("Rectangle", Rectangle);
             info.AddValue("Text", Text);
+            info.AddValue("Properties", properties);
         }
 
         public Zone(Point location, Size size, ZoneExUnitEnum unitType, bool isPersistent, string name)
@@ -162,6 +181,16 @@ namespace Obnevio.BatchProcessor.ComponentModel
             get { return Rectangle.Top; }
         }
 
+        public int Right
+        {
+            get { return Rectangle.Right; }
+        }
+
+        public int Bottom
+        {
+            get { return Rectangle.Bottom; }
+        }
+
         /// <summary>
         /// Gets the rectangle in pixels of the current sample image: a percentage zone (hundredths of a
         /// percent of the page) is converted, any other is taken as it is.
@@ -175,6 +204,22 @@ namespace Obnevio.BatchProcessor.ComponentModel
         public void SetRectangle(Rectangle absoluteRectangle)
         {
             Rectangle = unitType == ZoneExUnitEnum.bpZoneExUnitPercent ? absoluteRectangle.PixelsToPercent() : absoluteRectangle;
+        }
+
+        /// <summary>Sets the rectangle as given in the unit given, which becomes the unit of the zone.</summary>
+        public void SetRectangle(Rectangle rectangle, ZoneExUnitEnum unit)
+        {
+            unitType = unit;
+            Rectangle = rectangle;
+        }
+
+        /// <summary>
+        /// Gets the settings a process keeps for the zone (such as its OCR options); the process
+        /// stores them with its own settings.
+        /// </summary>
+        public Obnevio.Collections.PropertyBag Properties
+        {
+            get { return properties; }
         }
 
         /// <summary>Gets whether a point (in pixels of the current image) lies in the zone.</summary>
@@ -203,6 +248,10 @@ namespace Obnevio.BatchProcessor.ComponentModel
             zone.name = name;
             zone.unitType = unitType;
             zone.isPersistent = isPersistent;
+            // The copy gets its own settings, so changing one zone's leaves the other's.
+            zone.properties = new Obnevio.Collections.PropertyBag();
+            foreach (System.Collections.Generic.KeyValuePair<string, object> setting in properties)
+                zone.properties.Add(setting.Key, setting.Value);
             return zone;
         }
     }

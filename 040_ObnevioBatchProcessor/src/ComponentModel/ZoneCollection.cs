@@ -45,6 +45,14 @@ namespace Obnevio.BatchProcessor.ComponentModel
             }
         }
 
+        /// <summary>
+        /// The selected zone, null when none is selected.
+        /// </summary>
+        public Zone SelectedZone
+        {
+            get { return selectedIndex >= 0 ? this[selectedIndex] : null; }
+        }
+
         public ZoneCollection()
             : base(null)
         {
@@ -142,6 +150,25 @@ namespace Obnevio.BatchProcessor.ComponentModel
             {
                 foreach (Zone zone in added)
                     Add(zone);
+            }
+            finally { inRange = false; }
+            if (added.Count > 0)
+                ZonesAdded?.Invoke(this, new Obnevio.EventArgs<Zone[]>(added.ToArray()));
+        }
+
+        /// <summary>
+        /// Inserts the zones in order from the index given, as one addition.
+        /// </summary>
+        public void InsertRange(IEnumerable<Annotation> zones, int index)
+        {
+            List<Zone> added = new List<Zone>();
+            foreach (Annotation zone in zones)
+                added.Add((Zone)zone);
+            inRange = true;
+            try
+            {
+                for (int i = 0; i < added.Count; i++)
+                    Insert(index + i, added[i]);
             }
             finally { inRange = false; }
             if (added.Count > 0)
