@@ -208,7 +208,7 @@ namespace Obnevio.QuickFields.Processes
             {
                 return confidence.EnumData.ToString();
             }
-            else if (confidence.EnumValue == FormIDConfidence.Low)
+            else if (confidence.EnumValue == FormIDConfidence.Small)
             {
                 return "60";
             }

@@ -223,7 +223,7 @@ namespace Obnevio.QuickFields.Processes.Designers
                 result.InvisibleSetRegions(group.MatchRegion, group.SearchRegion);
                 result.TokenPrefix = group.Name;
                 result.TokenNameFormat = group.TokenNameFormat;
-                result.ExclusiveGroupMatch = group.UseGrouping ? OMRGroupingType.MultipleChoice : OMRGroupingType.SingleChoice;
+                result.ExclusiveGroupMatch = group.UseGrouping ? OMRGroupingType.MultipleChoice : OMRGroupingType.IsMarked;
                 startUseGrouping = result.ExclusiveGroupMatch;
                 result.TokenValues = group.Tokens;
                 result.ReadOnly = currentProxy.ReadOnly;

@@ -152,12 +152,12 @@ namespace Obnevio.QuickFields.Processes.PDF
         /// <summary>
         /// Gives the process a token for each selected field.
         /// </summary>
-        public void AddTokens(ProcessProxy proxy)
+        public void AddTokens(Proxies.ReadPDFProcessProxy proxy)
         {
             foreach (PDFFieldProxy field in this)
             {
                 if (field.Selected)
-                    proxy.AddToken(new Token(field.TokenName, TokenType.Value, proxy, proxy.Name));
+                    proxy.AddFieldToken(new Token(field.TokenName, TokenType.String, proxy, proxy.Name, field.TokenName));
             }
         }
 

@@ -104,7 +104,7 @@ namespace Obnevio.QuickFields.Processes.PDF
 
         private void InitializeComponent()
         {
-            Text = Resources.PDF;
+            Text = Resources.PDFFields_ImportTitle;
             Size = new Size(900, 600);
             StartPosition = FormStartPosition.CenterParent;
             MinimizeBox = false;

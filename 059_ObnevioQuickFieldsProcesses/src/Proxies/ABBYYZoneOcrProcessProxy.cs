@@ -342,7 +342,7 @@ namespace Obnevio.QuickFields.Processes.Proxies
                 bool flag;
                 if (propBag.TryGetValue("NUMERICBIAS", out flag))
                 {
-                    advancedOptions.Preference = flag ? CharacterPreference.Numbers : CharacterPreference.All;
+                    advancedOptions.Preference = flag ? CharacterPreference.Numbers : CharacterPreference.Letters;
                 }
 
                 advancedOptions.SingleLine = (bool)propBag["SINGLELINE"];

@@ -317,7 +317,7 @@ namespace Obnevio.QuickFields.Processes.Proxies
                 XmlUtility.WriteElementString(writer, "TextBoxOpacity", annotationType.TextBoxOpacity);
                 writer.WriteElementString("Rotation", annotationType.TextBoxRotation.ToString());
             }
-            else if (annotationType.Type == AnnotationTypeEnum.Highlighter)
+            else if (annotationType.Type == AnnotationTypeEnum.Highlight)
             {
                 writer.WriteElementString("Color", ColorToString(annotationType.HighlightColor));
                 // Highlighter and redaction write an empty Text element, which keeps the same

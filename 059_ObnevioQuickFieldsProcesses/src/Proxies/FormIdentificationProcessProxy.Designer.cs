@@ -207,7 +207,7 @@ namespace Obnevio.QuickFields.Processes.Proxies
 
 			switch (confidence.EnumValue)
 			{
-				case FormIDConfidence.Low:
+				case FormIDConfidence.Small:
 					return 60;
 				case FormIDConfidence.Medium:
 					return 75;

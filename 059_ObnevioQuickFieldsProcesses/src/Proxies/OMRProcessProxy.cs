@@ -137,7 +137,7 @@ namespace Obnevio.QuickFields.Processes.Proxies
         }
 
         /// <summary>
-        /// Maps the preset to a percentage: VeryLow gives 65 (0x41), Medium gives 80, Specified
+        /// Maps the preset to a percentage: Small gives 65 (0x41), Medium gives 80, Specified
         /// gives the user's number, and any other preset gives 95 (0x5f).
         /// </summary>
         public virtual int GetConfidence()
@@ -146,7 +146,7 @@ namespace Obnevio.QuickFields.Processes.Proxies
             {
                 return this.Confidence.EnumData;
             }
-            if (this.Confidence.EnumValue == OMRConfidence.VeryLow)
+            if (this.Confidence.EnumValue == OMRConfidence.Small)
             {
                 return 0x41;
             }

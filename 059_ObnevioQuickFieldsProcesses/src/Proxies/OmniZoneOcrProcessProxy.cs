@@ -375,7 +375,7 @@ namespace Obnevio.QuickFields.Processes.Proxies
 
                 if (propBag.TryGetValue<bool>("NUMERICBIAS", out numericBias))
                 {
-                    omOptions.Preference = numericBias ? CharacterPreference.Numbers : CharacterPreference.None;
+                    omOptions.Preference = numericBias ? CharacterPreference.Numbers : CharacterPreference.Letters;
                 }
                 omOptions.SingleLine = (bool)propBag["SINGLELINE"];
                 omOptions.RecognitionModule = (OmniRecognitionModule)propBag["MODULE"];

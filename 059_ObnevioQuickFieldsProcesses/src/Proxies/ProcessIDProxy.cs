@@ -605,14 +605,14 @@ namespace Obnevio.QuickFields.Processes.Proxies
         }
 
         /// <summary>
-        /// Maps each confidence level to a threshold: Low 60, Medium 75, Specified uses its own
+        /// Maps each confidence level to a threshold: Small 60, Medium 75, Specified uses its own
         /// value, and any other level 90.
         /// </summary>
         private int GetConfidence(EnumWithData<FormIDConfidence, int> confidence)
         {
             if (confidence.EnumValue == FormIDConfidence.Specified)
                 return confidence.EnumData;
-            else if (confidence.EnumValue == FormIDConfidence.Low)
+            else if (confidence.EnumValue == FormIDConfidence.Small)
                 return 60;
             else if (confidence.EnumValue == FormIDConfidence.Medium)
                 return 75;

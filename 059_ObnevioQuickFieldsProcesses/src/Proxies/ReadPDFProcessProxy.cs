@@ -181,6 +181,14 @@ namespace Obnevio.QuickFields.Processes.Proxies
         #region ProcessProxy Overrides
 
         /// <summary>
+        /// Adds the token of a form field (the field list gives them while the tokens are rebuilt).
+        /// </summary>
+        internal void AddFieldToken(Token token)
+        {
+            AddToken(token);
+        }
+
+        /// <summary>
         /// Gets the tokens contained by this proxy.
         /// </summary>
         /// <returns></returns>
@@ -264,7 +272,7 @@ namespace Obnevio.QuickFields.Processes.Proxies
 
             if (reader.Name == "MasterPdfForm")
             {
-                mpdf.ReadXml(reader, version, provider);
+                ((ISessionXmlSerialize)mpdf).ReadXml(reader, version, provider);
             }
         }
 
@@ -282,7 +290,7 @@ namespace Obnevio.QuickFields.Processes.Proxies
 
             if (formContainer.Count > 0)
             {
-                formContainer[0].WriteXml(writer, provider);
+                ((ISessionXmlSerialize)formContainer[0]).WriteXml(writer, provider);
             }
         }
 
