@@ -65,6 +65,13 @@ namespace Obnevio.UI
         }
 
         /// <summary>
+        /// Whether the Delete key deletes the selected items here; when not, the key goes on to the
+        /// list's container.
+        /// </summary>
+        [DefaultValue(true)]
+        public bool ShouldHandleDelete { get; set; } = true;
+
+        /// <summary>
         /// Gets or sets whether the list box orients vertically or horizontally.
         /// </summary>
         /// <value>
@@ -825,7 +832,7 @@ namespace Obnevio.UI
                 }
                 return true;
             }
-            else if (keyData == Keys.Delete)
+            else if (keyData == Keys.Delete && ShouldHandleDelete)
             {
                 if (CanDelete())
                 {

@@ -13,6 +13,14 @@ namespace Obnevio.UI
         }
 
         /// <summary>
+        /// Shows the items again, as their texts now read.
+        /// </summary>
+        public new void RefreshItems()
+        {
+            base.RefreshItems();
+        }
+
+        /// <summary>
         /// Whether items are selected that Delete would remove.
         /// </summary>
         public virtual bool CanDelete()

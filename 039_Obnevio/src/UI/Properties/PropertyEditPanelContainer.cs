@@ -308,6 +308,14 @@ namespace Obnevio.UI.Properties
         }
 
         /// <summary>
+        /// The panels of the selected object's properties, in the order they were built.
+        /// </summary>
+        public System.Collections.ObjectModel.ReadOnlyCollection<PropertyEditPanel> GetProperties()
+        {
+            return new List<PropertyEditPanel>(properties.Values).AsReadOnly();
+        }
+
+        /// <summary>
         /// The panel of the named property, or null.
         /// </summary>
         public PropertyEditPanel GetProperty(string name)
