@@ -147,8 +147,19 @@ namespace Obnevio.UI
         /// once.
         /// </summary>
         [DefaultValue(false)]
-        public bool CacheTokens { get; set; }
+        public bool CacheTokens
+        {
+            get { return this.cacheTokens; }
+            set
+            {
+                this.cacheTokens = value;
+                // Turning caching off drops the kept tokens, so the next menu asks for them again.
+                if (!value)
+                    this.tokensCached = false;
+            }
+        }
 
+        private bool cacheTokens;
         private bool tokensCached;
 
         [Browsable(false)]
