@@ -136,7 +136,7 @@ namespace Obnevio.QuickFields.Processes.Designers
 			// Does nothing when there is no item viewer or the item has no pre-processing parent.
 			if (BPManager.Instance.ItemViewer != null && PreProcessing != null)
 			{
-				IEDocViewer viewer = BPManager.Instance.ItemViewer.GetPanelService<IEDocViewer>();
+				Obnevio.QuickFields.UI.IEDocViewer viewer = BPManager.Instance.ItemViewer.GetPanelService<Obnevio.QuickFields.UI.IEDocViewer>();
 				if (viewer != null)
 					viewer.CloseDocument();
 			}

@@ -44,7 +44,7 @@ namespace Obnevio.QuickFields.Processes.Proxies
 		/// <param name="disposing">true if managed resources should be disposed; otherwise, false.</param>
 		protected override void Dispose(bool disposing)
 		{
-			DordaRio.UnregisterControl(this);
+			Obnevio.Project.DordaRio.UnregisterControl(this);
 			Application.Idle -= new EventHandler(this.Application_Idle);
 			if (this.annotationFacade != null)
 			{

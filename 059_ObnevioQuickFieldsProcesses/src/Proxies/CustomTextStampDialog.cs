@@ -223,8 +223,8 @@ namespace Obnevio.QuickFields.Processes.Proxies
 					// At 90 and 270 degrees the stamp bitmap is laid on its side, so the
 					// annotation swaps width and height. For example, a 200x50 stamp becomes a
 					// 50x200 rectangle.
-					if ((info.Rotation == BPINTERFACES81Lib.BPRotation.BP_ROTATE_0)
-						|| (info.Rotation == BPINTERFACES81Lib.BPRotation.BP_ROTATE_180))
+					if ((info.Rotation == BPINTERFACES81Lib.BPRotation.BPRotate0)
+						|| (info.Rotation == BPINTERFACES81Lib.BPRotation.BPRotate180))
 					{
 						annotation.Rectangle = new Rectangle(this.StampLocation, stampImage.Size);
 					}
