@@ -4,7 +4,7 @@ using Obnevio.QuickFields;
 using Obnevio.UI;
 using System.Drawing;
 
-namespace Obnevio.QuickFields.Processes
+namespace Obnevio.QuickFields.Processes.UI
 {
     /// <summary>
     /// A simple <see cref="Obnevio.UI.RtlUserControl"/> that facilitates regular expression input and testing.

@@ -1,4 +1,4 @@
-namespace Obnevio.QuickFields.Processes
+namespace Obnevio.QuickFields.Processes.UI
 {
   partial class SubstitutionWithTestControl
   {

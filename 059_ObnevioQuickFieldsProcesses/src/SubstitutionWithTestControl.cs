@@ -5,7 +5,7 @@ using System.Drawing;
 using System.Text.RegularExpressions;
 using System.Windows.Forms;
 
-namespace Obnevio.QuickFields.Processes
+namespace Obnevio.QuickFields.Processes.UI
 {
 
   public partial class SubstitutionWithTestControl : RtlUserControl

@@ -20,7 +20,7 @@ namespace Obnevio.QuickFields.Processes.Designers
 			PatternMatchingProcessProxy proxy = newItem as PatternMatchingProcessProxy;
 			INameService nameService = BPManager.Instance.GetService<INameService>();
 
-			foreach (ComponentModel.PatternMatchingInformation patternMatching in proxy.PatternMatching)
+			foreach (Obnevio.QuickFields.ComponentModel.PatternMatchingInformation patternMatching in proxy.PatternMatching)
 			{
 				// The "{0}" argument keeps a placeholder in the copy-format name, which the name
 				// service fills to make the name unique in the target.

@@ -20,7 +20,7 @@ namespace Obnevio.QuickFields.Processes.Designers
 			TokenSubProcessProxy proxy = newItem as TokenSubProcessProxy;
 			INameService nameService = BPManager.Instance.GetService<INameService>();
 
-			foreach (ComponentModel.SubstitutionInformation substitution in proxy.Substitutions)
+			foreach (Obnevio.QuickFields.ComponentModel.SubstitutionInformation substitution in proxy.Substitutions)
 			{
 				// The "{0}" argument keeps a placeholder in the copy-format name, which the name
 				// service fills to make the name unique in the target.

@@ -9,6 +9,8 @@ using System.Windows.Forms;
 
 namespace Obnevio.QuickFields.Processes.Proxies
 {
+    using UI = Obnevio.UI;
+
     /// <summary>
     /// Stacks six filter controls. The filter is valid only when at least one criterion is both
     /// selected and configured, and every such criterion is valid.

@@ -11,6 +11,8 @@ using BP = Obnevio.BatchProcessor;
 
 namespace Obnevio.QuickFields.Processes.Proxies
 {
+    using UI = Obnevio.UI;
+
     /// <summary>
     /// Provides a form for modifying and configuring a TextAnnotationBoxProxy.
     /// </summary>
