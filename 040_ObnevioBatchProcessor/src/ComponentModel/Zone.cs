@@ -10,8 +10,7 @@ namespace Obnevio.BatchProcessor.ComponentModel
     /// A named rectangular region on a page that a zone process works on. Zones are drawn and edited
     /// like textbox annotations; the text of the zone is its label.
     /// </summary>
-    [Serializable]
-    public class Zone : TextboxAnnotation, System.Runtime.Serialization.ISerializable
+    public class Zone : TextboxAnnotation
     {
         string name;
         ZoneExUnitEnum unitType = ZoneExUnitEnum.bpZoneExUnitPixels;
@@ -33,27 +32,6 @@ namespace Obnevio.BatchProcessor.ComponentModel
             : this(location, size, name)
         {
             Id = id;
-        }
-
-        /// <summary>
-        /// A zone read back from what <see cref="GetObjectData"/> wrote.
-        /// </summary>
-        protected Zone(System.Runtime.Serialization.SerializationInfo info, System.Runtime.Serialization.StreamingContext context)
-        {
-            name = info.GetString("Name");
-            unitType = (ZoneExUnitEnum)info.GetInt32("Unit");
-            isPersistent = info.GetBoolean("IsPersistent");
-            Rectangle = (Rectangle)info.GetValue("Rectangle", typeof(Rectangle));
-            Text = info.GetString("Text");
-        }
-
-        public virtual void GetObjectData(System.Runtime.Serialization.SerializationInfo info, System.Runtime.Serialization.StreamingContext context)
-        {
-            info.AddValue("Name", name);
-            info.AddValue("Unit", (int)unitType);
-            info.AddValue("IsPersistent", isPersistent);
-            info.AddValue("Rectangle", Rectangle);
-            info.AddValue("Text", Text);
         }
 
         public Zone(Point location, Size size, ZoneExUnitEnum unitType, bool isPersistent, string name)
