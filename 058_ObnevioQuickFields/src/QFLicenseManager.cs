@@ -296,11 +296,9 @@ namespace Obnevio.QuickFields
             {
                 if (!string.IsNullOrEmpty(information.LicenseFile))
                 {
-                    QFLicenseManager.LoadLicenseFile(information.LicenseFile);
-
-                    // An evaluation license loaded from a file is recorded as an error, but
-                    // processing continues.
-                    if (QFLicenseManager.IsEvaluationLicense)
+                    // A file that is missing or holds no entry for this product (leaving at most the
+                    // evaluation license) is recorded as an error, but processing continues.
+                    if (!QFLicenseManager.LoadLicenseFile(information.LicenseFile))
                     {
                         lastActivationError = ER.NewInvalidOperationException(105);
                     }
@@ -417,7 +415,7 @@ namespace Obnevio.QuickFields
             try
             {
                 String commonAppPath = Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData);
-                commonAppPath = Path.Combine(commonAppPath, "Obnevio\\Quick Fields\\Licenses");
+                commonAppPath = Path.Combine(commonAppPath, "Obnevio/Quick Fields/Licenses");
                 if (!Directory.Exists(commonAppPath))
                 {
                     Directory.CreateDirectory(commonAppPath);
@@ -726,7 +724,7 @@ namespace Obnevio.QuickFields
             {
                 commonAppPath += "\\";
             }
-            commonAppPath += "Obnevio\\Quick Fields\\Lf.licx";
+            commonAppPath += "Obnevio/Quick Fields/Lf.licx";
             licensePaths.Add(commonAppPath);
 
             commonAppPath = Path.GetTempPath();

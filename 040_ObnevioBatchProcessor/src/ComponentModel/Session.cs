@@ -133,11 +133,11 @@ namespace Obnevio.BatchProcessor.ComponentModel
         }
 
         /// <summary>
-        /// Marks the session modified for a change of its engine, which is no session item.
+        /// The engine is no item of the session tree, so the session stands for it as the modified item.
         /// </summary>
         public void MarkModified(EngineProxy engine)
         {
-            MarkModified((ISessionItem)null);
+            MarkModified((ISessionItem)this);
         }
 
         /// <summary>
