@@ -6,68 +6,94 @@ namespace Obnevio.UI
 {
     /// <summary>
     /// The mark beside an input of an options page that tells whether its value is valid: it shows an
-    /// error sign with the message as its tooltip while ErrorMessage holds text, and hides otherwise.
+    /// error sign while it holds error messages (their text as its tooltip, all of them in a message
+    /// box when clicked), a grey sign while the value is still loading, and hides otherwise.
     /// </summary>
-    public class ValidationButton : Control
+    public class ValidationButton : FlatButton
     {
-        private readonly ToolTip toolTip = new ToolTip(false);
-        private string errorMessage = string.Empty;
-        private int disabledAlpha = 128;
-        private bool rightToLeftLayout;
+        private readonly ToolTip toolTip = new ToolTip();
+        private string[] errorMessages = new string[0];
+        private bool isLoading;
 
         public ValidationButton()
         {
-            SetStyle(ControlStyles.AllPaintingInWmPaint | ControlStyles.OptimizedDoubleBuffer | ControlStyles.SupportsTransparentBackColor | ControlStyles.UserPaint, true);
+            DrawBorder = false;
             Size = new Size(16, 16);
             Visible = false;
         }
 
         /// <summary>
-        /// The text of the error; empty when the value is valid.
+        /// The text of the errors, one a line; empty when the value is valid. Setting it sets one error.
         /// </summary>
         public string ErrorMessage
         {
-            get { return errorMessage; }
+            get { return string.Join("\n", errorMessages); }
+            set { ErrorMessages = string.IsNullOrEmpty(value) ? null : new string[] { value }; }
+        }
+
+        /// <summary>
+        /// The errors of the value; none when it is valid.
+        /// </summary>
+        public string[] ErrorMessages
+        {
+            get { return errorMessages; }
             set
             {
-                errorMessage = value ?? string.Empty;
-                toolTip.SetToolTip(this, errorMessage);
-                Visible = errorMessage.Length > 0;
-                Invalidate();
+                errorMessages = value ?? new string[0];
+                UpdateState();
             }
         }
 
         /// <summary>
-        /// How opaque (0-255) the sign is drawn while the control is disabled.
+        /// Whether the value is still being loaded, so it cannot be judged yet.
         /// </summary>
-        public int DisabledAlpha
+        public bool IsLoading
         {
-            get { return disabledAlpha; }
+            get { return isLoading; }
             set
             {
-                disabledAlpha = Math.Max(0, Math.Min(255, value));
-                Invalidate();
+                isLoading = value;
+                UpdateState();
             }
         }
 
-        public bool RightToLeftLayout
+        private void UpdateState()
         {
-            get { return rightToLeftLayout; }
-            set { rightToLeftLayout = value; }
+            toolTip.SetToolTip(this, isLoading ? string.Empty : ErrorMessage);
+            Visible = isLoading || errorMessages.Length > 0;
+            Invalidate();
+        }
+
+        protected override void OnClick(EventArgs e)
+        {
+            base.OnClick(e);
+            if (!isLoading && errorMessages.Length > 0)
+            {
+                MessageBox.Show(FindForm(), ErrorMessage, string.Empty, MessageBoxButtons.OK, MessageBoxIcon.Warning);
+            }
         }
 
         protected override void OnPaint(PaintEventArgs e)
         {
             base.OnPaint(e);
-            int alpha = Enabled ? 255 : disabledAlpha;
+            int alpha = Enabled ? 255 : DisabledAlpha;
             Rectangle bounds = new Rectangle(0, 0, Math.Min(Width, Height) - 1, Math.Min(Width, Height) - 1);
-            using (Brush brush = new SolidBrush(Color.FromArgb(alpha, Color.Red)))
+            using (Brush brush = new SolidBrush(Color.FromArgb(alpha, isLoading ? Color.Gray : Color.Red)))
             using (Pen pen = new Pen(Color.FromArgb(alpha, Color.White), 2))
             {
                 e.Graphics.FillEllipse(brush, bounds);
                 int c = bounds.Width / 2;
-                e.Graphics.DrawLine(pen, c, 3, c, bounds.Height - 6);
-                e.Graphics.DrawLine(pen, c, bounds.Height - 4, c, bounds.Height - 3);
+                if (isLoading)
+                {
+                    // Three dots: the value is on its way.
+                    for (int x = c - 4; x <= c + 4; x += 4)
+                        e.Graphics.DrawLine(pen, x, c, x + 1, c);
+                }
+                else
+                {
+                    e.Graphics.DrawLine(pen, c, 3, c, bounds.Height - 6);
+                    e.Graphics.DrawLine(pen, c, bounds.Height - 4, c, bounds.Height - 3);
+                }
             }
         }
 
