@@ -152,7 +152,15 @@ namespace Obnevio.Project
         /// <summary>
         /// A second name of HelpButton that other callers use: help asked for from the user interface.
         /// </summary>
-        UserInterface = HelpButton
+        UserInterface = HelpButton,
+        /// <summary>
+        /// The options of the client application.
+        /// </summary>
+        Client = Other + 1,
+        /// <summary>
+        /// A dialog, other than through its help button.
+        /// </summary>
+        Dialog
     }
 
     /// <summary>

@@ -57,6 +57,15 @@ namespace Obnevio.QuickFields.Runtime
         }
 
         /// <summary>
+        /// The value of the variable of that name and document class; null when there is none.
+        /// </summary>
+        public object GetVariable(string name, string documentClass)
+        {
+            SessionVariable variable = Find(name, documentClass);
+            return variable == null ? null : variable.VariableValue;
+        }
+
+        /// <summary>
         /// Replaces the variables by those of the file; a file that does not exist leaves none.
         /// </summary>
         public void Load(string fileName)

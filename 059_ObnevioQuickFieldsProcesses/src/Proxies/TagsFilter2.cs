@@ -191,7 +191,7 @@ namespace Obnevio.QuickFields.Processes.Proxies
             {
                 box.Text = Obnevio.Project.BaseProject.Name;
                 box.Message = Resources.SELDEVEX_WaitingForTags;
-                box.Configure(LfMessageBoxConfiguration.OkCancel);
+                box.Configure(LfMessageBoxConfiguration.OKCancel);
 
                 BackgroundWorker worker = new BackgroundWorker();
                 // The worker polls until IsDone is true and then closes the box with OK; if the

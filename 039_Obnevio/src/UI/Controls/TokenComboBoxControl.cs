@@ -50,6 +50,16 @@ namespace Obnevio.UI
             set { disableFeatures = value; }
         }
 
+        /// <summary>
+        /// Whether any text may be typed, or only a listed item chosen.
+        /// </summary>
+        [DefaultValue(true)]
+        public bool AllowEditing
+        {
+            get { return DropDownStyle != ComboBoxStyle.DropDownList; }
+            set { DropDownStyle = value ? ComboBoxStyle.DropDown : ComboBoxStyle.DropDownList; }
+        }
+
         [DefaultValue(false)]
         public bool SupportsTokenEditor { get; set; }
 
