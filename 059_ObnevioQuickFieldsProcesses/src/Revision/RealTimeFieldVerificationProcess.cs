@@ -216,7 +216,7 @@ namespace Obnevio.QuickFields.Processes.Revision
                             // the whole result.
                             results = adapter.ExecuteFirstResult();
                         }
-                        catch( DataTypeMismatchException e )
+                        catch( Obnevio.Project.Data.Runtime.DataTypeMismatchException e )
                         {
                             // A type mismatch is reported but not rethrown. results then stays
                             // null, so the fields are still marked unverified below.

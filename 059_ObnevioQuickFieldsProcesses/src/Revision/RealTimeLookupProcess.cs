@@ -192,7 +192,7 @@ namespace Obnevio.QuickFields.Processes.Revision
                     {
                         results = adapter.ExecuteFirstResult();
                     }
-                    catch( DataTypeMismatchException e )
+                    catch( Obnevio.Project.Data.Runtime.DataTypeMismatchException e )
                     {
                         Exception qException = ER.NewInvalidOperationException( 4201, e );
                         OutputMessage message = new OutputMessage( qException.Message, OutputMessageType.Error );
