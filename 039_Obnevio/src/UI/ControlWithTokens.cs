@@ -1262,6 +1262,15 @@ namespace Obnevio.UI
             }
 
             /// <summary>
+            /// An item whose value is inserted wrapped as a token, or as it is.
+            /// </summary>
+            public TokenListMenuItem(string display, object value, bool isMultivalued, bool includeTokenSyntax)
+                : this(display, value, isMultivalued)
+            {
+                this.IncludeTokenSyntax = includeTokenSyntax;
+            }
+
+            /// <summary>
             /// A menu item whose sub-tokens are loaded only when it is opened, by this callback.
             /// </summary>
             public TokenListMenuItem(string display, Func<List<TokenListMenuItem>> delayLoadCallback)

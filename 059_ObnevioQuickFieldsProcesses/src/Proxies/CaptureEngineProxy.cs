@@ -1152,7 +1152,7 @@ namespace Obnevio.QuickFields.Processes.Proxies
 
 		protected override void OnMessage(object sender, MessageArgs e)
 		{
-			if (e.Message == Message.DriverAction)
+			if (e.Message == Obnevio.BatchProcessor.ComponentModel.Message.DriverAction)
 			{
 				if (e.MessageType == TransferActionMessage.SELDEVEX_TransferBegin)
 				{
@@ -1213,7 +1213,7 @@ namespace Obnevio.QuickFields.Processes.Proxies
 
 		private void SendError(string error)
 		{
-			MessageArgs args = new MessageArgs(Message.Error, error, 0);
+			MessageArgs args = new MessageArgs(Obnevio.BatchProcessor.ComponentModel.Message.Error, error, 0);
 			base.OnMessage(this, args);
 		}
 
