@@ -6,7 +6,7 @@ using static Obnevio.UI.RecordList;
 using Obnevio.Collections;
 using Obnevio.Project;
 using Obnevio.Project.Data.UI;
-using Obnevio.Display;
+using Obnevio;
 using Obnevio.BatchProcessor;
 
 namespace Obnevio.QuickFields.Processes.UI
