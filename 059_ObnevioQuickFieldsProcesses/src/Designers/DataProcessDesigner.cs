@@ -67,7 +67,7 @@ namespace Obnevio.QuickFields.Processes.Designers
             }
             
             //construct addCriteriaDialog
-            List<TokenListMenuItem> tokenList = BuildTokenList();
+            List<TokenListMenuItem> tokenList = GetTokenList();
             // The same token list serves as both token sources of the dialog.
             using (AddCriteriaDialog dlg = new AddCriteriaDialog(null, this, criteria.Table.Columns, tokenList, tokenList))
             {
@@ -101,7 +101,7 @@ namespace Obnevio.QuickFields.Processes.Designers
             }
 
             //construct dialog
-            List<TokenListMenuItem> tokenList = BuildTokenList();
+            List<TokenListMenuItem> tokenList = GetTokenList();
             using (AddCriteriaDialog dlg = new AddCriteriaDialog(null, this, criterion, tokenList, tokenList))
             {
                 dlg.HelpTopic = "Lookup";
@@ -117,7 +117,7 @@ namespace Obnevio.QuickFields.Processes.Designers
             {
                 editor.RightToLeftLayout = true;
                 editor.RightToLeft = BPManager.Instance.MainForm.RightToLeft;
-                List<TokenListMenuItem> tokenList = BuildTokenList();
+                List<TokenListMenuItem> tokenList = GetTokenList();
                 editor.SetTokens(tokenList, tokenList);
                 editor.ReadOnly = readOnly;
                 // This editor is owned by the active form, while the criterion dialogs are owned
