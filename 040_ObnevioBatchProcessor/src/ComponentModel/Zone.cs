@@ -10,11 +10,13 @@ namespace Obnevio.BatchProcessor.ComponentModel
     /// A named rectangular region on a page that a zone process works on. Zones are drawn and edited
     /// like textbox annotations; the text of the zone is its label.
     /// </summary>
-    public class Zone : TextboxAnnotation
+    [Serializable]
+    public class Zone : TextboxAnnotation, System.Runtime.Serialization.ISerializable
     {
         string name;
         ZoneExUnitEnum unitType = ZoneExUnitEnum.bpZoneExUnitPixels;
         bool isPersistent;
+        Obnevio.Collections.PropertyBag properties = new Obnevio.Collections.PropertyBag();
 
         public Zone()
         {
@@ -26,12 +28,51 @@ namespace Obnevio.BatchProcessor.ComponentModel
         }
 
         /// <summary>
+        /// A zone over the rectangle given, in pixels.
+        /// </summary>
+        public Zone(Rectangle region, string name)
+            : this(region.Location, region.Size, name)
+        {
+        }
+
+        /// <summary>
+        /// A zone with no rectangle yet.
+        /// </summary>
+        public Zone(string name)
+        {
+            this.name = name;
+        }
+
+        /// <summary>
         /// A zone with the annotation id given (that of the zone it copies).
         /// </summary>
         public Zone(int id, Point location, Size size, string name)
             : this(location, size, name)
         {
             Id = id;
+        }
+
+        /// <summary>
+        /// A zone read back from what <see cref="GetObjectData"/> wrote.
+        /// </summary>
+        protected Zone(System.Runtime.Serialization.SerializationInfo info, System.Runtime.Serialization.StreamingContext context)
+        {
+            name = info.GetString("Name");
+            unitType = (ZoneExUnitEnum)info.GetInt32("Unit");
+            isPersistent = info.GetBoolean("IsPersistent");
+            Rectangle = (Rectangle)info.GetValue("Rectangle", typeof(Rectangle));
+            Text = info.GetString("Text");
+            properties = (Obnevio.Collections.PropertyBag)info.GetValue("Properties", typeof(Obnevio.Collections.PropertyBag));
+        }
+
+        public virtual void GetObjectData(System.Runtime.Serialization.SerializationInfo info, System.Runtime.Serialization.StreamingContext context)
+        {
+            info.AddValue("Name", name);
+            info.AddValue("Unit", (int)unitType);
+            info.AddValue("IsPersistent", isPersistent);
+            info.AddValue("Rectangle", Rectangle);
+            info.AddValue("Text", Text);
+            info.AddValue("Properties", properties);
         }
 
         public Zone(Point location, Size size, ZoneExUnitEnum unitType, bool isPersistent, string name)
@@ -140,6 +181,16 @@ namespace Obnevio.BatchProcessor.ComponentModel
             get { return Rectangle.Top; }
         }
 
+        public int Right
+        {
+            get { return Rectangle.Right; }
+        }
+
+        public int Bottom
+        {
+            get { return Rectangle.Bottom; }
+        }
+
         /// <summary>
         /// Gets the rectangle in pixels of the current sample image: a percentage zone (hundredths of a
         /// percent of the page) is converted, any other is taken as it is.
@@ -153,6 +204,22 @@ namespace Obnevio.BatchProcessor.ComponentModel
         public void SetRectangle(Rectangle absoluteRectangle)
         {
             Rectangle = unitType == ZoneExUnitEnum.bpZoneExUnitPercent ? absoluteRectangle.PixelsToPercent() : absoluteRectangle;
+        }
+
+        /// <summary>Sets the rectangle as given in the unit given, which becomes the unit of the zone.</summary>
+        public void SetRectangle(Rectangle rectangle, ZoneExUnitEnum unit)
+        {
+            unitType = unit;
+            Rectangle = rectangle;
+        }
+
+        /// <summary>
+        /// Gets the settings a process keeps for the zone (such as its OCR options); the process
+        /// stores them with its own settings.
+        /// </summary>
+        public Obnevio.Collections.PropertyBag Properties
+        {
+            get { return properties; }
         }
 
         /// <summary>Gets whether a point (in pixels of the current image) lies in the zone.</summary>
@@ -181,6 +248,10 @@ namespace Obnevio.BatchProcessor.ComponentModel
             zone.name = name;
             zone.unitType = unitType;
             zone.isPersistent = isPersistent;
+            // The copy gets its own settings, so changing one zone's leaves the other's.
+            zone.properties = new Obnevio.Collections.PropertyBag();
+            foreach (System.Collections.Generic.KeyValuePair<string, object> setting in properties)
+                zone.properties.Add(setting.Key, setting.Value);
             return zone;
         }
     }
