@@ -386,7 +386,8 @@ namespace Obnevio.QuickFields
 
         protected virtual bool IsParamFlagged(string param)
         {
-            return !string.IsNullOrEmpty(param) && (param.StartsWith("-") || param.StartsWith("/"));
+            // '/' flags only where '/' is not the directory separator that starts absolute paths
+            return !string.IsNullOrEmpty(param) && (param.StartsWith("-") || (param.StartsWith("/") && Path.DirectorySeparatorChar != '/'));
         }
         #endregion
     }
