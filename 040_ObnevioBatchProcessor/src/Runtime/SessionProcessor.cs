@@ -1678,7 +1678,7 @@ namespace Obnevio.BatchProcessor.Runtime
             if (BPManager.Instance.PropertyViewer != null)
             {
                 BPManager.Instance.PropertyViewer.Visible = (session != null);
-                BPManager.Instance.PropertyViewer.Title = BPManager.Instance.CurrentItemDesigner?.PropertyViewerTitle;
+                BPManager.Instance.PropertyViewer.Title = BPManager.Instance.CurrentItemDesigner.PropertyViewerTitle;
                 LoadInitialItem(BPManager.Instance.PropertyViewer);
             }
 
