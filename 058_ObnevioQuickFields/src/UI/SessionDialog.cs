@@ -10,7 +10,7 @@ namespace Obnevio.QuickFields.UI
 {
     /// <summary>
     /// The start page: create a session, open one from a file or from the recent sessions, or import an exported
-    /// session, in administrator or user mode. OK gives the choice; Abort exits; an import is done here and
+    /// session, in administrator or user mode. OK gives the choice; Cancel (Exit) exits, as QFApplication ends on any other result than OK, import or Abort; an import is done here and
     /// reported through <see cref="ImportedSession"/>.
     /// </summary>
     public class SessionDialog : Form
@@ -46,7 +46,7 @@ namespace Obnevio.QuickFields.UI
             commands.Controls.Add(CreateButton("Import Session...", (s, e) => ImportSessionFile()));
             commands.Controls.Add(new Label { Text = "Open as:", AutoSize = true });
             commands.Controls.Add(uxMode);
-            commands.Controls.Add(CreateButton("Exit", (s, e) => { DialogResult = DialogResult.Abort; Close(); }));
+            commands.Controls.Add(CreateButton("Exit", (s, e) => { DialogResult = DialogResult.Cancel; Close(); }));
 
             Controls.Add(uxRecent);
             Controls.Add(commands);
