@@ -1678,8 +1678,12 @@ namespace Obnevio.BatchProcessor.Runtime
             if (BPManager.Instance.PropertyViewer != null)
             {
                 BPManager.Instance.PropertyViewer.Visible = (session != null);
-                BPManager.Instance.PropertyViewer.Title = BPManager.Instance.CurrentItemDesigner.PropertyViewerTitle;
-                LoadInitialItem(BPManager.Instance.PropertyViewer);
+                // A closed session (null) leaves no current item, hence no designer for the viewer to load.
+                if (session != null)
+                {
+                    BPManager.Instance.PropertyViewer.Title = BPManager.Instance.CurrentItemDesigner.PropertyViewerTitle;
+                    LoadInitialItem(BPManager.Instance.PropertyViewer);
+                }
             }
 
             BPManager.Instance.Commands.UpdateNavigation();
