@@ -183,7 +183,7 @@ namespace Obnevio.QuickFields
             get
             {
                 return Environment.GetFolderPath(Environment.SpecialFolder.CommonProgramFiles)
-                    + "\\Obnevio\\Documentation\\";
+                    + "/Obnevio/Documentation/";
             }
         }
 

@@ -822,7 +822,7 @@ namespace Obnevio.QuickFields
         private static string GetLicenseFileName()
         {
             return Path.Combine(Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData),
-                @"Obnevio\Quick Fields\Licenses"), "lf.licx");
+                @"Obnevio/Quick Fields/Licenses"), "lf.licx");
         }
 
         /// <summary>

@@ -453,7 +453,7 @@ namespace Obnevio.QuickFields
 					string s = System.Environment.GetFolderPath(System.Environment.SpecialFolder.ApplicationData);
 					// For example, this resolves to %APPDATA%\Obnevio\Quick Fields\Configuration
 					// for the current Windows user.
-					s = System.IO.Path.Combine(s, @"Obnevio\Quick Fields\Configuration");
+					s = System.IO.Path.Combine(s, @"Obnevio/Quick Fields/Configuration");
 
 					userConfigurationManager = new QFConfigurationFileManager(s, Obnevio.Configuration.TypeConfigurationLocation.User);
 				}

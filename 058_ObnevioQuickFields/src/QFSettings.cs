@@ -2555,7 +2555,7 @@ namespace Obnevio.QuickFields
             if (string.IsNullOrEmpty(directory))
             {
                 directory = Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData);
-                directory = Path.Combine(directory, @"Obnevio\Quick Fields\Files");
+                directory = Path.Combine(directory, @"Obnevio/Quick Fields/Files");
             }
 
             // The directory is created if it is missing, so the returned path exists when this

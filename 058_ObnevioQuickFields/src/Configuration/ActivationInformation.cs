@@ -342,7 +342,7 @@ namespace Obnevio.QuickFields.Configuration
         private static string GetActivationFilepath()
         {
             string directory = Environment.GetFolderPath(System.Environment.SpecialFolder.CommonApplicationData);
-            directory = Path.Combine(directory, @"Obnevio\Quick Fields\");
+            directory = Path.Combine(directory, @"Obnevio/Quick Fields/");
             if (!Directory.Exists(directory))
             {
                 try

@@ -319,7 +319,7 @@ namespace Obnevio.QuickFields.Runtime
                     // The file name comes straight from the session name, so a name with
                     // characters not allowed in paths makes the save throw. That is recorded as an
                     // error.
-                    savePath = savePath + @"\" + sessionToSave.Name + Resources.QuickFieldsExtension;
+                    savePath = savePath + @"/" + sessionToSave.Name + Resources.QuickFieldsExtension;
                     
                     ((QFSession)sessionToSave).AutoSavePath = sessionToSave.Path;
 

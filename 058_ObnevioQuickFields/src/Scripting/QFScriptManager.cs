@@ -39,7 +39,7 @@ namespace Obnevio.QuickFields.Scripting
         public QFScriptManager()
         {
             this.CreateEvents();
-            ScriptCompiler.BaseDirectory = @"Obnevio\Quick Fields";
+            ScriptCompiler.BaseDirectory = @"Obnevio/Quick Fields";
         }
 
         public QFScriptEvent[] Events

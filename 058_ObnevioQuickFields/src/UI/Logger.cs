@@ -9,7 +9,7 @@ namespace Obnevio.QuickFields.UI
 
         public static void Log(string message)
         {
-            string logFolder = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData), @"Obnevio\Obnevio Scanning");
+            string logFolder = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData), @"Obnevio/Obnevio Scanning");
             string path = Path.Combine(logFolder, logFilename);
             // Only the time of day is written, e.g. "14:03:07.25: message", so entries from
             // different days cannot be told apart.
