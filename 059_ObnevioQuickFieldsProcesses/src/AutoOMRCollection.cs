@@ -117,7 +117,7 @@ namespace Obnevio.QuickFields.Processes
             collection.StartIndex = Count;
             foreach (Zone z in items)
             {
-                ((Annotation)z).IsVisible = false;
+                ((Obnevio.BatchProcessor.ComponentModel.Annotations.Annotation)z).IsVisible = false;
             }
             AddRange(items);
             collection.Count = items.Count;
@@ -386,7 +386,7 @@ namespace Obnevio.QuickFields.Processes
 
             // Zones are cloned one by one, so edits to this copy do not reach the source zones.
             Clear();
-            foreach (Annotation a in source)
+            foreach (Obnevio.BatchProcessor.ComponentModel.Annotations.Annotation a in source)
             {
                 Add((Zone)a.Clone());
             }

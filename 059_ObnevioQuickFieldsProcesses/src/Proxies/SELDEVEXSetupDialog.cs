@@ -156,7 +156,7 @@ namespace Obnevio.QuickFields.Processes.Proxies
                         if (isChecked)
                         {
                             this.uxTitle.Text = sidebarItem.Text;
-                            this.uxDescription.Text = AttributeHelper.GetDescription(typeof(SELDEVEXPage), (SELDEVEXPage)sidebarItem.Tag);
+                            this.uxDescription.Text = AttributeHelper.GetDescription<SELDEVEXPage>((SELDEVEXPage)sidebarItem.Tag);
                         }
                     }
                 }
