@@ -166,6 +166,35 @@ namespace Obnevio.BatchProcessor.ComponentModel.Conditions
         IsTrue,
 
         [Browsable(false)]
-        IsFalse
+        IsFalse,
+
+        // Names 059's conditions and field filters give the same operators; the lists offer each
+        // operator once.
+        [Browsable(false)]
+        EqualTo = Equal,
+        [Browsable(false)]
+        Equals = Equal,
+        [Browsable(false)]
+        NotEqualTo = NotEqual,
+        [Browsable(false)]
+        NotEquals = NotEqual,
+        [Browsable(false)]
+        DoesNotEqual = NotEqual,
+        [Browsable(false)]
+        GreaterThanEquals = GreaterThanEqual,
+        [Browsable(false)]
+        LessThanEquals = LessThanEqual,
+        [Browsable(false)]
+        Within = Between,
+        [Browsable(false)]
+        NotWithin = NotBetween,
+        [Browsable(false)]
+        IsContainedIn = In,
+        [Browsable(false)]
+        MultivaluedContains = ContainsOne,
+        [Browsable(false)]
+        MultivaluedNotContains = ContainsNone,
+        [Browsable(false)]
+        MultivaluedAreEqual = ContainsAll
     }
 }

@@ -126,7 +126,8 @@ namespace Obnevio.BatchProcessor.ComponentModel.Conditions
                     case (ConditionOperator.Custom4) :
                         break;
                     default:
-                        if (condex == null || condex.SupportsOperator(op))
+                        // An operator with several names comes once.
+                        if ((condex == null || condex.SupportsOperator(op)) && !options.Contains(op))
                         {
                             options.Add(op);
                         }
