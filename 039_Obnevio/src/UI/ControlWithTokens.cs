@@ -147,8 +147,19 @@ namespace Obnevio.UI
         /// once.
         /// </summary>
         [DefaultValue(false)]
-        public bool CacheTokens { get; set; }
+        public bool CacheTokens
+        {
+            get { return this.cacheTokens; }
+            set
+            {
+                this.cacheTokens = value;
+                // Turning caching off drops the kept tokens, so the next menu asks for them again.
+                if (!value)
+                    this.tokensCached = false;
+            }
+        }
 
+        private bool cacheTokens;
         private bool tokensCached;
 
         [Browsable(false)]
@@ -1248,6 +1259,15 @@ namespace Obnevio.UI
                 : this(display, value)
             {
                 this.IsMultivalued = isMultivalued;
+            }
+
+            /// <summary>
+            /// An item whose value is inserted wrapped as a token, or as it is.
+            /// </summary>
+            public TokenListMenuItem(string display, object value, bool isMultivalued, bool includeTokenSyntax)
+                : this(display, value, isMultivalued)
+            {
+                this.IncludeTokenSyntax = includeTokenSyntax;
             }
 
             /// <summary>
