@@ -541,13 +541,7 @@ namespace Obnevio.BatchProcessor.UI
         /// </summary>
         public void Load(string propertyName, object value)
         {
-            PropertyEditPanel panel = PropertiesControl.GetProperty(propertyName);
-            if (panel == null)
-            {
-                return;
-            }
-            panel.EditControl.Value = value;
-            panel.EditControl.RefreshValue();
+            PropertiesControl.UpdatePropertyValue(propertyName, value);
         }
 
         /// <summary>

@@ -503,14 +503,7 @@ namespace Obnevio.BatchProcessor.UI
         /// </summary>
         public void Load(string propertyName, object value)
         {
-            PropertyEditPanel panel = PropertiesControl.GetProperty(propertyName);
-            if (panel == null)
-            {
-                return;
-            }
-            panel.EditControl.Value = value;
-            // The same object is no new Value, so the control loads it again itself.
-            panel.EditControl.RefreshValue();
+            PropertiesControl.UpdatePropertyValue(propertyName, value);
         }
 
         /// <summary>

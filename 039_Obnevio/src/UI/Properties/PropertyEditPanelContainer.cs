@@ -450,11 +450,27 @@ namespace Obnevio.UI.Properties
         public void UpdatePropertyValue(string name)
         {
             PropertyEditPanel panel = GetProperty(name);
-            if (panel == null)
+            if (panel != null)
             {
-                return;
+                ShowPropertyValue(panel, panel.Context.PropertyDescriptor.GetValue(panel.Context.Instance));
             }
-            panel.EditControl.Value = panel.Context.PropertyDescriptor.GetValue(panel.Context.Instance);
+        }
+
+        /// <summary>
+        /// Shows the value as the named property's value; nothing when the property is not shown.
+        /// </summary>
+        public void UpdatePropertyValue(string name, object value)
+        {
+            PropertyEditPanel panel = GetProperty(name);
+            if (panel != null)
+            {
+                ShowPropertyValue(panel, value);
+            }
+        }
+
+        private static void ShowPropertyValue(PropertyEditPanel panel, object value)
+        {
+            panel.EditControl.Value = value;
             // The same object is no new Value, so the control loads it again itself.
             panel.EditControl.RefreshValue();
         }
