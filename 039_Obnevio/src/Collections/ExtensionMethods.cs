@@ -9,11 +9,23 @@ namespace Obnevio.Collections
     public static class ExtensionMethods
     {
         /// <summary>
-        /// Whether the collection is null or holds nothing.
+        /// Whether the sequence is null or holds nothing (a collection by its count).
         /// </summary>
-        public static bool IsEmpty<T>(this ICollection<T> collection)
+        public static bool IsEmpty<T>(this IEnumerable<T> items)
         {
-            return collection == null || collection.Count == 0;
+            if (items == null)
+            {
+                return true;
+            }
+            ICollection<T> collection = items as ICollection<T>;
+            if (collection != null)
+            {
+                return collection.Count == 0;
+            }
+            using (IEnumerator<T> enumerator = items.GetEnumerator())
+            {
+                return !enumerator.MoveNext();
+            }
         }
 
         /// <summary>
