@@ -160,7 +160,18 @@ namespace Obnevio.OfficePlugin.WebAccess.Monitor.Tests
 
         public string StoredFile(int id)
         {
-            return File.ReadAllText(Path.Combine(dataDirectory, "blobs", (string)Stored(id).Element("Edoc")));
+            // The stand-in deletes a replaced file before it writes its store anew: a read between the two tries again.
+            for (int attempt = 0; ; attempt++)
+            {
+                try
+                {
+                    return File.ReadAllText(Path.Combine(dataDirectory, "blobs", (string)Stored(id).Element("Edoc")));
+                }
+                catch (FileNotFoundException) when (attempt < 20)
+                {
+                    Thread.Sleep(100);
+                }
+            }
         }
 
         public void Start(int id, string op = null)

@@ -51,6 +51,11 @@ namespace Obnevio.OfficePlugin.WebAccess.Monitor.Tests
                 finally
                 {
                     cts.Cancel();
+                    // Mono does not end a pipe's wait for a connection when it is cancelled: a server
+                    // left waiting would take the next command sent on this pipe (the monitor's first
+                    // one, in the job tests). One last connection lets it see that it is to stop.
+                    if (await Task.WhenAny(server, Task.Delay(1000)) != server)
+                        await NamedPipeService.SendCommandToWebAccessMonitorNamedPipe(NamedPipeCommand.CreateCommand_FromWebClientCommandLine(new[] { Url }), 5000);
                     await Task.WhenAny(server, Task.Delay(5000));
                 }
             }
