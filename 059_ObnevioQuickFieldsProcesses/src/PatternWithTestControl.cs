@@ -215,7 +215,7 @@ namespace Obnevio.QuickFields.Processes.UI
                         default:
                             // Any other type, including AllMatchMV, returns each match as its own
                             // entry.
-                            result = RegExUtility.ExtractAll(testInput, this.RegularExpression, this.MatchCase, false, this.SingleLine);
+                            result = RegExUtility.ExtractAllValues(testInput, this.RegularExpression, this.MatchCase, false, this.SingleLine);
                             break;
                     }
 

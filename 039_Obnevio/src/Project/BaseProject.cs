@@ -200,6 +200,20 @@ namespace Obnevio.Project
         }
 
         /// <summary>
+        /// Reports the error in the status bar with the message (the error's own when null), for
+        /// a caller that shows its own message box; with isLogError it is also written to the
+        /// trace and handed to the ShowError handlers.
+        /// </summary>
+        public static void ShowErrorMessage(Exception error, bool isLogError, string message = null)
+        {
+            if (error == null)
+            {
+                return;
+            }
+            ShowErrorMessage(message ?? error.Message, isLogError ? error : null, false);
+        }
+
+        /// <summary>
         /// Shows the error text in the status bar, and with showInDialog in a message box.
         /// </summary>
         public static void ShowErrorMessage(string message, bool showInDialog = false)

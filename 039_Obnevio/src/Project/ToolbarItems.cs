@@ -164,6 +164,24 @@ namespace Obnevio.Project
         /// </summary>
         public event EventHandler DelayLoadChoices;
 
+        /// <summary>
+        /// The name other callers give <see cref="DelayLoadChoices"/>.
+        /// </summary>
+        public event EventHandler DelayLoadRequested
+        {
+            add { DelayLoadChoices += value; }
+            remove { DelayLoadChoices -= value; }
+        }
+
+        /// <summary>
+        /// A box whose choices, with delayLoad, are loaded only when it is first opened.
+        /// </summary>
+        public LfToolbarComboBoxItem(CommandChoice choice, bool delayLoad)
+            : this(choice)
+        {
+            DelayLoad = delayLoad;
+        }
+
         public LfToolbarComboBoxItem(CommandChoice choice)
             : base(choice)
         {
@@ -231,6 +249,12 @@ namespace Obnevio.Project
         /// Whether the choices are still to be loaded when the box is first opened.
         /// </summary>
         public bool DelayLoad { get; set; }
+
+        /// <summary>
+        /// Whether a choice picked in the box is handed to the command as soon as it is picked,
+        /// not only when the box is left; the toolbar does so for every combo box.
+        /// </summary>
+        public bool UpdateSelectionsImmediately { get; set; }
 
         public void RequestDelayLoad()
         {

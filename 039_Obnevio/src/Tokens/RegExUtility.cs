@@ -71,11 +71,17 @@ namespace Obnevio
             bool parenthesizeMatchGroups
         )
         {
-            // Set regex options.
-            RegexOptions options = caseSensitive ? RegexOptions.None : RegexOptions.IgnoreCase;
+            return Extract(input, pattern, allOccurrences, caseSensitive, parenthesizeMatchGroups, false);
+        }
 
+        /// <summary>
+        /// Extracts as <see cref="Extract(string, string, bool, bool, bool)"/> does; with singleLine the
+        /// period also matches a new line (<see cref="RegexOptions.Singleline"/>).
+        /// </summary>
+        public static string Extract(string input, string pattern, bool allOccurrences, bool caseSensitive, bool parenthesizeMatchGroups, bool singleLine)
+        {
             // Get matches.
-            MatchCollection matches = Regex.Matches(input, pattern, options);
+            MatchCollection matches = Regex.Matches(input, pattern, GetOptions(caseSensitive, singleLine));
 
             // Stays empty when nothing matches, so the method returns an empty string rather than
             // null.
@@ -127,39 +133,52 @@ namespace Obnevio
             bool parenthesizeMatchGroups
         )
         {
-            // Set regex options.
-            RegexOptions options = caseSensitive ? RegexOptions.None : RegexOptions.IgnoreCase;
+            return ExtractAll(input, pattern, multivalued ? MultivaluedSeparator : string.Empty, caseSensitive, parenthesizeMatchGroups, false);
+        }
 
+        /// <summary>
+        /// The separator between the results of a multivalued <see cref="ExtractAll(string, string, bool, bool, bool)"/>.
+        /// </summary>
+        internal const string MultivaluedSeparator = "; ";
+
+        /// <summary>
+        /// Extracts all data as <see cref="ExtractAll(string, string, bool, bool, bool)"/> does, with
+        /// the separator between the results; with singleLine the period also matches a new line.
+        /// </summary>
+        public static string ExtractAll(string input, string pattern, string separator, bool caseSensitive, bool parenthesizeMatchGroups, bool singleLine)
+        {
+            return string.Join(separator, ExtractAllValues(input, pattern, caseSensitive, parenthesizeMatchGroups, singleLine));
+        }
+
+        /// <summary>
+        /// Extracts the data of every match that is not empty, each as its own value.
+        /// </summary>
+        public static string[] ExtractAllValues(string input, string pattern, bool caseSensitive, bool parenthesizeMatchGroups, bool singleLine)
+        {
             // Get matches.
-            MatchCollection matches = Regex.Matches(input, pattern, options);
-            StringBuilder matchResult = new StringBuilder();
+            MatchCollection matches = Regex.Matches(input, pattern, GetOptions(caseSensitive, singleLine));
+            List<string> values = new List<string>();
 
-            // Used only when multivalued is true, to put "; " between results but not before the
-            // first.
-            bool first = true;
             foreach (Match match in matches)
             {
                 // Empty matches are skipped, so a pattern that can match nothing adds no stray
                 // separators.
                 if (match.Value != string.Empty)
                 {
-                    if (multivalued)
-                    {
-                        if (first)
-                        {
-                            first = false;
-                        }
-                        else
-                        {
-                            matchResult.Append("; ");
-                        }
-                    }
-
-                    matchResult.Append(GetMatchString(match, parenthesizeMatchGroups));
+                    values.Add(GetMatchString(match, parenthesizeMatchGroups).ToString());
                 }
             }
 
-            return matchResult.ToString();
+            return values.ToArray();
+        }
+
+        /// <summary>
+        /// The regex options of a match: IgnoreCase unless caseSensitive, and Singleline with singleLine.
+        /// </summary>
+        private static RegexOptions GetOptions(bool caseSensitive, bool singleLine)
+        {
+            RegexOptions options = caseSensitive ? RegexOptions.None : RegexOptions.IgnoreCase;
+            return singleLine ? options | RegexOptions.Singleline : options;
         }
 
         /// <summary>

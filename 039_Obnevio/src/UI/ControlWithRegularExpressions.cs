@@ -327,6 +327,12 @@ namespace Obnevio.UI
         }
 
         /// <summary>
+        /// Indicates if the period of the pattern also matches a new line when the user runs a
+        /// test of this control (<see cref="System.Text.RegularExpressions.RegexOptions.Singleline"/>).
+        /// </summary>
+        public bool RegexTestUsesSingleLine { get; set; }
+
+        /// <summary>
         /// Access to the buddy control.
         /// </summary>
         public System.Windows.Forms.Control InputControl
@@ -939,11 +945,11 @@ namespace Obnevio.UI
                     // RegexTestDisplaysMultiValued; otherwise Extract runs.
                     if (!this.displayReallyAllMatches)
                     {
-                        value = RegExUtility.Extract(inputValue, inputDialog.Regex, false, this.RegexTestIsCaseSensitive, this.ShowMatchGroupsInTestResult);
+                        value = RegExUtility.Extract(inputValue, inputDialog.Regex, false, this.RegexTestIsCaseSensitive, this.ShowMatchGroupsInTestResult, this.RegexTestUsesSingleLine);
                     }
                     else
                     {
-                        value = RegExUtility.ExtractAll(inputValue, inputDialog.Regex, this.displayMultiValuedMatches, this.RegexTestIsCaseSensitive, this.ShowMatchGroupsInTestResult);
+                        value = RegExUtility.ExtractAll(inputValue, inputDialog.Regex, this.displayMultiValuedMatches ? RegExUtility.MultivaluedSeparator : string.Empty, this.RegexTestIsCaseSensitive, this.ShowMatchGroupsInTestResult, this.RegexTestUsesSingleLine);
                     }
 
                     // A null or empty result shows the RegexEmpty text instead of a blank. "\n" is

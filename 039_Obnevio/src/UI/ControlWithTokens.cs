@@ -124,6 +124,13 @@ namespace Obnevio.UI
         }
 
         /// <summary>
+        /// Whether the menu's own items (the token dialog item) come first, above the tokens,
+        /// rather than last.
+        /// </summary>
+        [DefaultValue(false)]
+        public bool ShowSpecialTokensAtTop { get; set; }
+
+        /// <summary>
         /// Whether the token button is shown.
         /// </summary>
         [DefaultValue(true)]
@@ -843,9 +850,11 @@ namespace Obnevio.UI
                 menu.Items.Add(new ToolStripMenuItem(this.NoTokensAvailableMessage) { Enabled = false });
             if (this.showTokenDialogItem)
             {
+                // At the top the item comes first and the separator after it; else the reverse.
+                int index = this.ShowSpecialTokensAtTop ? 0 : menu.Items.Count;
                 if (menu.Items.Count > 0)
-                    menu.Items.Add(new ToolStripSeparator());
-                menu.Items.Add(new ToolStripMenuItem(Obnevio.Resource.TokenDialogMenuItem, null, new EventHandler(this.HandleTokenDialogItemClicked)));
+                    menu.Items.Insert(index, new ToolStripSeparator());
+                menu.Items.Insert(this.ShowSpecialTokensAtTop ? 0 : menu.Items.Count, new ToolStripMenuItem(Obnevio.Resource.TokenDialogMenuItem, null, new EventHandler(this.HandleTokenDialogItemClicked)));
             }
         }
 

@@ -118,6 +118,24 @@ namespace Obnevio.ComponentModel
         CurrentDateTime = DateTime,
 
         /// <summary>A table of rows of values (a group of fields), which holds no value of its own.</summary>
-        Table = 15
+        Table = 15,
+
+        /// <summary>A long text field (memo), beyond the length of a String field.</summary>
+        Memo = 16,
+
+        /// <summary>A text field that holds a link (URL).</summary>
+        HyperLink = 17,
+
+        /// <summary>Not a field's own type: a condition or filter that applies to all fields.</summary>
+        AllFields = 18,
+
+        // Names other versions of the callers give the same types.
+        StringType = String,
+        LargeString = Memo,
+        NumericType = Numeric,
+        IntegerType = Integer,
+        LongIntegerType = LongInteger,
+        DateType = Date,
+        TimeType = Time,
     }
 }

@@ -1174,6 +1174,23 @@ namespace Obnevio.UI
             Wide = Grow,
             Narrow = Shrink,
             Normal = None,
+            // Pairs that other callers combine for growing and shrinking (Grow | Shrink), and their
+            // single names for both; wrapping is the panel's own and adds no fitting.
+            Inflate = Grow,
+            Left = Grow,
+            H = Grow,
+            ToPanel = Grow,
+            TextBoxes = Grow,
+            InputControlWhenAlone = Grow,
+            Right = Shrink,
+            Center = Shrink,
+            KeepZoomed = Shrink,
+            UserControls = Shrink,
+            InputControlWhenMultiline = Shrink,
+            HeightAndWidth = GrowAndShrink,
+            Control1 = GrowAndShrink,
+            MinimumSizeAndBeforeLayout = GrowAndShrink,
+            Wrap = None,
         }
 
         /// <summary>
@@ -1202,6 +1219,11 @@ namespace Obnevio.UI
             /// Control sizes are adjusted so that they fit perfectly within the flow panel's visible height/proposed width.
             /// </summary>
             Equalize,
+            /// <summary>
+            /// The name other callers give <see cref="Equalize"/>: the controls anchored left and
+            /// right share the width.
+            /// </summary>
+            UseLeftAndRight = Equalize,
         }
         #endregion
     }

@@ -50,7 +50,12 @@ namespace Obnevio.UI
         /// <summary>
         /// Cancel only.
         /// </summary>
-        Cancel = 4
+        Cancel = 4,
+        /// <summary>
+        /// Cancel only, for a wait box that its owner closes when the wait is over; Cancel
+        /// stops waiting.
+        /// </summary>
+        DelayedCancel = 5
     }
 
     /// <summary>

@@ -27,7 +27,11 @@ namespace Obnevio.UI
 		{
 			CreateNew,
 			Edit,
-			CopyPaste
+			CopyPaste,
+			// Names other versions of the callers give the same situations.
+			AddNewRecord = CreateNew,
+			EditItem = Edit,
+			EditRecord = Edit
 		}
 
 		#region Limits

@@ -55,7 +55,15 @@ namespace Obnevio.Project.Data.Design
         SourceList = Dsn,
 
         [SRDisplayName("DataSourceType_None")]
-        Manual = None
+        Manual = None,
+
+        // names other versions of the data-process designers give the source that is named by
+        // its DSN (host) alone, where a manual connection string does not count
+        [SRDisplayName("DataSourceType_Dsn")]
+        DB2 = Dsn,
+
+        [SRDisplayName("DataSourceType_Dsn")]
+        file = Dsn
     };
 
     /// <summary>

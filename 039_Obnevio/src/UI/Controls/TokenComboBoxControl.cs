@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.ComponentModel;
 using System.Windows.Forms;
 
@@ -89,6 +90,62 @@ namespace Obnevio.UI
             get { return DropDownStyle == ComboBoxStyle.DropDownList ? this : null; }
         }
 
+
+        private bool cacheTokens = true;
+        private IEnumerable<ControlWithTokens.TokenListMenuItem> tokenCache;
+
+        /// <summary>
+        /// Whether the tokens a ResolveTokens handler gives are kept, so it is asked only once
+        /// (as the token text box does).
+        /// </summary>
+        [DefaultValue(true)]
+        public bool CacheTokens
+        {
+            get { return cacheTokens; }
+            set
+            {
+                cacheTokens = value;
+                if (!value)
+                    tokenCache = null;
+            }
+        }
+
+        /// <summary>
+        /// The tokens the value may hold, from the ResolveTokens handlers.
+        /// </summary>
+        [Browsable(false)]
+        [DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
+        public IEnumerable<ControlWithTokens.TokenListMenuItem> Tokens
+        {
+            get
+            {
+                if (tokenCache != null && CacheTokens)
+                    return tokenCache;
+                TokenTextBox.ResolveTokensEventArgs e = new TokenTextBox.ResolveTokensEventArgs();
+                OnResolveTokens(e);
+                if (CacheTokens)
+                    tokenCache = e.Tokens ?? new ControlWithTokens.TokenListMenuItem[0];
+                return e.Tokens;
+            }
+        }
+
+        /// <summary>
+        /// Drops the kept tokens, so the next use of Tokens asks the ResolveTokens handlers again.
+        /// </summary>
+        public void ResetTokenCache()
+        {
+            tokenCache = null;
+        }
+
+        /// <summary>
+        /// Has the tokens in the value checked again (after the tokens changed): the TextChanged
+        /// handlers run as on an edit, while ValueChanged stays quiet, since the value is the same.
+        /// </summary>
+        public void ReparseTokens()
+        {
+            if (!DisableFeatures)
+                OnTextChanged(EventArgs.Empty);
+        }
 
         protected virtual void OnResolveTokens(TokenTextBox.ResolveTokensEventArgs e)
         {

@@ -119,6 +119,10 @@ namespace Obnevio.UI.Properties
             {
                 if (!ReferenceEquals(selectedObject, value))
                 {
+                    if (AutoResetIsSequential)
+                    {
+                        IsSequential = false;
+                    }
                     selectedObject = value;
                     RefreshProperties();
                 }
@@ -141,6 +145,13 @@ namespace Obnevio.UI.Properties
         /// </summary>
         [DefaultValue(false)]
         public bool AllowCustomTypes { get; set; }
+
+        /// <summary>
+        /// Whether another selected object leaves sequential mode; off, the new object's panels
+        /// are shown in sequence too.
+        /// </summary>
+        [DefaultValue(true)]
+        public bool AutoResetIsSequential { get; set; } = true;
 
         /// <summary>
         /// Whether the container's drop-down menu is offered.
