@@ -63,6 +63,15 @@ public class TokenEngineTests
         Assert.IsType<InvalidOperationException>(function);
         Assert.StartsWith("Expecting ')' token after target name in %(Name#@ToUpper", function.Message);
     }
+
+    [Fact]
+    public void RegexExtractionJoinsNonEmptyMatchesAndSingleLineCrossesLines()
+    {
+        Assert.Equal(new[] { "a1", "b2" }, RegExUtility.ExtractAllValues("a1 x b2", @"[a-z]\d|(?=x)", true, false, false));
+        Assert.Equal("a1; b2", RegExUtility.ExtractAll("a1 x b2", @"[a-z]\d", true, true, false));
+        Assert.Equal("A", RegExUtility.Extract("A\nB", "A.B|A", false, true, false, false));
+        Assert.Equal("A\nB", RegExUtility.Extract("A\nB", "A.B|A", false, true, false, true));
+    }
 }
 
 public class SerializationTests
