@@ -29,7 +29,7 @@ namespace Obnevio.QuickFields.Processes
     // text box
     private Color textboxFillColor = Color.FromArgb(255, 255, 0);
     private int textboxLineStyle = 0;
-    private BPINTERFACES81Lib.BPRotation textboxRotation = 0;
+    private Interop.BPINTERFACES10Lib.BPRotation textboxRotation = 0;
 
     // highlight
     private Color highlightColor = Color.FromArgb(255, 255, 0);
@@ -44,7 +44,7 @@ namespace Obnevio.QuickFields.Processes
     private Color strikeOutColor = Color.Black;
 
     // stamp
-    private BPINTERFACES81Lib.BPRotation stampRotation = 0;
+    private Interop.BPINTERFACES10Lib.BPRotation stampRotation = 0;
     private CustomStampInfo customStampInfo;
 
     // annotation text
@@ -243,7 +243,7 @@ namespace Obnevio.QuickFields.Processes
     /// Gets or sets the rotation of the stamp.
     /// </summary>
     /// <value>The stamp rotation.</value>
-    public BPINTERFACES81Lib.BPRotation StampRotation
+    public Interop.BPINTERFACES10Lib.BPRotation StampRotation
     {
       get { return this.stampRotation; }
       set { this.stampRotation = value; }
@@ -302,7 +302,7 @@ namespace Obnevio.QuickFields.Processes
       set { this.textboxOpacity = value; }
     }
 
-    public BPINTERFACES81Lib.BPRotation TextBoxRotation
+    public Interop.BPINTERFACES10Lib.BPRotation TextBoxRotation
     {
       get { return this.textboxRotation; }
       set { this.textboxRotation = value; }

@@ -40,11 +40,11 @@ namespace Obnevio.QuickFields.Processes
             /// Zone rectangles default to percent units, so they follow page size rather than pixel
             /// count.
             /// </summary>
-            public override BPINTERFACES81Lib.ZoneExUnitEnum DefaultZoneUnit
+            public override Interop.BPINTERFACES10Lib.ZoneExUnitEnum DefaultZoneUnit
             {
                 get
                 {
-                    return BPINTERFACES81Lib.ZoneExUnitEnum.UNIT_PERCENT;
+                    return Interop.BPINTERFACES10Lib.ZoneExUnitEnum.UNIT_PERCENT;
                 }
             }
         }

@@ -191,7 +191,7 @@ namespace Obnevio.QuickFields.Processes.Proxies
                 ApplyAdvancedOptions(OmniZoneDefaultOptions);
             }
 
-            public OmniZone(Point location, Size size, BPINTERFACES81Lib.ZoneExUnitEnum unit, bool isCopy, string name) :
+            public OmniZone(Point location, Size size, Interop.BPINTERFACES10Lib.ZoneExUnitEnum unit, bool isCopy, string name) :
                 base(location, size, unit, isCopy, name)
             {
                 if (OmniZoneDefaultOptions == null)

@@ -50,7 +50,7 @@ namespace Obnevio.QuickFields.Processes.Proxies
 			this.SelectedFont = SystemFonts.DefaultFont;
 
 			// initialize rotation list
-			this.uxRotation.DataSource = Enum.GetValues(typeof(BPINTERFACES81Lib.BPRotation));
+			this.uxRotation.DataSource = Enum.GetValues(typeof(Interop.BPINTERFACES10Lib.BPRotation));
 
 			DordaRio.RegisterControl(this);
 		}
@@ -106,7 +106,7 @@ namespace Obnevio.QuickFields.Processes.Proxies
 				BorderWidth = (int)this.uxBorderWidth.Value,
 				HorizontalPadding = (int)this.uxHorizontalPadding.Value,
 				VerticalPadding = (int)this.uxVerticalPadding.Value,
-				Rotation = (BPINTERFACES81Lib.BPRotation)this.uxRotation.SelectedItem
+				Rotation = (Interop.BPINTERFACES10Lib.BPRotation)this.uxRotation.SelectedItem
 			};
 		}
 
@@ -223,8 +223,8 @@ namespace Obnevio.QuickFields.Processes.Proxies
 					// At 90 and 270 degrees the stamp bitmap is laid on its side, so the
 					// annotation swaps width and height. For example, a 200x50 stamp becomes a
 					// 50x200 rectangle.
-					if ((info.Rotation == BPINTERFACES81Lib.BPRotation.BPRotate0)
-						|| (info.Rotation == BPINTERFACES81Lib.BPRotation.BPRotate180))
+					if ((info.Rotation == Interop.BPINTERFACES10Lib.BPRotation.BPRotate0)
+						|| (info.Rotation == Interop.BPINTERFACES10Lib.BPRotation.BPRotate180))
 					{
 						annotation.Rectangle = new Rectangle(this.StampLocation, stampImage.Size);
 					}

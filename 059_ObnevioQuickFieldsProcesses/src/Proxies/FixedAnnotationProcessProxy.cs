@@ -6,7 +6,7 @@ using Obnevio.BatchProcessor.UI;
 using Obnevio.ComponentModel;
 using Obnevio.Serialization;
 using Obnevio.UI.EditPanel;
-using BPINTERFACES81Lib;
+using Interop.BPINTERFACES10Lib;
 using Obnevio.QuickFields.Processes.Proxies;
 using Obnevio.BatchProcessor.ComponentModel.Design;
 using System.ComponentModel;

@@ -1,4 +1,4 @@
-using BPINTERFACES81Lib;
+using Interop.BPINTERFACES10Lib;
 using Obnevio.BatchProcessor;
 using Obnevio.BatchProcessor.ComponentModel;
 using Obnevio.BatchProcessor.ComponentModel.Annotations;

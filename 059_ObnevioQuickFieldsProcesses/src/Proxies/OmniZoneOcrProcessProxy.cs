@@ -6,7 +6,7 @@ using System.Drawing;
 using System.IO;
 using System.Runtime.Serialization;
 using System.Xml;
-using BPINTERFACES81Lib;
+using Interop.BPINTERFACES10Lib;
 
 using Obnevio.BatchProcessor.ComponentModel;
 using Obnevio.BatchProcessor.ComponentModel.Design;

@@ -6,7 +6,7 @@ using System.Drawing;
 using System.Drawing.Design;
 using System.Xml;
 using System.Xml.Schema;
-using BPINTERFACES81Lib;
+using Interop.BPINTERFACES10Lib;
 using Obnevio.BatchProcessor;
 using Obnevio.BatchProcessor.ComponentModel;
 using Obnevio.BatchProcessor.ComponentModel.Annotations;

@@ -6,7 +6,7 @@ using System.Drawing;
 using System.Windows.Forms;
 using Obnevio.BatchProcessor.ComponentModel;
 using Obnevio.UI;
-using BPINTERFACES81Lib;
+using Interop.BPINTERFACES10Lib;
 using Obnevio.BatchProcessor;
 using Obnevio.Collections;
 using Obnevio.ComponentModel;

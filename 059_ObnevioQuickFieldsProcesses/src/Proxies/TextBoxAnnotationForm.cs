@@ -1,6 +1,6 @@
 using Obnevio.ComponentModel;
 using Obnevio.Project;
-using BPINTERFACES81Lib;
+using Interop.BPINTERFACES10Lib;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;

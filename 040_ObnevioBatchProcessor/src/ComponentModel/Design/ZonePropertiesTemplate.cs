@@ -4,7 +4,7 @@ using System.Drawing;
 using Obnevio.BatchProcessor.ComponentModel;
 using Obnevio.Project;
 using Obnevio.BatchProcessor.Runtime;
-using BPINTERFACES81Lib;
+using Interop.BPINTERFACES10Lib;
 using Obnevio.BatchProcessor.ComponentModel.Annotations;
 using Obnevio.BatchProcessor;
 

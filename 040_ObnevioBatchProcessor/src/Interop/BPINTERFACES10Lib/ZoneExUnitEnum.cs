@@ -31,5 +31,10 @@ public enum ZoneExUnitEnum
     /// <summary>
     /// Zone location is set in percentages
     /// </summary>
-    bpZoneExUnitPercent = 16
+    bpZoneExUnitPercent = 16,
+
+    // The names other callers give the same units.
+    UNIT_PIXELS = bpZoneExUnitPixels,
+    ZONE_EX_UNIT_PIXEL = bpZoneExUnitPixels,
+    UNIT_PERCENT = bpZoneExUnitPercent
 }
