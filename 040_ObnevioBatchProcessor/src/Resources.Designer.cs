@@ -1116,6 +1116,18 @@ namespace Obnevio.BatchProcessor {
             }
         }
         
+        internal static string ConditionOperator_NotStartsWith {
+            get {
+                return ResourceManager.GetString("ConditionOperator_NotStartsWith", resourceCulture);
+            }
+        }
+        
+        internal static string ConditionOperator_NotEndsWith {
+            get {
+                return ResourceManager.GetString("ConditionOperator_NotEndsWith", resourceCulture);
+            }
+        }
+        
         internal static string ConditionOperator_StartsWith {
             get {
                 return ResourceManager.GetString("ConditionOperator_StartsWith", resourceCulture);

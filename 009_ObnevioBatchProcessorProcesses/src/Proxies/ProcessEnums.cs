@@ -41,6 +41,11 @@ namespace Obnevio.BatchProcessor.Processes.Proxies
     Large = 3,
     [SRDisplayName("CharacterReconstructionSpecifiedDisplayName")]
     Specified = 4,
+    // The names other callers give the same levels.
+    [System.ComponentModel.Browsable(false)]
+    Minimum = Small,
+    [System.ComponentModel.Browsable(false)]
+    Light = Medium,
   }
 
   public enum LineCleanup

@@ -26,6 +26,18 @@ namespace Obnevio.BatchProcessor.ComponentModel
     }
 
     /// <summary>
+    /// Writes the start element for a property bag of the given <paramref name="style"/>, whose
+    /// size is not given beforehand
+    /// </summary>
+    /// <param name="writer">Where to write the start element</param>
+    /// <param name="style">Which version of the property bag to write</param>
+    public static void WritePropertyBagStartElement(this XmlWriter writer, BPPropertyBagWriteStyle style)
+    {
+      writer.WriteStartElement("PropertyBag");
+      writer.WriteAttributeString("Version", style == BPPropertyBagWriteStyle.ProcessPropertyBagVersion4 ? "4" : version.ToString());
+    }
+
+    /// <summary>
     /// Writes a string element of <paramref name="propertyName"/> with content <paramref name="propValue"/>
     /// to the <paramref name="writer"/>
     /// </summary>
@@ -133,5 +145,16 @@ namespace Obnevio.BatchProcessor.ComponentModel
       return new Pair<string, string>(name, value);
 
     }
+  }
+
+  /// <summary>
+  /// The versions of property bag a process proxy publishes
+  /// </summary>
+  public enum BPPropertyBagWriteStyle
+  {
+    /// <summary>The bag of a data mining process, in the current version</summary>
+    DataMinerProcess,
+    /// <summary>A process bag of version 4</summary>
+    ProcessPropertyBagVersion4
   }
 }

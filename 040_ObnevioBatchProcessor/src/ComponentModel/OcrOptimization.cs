@@ -13,5 +13,8 @@ public enum OcrOptimization
     [SRDisplayName( "OptimizationBalancedDisplayName" )]
     Balanced = 2,
     [SRDisplayName( "OptimizationAccuracyDisplayName" )]
-    Accuracy = 3
+    Accuracy = 3,
+    // The name other callers give full accuracy.
+    [System.ComponentModel.Browsable(false)]
+    Full = Accuracy
 }

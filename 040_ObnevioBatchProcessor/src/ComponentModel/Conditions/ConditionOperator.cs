@@ -168,6 +168,16 @@ namespace Obnevio.BatchProcessor.ComponentModel.Conditions
         [Browsable(false)]
         IsFalse,
 
+        /// <summary>
+        /// The condition checks for the token value to not start with a constant.
+        /// </summary>
+        NotStartsWith,
+
+        /// <summary>
+        /// The condition checks for the token value to not end with a constant.
+        /// </summary>
+        NotEndsWith,
+
         // Names 059's conditions and field filters give the same operators; the lists offer each
         // operator once.
         [Browsable(false)]

@@ -53,6 +53,10 @@ namespace Obnevio.BatchProcessor.ComponentModel.Conditions
                     return Resources.ConditionOperator_StartsWith;
                 case (ConditionOperator.EndsWith):
                     return Resources.ConditionOperator_EndsWith;
+                case (ConditionOperator.NotStartsWith):
+                    return Resources.ConditionOperator_NotStartsWith;
+                case (ConditionOperator.NotEndsWith):
+                    return Resources.ConditionOperator_NotEndsWith;
                 case (ConditionOperator.Between):
                     return Resources.ConditionOperator_Between;
                 case (ConditionOperator.NotBetween):
@@ -116,6 +120,10 @@ namespace Obnevio.BatchProcessor.ComponentModel.Conditions
                         break;
                     case (ConditionOperator.IsTrue):
                     case (ConditionOperator.IsFalse):
+                        break;
+                    // Only field filters, which the capture engine evaluates, take these two.
+                    case (ConditionOperator.NotStartsWith):
+                    case (ConditionOperator.NotEndsWith):
                         break;
 
                     case (ConditionOperator.Custom):

@@ -14,7 +14,12 @@ namespace Obnevio.QuickFields.Runtime.Revision
     {
         PropertySelected,
         PropertyChanged,
-        PropertyKeyUp
+        PropertyKeyUp,
+        // The names other callers give the same actions; a processed document's pass is raised
+        // as PropertySelected (see DocumentProcessingEvent).
+        ValueChanged = PropertyChanged,
+        KeyHit = PropertyKeyUp,
+        PostValueChange = PropertySelected
     }
 
     /// <summary>Event data handed to a revision process for a property action; a process may cancel it.</summary>
