@@ -48,6 +48,15 @@ namespace Obnevio.BatchProcessor.UI
             this.uxName.TextChanged += uxName_TextChanged;
 		}
 
+		/// <summary>
+		/// Creates a new <see cref="MultiRegionEditControl"/> whose zone list shows <paramref name="instructions"/> as its tooltip.
+		/// </summary>
+		public MultiRegionEditControl(string instructions)
+			: this()
+		{
+			this.ToolTip.SetToolTip(this.uxRegions, instructions);
+		}
+
         /// <summary>
         /// Created on first use, so it takes the RightToLeft setting in effect at that moment.
         /// </summary>

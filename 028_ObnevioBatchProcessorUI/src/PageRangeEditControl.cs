@@ -88,7 +88,7 @@ namespace Obnevio.BatchProcessor.UI
 		/// <summary>
 		/// Creates the Page Range object only if it does not exist already
 		/// </summary>
-        private SelsaTo.IBPPageRange PageRangeObject
+        protected SelsaTo.IBPPageRange PageRangeObject
         {
             get
             {

@@ -20,6 +20,11 @@ public interface ISessionItem
     /// Session item's parent.  The parent determines the item placement in the Session tree.
     /// </summary>
     ISessionItem? Parent { get; set; }
+
+    /// <summary>
+    /// The item's name, or null for an item that has none.
+    /// </summary>
+    string Name { get; }
 }
 
 /// <summary>

@@ -524,6 +524,11 @@ namespace Obnevio.BatchProcessor.ComponentModel
         }
         #region ISessionItem Members
 
+        string ISessionItem.Name
+        {
+            get { return (this as INamedItem)?.Name; }
+        }
+
         string ISessionItem.Key
         {
             get

@@ -33,5 +33,10 @@ namespace Obnevio.BatchProcessor.ComponentModel
             get { return null; }
             set { }
         }
+
+        string ISessionItem.Name
+        {
+            get { return null; }
+        }
     }
 }

@@ -60,6 +60,11 @@ namespace Obnevio.QuickFields.ComponentModel
 			}
 		}
 
+		string ISessionItem.Name
+		{
+			get { return null; }
+		}
+
 		SessionItemType ISessionItem.ItemType
 		{
 			get

@@ -79,6 +79,11 @@ namespace Obnevio.QuickFields.ComponentModel
 			{
 			}
 		}
+
+		string ISessionItem.Name
+		{
+			get { return proxy.Name; }
+		}
 		#endregion
 
 		public IList<Page> Pages
