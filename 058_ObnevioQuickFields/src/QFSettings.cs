@@ -1272,11 +1272,11 @@ namespace Obnevio.QuickFields
         /// <summary>
         /// Gets or sets the default zone unit.
         /// </summary>
-        public BPINTERFACES81Lib.ZoneExUnitEnum DefaultZoneUnit
+        public Interop.BPINTERFACES10Lib.ZoneExUnitEnum DefaultZoneUnit
         {
             get
             {
-                return this.GetOption("DefaultZoneUnit", BPINTERFACES81Lib.ZoneExUnitEnum.ZoneUnitPercent);
+                return this.GetOption("DefaultZoneUnit", Interop.BPINTERFACES10Lib.ZoneExUnitEnum.ZoneUnitPercent);
             }
 
             set

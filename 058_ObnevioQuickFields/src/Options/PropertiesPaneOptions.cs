@@ -9,7 +9,7 @@ using System.Collections.Generic;
 using System.Windows.Forms;
 using System.Drawing;
 using System.Resources;
-using BPINTERFACES81Lib;
+using Interop.BPINTERFACES10Lib;
 
 namespace Obnevio.QuickFields.Options
 {
@@ -46,8 +46,8 @@ namespace Obnevio.QuickFields.Options
 
             // Zone Unit Combo Box
             List<Pair<ZoneExUnitEnum, string>> lstClsIDs = new List<Pair<ZoneExUnitEnum, string>>();
-            lstClsIDs.Add(new Pair<ZoneExUnitEnum, string>(BPINTERFACES81Lib.ZoneExUnitEnum.ZONE_UNIT_PIXELS, Resources.ZoneUnits_Pixels));
-            lstClsIDs.Add(new Pair<ZoneExUnitEnum, string>(BPINTERFACES81Lib.ZoneExUnitEnum.ZONE_UNIT_PERCENTAGE, Resources.ZoneUnits_Percent));
+            lstClsIDs.Add(new Pair<ZoneExUnitEnum, string>(Interop.BPINTERFACES10Lib.ZoneExUnitEnum.ZONE_UNIT_PIXELS, Resources.ZoneUnits_Pixels));
+            lstClsIDs.Add(new Pair<ZoneExUnitEnum, string>(Interop.BPINTERFACES10Lib.ZoneExUnitEnum.ZONE_UNIT_PERCENTAGE, Resources.ZoneUnits_Percent));
             // Pair.First holds the enum value that is stored and Pair.Second holds the localized
             // text that is shown. SetValuesToUI and GetValuesFromUI depend on this mapping.
             uxDefaultZoneUnit.ValueMember = "First";

@@ -36,5 +36,8 @@ public enum ZoneExUnitEnum
     // The names other callers give the same units.
     UNIT_PIXELS = bpZoneExUnitPixels,
     ZONE_EX_UNIT_PIXEL = bpZoneExUnitPixels,
-    UNIT_PERCENT = bpZoneExUnitPercent
+    UNIT_PERCENT = bpZoneExUnitPercent,
+    ZONE_UNIT_PIXELS = bpZoneExUnitPixels,
+    ZONE_UNIT_PERCENTAGE = bpZoneExUnitPercent,
+    ZoneUnitPercent = bpZoneExUnitPercent
 }
