@@ -93,6 +93,17 @@ namespace Obnevio.BatchProcessor.Tests
         }
 
         [Fact]
+        public void ANewZoneFromATemplateTakesTheDefaultUnit()
+        {
+            TestHost.Start();
+            ZoneCollection zones = new ZoneCollection(null, new ComponentModel.Design.ZonePropertiesTemplate("Zones"));
+
+            Zone zone = zones.CreateNewZone();
+
+            Assert.Equal(Interop.BPINTERFACES10Lib.ZoneExUnitEnum.bpZoneExUnitPercent, zone.UnitType);
+        }
+
+        [Fact]
         public void ZoneChangesOfAZoneProcessAreReportedForUndo()
         {
             ZoneCollection zones = new ZoneCollection();
