@@ -41,6 +41,23 @@ namespace Obnevio.QuickFields.Processes.Designers
                 return BPManager.Instance.PropertyViewer.Item is FindCheckboxesWizard;
             }
         }
+        /// <summary>
+        /// Enabling or disabling an auto mark process goes through the proxy, which reports it as a
+        /// change of its read-only state (followed by an open find-regions wizard).
+        /// </summary>
+        public override bool Enabled
+        {
+            get { return base.Enabled; }
+            set
+            {
+                AutoFindOMRProcessProxy proxy = this.Item as AutoFindOMRProcessProxy;
+                if (proxy != null)
+                    proxy.SetEnabled(value);
+                else
+                    base.Enabled = value;
+            }
+        }
+
         public override bool AlwaysShowCancelInWizard
         {
             get

@@ -354,11 +354,11 @@ namespace Obnevio.QuickFields.Processes.Proxies
 
                 OmniZoneBias zoneBias;
 
-                // Without ZONEBIAS, the bias follows Preference: Numbers gives Numeric, and
-                // anything else gives Default.
+                // Without ZONEBIAS, the bias follows Preference: Numbers gives Numbers, and
+                // anything else gives None.
                 if (!propBag.TryGetValue("ZONEBIAS", out zoneBias))
                 {
-                    advancedOptions.ZoneBias = advancedOptions.Preference == CharacterPreference.Numbers ? OmniZoneBias.Numeric : OmniZoneBias.Default;
+                    advancedOptions.ZoneBias = advancedOptions.Preference == CharacterPreference.Numbers ? OmniZoneBias.Numbers : OmniZoneBias.None;
                 }
                 else
                 {

@@ -44,6 +44,32 @@ namespace Obnevio.QuickFields.Processes.Proxies
         }
 
         /// <summary>
+        /// Occurs when <see cref="ReadOnly"/> changes, that is when the process is enabled or disabled.
+        /// </summary>
+        public event EventHandler ReadOnlyChanged;
+
+        /// <summary>
+        /// Gets whether the process is read only: a disabled process is.
+        /// </summary>
+        [Browsable(false)]
+        public bool ReadOnly
+        {
+            get { return !this.Enabled; }
+        }
+
+        /// <summary>
+        /// Enables or disables the process, raising <see cref="ReadOnlyChanged"/> when that changes.
+        /// </summary>
+        internal void SetEnabled(bool enabled)
+        {
+            if (this.Enabled != enabled)
+            {
+                this.Enabled = enabled;
+                ReadOnlyChanged?.Invoke(this, EventArgs.Empty);
+            }
+        }
+
+        /// <summary>
         /// Gets the zones.
         /// </summary>
         /// <value>The zones.</value>

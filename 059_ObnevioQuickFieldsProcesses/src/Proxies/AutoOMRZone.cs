@@ -38,8 +38,11 @@ namespace Obnevio.QuickFields.Processes.Proxies
             base(id, location, size, name)
         { }
 
+        /// <summary>
+        /// The zone type is not kept: a <see cref="Zone"/> holds no type of its own.
+        /// </summary>
         public AutoOMRZone(int id, Point location, Size size, string name, string type) :
-            base(id, location, size, name, type)
+            base(id, location, size, name)
         { }
 
         #endregion

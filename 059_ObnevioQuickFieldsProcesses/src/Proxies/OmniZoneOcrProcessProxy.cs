@@ -386,10 +386,10 @@ namespace Obnevio.QuickFields.Processes.Proxies
                 omOptions.CustomBias = customBias;
                 
                 // Bags without ZONEBIAS get a bias that follows the numeric preference:
-                // NumericLine for Numbers, TextLine otherwise.
+                // Numbers for Numbers, None otherwise.
                 if (!propBag.TryGetValue<OmniZoneBias>("ZONEBIAS", out zoneBias))
                 {
-                    omOptions.ZoneBias = omOptions.Preference == CharacterPreference.Numbers ? OmniZoneBias.NumericLine : OmniZoneBias.TextLine;
+                    omOptions.ZoneBias = omOptions.Preference == CharacterPreference.Numbers ? OmniZoneBias.Numbers : OmniZoneBias.None;
                 }
                 else
                 {

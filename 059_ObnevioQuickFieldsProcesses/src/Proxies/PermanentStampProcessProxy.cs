@@ -174,7 +174,7 @@ namespace Obnevio.QuickFields.Processes.Proxies
 
         /// <summary>
         /// A hidden boolean view of BlackAndWhiteHandling. True means ConvertStamp, false means
-        /// KeepTarget, so any other enum value reads as false.
+        /// ConvertImage, so any other enum value reads as false.
         /// </summary>
         [Browsable(false)]
         public virtual bool BitDepth
@@ -185,7 +185,7 @@ namespace Obnevio.QuickFields.Processes.Proxies
             }
             set
             {
-                BlackAndWhiteHandling = value ? BlackAndWhiteConversion.ConvertStamp : BlackAndWhiteConversion.KeepTarget;
+                BlackAndWhiteHandling = value ? BlackAndWhiteConversion.ConvertStamp : BlackAndWhiteConversion.ConvertImage;
             }
         }
         #endregion

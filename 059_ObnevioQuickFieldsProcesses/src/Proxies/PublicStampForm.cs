@@ -76,11 +76,11 @@ namespace Obnevio.QuickFields.Processes.Proxies
                     uxStamps.SelectedIndex = -1;
                     return;
                 }
-                // Matching uses CompareTo, not reference, so an equal stamp from another list
-                // still selects the listed item. If several compare equal, the last one wins.
+                // Matching uses the stamp id, not reference, so an equal stamp from another list
+                // still selects the listed item. If several have the id, the last one wins.
                 foreach (StampProperties sp in uxStamps.Items)
                 {
-                    if (sp.CompareTo(value) == 0)
+                    if (sp.Id == value.Id)
                     {
                         uxStamps.SelectedItem = sp;
                     }

@@ -20,6 +20,16 @@ namespace Obnevio.QuickFields.Processes.Proxies
     {
         private IFieldValidator validator;
 
+        /// <summary>
+        /// Validates the values of a field. A value that is the name of one of the tokens (in any
+        /// case) is taken as that token, as a value in token syntax is, and is not validated.
+        /// </summary>
+        private bool ValidateField(FieldProperties field, object[] value, List<FieldValidationError> errors, IList<string> tokenNames)
+        {
+            object[] checkedValue = Array.ConvertAll(value, v => v is string && tokenNames.Contains(((string)v).Trim().ToLowerInvariant()) ? "%(" + ((string)v).Trim() + ")" : v);
+            return this.validator.ValidateField(field, checkedValue, errors);
+        }
+
         #region properties
 
         /// <summary>
@@ -269,7 +279,7 @@ namespace Obnevio.QuickFields.Processes.Proxies
                         object[] fieldValue = field.Values != null ? field.Values.ToArray() : new object[] { };
                         // Make sure the value is valid for this field.
                         var fieldErrors = new List<FieldValidationError>();
-                        if (!this.validator.ValidateField(valueControl.Field, fieldValue, fieldErrors, TokenNames))
+                        if (!this.ValidateField(valueControl.Field, fieldValue, fieldErrors, TokenNames))
                         {
                             // A failed validation that adds no error messages adds nothing to the
                             // list, so the control can still count as valid.
