@@ -1,0 +1,201 @@
+using System;
+using System.Collections.Generic;
+using System.Drawing;
+using System.IO;
+using System.Linq;
+using System.Text;
+using System.Xml;
+using Obnevio.BatchProcessor.ComponentModel;
+using Obnevio.Project.Data;
+using Obnevio.QuickFields.ComponentModel;
+using Obnevio.QuickFields.Processes.Designers;
+using Obnevio.QuickFields.Processes.Proxies;
+using Obnevio.QuickFields.Processes.UI;
+using Obnevio.UI;
+using Xunit;
+
+namespace Obnevio.QuickFields.Processes.Tests
+{
+    /// <summary>
+    /// The edit controls, dialogs and designers of the processes, and the rules they rest on.
+    /// </summary>
+    public class EditorTests
+    {
+        [Fact]
+        public void PatternTestShowsEachMatchOfAMultiValuePatternAsItsOwnValue()
+        {
+            using (PatternWithTestControl control = new PatternWithTestControl())
+            {
+                MultivaluedTestControlDuo test = (MultivaluedTestControlDuo)control.Controls.Find("uxTestControl", true).Single();
+                control.MatchCase = false;
+                control.MatchType = PatternMatchingTokenType.AllMatchMV;
+                control.RegularExpression = @"inv-(\d+)";
+                test.InputValues = new[] { "INV-12, inv-7 and INV-300" };
+
+                test.PerformTestWithCurrentValues();
+                Assert.Equal(new[] { "12", "7", "300" }, test.ResultValues);
+
+                control.MatchType = PatternMatchingTokenType.AllMatches;
+                test.PerformTestWithCurrentValues();
+                Assert.Equal(new[] { "127300" }, test.ResultValues);
+
+                control.RegularExpression = "(";
+                test.PerformTestWithCurrentValues();
+                Assert.Single(test.ResultValues);
+                Assert.NotEqual("(", test.ResultValues[0]);
+            }
+        }
+
+        [Fact]
+        public void PublicStampDialogSelectsTheListedStampWithTheSameIdAndAsksForAMissingImage()
+        {
+            using (PublicStampForm form = new PublicStampForm())
+            {
+                StampProperties approved = new StampProperties(2, "Approved");
+                form.SetStampList(new[] { new StampProperties(1, "Draft"), approved, new StampProperties(3, "Paid") });
+                int requests = 0;
+                form.RequestStampBitmap += (sender, e) => requests++;
+
+                form.SelectedStamp = new StampProperties(2, "Approved (copy)");
+
+                Assert.Same(approved, form.SelectedStamp);
+                Assert.Equal(1, requests);
+
+                form.SelectedStamp = null;
+                Assert.Null(form.SelectedStamp);
+            }
+        }
+
+        [Fact]
+        public void DisablingAnAutoMarkProcessMakesItReadOnlyAndSaysSo()
+        {
+            AutoFindOMRProcessProxy proxy = new AutoFindOMRProcessProxy();
+            AutoOMRItemDesigner designer = new AutoOMRItemDesigner();
+            designer.Initialize(proxy);
+            int changes = 0;
+            proxy.ReadOnlyChanged += (sender, e) => changes++;
+
+            designer.Enabled = false;
+            Assert.True(proxy.ReadOnly);
+            Assert.False(proxy.Enabled);
+            Assert.Equal(1, changes);
+
+            designer.Enabled = false;
+            Assert.Equal(1, changes);
+
+            designer.Enabled = true;
+            Assert.False(proxy.ReadOnly);
+            Assert.Equal(2, changes);
+        }
+
+        [Fact]
+        public void TokenVerificationIsKeptWithASpaceDelimiterAndWithoutATable()
+        {
+            TokenVerificationInformation verification = new TokenVerificationInformation();
+            verification.Table = new Table("Vendors");
+            verification.Column = new Column("VendorId");
+            verification.Name = "Vendor";
+            verification.Value = "%(Vendor Id)";
+            verification.Delimiter = " ";
+
+            TokenVerificationInformation read = ReadBack(verification);
+            Assert.True(read.IsConfigured);
+            Assert.Equal("Vendors", read.Table.Name);
+            Assert.Equal("VendorId", read.Column.Name);
+            Assert.Equal("%(Vendor Id)", read.Value);
+            Assert.Equal(" ", read.Delimiter);
+
+            verification.Table = null;
+            Assert.False(ReadBack(verification).IsConfigured);
+        }
+
+        static TokenVerificationInformation ReadBack(TokenVerificationInformation verification)
+        {
+            StringBuilder xml = new StringBuilder();
+            using (XmlWriter writer = XmlWriter.Create(xml))
+                verification.WriteXml(writer, null);
+            TokenVerificationInformation read = new TokenVerificationInformation();
+            using (XmlReader reader = XmlReader.Create(new StringReader(xml.ToString())))
+            {
+                reader.MoveToContent();
+                read.ReadXml(reader, new Version(10, 0), null);
+            }
+            return read;
+        }
+    }
+
+    /// <summary>
+    /// The mark groups of an auto mark process: a collection's zones stand in one flat zone list,
+    /// and removing zones or groups keeps the collections' and groups' places in step.
+    /// </summary>
+    public class AutoOMRCollectionTests
+    {
+        static AutoOMRCollection Collection(params int[] groupCounts)
+        {
+            AutoOMRCollection collection = new AutoOMRCollection();
+            collection.UseGrouping = groupCounts.Length > 0;
+            collection.Groups = new List<AutoOMRGroup>();
+            int start = 0;
+            foreach (int count in groupCounts)
+            {
+                collection.Groups.Add(new AutoOMRGroup(start, count, "Group " + start));
+                start += count;
+            }
+            collection.Count = start;
+            return collection;
+        }
+
+        static string Groups(AutoOMRCollection collection)
+        {
+            return string.Join(" ", collection.Groups.Select(g => g.StartIndex + "," + g.Count));
+        }
+
+        [Fact]
+        public void RemovingAZoneShrinksItsGroupMovesLaterGroupsAndDropsAnEmptiedGroup()
+        {
+            AutoOMRCollection collection = Collection(3, 2, 4);
+            Assert.Equal(4, collection.RemoveZone(4));
+            Assert.Equal("0,3 3,1 4,4", Groups(collection));
+            Assert.Equal(8, collection.Count);
+
+            Assert.Equal(4, collection.RemoveZone(3));
+            Assert.Equal("0,3 3,4", Groups(collection));
+
+            AutoOMRCollection ungrouped = Collection();
+            ungrouped.UseGrouping = false;
+            ungrouped.Count = 5;
+            Assert.Equal(0, ungrouped.RemoveZone(2));
+            Assert.Equal(4, ungrouped.Count);
+        }
+
+        [Fact]
+        public void RemovingAGroupTakesItsZonesOutOfTheFlatListAndMovesWhatFollows()
+        {
+            AutoOMRCollectionCollection zones = new AutoOMRCollectionCollection(null, new AutoOMRZoneTemplate("AutoOMRTest"));
+            zones.Add(Zones("A", 2), Collection());
+            zones.Add(Zones("B", 5), Collection(2, 3));
+            zones.Add(Zones("C", 1), Collection());
+
+            zones.RemoveGroup(1, 0);
+
+            Assert.Equal(new[] { "A0", "A1", "B2", "B3", "B4", "C0" }, zones.Cast<Zone>().Select(z => z.Name).ToArray());
+            AutoOMRCollection b = zones.Collections[1];
+            Assert.Equal(3, b.Count);
+            Assert.Equal("0,3", Groups(b));
+            Assert.Equal(5, zones.Collections[2].StartIndex);
+
+            zones.RemoveCollection(0);
+            Assert.Equal(0, zones.Collections[0].StartIndex);
+            Assert.Equal(3, zones.Collections[1].StartIndex);
+            Assert.Equal(4, zones.Count);
+        }
+
+        static ZoneCollection Zones(string prefix, int count)
+        {
+            ZoneCollection zones = new ZoneCollection(null, new AutoOMRZoneTemplate("AutoOMRTest"));
+            for (int i = 0; i < count; i++)
+                zones.Add(new AutoOMRZone(new Point(i * 20, 0), new Size(10, 10), prefix + i));
+            return zones;
+        }
+    }
+}

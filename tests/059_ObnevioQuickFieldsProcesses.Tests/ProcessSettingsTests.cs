@@ -1,0 +1,210 @@
+using System;
+using System.Collections.Generic;
+using System.Drawing;
+using System.IO;
+using System.Linq;
+using System.Text;
+using System.Xml;
+using Obnevio.BatchProcessor;
+using Obnevio.BatchProcessor.ComponentModel;
+using Obnevio.Collections;
+using Obnevio.QuickFields.ComponentModel;
+using Obnevio.QuickFields.Processes.Proxies;
+using Obnevio.Serialization;
+using Xunit;
+
+namespace Obnevio.QuickFields.Processes.Tests
+{
+    /// <summary>
+    /// A process's settings as the session file keeps them: written by the proxy and read back
+    /// into a new proxy, and the tokens the settings give.
+    /// </summary>
+    public class ProcessSettingsTests
+    {
+        static T ReadBack<T>(T proxy) where T : ProcessProxy, new()
+        {
+            StringBuilder xml = new StringBuilder();
+            using (XmlWriter writer = XmlWriter.Create(xml))
+                ((ISessionXmlSerialize)proxy).WriteXml(writer, null);
+            T read = new T();
+            using (XmlReader reader = XmlReader.Create(new StringReader(xml.ToString())))
+            {
+                reader.MoveToContent();
+                ((ISessionXmlSerialize)read).ReadXml(reader, new Version(10, 0), null);
+            }
+            return read;
+        }
+
+        [Fact]
+        public void PatternsAreKeptInTheSessionAndAMultiValuePatternGivesAMultiValuedToken()
+        {
+            PatternMatchingProcessProxy proxy = new PatternMatchingProcessProxy();
+            proxy.PatternMatching.Add(new PatternMatchingInformation("Invoice", SearchType.Text, "1-3", string.Empty, @"INV-\d+", true, PatternMatchingTokenType.OneMatch, false, true));
+            proxy.PatternMatching.Add(new PatternMatchingInformation("Amounts", SearchType.Token, string.Empty, "%(Text)", @" \d+\.\d\d", false, PatternMatchingTokenType.AllMatchMV, true, false));
+
+            PatternMatchingProcessProxy read = ReadBack(proxy);
+
+            Assert.Equal(2, read.PatternMatching.Count);
+            PatternMatchingInformation amounts = read.PatternMatching[1];
+            Assert.Equal(new object[] { "Amounts", SearchType.Token, "%(Text)", @" \d+\.\d\d", false, PatternMatchingTokenType.AllMatchMV, true, false },
+                new object[] { amounts.TokenName, amounts.Type, amounts.InputData, amounts.RegExp, amounts.MatchCase, amounts.ReturnType, amounts.MarkInvalid, amounts.ClearInvalid });
+            Assert.Equal("1-3", read.PatternMatching[0].Lines);
+            Dictionary<string, Token> tokens = read.GetTokens().ToDictionary(t => t.Name);
+            Assert.NotEqual(0, (int)(tokens["Amounts"].Type & TokenType.MultiValued));
+            Assert.Equal(0, (int)(tokens["Invoice"].Type & TokenType.MultiValued));
+        }
+
+        [Fact]
+        public void SubstitutionsAreKeptAndOnlyThoseNotMadeInPlaceGiveATokenOfTheirOwn()
+        {
+            TokenSubProcessProxy proxy = new TokenSubProcessProxy();
+            proxy.Substitutions.Add(new SubstitutionInformation("Clean Name", SearchType.Token, "%(Name)", @"\s+$", string.Empty, string.Empty, false, false, true));
+            proxy.Substitutions.Add(new SubstitutionInformation("Name", SearchType.Token, "%(Name)", "  ", " ", string.Empty, true, true, false));
+
+            TokenSubProcessProxy read = ReadBack(proxy);
+
+            Assert.Equal(2, read.Substitutions.Count);
+            // whitespace-only expressions and replacements survive the file
+            Assert.Equal("  ", read.Substitutions[1].RegExp);
+            Assert.Equal(" ", read.Substitutions[1].Replacement);
+            Assert.True(read.Substitutions[0].ClearNotFound);
+            Assert.Equal(new[] { "Clean Name" }, read.GetTokens().Select(t => t.Name).ToArray());
+        }
+
+        [Fact]
+        public void BatesNumberingIsKeptAndItsTokensFollowTheNumberingFrequency()
+        {
+            BatesProcessProxy proxy = new BatesProcessProxy();
+            proxy.Name = "Bates";
+            proxy.NumberingFormat = new Pair<string, string>("ABC-[######]", "120");
+            proxy.Numbering = NumberingFrequency.Document;
+            proxy.Increment = 5;
+
+            BatesProcessProxy read = ReadBack(proxy);
+
+            Assert.Equal("ABC-[######]", read.NumberingFormat.First);
+            Assert.Equal("120", read.NumberingFormat.Second);
+            Assert.Equal(5, read.Increment);
+            Assert.Single(read.GetTokens());
+
+            read.Numbering = NumberingFrequency.PageWithReset;
+            Assert.Equal(2, read.GetTokens().Count);
+        }
+
+        [Fact]
+        public void PermanentStampKeepsItsShadingAndImageConversion()
+        {
+            PermanentStampProcessProxy proxy = new PermanentStampProcessProxy();
+            proxy.ShadeRegion = new Pair<bool, Color>(true, Color.FromArgb(128, 10, 20, 30));
+            proxy.Alignment = ContentAlignment.BottomRight;
+            proxy.BlackAndWhiteHandling = BlackAndWhiteConversion.ConvertImage;
+
+            PermanentStampProcessProxy read = ReadBack(proxy);
+
+            Assert.True(read.ShadeRegion.First);
+            Assert.Equal(Color.FromArgb(128, 10, 20, 30).ToArgb(), read.ShadeRegion.Second.ToArgb());
+            Assert.Equal(ContentAlignment.BottomRight, read.Alignment);
+            Assert.Equal(BlackAndWhiteConversion.ConvertImage, read.BlackAndWhiteHandling);
+
+            read.BlackAndWhiteHandling = BlackAndWhiteConversion.ConvertStamp;
+            Assert.Equal(BlackAndWhiteConversion.ConvertStamp, ReadBack(read).BlackAndWhiteHandling);
+        }
+
+        [Fact]
+        public void CustomProcessIsKeptAndPublishesOnlyTheFilesItWrites()
+        {
+            CustomProcessProxy proxy = new CustomProcessProxy();
+            proxy.ExecutablePath = @"C:\Tools\clean.exe";
+            proxy.CommandLine = "/in %(Image)";
+            proxy.TextFile = new Pair<bool, string>(true, @"C:\Temp\text.txt");
+            proxy.AnnotationFile = new Pair<bool, string>(false, @"C:\Temp\ann.xml");
+
+            CustomProcessProxy read = ReadBack(proxy);
+            Assert.Equal(@"C:\Tools\clean.exe", read.ExecutablePath);
+            Assert.Equal("/in %(Image)", read.CommandLine);
+            Assert.Equal(@"C:\Temp\ann.xml", read.AnnotationFile.Second);
+            Assert.False(read.AnnotationFile.First);
+
+            StringBuilder published = new StringBuilder();
+            using (XmlWriter writer = XmlWriter.Create(published))
+                read.Publish(writer, null);
+            string xml = published.ToString();
+            Assert.Contains(@"<TextPath>C:\Temp\text.txt</TextPath>", xml);
+            Assert.DoesNotContain("AnnotationPath", xml);
+            Assert.Contains("<WritesAnnotations>False</WritesAnnotations>", xml);
+        }
+
+        [Fact]
+        public void BarcodeSettingsAreKeptAndTheEngineGetsTheMinimumLengthOfTheChosenSize()
+        {
+            BarcodeProcessProxy proxy = new BarcodeProcessProxy();
+            proxy.BarcodeType = BarcodeTypes.Code128 | BarcodeTypes.QRCode;
+            proxy.BarcodeDirection = BarcodeDirections.Vertical;
+            proxy.MinimumLength = new EnumWithData<MinimumLength, int>(MinimumLength.Specified, 6);
+            proxy.UseCheckSum = true;
+
+            BarcodeProcessProxy read = ReadBack(proxy);
+            Assert.Equal(BarcodeTypes.Code128 | BarcodeTypes.QRCode, read.BarcodeType);
+            Assert.Equal(BarcodeDirections.Vertical, read.BarcodeDirection);
+            Assert.Equal(6, read.MinimumLength.EnumData);
+            Assert.True(read.UseCheckSum);
+            Assert.Equal("6", PublishedProperty(read, "MinLength"));
+
+            read.MinimumLength = new EnumWithData<MinimumLength, int>(MinimumLength.Large, 6);
+            Assert.Equal("8", PublishedProperty(read, "MinLength"));
+            Assert.Equal(((int)(BarcodeTypes.Code128 | BarcodeTypes.QRCode)).ToString(), PublishedProperty(read, "BarcodeType"));
+        }
+
+        static string PublishedProperty(ProcessProxy proxy, string name)
+        {
+            StringBuilder published = new StringBuilder();
+            using (XmlWriter writer = XmlWriter.Create(published))
+                proxy.Publish(writer, null);
+            return System.Xml.Linq.XDocument.Parse(published.ToString()).Descendants("Property")
+                .Single(p => (string)p.Attribute("Name") == name).Element("Data").Value;
+        }
+
+        [Fact]
+        public void ZoneOcrOptionsSurviveTheirPropertyBagFileAndAnOlderZoneTakesItsBiasFromTheNumericPreference()
+        {
+            OmniZoneOptions options = new OmniZoneOptions();
+            options.Confidence = 70;
+            options.ConfidenceMethod = OmniConfidenceMethod.Median;
+            options.ZoneBias = OmniZoneBias.Custom;
+            options.CustomBias = "0123456789-";
+            options.MultiValuedToken = true;
+            OmniZoneOcrProcessProxy.OmniZone zone = new OmniZoneOcrProcessProxy.OmniZone(new Point(0, 0), new Size(100, 40), "Amount");
+            zone.ApplyAdvancedOptions(options);
+
+            // written and read as the OCR defaults file keeps a zone's bag
+            StringBuilder xml = new StringBuilder();
+            using (XmlWriter writer = XmlWriter.Create(xml))
+                ObjectSerializer.Instance.Serialize<PropertyBag>(zone.Properties, writer, "Properties");
+            PropertyBag bag;
+            using (XmlReader reader = XmlReader.Create(new StringReader(xml.ToString())))
+                bag = ObjectSerializer.Instance.Deserialize<PropertyBag>(reader, "Properties");
+            OmniZoneOcrProcessProxy.OmniZone read = new OmniZoneOcrProcessProxy.OmniZone(new Point(0, 0), new Size(100, 40), "Amount");
+            foreach (KeyValuePair<string, object> setting in bag)
+                read.Properties[setting.Key] = setting.Value;
+
+            OmniZoneOptions readOptions = read.GetAdvancedOptions();
+            Assert.Equal(70, readOptions.Confidence);
+            Assert.Equal(OmniConfidenceMethod.Median, readOptions.ConfidenceMethod);
+            Assert.Equal(OmniZoneBias.Custom, readOptions.ZoneBias);
+            Assert.Equal("0123456789-", readOptions.CustomBias);
+            Assert.True(readOptions.MultiValuedToken);
+
+            // a zone saved before the bias existed knew only whether it was numeric
+            read.Properties.Remove("ZONEBIAS");
+            read.Properties["NUMERICBIAS"] = true;
+            Assert.Equal(OmniZoneBias.Numbers, read.GetAdvancedOptions().ZoneBias);
+            read.Properties["NUMERICBIAS"] = false;
+            Assert.Equal(OmniZoneBias.None, read.GetAdvancedOptions().ZoneBias);
+
+            ABBYYZoneOcrProcessProxy.OmniZone abbyyZone = new ABBYYZoneOcrProcessProxy.OmniZone(new Point(0, 0), new Size(100, 40), "Total");
+            abbyyZone.Properties.Remove("ZONEBIAS");
+            abbyyZone.Properties["NUMERICBIAS"] = true;
+            Assert.Equal(OmniZoneBias.Numbers, abbyyZone.GetAdvancedOptions().ZoneBias);
+        }
+    }
+}
