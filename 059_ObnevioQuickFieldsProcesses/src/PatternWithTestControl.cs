@@ -3,8 +3,6 @@ using Obnevio.QuickFields.ComponentModel;
 using Obnevio.QuickFields;
 using Obnevio.UI;
 using System.Drawing;
-using System.Linq;
-using System.Text.RegularExpressions;
 
 namespace Obnevio.QuickFields.Processes.UI
 {
@@ -217,7 +215,7 @@ namespace Obnevio.QuickFields.Processes.UI
                         default:
                             // Any other type, including AllMatchMV, returns each match as its own
                             // entry.
-                            result = ExtractAll(testInput, this.RegularExpression, this.MatchCase, this.SingleLine);
+                            result = RegExUtility.ExtractAllValues(testInput, this.RegularExpression, this.MatchCase, false, this.SingleLine);
                             break;
                     }
 
@@ -242,17 +240,6 @@ namespace Obnevio.QuickFields.Processes.UI
                     e.Value = new string[] { x.Message };
                 }
             }
-        }
-
-        /// <summary>
-        /// Returns each non-empty match as its own value, as a multi-value token holds them: the
-        /// match, or where the pattern has groups the text of its groups.
-        /// </summary>
-        private static string[] ExtractAll(string input, string pattern, bool caseSensitive, bool singleLine)
-        {
-            RegexOptions options = (caseSensitive ? RegexOptions.None : RegexOptions.IgnoreCase) | (singleLine ? RegexOptions.Singleline : RegexOptions.None);
-            return Regex.Matches(input, pattern, options).Cast<Match>().Where(match => match.Value.Length > 0)
-                .Select(match => match.Groups.Count <= 1 ? match.Value : string.Concat(match.Groups.Cast<Group>().Skip(1).Select(group => group.Value))).ToArray();
         }
 
         /// <summary>
