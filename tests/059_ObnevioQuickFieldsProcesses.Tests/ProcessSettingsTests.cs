@@ -8,6 +8,7 @@ using System.Xml;
 using Obnevio.BatchProcessor;
 using Obnevio.BatchProcessor.ComponentModel;
 using Obnevio.Collections;
+using Obnevio.ComponentModel;
 using Obnevio.QuickFields.ComponentModel;
 using Obnevio.QuickFields.Processes.Proxies;
 using Obnevio.Serialization;
@@ -165,18 +166,33 @@ namespace Obnevio.QuickFields.Processes.Tests
         }
 
         [Fact]
-        public void ZoneOcrOptionsSurviveTheirPropertyBagFileAndAnOlderZoneTakesItsBiasFromTheNumericPreference()
+        public void ZoneOcrOptionsAreKeptInTheZoneAndAnOlderZoneTakesItsBiasFromTheNumericPreference()
         {
-            OmniZoneOptions options = new OmniZoneOptions();
-            options.Confidence = 70;
-            options.ConfidenceMethod = OmniConfidenceMethod.Median;
-            options.ZoneBias = OmniZoneBias.Custom;
-            options.CustomBias = "0123456789-";
-            options.MultiValuedToken = true;
             OmniZoneOcrProcessProxy.OmniZone zone = new OmniZoneOcrProcessProxy.OmniZone(new Point(0, 0), new Size(100, 40), "Amount");
-            zone.ApplyAdvancedOptions(options);
+            zone.ApplyAdvancedOptions(Options());
 
-            // written and read as the OCR defaults file keeps a zone's bag
+            AssertOptions(zone.GetAdvancedOptions());
+
+            // a zone saved before the bias existed knew only whether it was numeric
+            zone.Properties.Remove("ZONEBIAS");
+            zone.Properties["NUMERICBIAS"] = true;
+            Assert.Equal(OmniZoneBias.Numbers, zone.GetAdvancedOptions().ZoneBias);
+            zone.Properties["NUMERICBIAS"] = false;
+            Assert.Equal(OmniZoneBias.None, zone.GetAdvancedOptions().ZoneBias);
+
+            ABBYYZoneOcrProcessProxy.OmniZone abbyyZone = new ABBYYZoneOcrProcessProxy.OmniZone(new Point(0, 0), new Size(100, 40), "Total");
+            abbyyZone.Properties.Remove("ZONEBIAS");
+            abbyyZone.Properties["NUMERICBIAS"] = true;
+            Assert.Equal(OmniZoneBias.Numbers, abbyyZone.GetAdvancedOptions().ZoneBias);
+        }
+
+        [Fact]
+        public void ZoneOcrDefaultOptionsAreReadBackFromTheirFile()
+        {
+            OmniZoneOcrProcessProxy.OmniZone zone = new OmniZoneOcrProcessProxy.OmniZone(new Point(0, 0), new Size(100, 40), "Amount");
+            zone.ApplyAdvancedOptions(Options());
+
+            // the defaults file holds a zone's bag, written and read as the zone classes do
             StringBuilder xml = new StringBuilder();
             using (XmlWriter writer = XmlWriter.Create(xml))
                 ObjectSerializer.Instance.Serialize<PropertyBag>(zone.Properties, writer, "Properties");
@@ -187,24 +203,29 @@ namespace Obnevio.QuickFields.Processes.Tests
             foreach (KeyValuePair<string, object> setting in bag)
                 read.Properties[setting.Key] = setting.Value;
 
-            OmniZoneOptions readOptions = read.GetAdvancedOptions();
-            Assert.Equal(70, readOptions.Confidence);
-            Assert.Equal(OmniConfidenceMethod.Median, readOptions.ConfidenceMethod);
-            Assert.Equal(OmniZoneBias.Custom, readOptions.ZoneBias);
-            Assert.Equal("0123456789-", readOptions.CustomBias);
-            Assert.True(readOptions.MultiValuedToken);
+            AssertOptions(read.GetAdvancedOptions());
+        }
 
-            // a zone saved before the bias existed knew only whether it was numeric
-            read.Properties.Remove("ZONEBIAS");
-            read.Properties["NUMERICBIAS"] = true;
-            Assert.Equal(OmniZoneBias.Numbers, read.GetAdvancedOptions().ZoneBias);
-            read.Properties["NUMERICBIAS"] = false;
-            Assert.Equal(OmniZoneBias.None, read.GetAdvancedOptions().ZoneBias);
+        static OmniZoneOptions Options()
+        {
+            OmniZoneOptions options = new OmniZoneOptions();
+            options.Confidence = 70;
+            options.ConfidenceMethod = OmniConfidenceMethod.Median;
+            options.ZoneBias = OmniZoneBias.Custom;
+            options.CustomBias = "0123456789-";
+            // a zone gives several values only when it reads more than one line
+            options.SingleLine = false;
+            options.MultiValuedToken = true;
+            return options;
+        }
 
-            ABBYYZoneOcrProcessProxy.OmniZone abbyyZone = new ABBYYZoneOcrProcessProxy.OmniZone(new Point(0, 0), new Size(100, 40), "Total");
-            abbyyZone.Properties.Remove("ZONEBIAS");
-            abbyyZone.Properties["NUMERICBIAS"] = true;
-            Assert.Equal(OmniZoneBias.Numbers, abbyyZone.GetAdvancedOptions().ZoneBias);
+        static void AssertOptions(OmniZoneOptions options)
+        {
+            Assert.Equal(70, options.Confidence);
+            Assert.Equal(OmniConfidenceMethod.Median, options.ConfidenceMethod);
+            Assert.Equal(OmniZoneBias.Custom, options.ZoneBias);
+            Assert.Equal("0123456789-", options.CustomBias);
+            Assert.True(options.MultiValuedToken);
         }
     }
 }
