@@ -15,7 +15,7 @@ namespace Obnevio.QuickFields.Processes.UI
             PagesDescription = Resources.Substitution_EditControl_LinesDescription;
             WidthChanged += LineRangeControl_WidthChanged;
             // Negative values are allowed in the range.
-            PageRangeObject.Properties[PageRange.Prop_SupportsNegatives] = true;
+            PageRangeObject.set_Properties("SUPPORTSNEGATIVES", true);
         }
 
         private void LineRangeControl_WidthChanged(object sender, Obnevio.ChangedEventArgs<int> e)
