@@ -89,6 +89,18 @@ namespace Obnevio.QuickFields.Processes.Tests
         }
 
         [Fact]
+        public void RealTimeLookupStaysDisabledWithoutALookupLicence()
+        {
+            Assert.False(QFLicenseManager.HasFeature("Lookup"));
+            Obnevio.QuickFields.Processes.Revision.RealTimeLookupProcess lookup = new Obnevio.QuickFields.Processes.Revision.RealTimeLookupProcess();
+
+            lookup.Enabled = true;
+
+            Assert.False(lookup.Enabled);
+            Assert.True(lookup.ReadOnly);
+        }
+
+        [Fact]
         public void TokenVerificationIsKeptWithASpaceDelimiterAndWithoutATable()
         {
             TokenVerificationInformation verification = new TokenVerificationInformation();

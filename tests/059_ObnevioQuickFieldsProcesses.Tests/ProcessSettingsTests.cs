@@ -10,6 +10,7 @@ using Obnevio.BatchProcessor.ComponentModel;
 using Obnevio.Collections;
 using Obnevio.ComponentModel;
 using Obnevio.QuickFields.ComponentModel;
+using Obnevio.QuickFields.Processes.ComponentModel;
 using Obnevio.QuickFields.Processes.Proxies;
 using Obnevio.Serialization;
 using Xunit;
@@ -70,6 +71,26 @@ namespace Obnevio.QuickFields.Processes.Tests
             Assert.Equal(" ", read.Substitutions[1].Replacement);
             Assert.True(read.Substitutions[0].ClearNotFound);
             Assert.Equal(new[] { "Clean Name" }, read.GetTokens().Select(t => t.Name).ToArray());
+        }
+
+        [Fact]
+        public void AssignedTokensAreKeptAndOnlyNewOnesAreOfferedWithTheirValueKind()
+        {
+            TokenAssignerProcessProxy proxy = new TokenAssignerProcessProxy();
+            proxy.Name = "Assign";
+            proxy.AssignedTokens.Add(new CreateTokenInformation("Department", "Assign", false, new[] { "Sales", "Support" }, true, true));
+            proxy.AssignedTokens.Add(new CreateTokenInformation("Vendor", "Zone OCR", true, new[] { "%(Vendor Name)" }, false, true));
+
+            TokenAssignerProcessProxy read = ReadBack(proxy);
+
+            Assert.Equal(2, read.AssignedTokens.Count);
+            Assert.Equal(new[] { "Sales", "Support" }, read.AssignedTokens[0].TokenValue);
+            Assert.True(read.AssignedTokens[1].IsExistingToken);
+            // appending is kept only for a multi-valued token
+            Assert.False(read.AssignedTokens[1].AppendToExistingTokenValues);
+            Token department = read.GetTokens().Single();
+            Assert.Equal("Department", department.Name);
+            Assert.Equal(TokenType.MultipleValues | TokenType.AppendToExistingValues, department.Type & (TokenType.MultipleValues | TokenType.AppendToExistingValues));
         }
 
         [Fact]
