@@ -14,7 +14,7 @@ namespace Obnevio.QuickFields.Tests
     public class LicenseStateTests : IDisposable
     {
         private static readonly string ActivationFile = Path.Combine(
-            Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData), @"Obnevio\Quick Fields\") + "activation.xml";
+            Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData), "Obnevio/Quick Fields/activation.xml");
 
         private readonly string savedActivationFile = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N"));
         private readonly string folder = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N"));

@@ -742,6 +742,6 @@ namespace Obnevio.QuickFields.ComponentModel
       }
     }
 
-    private static Type pageRangeType = Type.GetTypeFromProgID("BPObjects81.BPPageRange");
+    private static Type pageRangeType = Obnevio.Project.LicensedCOMBuilder.GetTypeFromProgID("BPObjects81.BPPageRange");
   }
 }
