@@ -1,0 +1,173 @@
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Threading;
+using System.Windows.Forms;
+using System.Xml;
+using Obnevio.BatchProcessor;
+using Obnevio.QuickFields.Runtime;
+using Obnevio.QuickFields.Wizards.Pages;
+using Obnevio.UI.Wizard;
+using Xunit;
+
+namespace Obnevio.QuickFields.Wizards.Tests
+{
+    /// <summary>The repository server stand-in (stubs/RepositoryServer) on a free port with an empty store.</summary>
+    public sealed class RepositoryServerProcess : IDisposable
+    {
+        private readonly Process process;
+        private readonly string dataDirectory = Path.Combine(Path.GetTempPath(), "qf-repository-" + Guid.NewGuid().ToString("N"));
+
+        public RepositoryServerProcess()
+        {
+            TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
+            probe.Start();
+            Port = ((IPEndPoint)probe.LocalEndpoint).Port;
+            probe.Stop();
+            DirectoryInfo folder = new DirectoryInfo(Path.GetDirectoryName(typeof(RepositoryServerProcess).Assembly.Location));
+            while (!File.Exists(Path.Combine(folder.FullName, "stubs/RepositoryServer/bin/Debug/RepositoryServer.exe")))
+            {
+                folder = folder.Parent;
+            }
+            process = Process.Start(new ProcessStartInfo("mono", string.Format("\"{0}\" -port {1} -data \"{2}\"",
+                Path.Combine(folder.FullName, "stubs/RepositoryServer/bin/Debug/RepositoryServer.exe"), Port, dataDirectory))
+            { UseShellExecute = false, RedirectStandardOutput = true });
+            ManualResetEventSlim listening = new ManualResetEventSlim();
+            process.OutputDataReceived += (sender, e) => listening.Set();
+            process.BeginOutputReadLine();
+            listening.Wait(TimeSpan.FromSeconds(60));
+        }
+
+        public int Port { get; private set; }
+
+        public void Dispose()
+        {
+            process.Kill();
+            process.WaitForExit();
+            Directory.Delete(dataDirectory, true);
+        }
+    }
+
+    /// <summary>
+    /// Jobs that make, keep and open sessions, from the main window's menus. Without a licence the
+    /// session processor closes every session the moment it becomes current
+    /// (QFSessionProcessor.OnSessionChanged: "not activated", Error 0-QF-0103, or 0-QF-0104 when
+    /// an invalid licence is configured).
+    /// </summary>
+    [Collection("Quick Fields program")]
+    public class SessionJobTests : IClassFixture<RepositoryServerProcess>
+    {
+        private readonly QuickFieldsProgram program;
+        private readonly RepositoryServerProcess repository;
+
+        public SessionJobTests(QuickFieldsProgram program, RepositoryServerProcess repository)
+        {
+            this.program = program;
+            this.repository = repository;
+        }
+
+        internal static void AssertTheLicenceClosedTheSession(QuickFieldsProgram program)
+        {
+            Assert.Contains(program.Messages, message => message.Contains("(Error 0-QF-010"));
+            Assert.Null(BPManager.Instance.CurrentSession);
+        }
+
+        [Fact]
+        public void TheSessionWizardRunsItsPagesAndMakesTheSessionWhichTheLicenceThenCloses()
+        {
+            List<string> pages = new List<string>();
+            program.Reset(form =>
+            {
+                Wizard wizard = (Wizard)QuickFieldsProgram.FindControl(form, control => control is Wizard);
+                for (int i = 0; i < 20 && form.Visible; i++)
+                {
+                    pages.Add(wizard.Page.GetType().Name);
+                    if (wizard.Page is ObnevioPage)
+                    {
+                        // the repository the document class stores to, on the stand-in
+                        TextBox[] fields = FindAll<TextBox>(wizard.Page);
+                        fields[0].Text = "127.0.0.1:" + repository.Port;
+                        fields[1].Text = "REPO";
+                        fields[2].Text = "admin";
+                        fields[3].Text = "admin";
+                    }
+                    // Next, or Finish on the last page
+                    Button next = FindAll<Button>(wizard).Single(button => button.Parent.Controls.Count == 4 && button.Parent.Controls.IndexOf(button) == 2);
+                    Assert.True(next.Enabled, wizard.Page.GetType().Name);
+                    next.PerformClick();
+                }
+                return true;
+            });
+
+            Assert.True(program.Click("File.New.Wizard"));
+
+            Assert.Equal(new[] { "CreateSessionWizardDialog" }, program.Dialogs);
+            Assert.Equal(new[] { "SessionWizardIntroPage", "ScanningTypePage", "ObnevioPage", "DocumentClassPage",
+                "StandardMetadataPage", "DocumentPage", "SessionSettingsPage", "SessionEndPage" }, pages);
+            AssertTheLicenceClosedTheSession(program);
+        }
+
+        [Fact]
+        public void ASessionIsSavedButReopeningItIsRefusedByTheLicence()
+        {
+            string path = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + ".qfx");
+            try
+            {
+                program.Reset();
+                // File.Save and Save As need a session: the licence left none
+                Assert.False(program.Click("File.Save"));
+                Assert.False(program.Click("File.SaveAs"));
+
+                // a session made by the program's factory and written as File.Save writes one
+                program.Invoke(() =>
+                {
+                    ISession session = BPManager.Instance.SessionFactory.CreateSession();
+                    session.Name = "Saved session";
+                    using (XmlTextWriter writer = new XmlTextWriter(path, System.Text.Encoding.UTF8))
+                    {
+                        SessionSerializeHelper.WriteObject(session, writer, BPManager.Instance);
+                    }
+                });
+                Assert.Contains("Saved session", File.ReadAllText(path));
+
+                // File > Open from computer opens the chosen file this way
+                program.Invoke(() => ((QFSessionProcessor)BPManager.Instance.SessionProcessor).OpenNewSession(path));
+                AssertTheLicenceClosedTheSession(program);
+            }
+            finally
+            {
+                File.Delete(path);
+            }
+        }
+
+        [Fact]
+        public void PublishingNeedsASessionAndDownloadingFirstAsksForTheSessionServer()
+        {
+            program.Reset();
+            Assert.False(program.Click("File.Publish"));
+
+            // no Quick Fields session server is set up: the program asks for one; cancelled, it opens nothing
+            Assert.True(program.Click("File.OpenFromServer"));
+            Assert.Equal(new[] { "SetQuickFieldsServerDialog" }, program.Dialogs);
+            Assert.Null(BPManager.Instance.CurrentSession);
+        }
+
+        internal static T[] FindAll<T>(Control parent) where T : Control
+        {
+            List<T> found = new List<T>();
+            QuickFieldsProgram.FindControl(parent, control =>
+            {
+                if (control is T)
+                {
+                    found.Add((T)control);
+                }
+                return false;
+            });
+            return found.ToArray();
+        }
+    }
+}
