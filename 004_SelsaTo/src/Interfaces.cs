@@ -254,7 +254,8 @@ namespace SelsaTo
     }
 
     /// <summary>
-    /// A page range such as "1-3,5"; setting an invalid Range fails with a COM error.
+    /// A page range such as "1-3,5"; setting an invalid Range fails with a COM error. Properties (a
+    /// named, indexed property reached through its accessors) tunes it, e.g. SUPPORTSNEGATIVES.
     /// </summary>
     [ComImport, Guid("FA0077F7-0676-4090-81D5-363D3BED4046"), InterfaceType(ComInterfaceType.InterfaceIsDual), TypeLibType(TypeLibTypeFlags.FDual | TypeLibTypeFlags.FDispatchable)]
     public interface IBPPageRange
@@ -269,6 +270,13 @@ namespace SelsaTo
             [param: In, MarshalAs(UnmanagedType.BStr)]
             set;
         }
+
+        [MethodImpl(MethodImplOptions.InternalCall), DispId(201)]
+        [return: MarshalAs(UnmanagedType.Struct)]
+        object get_Properties([In, MarshalAs(UnmanagedType.BStr)] string Name);
+
+        [MethodImpl(MethodImplOptions.InternalCall), DispId(201)]
+        void set_Properties([In, MarshalAs(UnmanagedType.BStr)] string Name, [In, MarshalAs(UnmanagedType.Struct)] object pVal);
     }
 
     /// <summary>
