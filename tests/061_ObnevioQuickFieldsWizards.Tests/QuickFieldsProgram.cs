@@ -28,6 +28,9 @@ namespace Obnevio.QuickFields.Wizards.Tests
         /// <summary>Texts of the message boxes shown, in order.</summary>
         public readonly List<string> Messages = new List<string>();
 
+        /// <summary>Errors the program reported (status bar, error log), in order.</summary>
+        public readonly List<string> Errors = new List<string>();
+
         /// <summary>Modal windows the program opened, by type name, in order.</summary>
         public readonly List<string> Dialogs = new List<string>();
 
@@ -60,6 +63,13 @@ namespace Obnevio.QuickFields.Wizards.Tests
                     }
                     return buttons == MessageBoxButtons.OK ? DialogResult.OK : DialogResult.Cancel;
                 });
+                Obnevio.Project.BaseProject.ShowError += (sender, e) =>
+                {
+                    lock (Errors)
+                    {
+                        Errors.Add(e.Exception != null ? e.Exception.ToString() : e.Message);
+                    }
+                };
                 QFApplicationBase application = QFApplicationBase.Create(new CommandLineArgs());
                 System.Windows.Forms.Timer timer = new System.Windows.Forms.Timer { Interval = 100 };
                 timer.Tick += delegate { AnswerDialogs(); };
@@ -157,6 +167,10 @@ namespace Obnevio.QuickFields.Wizards.Tests
             {
                 Dialogs.Clear();
             }
+            lock (Errors)
+            {
+                Errors.Clear();
+            }
             OnDialog = onDialog;
         }
 
@@ -190,7 +204,16 @@ namespace Obnevio.QuickFields.Wizards.Tests
             if (thread.IsAlive && MainForm != null && MainForm.IsHandleCreated)
             {
                 OnDialog = null;
-                MainForm.BeginInvoke((MethodInvoker)delegate { MainForm.Close(); });
+                MainForm.BeginInvoke((MethodInvoker)delegate
+                {
+                    // toolbars left to their finalizers would dispose their strips after the
+                    // window system has gone, which ends the process
+                    foreach (string id in Obnevio.Project.BaseProject.ToolbarSystem.GetFrameToolbarIDs())
+                    {
+                        Obnevio.Project.BaseProject.ToolbarSystem.GetFrameToolbar(id).Dispose();
+                    }
+                    MainForm.Close();
+                });
                 thread.Join(TimeSpan.FromSeconds(30));
             }
             RtlMessageBox.DisengageSilentMode();

@@ -122,16 +122,7 @@ namespace Obnevio.QuickFields.Wizards.Tests
                 Assert.False(program.Click("File.Save"));
                 Assert.False(program.Click("File.SaveAs"));
 
-                // a session made by the program's factory and written as File.Save writes one
-                program.Invoke(() =>
-                {
-                    ISession session = BPManager.Instance.SessionFactory.CreateSession();
-                    session.Name = "Saved session";
-                    using (XmlTextWriter writer = new XmlTextWriter(path, System.Text.Encoding.UTF8))
-                    {
-                        SessionSerializeHelper.WriteObject(session, writer, BPManager.Instance);
-                    }
-                });
+                WriteSession(program, path, "Saved session");
                 Assert.Contains("Saved session", File.ReadAllText(path));
 
                 // File > Open from computer opens the chosen file this way
@@ -154,6 +145,22 @@ namespace Obnevio.QuickFields.Wizards.Tests
             Assert.True(program.Click("File.OpenFromServer"));
             Assert.Equal(new[] { "SetQuickFieldsServerDialog" }, program.Dialogs);
             Assert.Null(BPManager.Instance.CurrentSession);
+        }
+
+        /// <summary>A blank session made by the program's factory, written as File.Save writes one.</summary>
+        internal static void WriteSession(QuickFieldsProgram program, string path, string name)
+        {
+            program.Invoke(() =>
+            {
+                ISession session = BPManager.Instance.SessionFactory.CreateSession();
+                // a blank session has the configured default engine (QFSessionFactory.CreateBlankSession)
+                session.EngineManager.ChangeEngine(Configuration.QFConfigurationFileManager.RetrieveDefaultType("engine").Type);
+                session.Name = name;
+                using (XmlTextWriter writer = new XmlTextWriter(path, System.Text.Encoding.UTF8))
+                {
+                    SessionSerializeHelper.WriteObject(session, writer, BPManager.Instance);
+                }
+            });
         }
 
         internal static T[] FindAll<T>(Control parent) where T : Control
