@@ -92,8 +92,8 @@ namespace Obnevio.QuickFields.Processes.Proxies
             textboxLineColor = Color.Black; // Windows default uses black for line color
             textboxLineStyle = 0;
             textboxOpacity = 100; // set opacity to fully opaque
-            textboxRotation = BPRotation.BPROTATION_NONE; // do not alter the rotation that the document is already in
-            stampRotation = BPRotation.BPROTATION_NONE;
+            textboxRotation = BPRotation.BPRotate0; // do not alter the rotation that the document is already in
+            stampRotation = BPRotation.BPRotate0;
         }
         #endregion
 

@@ -78,8 +78,6 @@ namespace Interop.BPINTERFACES10Lib
 		BPRotate90 = 0x5A,
 		BPRotate180 = 0xB4,
 		BPRotate270 = 0x10E,
-		// The name other callers give no rotation.
-		BPROTATION_NONE = BPRotate0,
 	}
 
 
