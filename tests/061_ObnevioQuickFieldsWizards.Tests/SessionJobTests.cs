@@ -136,6 +136,38 @@ namespace Obnevio.QuickFields.Wizards.Tests
         }
 
         [Fact]
+        public void ExitOnTheStartPageReachesTheMainWindowAfterTheLicenceClosedASession()
+        {
+            string path = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + ".qfx");
+            try
+            {
+                WriteSession(program, path, "Refused session");
+                program.Reset();
+                program.Invoke(() => ((QFSessionProcessor)BPManager.Instance.SessionProcessor).OpenNewSession(path));
+                AssertTheLicenceClosedTheSession(program);
+
+                // File > Open Recent shows the start page: Exit; were it shown again, Abort ends it
+                program.Reset(form =>
+                {
+                    if (program.Dialogs.Count == 1)
+                    {
+                        QuickFieldsProgram.Press(form, "Exit");
+                    }
+                    return program.Dialogs.Count == 1;
+                });
+                Assert.True(program.Click("File.OpenRecent"));
+
+                Assert.Equal(new[] { "SessionDialog" }, program.Dialogs);
+                Assert.True(program.MainForm.Visible);
+                Assert.Null(BPManager.Instance.CurrentSession);
+            }
+            finally
+            {
+                File.Delete(path);
+            }
+        }
+
+        [Fact]
         public void PublishingNeedsASessionAndDownloadingFirstAsksForTheSessionServer()
         {
             program.Reset();

@@ -812,7 +812,7 @@ namespace Obnevio.BatchProcessor.Runtime
 
         protected virtual bool ShowEngineToolbar
         {
-            get { return true; }
+            get { return !IsSilent; }
         }
 
         protected BPToolbar EngineToolbar
@@ -1686,7 +1686,7 @@ namespace Obnevio.BatchProcessor.Runtime
                 }
             }
 
-            BPManager.Instance.Commands.UpdateNavigation();
+            BPManager.Instance.Commands?.UpdateNavigation();
         }
 
         protected virtual void LoadInitialItem(IPropertyViewer viewer)

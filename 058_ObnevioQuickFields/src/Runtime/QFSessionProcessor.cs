@@ -2112,10 +2112,9 @@ namespace Obnevio.QuickFields.Runtime
 					} //if (results != null)
 					else
 					{
-						// A null result means the dialog was closed without a choice, so it is
-						// shown again, recursively, until a session is chosen or the dialog is
-						// aborted.
-						return this.CloseCurrentSession(true);
+						// A null result means the start page was left by Exit, which leaves the
+						// main window without a session, as it does at the first start.
+						return BPManager.Instance.CurrentSession != null;
 					}
 				}
 				catch (OperationCanceledException exception)

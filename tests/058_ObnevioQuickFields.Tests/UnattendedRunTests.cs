@@ -1,0 +1,66 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using System.Xml;
+using Obnevio.BatchProcessor;
+using Obnevio.BatchProcessor.Runtime;
+using Xunit;
+
+namespace Obnevio.QuickFields.Tests
+{
+    /// <summary>
+    /// An unattended run (QuickFields.exe -u) of a session with a scan engine, as the agent starts
+    /// it. Without a licence the session is closed as it opens; the run still writes its result
+    /// and error files.
+    /// </summary>
+    public class UnattendedRunTests
+    {
+        [Fact]
+        public void AnUnattendedRunStopsAtTheLicenceAndWritesItsResultAndErrorFiles()
+        {
+            string folder = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(folder);
+            try
+            {
+                // a blank session with the configured default engine, written by the program's own writer
+                QFApplicationBase.Create(new CommandLineArgs());
+                BPManager.Instance.SessionFactory = (SessionFactory)Activator.CreateInstance(typeof(QFManager).Assembly.GetType("Obnevio.QuickFields.QFSessionFactory"), true);
+                ISession session = BPManager.Instance.SessionFactory.CreateSession();
+                session.EngineManager.ChangeEngine(Configuration.QFConfigurationFileManager.RetrieveDefaultType("engine").Type);
+                session.Name = "Unattended session";
+                string sessionFile = Path.Combine(folder, "session.qfx");
+                using (XmlTextWriter writer = new XmlTextWriter(sessionFile, System.Text.Encoding.UTF8))
+                {
+                    SessionSerializeHelper.WriteObject(session, writer, BPManager.Instance);
+                }
+
+                string quickFields = Path.GetFullPath(Path.Combine(Path.GetDirectoryName(typeof(QFManager).Assembly.Location),
+                    "../../../../054_ObnevioQuickFields/bin/Debug/QuickFields.exe"));
+                ProcessStartInfo start = new ProcessStartInfo("mono", string.Format("\"{0}\" -u -os \"{1}/result.xml\" -errorFile \"{1}/errors.xml\" \"{2}\"",
+                    quickFields, folder, sessionFile)) { UseShellExecute = false, RedirectStandardError = true };
+                start.EnvironmentVariables["MONO_IOMAP"] = "all";
+                using (Process process = Process.Start(start))
+                {
+                    string errors = process.StandardError.ReadToEnd();
+                    Assert.True(process.WaitForExit(120000));
+                    Assert.True(process.ExitCode == 0, errors);
+                }
+
+                string result = File.ReadAllText(Path.Combine(folder, "result.xml"));
+                Assert.Contains("<Item Name=\"Name\" Value=\"Unattended session\" />", result);
+                Assert.Contains("<Item Name=\"Stored Documents\" Value=\"0\" />", result);
+                // "not activated" (0-QF-0103), or 0-QF-0104 where an invalid licence is configured; no fault after it
+                XmlDocument errorLog = new XmlDocument();
+                errorLog.Load(Path.Combine(folder, "errors.xml"));
+                XmlElement[] logged = errorLog.SelectNodes("/Errors/Error").Cast<XmlElement>().ToArray();
+                Assert.Contains(logged, error => error.GetAttribute("Message").Contains("(Error 0-QF-010"));
+                Assert.DoesNotContain(logged, error => error.GetAttribute("Type") == "NullReferenceException");
+            }
+            finally
+            {
+                Directory.Delete(folder, true);
+            }
+        }
+    }
+}
