@@ -355,9 +355,10 @@ namespace Obnevio.Collections
         //     The System.Xml.XmlReader stream from which the object is deserialized
         void System.Xml.Serialization.IXmlSerializable.ReadXml(System.Xml.XmlReader reader)
         {
-            //read type name
+            //read type name: any element that wraps the list (the type's name, or the name a
+            //serializer gave the bag, which may be Properties too, then with its attributes)
             bool startOfRecord = false;
-            if (reader.Name == this.GetType().Name)
+            if (reader.Name != "Properties" || reader.HasAttributes)
             {
                 reader.Read();
                 startOfRecord = true;
