@@ -94,6 +94,27 @@ namespace Obnevio.QuickFields.Processes.Tests
         }
 
         [Fact]
+        public void PageSizeIdentificationKeepsACustomSizeAndIdentifiesByItsOwnToken()
+        {
+            PageSizeIDProcessProxy proxy = new PageSizeIDProcessProxy();
+            proxy.Size = new PageSizeInformation(false, true, 297, 210, "Letter");
+            proxy.Error = new PageSizeIDErrorInformation(false, 0.5, 3, false);
+            proxy.Orientation = PageOrientation.Landscape;
+
+            PageSizeIDProcessProxy read = ReadBack(proxy);
+            Assert.Equal("CUSTOMM 210 297", read.Size.ToString());
+            Assert.Equal(PageOrientation.Landscape, read.Orientation);
+            Assert.False(read.Error.UseFixed);
+            Assert.Equal("CUSTOMM 210 297", PublishedProperty(read, "Size"));
+            // the ratio is the published tolerance when no fixed one is used
+            Assert.Equal("3", PublishedProperty(read, "ErrorRange"));
+
+            read.Name = "Page Size";
+            Obnevio.BatchProcessor.ComponentModel.Conditions.ConditionEx condition = (Obnevio.BatchProcessor.ComponentModel.Conditions.ConditionEx)read.IdentificationCondition[0];
+            Assert.Equal("Page Size", ((Obnevio.BatchProcessor.ComponentModel.Conditions.TokenConditionDefinition)condition.IndexValue).Name);
+        }
+
+        [Fact]
         public void BatesNumberingIsKeptAndItsTokensFollowTheNumberingFrequency()
         {
             BatesProcessProxy proxy = new BatesProcessProxy();
