@@ -25,11 +25,21 @@ namespace Obnevio.QuickFields.Processes.Tests
     {
         static T ReadBack<T>(T proxy) where T : ProcessProxy, new()
         {
+            return Read<T>(SessionXml(proxy));
+        }
+
+        static string SessionXml(ProcessProxy proxy)
+        {
             StringBuilder xml = new StringBuilder();
             using (XmlWriter writer = XmlWriter.Create(xml))
                 ((ISessionXmlSerialize)proxy).WriteXml(writer, null);
+            return xml.ToString();
+        }
+
+        static T Read<T>(string xml) where T : ProcessProxy, new()
+        {
             T read = new T();
-            using (XmlReader reader = XmlReader.Create(new StringReader(xml.ToString())))
+            using (XmlReader reader = XmlReader.Create(new StringReader(xml)))
             {
                 reader.MoveToContent();
                 ((ISessionXmlSerialize)read).ReadXml(reader, new Version(10, 0), null);
@@ -151,6 +161,34 @@ namespace Obnevio.QuickFields.Processes.Tests
 
             read.BlackAndWhiteHandling = BlackAndWhiteConversion.ConvertStamp;
             Assert.Equal(BlackAndWhiteConversion.ConvertStamp, ReadBack(read).BlackAndWhiteHandling);
+        }
+
+        [Fact]
+        public void FixedAnnotationKeepsItsTextBoxAndAnOlderFileGivesItsOneColourToEveryKind()
+        {
+            FixedAnnotationProcessProxy proxy = new FixedAnnotationProcessProxy();
+            AnnotationTypeInformation textBox = new AnnotationTypeInformation(AnnotationTypeEnum.TextBox, Color.Yellow, "  Reviewed\n by %(User)");
+            textBox.TextBoxFontSize = 14;
+            textBox.TextBoxOpacity = 60;
+            proxy.AnnotationType = textBox;
+            proxy.AnnotationProtection = Obnevio.BatchProcessor.ComponentModel.Annotations.AnnotationProtection.Private;
+            string xml = SessionXml(proxy);
+
+            FixedAnnotationProcessProxy read = Read<FixedAnnotationProcessProxy>(xml);
+            Assert.Equal(AnnotationTypeEnum.TextBox, read.AnnotationType.Type);
+            Assert.Equal("  Reviewed\n by %(User)", read.AnnotationType.TextBoxText);
+            Assert.Equal(14, read.AnnotationType.TextBoxFontSize);
+            Assert.Equal(60, read.AnnotationType.TextBoxOpacity);
+            Assert.Equal(Color.Yellow.ToArgb(), read.AnnotationType.TextBoxFillColor.ToArgb());
+            Assert.Equal(Obnevio.BatchProcessor.ComponentModel.Annotations.AnnotationProtection.Private, read.AnnotationProtection);
+
+            // an older file kept a single colour, whatever the kind of annotation
+            string older = System.Text.RegularExpressions.Regex.Replace(xml, "<StickyNoteColor>.*</TextBoxLineColor>", "<Color>255, 255, 0, 0</Color>");
+            AnnotationTypeInformation olderType = Read<FixedAnnotationProcessProxy>(older).AnnotationType;
+            Assert.Equal(Color.Red.ToArgb(), olderType.StampColor.ToArgb());
+            Assert.Equal(Color.Red.ToArgb(), olderType.StickyNoteColor.ToArgb());
+            // a redaction is only ever black or white
+            Assert.Equal(Color.Black.ToArgb(), olderType.RedactionColor.ToArgb());
         }
 
         [Fact]
