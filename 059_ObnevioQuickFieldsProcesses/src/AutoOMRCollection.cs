@@ -236,7 +236,7 @@ namespace Obnevio.QuickFields.Processes
                 int normalIndex = index - selected.StartIndex;
                 if (selected.Groups[selected.Groups.Count - 1].StartIndex <= normalIndex)
                 {
-                    nextGroupIndex = SelectedCollection.Groups.Count - 1;
+                    nextGroupIndex = selected.Groups.Count - 1;
                     selected.Groups[selected.Groups.Count - 1].Count -= 1;
                     // Drops the last group once its start equals the reduced count, because it
                     // then holds no zones.

@@ -202,6 +202,24 @@ namespace Obnevio.QuickFields.Processes.Tests
             Assert.Equal(4, zones.Count);
         }
 
+        [Fact]
+        public void RemovingOneMarkZoneShrinksTheGroupThatHoldsIt()
+        {
+            AutoOMRCollectionCollection zones = new AutoOMRCollectionCollection(null, new AutoOMRZoneTemplate("AutoOMRTest"));
+            zones.Add(Zones("A", 2), Collection());
+            zones.Add(Zones("B", 5), Collection(2, 3));
+
+            // the last group's zone B3 (no collection is selected)
+            zones.RemoveSingleZone(5);
+            Assert.Equal("0,2 2,2", Groups(zones.Collections[1]));
+            Assert.Equal(1, zones.NextSubIndex);
+
+            // the first group's zone B0; the next group moves up
+            zones.RemoveSingleZone(2);
+            Assert.Equal("0,1 1,2", Groups(zones.Collections[1]));
+            Assert.Equal(new[] { "A0", "A1", "B1", "B2", "B4" }, zones.Cast<Zone>().Select(z => z.Name).ToArray());
+        }
+
         static ZoneCollection Zones(string prefix, int count)
         {
             ZoneCollection zones = new ZoneCollection(null, new AutoOMRZoneTemplate("AutoOMRTest"));
