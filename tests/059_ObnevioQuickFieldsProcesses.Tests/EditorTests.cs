@@ -121,6 +121,34 @@ namespace Obnevio.QuickFields.Processes.Tests
             Assert.False(ReadBack(verification).IsConfigured);
         }
 
+        [Fact]
+        public void RealTimeRevisionTriggerKeepsItsFieldsKeyAndWhenItRuns()
+        {
+            Obnevio.QuickFields.Processes.Revision.DataProcessTrigger trigger = new Obnevio.QuickFields.Processes.Revision.DataProcessTrigger();
+            trigger.AcceleratorKey = System.Windows.Forms.Keys.Control | System.Windows.Forms.Keys.F5;
+            trigger.WhenViewed = true;
+            trigger.WhenProcessed = false;
+            trigger.Fields.Add(new FieldProperties { Id = 7, Name = "Invoice Number" });
+            trigger.Fields.Add(new FieldProperties { Id = 9, Name = "Vendor" });
+
+            StringBuilder xml = new StringBuilder();
+            using (XmlWriter writer = XmlWriter.Create(xml))
+                trigger.WriteXml(writer, null);
+            Obnevio.QuickFields.Processes.Revision.DataProcessTrigger read = new Obnevio.QuickFields.Processes.Revision.DataProcessTrigger();
+            using (XmlReader reader = XmlReader.Create(new StringReader(xml.ToString())))
+            {
+                reader.MoveToContent();
+                read.ReadXml(reader, new Version(10, 0), null);
+            }
+
+            Assert.Equal(System.Windows.Forms.Keys.Control | System.Windows.Forms.Keys.F5, read.AcceleratorKey);
+            Assert.True(read.WhenViewed);
+            Assert.False(read.WhenSent);
+            Assert.False(read.WhenProcessed);
+            Assert.Equal(new[] { "Invoice Number", "Vendor" }, read.Fields.Select(f => f.Name).ToArray());
+            Assert.Equal(9, read.Fields[1].Id);
+        }
+
         static TokenVerificationInformation ReadBack(TokenVerificationInformation verification)
         {
             StringBuilder xml = new StringBuilder();
