@@ -7,6 +7,7 @@ using System.Text;
 using System.Xml;
 using Obnevio.BatchProcessor;
 using Obnevio.BatchProcessor.ComponentModel;
+using Obnevio.BatchProcessor.ComponentModel.SELDEVEX;
 using Obnevio.Collections;
 using Obnevio.ComponentModel;
 using Obnevio.QuickFields.ComponentModel;
@@ -213,6 +214,52 @@ namespace Obnevio.QuickFields.Processes.Tests
             Assert.Contains(@"<TextPath>C:\Temp\text.txt</TextPath>", xml);
             Assert.DoesNotContain("AnnotationPath", xml);
             Assert.Contains("<WritesAnnotations>False</WritesAnnotations>", xml);
+        }
+
+        [Fact]
+        public void CaptureEnginePostProcessingIsKeptAndAnActionOfNoKnownKindIsPassedOver()
+        {
+            PostProcessingGroup group = new PostProcessingGroup();
+            group.EntryTypes = EntryTypes.Documents | EntryTypes.EDocuments;
+            group.AddProcess(new MoveAction { Path = @"\Processed\%(Template)" });
+            AssignFieldsAction fields = new AssignFieldsAction();
+            PostProcessField status = new PostProcessField { Name = "Status", IsMultiValued = true };
+            status.Values.Add("Captured");
+            status.Values.Add(string.Empty);
+            fields.Fields.Add(status);
+            group.AddProcess(fields);
+            AssignTagsAction tags = new AssignTagsAction();
+            tags.AddTag(new PostProcessTag { Name = "Inbox", ShouldSet = false });
+            group.AddProcess(tags);
+            PostProcessingGroup deleteShortcuts = new PostProcessingGroup();
+            deleteShortcuts.EntryTypes = EntryTypes.DocumentShortcuts;
+            deleteShortcuts.AddProcess(new DeleteAction());
+            deleteShortcuts.AddProcess(new MoveAction { Path = @"\Processed\%(Template)" });
+            PostProcessingGroupCollection groups = new PostProcessingGroupCollection();
+            groups.AddGroup(group);
+            groups.AddGroup(deleteShortcuts);
+
+            StringBuilder xml = new StringBuilder();
+            using (XmlWriter writer = XmlWriter.Create(xml))
+                groups.WriteXml(writer, null);
+            // an action a later version added
+            string stored = xml.ToString().Replace("<Delete />", "<Archive Days=\"30\" /><Delete />");
+            Assert.Contains("<Archive", stored);
+            PostProcessingGroupCollection read = new PostProcessingGroupCollection();
+            using (XmlReader reader = XmlReader.Create(new StringReader(stored)))
+            {
+                reader.MoveToContent();
+                read.ReadXml(reader, new Version(10, 0), null);
+            }
+
+            Assert.Equal(2, read.Groups.Count);
+            Assert.Equal(EntryTypes.Documents | EntryTypes.EDocuments, read.Groups[0].EntryTypes);
+            PostProcessField readStatus = ((AssignFieldsAction)read.Groups[0].Actions[1]).Fields.Single();
+            Assert.Equal(new[] { "Captured", string.Empty }, readStatus.Values);
+            Assert.True(readStatus.IsMultiValued);
+            Assert.False(((AssignTagsAction)read.Groups[0].Actions[2]).Tags.Single().ShouldSet);
+            Assert.Equal(new[] { typeof(DeleteAction), typeof(MoveAction) }, read.Groups[1].Actions.Select(a => a.GetType()).ToArray());
+            Assert.Equal(new[] { @"\Processed\%(Template)" }, read.Paths.ToArray());
         }
 
         [Fact]
