@@ -12,6 +12,7 @@ using Obnevio.Collections;
 using Obnevio.ComponentModel;
 using Obnevio.QuickFields.ComponentModel;
 using Obnevio.QuickFields.Processes.ComponentModel;
+using Obnevio.QuickFields.Processes;
 using Obnevio.QuickFields.Processes.Proxies;
 using Obnevio.Serialization;
 using Xunit;
@@ -260,6 +261,33 @@ namespace Obnevio.QuickFields.Processes.Tests
             Assert.False(((AssignTagsAction)read.Groups[0].Actions[2]).Tags.Single().ShouldSet);
             Assert.Equal(new[] { typeof(DeleteAction), typeof(MoveAction) }, read.Groups[1].Actions.Select(a => a.GetType()).ToArray());
             Assert.Equal(new[] { @"\Processed\%(Template)" }, read.Paths.ToArray());
+        }
+
+        [Fact]
+        public void AutoMarkCollectionsAreKeptAndGiveATokenPerZoneOrPerGroup()
+        {
+            AutoFindOMRProcessProxy proxy = new AutoFindOMRProcessProxy();
+            AutoOMRCollection question1 = new AutoOMRCollection { Name = "Q1" };
+            question1.Tokens.TrueToken = " ";
+            proxy.OMRZoneCollection.Add(MarkZones("Yes", "No"), question1);
+            AutoOMRCollection question2 = new AutoOMRCollection { Name = "Q2", UseGrouping = true };
+            question2.Groups = new List<AutoOMRGroup> { new AutoOMRGroup(0, 2, "A"), new AutoOMRGroup(2, 1, "B") };
+            proxy.OMRZoneCollection.Add(MarkZones("A1", "A2", "B1"), question2);
+
+            AutoFindOMRProcessProxy read = ReadBack(proxy);
+
+            Assert.Equal(2, read.OMRZoneCollection.CollectionCount);
+            Assert.Equal(2, read.OMRZoneCollection.Collections[1].StartIndex);
+            Assert.Equal(" ", read.OMRZoneCollection.Collections[0].Tokens.TrueToken);
+            Assert.Equal(new[] { "Q1.Yes", "Q1.No", "Q2.A", "Q2.B" }, read.GetTokens().Select(t => t.Name).ToArray());
+        }
+
+        static ZoneCollection MarkZones(params string[] names)
+        {
+            ZoneCollection zones = new ZoneCollection(null, new AutoOMRZoneTemplate("AutoOMRTest"));
+            for (int i = 0; i < names.Length; i++)
+                zones.Add(new AutoOMRZone(new Point(i * 20, 0), new Size(10, 10), names[i]));
+            return zones;
         }
 
         [Fact]

@@ -441,9 +441,9 @@ namespace Obnevio.QuickFields.Processes.Proxies
         {
             if (!this.SupportsMultipleMasterForms)
             {
-                writer.WriteElementString("AlignType", this.formAlignment.EnumValue.ToString());
-                writer.WriteElementString("AlignRect", this.formAlignment.EnumData.Rectangle);
-                writer.WriteElementString("Unit", this.formAlignment.EnumData.Unit);
+                writer.WriteElementString("AlignType", this.Alignment.EnumValue.ToString());
+                writer.WriteElementString("AlignRect", this.Alignment.EnumData.Rectangle);
+                writer.WriteElementString("Unit", this.Alignment.EnumData.Unit);
                 MasterForm form = null;
                 if (this.FormContainer.Count > 0)
                 {
