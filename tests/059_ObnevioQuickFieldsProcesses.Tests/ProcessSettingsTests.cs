@@ -342,6 +342,25 @@ namespace Obnevio.QuickFields.Processes.Tests
         }
 
         [Fact]
+        public void ZoneOcrZonesKeepTheirOptionsInTheSessionAndAMultiValuedZoneGivesAMultiValuedToken()
+        {
+            OmniZoneOcrProcessProxy proxy = new OmniZoneOcrProcessProxy();
+            proxy.Zones.Clear();
+            OmniZoneOcrProcessProxy.OmniZone amounts = new OmniZoneOcrProcessProxy.OmniZone(new Point(10, 10), new Size(200, 80), "Amounts");
+            amounts.ApplyAdvancedOptions(Options());
+            proxy.Zones.Add(amounts);
+            proxy.Zones.Add(new OmniZoneOcrProcessProxy.OmniZone(new Point(10, 100), new Size(200, 20), "Total"));
+
+            OmniZoneOcrProcessProxy read = ReadBack(proxy);
+
+            Assert.Equal(new[] { "Amounts", "Total" }, read.Zones.Cast<Zone>().Select(z => z.Name).ToArray());
+            AssertOptions(((OmniZoneOcrProcessProxy.OmniZone)read.Zones[0]).GetAdvancedOptions());
+            Dictionary<string, Token> tokens = read.GetTokens().ToDictionary(t => t.Name);
+            Assert.NotEqual(0, (int)(tokens["Amounts"].Type & TokenType.MultiValued));
+            Assert.Equal(0, (int)(tokens["Total"].Type & TokenType.MultiValued));
+        }
+
+        [Fact]
         public void ZoneOcrDefaultOptionsAreReadBackFromTheirFile()
         {
             OmniZoneOcrProcessProxy.OmniZone zone = new OmniZoneOcrProcessProxy.OmniZone(new Point(0, 0), new Size(100, 40), "Amount");
