@@ -121,6 +121,34 @@ namespace Obnevio.QuickFields.Processes.Tests
             Assert.False(ReadBack(verification).IsConfigured);
         }
 
+        [Fact]
+        public void RealTimeRevisionTriggerKeepsItsFieldsKeyAndWhenItRuns()
+        {
+            Obnevio.QuickFields.Processes.Revision.DataProcessTrigger trigger = new Obnevio.QuickFields.Processes.Revision.DataProcessTrigger();
+            trigger.AcceleratorKey = System.Windows.Forms.Keys.Control | System.Windows.Forms.Keys.F5;
+            trigger.WhenViewed = true;
+            trigger.WhenProcessed = false;
+            trigger.Fields.Add(new FieldProperties { Id = 7, Name = "Invoice Number" });
+            trigger.Fields.Add(new FieldProperties { Id = 9, Name = "Vendor" });
+
+            StringBuilder xml = new StringBuilder();
+            using (XmlWriter writer = XmlWriter.Create(xml))
+                trigger.WriteXml(writer, null);
+            Obnevio.QuickFields.Processes.Revision.DataProcessTrigger read = new Obnevio.QuickFields.Processes.Revision.DataProcessTrigger();
+            using (XmlReader reader = XmlReader.Create(new StringReader(xml.ToString())))
+            {
+                reader.MoveToContent();
+                read.ReadXml(reader, new Version(10, 0), null);
+            }
+
+            Assert.Equal(System.Windows.Forms.Keys.Control | System.Windows.Forms.Keys.F5, read.AcceleratorKey);
+            Assert.True(read.WhenViewed);
+            Assert.False(read.WhenSent);
+            Assert.False(read.WhenProcessed);
+            Assert.Equal(new[] { "Invoice Number", "Vendor" }, read.Fields.Select(f => f.Name).ToArray());
+            Assert.Equal(9, read.Fields[1].Id);
+        }
+
         static TokenVerificationInformation ReadBack(TokenVerificationInformation verification)
         {
             StringBuilder xml = new StringBuilder();
@@ -200,6 +228,24 @@ namespace Obnevio.QuickFields.Processes.Tests
             Assert.Equal(0, zones.Collections[0].StartIndex);
             Assert.Equal(3, zones.Collections[1].StartIndex);
             Assert.Equal(4, zones.Count);
+        }
+
+        [Fact]
+        public void RemovingOneMarkZoneShrinksTheGroupThatHoldsIt()
+        {
+            AutoOMRCollectionCollection zones = new AutoOMRCollectionCollection(null, new AutoOMRZoneTemplate("AutoOMRTest"));
+            zones.Add(Zones("A", 2), Collection());
+            zones.Add(Zones("B", 5), Collection(2, 3));
+
+            // the last group's zone B3 (no collection is selected)
+            zones.RemoveSingleZone(5);
+            Assert.Equal("0,2 2,2", Groups(zones.Collections[1]));
+            Assert.Equal(1, zones.NextSubIndex);
+
+            // the first group's zone B0; the next group moves up
+            zones.RemoveSingleZone(2);
+            Assert.Equal("0,1 1,2", Groups(zones.Collections[1]));
+            Assert.Equal(new[] { "A0", "A1", "B1", "B2", "B4" }, zones.Cast<Zone>().Select(z => z.Name).ToArray());
         }
 
         static ZoneCollection Zones(string prefix, int count)

@@ -7,10 +7,12 @@ using System.Text;
 using System.Xml;
 using Obnevio.BatchProcessor;
 using Obnevio.BatchProcessor.ComponentModel;
+using Obnevio.BatchProcessor.ComponentModel.SELDEVEX;
 using Obnevio.Collections;
 using Obnevio.ComponentModel;
 using Obnevio.QuickFields.ComponentModel;
 using Obnevio.QuickFields.Processes.ComponentModel;
+using Obnevio.QuickFields.Processes;
 using Obnevio.QuickFields.Processes.Proxies;
 using Obnevio.Serialization;
 using Xunit;
@@ -25,11 +27,21 @@ namespace Obnevio.QuickFields.Processes.Tests
     {
         static T ReadBack<T>(T proxy) where T : ProcessProxy, new()
         {
+            return Read<T>(SessionXml(proxy));
+        }
+
+        static string SessionXml(ProcessProxy proxy)
+        {
             StringBuilder xml = new StringBuilder();
             using (XmlWriter writer = XmlWriter.Create(xml))
                 ((ISessionXmlSerialize)proxy).WriteXml(writer, null);
+            return xml.ToString();
+        }
+
+        static T Read<T>(string xml) where T : ProcessProxy, new()
+        {
             T read = new T();
-            using (XmlReader reader = XmlReader.Create(new StringReader(xml.ToString())))
+            using (XmlReader reader = XmlReader.Create(new StringReader(xml)))
             {
                 reader.MoveToContent();
                 ((ISessionXmlSerialize)read).ReadXml(reader, new Version(10, 0), null);
@@ -94,6 +106,27 @@ namespace Obnevio.QuickFields.Processes.Tests
         }
 
         [Fact]
+        public void PageSizeIdentificationKeepsACustomSizeAndIdentifiesByItsOwnToken()
+        {
+            PageSizeIDProcessProxy proxy = new PageSizeIDProcessProxy();
+            proxy.Size = new PageSizeInformation(false, true, 297, 210, "Letter");
+            proxy.Error = new PageSizeIDErrorInformation(false, 0.5, 3, false);
+            proxy.Orientation = PageOrientation.Landscape;
+
+            PageSizeIDProcessProxy read = ReadBack(proxy);
+            Assert.Equal("CUSTOMM 210 297", read.Size.ToString());
+            Assert.Equal(PageOrientation.Landscape, read.Orientation);
+            Assert.False(read.Error.UseFixed);
+            Assert.Equal("CUSTOMM 210 297", PublishedProperty(read, "Size"));
+            // the ratio is the published tolerance when no fixed one is used
+            Assert.Equal("3", PublishedProperty(read, "ErrorRange"));
+
+            read.Name = "Page Size";
+            Obnevio.BatchProcessor.ComponentModel.Conditions.ConditionEx condition = (Obnevio.BatchProcessor.ComponentModel.Conditions.ConditionEx)read.IdentificationCondition[0];
+            Assert.Equal("Page Size", ((Obnevio.BatchProcessor.ComponentModel.Conditions.TokenConditionDefinition)condition.IndexValue).Name);
+        }
+
+        [Fact]
         public void BatesNumberingIsKeptAndItsTokensFollowTheNumberingFrequency()
         {
             BatesProcessProxy proxy = new BatesProcessProxy();
@@ -133,6 +166,34 @@ namespace Obnevio.QuickFields.Processes.Tests
         }
 
         [Fact]
+        public void FixedAnnotationKeepsItsTextBoxAndAnOlderFileGivesItsOneColourToEveryKind()
+        {
+            FixedAnnotationProcessProxy proxy = new FixedAnnotationProcessProxy();
+            AnnotationTypeInformation textBox = new AnnotationTypeInformation(AnnotationTypeEnum.TextBox, Color.Yellow, "  Reviewed\n by %(User)");
+            textBox.TextBoxFontSize = 14;
+            textBox.TextBoxOpacity = 60;
+            proxy.AnnotationType = textBox;
+            proxy.AnnotationProtection = Obnevio.BatchProcessor.ComponentModel.Annotations.AnnotationProtection.Private;
+            string xml = SessionXml(proxy);
+
+            FixedAnnotationProcessProxy read = Read<FixedAnnotationProcessProxy>(xml);
+            Assert.Equal(AnnotationTypeEnum.TextBox, read.AnnotationType.Type);
+            Assert.Equal("  Reviewed\n by %(User)", read.AnnotationType.TextBoxText);
+            Assert.Equal(14, read.AnnotationType.TextBoxFontSize);
+            Assert.Equal(60, read.AnnotationType.TextBoxOpacity);
+            Assert.Equal(Color.Yellow.ToArgb(), read.AnnotationType.TextBoxFillColor.ToArgb());
+            Assert.Equal(Obnevio.BatchProcessor.ComponentModel.Annotations.AnnotationProtection.Private, read.AnnotationProtection);
+
+            // an older file kept a single colour, whatever the kind of annotation
+            string older = System.Text.RegularExpressions.Regex.Replace(xml, "<StickyNoteColor>.*</TextBoxLineColor>", "<Color>255, 255, 0, 0</Color>");
+            AnnotationTypeInformation olderType = Read<FixedAnnotationProcessProxy>(older).AnnotationType;
+            Assert.Equal(Color.Red.ToArgb(), olderType.StampColor.ToArgb());
+            Assert.Equal(Color.Red.ToArgb(), olderType.StickyNoteColor.ToArgb());
+            // a redaction is only ever black or white
+            Assert.Equal(Color.Black.ToArgb(), olderType.RedactionColor.ToArgb());
+        }
+
+        [Fact]
         public void CustomProcessIsKeptAndPublishesOnlyTheFilesItWrites()
         {
             CustomProcessProxy proxy = new CustomProcessProxy();
@@ -154,6 +215,79 @@ namespace Obnevio.QuickFields.Processes.Tests
             Assert.Contains(@"<TextPath>C:\Temp\text.txt</TextPath>", xml);
             Assert.DoesNotContain("AnnotationPath", xml);
             Assert.Contains("<WritesAnnotations>False</WritesAnnotations>", xml);
+        }
+
+        [Fact]
+        public void CaptureEnginePostProcessingIsKeptAndAnActionOfNoKnownKindIsPassedOver()
+        {
+            PostProcessingGroup group = new PostProcessingGroup();
+            group.EntryTypes = EntryTypes.Documents | EntryTypes.EDocuments;
+            group.AddProcess(new MoveAction { Path = @"\Processed\%(Template)" });
+            AssignFieldsAction fields = new AssignFieldsAction();
+            PostProcessField status = new PostProcessField { Name = "Status", IsMultiValued = true };
+            status.Values.Add("Captured");
+            status.Values.Add(string.Empty);
+            fields.Fields.Add(status);
+            group.AddProcess(fields);
+            AssignTagsAction tags = new AssignTagsAction();
+            tags.AddTag(new PostProcessTag { Name = "Inbox", ShouldSet = false });
+            group.AddProcess(tags);
+            PostProcessingGroup deleteShortcuts = new PostProcessingGroup();
+            deleteShortcuts.EntryTypes = EntryTypes.DocumentShortcuts;
+            deleteShortcuts.AddProcess(new DeleteAction());
+            deleteShortcuts.AddProcess(new MoveAction { Path = @"\Processed\%(Template)" });
+            PostProcessingGroupCollection groups = new PostProcessingGroupCollection();
+            groups.AddGroup(group);
+            groups.AddGroup(deleteShortcuts);
+
+            StringBuilder xml = new StringBuilder();
+            using (XmlWriter writer = XmlWriter.Create(xml))
+                groups.WriteXml(writer, null);
+            // an action a later version added
+            string stored = xml.ToString().Replace("<Delete />", "<Archive Days=\"30\" /><Delete />");
+            Assert.Contains("<Archive", stored);
+            PostProcessingGroupCollection read = new PostProcessingGroupCollection();
+            using (XmlReader reader = XmlReader.Create(new StringReader(stored)))
+            {
+                reader.MoveToContent();
+                read.ReadXml(reader, new Version(10, 0), null);
+            }
+
+            Assert.Equal(2, read.Groups.Count);
+            Assert.Equal(EntryTypes.Documents | EntryTypes.EDocuments, read.Groups[0].EntryTypes);
+            PostProcessField readStatus = ((AssignFieldsAction)read.Groups[0].Actions[1]).Fields.Single();
+            Assert.Equal(new[] { "Captured", string.Empty }, readStatus.Values);
+            Assert.True(readStatus.IsMultiValued);
+            Assert.False(((AssignTagsAction)read.Groups[0].Actions[2]).Tags.Single().ShouldSet);
+            Assert.Equal(new[] { typeof(DeleteAction), typeof(MoveAction) }, read.Groups[1].Actions.Select(a => a.GetType()).ToArray());
+            Assert.Equal(new[] { @"\Processed\%(Template)" }, read.Paths.ToArray());
+        }
+
+        [Fact]
+        public void AutoMarkCollectionsAreKeptAndGiveATokenPerZoneOrPerGroup()
+        {
+            AutoFindOMRProcessProxy proxy = new AutoFindOMRProcessProxy();
+            AutoOMRCollection question1 = new AutoOMRCollection { Name = "Q1" };
+            question1.Tokens.TrueToken = " ";
+            proxy.OMRZoneCollection.Add(MarkZones("Yes", "No"), question1);
+            AutoOMRCollection question2 = new AutoOMRCollection { Name = "Q2", UseGrouping = true };
+            question2.Groups = new List<AutoOMRGroup> { new AutoOMRGroup(0, 2, "A"), new AutoOMRGroup(2, 1, "B") };
+            proxy.OMRZoneCollection.Add(MarkZones("A1", "A2", "B1"), question2);
+
+            AutoFindOMRProcessProxy read = ReadBack(proxy);
+
+            Assert.Equal(2, read.OMRZoneCollection.CollectionCount);
+            Assert.Equal(2, read.OMRZoneCollection.Collections[1].StartIndex);
+            Assert.Equal(" ", read.OMRZoneCollection.Collections[0].Tokens.TrueToken);
+            Assert.Equal(new[] { "Q1.Yes", "Q1.No", "Q2.A", "Q2.B" }, read.GetTokens().Select(t => t.Name).ToArray());
+        }
+
+        static ZoneCollection MarkZones(params string[] names)
+        {
+            ZoneCollection zones = new ZoneCollection(null, new AutoOMRZoneTemplate("AutoOMRTest"));
+            for (int i = 0; i < names.Length; i++)
+                zones.Add(new AutoOMRZone(new Point(i * 20, 0), new Size(10, 10), names[i]));
+            return zones;
         }
 
         [Fact]
@@ -205,6 +339,25 @@ namespace Obnevio.QuickFields.Processes.Tests
             abbyyZone.Properties.Remove("ZONEBIAS");
             abbyyZone.Properties["NUMERICBIAS"] = true;
             Assert.Equal(OmniZoneBias.Numbers, abbyyZone.GetAdvancedOptions().ZoneBias);
+        }
+
+        [Fact]
+        public void ZoneOcrZonesKeepTheirOptionsInTheSessionAndAMultiValuedZoneGivesAMultiValuedToken()
+        {
+            OmniZoneOcrProcessProxy proxy = new OmniZoneOcrProcessProxy();
+            proxy.Zones.Clear();
+            OmniZoneOcrProcessProxy.OmniZone amounts = new OmniZoneOcrProcessProxy.OmniZone(new Point(10, 10), new Size(200, 80), "Amounts");
+            amounts.ApplyAdvancedOptions(Options());
+            proxy.Zones.Add(amounts);
+            proxy.Zones.Add(new OmniZoneOcrProcessProxy.OmniZone(new Point(10, 100), new Size(200, 20), "Total"));
+
+            OmniZoneOcrProcessProxy read = ReadBack(proxy);
+
+            Assert.Equal(new[] { "Amounts", "Total" }, read.Zones.Cast<Zone>().Select(z => z.Name).ToArray());
+            AssertOptions(((OmniZoneOcrProcessProxy.OmniZone)read.Zones[0]).GetAdvancedOptions());
+            Dictionary<string, Token> tokens = read.GetTokens().ToDictionary(t => t.Name);
+            Assert.NotEqual(0, (int)(tokens["Amounts"].Type & TokenType.MultiValued));
+            Assert.Equal(0, (int)(tokens["Total"].Type & TokenType.MultiValued));
         }
 
         [Fact]
