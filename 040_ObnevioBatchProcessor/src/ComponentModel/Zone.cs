@@ -102,7 +102,7 @@ namespace Obnevio.BatchProcessor.ComponentModel
         }
 
         /// <summary>
-        /// Writes the zone as a Zone element with its name, unit, rectangle and text.
+        /// Writes the zone as a Zone element with its name, unit, rectangle, text and settings.
         /// </summary>
         public virtual void WriteXml(System.Xml.XmlWriter writer, IServiceProvider provider)
         {
@@ -115,6 +115,8 @@ namespace Obnevio.BatchProcessor.ComponentModel
             writer.WriteAttributeString("Height", Rectangle.Height.ToString(CultureInfo.InvariantCulture));
             if (!String.IsNullOrEmpty(Text))
                 writer.WriteAttributeString("Text", Text);
+            if (properties.Count > 0)
+                Obnevio.Serialization.ObjectSerializer.Instance.Serialize<Obnevio.Collections.PropertyBag>(properties, writer, "Properties");
             writer.WriteEndElement();
         }
 
@@ -131,7 +133,15 @@ namespace Obnevio.BatchProcessor.ComponentModel
                 System.Xml.XmlConvert.ToInt32(reader.GetAttribute("Width") ?? "0"),
                 System.Xml.XmlConvert.ToInt32(reader.GetAttribute("Height") ?? "0"));
             Text = reader.GetAttribute("Text");
-            reader.Skip();
+            bool empty = reader.IsEmptyElement;
+            reader.ReadStartElement("Zone");
+            if (empty)
+                return;
+            // The stored settings replace those the zone was made with; any it lacks keep theirs.
+            if (reader.IsStartElement("Properties"))
+                foreach (System.Collections.Generic.KeyValuePair<string, object> setting in Obnevio.Serialization.ObjectSerializer.Instance.Deserialize<Obnevio.Collections.PropertyBag>(reader, "Properties"))
+                    properties[setting.Key] = setting.Value;
+            reader.ReadEndElement();
         }
 
         public virtual ZoneExUnitEnum UnitType

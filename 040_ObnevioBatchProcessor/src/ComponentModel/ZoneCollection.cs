@@ -96,7 +96,7 @@ namespace Obnevio.BatchProcessor.ComponentModel
         }
 
         /// <summary>
-        /// Writes the zones as a Zones element: one Zone per zone with its name, unit and rectangle.
+        /// Writes the zones as a Zones element: one Zone per zone with its name, unit, rectangle and settings.
         /// </summary>
         public void WriteXml(XmlWriter writer, IServiceProvider provider)
         {
@@ -107,8 +107,8 @@ namespace Obnevio.BatchProcessor.ComponentModel
         }
 
         /// <summary>
-        /// Reads what <see cref="WriteXml"/> wrote, keeping at most <paramref name="maxZones"/> zones
-        /// and adding default zones up to <paramref name="minZones"/>.
+        /// Reads what <see cref="WriteXml"/> wrote into zones of the template's kind, keeping at most
+        /// <paramref name="maxZones"/> zones and adding default zones up to <paramref name="minZones"/>.
         /// </summary>
         public void ReadXml(XmlReader reader, IServiceProvider provider, Version version, int minZones, int maxZones)
         {
@@ -121,7 +121,7 @@ namespace Obnevio.BatchProcessor.ComponentModel
                 {
                     while (reader.NodeType == XmlNodeType.Element && reader.Name == "Zone")
                     {
-                        Zone zone = new Zone();
+                        Zone zone = Template != null ? (Zone)Activator.CreateInstance(Template.ZoneType) : new Zone();
                         zone.IsPersistent = true;
                         zone.ReadXml(reader, version, provider);
                         if (maxZones <= 0 || read.Count < maxZones)

@@ -23,6 +23,9 @@ namespace Obnevio.BatchProcessor.ComponentModel
         public ZoneProcessProxy(string progID) : base(progID)
         {
             zones = CreateZoneCollection();
+            // The process allows as many zones as its zone template does.
+            minZones = zones.Template.MinimumZones;
+            maxZones = zones.Template.MaximumZones;
             // Add at least one zone
             for (int n = minZones - zones.Count, i = 0; i < n; i++)
                 AddZone(new Zone(Point.Empty, new Size(100, 100),
