@@ -1,14 +1,12 @@
 using System;
 using System.Collections.Generic;
-using System.Diagnostics;
 using System.IO;
 using System.Linq;
-using System.Net;
-using System.Net.Sockets;
 using System.Threading;
 using System.Windows.Forms;
 using System.Xml;
 using Obnevio.BatchProcessor;
+using Obnevio.OfficePlugin.Connector.Tests;
 using Obnevio.QuickFields.Runtime;
 using Obnevio.QuickFields.Wizards.Pages;
 using Obnevio.UI.Wizard;
@@ -16,42 +14,6 @@ using Xunit;
 
 namespace Obnevio.QuickFields.Wizards.Tests
 {
-    /// <summary>The repository server stand-in (stubs/RepositoryServer) on a free port with an empty store.</summary>
-    public sealed class RepositoryServerProcess : IDisposable
-    {
-        private readonly Process process;
-        private readonly string dataDirectory = Path.Combine(Path.GetTempPath(), "qf-repository-" + Guid.NewGuid().ToString("N"));
-
-        public RepositoryServerProcess()
-        {
-            TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
-            probe.Start();
-            Port = ((IPEndPoint)probe.LocalEndpoint).Port;
-            probe.Stop();
-            DirectoryInfo folder = new DirectoryInfo(Path.GetDirectoryName(typeof(RepositoryServerProcess).Assembly.Location));
-            while (!File.Exists(Path.Combine(folder.FullName, "stubs/RepositoryServer/bin/Debug/RepositoryServer.exe")))
-            {
-                folder = folder.Parent;
-            }
-            process = Process.Start(new ProcessStartInfo("mono", string.Format("\"{0}\" -port {1} -data \"{2}\"",
-                Path.Combine(folder.FullName, "stubs/RepositoryServer/bin/Debug/RepositoryServer.exe"), Port, dataDirectory))
-            { UseShellExecute = false, RedirectStandardOutput = true });
-            ManualResetEventSlim listening = new ManualResetEventSlim();
-            process.OutputDataReceived += (sender, e) => listening.Set();
-            process.BeginOutputReadLine();
-            listening.Wait(TimeSpan.FromSeconds(60));
-        }
-
-        public int Port { get; private set; }
-
-        public void Dispose()
-        {
-            process.Kill();
-            process.WaitForExit();
-            Directory.Delete(dataDirectory, true);
-        }
-    }
-
     /// <summary>
     /// Jobs that make, keep and open sessions, from the main window's menus. Without a licence the
     /// session processor closes every session the moment it becomes current
