@@ -36,7 +36,7 @@ namespace Obnevio.QuickFields.Runtime
                         return false;
                     }
 
-                    IBPZipArchive zipper = (IBPZipArchive)Activator.CreateInstance(Type.GetTypeFromProgID("BPObjects81.BPZipArchive"));
+                    IBPZipArchive zipper = (IBPZipArchive)Activator.CreateInstance(LicensedCOMBuilder.GetTypeFromProgID("BPObjects81.BPZipArchive"));
                     zipper.OpenArchiveFromFile(path, true);
                     // Each import extracts into its own random folder under the temp path, so two
                     // imports never share files.
@@ -359,7 +359,7 @@ namespace Obnevio.QuickFields.Runtime
             try
             {
                 // open zip archive we're exporting to
-                IBPZipArchive zipper = (IBPZipArchive)Activator.CreateInstance(Type.GetTypeFromProgID("BPObjects81.BPZipArchive"));
+                IBPZipArchive zipper = (IBPZipArchive)Activator.CreateInstance(LicensedCOMBuilder.GetTypeFromProgID("BPObjects81.BPZipArchive"));
                 zipper.OpenArchiveFromFile(path, false);
 
                 // create a temporary working directory for exporting
