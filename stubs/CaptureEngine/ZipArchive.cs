@@ -1,6 +1,7 @@
 // Stand-in for the native capture engine's zip-archive class (not the product's code): opens an
-// existing archive or creates a new one, adds files under their file name, and extracts every
-// entry into a folder, through System.IO.Compression.
+// existing archive to read (shared, so one left open does not lock its file) or creates a new one,
+// adds files under their file name, and extracts every entry into a folder, through
+// System.IO.Compression.
 using System;
 using System.IO;
 using System.IO.Compression;
@@ -19,7 +20,7 @@ namespace CaptureEngine
         public void OpenArchiveFromFile(string bstrFilename, bool bOpenExisting)
         {
             CloseArchive();
-            archive = bOpenExisting ? ZipFile.Open(bstrFilename, ZipArchiveMode.Update)
+            archive = bOpenExisting ? ZipFile.OpenRead(bstrFilename)
                 : new System.IO.Compression.ZipArchive(new FileStream(bstrFilename, FileMode.Create), ZipArchiveMode.Create);
         }
 

@@ -40,7 +40,7 @@ namespace Obnevio.QuickFields.Runtime
                     zipper.OpenArchiveFromFile(path, true);
                     // Each import extracts into its own random folder under the temp path, so two
                     // imports never share files.
-                    string tempDir = Path.GetTempPath() + Path.GetRandomFileName() + "\\";
+                    string tempDir = Path.GetTempPath() + Path.GetRandomFileName() + Path.DirectorySeparatorChar;
                     Directory.CreateDirectory(tempDir);
                     zipper.ExtractAll(tempDir);
                     
