@@ -13,8 +13,5 @@ public enum OcrOptimization
     [SRDisplayName( "OptimizationBalancedDisplayName" )]
     Balanced = 2,
     [SRDisplayName( "OptimizationAccuracyDisplayName" )]
-    Accuracy = 3,
-    // The name other callers give full accuracy.
-    [System.ComponentModel.Browsable(false)]
-    Full = Accuracy
+    Accuracy = 3
 }

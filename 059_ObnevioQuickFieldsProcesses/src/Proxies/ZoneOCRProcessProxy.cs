@@ -324,7 +324,7 @@ namespace Obnevio.QuickFields.Processes.Proxies
             this.CurrentLanguage = language;
             // Full is passed as the fallback for this element. The setter raises a change
             // notification only when the value differs from the current one.
-            this.OcrOptimization = XmlUtility.ReadElementContentAsEnum<OcrOptimization>(reader, "Optimization", OcrOptimization.Full);
+            this.OcrOptimization = XmlUtility.ReadElementContentAsEnum<OcrOptimization>(reader, "Optimization", OcrOptimization.Accuracy);
         }
 
         /// <summary>
