@@ -1443,6 +1443,9 @@ namespace Obnevio.BatchProcessor.Runtime
         {
             if (reader.ReadToFollowing("ImageFile"))
                 page.ImageFile = reader.ReadElementString();
+            // After ReadElementString the reader is already on the following sibling, so the
+            // current node's Name is checked first; calling ReadToNextSibling straight away would
+            // skip past an element that is directly next.
             if (String.Compare(reader.Name, "TextFile") == 0 || reader.ReadToNextSibling("TextFile"))
                 page.TextFile = reader.ReadElementString();
             if (String.Compare(reader.Name, "LocationFile") == 0 || reader.ReadToNextSibling("LocationFile"))
@@ -1476,28 +1479,7 @@ namespace Obnevio.BatchProcessor.Runtime
                 pageNumber = document.Count + 1;
             }
 
-            if (reader.ReadToFollowing("ImageFile"))
-            {
-                page.ImageFile = reader.ReadElementString();
-            }
-
-            // After ReadElementString the reader is already on the following sibling, so the
-            // current node's Name is checked first; calling ReadToNextSibling straight away would
-            // skip past an element that is directly next.
-            if (String.Compare(reader.Name, "TextFile") == 0 || reader.ReadToNextSibling("TextFile"))
-            {
-                page.TextFile = reader.ReadElementString();
-            }
-
-            if (String.Compare(reader.Name, "LocationFile") == 0 || reader.ReadToNextSibling("LocationFile"))
-            {
-                page.LocationFile = reader.ReadElementString();
-            }
-
-            if (String.Compare(reader.Name, "AnnotationFile") == 0 || reader.ReadToNextSibling("AnnotationFile"))
-            {
-                page.AnnotationFile = reader.ReadElementString();
-            }
+            ReadPageFiles(reader, page);
 
             // Status messages are only parsed when a message view exists; without one the reader
             // is left right after the file elements.
