@@ -1,6 +1,7 @@
 // Stand-in for the repository server: entry properties. PROPFIND answers the field values with
 // the template and its fields ("lfprops", "pset", "psetex"), the geography, or the version
-// history ("version-set"); PROPPATCH sets and removes properties and field values, all or none,
+// history ("version-set"), and a document's statistics ("doc-stats": page counts by part) with its
+// electronic file's size and path ("getcontentlength", "filepath"); PROPPATCH sets and removes properties and field values, all or none,
 // and reports each property it refuses in a multistatus answer.
 using System;
 using System.Collections.Generic;
@@ -36,15 +37,27 @@ namespace RepositoryServer
             {
                 props.Add(new XElement(Ns.Dav + "version-set", entry.Versions.OrderBy(v => v.Number).Select(v => VersionXml(entry, v))));
             }
+            VersionRecord record = version > 0 ? FindVersion(entry, version) : null;
             if (asked.Contains("lfprops") || asked.Contains("pset") || asked.Contains("psetex"))
             {
-                VersionRecord record = version > 0 ? FindVersion(entry, version) : null;
                 props.AddRange(FieldValuesXml(record == null ? entry.Template : record.Template, record == null ? entry.Fields : record.Fields));
             }
             if (asked.Contains("geography") && entry.Geography != null)
                 props.Add(new XElement(Ns.Cr + "geography", entry.Geography));
             if (asked.Contains("geotext") && entry.GeoText != null)
                 props.Add(new XElement(Ns.Cr + "geotext", entry.GeoText));
+            if (asked.Contains("doc-stats") && entry.Type == 2)
+            {
+                List<Page> pages = record == null ? entry.Pages : record.Pages;
+                props.Add(new XElement(Ns.Cr + "doc-stats", new XAttribute("page-count", pages.Count),
+                    new XAttribute("img-count", pages.Count(p => p.Image != null)), new XAttribute("txt-count", pages.Count(p => p.Text != null)),
+                    new XAttribute("loc-count", pages.Count(p => p.Locations != null)), new XAttribute("lft-count", pages.Count(p => p.Thumbnail != null))));
+            }
+            string edoc = record == null ? entry.Edoc : record.Edoc;
+            if (asked.Contains("getcontentlength") && edoc != null)
+                props.Add(new XElement(Ns.Dav + "getcontentlength", record == null ? entry.EdocSize : record.EdocSize));
+            if (asked.Contains("filepath") && edoc != null)
+                props.Add(new XElement(Ns.Cr + "filepath", Store.BlobPath(edoc)));
             c.SendXml(207, MultiStatus(entry, PropStat("200 OK", props.ToArray())));
         }
 

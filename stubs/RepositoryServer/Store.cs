@@ -506,6 +506,12 @@ namespace RepositoryServer
             return name == null ? null : File.ReadAllBytes(Path.Combine(blobDirectory, name));
         }
 
+        /// <summary>Where a blob's file lies in the store (a document's "filepath").</summary>
+        public string BlobPath(string name)
+        {
+            return Path.Combine(blobDirectory, name);
+        }
+
         public void DeleteBlob(string name)
         {
             if (name != null && File.Exists(Path.Combine(blobDirectory, name)))
