@@ -83,6 +83,63 @@ namespace Obnevio.DocumentServices.Tests
         }
 
         [Fact]
+        public void ExportPage_ToAStream_HoldsThatPagesText()
+        {
+            DocumentInfo document = NewDocument();
+            new DocumentImporter { Document = document, TextLinesPerPage = 1 }.ImportText(new MemoryStream(Encoding.UTF8.GetBytes("first\nsecond")), Encoding.UTF8);
+
+            var output = new MemoryStream();
+            new DocumentExporter { PageFormat = DocumentPageFormat.Text }.ExportPage(Document.GetDocumentInfo(document.Id, session), 2, output);
+            Assert.Equal("second\r\n", Encoding.UTF8.GetString(output.ToArray()).TrimStart('\uFEFF'));
+        }
+
+        [Fact]
+        public void ImportElectronicFile_WithTextExtraction_StoresItsText()
+        {
+            DocumentInfo document = NewDocument();
+            string file = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + ".txt");
+            File.WriteAllText(file, "extracted words");
+            new DocumentImporter { Document = document, ExtractTextFromEdoc = true }.ImportEdoc("text/plain", file);
+
+            using (StreamReader text = Document.GetDocumentInfo(document.Id, session).GetPageInfo(1).ReadTextPagePart())
+                Assert.Equal("extracted words\r\n", text.ReadToEnd());
+            File.Delete(file);
+        }
+
+        [Theory]
+        [InlineData("txt")]
+        [InlineData("pdf")]
+        public void ImportEngine_ExtractsTheTextOfTheElectronicFile_IntoPages(string extension)
+        {
+            string id = Guid.NewGuid().ToString("N").Substring(0, 8), file = Path.Combine(Path.GetTempPath(), id + "." + extension);
+            if (extension == "txt")
+                File.WriteAllText(file, "page one\fpage two");
+            else
+                using (Stream output = File.Create(file))
+                using (var pdf = new iTextSharp.text.Document())
+                {
+                    iTextSharp.text.pdf.PdfWriter.GetInstance(pdf, output);
+                    pdf.Open();
+                    pdf.Add(new iTextSharp.text.Paragraph("page one"));
+                    pdf.NewPage();
+                    pdf.Add(new iTextSharp.text.Paragraph("page two"));
+                }
+            string xml = "<importengine xmlns=\"http://docservices.example/namespaces/importengine\"><toc on_document_conflict=\"unique\" on_folder_conflict=\"merge\"><document name=\"X" + id + "\">"
+                + "<electronic_document content_type=\"text/plain\" extension=\"" + extension + "\" extract_text=\"true\"><fileref ref=\"" + file + "\"/></electronic_document>"
+                + "</document></toc></importengine>";
+
+            var engine = new ImportEngine(session);
+            engine.Process(new MemoryStream(Encoding.UTF8.GetBytes(xml)));
+
+            Assert.Empty(engine.GetAllLoggedExceptions());
+            DocumentInfo document = (DocumentInfo)Entry.GetEntryInfo("\\X" + id, session);
+            Assert.Equal(2, document.PageCount);
+            using (StreamReader text = document.GetPageInfo(2).ReadTextPagePart())
+                Assert.Equal("page two\r\n", text.ReadToEnd());
+            File.Delete(file);
+        }
+
+        [Fact]
         public void ImportElectronicFile_ThenExportIt_GivesTheSameBytes()
         {
             DocumentInfo document = NewDocument();
