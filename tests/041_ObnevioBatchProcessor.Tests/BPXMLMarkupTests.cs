@@ -29,7 +29,7 @@ namespace Obnevio.BatchProcessor.Utils.Tests
             Assert.Equal("2.5", reader.ReadData());
 
             COMException exists = Assert.Throws<COMException>(() => writer.SaveAs(file));
-            Assert.Contains(file, exists.Message);
+            Assert.Equal("Unable to save file because another file already exists with that file name and directory.", exists.Message);
         }
     }
 }
