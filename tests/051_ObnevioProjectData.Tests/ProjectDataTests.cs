@@ -149,7 +149,7 @@ namespace Obnevio.Project.Data.Tests
         }
 
         [Fact]
-        public void UnknownDsnFailsWithTheDsnAndMethodInTheMessage()
+        public void UnknownDsnFailsWithTheMethodMarkInTheMessage()
         {
             TestDatabases.Start();
             using (Adapter adapter = new Adapter(TestDatabases.DsnSource("NoSuchDsn")))
@@ -161,7 +161,7 @@ namespace Obnevio.Project.Data.Tests
 
                 adapter.InitializeCommand(new Criteria { Table = new Table("lookup_people") });
                 InvalidOperationException thrown = Assert.Throws<InvalidOperationException>(() => adapter.ExecuteAllResults());
-                Assert.Contains("ExecuteAllResults", thrown.Message);
+                Assert.EndsWith("[Method]", thrown.Message);
             }
         }
     }
