@@ -57,7 +57,7 @@ namespace Obnevio.RepositoryAccess.Properties {
         }
 
         /// <summary>
-        ///   Looks up a localized string similar to The annotation type is not valid.
+        ///   Looks up a localized string similar to The annotation type is not valid..
         /// </summary>
         internal static string EIC_ANNOTATION_INVALID_TYPE {
             get {
@@ -66,7 +66,7 @@ namespace Obnevio.RepositoryAccess.Properties {
         }
 
         /// <summary>
-        ///   Looks up a localized string similar to The server could not understand the request.
+        ///   Looks up a localized string similar to The server could not understand the request..
         /// </summary>
         internal static string EIC_BAD_REQUEST {
             get {
@@ -75,7 +75,7 @@ namespace Obnevio.RepositoryAccess.Properties {
         }
 
         /// <summary>
-        ///   Looks up a localized string similar to The server returned a response that could not be understood.
+        ///   Looks up a localized string similar to The server returned a response that could not be understood..
         /// </summary>
         internal static string EIC_BAD_RESPONSE {
             get {
@@ -84,7 +84,7 @@ namespace Obnevio.RepositoryAccess.Properties {
         }
 
         /// <summary>
-        ///   Looks up a localized string similar to A briefcase template is matched to a template that does not fit.
+        ///   Looks up a localized string similar to A briefcase template is matched to a template that does not fit..
         /// </summary>
         internal static string EIC_BRIEFCASE_BAD_TEMPLATE_MATCH {
             get {
@@ -93,7 +93,7 @@ namespace Obnevio.RepositoryAccess.Properties {
         }
 
         /// <summary>
-        ///   Looks up a localized string similar to This briefcase can only be imported as a stream.
+        ///   Looks up a localized string similar to This briefcase can only be imported as a stream..
         /// </summary>
         internal static string EIC_BRIEFCASE_NEED_STREAMING {
             get {
@@ -102,7 +102,7 @@ namespace Obnevio.RepositoryAccess.Properties {
         }
 
         /// <summary>
-        ///   Looks up a localized string similar to The briefcase import has not been started.
+        ///   Looks up a localized string similar to The briefcase import has not been started..
         /// </summary>
         internal static string EIC_BRIEFCASE_NO_INIT {
             get {
@@ -111,7 +111,7 @@ namespace Obnevio.RepositoryAccess.Properties {
         }
 
         /// <summary>
-        ///   Looks up a localized string similar to A briefcase operation is already in progress.
+        ///   Looks up a localized string similar to A briefcase operation is already in progress..
         /// </summary>
         internal static string EIC_BRIEFCASING_IN_PROGRESS {
             get {
@@ -120,7 +120,7 @@ namespace Obnevio.RepositoryAccess.Properties {
         }
 
         /// <summary>
-        ///   Looks up a localized string similar to No briefcase operation is running.
+        ///   Looks up a localized string similar to No briefcase operation is running..
         /// </summary>
         internal static string EIC_BRIEFCASING_NOT_RUNNING {
             get {
@@ -129,7 +129,7 @@ namespace Obnevio.RepositoryAccess.Properties {
         }
 
         /// <summary>
-        ///   Looks up a localized string similar to A secured tag cannot be made unsecured.
+        ///   Looks up a localized string similar to A secured tag cannot be made unsecured..
         /// </summary>
         internal static string EIC_CANNOT_UNSECURE_TAG {
             get {
@@ -138,7 +138,7 @@ namespace Obnevio.RepositoryAccess.Properties {
         }
 
         /// <summary>
-        ///   Looks up a localized string similar to The calendar cycle is of the wrong type for this value.
+        ///   Looks up a localized string similar to The calendar cycle is of the wrong type for this value..
         /// </summary>
         internal static string EIC_CYCLE_WRONG_TYPE {
             get {
@@ -147,7 +147,7 @@ namespace Obnevio.RepositoryAccess.Properties {
         }
 
         /// <summary>
-        ///   Looks up a localized string similar to The object was changed by someone else.
+        ///   Looks up a localized string similar to The object was changed by someone else..
         /// </summary>
         internal static string EIC_DATABASE_CONFLICT {
             get {
@@ -156,7 +156,7 @@ namespace Obnevio.RepositoryAccess.Properties {
         }
 
         /// <summary>
-        ///   Looks up a localized string similar to The field does not exist.
+        ///   Looks up a localized string similar to The field does not exist..
         /// </summary>
         internal static string EIC_FIELD_NAME_NOT_EXIST {
             get {
@@ -165,7 +165,7 @@ namespace Obnevio.RepositoryAccess.Properties {
         }
 
         /// <summary>
-        ///   Looks up a localized string similar to The folder is not a record folder.
+        ///   Looks up a localized string similar to The folder is not a record folder..
         /// </summary>
         internal static string EIC_FOLDER_NOT_RECORD {
             get {
@@ -174,7 +174,7 @@ namespace Obnevio.RepositoryAccess.Properties {
         }
 
         /// <summary>
-        ///   Looks up a localized string similar to The operation is not allowed.
+        ///   Looks up a localized string similar to The operation is not allowed..
         /// </summary>
         internal static string EIC_FORBIDDEN {
             get {
@@ -183,7 +183,7 @@ namespace Obnevio.RepositoryAccess.Properties {
         }
 
         /// <summary>
-        ///   Looks up a localized string similar to The operation failed.
+        ///   Looks up a localized string similar to The operation failed..
         /// </summary>
         internal static string EIC_GENERAL {
             get {
@@ -192,7 +192,7 @@ namespace Obnevio.RepositoryAccess.Properties {
         }
 
         /// <summary>
-        ///   Looks up a localized string similar to The value is out of range.
+        ///   Looks up a localized string similar to The value is out of range..
         /// </summary>
         internal static string EIC_INVALID_DATA_RANGE {
             get {
@@ -201,7 +201,7 @@ namespace Obnevio.RepositoryAccess.Properties {
         }
 
         /// <summary>
-        ///   Looks up a localized string similar to The name is not valid.
+        ///   Looks up a localized string similar to The name is not valid..
         /// </summary>
         internal static string EIC_INVALID_NAME {
             get {
@@ -210,7 +210,7 @@ namespace Obnevio.RepositoryAccess.Properties {
         }
 
         /// <summary>
-        ///   Looks up a localized string similar to The volume export path is not valid.
+        ///   Looks up a localized string similar to The volume export path is not valid..
         /// </summary>
         internal static string EIC_INVALID_VOLUME_EXPORT_PATH {
             get {
@@ -219,7 +219,7 @@ namespace Obnevio.RepositoryAccess.Properties {
         }
 
         /// <summary>
-        ///   Looks up a localized string similar to The object has not been identified: it has no ID or path yet.
+        ///   Looks up a localized string similar to The object has not been identified: it has no ID or path yet..
         /// </summary>
         internal static string EIC_NOT_IDENTIFIED {
             get {
@@ -228,7 +228,7 @@ namespace Obnevio.RepositoryAccess.Properties {
         }
 
         /// <summary>
-        ///   Looks up a localized string similar to The session has no repository to connect to.
+        ///   Looks up a localized string similar to The session has no repository to connect to..
         /// </summary>
         internal static string EIC_NO_CONNECTION_INFO {
             get {
@@ -237,7 +237,7 @@ namespace Obnevio.RepositoryAccess.Properties {
         }
 
         /// <summary>
-        ///   Looks up a localized string similar to The operation is not running.
+        ///   Looks up a localized string similar to The operation is not running..
         /// </summary>
         internal static string EIC_OPERATION_NOT_RUNNING {
             get {
@@ -246,7 +246,7 @@ namespace Obnevio.RepositoryAccess.Properties {
         }
 
         /// <summary>
-        ///   Looks up a localized string similar to The query is already running.
+        ///   Looks up a localized string similar to The query is already running..
         /// </summary>
         internal static string EIC_QUERY_ALREADY_RUNNING {
             get {
@@ -255,7 +255,7 @@ namespace Obnevio.RepositoryAccess.Properties {
         }
 
         /// <summary>
-        ///   Looks up a localized string similar to The query has not been parsed.
+        ///   Looks up a localized string similar to The query has not been parsed..
         /// </summary>
         internal static string EIC_QUERY_NOT_PARSED {
             get {
@@ -264,7 +264,7 @@ namespace Obnevio.RepositoryAccess.Properties {
         }
 
         /// <summary>
-        ///   Looks up a localized string similar to The search command is not set.
+        ///   Looks up a localized string similar to The search command is not set..
         /// </summary>
         internal static string EIC_SEARCH_COMMAND_NOT_SET {
             get {
@@ -273,7 +273,7 @@ namespace Obnevio.RepositoryAccess.Properties {
         }
 
         /// <summary>
-        ///   Looks up a localized string similar to An encrypted briefcase cannot be imported as a stream.
+        ///   Looks up a localized string similar to An encrypted briefcase cannot be imported as a stream..
         /// </summary>
         internal static string EIC_STREAM_ENCRYPT_BCASE {
             get {
@@ -282,7 +282,7 @@ namespace Obnevio.RepositoryAccess.Properties {
         }
 
         /// <summary>
-        ///   Looks up a localized string similar to A legacy briefcase cannot be imported as a stream.
+        ///   Looks up a localized string similar to A legacy briefcase cannot be imported as a stream..
         /// </summary>
         internal static string EIC_STREAM_LF6_BCASE {
             get {
@@ -291,7 +291,7 @@ namespace Obnevio.RepositoryAccess.Properties {
         }
 
         /// <summary>
-        ///   Looks up a localized string similar to The domain account is not valid.
+        ///   Looks up a localized string similar to The domain account is not valid..
         /// </summary>
         internal static string EIC_TRUSTEE_INVALID_DOMAIN_ACCOUNT {
             get {
@@ -300,7 +300,7 @@ namespace Obnevio.RepositoryAccess.Properties {
         }
 
         /// <summary>
-        ///   Looks up a localized string similar to The property is not known.
+        ///   Looks up a localized string similar to The property is not known..
         /// </summary>
         internal static string EIC_UNKNOWN_PROPERTY {
             get {
@@ -309,7 +309,7 @@ namespace Obnevio.RepositoryAccess.Properties {
         }
 
         /// <summary>
-        ///   Looks up a localized string similar to The volume has no path.
+        ///   Looks up a localized string similar to The volume has no path..
         /// </summary>
         internal static string EIC_VOLUME_NO_PATH {
             get {
@@ -318,7 +318,7 @@ namespace Obnevio.RepositoryAccess.Properties {
         }
 
         /// <summary>
-        ///   Looks up a localized string similar to Access denied.
+        ///   Looks up a localized string similar to Access denied..
         /// </summary>
         internal static string ERR9013 {
             get {
@@ -327,7 +327,7 @@ namespace Obnevio.RepositoryAccess.Properties {
         }
 
         /// <summary>
-        ///   Looks up a localized string similar to The operation is not valid in the current state.
+        ///   Looks up a localized string similar to The operation is not valid in the current state..
         /// </summary>
         internal static string ERR9068 {
             get {

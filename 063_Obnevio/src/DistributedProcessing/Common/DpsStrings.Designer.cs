@@ -65,7 +65,7 @@ namespace Obnevio.DistributedProcessing.Common
         }
 
         /// <summary>
-        ///   Looks up a localized string similar to Authentication without encryption is not supported..
+        ///   Looks up a localized string similar to Authentication without encryption is not supported. Choose an encryption mode together with authentication..
         /// </summary>
         internal static string SettingCommunicationSettingsWithAuthButNoEncryptionNotSupportedErrorMessage
         {
@@ -76,7 +76,7 @@ namespace Obnevio.DistributedProcessing.Common
         }
 
         /// <summary>
-        ///   Looks up a localized string similar to Encryption without authentication is not supported..
+        ///   Looks up a localized string similar to Encryption without authentication is not supported. Turn on authentication together with encryption..
         /// </summary>
         internal static string SettingCommunicationSettingsWithEncryptionButNoAuthNotSupportedErrorMessage
         {
@@ -87,7 +87,7 @@ namespace Obnevio.DistributedProcessing.Common
         }
 
         /// <summary>
-        ///   Looks up a localized string similar to The SSL configuration is incorrect..
+        ///   Looks up a localized string similar to The SSL configuration is incorrect: a server certificate thumbprint is required..
         /// </summary>
         internal static string SslConfigurationIncorrectErrorMessage
         {
