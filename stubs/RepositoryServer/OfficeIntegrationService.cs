@@ -9,7 +9,12 @@
 // control and history, settings (all at
 // their defaults), electronic-file export
 // (whole document or a version, in ranges) and import (in blocks), check out, check in with a
-// comment (a new version), undo check out, persistent lock and unlock. A failure is answered as a
+// comment (a new version), undo check out, persistent lock and unlock. Files are imported as new
+// documents with an import token instead of a session: a logged-in session asks for one for a
+// folder ("POST /lf/+LF/importtoken?tocid=<folder id>", as for a WOPI access token), ImportFile
+// takes the file in chunks joined by their file token and makes the document in that folder,
+// RefreshImportFileStatus answers for the import named by the "OIImport" cookie that ImportFile
+// sets, and CancelImport ends the token. A failure is answered as a
 // result with Success false and the error's code and message, as the service does.
 using System;
 using System.Collections.Generic;
@@ -26,6 +31,7 @@ namespace RepositoryServer
         public static readonly XNamespace Ns = "http://www.obnevio.com/webservices/webaccess8/";
         private static readonly XNamespace Soap = "http://schemas.xmlsoap.org/soap/envelope/";
         private const string CookieName = "OISession";
+        private const string ImportCookieName = "OIImport";
         /// <summary>The error code the clients take as "sign in again".</summary>
         private const int NotAuthenticated = 9010;
 
@@ -33,6 +39,16 @@ namespace RepositoryServer
         private static readonly Dictionary<string, byte[]> Exports = new Dictionary<string, byte[]>();
         /// <summary>Electronic files being imported in blocks, by their token.</summary>
         private static readonly Dictionary<string, MemoryStream> Imports = new Dictionary<string, MemoryStream>();
+
+        /// <summary>An import token: the session it was issued to and the folder its documents go to.</summary>
+        private class ImportGrant
+        {
+            public Session Session;
+            public int FolderId;
+        }
+
+        /// <summary>The live import tokens.</summary>
+        private static readonly Dictionary<string, ImportGrant> ImportGrants = new Dictionary<string, ImportGrant>();
 
         private static Store Store
         {
@@ -52,7 +68,9 @@ namespace RepositoryServer
             XElement result;
             try
             {
-                bool logIn = operation == "Authenticate" || operation == "Login" || operation == "LoginEx";
+                // The import token authorises the import operations, which need no session.
+                bool logIn = operation == "Authenticate" || operation == "Login" || operation == "LoginEx"
+                    || operation == "ImportFile" || operation == "RefreshImportFileStatus" || operation == "CancelImport";
                 if (!logIn)
                     c.Session = FindSession(c);
                 if (!logIn && c.Session == null)
@@ -65,7 +83,7 @@ namespace RepositoryServer
                 result = Failure((int)error.Code, error.Message);
             }
             XElement envelope = new XElement(Soap + "Envelope", new XAttribute(XNamespace.Xmlns + "soap", Soap.NamespaceName),
-                new XElement(Soap + "Body", new XElement(Ns + (operation + "Response"), new XElement(Ns + (operation + "Result"), result.Nodes()))));
+                new XElement(Soap + "Body", new XElement(Ns + (operation + "Response"), new XElement(Ns + (operation + "Result"), result.Attributes(), result.Nodes()))));
             c.SendXml(200, envelope);
             return true;
         }
@@ -162,6 +180,21 @@ namespace RepositoryServer
                 case "PersistentUnlock":
                     Entries.PersistentUnlockForService(c, Document(call, "entryId", true), Values.ParseBool(Arg(call, "checkin")));
                     return Success();
+                case "ImportFile":
+                    CheckRepository(Arg(call, "repositoryName"));
+                    return ImportFile(c, call.Element(Ns + "importData"));
+                case "RefreshImportFileStatus":
+                    // The status names no import: it is the one of the client's last ImportFile.
+                    CheckRepository(Arg(call, "repositoryName"));
+                    Grant(FindCookie(c, ImportCookieName));
+                    // Typed, as the clients read the result as OPFileImportStatus.
+                    return Success(new XAttribute(XNamespace.Xmlns + "xsi", Xsi.NamespaceName), new XAttribute(XNamespace.Xmlns + "op", Ns.NamespaceName),
+                        new XAttribute(Xsi + "type", "op:OPFileImportStatus"));
+                case "CancelImport":
+                    CheckRepository(Arg(call, "repositoryName"));
+                    Grant(Arg(call, "importToken"));
+                    ImportGrants.Remove(Arg(call, "importToken"));
+                    return Success();
             }
             throw new ServerError(404, ServerError.NotFound, "The stand-in does not offer the operation " + operation + ".");
         }
@@ -170,15 +203,20 @@ namespace RepositoryServer
 
         private static Session FindSession(Context c)
         {
+            Session session;
+            if (!Program.Sessions.TryGetValue(FindCookie(c, CookieName) ?? "", out session))
+                return null;
+            session.LastActivityUtc = DateTime.UtcNow;
+            return session;
+        }
+
+        private static string FindCookie(Context c, string name)
+        {
             foreach (string cookie in (c.Header("Cookie") ?? "").Split(';'))
             {
                 string[] pair = cookie.Trim().Split(new[] { '=' }, 2);
-                Session session;
-                if (pair.Length == 2 && pair[0] == CookieName && Program.Sessions.TryGetValue(pair[1], out session))
-                {
-                    session.LastActivityUtc = DateTime.UtcNow;
-                    return session;
-                }
+                if (pair.Length == 2 && pair[0] == name)
+                    return pair[1];
             }
             return null;
         }
@@ -229,6 +267,33 @@ namespace RepositoryServer
                 new XElement(Ns + "CalendarType", "gregorian"),
                 new XElement(Ns + "CloudMode", "false"),
                 new XElement(Ns + "RepositoryDisplayName", Program.RepositoryName));
+        }
+
+        /// <summary>
+        /// "POST /lf/+LF/importtoken?tocid=": a new import token of the request's session for the
+        /// folder, answered as text (X-LF-ID the folder's id). The session must be able to create
+        /// documents in the folder.
+        /// </summary>
+        public static void IssueImportToken(Context c)
+        {
+            if (c.Method != "POST")
+                throw new ServerError(405, ServerError.InvalidArgument);
+            Entry folder = Program.ResolveEntryRef(c.Query["tocid"] ?? "");
+            if (folder.Type != 1)
+                throw new ServerError(400, ServerError.InvalidArgument, "Not a folder.");
+            Security.Demand(c.Session, folder, "create-document");
+            string token = Guid.NewGuid().ToString("N");
+            ImportGrants[token] = new ImportGrant { Session = c.Session, FolderId = folder.Id };
+            c.ResponseHeaders["X-LF-ID"] = folder.Id.ToString(CultureInfo.InvariantCulture);
+            c.Send(200, Encoding.ASCII.GetBytes(token), "text/plain");
+        }
+
+        private static ImportGrant Grant(string importToken)
+        {
+            ImportGrant grant;
+            if (string.IsNullOrEmpty(importToken) || !ImportGrants.TryGetValue(importToken, out grant))
+                throw new ServerError(403, ServerError.AccessDenied, "The import token is not valid or the import was cancelled.");
+            return grant;
         }
 
         #endregion
@@ -456,6 +521,44 @@ namespace RepositoryServer
                 Entries.WriteEdocForService(entry, gathered.ToArray(), Arg(efile, "Extension"));
             }
             return Success(new XElement(Ns + "ElectFileToken", token), new XElement(Ns + "TextToken", Arg(efile, "TextToken") ?? ""));
+        }
+
+        /// <summary>
+        /// One chunk of a file imported with an import token: the first DataLength bytes of Data.
+        /// The chunks gather under their file token; the last one (HasMoreData false) makes them a
+        /// new document, named by FileName without its extension, in the token's folder.
+        /// </summary>
+        private static XElement ImportFile(Context c, XElement data)
+        {
+            string importToken = Arg(data, "ImportToken");
+            ImportGrant grant = Grant(importToken);
+            c.ResponseHeaders["Set-Cookie"] = ImportCookieName + "=" + importToken + "; path=/";
+            string token = Arg(data, "FileToken");
+            MemoryStream gathered;
+            if (string.IsNullOrEmpty(token) || !Imports.TryGetValue(token, out gathered))
+            {
+                token = Guid.NewGuid().ToString("N");
+                Imports[token] = gathered = new MemoryStream();
+            }
+            byte[] bytes = Convert.FromBase64String(Arg(data, "Data") ?? "");
+            gathered.Write(bytes, 0, Math.Min(IntArg(data, "DataLength"), bytes.Length));
+            if (!Values.ParseBool(Arg(data, "HasMoreData")))
+            {
+                Imports.Remove(token);
+                Entry folder = Store.Get(grant.FolderId);
+                if (folder == null)
+                    throw new ServerError(404, ServerError.NotFound, "The import's folder no longer exists.");
+                Security.Demand(grant.Session, folder, "create-document");
+                string fileName = Arg(data, "FileName") ?? "";
+                string name = Path.GetFileNameWithoutExtension(fileName);
+                if (Store.Child(folder.Id, name) != null)
+                    name = Store.FreeName(folder.Id, name);
+                Entry document = Store.Add(folder.Id, name, 2, grant.Session.Account.Name);
+                document.OwnerSid = grant.Session.Account.Sid;
+                document.EdocMime = Arg(data, "MimeType") ?? "";
+                Entries.WriteEdocForService(document, gathered.ToArray(), Path.GetExtension(fileName));
+            }
+            return Success(new XElement(Ns + "FileToken", token));
         }
 
         #endregion

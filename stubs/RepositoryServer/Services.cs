@@ -5,8 +5,8 @@
 // the audit log ("auditlog"), stamps ("stamp"), records freezes ("freeze"), locations ("location")
 // and the records definitions ("event", "coffcrit", "dispsched", "calcycle"), briefcases
 // ("briefcase"), change notifications ("notification"), the repository's description
-// ("repositoryinfo"), options ("dboptions"), index configuration ("idxconfig") and security
-// levels ("classlevel").
+// ("repositoryinfo"), options ("dboptions"), index configuration ("idxconfig"), security
+// levels ("classlevel") and import tokens of the OfficeIntegrationService ("importtoken").
 using System.Collections.Generic;
 using System.Xml.Linq;
 
@@ -81,6 +81,9 @@ namespace RepositoryServer
                     return true;
                 case "idxconfig":
                     Options.HandleIndexConfiguration(c);
+                    return true;
+                case "importtoken":
+                    OfficeIntegrationService.IssueImportToken(c);
                     return true;
                 case "repositoryinfo":
                     // XREPORT: the repository's attributes in a report stream.
