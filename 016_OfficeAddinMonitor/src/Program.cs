@@ -4,6 +4,7 @@ using System.Globalization;
 using System.IO;
 using System.Net;
 using System.Text;
+using System.Threading;
 using System.Web.Script.Serialization;
 
 namespace OfficeAddinMonitor
@@ -34,17 +35,17 @@ namespace OfficeAddinMonitor
         }
 
         /// <summary>
-        /// Serves requests until the listener is closed. An unknown name answers 404, a failing
+        /// Serves requests until the listener is closed, each on its own thread (a queueFiles request
+        /// waits for the startImport of its operation). An unknown name answers 404, a failing
         /// handler 500 with its message.
         /// </summary>
         public static void Serve(HttpListener listener)
         {
             var handlers = new Dictionary<string, IJsonHandler>(StringComparer.OrdinalIgnoreCase);
-            foreach (IJsonHandler handler in new IJsonHandler[] { new StartImportHandler() })
+            foreach (IJsonHandler handler in new IJsonHandler[] { new StartImportHandler(), new QueueFilesHandler(), new ImportStatusHandler(), new SignalImportHandler() })
             {
                 handlers[handler.Name] = handler;
             }
-            var serializer = new JavaScriptSerializer();
             while (listener.IsListening)
             {
                 HttpListenerContext context;
@@ -56,36 +57,42 @@ namespace OfficeAddinMonitor
                 {
                     return;
                 }
-                string answer;
-                try
-                {
-                    string name = context.Request.Url.Segments[context.Request.Url.Segments.Length - 1];
-                    if (!handlers.TryGetValue(name, out IJsonHandler handler))
-                    {
-                        context.Response.StatusCode = 404;
-                        answer = serializer.Serialize(new Dictionary<string, object> { { "error", "unknown request " + name } });
-                    }
-                    else
-                    {
-                        string body;
-                        using (var reader = new StreamReader(context.Request.InputStream, Encoding.UTF8))
-                        {
-                            body = reader.ReadToEnd();
-                        }
-                        answer = serializer.Serialize(handler.Process(serializer.Deserialize<Dictionary<string, object>>(body)));
-                    }
-                }
-                catch (Exception ex)
-                {
-                    context.Response.StatusCode = 500;
-                    answer = serializer.Serialize(new Dictionary<string, object> { { "error", ex.Message } });
-                }
-                byte[] bytes = Encoding.UTF8.GetBytes(answer);
-                context.Response.ContentType = "application/json; charset=utf-8";
-                context.Response.ContentLength64 = bytes.Length;
-                context.Response.OutputStream.Write(bytes, 0, bytes.Length);
-                context.Response.Close();
+                new Thread(() => Answer(context, handlers)) { IsBackground = true }.Start();
             }
+        }
+
+        private static void Answer(HttpListenerContext context, Dictionary<string, IJsonHandler> handlers)
+        {
+            var serializer = new JavaScriptSerializer();
+            string answer;
+            try
+            {
+                string name = context.Request.Url.Segments[context.Request.Url.Segments.Length - 1];
+                if (!handlers.TryGetValue(name, out IJsonHandler handler))
+                {
+                    context.Response.StatusCode = 404;
+                    answer = serializer.Serialize(new Dictionary<string, object> { { "error", "unknown request " + name } });
+                }
+                else
+                {
+                    string body;
+                    using (var reader = new StreamReader(context.Request.InputStream, Encoding.UTF8))
+                    {
+                        body = reader.ReadToEnd();
+                    }
+                    answer = serializer.Serialize(handler.Process(serializer.Deserialize<Dictionary<string, object>>(body)));
+                }
+            }
+            catch (Exception ex)
+            {
+                context.Response.StatusCode = 500;
+                answer = serializer.Serialize(new Dictionary<string, object> { { "error", ex.Message } });
+            }
+            byte[] bytes = Encoding.UTF8.GetBytes(answer);
+            context.Response.ContentType = "application/json; charset=utf-8";
+            context.Response.ContentLength64 = bytes.Length;
+            context.Response.OutputStream.Write(bytes, 0, bytes.Length);
+            context.Response.Close();
         }
     }
 }

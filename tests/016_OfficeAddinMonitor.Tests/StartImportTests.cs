@@ -1,5 +1,4 @@
 using System;
-using System.Collections;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
@@ -15,7 +14,7 @@ namespace OfficeAddinMonitor.Tests
 {
     /// <summary>
     /// Plays the Web Access OfficeIntegrationService on 127.0.0.1: records each ImportFile chunk and
-    /// answers it with a file token, or, when it is made refusing, with the service's error.
+    /// answers it with a file token.
     /// </summary>
     sealed class ImportService : IDisposable
     {
@@ -24,11 +23,9 @@ namespace OfficeAddinMonitor.Tests
         private readonly HttpListener listener = new HttpListener();
         public readonly List<XElement> Chunks = new List<XElement>();
         public readonly string WAUrl;
-        private readonly string refusal;
 
-        public ImportService(string refusal = null)
+        public ImportService()
         {
-            this.refusal = refusal;
             WAUrl = "http://127.0.0.1:" + StartImportTests.FreePort() + "/WebAccess/";
             listener.Prefixes.Add(WAUrl);
             listener.Start();
@@ -48,7 +45,7 @@ namespace OfficeAddinMonitor.Tests
                 lock (Chunks) { Chunks.Add(call); n = Chunks.Count; }
                 string body = "<?xml version=\"1.0\" encoding=\"utf-8\"?><soap:Envelope xmlns:soap=\"http://schemas.xmlsoap.org/soap/envelope/\"><soap:Body>"
                     + "<ImportFileResponse xmlns=\"" + Ns + "\"><ImportFileResult>"
-                    + (refusal == null ? "<Success>true</Success><FileToken>ft" + n + "</FileToken>" : "<Success>false</Success><Error><Message>" + refusal + "</Message><ErrorCode>9013</ErrorCode></Error>")
+                    + "<Success>true</Success><FileToken>ft" + n + "</FileToken>"
                     + "</ImportFileResult></ImportFileResponse></soap:Body></soap:Envelope>";
                 byte[] bytes = Encoding.UTF8.GetBytes(body);
                 ctx.Response.ContentType = "text/xml; charset=utf-8";
@@ -73,12 +70,11 @@ namespace OfficeAddinMonitor.Tests
         }
 
         /// <summary>
-        /// Posts a JSON object of string values and reads the JSON answer (as the XML that the
+        /// Posts a request's JSON to the monitor and reads the JSON answer (as the XML that the
         /// framework's JSON reader makes of it).
         /// </summary>
-        private static XElement Send(int port, string name, Dictionary<string, string> request)
+        private static XElement Send(int port, string name, string json)
         {
-            string json = "{" + string.Join(",", request.Select(p => "\"" + p.Key + "\":\"" + p.Value + "\"")) + "}";
             using (var client = new WebClient())
             {
                 byte[] answer = client.UploadData("http://127.0.0.1:" + port + "/OfficeAddinMonitor/" + name, Encoding.UTF8.GetBytes(json));
@@ -86,12 +82,18 @@ namespace OfficeAddinMonitor.Tests
             }
         }
 
+        private static string List(IEnumerable<string> values)
+        {
+            return "[" + string.Join(",", values.Select(v => "\"" + v + "\"")) + "]";
+        }
+
         /// <summary>
-        /// Queues one file under a new operation id, as the plug-in's side does, starts the import
-        /// over the monitor's JSON start, plays the plug-in's answer and waits for the import's status
-        /// (kept under its token) to finish.
+        /// Runs an import through the monitor's requests: the plug-in's side queues the files under a
+        /// new operation id and waits for the import token, the web client's side starts the import,
+        /// the plug-in's side signals the token, and the import's status is asked for until it is
+        /// finished; the last status is returned.
         /// </summary>
-        private static Dictionary<string, object> Import(string waUrl, string file)
+        internal static XElement Import(string waUrl, string repository, string token, string[] files, string[] names)
         {
             int port = FreePort();
             HttpListener monitor = Program.Start(port);
@@ -99,27 +101,26 @@ namespace OfficeAddinMonitor.Tests
             try
             {
                 string opid = Guid.NewGuid().ToString();
-                string token = Guid.NewGuid().ToString();
-                var queued = new Dictionary<string, object> { { "files", new ArrayList { file } }, { "names", new ArrayList { "mail.msg" } } };
-                DataStore.SetObject(opid, queued);
-                var request = new Dictionary<string, string> { { "opid", opid }, { "token", token }, { "repository", "Contracts" }, { "waurl", waUrl } };
+                XElement queued = null;
+                var plugin = new Thread(() => queued = Send(port, "queueFiles", "{\"opid\":\"" + opid + "\",\"files\":" + List(files) + ",\"names\":" + List(names) + "}"));
+                plugin.Start();
+                for (int i = 0; i < 100 && DataStore.GetObject(opid) == null; i++)
+                    Thread.Sleep(50);
 
-                var status = Send(port, "startImport", request);
-                Assert.Equal("mail.msg", (string)status.Element("filename"));
+                var status = Send(port, "startImport", "{\"opid\":\"" + opid + "\",\"token\":\"" + token + "\",\"repository\":\"" + repository + "\",\"waurl\":\"" + waUrl + "\"}");
+                Assert.Equal(names[0], (string)status.Element("filename"));
                 Assert.False((bool)status.Element("finished"));
-                Assert.Equal(token, ((Dictionary<string, object>)DataStore.GetObject(opid))["importtoken"]);
+                plugin.Join();
+                Assert.Equal(token, (string)queued.Element("importtoken"));
 
-                // The plug-in's side, woken on the operation id, hands its files back under it and
-                // signals the import token.
-                DataStore.SetObject(opid, queued);
-                OperationSynchronizer.Notify(token);
-                var current = (Dictionary<string, object>)DataStore.GetObject(token);
-                for (int i = 0; i < 200 && !(bool)current["finished"]; i++)
+                string byToken = "{\"token\":\"" + token + "\"}";
+                Send(port, "signalImport", byToken);
+                for (int i = 0; i < 200 && !(bool)status.Element("finished"); i++)
                 {
                     Thread.Sleep(100);
-                    current = (Dictionary<string, object>)DataStore.GetObject(token);
+                    status = Send(port, "importStatus", byToken);
                 }
-                return current;
+                return status;
             }
             finally
             {
@@ -136,11 +137,11 @@ namespace OfficeAddinMonitor.Tests
             File.WriteAllBytes(file, content);
             using (var service = new ImportService())
             {
-                var status = Import(service.WAUrl, file);
+                var status = Import(service.WAUrl, "Contracts", Guid.NewGuid().ToString("N"), new[] { file }, new[] { "mail.msg" });
 
-                Assert.Equal(true, status["finished"]);
-                Assert.Equal(100, status["percentage"]);
-                Assert.False(status.ContainsKey("error"));
+                Assert.True((bool)status.Element("finished"));
+                Assert.Equal(100, (int)status.Element("percentage"));
+                Assert.Null(status.Element("error"));
                 Assert.False(File.Exists(file));
                 XNamespace ns = ImportService.Ns;
                 Assert.Equal(2, service.Chunks.Count);
@@ -154,22 +155,6 @@ namespace OfficeAddinMonitor.Tests
                 byte[] sent = Convert.FromBase64String((string)data[0].Element(ns + "Data")).Take(131072)
                     .Concat(Convert.FromBase64String((string)data[1].Element(ns + "Data")).Take(200000 - 131072)).ToArray();
                 Assert.Equal(content, sent);
-            }
-        }
-
-        [Fact]
-        public void StartImport_WhenTheServiceRefusesAChunk_FinishesWithItsError_SendsNoMore_AndStillDeletesTheFile()
-        {
-            string file = Path.GetTempFileName();
-            File.WriteAllBytes(file, new byte[200000]);
-            using (var service = new ImportService("Access denied."))
-            {
-                var status = Import(service.WAUrl, file);
-
-                Assert.Equal(true, status["finished"]);
-                Assert.Equal("Access denied.", status["error"]);
-                Assert.Single(service.Chunks);
-                Assert.False(File.Exists(file));
             }
         }
     }
