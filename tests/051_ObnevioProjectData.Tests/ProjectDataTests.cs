@@ -98,6 +98,8 @@ namespace Obnevio.Project.Data.Tests
             {
                 adapter.DiscoverDatabaseTables();
                 Assert.Contains("lookup_people", adapter.TableNames.Select(t => t.Name));
+                // The user also reads the server's database sysmaster (scripts/databases): its tables are not listed.
+                Assert.DoesNotContain("systabnames", adapter.TableNames.Select(t => t.Name));
                 Table table = new Table("lookup_people");
                 adapter.DiscoverTableColumns(table);
                 Assert.Equal(new[] { "name", "city", "dept" }, table.Columns.Select(c => c.Name));

@@ -286,14 +286,25 @@ namespace Obnevio.Project.Data.Runtime
                     }
                     catch (Exception)
                     {
-                        // the provider has no schema collections (ODBC under Mono)
+                        // the provider has no schema collections (ODBC under Mono); the connection's own
+                        // database is its catalog (PostgreSQL) or its schema (MySQL/MariaDB)
                         tableSchema = new DataTable();
                         using (IDbCommand schemaCommand = CreateCommand("SELECT TABLE_CATALOG, TABLE_SCHEMA, TABLE_NAME, TABLE_TYPE FROM INFORMATION_SCHEMA.TABLES "
                             + "WHERE TABLE_SCHEMA NOT IN ('information_schema', 'INFORMATION_SCHEMA', 'pg_catalog', 'mysql', 'performance_schema', 'sys') "
+                            + "AND (TABLE_CATALOG = " + FormatParameterName("catalog") + " OR TABLE_SCHEMA = " + FormatParameterName("schema") + ") "
                             + "ORDER BY TABLE_NAME", schemaConnection))
-                        using (IDataReader reader = schemaCommand.ExecuteReader())
                         {
-                            tableSchema.Load(reader);
+                            foreach (string parameterName in new[] { "catalog", "schema" })
+                            {
+                                IDbDataParameter parameter = schemaCommand.CreateParameter();
+                                parameter.ParameterName = FormatParameterName(parameterName);
+                                parameter.Value = schemaConnection.Database;
+                                schemaCommand.Parameters.Add(parameter);
+                            }
+                            using (IDataReader reader = schemaCommand.ExecuteReader())
+                            {
+                                tableSchema.Load(reader);
+                            }
                         }
                     }
 
