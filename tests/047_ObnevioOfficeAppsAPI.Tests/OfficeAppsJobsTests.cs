@@ -101,8 +101,11 @@ namespace Obnevio.OfficeAppsAPI.Tests
             Assert.Equal(HttpStatusCode.OK, response.StatusCode);
             string action = OfficeAppsHost.FormValue(page, "action=\"([^\"]*)\"");
             Assert.StartsWith(host.OfficeUrl + "/we/wordeditorframe.aspx", action);
-            Assert.Equal("http://127.0.0.1/wopi/files/" + id, Uri.UnescapeDataString(OfficeAppsHost.FormValue(action, "WOPISrc=([^&]*)")));
-            Assert.False(string.IsNullOrEmpty(OfficeAppsHost.FormValue(page, "name=\"access_token\" value=\"([^\"]*)\"")));
+            string wopiSrc = Uri.UnescapeDataString(OfficeAppsHost.FormValue(action, "WOPISrc=([^&]*)"));
+            Assert.Equal("http://127.0.0.1/wopi/files/r_REPO_" + id + "_0", wopiSrc);
+            // Office's CheckFileInfo on that WOPI source, with the page's token, finds the document.
+            JObject info = JObject.Parse(Text(Wopi(HttpMethod.Get, new Uri(wopiSrc).AbsolutePath, OfficeAppsHost.FormValue(page, "name=\"access_token\" value=\"([^\"]*)\""))));
+            Assert.EndsWith(".docx", (string)info["BaseFileName"]);
         }
 
         [Fact]

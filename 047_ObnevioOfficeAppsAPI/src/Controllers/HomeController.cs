@@ -49,6 +49,7 @@ namespace Obnevio.OfficeAppsAPI.Controllers
                 // see https://docs.microsoft.com/en-us/dotnet/api/system.identitymodel.services.federatedauthentication.samltokenrenewer?view=netframework-4.7.2
                 ClaimsIdentity claimsIdentity = context.User.Identity as ClaimsIdentity;
                 string extension = null;
+                string fileKey = null;
                 using (var session = CreateSessionByLfds(claimsIdentity))
                 {
                     // The token is issued with the session of the signed-in user; the entry id it
@@ -56,6 +57,7 @@ namespace Obnevio.OfficeAppsAPI.Controllers
                     model.AccessToken = WOPIAccessTokenUtils.GenerateAccessToken(repoId, entryId, 0, session, null, out int _entryId);
                     EntryInfo wopiCheckFileInfo = Entry.GetEntryInfo(_entryId, session);
                     extension = FileInfoUtils.GetFileExtension(wopiCheckFileInfo);
+                    fileKey = FileInfoUtils.CreateUrlEncodedWopiUniqueFileId(session.Repository.Name, _entryId, entryId);
                 }
                 // throws exception if file extension is not supported by office server
                 await WopiDiscovery.CheckExtensionAsync(extension, cancellationToken);
@@ -84,7 +86,7 @@ namespace Obnevio.OfficeAppsAPI.Controllers
 
                 // this is server URL which Office is hosted. This may be external or internal server URL depending on where this server resides.
                 string hostUrl = $"{await GetRequestServerUrlAsync(Request)}/{Url.Content("~").Trim('/')}".TrimEnd('/');
-                string wopiSrc = $"{hostUrl}/wopi/files/{fileId}";
+                string wopiSrc = $"{hostUrl}/wopi/files/{fileKey}";
                 // The editor's action URL may already carry a query, so WOPISrc is appended with
                 // whichever separator keeps the URL valid.
                 if (actionUrl.Contains("?"))
