@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Diagnostics;
 using System.IO;
 using System.IO.Compression;
 using System.IO.Pipes;
@@ -7,6 +8,7 @@ using System.Net;
 using System.Net.Sockets;
 using System.Text;
 using System.Threading;
+using System.Xml.Linq;
 
 namespace Obnevio.LoginWinFormsUserControl.Tests
 {
@@ -107,6 +109,42 @@ namespace Obnevio.LoginWinFormsUserControl.Tests
                 zip.Write(text, 0, text.Length);
             }
             return Convert.ToBase64String(buffer.ToArray());
+        }
+    }
+
+    /// <summary>
+    /// The Webtools Agent (038) as its program runs, with the extensions in its folder (the login cache,
+    /// stubs/LoginCache). Its settings, in a registry of its own (MONO_REGISTRY_PATH), allow this test
+    /// program as a client of its pipe. It is killed at the end.
+    /// </summary>
+    sealed class WebtoolsAgent : IDisposable
+    {
+        private readonly string registry = Path.Combine(Path.GetTempPath(), "agent-registry-" + Guid.NewGuid().ToString("N"));
+        private readonly Process process;
+
+        public WebtoolsAgent()
+        {
+            string allowList = Path.Combine(registry, "LocalMachine", "software", "obnevio", "webtools agent", "client allow list");
+            Directory.CreateDirectory(allowList);
+            new XElement("values", new XElement("value", new XAttribute("name", Process.GetCurrentProcess().MainModule.FileName), new XAttribute("type", "string"), "1"))
+                .Save(Path.Combine(allowList, "values.xml"));
+            string root = Path.GetDirectoryName(typeof(WebtoolsAgent).Assembly.Location);
+            while (!File.Exists(Path.Combine(root, "Obnevio.sln")))
+                root = Path.GetDirectoryName(root);
+            var start = new ProcessStartInfo("mono", "\"" + Path.Combine(root, "038_ObnevioWebtoolsAgent/bin/Debug/Obnevio.WebtoolsAgent.exe") + "\"")
+            { UseShellExecute = false, RedirectStandardOutput = true };
+            start.EnvironmentVariables["MONO_REGISTRY_PATH"] = registry;
+            var listening = new ManualResetEvent(false);
+            process = Process.Start(start);
+            process.OutputDataReceived += (sender, e) => { if (e.Data != null && e.Data.Contains("Listening on pipe")) listening.Set(); };
+            process.BeginOutputReadLine();
+            listening.WaitOne(30000);
+        }
+
+        public void Dispose()
+        {
+            try { process.Kill(); process.WaitForExit(); } catch (InvalidOperationException) { }
+            Directory.Delete(registry, true);
         }
     }
 }

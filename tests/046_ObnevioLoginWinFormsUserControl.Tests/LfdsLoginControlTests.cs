@@ -48,13 +48,14 @@ namespace Obnevio.LoginWinFormsUserControl.Tests
         /// <summary>
         /// Runs the control in a window with its message loop. The browser is the stand-in; the test
         /// answers its page scripts as the directory's login page does once the user has signed in.
+        /// The sign-in is cached in the running Webtools Agent, where the next sign-in finds it.
         /// </summary>
         [Fact]
-        public void DirectorySignIn_OnTheLoginPage_IsAnnounced_AndCachedInTheAgent()
+        public void DirectorySignIn_OnTheLoginPage_IsAnnounced_AndCachedInTheAgent_ForTheNextSignIn()
         {
             using (var server = new ServerProperties("ds.example", "My Realm"))
+            using (new WebtoolsAgent())
             {
-                var agent = new AgentLoginCache(new Dictionary<string, string>(), 1);
                 Func<Uri, string, string> page = (address, script) => address.AbsolutePath != "/LFDSSTS/embedded" ? null
                     : script == "getSamlToken()" ? Newtonsoft.Json.JsonConvert.SerializeObject(Saml) : script == "getUsername()" ? "null" : null;
                 // The package compiles this test; the stand-in that runs in its place takes the page.
@@ -80,12 +81,10 @@ namespace Obnevio.LoginWinFormsUserControl.Tests
                 Assert.Equal(new Uri("https://ds.example/LFDSSTS"), stsUri);
                 Assert.Equal(Saml, signedIn.SamlToken);
                 Assert.Equal("alice@example.com", signedIn.Username);
-                var cached = Assert.Single(agent.Commands);
-                Assert.Equal("CacheCredentials", cached.Key);
-                Assert.Equal("https://ds.example/LFDSSTS", cached.Value["StsUri"]);
-                Assert.Equal(Saml, cached.Value["SamlToken"]);
-                Assert.Equal("Contracts", cached.Value["RepositoryName"]);
-                Assert.Equal("Tests", cached.Value["SourceApplication"]);
+                CachedCredentials cached = new LfdsLoginControl().GetCachedCredentialsAsync("127.0.0.1", "CONTRACTS", "Tests", server.Port).GetAwaiter().GetResult();
+                Assert.Equal(Saml, cached.CreateSamlFromSessionToken());
+                Assert.Equal("Contracts", cached.AccountProperties.RepositoryName);
+                Assert.Equal("Tests", cached.AccountProperties.SourceApplication);
             }
         }
 
