@@ -24,6 +24,7 @@ namespace Obnevio.BatchProcessor
     protected virtual void CreateViewCommands()
     {
       CreateViewSessionTree();
+      CreateViewRevisionTree();
       CreateViewProperties();
       CreateViewErrorLog();
       CreateViewThumbnail();
@@ -301,6 +302,25 @@ namespace Obnevio.BatchProcessor
     }
 
     /// <summary>
+    /// Initializes the view revision tree command.
+    /// </summary>
+    protected virtual void CreateViewRevisionTree()
+    {
+      Project.Command cmd = new Project.Command();
+      cmd.DisplayName = Resources.Command_ViewRevision;
+      cmd.Description = Resources.Command_ViewRevisionDesc;
+      AssignIconToCommand(cmd, Resources.ViewRevision);
+      cmd.ID = "View.Revision";
+      cmd.Metadata.Add(new MetadataItem(ViewCommand));
+      cmd.SuggestedRank = 2;
+
+      cmd.Clicked += ViewItemClicked;
+      cmd.Update += (sender, args) => ViewItemUpdated(sender, args);
+
+      AddCommand(cmd);
+    }
+
+    /// <summary>
     /// Called once the view session explorer command is added.
     /// </summary>
     protected virtual void OnCreatedViewSessionTree(Project.Command command)
@@ -326,6 +346,12 @@ namespace Obnevio.BatchProcessor
             BPManager.Instance.MainForm.CloseWindow(BPManager.Instance.SessionTree);
           else
             BPManager.Instance.MainForm.Activate(BPManager.Instance.SessionTree);
+          break;
+        case "View.Revision":
+          if (BPManager.Instance.MainForm.IsActive(BPManager.Instance.RevisionTree))
+            BPManager.Instance.MainForm.CloseWindow(BPManager.Instance.RevisionTree);
+          else
+            BPManager.Instance.MainForm.Activate(BPManager.Instance.RevisionTree);
           break;
         case "View.Properties":
           if (BPManager.Instance.MainForm.IsActive(BPManager.Instance.PropertyViewer))
@@ -413,6 +439,10 @@ namespace Obnevio.BatchProcessor
         case "View.Session":
           e.Enabled = BPManager.Instance.CurrentSession != null;
           e.Checked = BPManager.Instance.MainForm.IsActive(BPManager.Instance.SessionTree);
+          break;
+        case "View.Revision":
+          e.Enabled = BPManager.Instance.CurrentSession != null;
+          e.Checked = BPManager.Instance.MainForm.IsActive(BPManager.Instance.RevisionTree);
           break;
         case "View.Properties":
           e.Enabled = BPManager.Instance.CurrentSession != null;

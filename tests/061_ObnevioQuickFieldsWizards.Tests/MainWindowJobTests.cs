@@ -96,6 +96,27 @@ namespace Obnevio.QuickFields.Wizards.Tests
         }
 
         [Fact]
+        public void ViewRevisionTogglesTheRevisionTreePane()
+        {
+            program.Reset();
+            // as View > Session, it needs a session to be enabled
+            Assert.False(program.Click("View.Revision"));
+
+            // its click (F7, the toolbar button) shows the pane, and a second one closes it
+            List<bool> shown = new List<bool>();
+            program.Invoke(() =>
+            {
+                Obnevio.Project.Command command = BPManager.CommandManager["View.Revision"];
+                for (int i = 0; i < 2; i++)
+                {
+                    command.Click(program.MainForm, null, Obnevio.Project.Design.CommandSource.Menu);
+                    shown.Add(BPManager.Instance.MainForm.IsActive(BPManager.Instance.RevisionTree));
+                }
+            });
+            Assert.Equal(new[] { true, false }, shown);
+        }
+
+        [Fact]
         public void ScanningFindsNoSession()
         {
             program.Reset();
