@@ -788,7 +788,17 @@ namespace Obnevio.QuickFields
                 {
                     sessionDialog.Icon = this.AppInfo.ApplicationIcon;
                     sessionDialog.RightToLeft = Obnevio.BatchProcessor.BPManager.Instance.MainForm.RightToLeft;
-                    DialogResult sessionResult = sessionDialog.ShowDialog(this.MainForm);
+                    // Registered while shown, so a second start's session file may close it (QFManager.CancelSessionDialog).
+                    QFManager.Instance.CurrentSessionDialog = sessionDialog;
+                    DialogResult sessionResult;
+                    try
+                    {
+                        sessionResult = sessionDialog.ShowDialog(this.MainForm);
+                    }
+                    finally
+                    {
+                        QFManager.Instance.CurrentSessionDialog = null;
+                    }
                     // The checks run in this order: OK, then an imported session, then Abort. Any
                     // other result returns null, which the caller treats as exiting.
                     if (DialogResult.OK.Equals(sessionResult))

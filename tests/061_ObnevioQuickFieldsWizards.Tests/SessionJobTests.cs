@@ -130,6 +130,26 @@ namespace Obnevio.QuickFields.Wizards.Tests
         }
 
         [Fact]
+        public void AStartPageOpenIsTheSessionDialogThatASecondStartsSessionFileCloses()
+        {
+            // a second start's session file is opened past the start page (QFClientWindow leaves the
+            // session dialog open) and, once opened, closes it (QFManager.CancelSessionDialog)
+            Form registered = null;
+            program.Reset(form =>
+            {
+                registered = QFManager.Instance.CurrentSessionDialog;
+                QFManager.Instance.CancelSessionDialog();
+                return true;
+            });
+            Assert.True(program.Click("File.OpenRecent"));
+
+            Assert.Equal(new[] { "SessionDialog" }, program.Dialogs);
+            Assert.IsType<Obnevio.QuickFields.UI.SessionDialog>(registered);
+            Assert.Null(QFManager.Instance.CurrentSessionDialog);
+            Assert.True(program.MainForm.Visible);
+        }
+
+        [Fact]
         public void PublishingNeedsASessionAndDownloadingFirstAsksForTheSessionServer()
         {
             program.Reset();
