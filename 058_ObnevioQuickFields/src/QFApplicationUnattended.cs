@@ -308,6 +308,11 @@ namespace Obnevio.QuickFields
         {
             bool sessionOpenSucceeded = false;
             ISession session = null;
+            // The command line's faults (CommandLineParser) go to the error file, as this run's other errors.
+            if ((CommandLine.UsageError & CommandLineUsageError.NoSessionSpecified) != 0)
+                BaseProject.ShowErrorMessage(new ArgumentException(Resources.NoSessionFile), true);
+            if ((CommandLine.UsageError & CommandLineUsageError.SessionFileNotFound) != 0)
+                BaseProject.ShowErrorMessage(new FileNotFoundException(Resources.SessionNotFound + ": " + CommandLine.SessionToOpen, CommandLine.SessionToOpen), true);
             try
             {
                 if (!string.IsNullOrEmpty(CommandLine.SessionToOpen))

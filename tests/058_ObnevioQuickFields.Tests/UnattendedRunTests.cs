@@ -16,6 +16,45 @@ namespace Obnevio.QuickFields.Tests
     /// </summary>
     public class UnattendedRunTests
     {
+        private static void RunQuickFields(string arguments)
+        {
+            string quickFields = Path.GetFullPath(Path.Combine(Path.GetDirectoryName(typeof(QFManager).Assembly.Location),
+                "../../../../054_ObnevioQuickFields/bin/Debug/QuickFields.exe"));
+            ProcessStartInfo start = new ProcessStartInfo("mono", "\"" + quickFields + "\" " + arguments) { UseShellExecute = false, RedirectStandardError = true };
+            start.EnvironmentVariables["MONO_IOMAP"] = "all";
+            using (Process process = Process.Start(start))
+            {
+                string errors = process.StandardError.ReadToEnd();
+                Assert.True(process.WaitForExit(120000));
+                Assert.True(process.ExitCode == 0, errors);
+            }
+        }
+
+        [Fact]
+        public void AMissingSessionFileOrNoneIsReportedInTheErrorFile()
+        {
+            string folder = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(folder);
+            try
+            {
+                RunQuickFields(string.Format("-u -os \"{0}/result.xml\" -errorFile \"{0}/missing.xml\" \"{0}/missing.qfx\"", folder));
+                RunQuickFields(string.Format("-s -os \"{0}/result.xml\" -errorFile \"{0}/none.xml\"", folder));
+
+                XmlDocument missing = new XmlDocument();
+                missing.Load(Path.Combine(folder, "missing.xml"));
+                XmlElement error = (XmlElement)missing.SelectSingleNode("/Errors/Error");
+                Assert.Equal("FileNotFoundException", error.GetAttribute("Type"));
+                Assert.Contains(Path.Combine(folder, "missing.qfx"), error.GetAttribute("Message"));
+                XmlDocument none = new XmlDocument();
+                none.Load(Path.Combine(folder, "none.xml"));
+                Assert.Equal("ArgumentException", ((XmlElement)none.SelectSingleNode("/Errors/Error")).GetAttribute("Type"));
+            }
+            finally
+            {
+                Directory.Delete(folder, true);
+            }
+        }
+
         [Fact]
         public void AnUnattendedRunStopsAtTheLicenceAndWritesItsResultAndErrorFiles()
         {
@@ -35,17 +74,7 @@ namespace Obnevio.QuickFields.Tests
                     SessionSerializeHelper.WriteObject(session, writer, BPManager.Instance);
                 }
 
-                string quickFields = Path.GetFullPath(Path.Combine(Path.GetDirectoryName(typeof(QFManager).Assembly.Location),
-                    "../../../../054_ObnevioQuickFields/bin/Debug/QuickFields.exe"));
-                ProcessStartInfo start = new ProcessStartInfo("mono", string.Format("\"{0}\" -u -os \"{1}/result.xml\" -errorFile \"{1}/errors.xml\" \"{2}\"",
-                    quickFields, folder, sessionFile)) { UseShellExecute = false, RedirectStandardError = true };
-                start.EnvironmentVariables["MONO_IOMAP"] = "all";
-                using (Process process = Process.Start(start))
-                {
-                    string errors = process.StandardError.ReadToEnd();
-                    Assert.True(process.WaitForExit(120000));
-                    Assert.True(process.ExitCode == 0, errors);
-                }
+                RunQuickFields(string.Format("-u -os \"{0}/result.xml\" -errorFile \"{0}/errors.xml\" \"{1}\"", folder, sessionFile));
 
                 string result = File.ReadAllText(Path.Combine(folder, "result.xml"));
                 Assert.Contains("<Item Name=\"Name\" Value=\"Unattended session\" />", result);
