@@ -314,6 +314,30 @@ public class ProjectSettingsTests
     }
 
     [Fact]
+    public void SavedApplicationOptionsHoldingAPairAreReadBackByTheNextRun()
+    {
+        // written and read as Quick Fields keeps its Options.xml (QFApplicationBase.SaveOptions, LoadOptions)
+        SettingsManager first = new SettingsManager();
+        first.ApplicationOptions["Zoom"] = new Pair<DayOfWeek, int>(DayOfWeek.Friday, 150);
+        first.ApplicationOptions["After"] = "kept";
+        StringWriter text = new StringWriter();
+        using (XmlTextWriter writer = new XmlTextWriter(text) { Formatting = Formatting.Indented })
+        {
+            first.SaveApplicationSettings(writer, null);
+        }
+
+        SettingsManager next = new SettingsManager();
+        using (XmlTextReader reader = new XmlTextReader(new StringReader(text.ToString())) { WhitespaceHandling = WhitespaceHandling.None })
+        {
+            reader.MoveToContent();
+            next.LoadApplicationSettings(reader, new Version(), null);
+        }
+
+        Assert.Equal(new Pair<DayOfWeek, int>(DayOfWeek.Friday, 150), next.ApplicationOptions["Zoom"]);
+        Assert.Equal("kept", next.ApplicationOptions["After"]);
+    }
+
+    [Fact]
     public void ShownErrorsAreReportedWithTheirException()
     {
         List<Exception> reported = new List<Exception>();

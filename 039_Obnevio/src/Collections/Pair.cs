@@ -202,11 +202,18 @@ namespace Obnevio.Collections
 		public void ReadXml(XmlReader reader)
 		{
 			// The element name "Pair" and the child order First, Second must match WriteXml. Tuple
-			// uses the same element name.
+			// uses the same element name. ObjectSerializer calls this on the element it wrote the
+			// pair in (named as it was asked, with the type attribute): that one is stepped into
+			// and out of as well.
+			bool wrapped = reader.Name != "Pair" || reader.HasAttributes;
+			if (wrapped)
+				reader.ReadStartElement ();
 			reader.ReadStartElement ("Pair");
 			First = Obnevio.Serialization.ObjectSerializer.Instance.Deserialize<T>(reader, "First");
 			Second = Obnevio.Serialization.ObjectSerializer.Instance.Deserialize<Y>(reader, "Second");
 			reader.ReadEndElement ();			
+			if (wrapped)
+				reader.ReadEndElement ();
 		}
 		
 		/// <summary>
