@@ -1,0 +1,52 @@
+using System.Linq;
+using Obnevio.BatchProcessor.ComponentModel;
+using Obnevio.BatchProcessor.Processes.Proxies;
+using Obnevio.BatchProcessor.Runtime;
+using Obnevio.BatchProcessor.Tests;
+using Obnevio.Project;
+using Xunit;
+
+namespace Obnevio.BatchProcessor.Processes.Tests
+{
+    public class UniversalCaptureToolbarTests
+    {
+        /// <summary>Sessions whose engine manager makes the engine type it is given, as Quick Fields' does.</summary>
+        private sealed class FileImportSessions : SessionFactory
+        {
+            public override ISession CreateSession()
+            {
+                return new Session();
+            }
+
+            public override EngineManager CreateEngineManager()
+            {
+                return new EngineManager(null, null);
+            }
+        }
+
+        [Fact]
+        public void TheFileImportToolbarOffersTheEnginesPageFilters()
+        {
+            TestHost.Start();
+            SessionFactory factory = BPManager.Instance.SessionFactory;
+            BPManager.Instance.SessionFactory = new FileImportSessions();
+            try
+            {
+                BPManager.Instance.OpenNewSession();
+            }
+            finally
+            {
+                BPManager.Instance.SessionFactory = factory;
+            }
+            BPManager.Instance.CurrentSession.EngineManager.ChangeEngine(typeof(UniversalCaptureProxy));
+
+            // the toolbar a file-import session shows
+            using (UniversalCaptureToolbar toolbar = new UniversalCaptureToolbar())
+            {
+                CommandChoice filters = (CommandChoice)BaseProject.CommandManager["UC.ScanPageFilter"];
+                Assert.Contains("*.tif", filters.Choices.Cast<string>());
+                Assert.Contains("*.png", filters.Choices.Cast<string>());
+            }
+        }
+    }
+}
