@@ -90,20 +90,5 @@ namespace Obnevio.OfficePlugin.Connector.Tests
             Assert.ThrowsAny<ObnevioRepositoryException>(() => connector.Login("admin", "wrong"));
             Assert.False(connector.Authenticated);
         }
-
-        /// <summary>The download of the document model runs the export through the proxy: a lost connection asks for a reconnect rather than failing.</summary>
-        [Fact]
-        public void ProxyOperation_AfterTheConnectionIsLost_AsksForAReconnect()
-        {
-            ConnectorProxy proxy = new ConnectorProxy(App.Instance.CreateConnector(new RepositoryAdapter { Name = "REPO", ServerName = "127.0.0.1", Port = server.Port }));
-            proxy.Login("admin", "admin");
-            proxy.LogOut();
-            bool reconnect = false;
-
-            object result = proxy.ExecuteOperation("ExportEdoc", new object[] { 1, Path.Combine(Path.GetTempPath(), unique + ".out") }, ref reconnect, true);
-
-            Assert.Null(result);
-            Assert.True(reconnect);
-        }
     }
 }

@@ -1,19 +1,25 @@
 // The connector the dialogs and the document model hold: it stands for another connector (a Web
 // Access or a direct one) and hands every call on to it, so the holders can keep and compare one
 // object while the connector behind it is created, replaced or logged in again. Written from its
-// callers in 019, 048 and 027, which wrap App.CreateConnector's result in it.
+// callers in 019, 048 and 027, which wrap App.CreateConnector's result in it. A connector that is not
+// signed in is signed in on its first use, with the sign-in dialog of its kind (019's dialogs, which is
+// why the proxy is built in this assembly).
 using System;
 using System.Collections.Generic;
+using System.Windows.Forms;
 using Obnevio.Metadata;
 using Obnevio.Metadata.ComponentModel;
+using Obnevio.OfficePlugin.Base.Utility;
 using Obnevio.OfficePlugin.Connector.LFSOWrapper;
+using Obnevio.OfficePlugin.Resource.Properties;
+using Obnevio.OfficePlugin.UI;
 using Obnevio.WebAccess.ClientLib;
 
 namespace Obnevio.OfficePlugin.Connector
 {
     public class ConnectorProxy : IOPConnector
     {
-        private readonly IOPConnector inner;
+        private IOPConnector inner;
 
         public ConnectorProxy(IOPConnector connector)
         {
@@ -53,6 +59,57 @@ namespace Obnevio.OfficePlugin.Connector
             }
         }
 
+        /// <summary>
+        /// The connector, signed in first when it is not; a cancelled sign-in ends the operation as
+        /// cancelled (BogusException, which the callers drop without a message).
+        /// </summary>
+        private IOPConnector SignedIn
+        {
+            get
+            {
+                if (!inner.Authenticated && !SignIn())
+                    throw new BogusException(Resources.Warning_Operation_Cancelled);
+                return inner;
+            }
+        }
+
+        /// <summary>
+        /// The stored sign-in first, then the dialog of the connector's kind: a Web Access repository
+        /// reached with a sharing key signs in again with it, else in the web client; a cloud
+        /// repository in the cloud sign-in, whose connector then stands behind the proxy; any other
+        /// with the user's stored sign-in (LogInDialog.BeforeLogin), else in the sign-in dialog.
+        /// </summary>
+        private bool SignIn()
+        {
+            RepositoryAdapter repository = inner.RepositoryAdapter;
+            if (repository.IsWeb && !string.IsNullOrEmpty(repository.SharingKey))
+            {
+                try
+                {
+                    inner.Login(repository.SharingKey);
+                    return true;
+                }
+                catch (Exception ex)
+                {
+                    EventLogger.LogWarning(ex.Message);
+                }
+                using (WebClientLoginDialog dialog = new WebClientLoginDialog(inner))
+                    return dialog.ShowDialog() == DialogResult.OK;
+            }
+            if (repository.IsCloud)
+            {
+                using (CloudLoginDialog dialog = new CloudLoginDialog(repository.CloudAccountId, repository.DefaultUserName, string.Empty, null))
+                {
+                    if (dialog.ShowDialog() != DialogResult.OK)
+                        return false;
+                    inner = dialog.Connector;
+                    return true;
+                }
+            }
+            using (LogInDialog dialog = new LogInDialog(inner))
+                return dialog.BeforeLogin() || dialog.ShowDialog() == DialogResult.OK;
+        }
+
         /// <summary>The connector the calls go to.</summary>
         public IOPConnector Connector
         {
@@ -81,7 +138,7 @@ namespace Obnevio.OfficePlugin.Connector
 
         public ObnevioCalendar Calendar
         {
-            get { return inner.Calendar; }
+            get { return SignedIn.Calendar; }
         }
 
         public IFieldValidator FieldValidator
@@ -107,37 +164,37 @@ namespace Obnevio.OfficePlugin.Connector
 
         public OPConnectorOptions GetOptions()
         {
-            return inner.GetOptions();
+            return SignedIn.GetOptions();
         }
 
         public ConnectorInfo GetConnectorInfo()
         {
-            return inner.GetConnectorInfo();
+            return SignedIn.GetConnectorInfo();
         }
 
         public bool IsReadOnly()
         {
-            return inner.IsReadOnly();
+            return SignedIn.IsReadOnly();
         }
 
         public bool HasPrivilege(CommonPrivileges priv)
         {
-            return inner.HasPrivilege(priv);
+            return SignedIn.HasPrivilege(priv);
         }
 
         public bool HasServerFeature(CommonServerFeature feature)
         {
-            return inner.HasServerFeature(feature);
+            return SignedIn.HasServerFeature(feature);
         }
 
         public bool IsAudited(CommonAuditClasses audit)
         {
-            return inner.IsAudited(audit);
+            return SignedIn.IsAudited(audit);
         }
 
         public bool HasFeatureRight(CommonFeatureRights right)
         {
-            return inner.HasFeatureRight(right);
+            return SignedIn.HasFeatureRight(right);
         }
 
         public bool IsConnectionAvailable()
@@ -167,337 +224,337 @@ namespace Obnevio.OfficePlugin.Connector
 
         public CommonEntry GetEntry(string path)
         {
-            return inner.GetEntry(path);
+            return SignedIn.GetEntry(path);
         }
 
         public CommonEntry GetEntry(int id)
         {
-            return inner.GetEntry(id);
+            return SignedIn.GetEntry(id);
         }
 
         public CommonDocumentVersion GetDocumentVersion(int id, int versionNumber)
         {
-            return inner.GetDocumentVersion(id, versionNumber);
+            return SignedIn.GetDocumentVersion(id, versionNumber);
         }
 
         public CommonDocumentVersionDifferences GetVersionDiff(int id, int version1, int version2)
         {
-            return inner.GetVersionDiff(id, version1, version2);
+            return SignedIn.GetVersionDiff(id, version1, version2);
         }
 
         public CommonMetadataValue GetEntryMetadata(int id)
         {
-            return inner.GetEntryMetadata(id);
+            return SignedIn.GetEntryMetadata(id);
         }
 
         public void SetEntryComment(int id, String comment)
         {
-            inner.SetEntryComment(id, comment);
+            SignedIn.SetEntryComment(id, comment);
         }
 
         public void SetEntryMetadata(int id, CommonMetadataValue metadata)
         {
-            inner.SetEntryMetadata(id, metadata);
+            SignedIn.SetEntryMetadata(id, metadata);
         }
 
         public CommonTemplate GetTemplateByName(string templateName)
         {
-            return inner.GetTemplateByName(templateName);
+            return SignedIn.GetTemplateByName(templateName);
         }
 
         public ICollection<CommonField> GetFieldsByName(params string[] fieldsName)
         {
-            return inner.GetFieldsByName(fieldsName);
+            return SignedIn.GetFieldsByName(fieldsName);
         }
 
         public ICollection<ObnevioTag> GetTagsByName(string[] tagsName)
         {
-            return inner.GetTagsByName(tagsName);
+            return SignedIn.GetTagsByName(tagsName);
         }
 
         public CommonTemplate GetFullTemplate(int templateId)
         {
-            return inner.GetFullTemplate(templateId);
+            return SignedIn.GetFullTemplate(templateId);
         }
 
         public IDictionary<int, IList<string>> GetFormFieldsNeedUpdate(int templateId, int updatedFieldId, bool firstLoadOrTemplateChange, IDictionary<String, Object[]> fieldValues, Object[] fieldValue)
         {
-            return inner.GetFormFieldsNeedUpdate(templateId, updatedFieldId, firstLoadOrTemplateChange, fieldValues, fieldValue);
+            return SignedIn.GetFormFieldsNeedUpdate(templateId, updatedFieldId, firstLoadOrTemplateChange, fieldValues, fieldValue);
         }
 
         public ICollection<CommonField> GetFields()
         {
-            return inner.GetFields();
+            return SignedIn.GetFields();
         }
 
         public ICollection<CommonTemplate> GetTemplates()
         {
-            return inner.GetTemplates();
+            return SignedIn.GetTemplates();
         }
 
         public ICollection<ObnevioTag> GetTags()
         {
-            return inner.GetTags();
+            return SignedIn.GetTags();
         }
 
         public CommonPLockData PersistentLock(int entryId, String comment)
         {
-            return inner.PersistentLock(entryId, comment);
+            return SignedIn.PersistentLock(entryId, comment);
         }
 
         public ObnevioTag CreateNewTag(string tagName, string tagDescription)
         {
-            return inner.CreateNewTag(tagName, tagDescription);
+            return SignedIn.CreateNewTag(tagName, tagDescription);
         }
 
         public void PersistentUnlock(int entryId, bool checkin)
         {
-            inner.PersistentUnlock(entryId, checkin);
+            SignedIn.PersistentUnlock(entryId, checkin);
         }
 
         public void Lock(int entryId)
         {
-            inner.Lock(entryId);
+            SignedIn.Lock(entryId);
         }
 
         public void Unlock(int entryId)
         {
-            inner.Unlock(entryId);
+            SignedIn.Unlock(entryId);
         }
 
         public void Checkout(int entryId)
         {
-            inner.Checkout(entryId);
+            SignedIn.Checkout(entryId);
         }
 
         public void PutUnderVersionControl(int entryId, CommonNewVersionOptions options)
         {
-            inner.PutUnderVersionControl(entryId, options);
+            SignedIn.PutUnderVersionControl(entryId, options);
         }
 
         public void Checkin(int entryId, CommonNewVersionOptions options)
         {
-            inner.Checkin(entryId, options);
+            SignedIn.Checkin(entryId, options);
         }
 
         public void UndoCheckout(int entryId)
         {
-            inner.UndoCheckout(entryId);
+            SignedIn.UndoCheckout(entryId);
         }
 
         public void RevertToVersion(int entryId, int version)
         {
-            inner.RevertToVersion(entryId, version);
+            SignedIn.RevertToVersion(entryId, version);
         }
 
         public void DeleteVersion(int entryId, int version)
         {
-            inner.DeleteVersion(entryId, version);
+            SignedIn.DeleteVersion(entryId, version);
         }
 
         public CommonEntry CreateEntry(CommonEntry entry, CommonCreateEntryOptions options)
         {
-            return inner.CreateEntry(entry, options);
+            return SignedIn.CreateEntry(entry, options);
         }
 
         public CommonEntry CopyEntry(String origPath, String destPath, String newName, CommonCreateEntryOptions options)
         {
-            return inner.CopyEntry(origPath, destPath, newName, options);
+            return SignedIn.CopyEntry(origPath, destPath, newName, options);
         }
 
         public CommonEntry MoveEntryTo(String origPath, String destPath, String newName, CommonCreateEntryOptions options)
         {
-            return inner.MoveEntryTo(origPath, destPath, newName, options);
+            return SignedIn.MoveEntryTo(origPath, destPath, newName, options);
         }
 
         public void DeleteEntry(int entryId)
         {
-            inner.DeleteEntry(entryId);
+            SignedIn.DeleteEntry(entryId);
         }
 
         public void CreateEntryLink(Int32 importedEntryId, Int32 existEntryId, Int32 linkId, Boolean isSource)
         {
-            inner.CreateEntryLink(importedEntryId, existEntryId, linkId, isSource);
+            SignedIn.CreateEntryLink(importedEntryId, existEntryId, linkId, isSource);
         }
 
         public CommonEntrySecurity GetEntrySecurity(int entryId)
         {
-            return inner.GetEntrySecurity(entryId);
+            return SignedIn.GetEntrySecurity(entryId);
         }
 
         public void UpdateEntryClassificationLevel(int entryId, int clsLevel)
         {
-            inner.UpdateEntryClassificationLevel(entryId, clsLevel);
+            SignedIn.UpdateEntryClassificationLevel(entryId, clsLevel);
         }
 
         public void UpdateDocumentVersion(Int32 entryId, int version, CommonVersionDetails details)
         {
-            inner.UpdateDocumentVersion(entryId, version, details);
+            SignedIn.UpdateDocumentVersion(entryId, version, details);
         }
 
         public void ImportEdoc(Int32 entryId, CommonElectFile efile)
         {
-            inner.ImportEdoc(entryId, efile);
+            SignedIn.ImportEdoc(entryId, efile);
         }
 
         public void ImportDocument(int entryId, ImportFileType fileType, String filePath)
         {
-            inner.ImportDocument(entryId, fileType, filePath);
+            SignedIn.ImportDocument(entryId, fileType, filePath);
         }
 
         public bool ImportPDF(Int32 entryId, String pdfFile, CommonPDFImportOptions pdfOpts, LFSOWrapper.PDFImportExceptionHandler exceptionCallback)
         {
-            return inner.ImportPDF(entryId, pdfFile, pdfOpts, exceptionCallback);
+            return SignedIn.ImportPDF(entryId, pdfFile, pdfOpts, exceptionCallback);
         }
 
         public void TextEtraction(Int32 entryId, String electFilePath, String txtFilePath)
         {
-            inner.TextEtraction(entryId, electFilePath, txtFilePath);
+            SignedIn.TextEtraction(entryId, electFilePath, txtFilePath);
         }
 
         public void DoOCR(Int32 entryId, String tempFolder)
         {
-            inner.DoOCR(entryId, tempFolder);
+            SignedIn.DoOCR(entryId, tempFolder);
         }
 
         public void IndexDocument(int entryId)
         {
-            inner.IndexDocument(entryId);
+            SignedIn.IndexDocument(entryId);
         }
 
         public string ExportEdoc(int entryId, string filePath)
         {
-            return inner.ExportEdoc(entryId, filePath);
+            return SignedIn.ExportEdoc(entryId, filePath);
         }
 
         public String ExportEdoc(Int32 entryId, ExportDocFormat format, CommonAuditReason reason, String filePath)
         {
-            return inner.ExportEdoc(entryId, format, reason, filePath);
+            return SignedIn.ExportEdoc(entryId, format, reason, filePath);
         }
 
         public void ExportDocumentVersion(int entryId, int version, string filePath)
         {
-            inner.ExportDocumentVersion(entryId, version, filePath);
+            SignedIn.ExportDocumentVersion(entryId, version, filePath);
         }
 
         public void ExportDocumentVersion(Int32 entryId, int version, CommonAuditReason reason, String filePath)
         {
-            inner.ExportDocumentVersion(entryId, version, reason, filePath);
+            SignedIn.ExportDocumentVersion(entryId, version, reason, filePath);
         }
 
         public void RefreshEntry(int entryId)
         {
-            inner.RefreshEntry(entryId);
+            SignedIn.RefreshEntry(entryId);
         }
 
         public void UnsetMonitoredFlag(Int32 entryId)
         {
-            inner.UnsetMonitoredFlag(entryId);
+            SignedIn.UnsetMonitoredFlag(entryId);
         }
 
         public void DisposeEntry(Int32 entryId)
         {
-            inner.DisposeEntry(entryId);
+            SignedIn.DisposeEntry(entryId);
         }
 
         public String GetSuggestedName(String folderPath, String docName)
         {
-            return inner.GetSuggestedName(folderPath, docName);
+            return SignedIn.GetSuggestedName(folderPath, docName);
         }
 
         public String GetSuggestedNameById(Int32 folderId, String docName)
         {
-            return inner.GetSuggestedNameById(folderId, docName);
+            return SignedIn.GetSuggestedNameById(folderId, docName);
         }
 
         public byte[] GetManifestData(Int32 entryId)
         {
-            return inner.GetManifestData(entryId);
+            return SignedIn.GetManifestData(entryId);
         }
 
         public void SignDocument(CommonDocSigArguments signature)
         {
-            inner.SignDocument(signature);
+            SignedIn.SignDocument(signature);
         }
 
         public void SignDocumentEx(CommonDocSigArguments signature)
         {
-            inner.SignDocumentEx(signature);
+            SignedIn.SignDocumentEx(signature);
         }
 
         public CommonDocSigArguments GetManifest(CommonDocSigArguments sigArgs)
         {
-            return inner.GetManifest(sigArgs);
+            return SignedIn.GetManifest(sigArgs);
         }
 
         public CommonSigDeleteResult[] DeleteSignatures(Int32 entryId, Int32[] sigIDs, Boolean invalidateCounterSigs)
         {
-            return inner.DeleteSignatures(entryId, sigIDs, invalidateCounterSigs);
+            return SignedIn.DeleteSignatures(entryId, sigIDs, invalidateCounterSigs);
         }
 
         public CommonSigVerificationResult[] VerifySignatures(Int32 docId, Int32[] sigIDs, Boolean compareToLatestVersion)
         {
-            return inner.VerifySignatures(docId, sigIDs, compareToLatestVersion);
+            return SignedIn.VerifySignatures(docId, sigIDs, compareToLatestVersion);
         }
 
         public ICollection<CommonDocumentSignature> GetSignatures(Int32 entryId)
         {
-            return inner.GetSignatures(entryId);
+            return SignedIn.GetSignatures(entryId);
         }
 
         public ICollection<CommonVolume> GetWritableVolumes()
         {
-            return inner.GetWritableVolumes();
+            return SignedIn.GetWritableVolumes();
         }
 
         public ICollection<CommonClassificationLevel> GetClassificationLevels()
         {
-            return inner.GetClassificationLevels();
+            return SignedIn.GetClassificationLevels();
         }
 
         public ICollection<CommonAuditReason> GetAuditReasons()
         {
-            return inner.GetAuditReasons();
+            return SignedIn.GetAuditReasons();
         }
 
         public ICollection<CommonEntryItem> GetEntryListing(Int32 entryId, params String[] columns)
         {
-            return inner.GetEntryListing(entryId, columns);
+            return SignedIn.GetEntryListing(entryId, columns);
         }
 
         public ICollection<CommonEntryItem> GetSearchListing(String term, String[] columns)
         {
-            return inner.GetSearchListing(term, columns);
+            return SignedIn.GetSearchListing(term, columns);
         }
 
         public ICollection<CommonEntryItem> GetUserAreaListing(String userAreaName, String[] columns)
         {
-            return inner.GetUserAreaListing(userAreaName, columns);
+            return SignedIn.GetUserAreaListing(userAreaName, columns);
         }
 
         public CommonEntryItem GetSingleEntry(Int32 entryId, params String[] columns)
         {
-            return inner.GetSingleEntry(entryId, columns);
+            return SignedIn.GetSingleEntry(entryId, columns);
         }
 
         public CommonTrusteeAttribute GetTrusteeAttributes()
         {
-            return inner.GetTrusteeAttributes();
+            return SignedIn.GetTrusteeAttributes();
         }
 
         public CommonVersionHistory GetVersionHistory(Int32 entryId)
         {
-            return inner.GetVersionHistory(entryId);
+            return SignedIn.GetVersionHistory(entryId);
         }
 
         public ICollection<CommonEntryLink> GetEntryLinks(Int32 entryId)
         {
-            return inner.GetEntryLinks(entryId);
+            return SignedIn.GetEntryLinks(entryId);
         }
 
         public ICollection<CommonDocumentLinkGroup> GetGroupedVersions(Int32 entryId)
         {
-            return inner.GetGroupedVersions(entryId);
+            return SignedIn.GetGroupedVersions(entryId);
         }
         public void Dispose()
         {
