@@ -66,11 +66,11 @@ namespace Obnevio.OfficePlugin
         #region Overrides of base class
 
         /// <summary>
-        /// The add-in only loads when OfficeUtil reports Office 2013.
+        /// The add-in only loads when OfficeUtil reports Office 2013 or later.
         /// </summary>
         protected override bool PreConditionCheck()
         {
-            return Operation.Utility.OfficeUtil.IsOffice2013();
+            return Operation.Utility.OfficeUtil.IsOffice2013() || Operation.Utility.OfficeUtil.IsOfficeLatestOrHigher();
         }
 
         protected override void Startup(object application)

@@ -33,7 +33,7 @@ namespace Obnevio.OfficePlugin
 
         protected override bool PreConditionCheck()
         {
-            return Operation.Utility.OfficeUtil.IsOffice2013();
+            return Operation.Utility.OfficeUtil.IsOffice2013() || Operation.Utility.OfficeUtil.IsOfficeLatestOrHigher();
         }
 
         protected override void Startup(object application)

@@ -6,11 +6,14 @@
  * ClientMessage of type _SWF_PostMessageAtom carrying hwnd, msg, wParam, lParam), so it reaches the form's WndProc;
  * it returns 0 without waiting for the message to be handled. For WM_COPYDATA the structure and its text are copied
  * into a shared memory area that every process loading this library maps at the same address, so the lParam handed
- * over points at them in the receiving process too. Built against libX11.so.6 without its headers: the few Xlib
- * types used are declared here. */
+ * over points at them in the receiving process too. SetWinEventHook/UnhookWinEvent serve the window event hook of the
+ * Outlook add-in (027 WindowEventHook, mapped by Obnevio.Outlook2019Plugin.dll.config): X11 has no WinEvents, so a
+ * hook is a handle of its own that no event reaches, released by UnhookWinEvent. Built against libX11.so.6 without
+ * its headers: the few Xlib types used are declared here. */
 #include <fcntl.h>
 #include <stdint.h>
 #include <stdio.h>
+#include <stdlib.h>
 #include <string.h>
 #include <sys/mman.h>
 #include <unistd.h>
@@ -184,4 +187,28 @@ intptr_t SendMessage(void *hWnd, int msg, intptr_t wParam, intptr_t lParam)
     XSetErrorHandler(previous);
     XCloseDisplay(display);
     return 0;
+}
+
+typedef void (*WinEventProc)(void *hook, unsigned eventType, void *hWnd, int idObject, int idChild, unsigned thread, unsigned time);
+typedef struct { unsigned eventMin, eventMax; WinEventProc proc; unsigned idProcess, idThread; } WinEventHook;
+
+void *SetWinEventHook(unsigned eventMin, unsigned eventMax, void *module, WinEventProc proc, unsigned idProcess, unsigned idThread, unsigned flags)
+{
+    WinEventHook *hook;
+    if (!proc || eventMin > eventMax || !(hook = malloc(sizeof *hook)))
+        return 0;
+    hook->eventMin = eventMin;
+    hook->eventMax = eventMax;
+    hook->proc = proc;
+    hook->idProcess = idProcess;
+    hook->idThread = idThread;
+    return hook;
+}
+
+int UnhookWinEvent(void *hook)
+{
+    if (!hook)
+        return 0;
+    free(hook);
+    return 1;
 }
