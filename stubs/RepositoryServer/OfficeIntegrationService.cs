@@ -52,7 +52,7 @@ namespace RepositoryServer
             XElement result;
             try
             {
-                bool logIn = operation == "Authenticate" || operation == "Login" || operation == "LoginEx";
+                bool logIn = operation == "Authenticate" || operation == "Login" || operation == "LoginEx" || operation == "RetrieveRepositories";
                 if (!logIn)
                     c.Session = FindSession(c);
                 if (!logIn && c.Session == null)
@@ -79,6 +79,9 @@ namespace RepositoryServer
                 case "Login":
                 case "LoginEx":
                     return Login(c, Arg(call, "repositoryName"), Arg(call, "userName"), Arg(call, "password"));
+                case "RetrieveRepositories":
+                    // Asked before signing in (the add-in's server check): the store's repository.
+                    return Success(new XElement(Ns + "Result", new XElement(Ns + "string", Program.RepositoryName)));
                 case "Lock":
                     Entries.TempLockForService(c, Document(call, "entryId", false));
                     return Success();
