@@ -224,7 +224,9 @@ namespace Obnevio.OfficePlugin.Connector.LFSOWrapper
         Folder = IsFolder, Shortcut = IsShortcut, CheckedOut = IsCheckedOut,
         EF_CHECKEDOUT = IsCheckedOut, EF_CHECKEDOUT_BY_ME = IsCheckedOutByMe, EF_VERSIONED = IsVersioned, EF_SHORTCUT = IsShortcut,
         Valid = 2048, EF_EXIST = Valid, Template = 4096, EF_TEMPLATE = Template, CheckedOutForEdit = 8192, Annotate = 16384,
-        SavedSearch = 32768, SearchFolder = 65536, VolumeView = 131072, CFr = 262144, CFg = 524288, CFl = 1048576,
+        SavedSearch = 32768, SearchFolder = 65536, VolumeView = 131072,
+        // the connectors' lazy root folder is CFr | CFg | CFl: a root, a folder, and one flag more
+        CFr = IsRoot, CFg = IsFolder, CFl = 1048576,
         EF_BROKENSHORTCUT = 2097152, EF_CABFOLDER = 4194304, EF_CABRECORD = 8388608, EF_ENCRYPTED = 16777216
     }
 
