@@ -435,7 +435,7 @@ namespace Obnevio.RepositoryAccess
         {
             get
             {
-                return this.lfOwnerSid.ToSid();
+                return this.LFOwnerSid.ToSid();
             }
             set
             {
