@@ -2,7 +2,8 @@
 // field values (PROPFIND, PROPPATCH), creating folders, documents and shortcuts (MKCOL, PUT,
 // LOCK, XMKLINK on a new path), delete, move/rename, copy, temporary and persistent locks, tags
 // of an entry, the electronic file and pages (GET, PUT, POST ?op=insertpg, XDELPAGE) and
-// versions (VERSION-CONTROL, CHECKOUT, CHECKIN, UNCHECKOUT, UPDATE, version history).
+// versions (VERSION-CONTROL, CHECKOUT, CHECKIN, UNCHECKOUT, UPDATE, version history), and the free
+// name for a new child (GET ?op=namesuggestion on the path it would have).
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -37,6 +38,11 @@ namespace RepositoryServer
                     return;
                 case "GET":
                     // "?vgroupid=0" asks for the document's version group; the stand-in keeps none.
+                    if (c.Query["op"] == "namesuggestion")
+                    {
+                        NameSuggestion(c, Store.Get(entry.ParentId), entry.Name);
+                        return;
+                    }
                     if (c.Query["vgroupid"] != null)
                     {
                         c.SendXml(200, new XElement(Ns.Cr + "vgroup", Ns.Declarations(), new XElement(Ns.Cr + "vgroupid", 0)));
@@ -97,9 +103,21 @@ namespace RepositoryServer
             throw new ServerError(405, ServerError.InvalidArgument, "Method not served on the entry collection: " + c.Method);
         }
 
+        /// <summary>The name a new child of the folder would get: the name itself while it is free, else the next free numbered one.</summary>
+        private static void NameSuggestion(Context c, Entry folder, string name)
+        {
+            c.SendXml(200, new XElement(Ns.Cr + "name", Ns.Declarations(), Store.FreeName(folder.Id, name)));
+        }
+
         /// <summary>A request on a path where no entry is: creation, else not found.</summary>
         public static void HandleMissingPath(Context c, List<string> names)
         {
+            Entry folder = names.Count > 0 ? Store.Resolve(names.Take(names.Count - 1).ToList()) : null;
+            if (c.Method == "GET" && c.Query["op"] == "namesuggestion" && folder != null && folder.Type == 1)
+            {
+                NameSuggestion(c, folder, names[names.Count - 1]);
+                return;
+            }
             bool create = c.Header("X-LF-CreateEntry") != null && (c.Method == "PUT" || c.Method == "MKCOL" || c.Method == "LOCK");
             if (!create && c.Method != "XMKLINK")
                 throw new ServerError(404, ServerError.NotFound, "No entry at /" + string.Join("/", names));
