@@ -102,15 +102,16 @@ namespace OfficeLauncherBridge.Tests
         }
 
         [Theory]
-        [InlineData("PowerPoint", "Slides.pptx")]
-        [InlineData("Outlook", "Mail.txt")]
-        public void The2013PluginsDeclineOffice2016AndLater(string application, string document)
+        [InlineData("PowerPoint", "Slides.pptx", "saveToLFButton getLabel: Save as New Document")]
+        [InlineData("Outlook", "Mail.txt", "saveToLFButton getLabel: Save to Obnevio")]
+        public void PowerPointAndOutlookLoadTheirPluginsOnOffice2016AndLater(string application, string document, string control)
         {
-            // The only PowerPoint and Outlook entries are the 2013 ones: their precondition wants Office 15, the bridge loads plug-ins on 16 and later.
+            // The PowerPoint and Outlook entries are the 2013 ones, which take Office 2013 or later; the bridge loads plug-ins on 16 and later.
             string output = RunOffice(application, document, "Title");
 
-            Assert.Contains("connected: OfficeLauncherBridge.Bridge in", output);
-            Assert.Contains("ribbon: 0 characters", output);
+            Assert.DoesNotContain("ribbon: 0 characters", output);
+            Assert.Contains(control, output);
+            Assert.Contains("disconnected", output);
         }
 
         private sealed class Host
