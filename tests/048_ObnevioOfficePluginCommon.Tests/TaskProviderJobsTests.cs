@@ -9,6 +9,7 @@ using Obnevio.OfficePlugin.Connector;
 using Obnevio.OfficePlugin.Connector.LFSOWrapper;
 using Obnevio.WebAccess.ClientLib;
 using Obnevio.OfficePlugin.Connector.Tests;
+using Obnevio.OfficePlugin.UI;
 using Xunit;
 
 namespace Obnevio.OfficePlugin.Common.Tests
@@ -44,8 +45,13 @@ namespace Obnevio.OfficePlugin.Common.Tests
             return true;
         }
 
+        /// <summary>The version comment is asked in the add-in's own dialog.</summary>
+        public bool CommentInDialog;
+
         protected override bool AskVersionComment(DocIdentity docId, SaveAsVersionArgs args, bool initialVersion)
         {
+            if (CommentInDialog)
+                return base.AskVersionComment(docId, args, initialVersion);
             args.Comment = initialVersion ? "first" : "edited";
             return true;
         }
@@ -146,6 +152,38 @@ namespace Obnevio.OfficePlugin.Common.Tests
             Assert.False(provider.Connector.GetEntrySecurity(id).IsCheckOutByMe);
             Assert.Equal("second", Export(provider.Connector, id));
             Assert.True(provider.Connector.GetVersionHistory(id).Versions.Count >= 2);
+        }
+
+        [Fact]
+        public void CheckIn_TakesTheVersionCommentTypedInItsDialog()
+        {
+            string document;
+            AnsweringTaskProvider provider = CreateProvider(out document);
+            DocIdentity docId = provider.OpenOfficeDoc(null, document, false);
+            provider.SaveAsNewLFDoc(docId, document, TextTypes);
+            int id = FindDocument(provider).Id;
+            provider.SaveAsNewLFVersion(docId);
+            provider.CheckOutOfficeDoc(docId, document);
+            File.WriteAllText(document, "second");
+            provider.AfterSave(docId, document, TextTypes);
+            provider.CommentInDialog = true;
+
+            using (System.Windows.Forms.Timer timer = new System.Windows.Forms.Timer { Interval = 100 })
+            {
+                timer.Tick += delegate
+                {
+                    foreach (VersioningCommentDialog dialog in System.Windows.Forms.Application.OpenForms.OfType<VersioningCommentDialog>().ToList())
+                    {
+                        dialog.Controls.Find("uxCommentValue", true).Single().Text = "typed in the dialog";
+                        ((System.Windows.Forms.Button)dialog.Controls.Find("uxOK", true).Single()).PerformClick();
+                    }
+                };
+                timer.Start();
+                provider.CheckInOfficeDoc(docId, document, TextTypes);
+            }
+
+            Assert.False(provider.Connector.GetEntrySecurity(id).IsCheckOutByMe);
+            Assert.Contains(provider.Connector.GetVersionHistory(id).Versions, v => v.Comment == "typed in the dialog");
         }
 
         [Fact]
