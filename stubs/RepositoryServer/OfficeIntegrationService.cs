@@ -68,8 +68,9 @@ namespace RepositoryServer
             XElement result;
             try
             {
-                // The import token authorises the import operations, which need no session.
-                bool logIn = operation == "Authenticate" || operation == "Login" || operation == "LoginEx"
+                // The import token authorises the import operations, which need no session; the
+                // repositories are listed before sign-in.
+                bool logIn = operation == "Authenticate" || operation == "Login" || operation == "LoginEx" || operation == "RetrieveRepositories"
                     || operation == "ImportFile" || operation == "RefreshImportFileStatus" || operation == "CancelImport";
                 if (!logIn)
                     c.Session = FindSession(c);
@@ -97,6 +98,9 @@ namespace RepositoryServer
                 case "Login":
                 case "LoginEx":
                     return Login(c, Arg(call, "repositoryName"), Arg(call, "userName"), Arg(call, "password"));
+                case "RetrieveRepositories":
+                    // Asked before signing in (the add-in's server check): the store's repository.
+                    return Success(new XElement(Ns + "Result", new XElement(Ns + "string", Program.RepositoryName)));
                 case "Lock":
                     Entries.TempLockForService(c, Document(call, "entryId", false));
                     return Success();
