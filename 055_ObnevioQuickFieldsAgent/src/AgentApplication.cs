@@ -108,11 +108,13 @@ namespace Obnevio.QuickFields.Agent
 
         /// <summary>
         /// Loads the settings (writing them on first start), sets up logging and processors, and checks the licence.
+        /// Console mode passes no args and logs to the console; the service passes its start arguments and logs to
+        /// the event log (Environment.UserInteractive can't tell them apart: Mono always has it false).
         /// </summary>
         public void Initialize(object args)
         {
             AgentLogger.ClearLoggers();
-            AgentLogger.AddLogger(Environment.UserInteractive ? (IAgentLogger)new ConsoleLogger() : new EventLogLogger());
+            AgentLogger.AddLogger(args == null ? (IAgentLogger)new ConsoleLogger() : new EventLogLogger());
             AgentLogger.AddLogger(new ErrorsDirectoryLogger());
 
             this.currentSettings = Runtime.SettingsProvider.Load();

@@ -143,6 +143,22 @@ namespace QuickFieldsAgentTests
         }
 
         [Fact]
+        public void UploadedSessionFileIsImported()
+        {
+            // The head of a session file as Quick Fields writes it; the agent reads its name, description and id.
+            byte[] session = System.Text.Encoding.UTF8.GetBytes("<Session><Name>Receipts</Name><RemoteId>0</RemoteId><Description>Shop receipts</Description><SessionId>5f0c2d1e-0000-4000-8000-000000000001</SessionId></Session>");
+            string transferId = this.agent.Client.OpenSessionImportStream("Receipts", null, session.Length);
+            this.agent.Client.SetCurrentImportStream(transferId, false);
+            this.agent.Client.ImportSession(new MemoryStream(session));
+            SessionReference imported = this.agent.Client.CloseSessionImportStream(transferId);
+
+            Assert.Equal("Shop receipts", imported.SessionDescription);
+            SessionReference listed = this.agent.Client.GetSessionReference("Receipts");
+            Assert.Equal(Path.Combine(this.agent.DataDirectory, "TemporarySessions", transferId + ".qfx"), listed.SessionFilePath);
+            Assert.True(listed.ImportedSession);
+        }
+
+        [Fact]
         public void SettingsAreReadAndChanged()
         {
             GenericTransfer transfer = this.agent.Client.BeginTransferringItems(ItemTransferCategory.Settings, null, null);
@@ -221,6 +237,8 @@ namespace QuickFieldsAgentTests
                 string output = console.StandardOutput.ReadToEnd();
                 Assert.True(console.WaitForExit(30000));
                 Assert.Contains("Welcome to Quick Fields Agent Console Mode", output);
+                // the agent's log: its licence check's finding
+                Assert.Contains("Service is not licensed. NotLicensed", output);
                 Assert.Matches(@"Morning\s+\S+.*07:45:00\s+Never", output.Replace("\r", string.Empty));
                 Assert.Contains("9. Continue", output);
             }

@@ -867,8 +867,7 @@ namespace Obnevio.QuickFields.Agent.Services
 
       // OperationContext.Current must exist, so this is only callable inside a service operation.
       // An anonymous caller stores no user name.
-      if (System.ServiceModel.OperationContext.Current.ServiceSecurityContext.PrimaryIdentity != null)
-        importTransaction.UserName = System.ServiceModel.OperationContext.Current.ServiceSecurityContext.PrimaryIdentity.Name;
+      importTransaction.UserName = AgentService.CallerName;
 
       transactionLock.EnterWriteLock();
       try
@@ -909,9 +908,9 @@ namespace Obnevio.QuickFields.Agent.Services
         }
 
         // With no identity on the call, only the session check applies.
-        if (System.ServiceModel.OperationContext.Current.ServiceSecurityContext.PrimaryIdentity != null)
+        string userName = AgentService.CallerName;
+        if (userName != null)
         {
-          string userName = System.ServiceModel.OperationContext.Current.ServiceSecurityContext.PrimaryIdentity.Name;
           if (userName != importHelper.UserName)
           {
             string reason = string.Format("{0} != {1}", userName, importHelper.UserName);

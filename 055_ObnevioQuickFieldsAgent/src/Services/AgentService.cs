@@ -37,6 +37,21 @@ namespace Obnevio.QuickFields.Agent.Services
             get { return this.sessionId; }
         }
 
+        /// <summary>
+        /// The name of the caller's identity, or null when the call carries none. Read from the message's security
+        /// property: Mono's OperationContext.ServiceSecurityContext throws when the binding has no security.
+        /// </summary>
+        internal static string CallerName
+        {
+            get
+            {
+                System.ServiceModel.Security.SecurityMessageProperty security = OperationContext.Current.IncomingMessageProperties.Security;
+                if (security == null || security.ServiceSecurityContext == null || security.ServiceSecurityContext.PrimaryIdentity == null)
+                    return null;
+                return security.ServiceSecurityContext.PrimaryIdentity.Name;
+            }
+        }
+
         internal Stream CurrentImportStream
         {
             get { return this.currentImportStream; }

@@ -59,8 +59,7 @@ namespace Obnevio.QuickFields.Agent.Services
 		{
 			SessionReferenceImportTransaction transaction = new SessionReferenceImportTransaction (service);
 			transaction.serviceSessionId = service.SessionId;
-			if (OperationContext.Current.ServiceSecurityContext.PrimaryIdentity != null)
-				transaction.username = OperationContext.Current.ServiceSecurityContext.PrimaryIdentity.Name;
+			transaction.username = AgentService.CallerName;
 			transactionLock.EnterWriteLock ();
 			try {
 				transactions[transaction.transactionId] = transaction;
@@ -86,8 +85,8 @@ namespace Obnevio.QuickFields.Agent.Services
 					throw ServiceFault.Generate (ServiceFaultCode.TransactionAccessDenied1, value, null);
 				}
 				// make sure that the user doing the retrieval matches the one creating the transaction
-				if (OperationContext.Current.ServiceSecurityContext.PrimaryIdentity != null) {
-					string name = OperationContext.Current.ServiceSecurityContext.PrimaryIdentity.Name;
+				string name = AgentService.CallerName;
+				if (name != null) {
 					if (name != transaction.username) {
 						string value = string.Format ("{0} != {1}", name, transaction.username);
 						throw ServiceFault.Generate (ServiceFaultCode.TransactionAccessDenied2, value, null);
