@@ -25,15 +25,23 @@ namespace AgentConsoleTests
             typeof(ScopeNode).GetMethod("DoExpand", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(node, new[] { status });
         }
 
+        /// <summary>Runs the node's action with the given id from the console's actions pane (node or view actions).</summary>
+        static void RunAction(ConsoleWindow console, ScopeNode node, string actionId)
+        {
+            MmcListView view = console.ShowNode(node);
+            console.RunAction(node.ActionsPaneItems.Concat(view.ActionsPaneItems).OfType<SyncAction>().Single(a => (string)a.Tag == actionId));
+        }
+
         /// <summary>
-        /// Plays MMC with the agent (055, built beside this repository's tests) running as its service: adds a
-        /// schedule through the console's own proxy contract, then loads the snap-in in the console stand-in,
-        /// expands its root (the agents of its config file) and the local agent, and opens the schedules view,
-        /// which lists the schedule read from the agent. The console reports the agent's startup fault (no Quick
-        /// Fields to check the licence with) in its error dialog.
+        /// Plays MMC and its user with the agent (055, built beside this repository's tests) running as its service:
+        /// loads the snap-in in the console stand-in, expands its root (the agents of its config file) and the local
+        /// agent, imports a session file under the session references node (the import dialog filled in as a user
+        /// does), adds a daily schedule on it under the schedules node, and opens the settings dialog, which lists
+        /// the agent's languages. The console reports the agent's startup fault (no Quick Fields to check the licence
+        /// with) in its error dialog.
         /// </summary>
         [Fact]
-        public void SnapInShowsTheSchedulesOfTheLocalAgent()
+        public void SnapInImportsASessionSchedulesItAndShowsTheLanguages()
         {
             string testFolder = Path.GetDirectoryName(typeof(SnapInTests).Assembly.Location);
             string agentFolder = Path.GetFullPath(Path.Combine(testFolder, "../../../../055_ObnevioQuickFieldsAgent/bin/Debug"));
@@ -42,35 +50,63 @@ namespace AgentConsoleTests
             {
                 Directory.Delete(data, true);
             }
+            // the head of a session file as Quick Fields writes it: the agent reads its name, description and id
+            string sessionFile = Path.Combine(testFolder, "Invoices.qfx");
+            File.WriteAllText(sessionFile, "<Session><Name>Invoice capture</Name><RemoteId>0</RemoteId><Description>Supplier invoices</Description><SessionId>a03e50e3-7b7c-4a14-8bed-e4822f99300b</SessionId></Session>");
             Process agent = Process.Start(new ProcessStartInfo("mono-service", "--debug -d:. -l:console-test.lock QuickFieldsAgent.exe") { WorkingDirectory = agentFolder, UseShellExecute = false });
             try
             {
-                NetTcpBinding binding = new NetTcpBinding(SecurityMode.None);
-                IAgentService client = null;
-                for (DateTime giveUp = DateTime.UtcNow.AddSeconds(60); client == null; System.Threading.Thread.Sleep(500))
+                for (DateTime giveUp = DateTime.UtcNow.AddSeconds(60); ; System.Threading.Thread.Sleep(500))
                 {
                     try
                     {
-                        client = new ChannelFactory<IAgentService>(binding, new EndpointAddress("net.tcp://localhost:8090/QuickFieldsAgent8Service")).CreateChannel();
+                        // Mono's channel connects when it is made: it fails until the agent listens.
+                        IAgentService probe = new ChannelFactory<IAgentService>(new NetTcpBinding(SecurityMode.None), new EndpointAddress("net.tcp://localhost:8090/QuickFieldsAgent8Service")).CreateChannel();
+                        probe.Connect(null);
+                        ((ICommunicationObject)probe).Close();
+                        break;
                     }
                     catch (Exception) when (DateTime.UtcNow < giveUp)
                     {
                     }
                 }
                 DateTime start = DateTime.Today.AddDays(1).AddHours(6);
-                DailyTrigger trigger = new DailyTrigger { type = TriggerType.RunDaily, daysInterval = 1, beginYear = start.Year, beginMonth = start.Month, beginDay = start.Day, startHour = 6, startMinute = 0, endYear = -1, endMonth = -1, endDay = -1, endHour = -1, endMinute = -1, duration = -1, interval = -1 };
-                CurrentScheduleSnapshot added = client.AddSchedule(new Schedule { name = "Invoices", sessionReferenceName = "Invoices", trigger = trigger });
-                Assert.Equal(start.ToUniversalTime(), added.nextRun.Value.ToUniversalTime());
 
-                // Plays the user: closes each error dialog the console shows, noting its message.
+                // Plays the user: fills in each dialog the console shows, and closes its error dialogs, noting their message.
                 System.Collections.Generic.List<string> errors = new System.Collections.Generic.List<string>();
+                string[] languages = null;
                 System.Windows.Forms.Timer user = new System.Windows.Forms.Timer { Interval = 200 };
                 user.Tick += (s, e) =>
                 {
-                    foreach (Obnevio.QuickFields.Agent.UI.ShortErrorDialog dialog in System.Windows.Forms.Application.OpenForms.OfType<Obnevio.QuickFields.Agent.UI.ShortErrorDialog>().ToList())
+                    foreach (System.Windows.Forms.Form dialog in System.Windows.Forms.Application.OpenForms.Cast<System.Windows.Forms.Form>().Where(f => f.Modal && f.Visible).ToList())
                     {
-                        errors.Add(dialog.Controls.Find("uxTitleMessage", true).Single().Text);
-                        dialog.Close();
+                        if (dialog is Obnevio.QuickFields.Agent.UI.ShortErrorDialog)
+                        {
+                            errors.Add(dialog.Controls.Find("uxTitleMessage", true).Single().Text);
+                            dialog.Close();
+                        }
+                        else if (dialog is Obnevio.QuickFields.Agent.UI.ImportSessionDialog)
+                        {
+                            // the reference's name, then the session's path; leaving the path box reads the session
+                            dialog.Controls.Find("uxReferenceName", true).Single().Text = "Invoices";
+                            System.Windows.Forms.Control path = dialog.Controls.Find("uxUNCSessionPath", true).Single();
+                            path.Focus();
+                            path.Text = sessionFile;
+                            System.Windows.Forms.Button ok = (System.Windows.Forms.Button)dialog.Controls.Find("uxOK", true).Single();
+                            ok.Focus();
+                            ok.PerformClick();
+                        }
+                        else if (dialog.GetType().Name == "AddScheduleDialog")
+                        {
+                            dialog.Controls.OfType<System.Windows.Forms.TextBox>().First().Text = "Nightly";
+                            dialog.Controls.OfType<System.Windows.Forms.DateTimePicker>().Single().Value = start;
+                            ((System.Windows.Forms.Button)dialog.AcceptButton).PerformClick();
+                        }
+                        else if (dialog is Obnevio.QuickFields.Agent.UI.AgentSettingsDialog)
+                        {
+                            languages = ((System.Windows.Forms.ComboBox)dialog.Controls.Find("uxLanguageChoices", true).Single()).Items.Cast<object>().Select(i => i.ToString()).ToArray();
+                            dialog.Close();
+                        }
                     }
                 };
                 user.Start();
@@ -84,9 +120,19 @@ namespace AgentConsoleTests
                     Expand(localAgent);
                     ScopeNode schedules = localAgent.Children.Cast<ScopeNode>().First();
                     Expand(schedules);
-                    MmcListView view = console.ShowNode(schedules);
+                    ScopeNode sessions = schedules.Children.Cast<ScopeNode>().Single();
 
-                    Assert.Equal("Invoices", view.ResultNodes.Cast<ResultNode>().Single().DisplayName);
+                    RunAction(console, sessions, "AddReference");
+                    ResultNode imported = console.CurrentView.ResultNodes.Cast<ResultNode>().Single();
+                    Assert.Equal(new[] { "Invoices", "Invoice capture", "Supplier invoices", sessionFile }, new[] { imported.DisplayName }.Concat(imported.SubItemDisplayNames.Cast<string>().Take(3)));
+
+                    RunAction(console, schedules, "AddSchedule");
+                    CurrentScheduleSnapshot scheduled = (CurrentScheduleSnapshot)console.CurrentView.ResultNodes.Cast<ResultNode>().Single(n => n.DisplayName == "Nightly").Tag;
+                    Assert.Equal(start.ToUniversalTime(), scheduled.nextRun.Value.ToUniversalTime());
+
+                    RunAction(console, localAgent.Children.Cast<ScopeNode>().Single(n => n.GetType().Name == "SettingsNode"), "ModifySettings");
+                    Assert.Contains("English (United States)", languages);
+
                     // Connecting, the console reported the agent's startup fault once (no Quick Fields to check the
                     // licence with: the agent runs nothing).
                     Assert.Single(errors);

@@ -1058,6 +1058,10 @@ namespace Obnevio.QuickFields.Agent.Services
             this.instance = new AgentService(Guid.Empty.ToString());
             serviceHost = new ServiceHost(this.instance);
             this.serviceHost.Description.Behaviors.Add(new Obnevio.QuickFields.Agent.Services.Descriptions.PipeOnlyEndpointValidator());
+            foreach (ServiceEndpoint endpoint in this.serviceHost.Description.Endpoints)
+            {
+                Obnevio.KnownTypesSerializerBehavior.Apply(endpoint.Contract);
+            }
             try
             {
                 serviceHost.Open();

@@ -37,7 +37,7 @@ namespace Obnevio.QuickFields.Agent.Services
 					string serviceAddress = string.Format (@"net.tcp://localhost:{0}/QuickFieldsAgent8Service", port);
                     
                     try {
-                        serviceHost.AddServiceEndpoint (typeof (IAgentService), binding, serviceAddress);
+                        Obnevio.KnownTypesSerializerBehavior.Apply (serviceHost.AddServiceEndpoint (typeof (IAgentService), binding, serviceAddress).Contract);
                         this.serviceHost.Authorization.ServiceAuthorizationManager = new Authorizer();
                         serviceHost.Open();
                     } catch (AddressAlreadyInUseException ex) {

@@ -17,6 +17,7 @@ namespace Obnevio.QuickFields.Agent
         public CustomClientChannel(string endpointConfigurationName, string configFile, bool secured)
             : base(CreateBinding(FindEndpoint(endpointConfigurationName, configFile), configFile, secured), new EndpointAddress(FindEndpoint(endpointConfigurationName, configFile).Address))
         {
+            Obnevio.KnownTypesSerializerBehavior.Apply(this.Endpoint.Contract);
         }
 
         /// <summary>
