@@ -351,6 +351,15 @@ namespace RepositoryServer
                             return;
                         }
                         break;
+                    case "formlogicrule":
+                        // a template's form logic rules (op=rulecollection): the store keeps none
+                        int psetId;
+                        if (c.Query["op"] != "rulecollection" || !int.TryParse(c.Query["psetid"], NumberStyles.Integer, CultureInfo.InvariantCulture, out psetId))
+                            break;
+                        if (!Store.Data.Templates.Any(t => t.Id == psetId))
+                            throw new ServerError(404, ServerError.NotFound, "No such template.");
+                        c.SendXml(200, new XElement(Ns.Cr + "col", Ns.Declarations()));
+                        return;
                     case "auditreason":
                         c.SendXml(200, new XElement(Ns.Cr + "auditreasons", Ns.Declarations()));
                         return;

@@ -10,14 +10,16 @@ namespace Obnevio.Metadata.UI
     using Obnevio.Metadata.UI.Properties;
 
     /// <summary>
-    /// The fields page: the template name and one FieldEditControl for each field of the
-    /// ObnevioTemplateField value (one per value for a multi-valued field, plus an empty one
+    /// The fields page: the template name, the repository's templates to choose from, and one
+    /// FieldEditControl for each field of the ObnevioTemplateField value's template and each other
+    /// field it holds (one per value for a multi-valued field, plus an empty one
     /// that takes a new value). Each edit is written to the field at once and every field is
     /// checked with FieldValidation; IsValid is false while any field breaks its rules.
     /// </summary>
     public class FieldsEditControl : MetadataEditPanelControlBase
     {
         private Label uxTemplate;
+        private ComboBox uxTemplates;
         private LinkLabel uxAddRemove;
         private TableLayoutPanel uxFields;
         private ErrorProvider uxErrors;
@@ -46,8 +48,14 @@ namespace Obnevio.Metadata.UI
             this.uxTemplate.Dock = DockStyle.Top;
             this.uxTemplate.Height = 22;
             this.uxTemplate.TextAlign = ContentAlignment.MiddleLeft;
+            this.uxTemplates = new ComboBox();
+            this.uxTemplates.Dock = DockStyle.Top;
+            this.uxTemplates.DropDownStyle = ComboBoxStyle.DropDownList;
+            this.uxTemplates.DisplayMember = "DisplayName";
+            this.uxTemplates.SelectionChangeCommitted += this.uxTemplates_SelectionChangeCommitted;
             this.Controls.Add(this.uxFields);
             this.Controls.Add(this.uxAddRemove);
+            this.Controls.Add(this.uxTemplates);
             this.Controls.Add(this.uxTemplate);
             this.Name = "FieldsEditControl";
             this.Size = new Size(400, 300);
@@ -117,7 +125,15 @@ namespace Obnevio.Metadata.UI
             {
                 ObnevioTemplate template = templateField.Template;
                 this.uxTemplate.Text = Resources.TemplateTitle + " " + (template == null ? Resources.NoTemplateName : template.DisplayName);
-                foreach (ObnevioField field in templateField.Fields)
+                // the templates the repository offers, first none
+                if (this.uxTemplates.Items.Count == 0 && this.MetadataService != null)
+                {
+                    this.uxTemplates.Items.Add(new ObnevioTemplate());
+                    this.uxTemplates.Items.AddRange(this.MetadataService.GetAllTemplates().ToArray());
+                }
+                this.uxTemplates.SelectedItem = this.uxTemplates.Items.Cast<ObnevioTemplate>().FirstOrDefault(t => template != null && t.Name == template.Name);
+                // the template's fields, then the others the document holds
+                foreach (ObnevioField field in (template == null ? new ObnevioField[0] : template.Fields).Concat(templateField.Fields))
                 {
                     object[] values = field.FieldValue;
                     int count = field.IsMultiValued ? values.Count(v => !IsEmpty(v)) + 1 : 1;
@@ -283,6 +299,22 @@ namespace Obnevio.Metadata.UI
             }
             this.ValidationMessage = this.validationErrors.Count > 0 ? this.validationErrors[0] : null;
             this.IsValid = this.validationErrors.Count == 0;
+        }
+
+        /// <summary>The chosen template and its fields replace the document's.</summary>
+        private void uxTemplates_SelectionChangeCommitted(object sender, EventArgs e)
+        {
+            ObnevioTemplateField templateField = this.TemplateField;
+            ObnevioTemplate template = this.uxTemplates.SelectedItem as ObnevioTemplate;
+            if (templateField == null || template == null)
+                return;
+            Dictionary<string, int> groups;
+            List<string> required;
+            template.Fields = template.Id == 0 ? new List<ObnevioField>() : this.MetadataService.GetFullTemplateFields(template.Id, out groups, out required);
+            templateField.Template = template;
+            templateField.Fields = templateField.Fields.Where(f => !template.Fields.Any(t => t.Name == f.Name)).ToList();
+            LoadValue();
+            base.OnValueChanged(new MetadataValueChangedEventArgs(templateField, templateField));
         }
 
         private void uxAddRemove_LinkClicked(object sender, LinkLabelLinkClickedEventArgs e)

@@ -127,9 +127,10 @@ namespace Obnevio.RepositoryAccess
         KeyIn = SetValueOnce,
         /// <summary>Same as <see cref="SetValue"/>: an existing value may be changed.</summary>
         Modify = SetValue,
-        ExecWrite = 0x100,
-        ExecAdd = 0x200,
-        ExecDelete = 0x400,
+        /// <summary>Names the add-ins' connector uses for the rights to change, key in and delete a value.</summary>
+        ExecWrite = SetValue,
+        ExecAdd = SetValueOnce,
+        ExecDelete = Delete,
     }
 
     /// <summary>Feature rights of a trustee.</summary>

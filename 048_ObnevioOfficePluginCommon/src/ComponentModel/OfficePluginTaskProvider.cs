@@ -627,6 +627,15 @@ namespace Obnevio.OfficePlugin.Common.ComponentModel
                 dialog.InitConnector = args.Connection;
                 dialog.InitPath = args.Parent;
                 dialog.MetadataValue = args.MetadataValue;
+                // Save asks for the new document's template, fields and tags in the metadata dialog.
+                dialog.ShowMetadata += (sender, e) =>
+                {
+                    OfficePluginMetadataService service = new OfficePluginMetadataService(e.Connector, e.Metadata ?? new CommonMetadataValue(), (IMessageParser)null);
+                    MetadataProperty property = new MetadataProperty { DocumentName = dialog.FileName, TemplateFields = service.EntryTemplateField, Tags = service.EntryTags };
+                    e.Cancel = !EditMetadata(dialog.Handle, property, service);
+                    if (!e.Cancel)
+                        e.Metadata = service.GetUpdatedMetadataValue(property.TemplateFields, property.Tags);
+                };
                 if (dialog.ShowDialog(SystemMethod.GetForegroundWin32Window()) != DialogResult.OK)
                     return false;
                 docId.FilterIndex = dialog.FilterIndex;

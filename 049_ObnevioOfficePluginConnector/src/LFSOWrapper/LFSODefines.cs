@@ -257,10 +257,11 @@ namespace Obnevio.OfficePlugin.Connector.LFSOWrapper
         /// 1048575 is 2^20 - 1, which is every right from Browse to TakeOwnership combined.
         /// </summary>
         FullControl = 1048575,
-        // names the callers use for the same or further flags
+        // names the callers use for the same flags: the entry rights the server gives hold no
+        // check-out, version-control or export right of their own, so these are the rights they need
         None = 0, Edit = WriteContent, Modify = WriteContent, ModifyMetadata = WriteMetadata, ModifyNotes = Annotate,
         LFEntryRightCreateDocument = CreateDocument,
-        CheckOut = 1048576, VersionControl = 2097152, EditVersionLabel = 4194304, Export = 8388608
+        CheckOut = WriteContent, VersionControl = WriteContent, EditVersionLabel = WriteMetadata, Export = Read
     }
 
     /// <summary>

@@ -146,7 +146,8 @@ namespace Obnevio.Metadata.UI.EditPanel
         }
         for (int i = 0; i < columnCount; i++)
         {
-          uxTags.Columns[i].Width = widths[i];
+          // a hidden column keeps its least width (a column refuses one below it)
+          uxTags.Columns[i].Width = Math.Max(widths[i], uxTags.Columns[i].MinimumWidth);
         }
       }
     }
