@@ -37,7 +37,8 @@ namespace RepositoryServer
                     PropPatch(c, entry);
                     return;
                 case "GET":
-                    // "?vgroupid=0" asks for the document's version group; the stand-in keeps none.
+                    // "?vgroupid=0" asks for the document's version group: a version-controlled document
+                    // is a group of its own (its id), any other none (0).
                     if (c.Query["op"] == "namesuggestion")
                     {
                         NameSuggestion(c, Store.Get(entry.ParentId), entry.Name);
@@ -45,7 +46,7 @@ namespace RepositoryServer
                     }
                     if (c.Query["vgroupid"] != null)
                     {
-                        c.SendXml(200, new XElement(Ns.Cr + "vgroup", Ns.Declarations(), new XElement(Ns.Cr + "vgroupid", 0)));
+                        c.SendXml(200, new XElement(Ns.Cr + "vgroup", Ns.Declarations(), new XElement(Ns.Cr + "vgroupid", entry.VersionControlled ? entry.Id : 0)));
                         return;
                     }
                     Get(c, entry, version);
@@ -158,7 +159,14 @@ namespace RepositoryServer
             if (!string.IsNullOrEmpty(volume))
                 entry.Volume = Uri.UnescapeDataString(volume);
             if (type == 2 && parent.AutoVersionChildren)
+            {
+                // under version control from the start (version 1, as VERSION-CONTROL puts it), checked
+                // out to its maker, who checks its first contents in
                 entry.VersionControlled = true;
+                Snapshot(c, entry, "");
+                entry.CheckedOut = true;
+                entry.CheckedOutBySid = entry.OwnerSid;
+            }
             Touch(parent);
             Notifications.Publish(c, Notifications.CreateEntry, entry, Store.UserPath(entry));
             c.ResponseHeaders["X-LF-ID"] = entry.Id.ToString(CultureInfo.InvariantCulture);

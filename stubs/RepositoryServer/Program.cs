@@ -351,6 +351,16 @@ namespace RepositoryServer
                             return;
                         }
                         break;
+                    case "vergroup":
+                        // a version-controlled document's version group: the document itself (see Entries' "?vgroupid=0")
+                        int groupId;
+                        Entry grouped = int.TryParse(c.Query["id"], NumberStyles.Integer, CultureInfo.InvariantCulture, out groupId) ? Store.Get(groupId) : null;
+                        if (c.Method != "GET" || grouped == null || !grouped.VersionControlled)
+                            throw new ServerError(404, ServerError.NotFound, "No such version group.");
+                        c.SendXml(200, new XElement(Ns.Cr + "vergroup", Ns.Declarations(),
+                            new XElement(Ns.Cr + "vergroupentries", new XElement(Ns.Cr + "entry", new XAttribute("tocid", grouped.Id))),
+                            new XElement(Ns.Cr + "maxver", grouped.Versions.Count == 0 ? 0 : grouped.Versions.Max(v => v.Number))));
+                        return;
                     case "formlogicrule":
                         // a template's form logic rules (op=rulecollection): the store keeps none
                         int psetId;
