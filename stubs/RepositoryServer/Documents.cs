@@ -371,7 +371,8 @@ namespace RepositoryServer
                     XDocument body = c.Xml();
                     bool keep = body != null && body.Descendants().Any(e => e.Name.LocalName == "keep-checked-out" && Values.ParseBool(e.Value));
                     XElement comment = body == null ? null : body.Descendants().FirstOrDefault(e => e.Name.LocalName == "comment");
-                    created = Snapshot(c, entry, comment == null ? "" : comment.Value);
+                    // without a comment in the request, the version takes the comment saved on the document before
+                    created = Snapshot(c, entry, comment == null ? entry.Comment : comment.Value);
                     if (!keep)
                     {
                         entry.CheckedOut = false;
