@@ -90,7 +90,6 @@ namespace Obnevio.OfficePlugin.Common.Tests
 
         private AnsweringTaskProvider CreateProvider(out string document)
         {
-            // Through Web Access: the direct connector's entry rights carry no version-control right.
             IOPConnector connector = new ConnectorProxy(App.Instance.CreateConnector(new RepositoryAdapter { Name = "REPO", WAURL = "http://127.0.0.1:" + server.Port + "/WebAccess/OfficeIntegrationService.asmx" }));
             connector.Login("admin", "admin");
             CommonEntry folder = connector.CreateEntry(new CommonEntry { Name = "Office" + unique, EntryType = CommonEntryType.Folder, Parent = new CommonEntry { Path = "\\" } }, CommonCreateEntryOptions.None);
