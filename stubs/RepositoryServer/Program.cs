@@ -351,6 +351,25 @@ namespace RepositoryServer
                             return;
                         }
                         break;
+                    case "vergroup":
+                        // a version-controlled document's version group: the document itself (see Entries' "?vgroupid=0")
+                        int groupId;
+                        Entry grouped = int.TryParse(c.Query["id"], NumberStyles.Integer, CultureInfo.InvariantCulture, out groupId) ? Store.Get(groupId) : null;
+                        if (c.Method != "GET" || grouped == null || !grouped.VersionControlled)
+                            throw new ServerError(404, ServerError.NotFound, "No such version group.");
+                        c.SendXml(200, new XElement(Ns.Cr + "vergroup", Ns.Declarations(),
+                            new XElement(Ns.Cr + "vergroupentries", new XElement(Ns.Cr + "entry", new XAttribute("tocid", grouped.Id))),
+                            new XElement(Ns.Cr + "maxver", grouped.Versions.Count == 0 ? 0 : grouped.Versions.Max(v => v.Number))));
+                        return;
+                    case "formlogicrule":
+                        // a template's form logic rules (op=rulecollection): the store keeps none
+                        int psetId;
+                        if (c.Query["op"] != "rulecollection" || !int.TryParse(c.Query["psetid"], NumberStyles.Integer, CultureInfo.InvariantCulture, out psetId))
+                            break;
+                        if (!Store.Data.Templates.Any(t => t.Id == psetId))
+                            throw new ServerError(404, ServerError.NotFound, "No such template.");
+                        c.SendXml(200, new XElement(Ns.Cr + "col", Ns.Declarations()));
+                        return;
                     case "auditreason":
                         c.SendXml(200, new XElement(Ns.Cr + "auditreasons", Ns.Declarations()));
                         return;
