@@ -147,7 +147,19 @@ namespace Obnevio.OfficePlugin
         private string SaveMailToLocal(string outputFolder, Guid id)
         {
             var saveMail = new OutlookObjectDelegate(SaveMailToLocalDelegate);
-            return _dispatcher.Invoke(saveMail, new object[] { outputFolder, id }) as string;
+            return InvokeOnDispatcher(saveMail, outputFolder, id) as string;
+        }
+
+        /// <summary>
+        /// Dispatcher.Invoke(method, outputFolder, id): Mono's WindowsBase implements no Invoke that waits from
+        /// another thread (NotImplementedException), so the call is queued as Invoke queues it and waited for.
+        /// </summary>
+        private object InvokeOnDispatcher(OutlookObjectDelegate method, string outputFolder, Guid id)
+        {
+            var operation = _dispatcher.BeginInvoke(DispatcherPriority.Send, method, outputFolder, id);
+            while (operation.Status == DispatcherOperationStatus.Pending || operation.Status == DispatcherOperationStatus.Executing)
+                Thread.Sleep(10);
+            return operation.Result;
         }
 
         /// <summary>
@@ -157,7 +169,7 @@ namespace Obnevio.OfficePlugin
         private void OpenSpecifiedMail(string outputFolder, Guid id)
         {
             var openMail = new OutlookObjectDelegate(OpenSpecifiedMailDelegate);
-            _dispatcher.Invoke(openMail, new object[] { outputFolder, id });
+            InvokeOnDispatcher(openMail, outputFolder, id);
         }
 
         /// <summary>
@@ -419,7 +431,7 @@ namespace Obnevio.OfficePlugin
         /// </summary>
         private void ClearCacheItem(Guid id)
         {
-            _dispatcher.Invoke(new OutlookObjectDelegate(ClearCacheItemDelegate), new object[] { null, id });
+            InvokeOnDispatcher(new OutlookObjectDelegate(ClearCacheItemDelegate), null, id);
         }
 
         private object ClearCacheItemDelegate(string outputFolder, Guid id)

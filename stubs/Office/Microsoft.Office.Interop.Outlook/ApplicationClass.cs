@@ -1,6 +1,7 @@
 // Stand-in for the Office object model (Microsoft.Office.Interop.Outlook): ApplicationClass is a plain working
 // stand-in for Outlook itself: one mail folder of e-mails, an explorer selection and an inspector. SaveAs writes the
-// e-mail as plain text headers and body (the stand-in has no .msg writer). No rendering, no mail transport.
+// e-mail as plain text headers and body (the stand-in has no .msg writer); an e-mail read from a .msg file (with the served
+// MsgReader) is saved as that file. No rendering, no mail transport.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -88,6 +89,23 @@ namespace Microsoft.Office.Interop.Outlook
             this.application = application;
         }
 
+        /// <summary>An e-mail read from a saved .msg file, which SaveAs writes out again as a .msg.</summary>
+        public MailItemClass(ApplicationClass application, string msgFile) : this(application)
+        {
+            using (MsgReader.Outlook.Storage.Message message = new MsgReader.Outlook.Storage.Message(msgFile, FileAccess.Read))
+            {
+                Subject = message.Subject;
+                SenderName = message.Sender?.DisplayName;
+                To = message.GetEmailRecipients(MsgReader.Outlook.RecipientType.To, false, false);
+                Body = message.BodyText;
+                ReceivedTime = message.ReceivedOn?.LocalDateTime ?? ReceivedTime;
+            }
+            MsgFile = msgFile;
+        }
+
+        /// <summary>The .msg file the e-mail was read from, if any.</summary>
+        public string MsgFile { get; }
+
         public string Subject { get; set; }
         public string SenderName { get; set; }
         public string To { get; set; }
@@ -95,9 +113,14 @@ namespace Microsoft.Office.Interop.Outlook
         public DateTime ReceivedTime { get; set; } = DateTime.Now;
         public Attachments Attachments { get { return this; } }
 
-        /// <summary>Writes the e-mail as text: headers, a blank line, the body, then the attachment names.</summary>
+        /// <summary>Writes the e-mail as text: headers, a blank line, the body, then the attachment names (as a .msg: its .msg file).</summary>
         public void SaveAs(string Path, object Type)
         {
+            if (MsgFile != null && Type is OlSaveAsType saveAs && (saveAs == OlSaveAsType.olMSG || saveAs == OlSaveAsType.olMSGUnicode))
+            {
+                File.Copy(MsgFile, Path, true);
+                return;
+            }
             StringBuilder text = new StringBuilder();
             text.Append("From: ").Append(SenderName).Append("\r\n");
             text.Append("To: ").Append(To).Append("\r\n");

@@ -1,7 +1,8 @@
 // Stand-in for the Office host: plays Office's part for one add-in, with the stand-in applications of the interop
 // projects (a document is a file on disk). It creates the add-in class as Office would, connects it, asks for its
 // ribbon, loads the ribbon (onLoad), opens the document, asks every ribbon callback about each control, clicks the
-// controls named on the command line, saves and closes the document, and disconnects the add-in. No rendering.
+// controls named on the command line, stays running as Office does while the windows the add-in opened are open,
+// saves and closes the document, and disconnects the add-in. No rendering.
 //
 //   OfficeHost <Word|Excel|PowerPoint|Outlook> <add-in.dll> <add-in class> [document] [control id to click ...]
 //
@@ -12,6 +13,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Reflection;
+using System.Windows.Threading;
 using System.Xml.Linq;
 using Extensibility;
 using Microsoft.Office.Core;
@@ -103,6 +105,8 @@ namespace OfficeHost
                 connected.Call(method, new OfficeRibbonControl(args[i], window, (string)control.Attribute("tag")));
                 Console.WriteLine("click " + args[i] + ": done");
             }
+            if (args.Length > 4)
+                RunWhileAddInWindowsOpen();
             Console.WriteLine("ribbon invalidated " + ribbonUI.InvalidateCount + " time(s)");
 
             if (context != null)
@@ -115,6 +119,25 @@ namespace OfficeHost
             host.Quit();
             Console.WriteLine("disconnected");
             return 0;
+        }
+
+        /// <summary>
+        /// Office's thread goes on running its message loop, here the dispatcher, through which the add-ins hand work
+        /// from their own threads to Office's; until none of the add-ins' windows has been open for two seconds.
+        /// </summary>
+        private static void RunWhileAddInWindowsOpen()
+        {
+            Dispatcher dispatcher = Dispatcher.CurrentDispatcher;
+            int closed = 0;
+            DispatcherTimer timer = new DispatcherTimer { Interval = TimeSpan.FromMilliseconds(250) };
+            timer.Tick += delegate
+            {
+                closed = System.Windows.Forms.Application.OpenForms.Count == 0 ? closed + 1 : 0;
+                if (closed == 8)
+                    dispatcher.InvokeShutdown();
+            };
+            timer.Start();
+            Dispatcher.Run();
         }
 
         private static string Show(object value)
@@ -289,7 +312,7 @@ namespace OfficeHost
         }
     }
 
-    /// <summary>Outlook: the document is a text file whose first line is the subject and the rest the body; the e-mail is selected in the explorer.</summary>
+    /// <summary>Outlook: the document is a saved e-mail (.msg), or a text file whose first line is the subject and the rest the body; the e-mail is selected in the explorer.</summary>
     internal class OutlookHost : HostApplication
     {
         private readonly Outlook.ApplicationClass app = new Outlook.ApplicationClass();
@@ -300,14 +323,20 @@ namespace OfficeHost
 
         public override object Open(string path)
         {
-            string[] lines = File.ReadAllLines(path);
-            Outlook.MailItemClass mail = new Outlook.MailItemClass(app)
+            Outlook.MailItemClass mail;
+            if (path.EndsWith(".msg", StringComparison.OrdinalIgnoreCase))
+                mail = new Outlook.MailItemClass(app, path);
+            else
             {
-                Subject = lines.FirstOrDefault(),
-                Body = string.Join(Environment.NewLine, lines.Skip(1)),
-                SenderName = Environment.UserName,
-                To = Environment.UserName
-            };
+                string[] lines = File.ReadAllLines(path);
+                mail = new Outlook.MailItemClass(app)
+                {
+                    Subject = lines.FirstOrDefault(),
+                    Body = string.Join(Environment.NewLine, lines.Skip(1)),
+                    SenderName = Environment.UserName,
+                    To = Environment.UserName
+                };
+            }
             app.Inbox.Add(mail);
             app.Selected.Add(mail);
             return mail;
