@@ -43,7 +43,9 @@ namespace Obnevio.OfficePlugin.UI
       IntPtr owner = (IntPtr) state;
       _dialog = new OutlookImportProgressDialog("");
       _dialog.OpenImportMail += new OpenImportMailHandler(OnOpenImportMail);
-      _dialog.Show(new OPWindowOwner(owner));
+      // no owner window (IntPtr.Zero, what GetForegroundWindow gives off Windows) shows it unowned: Mono's Show
+      // fails on a handle that is none of its windows
+      _dialog.Show(owner == IntPtr.Zero ? null : new OPWindowOwner(owner));
       _dispatcher = Dispatcher.CurrentDispatcher;
       // Signalled only after Show, so the constructor returns with the window already visible.
       _dialogCreatedEvent.Set();

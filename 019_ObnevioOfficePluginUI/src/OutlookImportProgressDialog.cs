@@ -475,7 +475,9 @@ namespace Obnevio.OfficePlugin.UI
         /// </summary>
         public void InvokeClose()
         {
-            if (this.InvokeRequired)
+            // a form already closed (no window, as StopImport leaves it) is closed here: Mono's InvokeRequired is
+            // true for it and its Invoke fails, where .NET's is false
+            if (this.InvokeRequired && this.IsHandleCreated)
             {
                 this.Invoke(new VoidDelegate(Close));
                 return;
