@@ -54,11 +54,12 @@ namespace Obnevio.Metadata.Services
         TagWatermarkText = ShowTagWatermark,
         VersionCommentSet = EditVersionComment,
         VersionLabelsTitle = EditVersionLabel,
-        // Names the Office plug-in's metadata service uses: assigning is editing; loading and
-        // refreshing are operations of their own.
+        // Names the Office plug-in's metadata service uses: assigning is editing, a tag's values are
+        // its comments (shown unless the repository hides them); loading and refreshing are
+        // operations of their own.
         AssignEntryTemplateField = EditField,
         AssignEntryVersionLabel = EditVersionLabel,
-        AssignEntryTagValues = EditTag,
+        AssignEntryTagValues = ShowTagComment,
         AssignTagWatermark = ShowTagWatermark,
         LoadEntryTemplateField = 8,
         LoadNoEntryTemplateField = 9,

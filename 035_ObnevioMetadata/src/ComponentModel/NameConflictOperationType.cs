@@ -20,9 +20,11 @@ namespace Obnevio.Metadata.ComponentModel
         /// </summary>
         [SRDisplayName("NameConflictOperationType_Overwrite")]
         Overwrite = 3,
-        // No conflict (yet); a new import; a free name made by adding a suffix.
+        // No conflict (yet): a new document, also named as a new import or one whose name is made free by a suffix
+        // (its folder and volume are chosen, an e-mail's attachments are imported with it), unlike a new version or
+        // an overwrite of the conflicting entry.
         None = 0,
-        Import = 4,
-        Suffix = 5
+        Import = None,
+        Suffix = None
     }
 }
