@@ -13,7 +13,7 @@ namespace OfficeLauncherBridge.Tests
     /// </summary>
     public class BridgeTests
     {
-        private static string Root
+        internal static string Root
         {
             get
             {
