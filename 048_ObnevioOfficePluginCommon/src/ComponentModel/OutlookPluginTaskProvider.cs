@@ -52,7 +52,17 @@ namespace Obnevio.OfficePlugin.Common.ComponentModel
 
         private static CommonEntry GetParent(ImporterParam param)
         {
-            return param.Connector.GetEntry(string.IsNullOrEmpty(param.ParentEntryPath) ? "\\" : param.ParentEntryPath);
+            string path = string.IsNullOrEmpty(param.ParentEntryPath) ? "\\" : param.ParentEntryPath;
+            try
+            {
+                return param.Connector.GetEntry(path);
+            }
+            catch (Obnevio.RepositoryAccess.ObnevioRepositoryException ex) when ((ex.ErrorCode & 0xffff) == 9001)
+            {
+                // a folder not there (the last one archived to, since removed): the import dialog takes it as a path not
+                // made yet, which the user can change; an import without the dialog reports it as the item's error
+                return new CommonEntry { Path = path };
+            }
         }
 
         private ImporterParam Import(OutlookImporter importer, ImporterParam param, IUpdateImportProgress dialog, int? clientProcessId)
