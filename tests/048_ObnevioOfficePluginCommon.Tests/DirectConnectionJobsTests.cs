@@ -69,7 +69,7 @@ namespace Obnevio.OfficePlugin.Common.Tests
             CommonEntry folder = connector.CreateEntry(new CommonEntry { Name = "Office" + unique, EntryType = CommonEntryType.Folder, Parent = new CommonEntry { Path = "\\" } }, CommonCreateEntryOptions.None);
             string document = Path.Combine(Path.GetTempPath(), "Lease" + unique + ".txt");
             File.WriteAllText(document, "first");
-            AnsweringTaskProvider provider = new AnsweringTaskProvider { Connector = connector, Folder = folder, DocumentPath = document, Operation = OperationType.SaveAsNewVersion };
+            AnsweringTaskProvider provider = new AnsweringTaskProvider { Connector = connector, Folder = folder, DocumentPath = document };
             List<DocumentSaveType> textTypes = new List<DocumentSaveType> { new DocumentSaveType { Description = "Text", Extension = ".txt" } };
             DocIdentity docId = provider.OpenOfficeDoc(null, document, false);
             provider.SaveAsNewLFDoc(docId, document, textTypes);

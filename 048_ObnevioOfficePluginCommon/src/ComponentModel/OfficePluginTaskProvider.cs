@@ -453,7 +453,7 @@ namespace Obnevio.OfficePlugin.Common.ComponentModel
             SupportedCheckinOptions options = artifact.GetCheckinOptions();
             if (options.HasLocalChanges || docId.HasChangesFromOpen)
             {
-                OperationType operation = options.AlwaysSaveNewVersion && options.HasOperation(OperationType.SaveAsNewVersion)
+                OperationType operation = options.AlwaysSaveNewVersion
                     ? OperationType.SaveAsNewVersion
                     : AskOperation(docId, options.AllOperations, options.Default);
                 if (operation == OperationType.None)
