@@ -33,10 +33,10 @@ namespace Microsoft.ManagementConsole
 
     public enum MmcListViewMode
     {
-        LargeIcon = 0,
-        SmallIcon = 1,
-        List = 2,
-        Report = 3
+        Report = 0,
+        List = 1,
+        LargeIcon = 2,
+        SmallIcon = 3
     }
 
     public enum MmcListViewColumnFormat
