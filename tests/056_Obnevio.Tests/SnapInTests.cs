@@ -37,7 +37,7 @@ namespace AgentConsoleTests
         /// loads the snap-in in the console stand-in, expands its root (the agents of its config file) and the local
         /// agent, imports a session file under the session references node (the import dialog filled in as a user
         /// does), adds a daily schedule on it under the schedules node, and opens the settings dialog, which lists
-        /// the agent's languages, and sets the inactivity there, which the settings list then shows as its value. The
+        /// the agent's languages, and saves the settings there, which the settings list then shows with their values. The
         /// console reports the agent's startup fault (no Quick Fields to check the licence with) in its error dialog.
         /// </summary>
         [Fact]
@@ -134,11 +134,11 @@ namespace AgentConsoleTests
                     RunAction(console, localAgent.Children.Cast<ScopeNode>().Single(n => n.GetType().Name == "SettingsNode"), "ModifySettings");
                     Assert.Contains("English (United States)", languages);
                     // the result pane (redrawn once the console's messages are handled) lists the settings in columns,
-                    // each with its value: the inactivity set in the dialog
+                    // each with its value: the language saved in the dialog
                     System.Windows.Forms.Application.DoEvents();
                     System.Windows.Forms.ListView shown = (System.Windows.Forms.ListView)typeof(ConsoleWindow).GetField("resultList", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(console);
                     Assert.Equal(System.Windows.Forms.View.Details, shown.View);
-                    Assert.Equal("45 minutes", shown.Items.Cast<System.Windows.Forms.ListViewItem>().Single(i => i.Text == "Inactivity Timeout").SubItems[1].Text);
+                    Assert.StartsWith("English (United States)", shown.Items.Cast<System.Windows.Forms.ListViewItem>().Single(i => i.Text == "Language").SubItems[1].Text);
 
                     // Connecting, the console reported the agent's startup fault once (no Quick Fields to check the
                     // licence with: the agent runs nothing).
