@@ -62,16 +62,16 @@ namespace Obnevio.OfficePlugin.Common.Tests
             Assert.Equal("Jones", read.FieldValues[fieldName][0]);
         }
 
-        /// <summary>A saved document put under version control is checked out and checked in with its version comment.</summary>
-        [Fact]
-        public void SavedDocument_CheckedOutAndIn_KeepsTheVersionComment()
+        private readonly List<DocumentSaveType> textTypes = new List<DocumentSaveType> { new DocumentSaveType { Description = "Text", Extension = ".txt" } };
+
+        /// <summary>A document saved into a folder, put under version control and checked out; answers its entry id.</summary>
+        private int CheckedOutDocument(out AnsweringTaskProvider provider, out DocIdentity docId, out string document)
         {
             CommonEntry folder = connector.CreateEntry(new CommonEntry { Name = "Office" + unique, EntryType = CommonEntryType.Folder, Parent = new CommonEntry { Path = "\\" } }, CommonCreateEntryOptions.None);
-            string document = Path.Combine(Path.GetTempPath(), "Lease" + unique + ".txt");
+            document = Path.Combine(Path.GetTempPath(), "Lease" + unique + ".txt");
             File.WriteAllText(document, "first");
-            AnsweringTaskProvider provider = new AnsweringTaskProvider { Connector = connector, Folder = folder, DocumentPath = document };
-            List<DocumentSaveType> textTypes = new List<DocumentSaveType> { new DocumentSaveType { Description = "Text", Extension = ".txt" } };
-            DocIdentity docId = provider.OpenOfficeDoc(null, document, false);
+            provider = new AnsweringTaskProvider { Connector = connector, Folder = folder, DocumentPath = document };
+            docId = provider.OpenOfficeDoc(null, document, false);
             provider.SaveAsNewLFDoc(docId, document, textTypes);
             int id = connector.GetEntryListing(folder.Id, new string[0]).Single().Id;
             provider.SaveAsNewLFVersion(docId);
@@ -79,12 +79,38 @@ namespace Obnevio.OfficePlugin.Common.Tests
             Assert.True(provider.CanBeCheckedOut(docId));
             Assert.True(provider.CanMetadataBeModified(docId));
             provider.CheckOutOfficeDoc(docId, document);
+            return id;
+        }
+
+        /// <summary>A saved document put under version control is checked out and checked in with its version comment.</summary>
+        [Fact]
+        public void SavedDocument_CheckedOutAndIn_KeepsTheVersionComment()
+        {
+            AnsweringTaskProvider provider;
+            DocIdentity docId;
+            string document;
+            int id = CheckedOutDocument(out provider, out docId, out document);
             File.WriteAllText(document, "second");
             provider.AfterSave(docId, document, textTypes);
             provider.CheckInOfficeDoc(docId, document, textTypes);
 
             Assert.False(connector.GetEntrySecurity(id).IsCheckOutByMe);
             Assert.Equal("edited", connector.GetVersionHistory(id).Versions.OrderBy(v => v.VersionNumber).Last().Comment);
+        }
+
+        /// <summary>Undo Check Out, answered Yes, leaves the checked-out document no longer checked out.</summary>
+        [Fact]
+        public void CheckedOutDocument_CheckOutUndone_IsNoLongerCheckedOut()
+        {
+            AnsweringTaskProvider provider;
+            DocIdentity docId;
+            string document;
+            int id = CheckedOutDocument(out provider, out docId, out document);
+            Assert.True(provider.CanCheckOutBeUndone(docId));
+
+            provider.UndoCheckOutOfficeDoc(docId, document);
+
+            Assert.False(connector.GetEntrySecurity(id).IsCheckOutByMe);
         }
     }
 }

@@ -282,9 +282,9 @@ namespace Obnevio.OfficePlugin.Connector.LFSOWrapper
         IsTempLocked = 512,
         IsTempLockedByMe = 1024,
         // names the callers use for the same or further flags
-        IsCheckout = IsCheckedOut, IsCheckOut = IsCheckedOut, IsCheckOutByMe = IsCheckedOutByMe, IsCheckedOutAndOwnedByUser = IsCheckedOutByMe,
+        IsCheckout = IsCheckedOut, IsCheckOut = IsCheckedOut, IsCheckOutByMe = IsCheckedOutByMe, IsCheckedOutAndOwnedByUser = IsCheckedOutByMe, IsCheckedOutAndUserDefined = IsCheckedOut,
         IsVersionControlled = IsVersioned, IsVersionControl = IsVersioned, IsLocked = IsPlocked, IsLockedByMe = IsPlockedByMe, IsLockedAndOwnedByUser = IsPlockedByMe,
-        IsCheckedOutAndUserDefined = 2048, IsLockedAndUserDefined = 4096, IsDocLockedAndOwnedByUser = 8192, IsLink = 16384, IsRedactLog = 32768,
+        IsLockedAndUserDefined = 4096, IsDocLockedAndOwnedByUser = 8192, IsLink = 16384, IsRedactLog = 32768,
         UserIsRedactLogCreator = 65536, Write = 131072
     }
 
