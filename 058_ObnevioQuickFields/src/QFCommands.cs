@@ -225,9 +225,8 @@ namespace Obnevio.QuickFields
             // Add ten child commands that will be filled in when showing the menu item
             for (int i = 0; i < 10; i++)
             {
-                // Each slot starts with an empty display name; FileItemUpdate hides any slot whose
-                // name stays empty, so fewer than ten recent sessions leaves the unused slots
-                // hidden.
+                // Each slot starts with an empty display name; FileItemUpdate names it after its
+                // recent session and hides the slots past the end of the list.
                 openRecentSessionCommand = new Command();
                 openRecentSessionCommand.DisplayName = string.Empty;
                 openRecentSessionCommand.ID = "File.OpenRecent" + i.ToString();
@@ -1909,11 +1908,14 @@ namespace Obnevio.QuickFields
                         // but never while an engine runs or processing is under way.
                         e.Command.Enabled = (BPManager.Instance.CurrentSession == null || !BPManager.Instance.CurrentSession.EngineManager.IsEngineRunning) && 
                             !BPManager.Instance.SessionProcessor.IsProcessing;
-                        if (e.ID.Contains("File.OpenRecent"))
+                        int itemPosition;
+                        if (e.ID.Contains("File.OpenRecent") && Int32.TryParse(e.ID.Substring("File.OpenRecent".Length), out itemPosition))
                         {
-                            // Recent-session slots left with an empty caption are hidden, so only
-                            // filled slots show.
-                            e.Visible = e.Command.DisplayName != string.Empty;
+                            // Each slot is captioned with the recent session at its place in the list, as
+                            // FileItemClicked picks it; slots past the list's end are hidden.
+                            List<RecentSessionInformation> recentSessions = new List<RecentSessionInformation>(QFSessionManager.Instance.RecentSessions);
+                            e.Command.DisplayName = itemPosition < recentSessions.Count ? recentSessions[itemPosition].Name : string.Empty;
+                            e.Visible = itemPosition < recentSessions.Count;
                         }
                         break;
                 }

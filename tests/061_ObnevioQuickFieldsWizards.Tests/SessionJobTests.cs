@@ -7,6 +7,7 @@ using System.Windows.Forms;
 using System.Xml;
 using Obnevio.BatchProcessor;
 using Obnevio.OfficePlugin.Connector.Tests;
+using Obnevio.QuickFields.ComponentModel;
 using Obnevio.QuickFields.Runtime;
 using Obnevio.QuickFields.Wizards.Pages;
 using Obnevio.UI.Wizard;
@@ -126,6 +127,44 @@ namespace Obnevio.QuickFields.Wizards.Tests
             finally
             {
                 File.Delete(path);
+            }
+        }
+
+        [Fact]
+        public void OpenRecentListsTheRecentSessionsByNameAndOpensTheChosenOne()
+        {
+            string first = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + ".qfx");
+            string second = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + ".qfx");
+            try
+            {
+                WriteSession(program, first, "Recent first");
+                WriteSession(program, second, "Recent second");
+                program.Invoke(() => ((QFSessionProcessor)BPManager.Instance.SessionProcessor).OpenNewSession(first));
+                program.Invoke(() => ((QFSessionProcessor)BPManager.Instance.SessionProcessor).OpenNewSession(second));
+
+                // the menu's slots, most recent first, named after their sessions; the slots past the list are hidden
+                string[] shown = Enumerable.Range(0, 10).Select(i => BPManager.CommandManager["File.OpenRecent" + i]).Where(slot =>
+                {
+                    program.Invoke(() => slot.RequestUpdate(program.MainForm, null, Obnevio.Project.Design.CommandSource.Menu));
+                    return slot.Visible;
+                }).Select(slot => slot.DisplayName).ToArray();
+                Assert.Equal(QFSessionManager.Instance.RecentSessions.Select(recent => recent.Name), shown);
+                Assert.Equal(new[] { "Recent second", "Recent first" }, shown.Take(2));
+
+                // the chosen slot opens its session, which the licence closes, and heads the list
+                program.Reset();
+                Assert.True(program.Click("File.OpenRecent1"));
+                AssertTheLicenceClosedTheSession(program);
+                Assert.Equal("Recent first", QFSessionManager.Instance.RecentSessions.First().Name);
+            }
+            finally
+            {
+                foreach (RecentSessionInformation recent in QFSessionManager.Instance.RecentSessions.Where(recent => recent.Path == first || recent.Path == second))
+                {
+                    QFSessionManager.Instance.RemoveSession(recent);
+                }
+                File.Delete(first);
+                File.Delete(second);
             }
         }
 
