@@ -2,20 +2,23 @@ using System;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
+using System.Text;
 using System.Xml.Linq;
 using Obnevio.OfficePlugin.Base.Utility;
 using Obnevio.OfficePlugin.Connector;
 using Obnevio.OfficePlugin.Connector.LFSOWrapper;
 using Obnevio.OfficePlugin.Connector.Tests;
+using Obnevio.RepositoryAccess;
 using Obnevio.WebAccess.ClientLib;
 using Xunit;
 
 namespace OfficeLauncherBridge.Tests
 {
     /// <summary>
-    /// Outlook (the Office stand-in, through the bridge) archives the selected e-mail, a saved .msg, with the Outlook
-    /// add-in into the repository folder preset for it. The repository and its remembered sign-in are registered in a
-    /// home folder of the test's own, where Mono keeps the user's registry.
+    /// Outlook (the Office stand-in, through the bridge) archives the selected e-mail (a saved .msg, or one made from a
+    /// text file), or stores its attachments, with the Outlook add-in into the repository folder preset for it. The
+    /// repository and its remembered sign-in are registered in a home folder of the test's own, where Mono keeps the
+    /// user's registry.
     /// </summary>
     public class OutlookArchiveTests : IClassFixture<RepositoryServerProcess>
     {
@@ -35,8 +38,11 @@ namespace OfficeLauncherBridge.Tests
             xml.Save(Path.Combine(key, "values.xml"));
         }
 
-        [Fact]
-        public void SaveToPresetFolderArchivesTheSelectedEMailIntoTheRepositoryFolder()
+        /// <summary>
+        /// Starts Outlook with the e-mail (a file of the name and content given) selected and the button clicked, on a new
+        /// folder preset for archives, and answers the add-in's dialogs with Enter (OK) until Outlook ends; the folder's documents.
+        /// </summary>
+        private (Session, CommonEntryItem[]) Archive(string name, byte[] content, string button)
         {
             string home = Path.Combine(Path.GetTempPath(), "outlook-" + Guid.NewGuid().ToString("N"));
             IOPConnector connector = App.Instance.CreateConnector(new RepositoryAdapter { Name = "repo", ServerName = "127.0.0.1", Port = server.Port });
@@ -46,11 +52,11 @@ namespace OfficeLauncherBridge.Tests
             string plugin = Path.Combine(home, ".mono/registry/CurrentUser/software/obnevio/lfofficeplugin");
             Register(Path.Combine(plugin, "profile/ipdatabase/repo"), "repo", "127.0.0.1", "Port", server.Port, "IsValid", 1);
             Register(Path.Combine(plugin, "serverlist/repo"), "UserName", "admin", "Password", SymmetricMethod.Encrypto("admin"), "AutoLogin", "Yes");
-            string mail = Path.Combine(home, "Review.msg");
-            File.Copy(Path.Combine(BridgeTests.Root, "tests/036_ObnevioOfficePlugin.Tests/Review.msg"), mail);
+            string mail = Path.Combine(home, name);
+            File.WriteAllBytes(mail, content);
             string bridge = Path.Combine(Path.GetDirectoryName(typeof(Bridge).Assembly.Location), "OfficeLauncherBridge.dll");
-            var start = new ProcessStartInfo("mono", string.Format("\"{0}\" Outlook \"{1}\" OfficeLauncherBridge.Bridge \"{2}\" saveToDefaultFolderButton",
-                Path.Combine(BridgeTests.Root, "stubs/Office/OfficeHost/bin/Debug/OfficeHost.exe"), bridge, mail))
+            var start = new ProcessStartInfo("mono", string.Format("\"{0}\" Outlook \"{1}\" OfficeLauncherBridge.Bridge \"{2}\" {3}",
+                Path.Combine(BridgeTests.Root, "stubs/Office/OfficeHost/bin/Debug/OfficeHost.exe"), bridge, mail, button))
             { UseShellExecute = false, RedirectStandardOutput = true };
             start.EnvironmentVariables["HOME"] = home;
             // the user's key the remembered password is encrypted with (Mono keeps it in the config folder) stays the test's
@@ -60,13 +66,46 @@ namespace OfficeLauncherBridge.Tests
             using (Process outlook = Process.Start(start))
             {
                 var output = outlook.StandardOutput.ReadToEndAsync();
-                bool exited = outlook.WaitForExit(120000);
+                for (int waited = 0; !outlook.WaitForExit(1000) && waited < 120; waited++)
+                    Process.Start(new ProcessStartInfo("xdotool", "search --onlyvisible --name \"^(Save Attachments|Import Document)$\" key --window %@ Return") { UseShellExecute = false, RedirectStandardError = true }).WaitForExit();
+                bool exited = outlook.HasExited;
                 if (!exited)
                     outlook.Kill(); // Office stays running while a window of the add-in (a sign-in asked for) is open
                 Assert.True(exited && outlook.ExitCode == 0, output.Result);
-                Assert.Equal("Quarterly review", connector.GetEntryListing(folder.Id, new string[0]).Single(item => !item.IsFolder).DisplayName);
             }
             Directory.Delete(home, true);
+            Session session = new Session();
+            session.LogIn("admin", "admin", new RepositoryRegistration("127.0.0.1:" + server.Port, "REPO"));
+            return (session, connector.GetEntryListing(folder.Id, new string[0]).Where(item => !item.IsFolder).ToArray());
+        }
+
+        [Fact]
+        public void SaveToPresetFolderArchivesTheSelectedEMailIntoTheRepositoryFolder()
+        {
+            var (_, documents) = Archive("Review.msg", File.ReadAllBytes(Path.Combine(BridgeTests.Root, "tests/036_ObnevioOfficePlugin.Tests/Review.msg")), "saveToDefaultFolderButton");
+            Assert.Equal("Quarterly review", documents.Single().DisplayName);
+        }
+
+        [Theory]
+        [InlineData("saveAttachToDefaultButton")]
+        [InlineData("saveAttachToLFButton")]
+        public void SaveAttachmentsStoresEachAttachedFileAsADocument(string button)
+        {
+            var (session, documents) = Archive("Review.msg", File.ReadAllBytes(Path.Combine(BridgeTests.Root, "tests/036_ObnevioOfficePlugin.Tests/Review.msg")), button);
+            Assert.Equal(new[] { "Budget: Budget 2026", "Minutes: Minutes of the meeting" }, documents.OrderBy(d => d.DisplayName).Select(d =>
+            {
+                using (StreamReader edoc = new StreamReader(Document.GetDocumentInfo(d.Id, session).ReadEdoc(out string type)))
+                    return d.DisplayName + ": " + edoc.ReadToEnd();
+            }));
+        }
+
+        [Fact]
+        public void SaveToObnevioArchivesATextEMailUnderItsSubjectWithItsBodyAsText()
+        {
+            var (session, documents) = Archive("approval.txt", Encoding.UTF8.GetBytes("Budget approval\nThe budget for 2027 is approved."), "saveToLFButton");
+            Assert.Equal("Budget approval", documents.Single().DisplayName);
+            using (StreamReader text = Document.ReadTextPagePart(documents.Single().Id, 1, session))
+                Assert.Equal("The budget for 2027 is approved.", text.ReadToEnd().Trim());
         }
     }
 }

@@ -1,7 +1,7 @@
 // Stand-in for the Office object model (Microsoft.Office.Interop.Outlook): ApplicationClass is a plain working
 // stand-in for Outlook itself: one mail folder of e-mails, an explorer selection and an inspector. SaveAs writes the
-// e-mail as plain text headers and body (the stand-in has no .msg writer); an e-mail read from a .msg file (with the served
-// MsgReader) is saved as that file. No rendering, no mail transport.
+// e-mail as a .msg with the served MsgKit (or as plain text headers and body); an e-mail read from a .msg file (with the
+// served MsgReader, attachments included) is saved as that file. No rendering, no mail transport.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -99,6 +99,20 @@ namespace Microsoft.Office.Interop.Outlook
                 To = message.GetEmailRecipients(MsgReader.Outlook.RecipientType.To, false, false);
                 Body = message.BodyText;
                 ReceivedTime = message.ReceivedOn?.LocalDateTime ?? ReceivedTime;
+                foreach (object attached in message.Attachments)
+                {
+                    if (attached is MsgReader.Outlook.Storage.Attachment file)
+                        attachments.Add(new AttachmentClass(file.FileName, file.Data));
+                    else
+                    {
+                        MsgReader.Outlook.Storage.Message mail = (MsgReader.Outlook.Storage.Message)attached;
+                        using (MemoryStream content = new MemoryStream())
+                        {
+                            mail.Save(content);
+                            attachments.Add(new AttachmentClass(mail.FileName, content.ToArray()));
+                        }
+                    }
+                }
             }
             MsgFile = msgFile;
         }
@@ -113,12 +127,31 @@ namespace Microsoft.Office.Interop.Outlook
         public DateTime ReceivedTime { get; set; } = DateTime.Now;
         public Attachments Attachments { get { return this; } }
 
-        /// <summary>Writes the e-mail as text: headers, a blank line, the body, then the attachment names (as a .msg: its .msg file).</summary>
+        /// <summary>
+        /// Writes the e-mail: as a .msg (with the served MsgKit; an e-mail read from a .msg file: that file) its subject,
+        /// sender, recipients, body, time (as sent and received) and attached files; else as text: headers, a blank line, the
+        /// body, then the attachment names.
+        /// </summary>
         public void SaveAs(string Path, object Type)
         {
-            if (MsgFile != null && Type is OlSaveAsType saveAs && (saveAs == OlSaveAsType.olMSG || saveAs == OlSaveAsType.olMSGUnicode))
+            if (Type is OlSaveAsType saveAs && (saveAs == OlSaveAsType.olMSG || saveAs == OlSaveAsType.olMSGUnicode))
             {
-                File.Copy(MsgFile, Path, true);
+                if (MsgFile != null)
+                {
+                    File.Copy(MsgFile, Path, true);
+                    return;
+                }
+                using (MsgKit.Email email = new MsgKit.Email(new MsgKit.Sender(SenderName, SenderName), Subject))
+                {
+                    foreach (string recipient in (To ?? "").Split(new[] { ';' }, StringSplitOptions.RemoveEmptyEntries))
+                        email.Recipients.AddTo(recipient.Trim(), recipient.Trim());
+                    email.BodyText = Body;
+                    email.SentOn = ReceivedTime;
+                    email.ReceivedOn = ReceivedTime;
+                    foreach (AttachmentClass attachment in attachments)
+                        email.Attachments.Add(new MemoryStream(attachment.Content), attachment.FileName);
+                    email.Save(Path);
+                }
                 return;
             }
             StringBuilder text = new StringBuilder();
@@ -152,14 +185,22 @@ namespace Microsoft.Office.Interop.Outlook
     /// <summary>An attached file, copied when the e-mail takes it.</summary>
     internal class AttachmentClass : Attachment
     {
-        private readonly byte[] content;
-
         public AttachmentClass(string source, string displayName)
         {
-            content = File.ReadAllBytes(source);
+            Content = File.ReadAllBytes(source);
             FileName = Path.GetFileName(source);
             DisplayName = string.IsNullOrEmpty(displayName) ? FileName : displayName;
         }
+
+        /// <summary>An attached file of a saved e-mail.</summary>
+        public AttachmentClass(string fileName, byte[] content)
+        {
+            Content = content;
+            FileName = fileName;
+            DisplayName = fileName;
+        }
+
+        public byte[] Content { get; }
 
         public string FileName { get; }
         public string DisplayName { get; set; }
@@ -167,7 +208,7 @@ namespace Microsoft.Office.Interop.Outlook
 
         public void SaveAsFile(string Path)
         {
-            File.WriteAllBytes(Path, content);
+            File.WriteAllBytes(Path, Content);
         }
     }
 }
