@@ -3,11 +3,15 @@
 // Monitor's WCF client) or "/OfficeIntegrationService.asmx" (the ASMX client library). The
 // operation is the body's first element; its answer is "<op>Response/<op>Result". A session is
 // kept in the "OISession" cookie: Authenticate takes a sharing key, which is the token of a live
-// session of the same server (the web client's), and Login a user name and password. The
-// operations work on the same store as the other services: entry info, folder listings, new
-// folders and documents, template and field values, temporary locks, entry comments, version
-// control and history, settings (all at
-// their defaults), electronic-file export
+// session of the same server (the web client's), and Login a user name and password; the
+// session has every feature right and none of the licensed server features. The
+// operations work on the same store as the other services: entry info, folder listings (also of
+// one entry and of the user's user areas), new folders and documents (a document in a folder that
+// versions its children starts under version control, checked out to its maker), free names,
+// writable volumes, security levels (none), templates with their fields, tags, localized names
+// (none), template and field values, temporary locks, entry comments, version control and history,
+// the user's settings (kept as account attributes; the connection settings at their defaults but
+// the folder last archived to), text or image pages, electronic-file export
 // (whole document or a version, in ranges) and import (in blocks), check out, check in with a
 // comment (a new version), undo check out, persistent lock and unlock. Files are imported as new
 // documents with an import token instead of a session: a logged-in session asks for one for a
@@ -114,11 +118,25 @@ namespace RepositoryServer
                     Touch(commented);
                     return Success();
                 case "GetSettings":
-                    // The stand-in keeps no per-user settings: each one has its default value;
-                    // versions are tracked unless the repository's options turn it off.
+                    // The folder last archived to is the user's setting (SaveSetting keeps it); the
+                    // others have their default values; versions are tracked unless the
+                    // repository's options turn it off.
                     CheckRepository(Arg(call, "repositoryName"));
-                    return Success(new XElement(Ns + "EmailLinkTypes"), new XElement(Ns + "EmailFieldMap"),
+                    NamedValue recent = c.Session.Account.Attributes.FirstOrDefault(a => string.Equals(a.Name, "[Settings]SendToOutlookFolder", StringComparison.OrdinalIgnoreCase));
+                    return Success(new XElement(Ns + "EmailLinkTypes"), new XElement(Ns + "EmailFieldMap"), new XElement(Ns + "RecentImportFolder", recent == null ? "" : recent.Value),
                         new XElement(Ns + "VersionTracking", !Program.Store.Data.Options.Any(o => o.Name == "VersionTrackingDisabled" && Values.ParseBool(o.Value))));
+                case "GetSetting":
+                    // One of the user's settings, kept as an attribute of the account (as the
+                    // repository library keeps them); none kept answers no value.
+                    CheckRepository(Arg(call, "repositoryName"));
+                    NamedValue setting = c.Session.Account.Attributes.FirstOrDefault(a => string.Equals(a.Name, Arg(call, "key"), StringComparison.OrdinalIgnoreCase));
+                    return setting == null ? Success() : Success(new XElement(Ns + "Result", setting.Value));
+                case "SaveSetting":
+                    CheckRepository(Arg(call, "repositoryName"));
+                    c.Session.Account.Attributes.RemoveAll(a => string.Equals(a.Name, Arg(call, "key"), StringComparison.OrdinalIgnoreCase));
+                    c.Session.Account.Attributes.Add(new NamedValue { Name = Arg(call, "key"), Value = Arg(call, "v") ?? "" });
+                    Store.Save();
+                    return Success();
                 case "IsConnectionAvailable":
                     // Reached only with a live session.
                     CheckRepository(Arg(call, "repositoryName"));
@@ -128,6 +146,49 @@ namespace RepositoryServer
                 case "RetrieveEntryListing":
                     return Success(new XElement(Ns + "Results", Store.Children(Document(call, "entryId", false).Id)
                         .Where(e => Security.Allows(c.Session, e, Security.Browse)).Select(ListingXml)));
+                case "RetrieveSingleEntry":
+                    // The entry itself as a listing row.
+                    return Success(new XElement(Ns + "Results", ListingXml(Document(call, "entryId", false))));
+                case "RetrieveUserAreaListing":
+                    // The session's own user area of that name; none yet lists nothing.
+                    CheckRepository(Arg(call, "repositoryName"));
+                    UserAreaDef area = Store.Data.UserAreas.FirstOrDefault(a => a.OwnerSid == c.Session.Account.Sid && a.Name == Arg(call, "userAreaName"));
+                    return Success(new XElement(Ns + "Results", (area == null ? new List<int>() : area.EntryIds).Select(Store.Get)
+                        .Where(e => e != null && Security.Allows(c.Session, e, Security.Browse)).Select(ListingXml)));
+                case "RetrieveWriteableVolumes":
+                    CheckRepository(Arg(call, "repositoryName"));
+                    return Success(new XElement(Ns + "Result", ScanningService.VolumeList().Select(v => new XElement(Ns + "OPVolume",
+                        new XElement(Ns + "Id", v.Id), new XElement(Ns + "Name", v.Name), new XElement(Ns + "SourceLogicId", 0)))));
+                case "RetrieveClassifcationLevels":
+                    // The operation's name as the service spells it; this server defines no security levels.
+                    CheckRepository(Arg(call, "repositoryName"));
+                    return Success(new XElement(Ns + "Result"));
+                case "GetSuggestedName":
+                    // A free name for a new child of the folder, as the folder's name suggestion gives it.
+                    CheckRepository(Arg(call, "repositoryName"));
+                    Entry suggesting = Store.Resolve((Arg(call, "folderPath") ?? "").Split(new[] { '\\' }, StringSplitOptions.RemoveEmptyEntries));
+                    if (suggesting == null || suggesting.Type != 1)
+                        throw new ServerError(404, ServerError.NotFound, "No such folder: " + Arg(call, "folderPath"));
+                    return Success(new XElement(Ns + "Value", Store.FreeName(suggesting.Id, Arg(call, "name") ?? "")));
+                case "RetrieveAllTemplates":
+                    CheckRepository(Arg(call, "repositoryName"));
+                    return Success(new XElement(Ns + "Result", Store.Data.Templates.Select(t => new XElement(Ns + "OPTemplate", new XElement(Ns + "Id", t.Id), new XElement(Ns + "Name", t.Name)))));
+                case "GetAllTemplateLocalizedNames":
+                case "GetAllFieldLocalizedNames":
+                case "GetAllTagLocalizedNames":
+                    // Names in other languages: this server keeps none.
+                    CheckRepository(Arg(call, "repositoryName"));
+                    return Success(new XElement(Ns + "Result"));
+                case "RetrieveAllTags":
+                    CheckRepository(Arg(call, "repositoryName"));
+                    return Success(new XElement(Ns + "Result", Store.Data.Tags.Select(t => new XElement(Ns + "OPTag", new XElement(Ns + "Id", t.Id), new XElement(Ns + "Name", t.Name),
+                        new XElement(Ns + "Description", t.Description), new XElement(Ns + "IsSecure", XmlBool(t.IsSecure)), new XElement(Ns + "WatermarkText", t.WatermarkText)))));
+                case "GetFullTemplate":
+                    CheckRepository(Arg(call, "repositoryName"));
+                    TemplateDef full = Store.Data.Templates.FirstOrDefault(t => t.Id == IntArg(call, "templateId"));
+                    if (full == null)
+                        throw new ServerError(404, ServerError.NotFound, "No such template: " + Arg(call, "templateId"));
+                    return Success(new XElement(Ns + "ResultTemplate", TemplateXml(full, IntArg(call, "maxListCount"))));
                 case "GetEntryMetadata":
                     return Success(new XElement(Ns + "ResultMetadata", MetadataXml(Document(call, "entryId", false))));
                 case "SetEntryMetadata":
@@ -169,6 +230,8 @@ namespace RepositoryServer
                     return Export(versioned, Entries.FindVersion(versioned, IntArg(call, "version")), call);
                 case "ImportElectDocument":
                     return Import(c, Document(call, "docId", true), call.Element(Ns + "efile"));
+                case "ImportDocument":
+                    return ImportPages(c, Document(call, "docId", true), call.Element(Ns + "doc"));
                 case "CheckOut":
                     Entries.CheckOutForService(c, Document(call, "entryId", true));
                     return Success();
@@ -264,6 +327,10 @@ namespace RepositoryServer
                 new XElement(Ns + "ServerName", "127.0.0.1"),
                 new XElement(Ns + "Shared", XmlBool(session.Shared)),
                 new XElement(Ns + "ReadOnly", XmlBool(session.ReadOnly)),
+                // Every account has every feature right, as the entry listings' feature rights say.
+                new XElement(Ns + "FeatureRight", -1),
+                // Neither of the licensed features the clients ask for (advanced audit trail, digital signature).
+                new XElement(Ns + "ServerFeatures"),
                 new XElement(Ns + "UserSid", session.Account.Sid ?? ""),
                 new XElement(Ns + "WAVersion", SessionService.ServerVersion),
                 new XElement(Ns + "LocaleName", session.Locale),
@@ -337,6 +404,11 @@ namespace RepositoryServer
                 new XElement(Ns + "Name", entry.Name),
                 new XElement(Ns + "Path", Store.UserPath(entry)),
                 new XElement(Ns + "EntryType", entry.Type == 1 ? "Folder" : entry.Type == 2 ? "Document" : "Other"),
+                // Every account has all rights (see SecurityXml).
+                new XElement(Ns + "EffectiveRight", int.MaxValue),
+                // The volume it is kept in (a folder: the one its new documents go to).
+                new XElement(Ns + "Volume", new XElement(Ns + "Id", ScanningService.VolumeList().Where(v => string.Equals(v.Name, entry.Volume, StringComparison.OrdinalIgnoreCase)).Select(v => v.Id).FirstOrDefault()),
+                    new XElement(Ns + "Name", entry.Volume ?? "")),
                 new XElement(Ns + "IsVersioned", XmlBool(entry.VersionControlled)),
                 new XElement(Ns + "Comment", entry.Comment ?? ""),
                 new XElement(Ns + "Extension", entry.Extension ?? ""),
@@ -368,6 +440,15 @@ namespace RepositoryServer
             }
             Entry entry = Store.Add(parent.Id, name, folder ? 1 : 2, c.Session.Account.Name);
             entry.OwnerSid = c.Session.Account.Sid;
+            // A document made in a folder that versions its children is under version control from
+            // the start (version 1), checked out to its maker, who checks its first contents in (as
+            // the store's WebDAV creation makes it).
+            if (!folder && parent.AutoVersionChildren)
+            {
+                Entries.VersionControlForService(c, entry, "");
+                entry.CheckedOut = true;
+                entry.CheckedOutBySid = entry.OwnerSid;
+            }
             Store.Save();
             return entry;
         }
@@ -401,6 +482,30 @@ namespace RepositoryServer
                         new XAttribute(XNamespace.Xmlns + "xsd", "http://www.w3.org/2001/XMLSchema"), new XAttribute(Xsi + "type", "xsd:string"), v)))))),
                 new XElement(Ns + "TagValues"),
                 new XElement(Ns + "Options", "Fields Template"),
+            };
+        }
+
+        /// <summary>The template with its fields (each with at most maxListCount list values when given), groups and required fields.</summary>
+        private static IEnumerable<XElement> TemplateXml(TemplateDef template, int maxListCount)
+        {
+            var members = template.Fields.Select(m => new { Member = m, Field = Store.FindField(m.Name) }).Where(m => m.Field != null).ToList();
+            Func<FieldDef, TemplateField, bool> required = (field, member) => ((field.Flags | member.LocalFlags) & 0x2) != 0;
+            return new[]
+            {
+                new XElement(Ns + "Id", template.Id),
+                new XElement(Ns + "Name", template.Name),
+                new XElement(Ns + "Fields", members.Select(m => new XElement(Ns + "OPField",
+                    new XElement(Ns + "Id", m.Field.Id), new XElement(Ns + "Name", m.Field.Name),
+                    new XElement(Ns + "Type", ScanningService.FieldTypeName(m.Field.Type)), new XElement(Ns + "OriginalType", ScanningService.FieldTypeName(m.Field.Type)),
+                    new XElement(Ns + "Format", "None"), new XElement(Ns + "FormatPattern", m.Field.Pattern), new XElement(Ns + "Securities", "Read Create Edit"),
+                    new XElement(Ns + "Size", m.Field.MaxLength), new XElement(Ns + "Regex", m.Field.Constraint), new XElement(Ns + "RegexError", m.Field.ConstraintError),
+                    new XElement(Ns + "IsRequired", XmlBool(required(m.Field, m.Member))), new XElement(Ns + "IsMultiValued", XmlBool(m.Field.IsMultiValue)),
+                    new XElement(Ns + "IsFormField", "false"), new XElement(Ns + "IsParentFormField", "false"), new XElement(Ns + "IsRestricted", "false"),
+                    new XElement(Ns + "DefaultValue", m.Field.Default),
+                    new XElement(Ns + "ListValues", (maxListCount > 0 ? m.Field.ListItems.Take(maxListCount) : m.Field.ListItems).Select(v => new XElement(Ns + "string", v))),
+                    new XElement(Ns + "MaxListCount", maxListCount)))),
+                new XElement(Ns + "Groups", template.Groups.Select(g => new XElement(Ns + "OPFieldGroup", new XElement(Ns + "Name", g.Name), new XElement(Ns + "GroupId", g.Id)))),
+                new XElement(Ns + "RequiredFields", members.Where(m => required(m.Field, m.Member)).Select(m => new XElement(Ns + "string", m.Field.Name))),
             };
         }
 
@@ -525,6 +630,50 @@ namespace RepositoryServer
                 Entries.WriteEdocForService(entry, gathered.ToArray(), Arg(efile, "Extension"));
             }
             return Success(new XElement(Ns + "ElectFileToken", token), new XElement(Ns + "TextToken", Arg(efile, "TextToken") ?? ""));
+        }
+
+        /// <summary>
+        /// One block of a text (FileType 1) or image (FileType 0) file: the first DataLength bytes of
+        /// Data, gathered under their token. The last one (HasMoreData false) makes the file the
+        /// document's page, in place of the pages it had; a text is kept as UTF-16, as page texts are.
+        /// </summary>
+        private static XElement ImportPages(Context c, Entry entry, XElement doc)
+        {
+            Entries.CheckWrite(c, entry);
+            string token = Arg(doc, "DocToken");
+            MemoryStream gathered;
+            if (string.IsNullOrEmpty(token) || !Imports.TryGetValue(token, out gathered))
+            {
+                token = Guid.NewGuid().ToString("N");
+                Imports[token] = gathered = new MemoryStream();
+            }
+            byte[] data = Convert.FromBase64String(Arg(doc, "Data") ?? "");
+            gathered.Write(data, 0, Math.Min(IntArg(doc, "DataLength"), data.Length));
+            if (!Values.ParseBool(Arg(doc, "HasMoreData")))
+            {
+                Imports.Remove(token);
+                Page page = new Page { Id = Store.Data.NextPageId++ };
+                if (IntArg(doc, "FileType") == 1)
+                {
+                    gathered.Position = 0;
+                    using (StreamReader reader = new StreamReader(gathered, Encoding.UTF8, true))
+                        page.Text = Store.WriteBlob(Encoding.Unicode.GetBytes(reader.ReadToEnd()));
+                }
+                else
+                {
+                    page.Image = Store.WriteBlob(gathered.ToArray());
+                    page.ImageType = ScanningService.ImageType(gathered.ToArray());
+                }
+                if (!entry.VersionControlled)
+                {
+                    foreach (Page old in entry.Pages)
+                        foreach (string blob in new[] { old.Image, old.Text, old.Locations, old.Thumbnail })
+                            Store.DeleteBlob(blob);
+                }
+                entry.Pages = new List<Page> { page };
+                Touch(entry);
+            }
+            return Success(new XElement(Ns + "DocToken", token));
         }
 
         /// <summary>

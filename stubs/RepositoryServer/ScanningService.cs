@@ -275,7 +275,7 @@ namespace RepositoryServer
             return Success(new XElement(Ns + "Result", TemplateXml(template), new XElement(Ns + "Fields", fields)));
         }
 
-        private static string FieldTypeName(string type)
+        internal static string FieldTypeName(string type)
         {
             switch (type)
             {
@@ -291,7 +291,7 @@ namespace RepositoryServer
             }
         }
 
-        private static List<VolumeDef> VolumeList()
+        internal static List<VolumeDef> VolumeList()
         {
             if (Store.Data.Volumes.Count == 0)
                 return new List<VolumeDef> { new VolumeDef { Id = 1, Name = "DEFAULT" } };

@@ -35,8 +35,10 @@ namespace OfficeLauncherBridge.Tests
             xml.Save(Path.Combine(key, "values.xml"));
         }
 
-        [Fact]
-        public void SaveToPresetFolderArchivesTheSelectedEMailIntoTheRepositoryFolder()
+        [Theory]
+        [InlineData(false)]
+        [InlineData(true)] // the registration keeps the Web Access service address: the add-in goes through the OfficeIntegrationService
+        public void SaveToPresetFolderArchivesTheSelectedEMailIntoTheRepositoryFolder(bool webAccess)
         {
             string home = Path.Combine(Path.GetTempPath(), "outlook-" + Guid.NewGuid().ToString("N"));
             IOPConnector connector = App.Instance.CreateConnector(new RepositoryAdapter { Name = "repo", ServerName = "127.0.0.1", Port = server.Port });
@@ -44,7 +46,10 @@ namespace OfficeLauncherBridge.Tests
             CommonEntry folder = connector.CreateEntry(new CommonEntry { Name = "Mail" + Path.GetFileName(home), EntryType = CommonEntryType.Folder, Parent = new CommonEntry { Path = "\\" } }, CommonCreateEntryOptions.None);
             connector.GetOptions().RecentImportFolder = folder.Path;
             string plugin = Path.Combine(home, ".mono/registry/CurrentUser/software/obnevio/lfofficeplugin");
-            Register(Path.Combine(plugin, "profile/ipdatabase/repo"), "repo", "127.0.0.1", "Port", server.Port, "IsValid", 1);
+            if (webAccess)
+                Register(Path.Combine(plugin, "profile/ipdatabase/repo"), "repo", "", "WAURL", "http://127.0.0.1:" + server.Port + "/WebAccess/App_Services/OfficeIntegrationService.asmx?repo=repo", "IsValid", 1);
+            else
+                Register(Path.Combine(plugin, "profile/ipdatabase/repo"), "repo", "127.0.0.1", "Port", server.Port, "IsValid", 1);
             Register(Path.Combine(plugin, "serverlist/repo"), "UserName", "admin", "Password", SymmetricMethod.Encrypto("admin"), "AutoLogin", "Yes");
             string mail = Path.Combine(home, "Review.msg");
             File.Copy(Path.Combine(BridgeTests.Root, "tests/036_ObnevioOfficePlugin.Tests/Review.msg"), mail);
