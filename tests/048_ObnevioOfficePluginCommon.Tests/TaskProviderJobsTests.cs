@@ -2,6 +2,8 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using Obnevio.Metadata;
+using Obnevio.Metadata.ComponentModel;
 using Obnevio.OfficePlugin.Base;
 using Obnevio.OfficePlugin.Common.ComponentModel;
 using Obnevio.OfficePlugin.Common.DocModel;
@@ -36,12 +38,28 @@ namespace Obnevio.OfficePlugin.Common.Tests
 
         public string DocumentPath;
 
+        /// <summary>With a template named, the save dialog is shown, and its metadata step takes the template with "Jones" for its field.</summary>
+        public string TemplateName;
+
         protected override bool AskNewDocument(DocIdentity docId, string fullPath, List<DocumentSaveType> saveTypes, SaveAsDocumentArgs args)
         {
             args.Connection = Connector;
             args.Parent = Folder.Path;
+            if (TemplateName != null)
+                return base.AskNewDocument(docId, fullPath, saveTypes, args);
             args.Name = Path.GetFileNameWithoutExtension(fullPath);
             args.Properties.Extension = "txt";
+            return true;
+        }
+
+        protected override bool EditMetadata(IntPtr hwnd, MetadataProperty property, OfficePluginMetadataService service)
+        {
+            ObnevioTemplate template = service.GetAllTemplates().Single(t => t.Name == TemplateName);
+            Dictionary<string, int> groups;
+            List<string> required;
+            template.Fields = service.GetFullTemplateFields(template.Id, out groups, out required);
+            property.TemplateFields.Template = template;
+            template.Fields.Single().FieldValue = new object[] { "Jones" };
             return true;
         }
 
@@ -124,6 +142,69 @@ namespace Obnevio.OfficePlugin.Common.Tests
             CommonEntryItem saved = FindDocument(provider);
             Assert.Equal("txt", saved.Extension);
             Assert.Equal("first", Export(provider.Connector, saved.Id));
+        }
+
+        /// <summary>Runs the save, clicking the save dialog's Save once the dialog has what it needs to enable it (closing the dialogs left open after 30 s).</summary>
+        private static void SaveInDialog(Action save)
+        {
+            DateTime end = DateTime.UtcNow.AddSeconds(30);
+            using (System.Windows.Forms.Timer timer = new System.Windows.Forms.Timer { Interval = 100 })
+            {
+                timer.Tick += delegate
+                {
+                    if (DateTime.UtcNow > end)
+                    {
+                        foreach (System.Windows.Forms.Form form in System.Windows.Forms.Application.OpenForms.Cast<System.Windows.Forms.Form>().Where(f => f.Modal).Reverse().ToList())
+                            form.Close();
+                    }
+                    foreach (SaveToLFNewDialog dialog in System.Windows.Forms.Application.OpenForms.OfType<SaveToLFNewDialog>().ToList())
+                    {
+                        System.Windows.Forms.Button button = (System.Windows.Forms.Button)dialog.Controls.Find("bnSave", true).Single();
+                        if (button.Enabled)
+                            button.PerformClick();
+                    }
+                };
+                timer.Start();
+                save();
+            }
+        }
+
+        [Fact]
+        public void SaveDialog_SavesTheDocumentWithTheTemplateAndFieldChosen()
+        {
+            string document, fieldName;
+            AnsweringTaskProvider provider = CreateProvider(out document);
+            provider.TemplateName = server.CreateTemplate(unique, out fieldName);
+            DocIdentity docId = provider.OpenOfficeDoc(null, document, false);
+
+            SaveInDialog(() => provider.SaveAsNewToLF(docId, document, TextTypes, false));
+
+            CommonMetadataValue metadata = provider.Connector.GetEntryMetadata(FindDocument(provider).Id);
+            Assert.Equal(provider.TemplateName, metadata.TemplateName);
+            Assert.Equal("Jones", metadata.FieldValues[fieldName][0]);
+        }
+
+        [Fact]
+        public void SavedInDialogIntoAVersioningFolder_IsCheckedOutAndCheckedInWithTheComment()
+        {
+            string document, fieldName;
+            AnsweringTaskProvider provider = CreateProvider(out document);
+            server.VersionChildren(provider.Folder.Path);
+            provider.TemplateName = server.CreateTemplate(unique, out fieldName);
+            DocIdentity docId = provider.OpenOfficeDoc(null, document, false);
+            SaveInDialog(() => provider.SaveAsNewToLF(docId, document, TextTypes, false));
+            int id = FindDocument(provider).Id;
+
+            Assert.True(provider.CanBeCheckedOut(docId));
+            provider.CheckOutOfficeDoc(docId, document);
+            Assert.True(provider.Connector.GetEntrySecurity(id).IsCheckOutByMe);
+            File.WriteAllText(document, "second");
+            provider.AfterSave(docId, document, TextTypes);
+            provider.CheckInOfficeDoc(docId, document, TextTypes);
+
+            Assert.False(provider.Connector.GetEntrySecurity(id).IsCheckOutByMe);
+            Assert.Equal("edited", provider.Connector.GetVersionHistory(id).Versions.OrderBy(v => v.VersionNumber).Last().Comment);
+            Assert.Equal("second", Export(provider.Connector, id));
         }
 
         [Fact]

@@ -47,6 +47,19 @@ namespace Obnevio.OfficePlugin.Connector.Tests
             return template.Name;
         }
 
+        /// <summary>Makes the folder version the documents made in it (FolderInfo.AutoVersionChildren).</summary>
+        public void VersionChildren(string folderPath)
+        {
+            Session session = new Session();
+            session.LogIn("admin", "admin", new RepositoryRegistration("127.0.0.1:" + Port, "REPO"));
+            using (FolderInfo folder = Folder.GetFolderInfo(folderPath, session))
+            {
+                folder.AutoVersionChildren = true;
+                folder.Save();
+            }
+            session.LogOut();
+        }
+
         public void Dispose()
         {
             process.Kill();
