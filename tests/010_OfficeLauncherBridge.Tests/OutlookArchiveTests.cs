@@ -41,8 +41,9 @@ namespace OfficeLauncherBridge.Tests
         /// <summary>
         /// Starts Outlook with the e-mail (a file of the name and content given) selected and the button clicked, on a new
         /// folder preset for archives, and answers the add-in's dialogs with Enter (OK) until Outlook ends; the folder's documents.
+        /// With webAccess the registration keeps the Web Access service address: the add-in goes through the OfficeIntegrationService.
         /// </summary>
-        private (Session, CommonEntryItem[]) Archive(string name, byte[] content, string button)
+        private (Session, CommonEntryItem[]) Archive(string name, byte[] content, string button, bool webAccess = false)
         {
             string home = Path.Combine(Path.GetTempPath(), "outlook-" + Guid.NewGuid().ToString("N"));
             IOPConnector connector = App.Instance.CreateConnector(new RepositoryAdapter { Name = "repo", ServerName = "127.0.0.1", Port = server.Port });
@@ -50,7 +51,10 @@ namespace OfficeLauncherBridge.Tests
             CommonEntry folder = connector.CreateEntry(new CommonEntry { Name = "Mail" + Path.GetFileName(home), EntryType = CommonEntryType.Folder, Parent = new CommonEntry { Path = "\\" } }, CommonCreateEntryOptions.None);
             connector.GetOptions().RecentImportFolder = folder.Path;
             string plugin = Path.Combine(home, ".mono/registry/CurrentUser/software/obnevio/lfofficeplugin");
-            Register(Path.Combine(plugin, "profile/ipdatabase/repo"), "repo", "127.0.0.1", "Port", server.Port, "IsValid", 1);
+            if (webAccess)
+                Register(Path.Combine(plugin, "profile/ipdatabase/repo"), "repo", "", "WAURL", "http://127.0.0.1:" + server.Port + "/WebAccess/App_Services/OfficeIntegrationService.asmx?repo=repo", "IsValid", 1);
+            else
+                Register(Path.Combine(plugin, "profile/ipdatabase/repo"), "repo", "127.0.0.1", "Port", server.Port, "IsValid", 1);
             Register(Path.Combine(plugin, "serverlist/repo"), "UserName", "admin", "Password", SymmetricMethod.Encrypto("admin"), "AutoLogin", "Yes");
             string mail = Path.Combine(home, name);
             File.WriteAllBytes(mail, content);
@@ -79,10 +83,12 @@ namespace OfficeLauncherBridge.Tests
             return (session, connector.GetEntryListing(folder.Id, new string[0]).Where(item => !item.IsFolder).ToArray());
         }
 
-        [Fact]
-        public void SaveToPresetFolderArchivesTheSelectedEMailIntoTheRepositoryFolder()
+        [Theory]
+        [InlineData(false)]
+        [InlineData(true)]
+        public void SaveToPresetFolderArchivesTheSelectedEMailIntoTheRepositoryFolder(bool webAccess)
         {
-            var (_, documents) = Archive("Review.msg", File.ReadAllBytes(Path.Combine(BridgeTests.Root, "tests/036_ObnevioOfficePlugin.Tests/Review.msg")), "saveToDefaultFolderButton");
+            var (_, documents) = Archive("Review.msg", File.ReadAllBytes(Path.Combine(BridgeTests.Root, "tests/036_ObnevioOfficePlugin.Tests/Review.msg")), "saveToDefaultFolderButton", webAccess);
             Assert.Equal("Quarterly review", documents.Single().DisplayName);
         }
 
