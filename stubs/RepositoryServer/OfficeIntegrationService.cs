@@ -404,15 +404,17 @@ namespace RepositoryServer
                 new XElement(Ns + "Name", entry.Name),
                 new XElement(Ns + "Path", Store.UserPath(entry)),
                 new XElement(Ns + "EntryType", entry.Type == 1 ? "Folder" : entry.Type == 2 ? "Document" : "Other"),
+                new XElement(Ns + "IsVersioned", XmlBool(entry.VersionControlled)),
+                new XElement(Ns + "Comment", entry.Comment ?? ""),
+                new XElement(Ns + "Extension", entry.Extension ?? ""),
+                new XElement(Ns + "MimeType", entry.EdocMime ?? ""),
+                // Last, as the WebAccess Monitor's client reads the members above in their order and
+                // stops at one it does not know (the library's client takes any order).
                 // Every account has all rights (see SecurityXml).
                 new XElement(Ns + "EffectiveRight", int.MaxValue),
                 // The volume it is kept in (a folder: the one its new documents go to).
                 new XElement(Ns + "Volume", new XElement(Ns + "Id", ScanningService.VolumeList().Where(v => string.Equals(v.Name, entry.Volume, StringComparison.OrdinalIgnoreCase)).Select(v => v.Id).FirstOrDefault()),
                     new XElement(Ns + "Name", entry.Volume ?? "")),
-                new XElement(Ns + "IsVersioned", XmlBool(entry.VersionControlled)),
-                new XElement(Ns + "Comment", entry.Comment ?? ""),
-                new XElement(Ns + "Extension", entry.Extension ?? ""),
-                new XElement(Ns + "MimeType", entry.EdocMime ?? ""),
             };
         }
 
