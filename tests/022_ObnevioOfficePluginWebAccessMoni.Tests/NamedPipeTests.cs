@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Concurrent;
+using System.IO;
 using System.IO.Pipes;
 using System.Text;
 using System.Threading;
@@ -37,7 +38,8 @@ namespace Obnevio.OfficePlugin.WebAccess.Monitor.Tests
                     {
                         forged.Connect(10000);
                         byte[] bytes = Encoding.UTF8.GetBytes(Convert.ToBase64String(Encoding.UTF8.GetBytes(pipeName)) + "." + sent.Serialize());
-                        forged.Write(bytes, 0, bytes.Length);
+                        // the server may already have dropped the writer it ignores
+                        try { forged.Write(bytes, 0, bytes.Length); } catch (IOException) { }
                     }
                     // Under Mono the pipe is a socket that still takes connections until the server
                     // has made its next instance; a start comes later than this in use.
