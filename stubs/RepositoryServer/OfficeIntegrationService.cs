@@ -608,6 +608,23 @@ namespace RepositoryServer
         }
 
         /// <summary>
+        /// Adds the first length bytes of the base64 data to the blocks gathered under the token (a
+        /// new token when it has none or an unknown one); the bytes gathered so far.
+        /// </summary>
+        private static MemoryStream Gather(ref string token, string data, int length)
+        {
+            MemoryStream gathered;
+            if (string.IsNullOrEmpty(token) || !Imports.TryGetValue(token, out gathered))
+            {
+                token = Guid.NewGuid().ToString("N");
+                Imports[token] = gathered = new MemoryStream();
+            }
+            byte[] bytes = Convert.FromBase64String(data ?? "");
+            gathered.Write(bytes, 0, Math.Min(length, bytes.Length));
+            return gathered;
+        }
+
+        /// <summary>
         /// One block of a new electronic file: the first ElectDadaLength bytes of Data. The blocks
         /// gather under their token; the last one (HasMoreElect false) makes them the document's file.
         /// </summary>
@@ -617,15 +634,7 @@ namespace RepositoryServer
             if (entry.CheckedOut && entry.CheckedOutBySid != c.Session.Account.Sid)
                 throw new ServerError(423, ServerError.Locked, "The document is checked out to another user.");
             string token = Arg(efile, "ElectFileToken");
-            MemoryStream gathered;
-            if (string.IsNullOrEmpty(token) || !Imports.TryGetValue(token, out gathered))
-            {
-                token = Guid.NewGuid().ToString("N");
-                Imports[token] = gathered = new MemoryStream();
-            }
-            byte[] data = Convert.FromBase64String(Arg(efile, "Data") ?? "");
-            int length = int.Parse(Arg(efile, "ElectDadaLength") ?? "0", CultureInfo.InvariantCulture);
-            gathered.Write(data, 0, Math.Min(length, data.Length));
+            MemoryStream gathered = Gather(ref token, Arg(efile, "Data"), IntArg(efile, "ElectDadaLength"));
             if (!Values.ParseBool(Arg(efile, "HasMoreElect")))
             {
                 Imports.Remove(token);
@@ -643,14 +652,7 @@ namespace RepositoryServer
         {
             Entries.CheckWrite(c, entry);
             string token = Arg(doc, "DocToken");
-            MemoryStream gathered;
-            if (string.IsNullOrEmpty(token) || !Imports.TryGetValue(token, out gathered))
-            {
-                token = Guid.NewGuid().ToString("N");
-                Imports[token] = gathered = new MemoryStream();
-            }
-            byte[] data = Convert.FromBase64String(Arg(doc, "Data") ?? "");
-            gathered.Write(data, 0, Math.Min(IntArg(doc, "DataLength"), data.Length));
+            MemoryStream gathered = Gather(ref token, Arg(doc, "Data"), IntArg(doc, "DataLength"));
             if (!Values.ParseBool(Arg(doc, "HasMoreData")))
             {
                 Imports.Remove(token);
@@ -689,14 +691,7 @@ namespace RepositoryServer
             ImportGrant grant = Grant(importToken);
             c.ResponseHeaders["Set-Cookie"] = ImportCookieName + "=" + importToken + "; path=/";
             string token = Arg(data, "FileToken");
-            MemoryStream gathered;
-            if (string.IsNullOrEmpty(token) || !Imports.TryGetValue(token, out gathered))
-            {
-                token = Guid.NewGuid().ToString("N");
-                Imports[token] = gathered = new MemoryStream();
-            }
-            byte[] bytes = Convert.FromBase64String(Arg(data, "Data") ?? "");
-            gathered.Write(bytes, 0, Math.Min(IntArg(data, "DataLength"), bytes.Length));
+            MemoryStream gathered = Gather(ref token, Arg(data, "Data"), IntArg(data, "DataLength"));
             if (!Values.ParseBool(Arg(data, "HasMoreData")))
             {
                 Imports.Remove(token);
