@@ -38,6 +38,8 @@ namespace RepositoryServer
         private const string ImportCookieName = "OIImport";
         /// <summary>The error code the clients take as "sign in again".</summary>
         private const int NotAuthenticated = 9010;
+        /// <summary>The e-mail option bits of [Settings]MsgImp_OptionFlags the clients read.</summary>
+        private const int AttachmentsLeftInMessage = 1 << 4, AttachmentsSeparated = 1 << 5, EmailFieldsApplied = 1 << 8, FileListUsed = 1 << 9;
 
         /// <summary>Files being exported in ranges: the contents as they were at the first range.</summary>
         private static readonly Dictionary<string, byte[]> Exports = new Dictionary<string, byte[]>();
@@ -118,12 +120,20 @@ namespace RepositoryServer
                     Touch(commented);
                     return Success();
                 case "GetSettings":
-                    // The folder last archived to is the user's setting (SaveSetting keeps it); the
-                    // others have their default values; versions are tracked unless the
-                    // repository's options turn it off.
+                    // The folder last archived to and the e-mail options are the user's settings
+                    // (SaveSetting keeps them; no e-mail options kept, or 0, leave the attachments
+                    // in the message, the other options off); the others have their default
+                    // values; versions are tracked unless the repository's options turn it off.
                     CheckRepository(Arg(call, "repositoryName"));
                     NamedValue recent = c.Session.Account.Attributes.FirstOrDefault(a => string.Equals(a.Name, "[Settings]SendToOutlookFolder", StringComparison.OrdinalIgnoreCase));
+                    NamedValue email = c.Session.Account.Attributes.FirstOrDefault(a => string.Equals(a.Name, "[Settings]MsgImp_OptionFlags", StringComparison.OrdinalIgnoreCase));
+                    int flags;
+                    if (email == null || !int.TryParse(email.Value, NumberStyles.Integer, CultureInfo.InvariantCulture, out flags) || flags == 0)
+                        flags = AttachmentsLeftInMessage;
                     return Success(new XElement(Ns + "EmailLinkTypes"), new XElement(Ns + "EmailFieldMap"), new XElement(Ns + "RecentImportFolder", recent == null ? "" : recent.Value),
+                        new XElement(Ns + "AttachmentLeaveInMessage", XmlBool((flags & AttachmentsLeftInMessage) != 0)), new XElement(Ns + "AttachmentSeparated", XmlBool((flags & AttachmentsSeparated) != 0)),
+                        new XElement(Ns + "AutoApplyEmailFields", XmlBool((flags & EmailFieldsApplied) != 0)), new XElement(Ns + "FileDistribution", XmlBool((flags & FileListUsed) != 0)),
+                        new XElement(Ns + "MsgImpOptionFlags", flags),
                         new XElement(Ns + "VersionTracking", !Program.Store.Data.Options.Any(o => o.Name == "VersionTrackingDisabled" && Values.ParseBool(o.Value))));
                 case "GetSetting":
                     // One of the user's settings, kept as an attribute of the account (as the
@@ -323,6 +333,8 @@ namespace RepositoryServer
             session.ApplicationId = "OfficeIntegrationService";
             c.ResponseHeaders["Set-Cookie"] = CookieName + "=" + session.Token + "; path=/";
             return Success(
+                // The port this stand-in serves: the add-in registers the repository with it.
+                new XElement(Ns + "Port", c.LocalPort),
                 new XElement(Ns + "UserName", session.Account.Name),
                 new XElement(Ns + "ServerName", "127.0.0.1"),
                 new XElement(Ns + "Shared", XmlBool(session.Shared)),

@@ -109,6 +109,9 @@ namespace RepositoryServer
 
         public Session Session { get; set; }
 
+        /// <summary>The port the request came in on.</summary>
+        public int LocalPort { get { return http.Request.LocalEndPoint.Port; } }
+
         public Dictionary<string, string> ResponseHeaders { get; private set; }
 
         public bool Answered { get; private set; }

@@ -40,10 +40,11 @@ namespace OfficeLauncherBridge.Tests
 
         /// <summary>
         /// Starts Outlook with the e-mail (a file of the name and content given) selected and the button clicked, on a new
-        /// folder preset for archives, and answers the add-in's dialogs with Enter (OK) until Outlook ends; the folder's documents.
+        /// folder preset for archives, and answers the add-in's dialogs with Enter (OK) until Outlook ends, once for each
+        /// e-mail, with the same registration; the folder's documents.
         /// With webAccess the registration keeps the Web Access service address: the add-in goes through the OfficeIntegrationService.
         /// </summary>
-        private (Session, CommonEntryItem[]) Archive(string name, byte[] content, string button, bool webAccess = false)
+        private (Session, CommonEntryItem[]) Archive(string button, bool webAccess, params (string Name, byte[] Content)[] mails)
         {
             string home = Path.Combine(Path.GetTempPath(), "outlook-" + Guid.NewGuid().ToString("N"));
             IOPConnector connector = App.Instance.CreateConnector(new RepositoryAdapter { Name = "repo", ServerName = "127.0.0.1", Port = server.Port });
@@ -56,27 +57,33 @@ namespace OfficeLauncherBridge.Tests
             else
                 Register(Path.Combine(plugin, "profile/ipdatabase/repo"), "repo", "127.0.0.1", "Port", server.Port, "IsValid", 1);
             Register(Path.Combine(plugin, "serverlist/repo"), "UserName", "admin", "Password", SymmetricMethod.Encrypto("admin"), "AutoLogin", "Yes");
-            string mail = Path.Combine(home, name);
-            File.WriteAllBytes(mail, content);
-            string bridge = Path.Combine(Path.GetDirectoryName(typeof(Bridge).Assembly.Location), "OfficeLauncherBridge.dll");
-            var start = new ProcessStartInfo("mono", string.Format("\"{0}\" Outlook \"{1}\" OfficeLauncherBridge.Bridge \"{2}\" {3}",
-                Path.Combine(BridgeTests.Root, "stubs/Office/OfficeHost/bin/Debug/OfficeHost.exe"), bridge, mail, button))
-            { UseShellExecute = false, RedirectStandardOutput = true };
-            start.EnvironmentVariables["HOME"] = home;
-            // the user's key the remembered password is encrypted with (Mono keeps it in the config folder) stays the test's
-            start.EnvironmentVariables["XDG_CONFIG_HOME"] = Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData);
-            start.EnvironmentVariables["MONO_TRACE_LISTENER"] = "Console.Out";
-
-            using (Process outlook = Process.Start(start))
+            foreach (var (name, content) in mails)
             {
-                var output = outlook.StandardOutput.ReadToEndAsync();
-                for (int waited = 0; !outlook.WaitForExit(1000) && waited < 120; waited++)
-                    Process.Start(new ProcessStartInfo("xdotool", "search --onlyvisible --name \"^(Save Attachments|Import Document)$\" key --window %@ Return") { UseShellExecute = false, RedirectStandardError = true }).WaitForExit();
-                bool exited = outlook.HasExited;
-                if (!exited)
-                    outlook.Kill(); // Office stays running while a window of the add-in (a sign-in asked for) is open
-                Assert.True(exited && outlook.ExitCode == 0, output.Result);
+                string mail = Path.Combine(home, name);
+                File.WriteAllBytes(mail, content);
+                string bridge = Path.Combine(Path.GetDirectoryName(typeof(Bridge).Assembly.Location), "OfficeLauncherBridge.dll");
+                var start = new ProcessStartInfo("mono", string.Format("\"{0}\" Outlook \"{1}\" OfficeLauncherBridge.Bridge \"{2}\" {3}",
+                    Path.Combine(BridgeTests.Root, "stubs/Office/OfficeHost/bin/Debug/OfficeHost.exe"), bridge, mail, button))
+                { UseShellExecute = false, RedirectStandardOutput = true };
+                start.EnvironmentVariables["HOME"] = home;
+                // the user's key the remembered password is encrypted with (Mono keeps it in the config folder) stays the test's
+                start.EnvironmentVariables["XDG_CONFIG_HOME"] = Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData);
+                start.EnvironmentVariables["MONO_TRACE_LISTENER"] = "Console.Out";
+
+                using (Process outlook = Process.Start(start))
+                {
+                    var output = outlook.StandardOutput.ReadToEndAsync();
+                    for (int waited = 0; !outlook.WaitForExit(1000) && waited < 120; waited++)
+                        Process.Start(new ProcessStartInfo("xdotool", "search --onlyvisible --name \"^(Save Attachments|Import Document)$\" key --window %@ Return") { UseShellExecute = false, RedirectStandardError = true }).WaitForExit();
+                    bool exited = outlook.HasExited;
+                    if (!exited)
+                        outlook.Kill(); // Office stays running while a window of the add-in (a sign-in asked for) is open
+                    Assert.True(exited && outlook.ExitCode == 0, output.Result);
+                }
             }
+            // the sign-in through Web Access registers the repository with the port the server answers
+            if (webAccess)
+                Assert.Equal(server.Port.ToString(), XElement.Load(Path.Combine(plugin, "profile/ipdatabase/repo/values.xml")).Elements().Single(v => (string)v.Attribute("name") == "Port").Value);
             Directory.Delete(home, true);
             Session session = new Session();
             session.LogIn("admin", "admin", new RepositoryRegistration("127.0.0.1:" + server.Port, "REPO"));
@@ -88,8 +95,15 @@ namespace OfficeLauncherBridge.Tests
         [InlineData(true)]
         public void SaveToPresetFolderArchivesTheSelectedEMailIntoTheRepositoryFolder(bool webAccess)
         {
-            var (_, documents) = Archive("Review.msg", File.ReadAllBytes(Path.Combine(BridgeTests.Root, "tests/036_ObnevioOfficePlugin.Tests/Review.msg")), "saveToDefaultFolderButton", webAccess);
+            byte[] review = File.ReadAllBytes(Path.Combine(BridgeTests.Root, "tests/036_ObnevioOfficePlugin.Tests/Review.msg"));
+            var (session, documents) = Archive("saveToDefaultFolderButton", webAccess, ("Review.msg", review));
             Assert.Equal("Quarterly review", documents.Single().DisplayName);
+            // the e-mail is stored as it is, its attachments left in it
+            using (MemoryStream stored = new MemoryStream())
+            {
+                Document.GetDocumentInfo(documents.Single().Id, session).ReadEdoc(out string type).CopyTo(stored);
+                Assert.Equal(review, stored.ToArray());
+            }
         }
 
         [Theory]
@@ -97,7 +111,7 @@ namespace OfficeLauncherBridge.Tests
         [InlineData("saveAttachToLFButton")]
         public void SaveAttachmentsStoresEachAttachedFileAsADocument(string button)
         {
-            var (session, documents) = Archive("Review.msg", File.ReadAllBytes(Path.Combine(BridgeTests.Root, "tests/036_ObnevioOfficePlugin.Tests/Review.msg")), button);
+            var (session, documents) = Archive(button, false, ("Review.msg", File.ReadAllBytes(Path.Combine(BridgeTests.Root, "tests/036_ObnevioOfficePlugin.Tests/Review.msg"))));
             Assert.Equal(new[] { "Budget: Budget 2026", "Minutes: Minutes of the meeting" }, documents.OrderBy(d => d.DisplayName).Select(d =>
             {
                 using (StreamReader edoc = new StreamReader(Document.GetDocumentInfo(d.Id, session).ReadEdoc(out string type)))
@@ -108,10 +122,18 @@ namespace OfficeLauncherBridge.Tests
         [Fact]
         public void SaveToObnevioArchivesATextEMailUnderItsSubjectWithItsBodyAsText()
         {
-            var (session, documents) = Archive("approval.txt", Encoding.UTF8.GetBytes("Budget approval\nThe budget for 2027 is approved."), "saveToLFButton");
+            var (session, documents) = Archive("saveToLFButton", false, ("approval.txt", Encoding.UTF8.GetBytes("Budget approval\nThe budget for 2027 is approved.")));
             Assert.Equal("Budget approval", documents.Single().DisplayName);
             using (StreamReader text = Document.ReadTextPagePart(documents.Single().Id, 1, session))
                 Assert.Equal("The budget for 2027 is approved.", text.ReadToEnd().Trim());
+        }
+
+        [Fact]
+        public void ASecondRunSignsInThroughWebAccessAgainWithTheRegistrationTheFirstKept()
+        {
+            var (_, documents) = Archive("saveToDefaultFolderButton", true, ("approval.txt", Encoding.UTF8.GetBytes("Budget approval\nApproved.")),
+                ("minutes.txt", Encoding.UTF8.GetBytes("Meeting minutes\nNo decisions.")));
+            Assert.Equal(new[] { "Budget approval", "Meeting minutes" }, documents.Select(d => d.DisplayName).OrderBy(n => n));
         }
     }
 }
