@@ -125,8 +125,8 @@ namespace RepositoryServer
                     // in the message, the other options off); the others have their default
                     // values; versions are tracked unless the repository's options turn it off.
                     CheckRepository(Arg(call, "repositoryName"));
-                    NamedValue recent = c.Session.Account.Attributes.FirstOrDefault(a => string.Equals(a.Name, "[Settings]SendToOutlookFolder", StringComparison.OrdinalIgnoreCase));
-                    NamedValue email = c.Session.Account.Attributes.FirstOrDefault(a => string.Equals(a.Name, "[Settings]MsgImp_OptionFlags", StringComparison.OrdinalIgnoreCase));
+                    NamedValue recent = AccountSetting(c, "[Settings]SendToOutlookFolder");
+                    NamedValue email = AccountSetting(c, "[Settings]MsgImp_OptionFlags");
                     int flags;
                     if (email == null || !int.TryParse(email.Value, NumberStyles.Integer, CultureInfo.InvariantCulture, out flags) || flags == 0)
                         flags = AttachmentsLeftInMessage;
@@ -139,7 +139,7 @@ namespace RepositoryServer
                     // One of the user's settings, kept as an attribute of the account (as the
                     // repository library keeps them); none kept answers no value.
                     CheckRepository(Arg(call, "repositoryName"));
-                    NamedValue setting = c.Session.Account.Attributes.FirstOrDefault(a => string.Equals(a.Name, Arg(call, "key"), StringComparison.OrdinalIgnoreCase));
+                    NamedValue setting = AccountSetting(c, Arg(call, "key"));
                     return setting == null ? Success() : Success(new XElement(Ns + "Result", setting.Value));
                 case "SaveSetting":
                     CheckRepository(Arg(call, "repositoryName"));
@@ -325,6 +325,12 @@ namespace RepositoryServer
             if (account == null || account.PasswordHash != Store.Hash(password))
                 return Failure((int)ServerError.AccessDenied, "Bad user name or password.");
             return Opened(c, Program.NewSession(account));
+        }
+
+        /// <summary>The session's user's setting of that name (an attribute of the account); null when none is kept.</summary>
+        private static NamedValue AccountSetting(Context c, string key)
+        {
+            return c.Session.Account.Attributes.FirstOrDefault(a => string.Equals(a.Name, key, StringComparison.OrdinalIgnoreCase));
         }
 
         private static XElement Opened(Context c, Session session)
