@@ -57,11 +57,11 @@ namespace OfficeLauncherBridge.Tests
             else
                 Register(Path.Combine(plugin, "profile/ipdatabase/repo"), "repo", "127.0.0.1", "Port", server.Port, "IsValid", 1);
             Register(Path.Combine(plugin, "serverlist/repo"), "UserName", "admin", "Password", SymmetricMethod.Encrypto("admin"), "AutoLogin", "Yes");
+            string bridge = Path.Combine(Path.GetDirectoryName(typeof(Bridge).Assembly.Location), "OfficeLauncherBridge.dll");
             foreach (var (name, content) in mails)
             {
                 string mail = Path.Combine(home, name);
                 File.WriteAllBytes(mail, content);
-                string bridge = Path.Combine(Path.GetDirectoryName(typeof(Bridge).Assembly.Location), "OfficeLauncherBridge.dll");
                 var start = new ProcessStartInfo("mono", string.Format("\"{0}\" Outlook \"{1}\" OfficeLauncherBridge.Bridge \"{2}\" {3}",
                     Path.Combine(BridgeTests.Root, "stubs/Office/OfficeHost/bin/Debug/OfficeHost.exe"), bridge, mail, button))
                 { UseShellExecute = false, RedirectStandardOutput = true };
