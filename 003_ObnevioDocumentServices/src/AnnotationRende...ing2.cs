@@ -808,7 +808,7 @@ namespace Obnevio.DocumentServices
                 rectAnn.FillColor.R, rectAnn.FillColor.G, rectAnn.FillColor.B));
             fillBrush.Freeze();
             Pen penRender = new Pen(
-                brushRender, (int)DSUtil.PixelsToDiu(thickness, bitmap.DpiX));
+                brushRender, DSUtil.PixelsToDiu(thickness, bitmap.DpiX));
             penRender.StartLineCap = PenLineCap.Round;
             penRender.EndLineCap = PenLineCap.Round;
             penRender.DashCap = PenLineCap.Round;
@@ -964,6 +964,10 @@ namespace Obnevio.DocumentServices
                     stampMask = ImageExporter.RotateImage(stampMask, stampAnn.Rotation, LfiRotationOptions.RotateNoDither);
                     stampMask.Freeze();
                 }
+
+                // A zero or negative stamp size cannot be resized, so the stamp is not drawn.
+                if (stampAnn.Coordinates.Width <= 0 || stampAnn.Coordinates.Height <= 0)
+                    return;
 
                 // resize
                 stampBitmap = this.ResizeBitmapImage(stampAnn, stampBitmap);
