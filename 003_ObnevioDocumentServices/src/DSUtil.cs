@@ -256,13 +256,13 @@ namespace Obnevio.DocumentServices
                     return;
                 }
                 // A single-frame image that is already accepted is copied byte for byte instead of
-                // being re-encoded. The copy starts at the caller's saved position, which is the
-                // whole file only when that position is 0.
+                // being re-encoded. The copy starts at the beginning of the stream, so the whole
+                // file is copied.
                 if (decoder.Frames.Count == 1)
                 {
-                    using (FileStream destStream = File.OpenWrite(destPath))
+                    using (FileStream destStream = File.Create(destPath))
                     {
-                        imageStream.Seek(insPos, SeekOrigin.Begin);
+                        imageStream.Seek(0L, SeekOrigin.Begin);
                         imageStream.CopyTo(destStream);
                         return;
                     }
@@ -327,7 +327,7 @@ namespace Obnevio.DocumentServices
 
         public static void ConvertToUnicodeEncoding(string srcPath, string destPath, Encoding preferred)
         {
-            using (FileStream src = new FileStream(srcPath, FileMode.Open))
+            using (FileStream src = new FileStream(srcPath, FileMode.Open, FileAccess.Read))
             {
                 ConvertToUnicodeEncoding(src, destPath, preferred);
             }
