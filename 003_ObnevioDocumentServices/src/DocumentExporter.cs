@@ -1187,7 +1187,7 @@ namespace Obnevio.DocumentServices
 			const int BUF_SIZE = 128 * 1024;
 			Stream buffer;
 			if (!String.IsNullOrEmpty(filePath))
-				buffer = new FileStream(filePath, FileMode.OpenOrCreate, FileAccess.ReadWrite, FileShare.Read, BUF_SIZE, FileOptions.None);
+				buffer = new FileStream(filePath, FileMode.Create, FileAccess.ReadWrite, FileShare.Read, BUF_SIZE, FileOptions.None);
 			else if (length <= MEMORY_LIMIT && length > 0)
 			{
 				filePath = null;

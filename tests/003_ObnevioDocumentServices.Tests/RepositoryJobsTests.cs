@@ -152,6 +152,20 @@ namespace Obnevio.DocumentServices.Tests
         }
 
         [Fact]
+        public void ExportElectronicFile_OverALongerFile_LeavesOnlyItsBytes()
+        {
+            DocumentInfo document = NewDocument();
+            byte[] data = Encoding.UTF8.GetBytes("electronic file");
+            new DocumentImporter { Document = document }.ImportEdoc("text/plain", new MemoryStream(data));
+            string file = Path.GetTempFileName();
+            File.WriteAllText(file, "an older and longer file at that path");
+
+            new DocumentExporter().ExportElecDoc(Document.GetDocumentInfo(document.Id, session), file);
+            Assert.Equal(data, File.ReadAllBytes(file));
+            File.Delete(file);
+        }
+
+        [Fact]
         public void ImportList_CreatesTheFolderAndTheElectronicDocument()
         {
             string dir = Path.Combine(Path.GetTempPath(), "ds-list-" + Guid.NewGuid().ToString("N"));
