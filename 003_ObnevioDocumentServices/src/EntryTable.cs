@@ -1701,10 +1701,14 @@ namespace Obnevio.DocumentServices
 
                 XmlElement destShortcut = CreateElement("shortcut");
                 AddAttribute(destShortcut, "name", name);
-                // A shortcut always gets a fresh GUID, even when it has a mapped id of its own.
-                // Anything in the source that refers to that id gets a different GUID from the one
-                // written here.
-                AddEntryAttribute(destShortcut, shortcut.Attributes, Guid.NewGuid());
+                // The GUID is reused from entryMapping when the shortcut has a mapped id, so
+                // anything in the source that refers to that id resolves to this shortcut.
+                Guid id = Guid.NewGuid();
+                if (shortcut.Attributes["id"] != null && entryMapping.ContainsKey(shortcut.Attributes["id"].Value))
+                {
+                    id = entryMapping[shortcut.Attributes["id"].Value];
+                }
+                AddEntryAttribute(destShortcut, shortcut.Attributes, id);
                 AddEntryCreationAttributes(destShortcut);
                 AddAttribute(destShortcut, "linkto", XmlConvert.ToString(entryMapping[linkTo.Value]));
 

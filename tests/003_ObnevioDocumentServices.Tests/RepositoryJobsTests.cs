@@ -212,6 +212,95 @@ namespace Obnevio.DocumentServices.Tests
         }
 
         [Fact]
+        public void ImportList_CommentAndBlankLineInsideTheList_AreSkipped()
+        {
+            string dir = Path.Combine(Path.GetTempPath(), "ds-list-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(dir);
+            File.WriteAllText(Path.Combine(dir, "p.txt"), "listed text");
+            string name = "C" + Guid.NewGuid().ToString("N").Substring(0, 8);
+            string list = "OBNEVIO IMPORT LIST\r\nDOCUMENT (" + name + ")\r\nSTARTLIST\r\n; the text page\r\n\r\n,\"" + Path.Combine(dir, "p.txt") + "\"\r\nENDLIST\r\n";
+
+            new ListImporter(session) { RootPath = "\\" }.ImportListFile(new StringReader(list), dir);
+
+            DocumentInfo document = (DocumentInfo)Entry.GetEntryInfo("\\" + name, session);
+            Assert.Equal(1, document.PageCount);
+            using (StreamReader text = document.GetPageInfo(1).ReadTextPagePart())
+                Assert.Equal("listed text\r\n", text.ReadToEnd());
+            Directory.Delete(dir, true);
+        }
+
+        [Fact]
+        public void ImportEngine_BeginProcessOnAStreamThatCannotSeek_ImportsIt()
+        {
+            string id = Guid.NewGuid().ToString("N").Substring(0, 8);
+            string xml = "<importengine xmlns=\"http://docservices.example/namespaces/importengine\"><toc on_document_conflict=\"unique\" on_folder_conflict=\"merge\">"
+                + "<folder name=\"S" + id + "\"/></toc></importengine>";
+            var compressed = new MemoryStream();
+            using (var zip = new System.IO.Compression.GZipStream(compressed, System.IO.Compression.CompressionMode.Compress, true))
+                zip.Write(Encoding.UTF8.GetBytes(xml), 0, Encoding.UTF8.GetByteCount(xml));
+            compressed.Position = 0;
+
+            ImportOperation operation = new ImportEngine(session).BeginProcess(new System.IO.Compression.GZipStream(compressed, System.IO.Compression.CompressionMode.Decompress));
+            var watch = Stopwatch.StartNew();
+            do
+            {
+                System.Threading.Thread.Sleep(100);
+                operation.Refresh();
+            }
+            while (operation.Phase != ImportEnginePhase.Completed && operation.Phase != ImportEnginePhase.Failed && watch.Elapsed < TimeSpan.FromSeconds(60));
+
+            Assert.Equal(ImportEnginePhase.Completed, operation.Phase);
+            Assert.IsType<FolderInfo>(Entry.GetEntryInfo("\\S" + id, session));
+        }
+
+        [Fact]
+        public void ImportEngine_TagWithoutIsSecure_IsImported()
+        {
+            string id = Guid.NewGuid().ToString("N").Substring(0, 8);
+            string xml = "<importengine xmlns=\"http://docservices.example/namespaces/importengine\"><tags><tag name=\"Tag " + id + "\"/></tags>"
+                + "<toc on_document_conflict=\"unique\" on_folder_conflict=\"merge\"><folder name=\"T" + id + "\"/></toc></importengine>";
+
+            var engine = new ImportEngine(session);
+            engine.Process(new MemoryStream(Encoding.UTF8.GetBytes(xml)));
+
+            Assert.Empty(engine.GetAllLoggedExceptions());
+            Assert.IsType<FolderInfo>(Entry.GetEntryInfo("\\T" + id, session));
+        }
+
+        [Fact]
+        public void ImportEngine_ElectronicFileThatIsMissing_WarnsAndImportsTheRest()
+        {
+            string id = Guid.NewGuid().ToString("N").Substring(0, 8);
+            string xml = "<importengine xmlns=\"http://docservices.example/namespaces/importengine\"><toc on_document_conflict=\"unique\" on_folder_conflict=\"merge\">"
+                + "<folder name=\"M" + id + "\"/><document name=\"X" + id + "\">"
+                + "<electronic_document content_type=\"text/plain\" extension=\"txt\"><fileref ref=\"" + Path.Combine(Path.GetTempPath(), id + ".missing") + "\"/></electronic_document>"
+                + "</document></toc></importengine>";
+
+            var engine = new ImportEngine(session) { IgnoreErrorAndContinue = true };
+            engine.Process(new MemoryStream(Encoding.UTF8.GetBytes(xml)));
+
+            Assert.Single(engine.GetAllLoggedExceptions());
+            Assert.IsType<FolderInfo>(Entry.GetEntryInfo("\\M" + id, session));
+        }
+
+        [Fact]
+        public void ImportEngine_ShortcutToAShortcut_PointsAtThatShortcut()
+        {
+            var xml = new System.Xml.XmlDocument();
+            xml.LoadXml("<importengine xmlns=\"http://docservices.example/namespaces/importengine\"><toc on_document_conflict=\"unique\" on_folder_conflict=\"merge\">"
+                + "<document name=\"D\" id=\"d1\"/><shortcut name=\"S1\" id=\"s1\" linkto=\"d1\"/><shortcut name=\"S2\" linkto=\"s1\"/></toc></importengine>");
+            var tables = new TableManager(xml, session);
+            tables.MakeTables();
+
+            System.Xml.XmlDocument toc = tables.QueryTables()[5].GetDocument();
+            var ns = new System.Xml.XmlNamespaceManager(toc.NameTable);
+            ns.AddNamespace("LF", "http://docservices.example/namespaces/cr/");
+            var first = (System.Xml.XmlElement)toc.SelectSingleNode("//LF:shortcut[@name='S1']", ns);
+            var second = (System.Xml.XmlElement)toc.SelectSingleNode("//LF:shortcut[@name='S2']", ns);
+            Assert.Equal(first.GetAttribute("id"), second.GetAttribute("linkto"));
+        }
+
+        [Fact]
         public void ImportList_PageOfTextAndLocations_WritesBothOntoANewPage()
         {
             string dir = Path.Combine(Path.GetTempPath(), "ds-list-" + Guid.NewGuid().ToString("N"));
