@@ -621,8 +621,18 @@ namespace Obnevio.DocumentServices
                     // This decode is used only to count colours for choosing the format.
                     // ExportImages decodes again, separately, for the actual output.
                     Obnevio.Imaging.LfiBitmapSource bmp = image.DecodeBitmap();
-                    bool forPdfa = (this.PageFormat == DocumentPageFormat.OptimalPdfA);
-                    newImageFmt = DetermineFormatForPdf(bmp, forPdfa);
+                    try
+                    {
+                        bool forPdfa = (this.PageFormat == DocumentPageFormat.OptimalPdfA);
+                        newImageFmt = DetermineFormatForPdf(bmp, forPdfa);
+                    }
+                    finally
+                    {
+                        if (bmp != null)
+                        {
+                            bmp.Dispose();
+                        }
+                    }
                     break;
                 default:
                     throw new InvalidOperationException("Invalid image format.");
