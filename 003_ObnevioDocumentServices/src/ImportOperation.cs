@@ -172,11 +172,21 @@ namespace Obnevio.DocumentServices {
             : this(asynEngine) {
             // The whole description is read once to count references before the import starts
             // reading the same stream.
+            if (!str.CanSeek) {
+                MemoryStream buffer = new MemoryStream();
+                byte[] chunk = new byte[81920];
+                int count;
+                while ((count = str.Read(chunk, 0, chunk.Length)) > 0) {
+                    buffer.Write(chunk, 0, count);
+                }
+                buffer.Position = 0;
+                str = buffer;
+            }
             using (XmlReader reader = XmlReader.Create(str)) {
                 this.CalulateEfforts(reader);
             }
-            // Rewind so the background import reads from the start; a stream that cannot seek is
-            // passed on at its current position.
+            // Rewind so the background import reads from the start; a stream that cannot seek was
+            // copied into memory above.
             if (str.CanSeek) {
                 str.Seek(0, SeekOrigin.Begin);
             }
