@@ -263,6 +263,9 @@ namespace Obnevio.DocumentServices
                         case ListImporterCommand.OcrOption:
                             ILChangeOcrOption(context, rawline);
                             continue;
+
+                        case ListImporterCommand.Comment:
+                            continue;
                     }
 
                     // Any non-command line inside a list is a page line.
@@ -473,6 +476,9 @@ namespace Obnevio.DocumentServices
 
                     case ListImporterCommand.OcrOption:
                         ILChangeOcrOption(context, line);
+                        break;
+
+                    case ListImporterCommand.Comment:
                         break;
 
                     default:
@@ -1705,7 +1711,7 @@ namespace Obnevio.DocumentServices
 
             // Parse text that is in quotes, remove back-slashes appropriately
             // Also handles escapes e.g. \" to "
-            if ((source[index]=='"') && (source.IndexOf('"',index+1) != -1))
+            if (index < source.Length && (source[index]=='"') && (source.IndexOf('"',index+1) != -1))
             {
                 // first token should start at "
                 sb.Append(Tokenize(source, "\"", ref index));
@@ -1719,9 +1725,13 @@ namespace Obnevio.DocumentServices
                         sb.Append("\"");
 
                         // Advance to next only if we have more quotes.
-                        if (source.IndexOf('"', index+2) != -1)
+                        if (index + 2 <= source.Length && source.IndexOf('"', index+2) != -1)
                         {
                             sb.Append(Tokenize(source, "\"", ref index));
+                        }
+                        else
+                        {
+                            index++;
                         }
                     }
                     else
@@ -1849,7 +1859,7 @@ namespace Obnevio.DocumentServices
             int framesAdded = 0;
             // Every frame of the file becomes its own page, so the frame count is the number of
             // pages added.
-            LfiBitmapDecoder decoder = new LfiBitmapDecoder(new Uri(imagePath), System.Windows.Media.Imaging.BitmapCreateOptions.PreservePixelFormat);
+            LfiBitmapDecoder decoder = new LfiBitmapDecoder(new Uri(Path.GetFullPath(imagePath)), System.Windows.Media.Imaging.BitmapCreateOptions.PreservePixelFormat);
             framesAdded = decoder.Frames.Count;
 
             for (int frameIndex = 0; frameIndex < framesAdded; frameIndex++)
