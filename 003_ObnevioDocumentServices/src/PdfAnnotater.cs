@@ -177,7 +177,7 @@ namespace Obnevio.DocumentServices
                 beDict.Put(PdfName.I, new PdfNumber(calloutAnn.BorderStyle == LineStyle.Cloud1 ? 0 : 1));
                 annot.Put(new PdfName("BE"), beDict);
             }
-            var borderColorFloats = ColorToFloat(calloutAnn.BorderColor);
+            var borderColorFloats = new PdfArray(new float[] { calloutAnn.BorderColor.R / 255f, calloutAnn.BorderColor.G / 255f, calloutAnn.BorderColor.B / 255f });
             // For PDF/A, the default appearance string is built from an embedded font selected for
             // the actual text. Otherwise it refers to the standard Helv font, and a DS style
             // string is added as well.
@@ -602,7 +602,7 @@ namespace Obnevio.DocumentServices
             PdfAnnotation annot = new PdfAnnotation(pdfWriter, rect);
             annot.Put(PdfName.Subtype, PdfName.Freetext);
             annot.Flags = PdfAnnotation.FLAGS_PRINT;
-            PdfArray borderColorFloats = ColorToFloat(textboxAnn.BorderColor);
+            PdfArray borderColorFloats = new PdfArray(new float[] { textboxAnn.BorderColor.R / 255f, textboxAnn.BorderColor.G / 255f, textboxAnn.BorderColor.B / 255f });
             if (PdfAConformance)
             {
                 var pdfContent = new PdfContentByte(pdfWriter);
