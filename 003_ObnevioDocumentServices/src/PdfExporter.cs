@@ -356,10 +356,10 @@ internal sealed class PdfExporter
       LfCoordinates coords = new LfCoordinates(width, height, pdfPageImage.ScaledWidth, pdfPageImage.ScaledHeight, ratio, (360 - pageInfo.ImageRotationAngle) % 360);
       this.Annotate(pageInfo, coords, pdfWriter, this.emFonts, !this.BlackoutRedactions);
     }
-    // The hidden OCR text uses the image's real DPI, not the clamped values, to convert word pixel
+    // The hidden OCR text uses the same clamped DPI as the image scaling to convert word pixel
     // positions to points.
     if (includeText)
-      this.WritePageOcrText(pageInfo, pdfPageImage.DpiX, pdfPageImage.DpiY, pdfWriter);
+      this.WritePageOcrText(pageInfo, dpi1, dpi2, pdfWriter);
     pdfDocument.Add((IElement) pdfPageImage);
     return true;
   }
@@ -409,7 +409,7 @@ internal sealed class PdfExporter
       this.Annotate(pageInfo, coords, pdfWriter, this.emFonts, !this.BlackoutRedactions);
     }
     if (includeText)
-      this.WritePageOcrText(pageInfo, pageImageDecomposed.DpiX, pageImageDecomposed.DpiY, pdfWriter);
+      this.WritePageOcrText(pageInfo, dpi1, dpi2, pdfWriter);
     // The decomposed layers are written after the annotations and OCR text have been drawn on the
     // page.
     pageImageDecomposed.WriteToPdfPage(pdfDocument, pdfWriter);
@@ -832,7 +832,12 @@ internal sealed class PdfExporter
           if (num1 != runDirection)
           {
             if (multiColumnText != null)
+            {
+              multiColumnText.AddElement((IElement) paragraph);
               pdfDocument.Add((IElement) multiColumnText);
+              paragraph = new Paragraph();
+              paragraph.Alignment = 0;
+            }
             multiColumnText = new MultiColumnText();
             if (runDirection == 3)
               multiColumnText.AddSimpleColumn(72f, PdfExporter.GetPageSize(this.PdfPageSize).Width - 72f);
@@ -1411,13 +1416,20 @@ internal sealed class PdfExporter
       }
 
       /// <summary>
-      /// The bitmap and the task belong to this object, and disposing clears both. Dispose must
-      /// only run once the task has finished, because disposing an unfinished task throws.
+      /// The bitmap and the task belong to this object, and disposing clears both. Dispose waits
+      /// for the task to finish first, because disposing an unfinished task throws.
       /// </summary>
       public void Dispose()
       {
         if (this.DecompositionTask != null)
         {
+          try
+          {
+            this.DecompositionTask.Wait();
+          }
+          catch (AggregateException)
+          {
+          }
           this.DecompositionTask.Dispose();
           this.DecompositionTask = (Task<IPdfImageDecompositionResult>) null;
         }
