@@ -28,7 +28,7 @@ namespace Obnevio.DocumentServices
         public static string GetRegKey64(UIntPtr inHive, string inKeyName,
             RegSAM in32or64key, string inPropertyName)
         {
-            int hkey = 0;
+            IntPtr hkey = IntPtr.Zero;
             IntPtr propValue = IntPtr.Zero;
             try
             {
@@ -72,7 +72,7 @@ namespace Obnevio.DocumentServices
             }
             finally
             {
-                if (hkey != 0) RegCloseKey(hkey);
+                if (hkey != IntPtr.Zero) RegCloseKey(hkey);
                 if (propValue != IntPtr.Zero) Marshal.FreeHGlobal(propValue);
             }
         }
@@ -83,10 +83,18 @@ namespace Obnevio.DocumentServices
                     string lpSubKey,
                     uint ulOptions,
                     int samDesired,
-                    out int phkResult);
+                    out IntPtr phkResult);
 
         [DllImport("Advapi32.dll")]
-        private static extern uint RegCloseKey(int hKey);
+        private static extern uint RegCloseKey(IntPtr hKey);
+        [DllImport("advapi32.dll")]
+        private static extern int RegQueryValueEx(
+        IntPtr hKey,
+        string lpValueName,
+        int lpReserved,
+        ref uint lpType,
+        IntPtr lpData,
+        ref uint lpcbData);
         [DllImport("advapi32.dll")]
         public static extern int RegQueryValueEx(
         int hKey,
