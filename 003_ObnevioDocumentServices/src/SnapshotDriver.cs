@@ -201,9 +201,8 @@ namespace Obnevio.DocumentServices
             // No shared area means PrepareBatch was not called or CompleteBatch already ran.
             if (fileMap == null)
                 throw new Win32Exception(232);  //ERROR_NO_DATA, batch context not valid
-            // A TimeSpan of zero returns at once rather than waiting indefinitely, despite the
-            // parameter text.
-            if (!doneEvent.WaitOne(timeout))
+            // A TimeSpan of zero waits indefinitely, as the parameter text describes.
+            if (!doneEvent.WaitOne(timeout == TimeSpan.Zero ? TimeSpan.FromMilliseconds(-1) : timeout))
                 throw new Win32Exception(1460);  //ERROR_TIMEOUT
             // The event is manual-reset, so it must be reset here or the next wait would return at
             // once.
@@ -414,8 +413,9 @@ namespace Obnevio.DocumentServices
             if (sizeNeeded < Marshal.SizeOf(type))
             {
                 int error = Marshal.GetLastWin32Error();
-                // On failure the handle is closed but printerHandle is not cleared.
+                // On failure the handle is closed and printerHandle is cleared.
                 PrinterNativeMethods.ClosePrinter(printerHandle);
+                printerHandle = IntPtr.Zero;
                 throw new Win32Exception(error);
             }
             IntPtr _pSecD = Marshal.AllocHGlobal((int)sizeNeeded);
@@ -424,6 +424,7 @@ namespace Obnevio.DocumentServices
                 int cch = Marshal.GetLastWin32Error();
                 Marshal.FreeHGlobal(_pSecD);
                 PrinterNativeMethods.ClosePrinter(printerHandle);
+                printerHandle = IntPtr.Zero;
                 throw new Win32Exception(cch);
             }
             PRINTER_INFO_2 t = (PRINTER_INFO_2)Marshal.PtrToStructure(_pSecD, type);
@@ -431,6 +432,7 @@ namespace Obnevio.DocumentServices
             {
                 Marshal.FreeHGlobal(_pSecD);
                 PrinterNativeMethods.ClosePrinter(printerHandle);
+                printerHandle = IntPtr.Zero;
                 throw new Win32Exception(1797);
             }
             // Pending jobs mean the printer is busy, so preparing a new batch stops with error
