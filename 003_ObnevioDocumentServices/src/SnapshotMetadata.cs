@@ -49,10 +49,12 @@ namespace Obnevio.DocumentServices
             set
             {
                 templateName = value;
-                // Setting an empty name later does not clear the Template bit, so the old bit
-                // stays while an empty name would be written.
+                // Setting an empty name later clears the Template bit, so no template name is
+                // written.
                 if (!string.IsNullOrEmpty(templateName))
                     setProps |= SnapshotMetadataProperty.Template;
+                else
+                    setProps &= ~SnapshotMetadataProperty.Template;
             }
         }
 
