@@ -85,17 +85,17 @@ namespace Obnevio.DocumentServices
                 if (node.LocalName == "edoc")
                 {
                     storeid = node.Attributes["storeid"].Value;
-                    externalPath = node.Attributes["ds_external"].Value;
+                    externalPath = node.Attributes["ds_external"] == null ? null : node.Attributes["ds_external"].Value;
                 }
                 else if (node.LocalName == "altedoc")
                 {
                     storeid = node.Attributes["storeid"].Value;
-                    externalPath = node.Attributes["ds_external"].Value;
+                    externalPath = node.Attributes["ds_external"] == null ? null : node.Attributes["ds_external"].Value;
                 }
                 else if (node.LocalName == "ann")
                 {
                     storeid = node.Attributes["attach_storeid"].Value;
-                    externalPath = node.Attributes["ds_external"].Value;
+                    externalPath = node.Attributes["ds_external"] == null ? null : node.Attributes["ds_external"].Value;
                 }
 
                 items[i] = new ElectFileItem
