@@ -39,8 +39,8 @@ namespace Obnevio.DocumentServices
                         && tableManager.ContainsTag(tagName) <= 0)
                     {
                         //determine if user has tag authorization
-                        bool isSecure = XmlConvert.ToBoolean(
-                            ((XmlElement)oTag).GetAttribute("is_secure"));
+                        bool isSecure = ((XmlElement)oTag).HasAttribute("is_secure")
+                            && XmlConvert.ToBoolean(((XmlElement)oTag).GetAttribute("is_secure"));
                         //define the tag element
                         XmlElement element = CreateElement("tag");
                         AddAttribute(element, "tag_id", 
