@@ -271,6 +271,7 @@ namespace Obnevio.DocumentServices
 
             // The writer's file name constructor creates the file, or truncates it if it already
             // exists.
+            this.flag |= WriterState.Prop;
             writer = new InternalXmlWriter(propPath);
             writer.CurrentState = WriterState.Prop;
             writer.WriteStartDocument();
@@ -301,8 +302,8 @@ namespace Obnevio.DocumentServices
             }
             #endregion Argument Checking
 
-            // The Prop bit is set only when a field is written. StartTemplatesAndFields and
-            // AddTemplate leave it unchanged.
+            // The Prop bit is already set by StartTemplatesAndFields, so setting it here again
+            // changes nothing.
             flag |= WriterState.Prop;
 
             // write a prop element
@@ -1336,6 +1337,12 @@ namespace Obnevio.DocumentServices
                             // files, so the two kinds never collide.
                             writer.WriteAttributeString("attach_storeid", XmlConvert.ToString(writer.Index2));
 
+                            string attachStoreDir = Path.Combine(RootDirectoryPath, DSUtil.GetEdocStoreDirectory(writer.Index2));
+                            if (!Directory.Exists(attachStoreDir))
+                            {
+                                Directory.CreateDirectory(attachStoreDir);
+                            }
+
                             // The returned path is where the caller writes the attachment bytes.
                             externalPath = Path.Combine(RootDirectoryPath, DSUtil.GetEdocStorePath(writer.Index2++));
                             break;
@@ -1370,7 +1377,7 @@ namespace Obnevio.DocumentServices
                             // BGR integer.
                             writer.WriteAttributeString("color1", (calloutAnnotation.FillColor == LfColor.TRANSPARENT ? "-1" : XmlConvert.ToString(calloutAnnotation.FillColor.ToBgr())));
                             writer.WriteAttributeString("color2", XmlConvert.ToString(calloutAnnotation.BorderColor.ToBgr()));
-                            writer.WriteElementString("text", calloutAnnotation.Text ?? "");
+                            writer.WriteElementString("text", "http://obnevio.com/namespaces/cr/", calloutAnnotation.Text ?? "");
                             break;
                         }
                     case AnnotationType.Highlight:

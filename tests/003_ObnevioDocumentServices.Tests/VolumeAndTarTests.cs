@@ -57,6 +57,44 @@ namespace Obnevio.DocumentServices.Tests
             Directory.Delete(Path.GetDirectoryName(text), true);
         }
 
+        [Fact]
+        public void VolumeMaker_TemplatesWithoutFields_StayInProps()
+        {
+            string dir = TempDir();
+            var maker = new VolumeMaker(Path.Combine(dir, "vol"), "VOL1");
+            maker.StartTemplatesAndFields();
+            maker.AddTemplate(new TemplateInfo { Name = "Letters", Description = "" });
+            maker.EndTemplatesAndFields();
+            maker.StartEntries();
+            maker.EndEntries();
+
+            var props = new XmlDocument();
+            props.Load(Path.Combine(dir, "vol", "prop.xml"));
+            var ns = new XmlNamespaceManager(props.NameTable);
+            ns.AddNamespace("LF", "http://obnevio.com/namespaces/cr/");
+            XmlElement template = (XmlElement)props.SelectSingleNode("//LF:pset", ns);
+            Assert.Equal("Letters", template.GetAttribute("name"));
+            Directory.Delete(dir, true);
+        }
+
+        [Fact]
+        public void VolumeMaker_AttachmentAnnotation_GetsAPathItsBytesCanBeWrittenTo()
+        {
+            string dir = TempDir();
+            var maker = new VolumeMaker(Path.Combine(dir, "vol"), "VOL1");
+            maker.StartEntries();
+            maker.StartDocument(new CommonEntryProperties { Name = "Letter" });
+            maker.StartPage();
+            string path = maker.AddAnnotation(new AttachmentAnnotation { FileName = "a.txt", MimeType = "text/plain" }, new OptionalAnnotationProperties());
+            File.WriteAllText(path, "attached");
+            maker.EndPage();
+            maker.EndDocument();
+            maker.EndEntries();
+
+            Assert.Equal("attached", File.ReadAllText(path));
+            Directory.Delete(dir, true);
+        }
+
         static string ReadString(byte[] block, int offset, int length)
         {
             return Encoding.UTF8.GetString(block, offset, length).TrimEnd('\0', ' ');
