@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Security.Cryptography;
 using System.Security.Cryptography.X509Certificates;
 
 namespace Obnevio.Metadata.ComponentModel
@@ -45,6 +46,22 @@ namespace Obnevio.Metadata.ComponentModel
 
         public int KeySize { get; set; }
 
+        private static int GetPublicKeySize(X509Certificate2 cert)
+        {
+            try
+            {
+                return cert.PublicKey.Key.KeySize;
+            }
+            catch (NotSupportedException)
+            {
+                // An elliptic-curve key, which PublicKey.Key cannot open, is read through ECDsa.
+                using (ECDsa ecdsa = cert.GetECDsaPublicKey())
+                {
+                    return ecdsa.KeySize;
+                }
+            }
+        }
+
         /// <summary>
         /// Returns every certificate in the personal store that has a private key, with thumbprints
         /// lowercased. Returns an empty list when none qualify.
@@ -69,7 +86,7 @@ namespace Obnevio.Metadata.ComponentModel
                         ExpirationOn = cert.NotAfter,
                         IssuedBy = cert.GetNameInfo(X509NameType.SimpleName, true),
                         IssuedOn = cert.NotBefore,
-                        KeySize = cert.PublicKey.Key.KeySize,
+                        KeySize = GetPublicKeySize(cert),
                         Subject = cert.GetNameInfo(X509NameType.SimpleName, false),
                         Thumbprint = cert.Thumbprint.ToLowerInvariant(),
                     });
@@ -109,7 +126,7 @@ namespace Obnevio.Metadata.ComponentModel
                         ExpirationOn = cert.NotAfter,
                         IssuedBy = cert.GetNameInfo(X509NameType.SimpleName, true),
                         IssuedOn = cert.NotBefore,
-                        KeySize = cert.PublicKey.Key.KeySize,
+                        KeySize = GetPublicKeySize(cert),
                         Subject = cert.GetNameInfo(X509NameType.SimpleName, false),
                         Thumbprint = cert.Thumbprint.ToLowerInvariant(),
                     };
