@@ -43,7 +43,7 @@ namespace Obnevio.Metadata.ComponentModel
         #region object Members
 
         /// <summary>
-        /// The hash comes from the base object and is not tied to Level or Name.
+        /// The hash comes from the base item, so it follows Name and Id, which is the level.
         /// </summary>
         public override int GetHashCode()
         {

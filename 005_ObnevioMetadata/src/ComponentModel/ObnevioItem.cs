@@ -67,11 +67,11 @@ namespace Obnevio.Metadata.ComponentModel
         }
 
         /// <summary>
-        /// Reference-based hash, so equal items can still hash differently.
+        /// Hash built from Name and Id, so equal items hash the same.
         /// </summary>
         public override int GetHashCode()
         {
-            return base.GetHashCode();
+            return (Name == null ? 0 : Name.GetHashCode()) ^ Id;
         }
 
         #endregion
