@@ -88,7 +88,7 @@ namespace Obnevio.Metadata.ComponentModel
         #region object methods
 
         /// <summary>
-        /// Full paths are compared ignoring case, but GetHashCode is not based on them.
+        /// Full paths are compared ignoring case, and GetHashCode is based on them in the same way.
         /// </summary>
         public override bool Equals(Object obj)
         {
@@ -104,7 +104,7 @@ namespace Obnevio.Metadata.ComponentModel
 
         public override int GetHashCode()
         {
-            return base.GetHashCode();
+            return StringComparer.InvariantCultureIgnoreCase.GetHashCode(this.FullPath);
         }
 
         public override string ToString()
