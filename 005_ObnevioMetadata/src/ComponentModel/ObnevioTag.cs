@@ -56,9 +56,9 @@ namespace Obnevio.Metadata.ComponentModel
         {
             get
             {
-                // A tag built with the two-argument constructor has no store, so reading or
-                // writing TagValue on it throws NullReferenceException.
-                string result = this.valueStore[this.Name];
+                // A tag built with the two-argument constructor has no store, so reading
+                // TagValue on it gives an empty string and writing it throws NullReferenceException.
+                string result = this.valueStore != null ? this.valueStore[this.Name] : null;
                 if (result != null)
                 {
                     return result;

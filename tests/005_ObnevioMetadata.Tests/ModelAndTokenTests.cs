@@ -1,0 +1,32 @@
+using System;
+using System.Globalization;
+using System.Threading;
+using Obnevio.Metadata;
+using Obnevio.Metadata.ComponentModel;
+using Obnevio.Metadata.Token;
+using Xunit;
+
+public class ModelAndTokenTests
+{
+    [Fact]
+    public void TokenNameWithAComma_ReadsBackWhole()
+    {
+        string token = TokenParser.CreateToken("Amount,Net", null, null, null, true, CultureInfo.InvariantCulture, false);
+        var matches = TokenParser.RetrieveTokens(token);
+        Assert.Single(matches);
+        Assert.Equal("Amount,Net", matches[0].TokenName);
+        Assert.False(matches[0].IsFormatted);
+    }
+
+    [Fact]
+    public void ExtractWithParentheses_ANonParticipatingGroupAfterTheStart_IsWrittenEmpty()
+    {
+        Assert.Equal("a(b)()", RegExUtility.Extract("xx ab", "a(b)(c)?", false, true, true));
+    }
+
+    [Fact]
+    public void TagsWithoutAValueStore_CompareByName()
+    {
+        Assert.True(new ObnevioTag(1, "Invoice").Equals(new ObnevioTag(1, "Invoice")));
+    }
+}
