@@ -29,4 +29,14 @@ public class ModelAndTokenTests
     {
         Assert.True(new ObnevioTag(1, "Invoice").Equals(new ObnevioTag(1, "Invoice")));
     }
+
+    [Fact]
+    public void SignatureString_FollowsNewSignatures()
+    {
+        var info = new ObnevioVersionInfo();
+        info.Signatures = new[] { "Alice" };
+        Assert.Contains("Alice", info.GetSignatureString());
+        info.Signatures = new[] { "Bob" };
+        Assert.Contains("Bob", info.GetSignatureString());
+    }
 }

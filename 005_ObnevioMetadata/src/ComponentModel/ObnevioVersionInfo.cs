@@ -91,6 +91,7 @@ namespace Obnevio.Metadata.ComponentModel
             }
             set
             {
+                this.sigCombined = false;
                 // null becomes an empty array, and null or empty entries are dropped, so ["a", "",
                 // null] is stored as ["a"].
                 if (value == null)
@@ -107,8 +108,7 @@ namespace Obnevio.Metadata.ComponentModel
                         trimmedSigs.Add(sig);
                     }
                 }
-                // This setter does not reset sigCombined, so a GetSignatureString result cached
-                // earlier stays in use.
+                // This setter resets sigCombined, so the next GetSignatureString rebuilds it.
                 this.sigs = trimmedSigs.ToArray();
             }
         }
