@@ -469,8 +469,8 @@ namespace Obnevio.Metadata
         /// <returns>The input mask</returns>
         public static String MakeDateTimeMask(String dateTimePattern)
         {
-            // Unlike MakeDateMask, no leading RTL mark is written, so the result is one character
-            // shorter in right-to-left cultures.
+            // As in MakeDateMask, a leading RTL mark is written in right-to-left cultures so the
+            // result has the same length as the formatted text.
             StringBuilder mask = new StringBuilder();
 
             string udatetimepattern = dateTimePattern.ToUpper(CultureInfo.InvariantCulture);
@@ -480,6 +480,11 @@ namespace Obnevio.Metadata
             if (!ShouldForceLtoR())
             {
                 rtl = CultureInfo.CurrentCulture.TextInfo.IsRightToLeft;
+            }
+
+            if (rtl)
+            {
+                mask.Append("\u200F");
             }
 
             for (int pos = 0; pos != udatetimepattern.Length; )

@@ -39,4 +39,23 @@ public class ModelAndTokenTests
         info.Signatures = new[] { "Bob" };
         Assert.Contains("Bob", info.GetSignatureString());
     }
+
+    [Fact]
+    public void DateTimeMask_InARightToLeftCulture_IsAsLongAsTheText()
+    {
+        CultureInfo culture = Thread.CurrentThread.CurrentCulture, uiCulture = Thread.CurrentThread.CurrentUICulture;
+        try
+        {
+            Thread.CurrentThread.CurrentCulture = Thread.CurrentThread.CurrentUICulture = new CultureInfo("he-IL");
+            DateTimeFormatInfo formats = DateTimeFormatInfo.CurrentInfo;
+            string text = DateTimeUtility.DateTimeToAscii(new DateTime(2024, 5, 15, 13, 45, 30));
+            string mask = DateTimeUtility.MakeDateTimeMask(formats.ShortDatePattern + " " + formats.LongTimePattern);
+            Assert.Equal(text.Length, mask.Length);
+        }
+        finally
+        {
+            Thread.CurrentThread.CurrentCulture = culture;
+            Thread.CurrentThread.CurrentUICulture = uiCulture;
+        }
+    }
 }
