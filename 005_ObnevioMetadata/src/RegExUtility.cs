@@ -142,7 +142,10 @@ namespace Obnevio.Metadata
                     matchStringResult.Append(string.Format("({0})", group.Value));
                     // Assumes the groups appear in order and do not overlap. A nested or
                     // out-of-order group gives a negative length and Substring throws.
-                    prevIndex = (group.Index - match.Index) + group.Length;
+                    if (group.Success)
+                    {
+                        prevIndex = (group.Index - match.Index) + group.Length;
+                    }
                 }
 
                 if (prevIndex < match.Value.Length)
