@@ -953,7 +953,7 @@ namespace Obnevio.Metadata.Token
                                     }
                                 }
                                 //get the escaped delimited character
-                                else if (!literalStart && data[i] == DelimiterCharacter && ParseForNextExpectedCharacter(data, i + 1, 1, DelimitedCharacters, out indexChange, out charFound))
+                                else if (!literalStart && data[i] == DelimiterCharacter && ParseForNextExpectedCharacter(data, i + 1, 1, DelimitedCharacters.Concat(new char[] { StartFormatChar }).ToArray(), out indexChange, out charFound))
                                 {
                                     displayName.Append(charFound);
                                     if (insideCustomToken)
