@@ -136,8 +136,8 @@ namespace Obnevio.Metadata.UI
     /// </summary>
     public SelneDorBox()
     {
-      // Goes through the setter, so the dummy menu is installed from construction on, even though
-      // the attribute reads false.
+      // Goes through the setter, so the dummy menu is installed from construction on, matching
+      // the attribute's default of true.
       UseInternalContextMenu = true;
     }
 
@@ -305,7 +305,7 @@ namespace Obnevio.Metadata.UI
     /// <summary>
     /// Gets or sets whether the <see cref="SelneDorBox"/> will use <see cref="InternalContextMenu"/>.
     /// </summary>
-    [DefaultValue(false)]
+    [DefaultValue(true)]
     public bool UseInternalContextMenu
     {
       get { return useInternalContextMenu; }
