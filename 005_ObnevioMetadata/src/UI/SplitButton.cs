@@ -93,13 +93,12 @@ public class SplitButton : Control
 
 		bool rightToLeft = RightToLeft == RightToLeft.Yes;
 
-		// Uses the clip rectangle, so the arrow and text only land right when the whole control is
-		// repainted.
-		Point point = new Point(rightToLeft ? (e.ClipRectangle.Left + (SplitSectionWidth / 2)) : (e.ClipRectangle.Right - (SplitSectionWidth / 2)), e.ClipRectangle.Height / 2);
+		// Uses the control bounds, so the arrow and text land in the same place on any repaint.
+		Point point = new Point(rightToLeft ? (r.Left + (SplitSectionWidth / 2)) : (r.Right - (SplitSectionWidth / 2)), r.Height / 2);
 
 		// Text area is the width minus the arrow section, shifted right past that section in
 		// right-to-left layout.
-		Rectangle rect = new Rectangle(e.ClipRectangle.X + (rightToLeft ? SplitSectionWidth : 0), e.ClipRectangle.Y, e.ClipRectangle.Width - SplitSectionWidth, e.ClipRectangle.Height);
+		Rectangle rect = new Rectangle(r.X + (rightToLeft ? SplitSectionWidth : 0), r.Y, r.Width - SplitSectionWidth, r.Height);
 
 		int halfTriangleSize = (TriangleSize / 2);
 
@@ -147,8 +146,9 @@ public class SplitButton : Control
 	/// <internalonly/>
 	protected override void OnMouseLeave(EventArgs e)
 	{
-		// Does not call the base, so MouseLeave subscribers are not raised.
+		// Clears the entered flag, then raises MouseLeave to subscribers.
 		this.isMouseEntered = false;
+		base.OnMouseLeave(e);
 	}
 
 	/// <internalonly/>
