@@ -11,7 +11,7 @@ namespace Obnevio.Metadata.UI
         public const int SETITEM = 0x113F;
 
         /// <summary>
-        /// TVM_GETITEMSTATE
+        /// TVM_GETITEM (wide): reads an item's state into a TVITEM whose mask holds TVIF.State.
         /// </summary>
         public const int GETITEMSTATE = 4414;
     }
