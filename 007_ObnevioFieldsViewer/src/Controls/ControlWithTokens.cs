@@ -393,6 +393,9 @@ namespace Obnevio.FieldsViewer.Controls
 					if (tokenBtn != null) {
 						tokenBtn.Enabled = !readOnly;
 					}
+					if (uxShowCalendar != null) {
+						uxShowCalendar.Enabled = !readOnly;
+					}
 				}
 			}
 		}
