@@ -66,7 +66,7 @@ namespace Obnevio.FieldsViewer.Controls
 
         internal void DoCustomPaint()
         {
-            if (Enabled) {
+            if (Enabled && bufferGraphics != null) {
                 // Clearing to transparent keeps earlier custom drawing from building up across
                 // calls.
                 bufferGraphics.Clear(Color.Transparent);
@@ -132,7 +132,8 @@ namespace Obnevio.FieldsViewer.Controls
         #region Private Event Handlers
         void TextBox_LocationChanged(object sender, EventArgs e)
         {
-            bufferGraphics.Clip = new Region(textbox.ClientRectangle);
+            if (bufferGraphics != null)
+                bufferGraphics.Clip = new Region(textbox.ClientRectangle);
         }
 
         void TextBox_Resize(object sender, EventArgs e)
