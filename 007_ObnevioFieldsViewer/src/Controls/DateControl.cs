@@ -309,9 +309,8 @@ namespace Obnevio.FieldsViewer.Controls
         dt.Day = dateTime.Day;
         dt.Month = dateTime.Month;
         dt.Year = dateTime.Year;
-        // The date text also begins with reserved, so when the date is included, reserved appears
-        // twice: once here and once at the start of res.
-        res.Append(DateToAscii(dt, reserved));
+        // The date text is built without reserved, since reserved already starts res.
+        res.Append(DateToAscii(dt, string.Empty));
         res.Append(" ");
       }
 
