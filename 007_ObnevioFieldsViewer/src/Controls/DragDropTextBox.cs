@@ -314,6 +314,7 @@ namespace Obnevio.FieldsViewer.Controls
         // the text and the selection.
         int removeStart = oldselstart;
         int removeLen = oldsellen;
+        string removeText = SelectedText;
 
         // Listeners may change args.Data or args.AllowedEffects here, and the values they leave
         // are the ones passed to DoDragDrop.
@@ -342,16 +343,15 @@ namespace Obnevio.FieldsViewer.Controls
 
           // After a drop inside this box the old start may have shifted, so the moved text is
           // searched for from the old start onward.
-          removeStart = Text.IndexOf(SelectedText, removeStart);
+          removeStart = Text.IndexOf(removeText, removeStart);
           Text = Text.Remove(removeStart, removeLen);
           // When the new selection lies after the removed block, it moves left by the removed
-          // length. The code subtracts the selection length, which matches only when the inserted
-          // text has the same length as the removed text.
+          // length.
           if (newselstart > removeStart)
           {
             // if the selection is after this text, we need to adjust where it is because
             // of the changes we made
-            newselstart -= newsellength;
+            newselstart -= removeLen;
           }
 
           // refresh the current selection as it will have changed from when we started.
