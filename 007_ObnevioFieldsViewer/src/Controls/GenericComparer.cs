@@ -108,7 +108,7 @@ namespace Obnevio.FieldsViewer.Controls
             {
                 // if only one is a date or number put the 
                 // one that is a date or number above the other
-                if (okDateX || okNumX)
+                if (okDateX || (okNumX && !okDateY))
                 {
                     return -1;
                 }
