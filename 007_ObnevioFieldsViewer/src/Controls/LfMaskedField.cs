@@ -316,8 +316,8 @@ namespace Obnevio.FieldsViewer.Controls
             int nPos = 0;
 
             // A date or time value that parses is shown in display form, and m_ActualValue keeps
-            // the canonical text. If parsing fails, the raw string is returned while m_storedvalue
-            // takes m_ActualValue, which may still be null at that point.
+            // the canonical text. If parsing fails, the raw string is returned, and m_storedvalue
+            // takes it when m_ActualValue is still null at that point.
             if (IsDateOrTimeField() && !IsToken(strString))
             {
                 DateTime dt;
@@ -342,7 +342,7 @@ namespace Obnevio.FieldsViewer.Controls
                             m_ActualValue = GetTimeText(dt);
                     }
                 }
-                m_storedvalue = m_ActualValue;
+                m_storedvalue = m_ActualValue ?? strString;
                 return strString;
             }
 
@@ -493,7 +493,7 @@ namespace Obnevio.FieldsViewer.Controls
                 // Each character is formatted on its own at the running caret position. A
                 // character the mask rejects leaves nPos unchanged, and the next character tries
                 // that same slot.
-                nPos = FormatString(ref strString, ref strChar, nPos, nPos + 1, m_Mask, astrFormatChoices, DeleteCommand.None, allowWildcards);
+                nPos = FormatString(ref strString, ref strChar, nPos, strString.Length - (nPos + 1), m_Mask, astrFormatChoices, DeleteCommand.None, allowWildcards);
             }
 
             return strString;
@@ -674,13 +674,13 @@ namespace Obnevio.FieldsViewer.Controls
                 // Trying to put characters into spaces, which means that we want to
                 // move to the next location so that the user doesn't have to manually
                 // move the cursor.
-                if (vMask[nBegin] == ' ' && chars[0] != ' ')
+                if (vMask[nBegin] == ' ' && chars.Length > 0 && chars[0] != ' ')
                 {
                     ++nBegin;
                 }
 
                 // If mask is a wildcard, could be am or pm
-                if ((int)MaskChars.CUSTOM == vMask[nBegin])
+                if (chars.Length > 0 && (int)MaskChars.CUSTOM == vMask[nBegin])
                 {
                     var nLeft = 0;
 
