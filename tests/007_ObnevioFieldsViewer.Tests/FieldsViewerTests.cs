@@ -108,6 +108,22 @@ public class FieldsViewerTests
     }
 
     [Fact]
+    public void Number_DecimalSeparatorAtTheStart_KeepsFiveDecimals()
+    {
+        var presenter = new TestPresenter();
+        presenter.Fields.Add(new FieldModel { FieldName = "Amount", FieldType = FieldType.Number, FieldValues = new object[] { "1234567" } });
+        var viewer = Viewer(presenter);
+        using (Host(viewer))
+        {
+            var amount = (TextBox)Inputs(viewer).Single();
+            amount.Select(0, 0);
+            string separator = System.Globalization.CultureInfo.CurrentCulture.NumberFormat.NumberDecimalSeparator.Substring(0, 1);
+            Invoke(amount, "OnKeyPress", new KeyPressEventArgs(separator[0]));
+            Assert.Equal("0" + separator + "12345", amount.Text);
+        }
+    }
+
+    [Fact]
     public void Mask_TakesOnlyMatchingCharacters_TypedOrSet()
     {
         var presenter = new TestPresenter();

@@ -354,7 +354,7 @@ namespace Obnevio.FieldsViewer.Controls
       if (this.constrainedMode)
       {
         // Support negative.
-        if (this.SelectionStart == 0 && this.SelectionLength == 0 && this.Text.StartsWith(this.negative))
+        if ((keyData == Keys.Subtract || keyData == Keys.OemMinus) && this.SelectionStart == 0 && this.SelectionLength == 0 && this.Text.StartsWith(this.negative))
         {
           this.Text = this.Text.Remove(0, 1);
           return true;
@@ -546,13 +546,13 @@ namespace Obnevio.FieldsViewer.Controls
         int nDecimalIndex = -1;
 
         // Digits after the caret become decimals, and any beyond NumberScale are cut. With
-        // "12345678" and the caret at 1, 7 digits follow, so the text is cut at 1 + 0 + 5 + 1 = 7,
+        // "12345678" and the caret at 1, 7 digits follow, so the text is cut at 1 + 5 + 1 = 7,
         // leaving "1.23456".
         if (nCurrentDecimalNumbers > NumberScale)
         {
           // There is overflow of the decimal digits.
           // Calculate the overflow index of the decimal digits.
-          nDecimalIndex = this.SelectionStart + this.SelectionLength + NumberScale + 1;
+          nDecimalIndex = this.SelectionStart + NumberScale;
         }
 
         // At the start, or right after a sign, a leading zero is added so the value reads "0.5" or
@@ -568,9 +568,9 @@ namespace Obnevio.FieldsViewer.Controls
 
         this.SelectedText = inputDecimalText;
 
-        if (nDecimalIndex != -1 && Text.Length > nDecimalIndex)
+        if (nDecimalIndex != -1 && Text.Length > nDecimalIndex + inputDecimalText.Length)
         {
-          this.Text = this.Text.Remove(nDecimalIndex);
+          this.Text = this.Text.Remove(nDecimalIndex + inputDecimalText.Length);
         }
 
         this.SelectionStart = nStart + inputDecimalText.Length;
