@@ -67,7 +67,10 @@ namespace Obnevio.FieldsViewer.Controls
     {
       // The dialog grows or shrinks by the label's change. For example, a label going from 26 to
       // 39 pixels adds 13 to the form height.
-      this.Height += e.NewValue - e.OldValue;
+      int delta = e.NewValue - e.OldValue;
+      this.MaximumSize = new System.Drawing.Size(this.MaximumSize.Width, Math.Max(this.MaximumSize.Height, this.Height + delta));
+      this.Height += delta;
+      this.MaximumSize = new System.Drawing.Size(this.MaximumSize.Width, this.Height);
     }
 
     /// <summary>
