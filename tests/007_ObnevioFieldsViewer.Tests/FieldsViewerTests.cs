@@ -146,6 +146,15 @@ public class FieldsViewerTests
     }
 
     [Fact]
+    public void RegexTest_ShowsTheMatchedGroups_WhenAnOptionalGroupTakesNoPart()
+    {
+        Type utility = typeof(FieldsCollectionViewer).Assembly.GetType("Obnevio.FieldsViewer.Controls.RegExUtility");
+        MethodInfo extract = utility.GetMethod("Extract", BindingFlags.Static | BindingFlags.NonPublic, null,
+            new[] { typeof(string), typeof(string), typeof(bool), typeof(bool), typeof(bool) }, null);
+        Assert.Equal("(42)", extract.Invoke(null, new object[] { "id: 42", @"(x)?(\d+)", false, true, true }));
+    }
+
+    [Fact]
     public void TokenEditor_BuildsTheIndexedToken_AndResolvesTheTestValues()
     {
         Type dialogType = typeof(FieldsCollectionViewer).Assembly.GetType("Obnevio.FieldsViewer.Controls.TokenEditorDialog");
