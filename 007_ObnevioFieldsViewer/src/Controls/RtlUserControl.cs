@@ -74,6 +74,7 @@ namespace Obnevio.FieldsViewer.Controls
             // a control loaded with RightToLeft.No triggers no conversion. Later RightToLeft
             // changes are not tracked here.
             this.RightToLeftLayout = (this.RightToLeft == RightToLeft.Yes);
+            base.OnLoad(e);
         }
 
         #endregion
