@@ -159,7 +159,7 @@ namespace Obnevio.FieldsViewer.Controls
     /// <summary>
     /// Gets or sets a value indicating whether the control should use its own context menu.
     /// </summary>
-    [DefaultValue(false)]
+    [DefaultValue(true)]
     public bool UseInternalContextMenu
     {
       get
