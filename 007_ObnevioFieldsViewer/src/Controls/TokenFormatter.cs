@@ -116,9 +116,8 @@ namespace Obnevio.FieldsViewer.Controls
             out decimal numericValue
         )
         {
-            // Boxed numbers, enums and similar types go through Convert.ToDecimal. Overflow or a
-            // bad format throws something other than InvalidCastException, so those exceptions are
-            // not caught here.
+            // Boxed numbers, enums and similar types go through Convert.ToDecimal. An invalid cast
+            // or an overflow means the value is not converted.
             if (value is ValueType)
             {
                 try
@@ -127,6 +126,9 @@ namespace Obnevio.FieldsViewer.Controls
                     return true;
                 }
                 catch (InvalidCastException)
+                {
+                } // Fall through to return false.
+                catch (OverflowException)
                 {
                 } // Fall through to return false.
 
