@@ -381,7 +381,7 @@ namespace Obnevio.FieldsViewer.Controls
                     // written back over the token's text range in its delimited full form.
                     HandledEventArgs<TokenParserMatch> eventArgs = new HandledEventArgs<TokenParserMatch>(token);
                     OnShowTokenEditor(eventArgs);
-                    ReplaceToken(eventArgs.Value, eventArgs.Value.DelimitedFullTokenName);
+                    ReplaceToken(token, eventArgs.Value.DelimitedFullTokenName);
                 }//else if
                 else if (suggestionItems.Contains(item))
                 {
@@ -483,7 +483,7 @@ namespace Obnevio.FieldsViewer.Controls
         }//property
 
         // Turns the "Show Token Dialog" menu on or off
-        [System.ComponentModel.DefaultValue(false)]
+        [System.ComponentModel.DefaultValue(true)]
         [System.ComponentModel.Category("Behavior")]
         public bool SupportsTokenDialog { get; set; } = true;
 
