@@ -116,8 +116,8 @@ namespace Obnevio.FieldsViewer.Models
 
         /// <summary>
         /// FieldValues passes through the getter, so a grouped field with no values clones to one
-        /// holding a single null. AllowNonListItems and MaxListItems are not set, so the clone has
-        /// their default values. Labels is the same array instance in both.
+        /// holding a single null. AllowNonListItems and MaxListItems are copied.
+        /// Labels is the same array instance in both.
         /// </summary>
         public object Clone()
         {
@@ -137,6 +137,8 @@ namespace Obnevio.FieldsViewer.Models
                 Labels = Labels,
                 IsHidden = this.IsHidden,
                 IsReadOnly = this.IsReadOnly,
+                AllowNonListItems = this.AllowNonListItems,
+                MaxListItems = this.MaxListItems,
             };
         }
 
