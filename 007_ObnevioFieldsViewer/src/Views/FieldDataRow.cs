@@ -244,7 +244,7 @@ namespace Obnevio.FieldsViewer.Views
             if (Controls.Count > 0)
             {
                 FieldViewBase contained = DataControl as FieldViewBase;
-                if (contained != null)
+                if (contained != null && contained.InputControl != null)
                 {
                     //redirect focus to the primary control within the data control
                     contained.InputControl.Focus();
