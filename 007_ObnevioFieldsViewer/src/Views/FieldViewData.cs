@@ -97,7 +97,18 @@ namespace Obnevio.FieldsViewer.Views
             LfDataField dataField = this.Controls[0] as LfDataField;
             // The text must be valid Base64; Convert.FromBase64String throws FormatException
             // otherwise. The bytes are stored as the single value.
-            this.Values = new object[] { Convert.FromBase64String(dataField.FieldValue as string) };
+            byte[] bytes;
+            try
+            {
+                bytes = Convert.FromBase64String(dataField.FieldValue as string);
+            }
+            catch (FormatException)
+            {
+                // Partial or invalid text is not stored until it forms valid Base64.
+                return;
+            }
+
+            this.Values = new object[] { bytes };
             // The new bytes are stored before the base marks the view dirty.
             base.HandleValueChanged(sender, e);
         }
