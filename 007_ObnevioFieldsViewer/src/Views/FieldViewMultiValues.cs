@@ -249,13 +249,18 @@ namespace Obnevio.FieldsViewer.Views
                     try
                     {
                         int index = this.IndexOf(fieldView);
-                        // Only the blank last row can sit past the end of Values. Typing there
-                        // appends the value, so that row becomes a real value row. Index -1 means
-                        // the row is no longer among the controls, and the change is ignored.
+                        // Only blank rows can sit past the end of Values. Typing there appends
+                        // the value at the row's index, padding any blank rows before it, so that
+                        // row becomes a real value row. Index -1 means the row is no longer among
+                        // the controls, and the change is ignored.
                         if (index >= this.Values.Length)
                         {
                             List<object> newValues = new List<object>();
                             newValues.AddRange(this.Values);
+                            while (newValues.Count < index)
+                            {
+                                newValues.Add(string.Empty);
+                            }
                             newValues.Add(e.Values[0]);
                             this.Values = newValues.ToArray();
                         }
@@ -513,7 +518,7 @@ namespace Obnevio.FieldsViewer.Views
 
         public void RefreshFieldValue(int index, object fieldValue)
         {
-            // An index of -1 targets every row.
+            // An index of -1 targets every row of a list field.
             if (((index >= 0) && (index < this.Controls.Count)) || index == -1)
             {
                 if (this.fieldModel.IsList)
@@ -538,7 +543,7 @@ namespace Obnevio.FieldsViewer.Views
                         }
                     }
                 }
-                else if (this.Controls[index] is FieldDataRow dataRow)
+                else if (index >= 0 && this.Controls[index] is FieldDataRow dataRow)
                 {
                     if (dataRow.DataControl is IFieldView fieldView)
                     {
@@ -655,7 +660,7 @@ namespace Obnevio.FieldsViewer.Views
                     }
 
                     // Always insert an empty value followed by that.
-                    if ((maxControls - 1) >= maxEntries)
+                    if (this.Controls.Count <= maxEntries)
                     {
                         IFieldModel blankFieldModel = fieldModel.Clone() as IFieldModel;
                         blankFieldModel.FieldValues = new object[] { string.Empty };
