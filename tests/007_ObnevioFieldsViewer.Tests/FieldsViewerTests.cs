@@ -124,6 +124,22 @@ public class FieldsViewerTests
     }
 
     [Fact]
+    public void UpdateFields_WritesTheRowsOfATableWithAGroupName()
+    {
+        var presenter = new TestPresenter();
+        presenter.Fields.Add(new FieldModel { FieldName = "Item", FieldType = FieldType.String, Size = 20, GroupId = 1, GroupName = "Lines", FieldValues = new object[] { "a1", "a2" } });
+        presenter.Fields.Add(new FieldModel { FieldName = "Qty", FieldType = FieldType.String, Size = 20, GroupId = 1, GroupName = "Lines", FieldValues = new object[] { "b1", "b2" } });
+        var viewer = Viewer(presenter);
+        using (Host(viewer))
+        {
+            Assert.Equal(new[] { "a1", "b1", "a2", "b2" }, Inputs(viewer).Select(c => c.Text));
+            viewer.UpdateFields(new Dictionary<string, object> { { "Item", new object[] { "c1", "c2" } } });
+            Application.DoEvents();
+            Assert.Equal(new[] { "c1", "b1", "c2", "b2" }, Inputs(viewer).Select(c => c.Text));
+        }
+    }
+
+    [Fact]
     public void Mask_TakesOnlyMatchingCharacters_TypedOrSet()
     {
         var presenter = new TestPresenter();

@@ -74,7 +74,7 @@ namespace Obnevio.FieldsViewer.Views
                 this.SuspendLayout();
                 try
                 {
-                    int currControls = this.Controls.Count;
+                    int currControls = this.Controls.Count - countAdjustment;
                     object[] vals = Helper.ConvertToArray(fieldValue);
                     int valCount = vals.Length;
                     if (valCount > currControls)
@@ -84,7 +84,7 @@ namespace Obnevio.FieldsViewer.Views
                         {
                             // Extra rows are cloned from the last control so that they carry the
                             // same field set.
-                            var newRow = (FieldViewTableRowControl)((ICloneable)Controls[currControls - 1]).Clone();
+                            var newRow = (FieldViewTableRowControl)((ICloneable)Controls[currControls - 1 + countAdjustment]).Clone();
                             newRow.UpdateFieldValue(fieldName, vals[I]);
                             newControls.Add(newRow);
                         }
@@ -97,15 +97,15 @@ namespace Obnevio.FieldsViewer.Views
                         // and shifts the indexes after it.
                         for (var I = currControls - 1; I >= limit; I--)
                         {
-                            Controls[I].Dispose();
+                            Controls[I + countAdjustment].Dispose();
                         }
                     }
                     int index = 0;
-                    currControls = this.Controls.Count;
+                    currControls = this.Controls.Count - countAdjustment;
                     foreach (var val in vals)
                     {
                         if (index >= currControls) break;
-                        ((FieldViewTableRowControl)Controls[index]).UpdateFieldValue(fieldName, val);
+                        ((FieldViewTableRowControl)Controls[index + countAdjustment]).UpdateFieldValue(fieldName, val);
                         index++;
                     }
                     // Reports the resized list to listeners after the rows have been written.
