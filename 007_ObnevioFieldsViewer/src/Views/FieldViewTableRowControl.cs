@@ -172,7 +172,7 @@ namespace Obnevio.FieldsViewer.Views
             {
                 if (child.FieldName == fieldName)
                 {
-                    child.RefreshFieldValue(index, null);
+                    child.RefreshFieldValue(index, fieldValue);
                     break;
                 }
             }
