@@ -695,7 +695,7 @@ namespace Obnevio.FieldsViewer.Views
         /// <param name="isSkipForward"></param>
         private void NavigateToControl(bool isSkipForward)
         {
-            // Finds the child that contains focus. A table row gets the first chance to move
+            // Finds the child that contains focus. A table gets the first chance to move
             // within itself; otherwise focus goes to the nearest navigable sibling in that
             // direction. At either end, or with no navigable sibling, focus stays put.
             int count = Controls.Count;
@@ -705,7 +705,7 @@ namespace Obnevio.FieldsViewer.Views
                 Control currentControl = Controls[i];
                 if (currentControl.ContainsFocus)
                 {
-                    if (currentControl is FieldViewTableRowControl)
+                    if (currentControl is FieldViewTableControl)
                     {
                         IFieldControlNavigation svc = currentControl as IFieldControlNavigation;
                         if(svc.IsNavigable && svc.NavigateToControl(isSkipForward))
