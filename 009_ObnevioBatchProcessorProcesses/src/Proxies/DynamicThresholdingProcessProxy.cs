@@ -336,10 +336,12 @@ namespace Obnevio.BatchProcessor.Processes.Proxies
         /// <returns>The value of the specified property.</returns>
         public override object GetProperty(string propertyName)
         {
-            // Here the getter answers RegionType rather than Region, so Region is listed by
-            // GetPropertyNames but resolved only by the base. The setter below handles Region.
+            // Here the getter answers both Region and RegionType, so Region as listed by
+            // GetPropertyNames is resolved locally. The setter below handles Region.
             switch (propertyName)
             {
+                case "Region":
+                    return this.Region;
                 case "RegionType":
                     return this.RegionType;
                 case "ShadedBackgrounds":
