@@ -324,9 +324,9 @@ namespace Obnevio.BatchProcessor.Processes.Proxies
 		{
 			base.OnWriteSessionXmlProperties(writer, provider);
 
-			// CurrentLanguage is null until a language is chosen or loaded, and calling ToString
-			// on it then throws.
-			writer.WriteElementString("Language", CurrentLanguage.ToString());
+			// CurrentLanguage is null until a language is chosen or loaded, and is then written
+			// as an empty element.
+			writer.WriteElementString("Language", CurrentLanguage ?? string.Empty);
 			writer.WriteElementString("Decolumnize", Decolumnize.ToString());
 			writer.WriteElementString("Optimization", OcrOptimization.ToString());
 			writer.WriteElementString("AutoOrientation", AutoRotate.ToString());
