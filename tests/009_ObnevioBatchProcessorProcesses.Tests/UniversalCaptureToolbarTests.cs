@@ -1,3 +1,5 @@
+using System;
+using System.IO;
 using System.Linq;
 using Obnevio.BatchProcessor.ComponentModel;
 using Obnevio.BatchProcessor.Processes.Proxies;
@@ -47,6 +49,35 @@ namespace Obnevio.BatchProcessor.Processes.Tests
                 Assert.Contains("*.tif", filters.Choices.Cast<string>());
                 Assert.Contains("*.png", filters.Choices.Cast<string>());
             }
+        }
+
+        [Fact]
+        public void ADirectoryTypedIntoTheToolbarBecomesOneChoiceWithoutItsPartialPaths()
+        {
+            TestHost.Start();
+            SessionFactory factory = BPManager.Instance.SessionFactory;
+            BPManager.Instance.SessionFactory = new FileImportSessions();
+            try
+            {
+                BPManager.Instance.OpenNewSession();
+            }
+            finally
+            {
+                BPManager.Instance.SessionFactory = factory;
+            }
+            BPManager.Instance.CurrentSession.EngineManager.ChangeEngine(typeof(UniversalCaptureProxy));
+            string scans = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "scans" + Guid.NewGuid().ToString("N"))).FullName;
+
+            using (UniversalCaptureToolbar toolbar = new UniversalCaptureToolbar())
+            {
+                CommandChoice directory = (CommandChoice)BaseProject.CommandManager["UC.ScanDirectory"];
+                for (int typed = 1; typed <= scans.Length; typed++)
+                    directory.SelectedText = scans.Substring(0, typed);
+
+                Assert.Contains(scans, directory.Choices.Cast<string>());
+                Assert.DoesNotContain(scans.Substring(0, scans.Length - 1), directory.Choices.Cast<string>());
+            }
+            Directory.Delete(scans);
         }
     }
 }

@@ -261,6 +261,8 @@ namespace Obnevio.BatchProcessor.Processes.Proxies
       if (commandItem != null)
       {
         Engine.SearchDirectory = commandItem.SelectedText;
+        if (!System.IO.Directory.Exists(commandItem.SelectedText))
+          return;
         Engine.AddSearchDirectory(commandItem.SelectedText);
 
         // Matching ignores case, so "C:\Scans" and "c:\scans" give one choice.
