@@ -133,8 +133,10 @@ namespace Obnevio.I18n
 		/// <returns></returns>
 		internal static double DateTimeToUDate(DateTime dt) 
 		{
-			// Kind is not checked, so a local DateTime is treated as if it were UTC. For example,
+			// A local DateTime is converted to UTC first; other kinds are treated as UTC. For example,
 			// 1970-01-02 00:00 gives 86,400,000.
+			if (dt.Kind == DateTimeKind.Local)
+				dt = dt.ToUniversalTime();
 			TimeSpan span = dt - epoch;
 			return span.TotalMilliseconds;
 		}
