@@ -79,6 +79,7 @@ namespace Obnevio.OfficePlugin.UI
             {
                 this.uxReasons.Items.Add(item);
             }
+            this.uxOK.Enabled = false;
             // Setting the combo's index raises SelectedIndexChanged, which syncs SelectedIndex and
             // enables OK.
             if (this.SelectedIndex >= 0 && this.SelectedIndex < Reasons.Length)
