@@ -34,7 +34,7 @@ namespace Obnevio.OfficePlugin.UI
 
         private void lbCustomProperties_SelectedIndexChanged(object sender, EventArgs e)
         {
-            lbDescValue.Text = CustomProperties[lbCustomProperties.SelectedIndex].Description;
+            lbDescValue.Text = lbCustomProperties.SelectedIndex >= 0 ? CustomProperties[lbCustomProperties.SelectedIndex].Description : string.Empty;
             bnOK.Enabled = lbCustomProperties.SelectedIndex >= 0;
         }
 
