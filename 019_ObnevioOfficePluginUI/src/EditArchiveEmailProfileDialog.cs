@@ -35,6 +35,7 @@ namespace Obnevio.OfficePlugin.UI
             rbWindowsAuth.Checked = string.IsNullOrEmpty(userName);                    
             rbPassword.Checked = !string.IsNullOrEmpty(userName);
             tbUserName.Text = userName;
+            passwordChanged = false;
             checkBoxAttachments.Checked = importAttachmentOnly;
             tbName.Enabled = allowModifyName;
             this.encryptedPassword = password;            
