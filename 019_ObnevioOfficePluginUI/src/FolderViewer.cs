@@ -733,7 +733,10 @@ namespace Obnevio.OfficePlugin.UI
                     // them from there.
                     foreach (ColumnHeader col in folderView.Columns)
                     {
-                        this.headers.Add(col);
+                        if (!this.headers.Contains(col))
+                        {
+                            this.headers.Add(col);
+                        }
                     }
 
                     folderView.Columns.Clear();
