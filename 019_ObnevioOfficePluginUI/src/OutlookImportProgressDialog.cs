@@ -479,7 +479,7 @@ namespace Obnevio.OfficePlugin.UI
             // true for it and its Invoke fails, where .NET's is false
             if (this.InvokeRequired && this.IsHandleCreated)
             {
-                this.Invoke(new VoidDelegate(Close));
+                this.Invoke(new VoidDelegate(InvokeClose));
                 return;
             }
 
