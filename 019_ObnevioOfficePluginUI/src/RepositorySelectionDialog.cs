@@ -260,7 +260,9 @@ namespace Obnevio.OfficePlugin.UI
 
         private void uxRepositories_SelectedIndexChanged(object sender, EventArgs e)
         {
+            this.uxSaveLogInfo.CheckedChanged -= new System.EventHandler(this.uxSaveLogInfo_CheckedChanged);
             this.uxSaveLogInfo.Checked = false;
+            this.uxSaveLogInfo.CheckedChanged += new System.EventHandler(this.uxSaveLogInfo_CheckedChanged);
             this.uxSaveLogInfo.Enabled = false;
             this.uxOK.Enabled = false;
             this.uxDetach.Enabled = false;
@@ -332,6 +334,15 @@ namespace Obnevio.OfficePlugin.UI
             // The form is closing, so its controls must not be refilled.
             if(e.Cancelled)
             {
+                return;
+            }
+
+            if (e.Error != null)
+            {
+                this.uxRefresh.Enabled = true;
+                this.uxRepositories.Items.Clear();
+                EventLogger.LogException(e.Error);
+                LFMessageBoxUtil.ShowException(e.Error);
                 return;
             }
 
