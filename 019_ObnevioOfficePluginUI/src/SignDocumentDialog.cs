@@ -186,6 +186,7 @@ namespace Obnevio.OfficePlugin.UI
         {
             // Visibility is computed before the defaults are applied. A default on a hidden box
             // has no effect at Sign.
+            uxSign.Enabled = Certificate != null && !String.IsNullOrEmpty(Certificate.Thumbprint);
             EnableCounterSignatureCheckboxs();
             uxCounterSign.Checked = DefaultSignOtherSignatures;
             uxRemovePrevious.Checked = DefaultRemoveExistingSignatures;
