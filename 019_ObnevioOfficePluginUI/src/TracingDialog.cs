@@ -74,7 +74,7 @@ namespace Obnevio.OfficePlugin.UI
         {
             if (this.uxTracing.Checked)
             {
-                var path = this.TraceLogPath;
+                var path = string.IsNullOrEmpty(uxTracePathValue.Text) ? this.TraceLogPath : uxTracePathValue.Text;
                 try
                 {
                     var fullPath = System.IO.Path.GetFullPath(path);
