@@ -5,6 +5,7 @@ namespace Obnevio.Connection.Web
     using Microsoft.Web.WebView2.WinForms;
     using System;
     using System.Collections.Generic;
+    using System.Globalization;
     using System.Net;
     using System.Runtime.InteropServices;
     using System.Text;
@@ -170,7 +171,7 @@ namespace Obnevio.Connection.Web
                 Cookie c = cookies[i];
 
                 // Exprire the cookie by setting the expiry date far in the past.
-                string expiry = DateTime.Today.AddDays(-10).ToUniversalTime().ToString("ddd, dd-MMM-yyyy HH:mm:ss") + " GMT";
+                string expiry = DateTime.Today.AddDays(-10).ToUniversalTime().ToString("ddd, dd-MMM-yyyy HH:mm:ss", CultureInfo.InvariantCulture) + " GMT";
                 string domain = c.Domain;
                 try
                 {
