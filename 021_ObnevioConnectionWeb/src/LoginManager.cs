@@ -60,6 +60,7 @@ namespace Obnevio.Connection.Web
                     ScanningLogger.Current.HandleError(ex, "Error, not SSO");
                     return false;
                 }
+                using HttpWebResponse? ownedResponse = response;
                 ScanningLogger.Current.Debug($"SSO Check Response Code: {response.StatusCode}");
                 // We get a response of 302 Found if we are using SSO. We will complete the request
                 // to the website and we will not have to login. We will also have the correct
