@@ -902,6 +902,7 @@ namespace Obnevio.Connection.Web
             };
             ScanningLogger.Current.Debug("Execute: " + method);
             int n = 0;
+            bool cookiesReloaded = false;
             DateTime webOpStart = DateTime.Now;
             try
             {
@@ -948,9 +949,9 @@ namespace Obnevio.Connection.Web
                             {
                                 this.LogTrace(scanningResult.Trace);
                             }
-                            // scanningResult is dereferenced here without a null check, ahead of
-                            // the null test below.
-                            if ((scanningResult.Flags & ScanningResultFlags.AccessDenied_User) == ScanningResultFlags.AccessDenied_User)
+                            // A user access-denied flag is turned into a failed result that
+                            // requires login.
+                            if (scanningResult != null && (scanningResult.Flags & ScanningResultFlags.AccessDenied_User) == ScanningResultFlags.AccessDenied_User)
                             {
                                 // This will indicate that the negotiate succeeded, but the user does not have rights.  Copy in the error msg.
                                 if (method != "Negotiate")
@@ -1075,8 +1076,9 @@ namespace Obnevio.Connection.Web
                             bool unauth = false;
                             HttpWebResponse errorResponse = error.Response as HttpWebResponse;
                             // An HTTP 401 under a token-based single sign-on reloads the cookies
-                            // and retries without a prompt. Otherwise it goes through the login
-                            // dialog and then the same Abort, Retry or Ignore prompt.
+                            // and retries once without a prompt; a repeated one shows the Abort,
+                            // Retry or Ignore prompt. Otherwise it goes through the login dialog
+                            // and then the same prompt.
                             if (errorResponse != null && errorResponse.StatusCode == HttpStatusCode.Unauthorized)
                             {
                                 string ssoName;
@@ -1086,9 +1088,9 @@ namespace Obnevio.Connection.Web
                                 {
                                     DoLogin(WebManager.ConnectionInformation.Profile);
                                 }
-                                else
+                                else if (!cookiesReloaded)
                                 {
-
+                                    cookiesReloaded = true;
                                     this.CookieContainer.Add(CookieManager.GetCookies(this.Url, Repository));
                                     unauth = true;
                                     retrying = true;
@@ -1313,6 +1315,7 @@ namespace Obnevio.Connection.Web
                         if (loginResult.Error != null)
                         {
                             Project.BaseProject.ShowErrorMessage(loginResult.Error);
+                            result = DialogResult.No;
                             continue;
                         }
                         else
