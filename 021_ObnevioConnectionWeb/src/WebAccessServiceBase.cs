@@ -40,7 +40,7 @@ namespace Obnevio.Connection.Web
         ///In certain cases, web service operations required to succeed can prompt for a login, then prompt for and
         /// change a user password, then set the user/password the second time around, then re-attempt the operation.
         /// All this sequence might take 3 attempts.</remarks>
-        private const int MaxTotalAttemptsCount = 2;
+        private const int MaxTotalAttemptsCount = 3;
 
         /// <summary>
         /// Indicates if a login request is pending.
@@ -368,15 +368,14 @@ namespace Obnevio.Connection.Web
         {
             WebAccess.ScanningEntryUpdateOptions options = WebAccess.ScanningEntryUpdateOptions.Default;
 
-            // Default maps to All. Otherwise Fields is only requested when Fields, Tags and
-            // Template are all set together.
+            // Default maps to All. Otherwise each flag requests its matching option.
             if ((int)flags == (int)UpdateEntryFlags.Default)
             {
                 options = WebAccess.ScanningEntryUpdateOptions.All;
             }
             else
             {
-                if ((flags & (UpdateEntryFlags.Fields | UpdateEntryFlags.Tags | UpdateEntryFlags.Template)) == (UpdateEntryFlags.Fields | UpdateEntryFlags.Tags | UpdateEntryFlags.Template))
+                if ((flags & UpdateEntryFlags.Fields) == UpdateEntryFlags.Fields)
                 {
                     options |= WebAccess.ScanningEntryUpdateOptions.Fields;
                 }
@@ -945,6 +944,7 @@ namespace Obnevio.Connection.Web
                             {
                                 BaseProject.ShowErrorMessage(loginResult.Error);
                                 // A failed login shows the error and reopens the dialog.
+                                response = DialogResult.No;
                                 continue;
                             }
                             else
@@ -1118,7 +1118,7 @@ namespace Obnevio.Connection.Web
                     result = null;
                     attemptCount++;
                     // attemptCount is incremented before this check. With MaxTotalAttemptsCount =
-                    // 2, a third pass through the loop stops here and returns a cancelled result
+                    // 3, a fourth pass through the loop stops here and returns a cancelled result
                     // instead of invoking the service again.
                     if (attemptCount > MaxTotalAttemptsCount)
                     {
