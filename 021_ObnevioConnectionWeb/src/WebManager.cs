@@ -295,8 +295,8 @@ namespace Obnevio.Connection.Web
 
         internal static string CreateSSOUrl(string lfdsMachine, string lfdsPath, string lfsServer, string repositoryName, string realm)
         {
-            // The "s" specifier writes seconds without a leading zero, so 9 seconds becomes ":9Z".
-            string nowTime = DateTime.UtcNow.ToString("yyyy-MM-ddTHH:mm:sZ");
+            // The "ss" specifier writes seconds with a leading zero, so 9 seconds becomes ":09Z".
+            string nowTime = DateTime.UtcNow.ToString("yyyy-MM-ddTHH:mm:ssZ");
             // The query is encoded at several depths: %2f is "/", %252f is "/" encoded twice, and
             // %25252f three times. The arguments are inserted without any encoding.
             return $"https://{lfdsMachine}/{lfdsPath}/Login?originalPathAndQuery=%2f{lfdsPath}%2f%3fwa%3dwsignin1.0%26wtrealm%3dhttps%253a%252f%252f{lfsServer}%252fobnevio%252f%26wctx%3drm%253d1%2526id%253dpassive%2526ru%253d%25252fobnevio%25252fLFDS%25252fLogin.aspx%25253frepo%25253d{repositoryName}%252526destPage%25253d%25252fbrowse.aspx%26wct%3d{nowTime}%26whr%3durn%253aobnevio%253alfdsdb%253a{realm}%2bLFDS%26repo%3d{repositoryName}%26destPage%3d%252fbrowse.aspx";
