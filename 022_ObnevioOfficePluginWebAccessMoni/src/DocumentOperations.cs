@@ -83,9 +83,12 @@ namespace Obnevio.OfficePlugin.WebAccess.Monitor
                 newObnevioDocInfo.DownloadTime = ObnevioDocInfo.Exists(newObnevioDocInfo.LocalFolderPath) ? ObnevioDocInfo.Load(newObnevioDocInfo.LocalFolderPath).DownloadTime : null;
                 newObnevioDocInfo.Save();
                 // The kept copy is locked again even though no checkout happens, so the server
-                // shows the document as in use while it is edited; this lock is taken even when
-                // the info is read-only.
-                await officeIntegrationServiceClient.PersistentLockAsync(newObnevioDocInfo.EntryId, newObnevioDocInfo.Comment);
+                // shows the document as in use while it is edited; as on the download path, no
+                // lock is taken for a read-only info or an old version.
+                if (!newObnevioDocInfo.ReadOnly && !(newObnevioDocInfo.IsVersioned && newObnevioDocInfo.Version != 0))
+                {
+                    await officeIntegrationServiceClient.PersistentLockAsync(newObnevioDocInfo.EntryId, newObnevioDocInfo.Comment);
+                }
             }
 
             // The local path is built from the saved info, so both branches open the same file.
@@ -304,13 +307,17 @@ namespace Obnevio.OfficePlugin.WebAccess.Monitor
 
                 try
                 {
-                    // If the export fails, the lock just taken is released; the argument depends
+                    // If the export fails, the checkout and lock just taken are released; the argument depends
                     // on whether the entry is versioned, matching the check-in path.
                     await officeIntegrationServiceClient.ExportDocumentAsync(obnevioDocInfo.EntryId, null, filePath, false, handleProgressPercentUpdated, cancel);
                 }
                 catch (Exception)
                 {
-                    await officeIntegrationServiceClient.PersistentUnlockAsync(obnevioDocInfo.EntryId, obnevioDocInfo.IsVersioned);
+                    if (obnevioDocInfo.IsVersioned)
+                    {
+                        await officeIntegrationServiceClient.UndoCheckoutAsync(obnevioDocInfo.EntryId);
+                    }
+                    await officeIntegrationServiceClient.PersistentUnlockAsync(obnevioDocInfo.EntryId, !obnevioDocInfo.IsVersioned);
                     throw;
                 }
             }

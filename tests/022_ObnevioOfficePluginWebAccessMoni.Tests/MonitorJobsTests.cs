@@ -320,6 +320,26 @@ namespace Obnevio.OfficePlugin.WebAccess.Monitor.Tests
             MonitorFixture.WaitFor(() => m.State(id) == null);
         }
 
+        /// <summary>A read-only copy the user made writable and edited, kept at the next read-only start: the entry stays unlocked.</summary>
+        [Fact]
+        public void ReadOnlyStartKeepingTheEditedCopyLocksNothing()
+        {
+            int id = m.CreateDocument("version 1");
+            var readOnly = NamedPipeCommand.CreateCommand_FromWebClientCommandLine(new[] { $"http://127.0.0.1:{m.Port}/WebAccess/OfficeIntegrationService.svc?r={m.Repository}&d={id}&t=word&k={m.SharingKey}&lang=en-US&mode=RO" });
+            m.Send(readOnly);
+            MonitorFixture.WaitFor(() => m.State(id) != null && File.Exists(m.State(id).ObnevioDocInfo.GetLocalDocumentFullPath())
+                && File.ReadAllText(m.State(id).ObnevioDocInfo.GetLocalDocumentFullPath()).Contains("Edited by the editor stand-in"));
+            string local = m.State(id).ObnevioDocInfo.GetLocalDocumentFullPath();
+            Thread.Sleep(1000);
+            File.SetAttributes(local, FileAttributes.Normal);
+            File.AppendAllText(local, "Edited by the user\n");
+
+            m.Send(readOnly);
+            MonitorFixture.WaitFor(() => File.ReadAllText(local).Split(new[] { "Edited by the editor stand-in" }, StringSplitOptions.None).Length == 3);
+            Assert.Contains("Edited by the user", File.ReadAllText(local));
+            Assert.Null(m.Stored(id).Element("PLockToken"));
+        }
+
         [Fact]
         public void AboutBoxAndTheMessageOfAFailedDownload()
         {
