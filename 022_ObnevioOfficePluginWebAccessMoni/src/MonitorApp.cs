@@ -207,6 +207,7 @@ namespace Obnevio.OfficePlugin.WebAccess.Monitor
             }
             finally
             {
+                EndUIThread();
                 // The exported copies are always removed, including when an export or a compare
                 // throws.
                 IOUtil.DeleteFileWithFolder(prevVersion);
@@ -221,18 +222,29 @@ namespace Obnevio.OfficePlugin.WebAccess.Monitor
 
         private static void StartUIThread()
         {
-            if (_infoDlg != null)
+            OpeningDiffDialog dlg = _infoDlg;
+            if (dlg != null)
             {
-                _infoDlg.ShowDialog(SystemMethod.GetForegroundWin32Window());
+                dlg.ShowDialog(SystemMethod.GetForegroundWin32Window());
+                dlg.Dispose();
             }
         }
 
         private static void EndUIThread()
         {
-            if (_infoDlg != null && !_infoDlg.IsDisposed)
+            OpeningDiffDialog dlg = Interlocked.Exchange(ref _infoDlg, null);
+            Thread uiThread = _uiThread;
+            if (dlg != null && uiThread != null)
             {
-                _infoDlg.Close();
-                _infoDlg.Dispose();
+                while (!dlg.IsHandleCreated && uiThread.IsAlive)
+                {
+                    Thread.Sleep(10);
+                }
+                if (uiThread.IsAlive && dlg.IsHandleCreated)
+                {
+                    dlg.Invoke(new MethodInvoker(dlg.Close));
+                }
+                uiThread.Join();
             }
         }
 
