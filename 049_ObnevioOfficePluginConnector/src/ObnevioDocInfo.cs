@@ -192,7 +192,7 @@ namespace Obnevio.OfficePlugin.WebAccess.Monitor
             string customerQueryString = string.IsNullOrWhiteSpace(cloudAccountId) ? string.Empty : $"&customerId={Uri.EscapeDataString(cloudAccountId)}";
             string queryParameters = $"repo={Uri.EscapeDataString(repositoryId)}{customerQueryString}&id={entryID}";
 
-            return new Uri($"{parsedResult.Scheme}://{parsedResult.Host}/{parsedResult.Segments[1]}DocView.aspx?{queryParameters}");
+            return new Uri($"{parsedResult.Scheme}://{parsedResult.Authority}/{parsedResult.Segments[1].TrimEnd('/')}/DocView.aspx?{queryParameters}");
         }
 
         /// <summary>
