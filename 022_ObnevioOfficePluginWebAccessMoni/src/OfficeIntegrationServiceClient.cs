@@ -224,7 +224,7 @@ namespace Obnevio.OfficePlugin.WebAccess.Monitor
             return await this.ValidateResponseAsync<OPDataResultOfArrayOfOPTag>(
                 "RetrieveAllTags",
                 async () => { return await this.GetSoapClient().RetrieveAllTagsAsync(this.RepositoryId); },
-                (res) => $"All tags count: {res?.Result.Length}");
+                (res) => $"All tags count: {res?.Result?.Length}");
         }
 
         public async Task<OPEntrySecurity> RetrieveEntrySecurityAsync(int docId)
