@@ -111,7 +111,7 @@ namespace Obnevio.OfficePlugin.WebAccess.Monitor
             var q = uri.AbsoluteUri.IndexOf('?');
             if (q != -1)
             {
-                var qs = uri.AbsoluteUri.Substring(q);
+                var qs = uri.Query;
                 if (qs.Length > 0)
                 {
                     // remove '?'
@@ -125,6 +125,7 @@ namespace Obnevio.OfficePlugin.WebAccess.Monitor
             // Only scheme, host, port and path are meant to survive. For example,
             // ".../launch_silverlight.aspx?r=adinfo&d=12" keeps ".../launch_silverlight.aspx".
             ub.Query = string.Empty;
+            ub.Fragment = string.Empty;
             ub.Path = uri.AbsolutePath;
             res.Url = ub.ToString();
             

@@ -26,6 +26,15 @@ namespace Obnevio.OfficePlugin.WebAccess.Monitor.Tests
             Assert.Equal(json, received.Serialize());
         }
 
+        [Fact]
+        public void FragmentAfterTheQueryIsLeftOut()
+        {
+            var command = NamedPipeCommand.CreateCommand_FromWebClientCommandLine(new[] { $"{Launch}?r=R&t=word&k=k&d=12#top" });
+
+            Assert.Equal(12, command.EntryId);
+            Assert.Equal(Launch + "?repo=R", command.OfficeIntegrationServiceUrl);
+        }
+
         [Theory]
         [InlineData("co", "&t=excel", OperTypes.ManualDownloadAndCheckOut)]
         [InlineData("ci", "&t=ppt", OperTypes.CheckInAndDeleteLocalCopy)]
