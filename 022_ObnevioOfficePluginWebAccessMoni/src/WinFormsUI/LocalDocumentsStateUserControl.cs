@@ -175,7 +175,7 @@ namespace Obnevio.OfficePlugin.WebAccess.Monitor.WinFormsUI
 
             rowMenuStrip.Items.Add(CreateToolStripLabel(Resources.RowMenuItem_Open, true, (object sender, EventArgs e) => { OpenDocument(documentState.ObnevioDocInfo); }));
             // With no web client URL, ViewDocumentInWebClient returns without doing anything.
-            rowMenuStrip.Items.Add(CreateToolStripLabel(Resources.RowMenuItem_ViewInObnevioWebClient, true, (object sender, EventArgs e) => { ViewDocumentInWebClient(documentState.ObnevioDocInfo.WebClientDocumentUrl?.AbsoluteUri); }));
+            rowMenuStrip.Items.Add(CreateToolStripLabel(Resources.RowMenuItem_ViewInObnevioWebClient, true, (object sender, EventArgs e) => { ViewDocumentInWebClient(documentState.ObnevioDocInfo?.WebClientDocumentUrl?.AbsoluteUri); }));
 
             if (App.IsPreviewFeaturesEnabled)
             {
