@@ -140,18 +140,18 @@ namespace Obnevio.PdfServices
       }
 
       /// <summary>
-      /// This premultiplies the given matrix by the current one (current × new), which matches how
+      /// This premultiplies the current matrix by the given one (new × current), which matches how
       /// a "cm" operator concatenates onto the CTM. The old values are read into temporaries first,
       /// because overwriting a before computing b would corrupt the product.
       /// </summary>
       public void Append(float _a, float _b, float _c, float _d, float _e, float _f)
       {
-        float _a_new = this.a * _a + this.b * _c;
-        float _b_new = this.a * _b + this.b * _d;
-        float _c_new = this.c * _a + this.d * _c;
-        float _d_new = this.c * _b + this.d * _d;
-        float _e_new = this.e * _a + this.f * _c + _e;
-        float _f_new = this.e * _b + this.f * _d + _f;
+        float _a_new = _a * this.a + _b * this.c;
+        float _b_new = _a * this.b + _b * this.d;
+        float _c_new = _c * this.a + _d * this.c;
+        float _d_new = _c * this.b + _d * this.d;
+        float _e_new = _e * this.a + _f * this.c + this.e;
+        float _f_new = _e * this.b + _f * this.d + this.f;
 
         this.a = _a_new;
         this.b = _b_new;
@@ -164,7 +164,7 @@ namespace Obnevio.PdfServices
       }
 
       /// <summary>
-      /// This is the same product as the six-float overload. ParseCTM calls it on each stacked
+      /// This multiplies the current matrix by the given one (current × other). ParseCTM calls it on each stacked
       /// state in turn, starting from the innermost, to flatten the stack into one matrix.
       /// </summary>
       public void Append(iTextSharpPageGraphicStateCTM _other)
@@ -455,7 +455,7 @@ namespace Obnevio.PdfServices
           // Indexed may not recurse into another Indexed, so allowIndexed is passed as false. Only
           // an RGB-like base (JPEG type) is handled, and the lookup table at index 3 is then read
           // as packed RGB triples.
-          iTextSharpImageType color = FindColorspace(ca.GetDirectObject(1), bpp, false, ref colors, ref mtable);
+          iTextSharpImageType color = FindColorspace(ca.GetDirectObject(1), 8, false, ref colors, ref mtable);
           if (color == iTextSharpImageType.JPEG)
           {
             PdfObject ref2 = ca.GetDirectObject(3);
@@ -643,6 +643,7 @@ namespace Obnevio.PdfServices
 
             argQueue.Clear();
           }
+          argQueue.Clear();
         }
         else
         {
