@@ -39,13 +39,13 @@ namespace Obnevio.OfficePlugin
                         long originalLength = LongFile.GetLength(result);
                         try
                         {
-                            // A failing in-place save is ignored; hasChanges then depends only on
-                            // Saved and the file length.
+                            // A failing in-place save is passed on to the caller; otherwise hasChanges
+                            // depends only on Saved and the file length.
                             doc.Save();
                         }
                         catch
                         {
-                            // do nothing
+                            throw;
                         }
                         if (!hasChanges)
                         {
