@@ -139,7 +139,7 @@ namespace Obnevio.OfficePlugin
                 object saveFormat = convert ? oSaveFormat : miss;
                 object detectFormat = true;
                 object ignoreAllComparisonWarnings = true;
-                doc1.Compare(convert ? (string)compPath2 : curVersion, ref authorName, ref compareTarget, ref miss, ref useFormat, ref miss, ref detectFormat, ref ignoreAllComparisonWarnings);
+                doc1.Compare(convert ? (string)compPath2 : curVersion, ref authorName, ref compareTarget, ref detectFormat, ref ignoreAllComparisonWarnings, ref miss, ref miss, ref miss);
                 doc1.SaveAs(ref diffPath1, ref saveFormat, ref miss, ref miss, ref fOpen);
                 doc1.Close(ref fOpen, ref miss, ref miss);
             }
