@@ -54,7 +54,7 @@ namespace Obnevio.RepositoryAccess
 
                 Array.Copy(ipadHash, key, Math.Min(ipadHash.Length, key.Length));
                 if (ipadHash.Length < key.Length)
-                    Array.Copy(opadHash, 0, key, ipadHash.Length, Math.Min(key.Length - ipadHash.Length, opadHash.Length - ipadHash.Length));
+                    Array.Copy(opadHash, 0, key, ipadHash.Length, Math.Min(key.Length - ipadHash.Length, opadHash.Length));
                 return key;
             }
         }
