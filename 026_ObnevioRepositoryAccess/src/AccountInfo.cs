@@ -294,9 +294,9 @@ namespace Obnevio.RepositoryAccess
         /// </remarks>
         public SecurityIdentifier Sid
         {
-            // This throws if lfSid is null, which is the case for a new account or one that has
+            // This returns null if lfSid is null, which is the case for a new account or one that has
             // just been deleted.
-            get { return lfSid.ToSid(); }
+            get { return lfSid != null ? lfSid.ToSid() : null; }
         }
 
         /// <summary>
@@ -733,7 +733,10 @@ namespace Obnevio.RepositoryAccess
 
             // Check if we just wanted to unlink this account
             if (acctsToUnlink != null && acctsToUnlink.Remove(lfSid))
+            {
+                linkedAccounts.Add(lfSid);
                 return;
+            }
 
             linkedAccounts.Add(lfSid);
             if (acctsToLink == null) acctsToLink = new List<LFSecurityIdentifier>();
@@ -830,7 +833,10 @@ namespace Obnevio.RepositoryAccess
 
             // Check if we were to leave this group anyway
             if (groupsToLeave != null && groupsToLeave.Remove(groupName))
+            {
+                groups.Add(groupName);
                 return;
+            }
 
             groups.Add(groupName);
             if (groupsToJoin == null) groupsToJoin = new List<string>();
@@ -1150,7 +1156,7 @@ namespace Obnevio.RepositoryAccess
                 writer.WriteElementString("descrip", RepMgmtNamespace, Description);
 
             if (allProps || IsPropertyModified(AccountProperties.ReadonlyAccess))
-                writer.WriteElementString("readonlyaccess", readonlyaccess ? "T" : "F");
+                writer.WriteElementString("readonlyaccess", RepMgmtNamespace, readonlyaccess ? "T" : "F");
 
             // Privileges are sent only when changed, even with allProps set.
             if (IsPropertyModified(AccountProperties.Privileges))
