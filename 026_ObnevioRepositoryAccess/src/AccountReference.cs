@@ -268,8 +268,8 @@ namespace Obnevio.RepositoryAccess
                 this.accountName = reader.GetAttribute("name");
                 this.lfdsNamespace = reader.GetAttribute("organization");
                 this.TrusteeType = TrusteeType.LfdsAccount;
-                // In both account elements, an isuser value of "0" is what sets IsUser true.
-                this.IsUser = reader.GetAttribute("isuser") == "0";
+                // In both account elements, an isuser value of "1" is what sets IsUser true.
+                this.IsUser = reader.GetAttribute("isuser") == "1";
             }
             else if (reader.LocalName == "ldapacct")
             {
@@ -278,7 +278,7 @@ namespace Obnevio.RepositoryAccess
                 var sid = reader.GetAttribute("sid");
                 if (sid != null)
                     this.lfAccountSid = new LFSecurityIdentifier(sid);
-                this.IsUser = reader.GetAttribute("isuser") == "0";
+                this.IsUser = reader.GetAttribute("isuser") == "1";
                 this.TrusteeType = TrusteeType.LdapAccount;
             }
             else if (reader.LocalName == "trustee")
@@ -393,8 +393,8 @@ namespace Obnevio.RepositoryAccess
             // Any instance sorts after null.
             if (other == null)
                 return Int32.MaxValue;
-            // Compares stored SIDs directly, without the lazy Windows lookup that Equals does.
-            return this.lfAccountSid.CompareTo(other.lfAccountSid);
+            // Compares SIDs, running the lazy Windows lookup as Equals does.
+            return this.LFToSecurityIdentifier().CompareTo(other.LFToSecurityIdentifier());
         }
 
         public Boolean Equals(AccountReference other)
