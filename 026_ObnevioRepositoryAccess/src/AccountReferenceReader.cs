@@ -81,13 +81,21 @@ public class AccountReferenceReader : ObnevioObjectReader<IAccountReference>, IA
             // current must be cleared first so that property calls will not
             // be operating on a disposed session
             current = null;
-            // Close assumes all three objects are non-null whenever the session is set, which the
-            // constructor guarantees by succeeding.
-            reader.Close();
+            // Any of the three may be null here if a Reset failed part way.
+            if (reader != null)
+            {
+                reader.Close();
+            }
             reader = null;
-            response.Close();
+            if (response != null)
+            {
+                response.Close();
+            }
             response = null;
-            request.Close();
+            if (request != null)
+            {
+                request.Close();
+            }
             request = null;
             session = null;
         }
