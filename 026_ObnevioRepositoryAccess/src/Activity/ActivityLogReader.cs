@@ -293,6 +293,16 @@ namespace Obnevio.RepositoryAccess.Activity
             // currentItem starts at -1 after every GetRows, so the first Read moves it to 0 and
             // Item is valid only after Read has returned true.
             ++currentItem;
+            // A record past the end of the range is never returned, even when no record has
+            // exactly the end sequence number.
+            if ((direction == SortDirection.Descending) && (activityChunk[currentItem].SequenceNumber < endAsn_))
+            {
+                return false;
+            }
+            else if ((direction == SortDirection.Ascending) && (activityChunk[currentItem].SequenceNumber > endAsn_))
+            {
+                return false;
+            }
             return true;
         }
 
