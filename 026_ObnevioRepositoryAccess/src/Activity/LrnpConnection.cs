@@ -149,13 +149,21 @@ namespace Obnevio.RepositoryAccess.Activity
                 //wait for iMilliSeconds and then timeout
                 //signalled external thread
                 bool triggered;
-                if (numIters == 1)
+                try
                 {
-                    triggered = cancelEvent.WaitOne(TimeSpan.FromMilliseconds(portion));
+                    if (numIters == 1)
+                    {
+                        triggered = cancelEvent.WaitOne(TimeSpan.FromMilliseconds(portion));
+                    }
+                    else
+                    {
+                        triggered = cancelEvent.WaitOne(TimeSpan.FromMilliseconds(100));
+                    }
                 }
-                else
+                catch (ObjectDisposedException)
                 {
-                    triggered = cancelEvent.WaitOne(TimeSpan.FromMilliseconds(100));
+                    //connection closed while waiting
+                    return false;
                 }
                 // A signalled cancel returns false even if data has arrived in the meantime.
                 if (triggered)
