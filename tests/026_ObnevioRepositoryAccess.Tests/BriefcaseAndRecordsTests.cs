@@ -99,6 +99,84 @@ namespace Obnevio.RepositoryAccess.Tests
             Assert.Equal(9402, refused.ErrorCode);
             Assert.Null(Entry.TryGetEntryInfo(refusedTarget.Path + "\\" + folder.Name, session));
         }
+        [Fact]
+        public void Briefcase_ImportedInTheBackground_CallsBackWithItsState()
+        {
+            DocumentWithFile("Memo", "memo text");
+            byte[] briefcase = ExportFolder();
+            FolderInfo target = Folder.GetFolderInfo(Folder.Create(Folder.GetRootFolder(session), "A" + Guid.NewGuid().ToString("N").Substring(0, 8), EntryNameOption.None, session), session);
+            object state = new object();
+            IAsyncResult done = null;
+            System.Threading.ManualResetEventSlim called = new System.Threading.ManualResetEventSlim();
+            using (BriefcaseImporter importer = new BriefcaseImporter(session) { DestinationFolder = target, BriefcaseName = "test.lfb" })
+            {
+                importer.BeginImport(new MemoryStream(briefcase), result => { done = result; called.Set(); }, state);
+                Assert.True(called.Wait(TimeSpan.FromSeconds(60)));
+                Assert.Same(state, done.AsyncState);
+                importer.EndImport(done);
+            }
+            Assert.Equal("memo text", ReadBack(target, "Memo"));
+        }
+
+        [Fact]
+        public void Briefcase_ExportRefusedByTheServer_LeavesNoProgressToWaitFor()
+        {
+            using (BriefcaseExporter exporter = new BriefcaseExporter(session))
+            {
+                exporter.AddVolume(int.MaxValue);
+                IAsyncResult export = exporter.BeginExport(new MemoryStream());
+                Assert.Throws<ObnevioRepositoryException>(() => exporter.EndExport(export));
+                System.Threading.Tasks.Task<int> progress = System.Threading.Tasks.Task.Run(() => exporter.GetPercentComplete());
+                Assert.True(progress.Wait(TimeSpan.FromSeconds(10)));
+                Assert.Equal(-1, progress.Result);
+            }
+        }
+
+        [Fact]
+        public void Notification_TextFrameEndingInItsLineBreak_IsParsedWithTheMissedCount()
+        {
+            Notification notification = new Notification();
+            Assert.True(notification.ParseNOTIFICATION(LFVersion.Unknown, "NOTIFICATION 1 5 UPDATE_PROP 7 S-1-5-21-1-2-3-1001 \\Inbox 12 3\r\n".Split()));
+            Assert.Equal(ActivityType.ModifyField, notification.ActivityType);
+            Assert.Equal(3, notification.MissedNotifications);
+        }
+
+        [Fact]
+        public void LrnpFrame_IntermediateFrame_IsReceived()
+        {
+            System.Net.Sockets.TcpListener listener = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
+            listener.Start();
+            LrnpConnection connection = new LrnpConnection();
+            connection.Connect("127.0.0.1", ((System.Net.IPEndPoint)listener.LocalEndpoint).Port, "");
+            using (System.Net.Sockets.TcpClient peer = listener.AcceptTcpClient())
+            {
+                byte[] frame = Encoding.ASCII.GetBytes("MSG 1 2 * 0 5\r\nfirstEND\r\n");
+                peer.GetStream().Write(frame, 0, frame.Length);
+                LrnpFrame received;
+                Assert.True(LrnpFrame.FromConnection(connection, out received));
+                Assert.True(received.IsIntermediate);
+                Assert.Equal("first", Encoding.ASCII.GetString(received.Payload));
+            }
+            connection.Close();
+            listener.Stop();
+        }
+
+        [Fact]
+        public void Notifications_OverLrnp_SubscriptionChangedWithAShortActivityVector_TellsOfTheNewActivity()
+        {
+            Session listener = new Session();
+            listener.LogIn("admin", "admin", new RepositoryRegistration("127.0.0.1:" + server.Port, "REPO") { NotificationsPort = server.LrnpPort });
+            NotificationManager notifications = new NotificationManager(listener);
+            NotificationSubscription subscription = notifications.Subscribe(Folder.GetFolderInfo(folder.Id, listener), NotificationSubscriptionScope.FolderTree,
+                NotificationActivities.MoveEntry, NotificationSubscriptionOptions.OtherSessionsOnly);
+            notifications.ChangeSubscription(subscription, NotificationActivities.CreateEntry, new System.Collections.BitArray(29));
+            int id = Document.Create(folder, "Added", EntryNameOption.None, session);
+
+            Notification notification = notifications.WaitForNotification(10000);
+            Assert.Equal(ActivityType.CreateEntry, notification.ActivityType);
+            Assert.Equal(id, notification.ActivityMessage.EntryNs.EntryId);
+            notifications.Shutdown();
+        }
         /// <summary>A record folder holding one document, filed under a criterion that waits for an event and a schedule.</summary>
         private RecordFolderProperties RecordFolder(DispositionScheduleInfo schedule, out EventInfo closing)
         {

@@ -110,13 +110,13 @@ namespace Obnevio.RepositoryAccess.Activity
                 return false;
             }
 
-            // The flag field is parsed only as ".". A frame carrying "*", which ToByteArray writes
-            // for intermediate frames, is rejected here, so received frames always have
-            // IsIntermediate false.
-            if (false == connection.GetNextChar(ref c) || c != '.')
+            // The flag field is parsed as "." or as "*", which ToByteArray writes for intermediate
+            // frames.
+            if (false == connection.GetNextChar(ref c) || (c != '.' && c != '*'))
             {
                 return false;
             }
+            frame.IsIntermediate = (c == '*');
 
             if (false == connection.GetNextChar(ref c) || c != ' ')
             {
