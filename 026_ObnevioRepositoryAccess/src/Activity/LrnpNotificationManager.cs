@@ -500,7 +500,7 @@ namespace Obnevio.RepositoryAccess.Activity
                         }
                     }
                     // do the exception
-                    if (newActivityVector[30] &&
+                    if (newActivityVector.Length > 31 && newActivityVector[30] &&
                         newActivityVector[31])
                     {
                         // A long shift is cast to uint here. The int shifts above only reach bit
