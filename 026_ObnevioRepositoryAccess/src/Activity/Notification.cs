@@ -458,8 +458,10 @@ namespace Obnevio.RepositoryAccess.Activity
             }
 
             // Number of notifications missed since the last resume token
-            if (offset + 1 <= fragments.Length)
-                MissedNotifications = int.Parse(fragments[fragments.Length - 1], CultureInfo.InvariantCulture);
+            int last = fragments.Length - 1;
+            while (last >= offset && fragments[last].Length == 0) last--;
+            if (last >= offset)
+                MissedNotifications = int.Parse(fragments[last], CultureInfo.InvariantCulture);
 
             return true;
         }
