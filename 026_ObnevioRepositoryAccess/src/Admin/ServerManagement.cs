@@ -422,10 +422,8 @@ namespace Obnevio.RepositoryAccess.Admin
                                     break;
                             }
                         }
-                        // The call always invokes "Create", even when the parameters were taken
-                        // from "CreateWithCatalogLang". Parameters that "Create" does not declare
-                        // are therefore only meaningful if the provider accepts them.
-                        using (ManagementBaseObject outParams = rep.InvokeMethod("Create", newMethodParms, null))
+                        // The call invokes the same method whose parameters were filled in above.
+                        using (ManagementBaseObject outParams = rep.InvokeMethod(createMethod, newMethodParms, null))
                         {
                         }
                     }
@@ -1012,9 +1010,9 @@ namespace Obnevio.RepositoryAccess.Admin
             }
             // The drive part is removed, backslashes are doubled and single quotes are doubled to
             // fit the WQL string literal. For example, "c:\o'x\" becomes the Path value
-            // "\\o''x\\". Win32_Directory.Path generally expects a trailing backslash, so a path
-            // without one may match nothing.
-            string path = parentPath.Substring(2).Replace("\\", "\\\\").Replace("'", "''");
+            // "\\o''x\\". Win32_Directory.Path values end with a backslash, so one is added when
+            // the given path lacks it.
+            string path = parentPath.Substring(2).TrimEnd('\\').Replace("\\", "\\\\").Replace("'", "''") + "\\\\";
 
             ManagementScope serverScope = ConnectToWmiScope(Name);
             List<string> names = new List<string>();
