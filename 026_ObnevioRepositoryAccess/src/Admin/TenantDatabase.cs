@@ -182,6 +182,14 @@ namespace Obnevio.RepositoryAccess.Admin
                             }
                         }
                     }
+                    // A numeric read may have stopped on the closing tenant tag; it is handled on
+                    // the next pass instead of being passed over.
+                    if (reader.NodeType == XmlNodeType.EndElement
+                      && reader.NamespaceURI == "http://obnevio.com/namespaces/cr/"
+                      && reader.LocalName == "tenant")
+                    {
+                        continue;
+                    }
                 }
                 else if (reader.NodeType == XmlNodeType.EndElement
                   && reader.NamespaceURI == "http://obnevio.com/namespaces/cr/"
