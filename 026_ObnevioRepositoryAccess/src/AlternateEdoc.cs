@@ -107,6 +107,7 @@ public sealed class AlternateEdoc : ObnevioObject
         // when keepChanges is true.
         AlternateEdoc newData = new AlternateEdoc(EntryId, Name, Version, Session);
         Document.GetAlternateEdocFromServer(GetUri(), newData, Session);
+        exist = true;
         // The lock token is cleared so the next access looks it up again from the session.
         lockToken = null;
         if (!keepChanges)
