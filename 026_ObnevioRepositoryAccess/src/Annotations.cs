@@ -423,7 +423,7 @@ namespace Obnevio.RepositoryAccess
                     this.fillColor = value;
                     SetModified();
                 }
-                else if(value.BaseColor != this.fillColor)
+                else if(value != LfColor.TRANSPARENT && value.BaseColor != this.fillColor)
                 {
                     this.fillColor = value.BaseColor;
                     SetModified();
