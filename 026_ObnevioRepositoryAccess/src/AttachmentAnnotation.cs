@@ -179,6 +179,7 @@ public class AttachmentAnnotation : AnnotationBase, ISerializable
     // The length is recorded before the upload completes. If the upload fails, AttachmentLength
     // already holds the new size.
     AttachmentLength = size;
+    mimetype = mimeType;
     HttpUrl url = GetUri();
     url.InsertQuery("ann", ItemId);
     url.InsertQuery("l", 1);
