@@ -73,11 +73,13 @@ namespace Obnevio.RepositoryAccess.Audit
                 this.current = null;
 
                 // close reader
-                reader.Close();
+                if (reader != null)
+                    reader.Close();
                 reader = null;
 
                 // close response
-                response.Close();
+                if (response != null)
+                    response.Close();
                 response = null;
 
                 // close request
