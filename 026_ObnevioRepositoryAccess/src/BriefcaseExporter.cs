@@ -536,8 +536,8 @@ namespace Obnevio.RepositoryAccess
         {
             MethodTracer.GetMethodTracer().TraceMethod();
             // Blocks until GetStreamFromServer has received the server reply and created
-            // longOperation. Before that there is no operation to cancel, and if no export ever
-            // gets that far, this call never returns.
+            // longOperation or the request has failed. Before that there is no operation to
+            // cancel, and if no export is ever started, this call never returns.
             gotResponseEvent.WaitOne(); // ensure the operation has started
             if (longOperation == null)
                 return false;
@@ -949,6 +949,8 @@ namespace Obnevio.RepositoryAccess
             }
             finally
             {
+                // Waiters are also released when the request fails; they then see no operation.
+                gotResponseEvent.Set();
                 // Closes the request only when no stream has taken ownership of it, which covers a
                 // bad status, a missing header and a malformed operation ID.
                 if (!succeeded && request != null)
