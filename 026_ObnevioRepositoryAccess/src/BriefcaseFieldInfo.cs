@@ -147,17 +147,17 @@ namespace Obnevio.RepositoryAccess
             {
                 FieldInfo matchField = null;
                 // GetPropMapping leaves match unchanged when the action attribute is missing, and
-                // then returns 0, so the else branch forces Create.
+                // then returns 0, so the else branch forces Create only if match is Match.
                 int id = GetPropMapping(reader, ref match);
                 if (id > 0)
                 {
                     matchField = Field.GetInfo(id, (ISession) Session);
                     this.MatchField = matchField;
                 }
-                else
+                else if (match == BriefcaseFieldMatchStrategy.Match)
                 {
-                    // Any id of 0 or less, including an explicit realid of 0 or a missing realid
-                    // with an action, discards the parsed strategy and falls back to Create;
+                    // A Match strategy with an id of 0 or less, including an explicit realid of 0
+                    // or a missing realid, has no target and falls back to Create;
                     // MatchField keeps its earlier value.
                     match = BriefcaseFieldMatchStrategy.Create;
                 }
