@@ -254,11 +254,15 @@ namespace Obnevio.RepositoryAccess
                 throw new InvalidOperationException(Resources.EIC_BRIEFCASE_NO_INIT);
 
             dimporter = new ImporterDelegate(this.ProcessMethod);
-            // The task returned here is the IAsyncResult, and the callback and state arguments are
-            // not used.
-            return Task.Run(() => {
-                dimporter.Invoke(briefcaseStream);
-            });
+            ImporterDelegate importer = dimporter;
+            // The task returned here is the IAsyncResult. It carries the state argument, and the
+            // callback is invoked once the task completes.
+            Task task = Task.Factory.StartNew(s => {
+                importer.Invoke(briefcaseStream);
+            }, state);
+            if (callback != null)
+                task.ContinueWith(t => callback(t));
+            return task;
         }
 
         /// <summary>
