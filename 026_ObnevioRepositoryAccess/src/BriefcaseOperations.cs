@@ -325,7 +325,7 @@ namespace Obnevio.RepositoryAccess
                     }
 
                     // version 3 has annotations between text and next page separator
-                    if (version >= (short) 2)
+                    if (version >= (short) 3)
                     {
                         CopyAnnotationsFromStream(curPage + 1, isIgnore);
                     }
@@ -419,8 +419,8 @@ namespace Obnevio.RepositoryAccess
                 }
                 else
                 {
-                    string extData = System.Text.Encoding.UTF8.GetString(extension);
-                    string mimeData = System.Text.Encoding.UTF8.GetString(mimeType);
+                    string extData = System.Text.Encoding.UTF8.GetString(extension).TrimEnd('\0');
+                    string mimeData = System.Text.Encoding.UTF8.GetString(mimeType).TrimEnd('\0');
            
                     iBrOperations.OpenElectFile(entryId, extData, mimeData, size);
 
@@ -531,8 +531,11 @@ namespace Obnevio.RepositoryAccess
                 bTemp.Fields.Add(field);
             }
  
-            this.bTemplates.Add(bTemp.Id, bTemp);
-            this.iBrOperations.InstantiateBriefcaseTemplate(bTemp);
+            if (!this.bTemplates.ContainsKey(bTemp.Id))
+            {
+                this.bTemplates.Add(bTemp.Id, bTemp);
+                this.iBrOperations.InstantiateBriefcaseTemplate(bTemp);
+            }
         }
 
         //
@@ -689,10 +692,11 @@ namespace Obnevio.RepositoryAccess
 
             do
             {
-                if (this.version <= (short) 4)
+                if (newBriefcaseVersion <= (short) 4)
                 {
                     ReadBriefcaseTemplates();
-                    if (curStreamPos == 0L)
+                    // Only the first briefcase's position is kept: ImportFiles starts there.
+                    if (nextBriefcaseFirst == 0L)
                     {
                         curStreamPos = this.inputStream.Position;
                     }
@@ -1207,6 +1211,7 @@ namespace Obnevio.RepositoryAccess
                     curPage = BrReadInt16();
                     dataSize = BrReadInt16() * 8; // each location is four 2-byte values
                         
+                    isIgnore = (entryId == -1);
                     if (dataSize == 0)
                     {
                         isIgnore = true;
