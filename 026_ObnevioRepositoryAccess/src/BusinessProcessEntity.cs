@@ -514,10 +514,8 @@ namespace Obnevio.RepositoryAccess
 						string newId = resp.GetResponseHeader("X-LF-ID");
 						if (newId != null)
 						{
-							// The server ID is parsed as Int32 though entity IDs are long
-							// elsewhere; a value above Int32.MaxValue makes Parse throw
-							// OverflowException.
-							info.Id = Int32.Parse(newId, NumberStyles.Integer, CultureInfo.InvariantCulture);
+							// The server ID is parsed as Int64, matching entity IDs elsewhere.
+							info.Id = Int64.Parse(newId, NumberStyles.Integer, CultureInfo.InvariantCulture);
 						}
 					}
 				}
