@@ -53,9 +53,11 @@ namespace Obnevio.RepositoryAccess
          if (!this.IsClosed)
          {
             this.current = null;
-            this.reader.Close();
+            if (this.reader != null)
+               this.reader.Close();
             this.reader = null;
-            this.response.Close();
+            if (this.response != null)
+               this.response.Close();
             this.response = null;
             this.request.Close();
             this.request = null;
