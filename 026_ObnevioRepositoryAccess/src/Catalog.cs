@@ -181,7 +181,7 @@ namespace Obnevio.RepositoryAccess
 
 		/// <summary>
 		/// Sends the pending changes. A delete wins over any edits, basic edits go out as one POST,
-		/// and otherwise only a language change can go out. Every modification flag is cleared
+		/// and a language change goes out on its own. Every modification flag is cleared
 		/// afterwards.
 		/// </summary>
 		public override void Save()
@@ -195,7 +195,10 @@ namespace Obnevio.RepositoryAccess
 			// determine what, exactly, we need to do.
 			//
 			if (!WillDelete && IsPropertyModified(CatalogProperties.Basic))
+			{
 				SaveToServer(false);
+				SetLanguageCode();
+			}
 			else if (WillDelete)
 				DeleteFromServer();
 			else
