@@ -47,7 +47,7 @@ namespace Obnevio.RepositoryAccess
 
          this.Expiry = cert.NotAfter;
          this.Issuer = cert.IssuerName.Name;
-         this.SignatureAlgorithmName = cert.GetKeyAlgorithm();
+         this.SignatureAlgorithmName = cert.SignatureAlgorithm.FriendlyName;
          this.Subject = cert.Subject;
          this.Thumbprint = cert.Thumbprint;
          this.ValidFrom = cert.NotBefore;
@@ -66,7 +66,7 @@ namespace Obnevio.RepositoryAccess
          Expiry = DateTime.ParseExact(cert.GetExpirationDateString(), str, currentCulture);
          ValidFrom = DateTime.ParseExact(cert.GetEffectiveDateString(), str, currentCulture);
          Issuer = cert.Issuer;
-         SignatureAlgorithmName = cert.GetKeyAlgorithm();
+         SignatureAlgorithmName = new X509Certificate2(cert).SignatureAlgorithm.FriendlyName;
          Subject = cert.Subject;
          byte[] rawCertHash = cert.GetCertHash();
          // Lowercase hex, two characters per hash byte. For example, byte 0x3C becomes "3c".
