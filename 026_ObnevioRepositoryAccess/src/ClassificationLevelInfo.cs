@@ -83,9 +83,8 @@ namespace Obnevio.RepositoryAccess
                 {
                     throw new InvalidOperationException();
                 }
-                // With &&, no int can be both below 1 and above short.MaxValue, so this test as
-                // written never throws.
-                if (value < 1 && value > short.MaxValue)
+                // The level number must lie between 1 and short.MaxValue.
+                if (value < 1 || value > short.MaxValue)
                 {
                     throw new ArgumentOutOfRangeException("value");
                 }
