@@ -76,12 +76,17 @@ namespace Obnevio.RepositoryAccess
             if (!IsClosed)
             {
                 current = null;
-                // Close assumes the three handles are set whenever the session is. Reset maintains
-                // this after a successful open.
-                reader.Close();
-                reader = null;
-                response.Close();
-                response = null;
+                // The reader and response may be unset if a Reset failed part way through.
+                if (reader != null)
+                {
+                    reader.Close();
+                    reader = null;
+                }
+                if (response != null)
+                {
+                    response.Close();
+                    response = null;
+                }
                 request.Close();
                 request = null;
                 session = null;
