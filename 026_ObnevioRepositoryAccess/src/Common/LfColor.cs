@@ -122,14 +122,14 @@ namespace Obnevio.RepositoryAccess.Common
             if (max == min)
                 return 0.0f;
 
-            // The differences are divided as integers before scaling, so fractional parts are
-            // lost.
+            // The differences are divided as floats before scaling, so fractional parts are
+            // kept.
             if (max == this.R)
-                return (60.0f * ((this.G - this.B) / (max - min) / 255.0f)) % 360.0f;
+                return (60.0f * ((this.G - this.B) / (float)(max - min)) + 360.0f) % 360.0f;
             else if (max == this.G)
-                return 60.0f * ((this.B - this.R) / (max - min) / 255.0f) + 120.0f;
+                return 60.0f * ((this.B - this.R) / (float)(max - min)) + 120.0f;
             else
-                return 60.0f * ((this.R - this.G) / (max - min) / 255.0f) + 240.0f;
+                return 60.0f * ((this.R - this.G) / (float)(max - min)) + 240.0f;
         }
 
         public float GetSaturation()
