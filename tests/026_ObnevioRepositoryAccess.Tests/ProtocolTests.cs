@@ -143,6 +143,17 @@ namespace Obnevio.RepositoryAccess.Tests
             security.RemoveAccessRuleAll(new EntryAccessRule(bob, EntryRights.Read, AccessControlType.Deny));
             Assert.Single(security.GetAccessRules().Cast<CommonAccessRule>());
         }
+
+        [Fact]
+        public void ClientPermission_IntersectWithUnrestricted_KeepsTheRestrictedSide()
+        {
+            Obnevio.RepositoryAccess.Common.ObnevioClientPermission one = new Obnevio.RepositoryAccess.Common.ObnevioClientPermission();
+            one.AddRepository(Obnevio.RepositoryAccess.Common.ObnevioRepositoryAccess.PasswordAuth, "srv", "REPO");
+            Obnevio.RepositoryAccess.Common.ObnevioClientPermission all =
+                new Obnevio.RepositoryAccess.Common.ObnevioClientPermission(System.Security.Permissions.PermissionState.Unrestricted);
+            Assert.True(one.IsSubsetOf(all.Intersect(one)));
+            Assert.True(one.IsSubsetOf(one.Intersect(all)));
+        }
     }
 
     public class ErrorMappingTests

@@ -145,11 +145,18 @@ namespace Obnevio.RepositoryAccess.Common
             MethodTracer.GetMethodTracer().TraceMethod();
             ObnevioClientPermission permission = new ObnevioClientPermission();
             // This is an assignment inside the condition. The entry list is copied only when the
-            // permission is not unrestricted. The entry objects themselves are shared with the
-            // copy, not cloned.
+            // permission is not unrestricted. The entry objects themselves are cloned for the
+            // copy, not shared.
             if (!(permission.unrestricted = this.unrestricted))
             {
-                permission.repositories.AddRange(this.repositories);
+                foreach (RepositoryPermission entry in this.repositories)
+                {
+                    RepositoryPermission clone = new RepositoryPermission();
+                    clone.Server = entry.Server;
+                    clone.Repository = entry.Repository;
+                    clone.Access = entry.Access;
+                    permission.repositories.Add(clone);
+                }
             }
             return permission;
         }
@@ -171,6 +178,14 @@ namespace Obnevio.RepositoryAccess.Common
             {
                 permission2.unrestricted = true;
                 return permission2;
+            }
+            if (this.unrestricted)
+            {
+                return permission.Copy();
+            }
+            if (permission.unrestricted)
+            {
+                return this.Copy();
             }
             // Runs in both directions so that entries present on only one side are still checked
             // against the other side's covering entry.
@@ -240,7 +255,7 @@ namespace Obnevio.RepositoryAccess.Common
                     // Adds this side's entry unless the other side's covering entry already grants
                     // every bit it has. The other side's entry is then added as well, and
                     // AddRepository merges exact duplicates.
-                    if ((permission6 == null) || ((permission6.Access & permission5.Access) != permission6.Access))
+                    if ((permission6 == null) || ((permission6.Access & permission5.Access) != permission5.Access))
                     {
                         permission2.AddRepository(permission5.Access, permission5.Server, permission5.Repository);
                     }
