@@ -78,7 +78,7 @@ namespace Obnevio.RepositoryAccess.Common
         public override IPermission CreatePermission()
         {
             MethodTracer.GetMethodTracer().TraceMethod();
-            if (this.unrestricted)
+            if (this.unrestricted || this.Unrestricted)
             {
                 return new ObnevioClientPermission(PermissionState.Unrestricted);
             }
