@@ -138,17 +138,19 @@ namespace Obnevio.RepositoryAccess.Data
 			// The flag is decided under the lock, but Cancel on the handle runs outside it. That
 			// avoids holding this command's lock during the HTTP round trip.
 			bool should_cancel = false;
+			AsyncCommand pending = null;
 
 			lock (this)
 			{
 				if (asyncCommand != null)
 				{
 					should_cancel = true;
+					pending = asyncCommand;
 				}
 			}
             if (should_cancel)
 			{
-				asyncCommand.Cancel();
+				pending.Cancel();
                 lock (this)
                 {
                     // The handle is dropped only after a cancel request that did not throw. A new
@@ -212,8 +214,8 @@ namespace Obnevio.RepositoryAccess.Data
                 throw command.Exception;
             
             // The reader is bound to the operation identifier that the server reported to the
-            // background handle, not to this command's stored identifier.
-            return new LfDataReader(connection, command.OperationUuid, this.TableType);
+            // background handle, or to this command's stored identifier when none was reported.
+            return new LfDataReader(connection, command.OperationUuid != Guid.Empty ? command.OperationUuid : operationUuid, this.TableType);
 		}
 
 		/// <summary>
@@ -936,7 +938,7 @@ namespace Obnevio.RepositoryAccess.Data
 				catch (Exception ex)
 				{
 					this.Exception = ex;
-                    isCompleted = true;
+                    SetAsComplete();
                     // This writes the command's field directly, outside the command's lock.
                     command.operationUuid = uuid;
                 }
@@ -992,8 +994,20 @@ namespace Obnevio.RepositoryAccess.Data
                             Thread.Sleep(1000);
                     }
                 }
-                catch
+                catch (Exception ex)
                 {
+                    try
+                    {
+                        AsyncCommand failed = (AsyncCommand)state;
+                        if (failed.callback == null && failed.Exception == null)
+                        {
+                            failed.Exception = ex;
+                            failed.SetAsComplete();
+                        }
+                    }
+                    catch
+                    {
+                    }
                 }
 			}
             
@@ -1064,6 +1078,8 @@ namespace Obnevio.RepositoryAccess.Data
                     // An empty identifier means the server has not yet reported the operation.
                     // Without it there is nothing to query, so the operation counts as still
                     // running.
+                    if (uuid == Guid.Empty && command.TableType != TableType.Default)
+                        uuid = command.operationUuid;
                     if (uuid == Guid.Empty)
                         return false;
 
@@ -1130,9 +1146,9 @@ namespace Obnevio.RepositoryAccess.Data
         protected override void Dispose(bool disposing)
 		{
 			MethodTracer.GetMethodTracer().TraceMethod();
-			// Close runs on every dispose, including with disposing false. It may make HTTP calls
-			// and throw.
-			Close();
+			// Close runs only on an explicit dispose. It may make HTTP calls and throw.
+			if (disposing)
+				Close();
 			base.Dispose(disposing);
 		}
     }
