@@ -260,11 +260,12 @@ namespace Obnevio.RepositoryAccess.Data
                     // An owned session is logged out before it is replaced. After the swap the
                     // connection string and builder are cleared, so Open takes the
                     // existing-session branch.
-                    if (IsSessionOwner)
+                    if (IsSessionOwner && session != null)
                     {
                         session.LogOut();
                     }
                     session = value;
+                    isSessionOwner = false;
                     // Clearing the string and builder makes the session the only source of the
                     // connection's settings from now on.
                     conString = null;
@@ -488,6 +489,10 @@ namespace Obnevio.RepositoryAccess.Data
 
             // The clone shares the same session without owning it, so disposing the clone never
             // logs out the original's session.
+            if (session == null)
+            {
+                return conString == null ? new LfConnection() : new LfConnection(conString);
+            }
             return new LfConnection(session) { isSessionOwner = false };
         }
 
