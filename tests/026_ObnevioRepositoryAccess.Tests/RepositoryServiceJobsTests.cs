@@ -162,6 +162,26 @@ namespace Obnevio.RepositoryAccess.Tests
         }
 
         [Fact]
+        public void Query_WithKeyInfoAndCloseConnection_ReadsTheRowsThenClosesTheConnection()
+        {
+            int id = DocumentWithPageText("Keyed", "k");
+            using (Obnevio.RepositoryAccess.Data.LfConnection connection = new Obnevio.RepositoryAccess.Data.LfConnection(session))
+            using (Obnevio.RepositoryAccess.Data.LfCommand command = new Obnevio.RepositoryAccess.Data.LfCommand("SELECT entry_id FROM LF.entry WHERE parent_id = :folder", connection))
+            {
+                connection.Open();
+                command.Prepare();
+                command.Parameters[0].Value = folder.Id;
+                command.FinishParameters();
+                using (System.Data.Common.DbDataReader reader = command.ExecuteReader(System.Data.CommandBehavior.KeyInfo | System.Data.CommandBehavior.CloseConnection))
+                {
+                    Assert.True(reader.Read());
+                    Assert.Equal(id, reader.GetInt32(0));
+                }
+                Assert.Equal(System.Data.ConnectionState.Closed, connection.State);
+            }
+        }
+
+        [Fact]
         public void RecycleBin_HoldsTheDeletedEntry_UntilRestoredOrPurged()
         {
             int id = DocumentWithPageText("Binned", "kept text");

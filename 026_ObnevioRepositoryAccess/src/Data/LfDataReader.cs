@@ -157,7 +157,7 @@ namespace Obnevio.RepositoryAccess.Data {
 				}
 			}
 			// Process close connection.
-			if (behavior == CommandBehavior.CloseConnection) {
+			if ((behavior & CommandBehavior.CloseConnection) == CommandBehavior.CloseConnection) {
 				if (connection != null) {
 					connection.Close();
 				}
@@ -533,9 +533,6 @@ namespace Obnevio.RepositoryAccess.Data {
 		public override bool HasRows {
 			get {
 				if ((behavior & CommandBehavior.SchemaOnly) == CommandBehavior.SchemaOnly) {
-					return false;
-				}
-				if ((behavior & CommandBehavior.KeyInfo) == CommandBehavior.KeyInfo) {
 					return false;
 				}
 				CacheResult();
