@@ -175,7 +175,7 @@ namespace Obnevio.RepositoryAccess.Data
                     {
                         this.valType = LfDbType.String;
                     }
-                    else if ((valueType == typeof(DateTime)) || SupportLfDbType(LfDbType.TimeStamp))
+                    else if ((valueType == typeof(DateTime)) && SupportLfDbType(LfDbType.TimeStamp))
                     {
                         this.valType = LfDbType.TimeStamp;
                     }
@@ -183,7 +183,7 @@ namespace Obnevio.RepositoryAccess.Data
                     {
                         this.valType = LfDbType.Int32;
                     }
-                    else if ((valueType == typeof(decimal)) || SupportLfDbType(LfDbType.Decimal))
+                    else if ((valueType == typeof(decimal)) && SupportLfDbType(LfDbType.Decimal))
                     {
                         this.valType = LfDbType.Decimal;
                     }
