@@ -475,8 +475,13 @@ namespace Obnevio.RepositoryAccess.Data
                         ps = charList[i] == '"' ? ParseState.QuotedString : ParseState.None;
                         break;
                     case ParseState.PossibleComment:
-                        ps = charList[i] == '*' ? ParseState.Comment : ParseState.None;
-                        break;
+                        if (charList[i] == '*')
+                        {
+                            ps = ParseState.Comment;
+                            break;
+                        }
+                        ps = ParseState.None;
+                        continue;
                     case ParseState.Comment:
                         if (charList[i] == '*')
                             ps = ParseState.PossibleCommentEnd;
