@@ -236,7 +236,14 @@ namespace Obnevio.RepositoryAccess.Data
             // reads as new, and a later Save would register it again.
             if (this.WillDelete)
             {
-                LfExternalTable.DeleteFromServer(this.ObnevioName, base.Session);
+                string name = this.ObnevioName;
+                if ((this.id != 0) && this.IsPropertyModified(LfExternalTableProperties.Name))
+                {
+                    LfExternalTableInfo info = new LfExternalTableInfo(this.id, base.Session);
+                    LfExternalTable.GetFromServer(info, this.GetUri(), base.Session);
+                    name = info.lfTable;
+                }
+                LfExternalTable.DeleteFromServer(name, base.Session);
                 this.id = 0;
                 this.setProps = LfExternalTableProperties.All;
             }
