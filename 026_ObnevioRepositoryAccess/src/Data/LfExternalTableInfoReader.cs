@@ -67,9 +67,15 @@ namespace Obnevio.RepositoryAccess.Data
             if (!this.IsClosed)
             {
                 this.current = default(ILfExternalTableInfo);
-                this.reader.Close();
+                if (this.reader != null)
+                {
+                    this.reader.Close();
+                }
                 this.reader = null;
-                this.response.Close();
+                if (this.response != null)
+                {
+                    this.response.Close();
+                }
                 this.response = null;
                 this.request.Close();
                 this.request = null;
