@@ -1081,8 +1081,8 @@ namespace Obnevio.RepositoryAccess
         internal static string RangeToString(StreamRange range)
         {
             // An empty string means no range is sent: this happens when both ends are negative or
-            // the start is past the end. For example Start=10, End=5 gives "".
-            if ((range.Start < 0 && range.End < 0) || range.Start > range.End)
+            // the start is past a positive end. For example Start=10, End=5 gives "".
+            if ((range.Start < 0 && range.End < 0) || (range.End > 0 && range.Start > range.End))
             {
                 return String.Empty;
             }

@@ -210,6 +210,16 @@ namespace Obnevio.RepositoryAccess.Tests
         }
 
         [Fact]
+        public void ElectronicFile_ReadFromAnOffsetToTheEnd_GivesTheTail()
+        {
+            int id = Document.Create(NewFolder(), "Ranged", EntryNameOption.None, session);
+            WriteEdoc(Document.GetDocumentInfo(id, session), "0123456789");
+            string contentType;
+            using (StreamReader reader = new StreamReader(Document.ReadEdocRange(id, new StreamRange(6, 0), out contentType, session)))
+                Assert.Equal("6789", reader.ReadToEnd());
+        }
+
+        [Fact]
         public void Versions_CheckOutAndIn_AddToTheHistory()
         {
             int id = Document.Create(NewFolder(), "Doc", EntryNameOption.None, session);
