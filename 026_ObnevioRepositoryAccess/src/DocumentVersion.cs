@@ -340,11 +340,15 @@ namespace Obnevio.RepositoryAccess
         {
             MethodTracer.GetMethodTracer().TraceMethod();
 
-            DocumentVersion newData = new DocumentVersion(this.EntryId, this.Version, this.Session);
+            bool byLabel = this.Version == 0 && labels.Count > 0;
+            DocumentVersion newData = byLabel ? new DocumentVersion(this.EntryId, labels[0], this.Session) : new DocumentVersion(this.EntryId, this.Version, this.Session);
             newData.VersionStatisticsFlag = this.VersionStatisticsFlag;
             newData.GetFromServer();
+            if (byLabel)
+                newData.labels.RemoveAt(0);
 
             labels = newData.labels;
+            Version = newData.Version;
             // Copying the field directly does not mark the version modified, but any pending
             // modification mask is also left as it was.
             comment = newData.Comment;
