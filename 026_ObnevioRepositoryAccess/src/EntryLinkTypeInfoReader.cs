@@ -81,9 +81,17 @@ namespace Obnevio.RepositoryAccess
             if (!this.IsClosed)
             {
                 this.current = null;
-                this.reader.Close();
+                if (this.reader != null)
+                {
+                    this.reader.Close();
+                }
+
                 this.reader = null;
-                this.response.Close();
+                if (this.response != null)
+                {
+                    this.response.Close();
+                }
+
                 this.response = null;
                 this.request.Close();
                 this.request = null;
@@ -142,7 +150,7 @@ namespace Obnevio.RepositoryAccess
             if (this.response != null)
             {
                 this.response.Close();
-                this.reader = null;
+                this.response = null;
             }
 
             // Execute request
