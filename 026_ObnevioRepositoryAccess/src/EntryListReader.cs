@@ -130,7 +130,7 @@ namespace Obnevio.RepositoryAccess
             ReadBytes(skip - 17);
         }
         else
-          ReadBytes(skip);
+          ReadBytes(skip - 1);
       }
       int columnCount = ReadInt32();
       // Zero columns or more than 65535 are treated as a corrupt header.

@@ -56,6 +56,18 @@ namespace Obnevio.RepositoryAccess.Tests
         }
 
         [Fact]
+        public void Parse_SkipsAnOptionalBlockOfAnotherType()
+        {
+            byte[] listing = Listing(0x0201FA02);
+            // bytes 8-26 hold the counts block and its length: put a 3-byte block of type 1 there
+            byte[] other = listing.Take(8).Concat(new byte[] { 3, 0, 1, 0xAA, 0xBB }).Concat(listing.Skip(27)).ToArray();
+            EntryListReader reader = new EntryListReader(new MemoryStream(other));
+            Assert.True(reader.Parse());
+            Assert.Equal(new[] { ColumnID.Id, ColumnID.Name }, reader.GetColumns().Select(c => c.id).ToArray());
+            Assert.Equal(8, reader.GetValues()[1][0].value);
+        }
+
+        [Fact]
         public void Parse_WrongMagic_IsMalformed()
         {
             EntryListReader reader = new EntryListReader(new MemoryStream(Listing(0x12345678)));
