@@ -1299,11 +1299,16 @@ namespace Obnevio.RepositoryAccess
 						maxRows = maxRow;
 					}					
 					
-					EntryListingRow[] result = new EntryListingRow[maxRow];
+					EntryListingRow[] result = new EntryListingRow[maxRows];
 					int firstBatchToCopy = currentRowset.Length - rowsetOffset;
 					Array.Copy(currentRowset, rowsetOffset, result, 0, firstBatchToCopy);
 					currentRow += firstBatchToCopy;
-					maxRow -= firstBatchToCopy;
+					maxRow = maxRows - firstBatchToCopy;
+					if (maxRow == 0)
+					{
+						currentRowset = GetMoreRowData(currentRow, maxRowsRequested);
+						rowsetOffset = 0;
+					}
 					
 					int indexForResultArray = firstBatchToCopy;
 					while (maxRow > 0)

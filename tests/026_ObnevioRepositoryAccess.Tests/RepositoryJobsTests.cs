@@ -162,6 +162,22 @@ namespace Obnevio.RepositoryAccess.Tests
         }
 
         [Fact]
+        public void ForwardOnlyListing_GivesTheAskedRowsInTurn()
+        {
+            FolderInfo folder = NewFolder();
+            foreach (string name in new[] { "A", "B", "C", "D", "E" })
+                Document.Create(folder, name, EntryNameOption.None, session);
+            EntryListingSettings settings = new EntryListingSettings { CursorType = ListingCursorType.ForwardOnly };
+            settings.AddColumn(SystemColumn.Name);
+            settings.SetSortColumn(SystemColumn.Name, SortDirection.Ascending);
+            using (FolderListing listing = folder.OpenFolderListing(settings, 2))
+            {
+                Assert.Equal(new[] { "A", "B" }, listing.GetRowsData(1, 2).Select(r => r.GetDatumAsString(SystemColumn.Name)));
+                Assert.Equal(new[] { "C", "D" }, listing.GetRowsData(3, 2).Select(r => r.GetDatumAsString(SystemColumn.Name)));
+            }
+        }
+
+        [Fact]
         public void Entries_AreCreatedRenamedMovedCopiedAndDeleted()
         {
             FolderInfo folder = NewFolder();
