@@ -87,9 +87,8 @@ namespace Obnevio.RepositoryAccess {
       {
         entryLockListingRow.LockToken = (string)rowData[0];
         entryLockListingRow.LFSid = (LFSecurityIdentifier)rowData[1];
-        // GetRow keeps only the folder part of rowData[2], while GetRows stores it as it is; code
-        // that reads ParentPath relies on whichever form each path takes.
-        entryLockListingRow.ParentPath = EntryPath.GetFolderPath((string)rowData[2]);
+        // GetRow and GetRows both store rowData[2] as it is, so ParentPath and Path agree.
+        entryLockListingRow.ParentPath = (string)rowData[2];
         entryLockListingRow.EntryName = (string)rowData[3];
         entryLockListingRow.EntryId = (int)rowData[4];
         entryLockListingRow.MimeType = (string)rowData[5];
