@@ -311,6 +311,7 @@ namespace Obnevio.RepositoryAccess
         32);
 
       int iChild;
+      int skip = 0;
       // The child components are walked from last to first, prepending each one. A ".." skips
       // itself and the component before it.
       for (iChild = child.Length - 1; iChild >= 0; iChild--)
@@ -324,15 +325,21 @@ namespace Obnevio.RepositoryAccess
         // skip "..", move out one level
         if (child[iChild] == "..")
         {
-          iChild--;
+          skip++;
+          continue;
+        }
+        if (skip > 0)
+        {
+          skip--;
+          continue;
         }
 
         resultPrefix.Insert(0, child[iChild]);
         resultPrefix.Insert(0, "\\");
       }
 
-      // The parent loop starts at the index left by the child loop plus the parent length, so ".."
-      // components at the head of the child still count against the parent.
+      // The parent loop starts at the index left by the child loop plus the parent length, and ".."
+      // components left over from the child still count against the parent.
       for (int iParent = iChild + parent.Length; iParent >= 0; iParent--)
       {
         // skip "." components
@@ -344,7 +351,13 @@ namespace Obnevio.RepositoryAccess
         // skip "..", move out one level
         if (parent[iParent] == "..")
         {
-          iParent--;
+          skip++;
+          continue;
+        }
+        if (skip > 0)
+        {
+          skip--;
+          continue;
         }
 
         resultPrefix.Insert(0, parent[iParent]);

@@ -106,6 +106,13 @@ namespace Obnevio.RepositoryAccess.Tests
             Assert.EndsWith(" FROM LF.entry WHERE ((name LIKE :p0 AND (parent_id = :p1 OR page_count > :p2))) ORDER BY modify_date DESC", sql);
             Assert.Equal(new object[] { "Inv%", 1, 10 }, translator.Parameters);
         }
+
+        [Fact]
+        public void EntryPath_Merge_DropsTheNameThatDotDotCancels()
+        {
+            Assert.Equal("\\A\\B\\D", EntryPath.Merge("\\A\\B", "C\\..\\D"));
+            Assert.Equal("\\A\\D", EntryPath.Merge("\\A\\B", "..\\D"));
+        }
     }
 
     public class IdentifierAndAclTests
