@@ -1067,7 +1067,9 @@ namespace Obnevio.RepositoryAccess
             }
             HttpUrl uri = this.GetUri(false);
             uri.InsertQuery("l", 5);
-            Field.GetFromServer(this, uri, this.Session);
+            FieldInfo fProps = new FieldInfo(this.Id, (ISession)this.Session);
+            Field.GetFromServer(fProps, uri, this.Session);
+            this.entryCount = fProps.entryCount;
             return this.entryCount;
         }
 
@@ -1563,8 +1565,8 @@ namespace Obnevio.RepositoryAccess
         /// <summary>
         /// Converts the wire or text form of a value into the CLR type for the given field type. A
         /// null or empty input gives a null value and counts as success, so a missing default is
-        /// never an error. Only FormatException is turned into a false result; an
-        /// OverflowException, for example from ushort.Parse on "70000", propagates to the caller.
+        /// never an error. FormatException and OverflowException, for example from ushort.Parse on
+        /// "70000", are turned into a false result.
         /// </summary>
         internal static bool TryParseValue(string str2, FieldType type, out object v)
         {
@@ -1623,7 +1625,7 @@ namespace Obnevio.RepositoryAccess
                         v = decimal.Parse(str, CultureInfo.InvariantCulture);
                         break;
                     // ShortInteger values are parsed as unsigned 16-bit numbers, so "-1" fails
-                    // with a FormatException and gives false.
+                    // and gives false.
                     case FieldType.ShortInteger:
                         v = ushort.Parse(str, CultureInfo.InvariantCulture);
                         break;
@@ -1636,6 +1638,11 @@ namespace Obnevio.RepositoryAccess
                 }
             }
             catch (FormatException)
+            {
+                v = null;
+                return false;
+            }
+            catch (OverflowException)
             {
                 v = null;
                 return false;
