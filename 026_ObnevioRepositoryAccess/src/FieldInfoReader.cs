@@ -74,7 +74,10 @@ namespace Obnevio.RepositoryAccess
             if (!IsClosed)
             {
                 current = null;
-                reader.Close();
+                if (reader != null)
+                {
+                    reader.Close();
+                }
                 reader = null;
                 response.Close();
                 response = null;
