@@ -393,8 +393,8 @@ namespace Obnevio.RepositoryAccess
             // Multi-dimensional arrays are rejected before anything is stored, so a failed call
             // leaves the collection unchanged.
             VerifyFieldValueRank(value);
-            // An existing field is left untouched here. The value and independence flag are set
-            // only when the name is new. The name lookup is case-insensitive, so "Title" and
+            // An existing field keeps its position, but its value and independence flag are
+            // overwritten. The name lookup is case-insensitive, so "Title" and
             // "TITLE" are the same field.
             if (!this.fieldValueMap.ContainsKey(fieldName))
             {
@@ -408,6 +408,12 @@ namespace Obnevio.RepositoryAccess
                 fieldValueEntry.FieldValue = value;
                 this.fieldValueList.Add(fieldValueEntry);
                 this.fieldValueMap[fieldName] = fieldValueEntry;
+            }
+            else
+            {
+                var existingEntry = this.fieldValueMap[fieldName];
+                existingEntry.FieldValue = value;
+                existingEntry.IsIndependent = isIndependent;
             }
         }
 

@@ -132,6 +132,17 @@ namespace Obnevio.RepositoryAccess.Tests
         }
 
         [Fact]
+        public void FieldValues_AddedAgainUnderTheSameName_TakeTheNewValueAndFlag()
+        {
+            FieldValueCollection values = new FieldValueCollection();
+            values.Add("Client", "Acme");
+            values.Add("CLIENT", "Globex", false);
+            Assert.Equal(1, values.Count);
+            Assert.Equal("Globex", values["Client"]);
+            Assert.False(values.IsIndependent("Client"));
+        }
+
+        [Fact]
         public void FolderListing_HasTheAskedColumnsAndFieldValues_Sorted()
         {
             FieldInfo amount = Field.Create(new FieldInfo(FieldType.Number) { Name = "Sum" + unique }, false, session);
