@@ -505,9 +505,8 @@ public class FormLogicRuleInfo : ObnevioObject, IFormLogicRuleInfo
         {
             psetId = server.psetId;
         }
-        // Taken from the server whatever the flags say, even when locally modified queries are
-        // kept.
-        isSimple = server.IsSimple;
+        // Follows whichever queries were kept, local or from the server.
+        isSimple = queries == null || queries.Count == 0;
 
         // The object stays pending while a delete or an unsaved change remains.
         if (WillDelete == false && setProps == 0)
