@@ -92,9 +92,11 @@ namespace Obnevio.RepositoryAccess
             {
                 // Clearing current first keeps a stale rule from being returned after Close.
                 this.current = null;
-                this.reader.Close();
+                if (this.reader != null)
+                    this.reader.Close();
                 this.reader = null;
-                this.response.Close();
+                if (this.response != null)
+                    this.response.Close();
                 this.response = null;
                 this.request.Close();
                 this.request = null;
