@@ -390,9 +390,9 @@ namespace Obnevio.RepositoryAccess
         {
             MethodTracer.GetMethodTracer().TraceMethod();
 
-            // Only the lower bound is checked; Save narrows the id to int, so a value above
+            // Both bounds are checked because Save narrows the id to int, so a value above
             // 2147483647 would not be sent as given.
-            if (journalEntryId < 1)
+            if (journalEntryId < 1 || journalEntryId > int.MaxValue)
                 throw new ArgumentOutOfRangeException(nameof(journalEntryId));
             if (this.session == null || false == this.session.IsAuthenticated)
                 throw new NoConnectionException();
