@@ -75,9 +75,11 @@ namespace Obnevio.RepositoryAccess
             {
                 current = null;
                 // The XML reader is closed before the response and request that it reads from.
-                reader.Close();
+                if (null != reader)
+                    reader.Close();
                 reader = null;
-                response.Close();
+                if (null != response)
+                    response.Close();
                 response = null;
                 request.Close();
                 request = null;
