@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Xml;
 
 namespace Obnevio.RepositoryAccess
@@ -137,9 +138,9 @@ namespace Obnevio.RepositoryAccess
                 case LdapPropertyType.Date:
                     if (string.IsNullOrEmpty(raw))
                         return null;
-                    // Parsed with the current culture, so the result depends on the client's
-                    // regional settings.
-                    return DateTime.Parse(raw);
+                    // Parsed with the invariant culture, so the result does not depend on the
+                    // client's regional settings.
+                    return DateTime.Parse(raw, CultureInfo.InvariantCulture);
                 case LdapPropertyType.Integer:
                     if (string.IsNullOrEmpty(raw))
                         return null;
