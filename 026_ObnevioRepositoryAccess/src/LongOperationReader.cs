@@ -70,9 +70,15 @@ namespace Obnevio.RepositoryAccess
             {
                 // Close is idempotent: a second call sees IsClosed and does nothing.
                 current = null;
-                reader.Close();
+                if (reader != null)
+                {
+                    reader.Close();
+                }
                 reader = null;
-                response.Close();
+                if (response != null)
+                {
+                    response.Close();
+                }
                 response = null;
                 request.Close();
                 request = null;
