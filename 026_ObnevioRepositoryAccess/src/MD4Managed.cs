@@ -17,6 +17,11 @@ namespace Obnevio.RepositoryAccess
         // Holds the block as we process it
         private CircularBufferStream buffer;
 
+        public MD4Managed()
+        {
+            Initialize();
+        }
+
         /// <summary>
         /// Must run before HashCore; it creates the buffer, wires the Full handler and resets the
         /// four state words to the MD4 start values.
