@@ -26,6 +26,11 @@ namespace Obnevio.RepositoryAccess
         private UInt32 A, B, C, D;
         private CircularBufferStream buffer;
 
+        public MD5Managed()
+        {
+            this.Initialize();
+        }
+
         /// <summary>
         /// Resets all state, so one instance can hash again after HashFinal; HashCore relies on X
         /// and buffer created here.
