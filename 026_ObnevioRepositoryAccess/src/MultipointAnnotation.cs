@@ -121,11 +121,9 @@ namespace Obnevio.RepositoryAccess
                 // The style is stored before FillColor is assigned, so the FillColor setter runs
                 // with the new style already in place.
                 this.fillStyle_ = value;
-                // Transparent forces a transparent color and any style other than Solid forces
-                // black; only Solid keeps the color the caller set.
-                if (this.fillStyle_ == FillStyle.Transparent)
-                    this.FillColor = LfColor.TRANSPARENT;
-                else if (this.fillStyle_ != FillStyle.Solid)
+                // Transparent keeps the stored color and hides it, and any style other than Solid
+                // or Transparent forces black; Solid keeps the color the caller set.
+                if (this.fillStyle_ != FillStyle.Transparent && this.fillStyle_ != FillStyle.Solid)
                     this.FillColor = LfColor.BLACK;
                 // This runs even when the style is unchanged, so assigning the same value still
                 // marks the annotation modified.
@@ -436,8 +434,9 @@ namespace Obnevio.RepositoryAccess
                     this.opacity = rightObj.opacity;
                     // The point list is shared with the server object rather than copied.
                     this.points = rightObj.points;
-                    // Fill color and fill style are not copied here, so a refresh leaves the local
-                    // fill settings as they are.
+                    // Fill color and fill style are copied along with the other fields.
+                    this.fillColor_ = rightObj.fillColor_;
+                    this.fillStyle_ = rightObj.fillStyle_;
                     this.style_ = rightObj.style_;
                 }
             }
