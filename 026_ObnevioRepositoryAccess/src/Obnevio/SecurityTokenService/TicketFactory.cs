@@ -126,6 +126,7 @@ namespace Obnevio.SecurityTokenService
       if (string.IsNullOrEmpty(endpointKey))
         throw new ArgumentException("No service endpoint specified.");
       ServiceEndpoint endpoint;
+      lock (Instance.lockObject)
       if (!Instance.m_EndpointMap.TryGetValue(endpointKey, out endpoint))
         throw new ArgumentException("The specified service endpoint was not found in the set of known endpoints.");
 
@@ -151,6 +152,7 @@ namespace Obnevio.SecurityTokenService
     private static string GetServiceEndpoint( string serverName, bool bUseSsl )
     {
         string key = serverName.ToLowerInvariant();
+        lock (Instance.lockObject)
         if (!Instance.m_EndpointMap.ContainsKey(key))
         {
             string endpointUrl = string.Format("{0}://{1}/LicenseManager/sts/mex", bUseSsl ? "https" : "http", serverName);
@@ -161,6 +163,12 @@ namespace Obnevio.SecurityTokenService
                 Instance.GetClientType(importer);
 
             var endpoint = importer.ImportAllEndpoints()[0];
+            //Allow large tickets from the security token service.
+            if (endpoint.Binding is WSHttpBinding wsHttpEndpoint)
+            {
+                wsHttpEndpoint.MaxReceivedMessageSize = Int32.MaxValue;
+                wsHttpEndpoint.ReaderQuotas = new XmlDictionaryReaderQuotas() { MaxStringContentLength = Int32.MaxValue, MaxArrayLength = Int32.MaxValue };
+            }
             Instance.m_EndpointMap.Add(key, endpoint);
         }
         return key;
@@ -204,6 +212,7 @@ namespace Obnevio.SecurityTokenService
       // method is reused by the other.
       string endpointKey = settings.TicketServer.ToLowerInvariant();
       //see if we've imported this endpoint yet
+      lock (Instance.lockObject)
       if (!Instance.m_EndpointMap.TryGetValue(endpointKey, out endpoint))
       {
         string endpointUrl = string.Format("{0}://{1}/LicenseManager/sts/mex", settings.UseSsl ? "https" : "http", settings.TicketServer);
@@ -218,7 +227,7 @@ namespace Obnevio.SecurityTokenService
         if (endpoint.Binding is WSHttpBinding wsHttpEndpoint)
         {
           // The WCF defaults of 65536 bytes per message and 8192 characters per string can be too
-          // small for a SAML ticket. Only endpoints imported here get the larger limits.
+          // small for a SAML ticket. Endpoints imported by GetServiceEndpoint get the same limits.
           wsHttpEndpoint.MaxReceivedMessageSize = Int32.MaxValue;
           wsHttpEndpoint.ReaderQuotas = new XmlDictionaryReaderQuotas() { MaxStringContentLength = Int32.MaxValue, MaxArrayLength = Int32.MaxValue };
         }
@@ -332,7 +341,11 @@ namespace Obnevio.SecurityTokenService
               reader.Read();
               if (reader.Name == "ErrorCode") FaultErrorCode = reader.ReadElementString("ErrorCode");
             }
-            if (reader.Name == "Code") FaultCode = reader.ReadElementString("Code");
+            if ((reader.Name == "Code") && (!reader.IsEmptyElement))
+            {
+              reader.Read();
+              if (reader.Name == "Value") FaultCode = reader.ReadElementString("Value");
+            }
             if ((reader.Name == "Reason") && (!reader.IsEmptyElement))
             {
               reader.Read();
