@@ -178,25 +178,31 @@ namespace Obnevio.RepositoryAccess
 
             if (false == this.disposed)
             {
-                // Buffered data is flushed into the body before the request is sent, so the server
-                // receives all written bytes.
-                this.Flush();
-                using (HttpResponse response = SessionHelper.SendRequest(this.session, this.request))
+                try
                 {
-                    // Only 200 or 201 count as success; otherwise the body stream is closed and a
-                    // decoded server error is thrown.
-                    if (response.StatusCode != 200 && response.StatusCode != 201)
+                    // Buffered data is flushed into the body before the request is sent, so the server
+                    // receives all written bytes.
+                    this.Flush();
+                    using (HttpResponse response = SessionHelper.SendRequest(this.session, this.request))
                     {
-                        stream.Close();
-                        throw ProtocolUtil.DecodeError(response);
+                        // Only 200 or 201 count as success; otherwise the body stream is closed and a
+                        // decoded server error is thrown.
+                        if (response.StatusCode != 200 && response.StatusCode != 201)
+                        {
+                            stream.Close();
+                            throw ProtocolUtil.DecodeError(response);
+                        }
                     }
+                    stream.Close();
                 }
-                stream.Close();
-
-                if (null != this.request)
+                finally
                 {
-                    this.request.Close();
-                    this.request = null;
+                    this.disposed = true;
+                    if (null != this.request)
+                    {
+                        this.request.Close();
+                        this.request = null;
+                    }
                 }
             }
             // Set even after the success path, so a second Close or Dispose does not send the
