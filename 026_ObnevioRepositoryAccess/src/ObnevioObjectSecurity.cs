@@ -222,10 +222,11 @@ namespace Obnevio.RepositoryAccess
         protected void ResetAccessRule(CommonAccessRule rule)
         {
             MethodTracer.GetMethodTracer().TraceMethod();
-            // Both lists are cleared completely, inherited rules included, before the single rule
-            // is stored.
-            allowRules.Clear();
-            denyRules.Clear();
+            // Every rule for the principal is removed from both lists before the single rule is
+            // stored.
+            CommonAccessRuleComparer comparer = new CommonAccessRuleComparer(rule);
+            allowRules.RemoveAll(comparer.HasSamePrincipal);
+            denyRules.RemoveAll(comparer.HasSamePrincipal);
             if (rule.AccessControlType == AccessControlType.Allow)
                 allowRules.Add(rule);
             else denyRules.Add(rule);
@@ -1672,6 +1673,8 @@ namespace Obnevio.RepositoryAccess
             }
 
             security.ReadLock();
+            try
+            {
             // The owner is sent only when it was changed locally, and never for a deleted object.
             // The read lock keeps OwnerModified and the owner from changing while they are read.
             if (security.OwnerModified && !security.DeletedObject)
@@ -1714,7 +1717,11 @@ namespace Obnevio.RepositoryAccess
                     }
                 }
             }
-            security.ReadUnlock();
+            }
+            finally
+            {
+                security.ReadUnlock();
+            }
         }
 
         internal static void GetSecurityFromServer(ObnevioObjectSecurity security, HttpUrl uri, LFRightsSections includeSections, ISession session)

@@ -94,6 +94,22 @@ namespace Obnevio.RepositoryAccess.Tests
         }
 
         [Fact]
+        public void AccessRule_ResetForOneAccount_KeepsTheOtherAccountsRules()
+        {
+            int id = DocumentWithPageText("Shared", "shared words");
+            AccountReference clerk = new AccountReference(Account.Create(new UserInfo { Name = "reader" + id, Password = "pw" }, false, session).LFSid, session);
+            AccountReference auditor = new AccountReference(Account.Create(new UserInfo { Name = "auditor" + id, Password = "pw" }, false, session).LFSid, session);
+            EntrySecurity security = Entry.GetAccessControl(id, session);
+            security.AddAccessRule(new EntryAccessRule(clerk, EntryRights.Read, AccessControlType.Deny));
+            security.AddAccessRule(new EntryAccessRule(auditor, EntryRights.Read, AccessControlType.Allow));
+            security.ResetAccessRule(new EntryAccessRule(clerk, EntryRights.Read, AccessControlType.Allow));
+            EntryInfo entry = Entry.GetEntryInfo(id, session);
+            entry.SetAccessControl(security);
+            entry.Save();
+            Assert.Equal(new[] { "Allow", "Allow" }, Entry.GetAccessControl(id, session).GetAccessRules().Cast<CommonAccessRule>().Select(r => r.AccessControlType.ToString()));
+        }
+
+        [Fact]
         public void Annotations_AreSavedOnAPage_AndReadBack()
         {
             int id = DocumentWithPageText("Annotated", "text");
