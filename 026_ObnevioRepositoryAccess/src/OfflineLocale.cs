@@ -417,7 +417,7 @@ namespace Obnevio.RepositoryAccess
                 {
                     j--;
                 }
-                int exponent = Int32.Parse(strValNoZeroes.Substring(i + 1));
+                int exponent = Int32.Parse(strValNoZeroes.Substring(i + 1), locale);
                 return strValNoZeroes.Substring(0, j) + "E" + exponent.ToString(locale);
             }
 
