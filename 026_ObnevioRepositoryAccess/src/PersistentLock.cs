@@ -362,10 +362,9 @@ namespace Obnevio.RepositoryAccess
 
                 if (!IsPropertyModified(PersistentLockProperties.Extent))
                 {
-                    // Assigning through the Extent property, not the field, marks Extent as
-                    // modified whenever the server value differs, so the refreshed object can
-                    // report IsModified and a later Save resends the extent.
-                    this.Extent = myLock.Extent;
+                    // Assigning the field, not the Extent property, takes the server value
+                    // without recording it as a local modification.
+                    this.extent = myLock.Extent;
                 }
 
                 this.owner = myLock.owner;
@@ -387,9 +386,9 @@ namespace Obnevio.RepositoryAccess
 
                 if (!IsPropertyModified(PersistentLockProperties.Extent))
                 {
-                    // Same as above: going through the property records a modification when the
-                    // server extent differs from the local one.
-                    this.Extent = plock.Extent;
+                    // Same as above: the field takes the server extent without recording a
+                    // modification.
+                    this.extent = plock.Extent;
                 }
 
                 this.owner = plock.owner;
@@ -414,9 +413,8 @@ namespace Obnevio.RepositoryAccess
                 {
                     extent |= plock.Extent;
                 }
-                // Setting None through the property flags Extent as modified if it was anything
-                // else before.
-                this.Extent = extent;
+                // Setting the field keeps the cleared extent from being flagged as modified.
+                this.extent = extent;
             }
 
             // Pending state is cleared only when nothing local survives the refresh; kept changes
