@@ -42,7 +42,7 @@ namespace Obnevio.RepositoryAccess {
             // The prefix test ignores case, so a name of "ab12 Tax" with Code "AB12" gives " Tax",
             // keeping the leading space.
             get {
-                if(!Name.StartsWith(Code, StringComparison.OrdinalIgnoreCase))
+                if(Code == null || !Name.StartsWith(Code, StringComparison.OrdinalIgnoreCase))
                     return Name;
                 // Only the leading Code characters are removed. No separator or whitespace is
                 // trimmed.
