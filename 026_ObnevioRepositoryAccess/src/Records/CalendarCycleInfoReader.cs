@@ -32,8 +32,8 @@ namespace Obnevio.RepositoryAccess.Records
         {
             MethodTracer.GetMethodTracer().TraceMethod();
 
-            // If Reset throws (bad status or missing "col" element), the request made here is
-            // closed so a failed constructor leaves no open connection.
+            // If Reset throws (bad status or missing "col" element), the request made here and any
+            // response are closed so a failed constructor leaves no open connection.
             bool success = false;
             try
             {
@@ -45,8 +45,12 @@ namespace Obnevio.RepositoryAccess.Records
             }
             finally
             {
+                if (!success && this.reader != null)
+                    this.reader.Close();
                 if (!success && this.request != null)
                     this.request.Close();
+                if (!success && this.response != null)
+                    this.response.Close();
             }
         }
 
