@@ -253,6 +253,18 @@ namespace Obnevio.RepositoryAccess.Tests
             Assert.Equal(new DateTime(2021, 10, 1), records.CalculateNextReviewDate(new DateTime(2021, 5, 15, 0, 0, 0, DateTimeKind.Utc)).ToUniversalTime());
         }
         [Fact]
+        public void CutoffCriterion_ReadBack_KeepsItsDescriptionEventsAndAnyEventFlag()
+        {
+            EventInfo closed = Event.Create(new EventInfo { Name = "Closed C" + folder.Id }, false, session), settled = Event.Create(new EventInfo { Name = "Settled C" + folder.Id }, false, session);
+            CutoffCriterionInfo criterion = new CutoffCriterionInfo { Name = "Any C" + folder.Id, Description = "closed or settled", RetentionType = RetentionType.Event, IsEligibleByAnyEvent = true };
+            criterion.AddEvent(closed.Id);
+            criterion.AddEvent(settled.Id);
+            CutoffCriterionInfo read = CutoffCriterion.GetInfo(CutoffCriterion.Create(criterion, false, session).Id, session);
+            Assert.Equal("closed or settled", read.Description);
+            Assert.Equal(new[] { closed.Id, settled.Id }, read.EventIds);
+            Assert.True(read.IsEligibleByAnyEvent);
+        }
+        [Fact]
         public void VolumeChecksum_FindsTheElectronicFileChangedOnDisk()
         {
             VolumeInfo volume = Volume.Create(new VolumeInfo { Name = "V" + folder.Id, VolumeType = VolumeType.Physical, FixedPath = Path.GetTempPath() }, session);

@@ -598,31 +598,35 @@ namespace Obnevio.RepositoryAccess.Records
             while (reader.Read())
             {
                 if (reader.NodeType == XmlNodeType.Element &&
-                    Object.ReferenceEquals(LFNS, BaseRepository.LFNamespace) &&
+                    Object.ReferenceEquals(LFNS, reader.NamespaceURI) &&
                         reader.LocalName == "descrip")
                 {
                     // With no text, an empty string is stored instead of null.
                     this.description = reader.ReadString() ?? ""; // on none
                 }
                 else if (reader.NodeType == XmlNodeType.Element &&
-                    Object.ReferenceEquals(LFNS, BaseRepository.LFNamespace) &&
+                    Object.ReferenceEquals(LFNS, reader.NamespaceURI) &&
                         reader.LocalName == "eventtypes")
                 {
                     // The incoming list fully replaces the events held before.
                     this.eventIds.Clear();
+
+                    string anyFlag = reader.GetAttribute("triggerwithany");
+                    if (anyFlag != null)
+                        this.isEligibleByAnyEvent = anyFlag == "T" || anyFlag == "1";
 
                     if (!reader.IsEmptyElement)
                     {
                         while (reader.Read())
                         {
                             if (reader.NodeType == XmlNodeType.EndElement &&
-                                Object.ReferenceEquals(LFNS, BaseRepository.LFNamespace)
+                                Object.ReferenceEquals(LFNS, reader.NamespaceURI)
                                 && reader.LocalName == "eventtypes")
                             {
                                 break;
                             }
                             if (reader.NodeType == XmlNodeType.Element &&
-                                Object.ReferenceEquals(LFNS, BaseRepository.LFNamespace)
+                                Object.ReferenceEquals(LFNS, reader.NamespaceURI)
                                 && reader.LocalName == "eventref")
                             {
                                 string eventid;
@@ -634,7 +638,7 @@ namespace Obnevio.RepositoryAccess.Records
                     }
                 }
                 else if (reader.NodeType == XmlNodeType.EndElement &&
-                    Object.ReferenceEquals(LFNS, BaseRepository.LFNamespace)
+                    Object.ReferenceEquals(LFNS, reader.NamespaceURI)
                     && reader.LocalName == "coffcrit")
                 {
                     break;
