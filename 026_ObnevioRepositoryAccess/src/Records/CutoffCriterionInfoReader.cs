@@ -63,13 +63,16 @@ namespace Obnevio.RepositoryAccess.Records {
             MethodTracer.GetMethodTracer().TraceMethod();
             if (!(this.IsClosed)) {
                 this.current = null;
-                // Close expects reader, response and request to be non-null while the session is
-                // set. A successful constructor guarantees this, because Reset either assigns all
-                // of them or throws.
-                this.reader.Close();
-                this.reader = null;
-                this.response.Close();
-                this.response = null;
+                // The request is non-null while the session is set. Reader and response can be
+                // null after a Reset that threw, so each of them is checked before closing.
+                if (this.reader != null) {
+                    this.reader.Close();
+                    this.reader = null;
+                }
+                if (this.response != null) {
+                    this.response.Close();
+                    this.response = null;
+                }
                 this.request.Close();
                 this.request = null;
                 this.session = null;
