@@ -730,7 +730,9 @@ public sealed class DispositionScheduleInfo : ObnevioObject, IDispositionSchedul
     while (reader.MoveToNextAttribute ())
     {
       if (reader.LocalName == "type")
-        retentionMonths = XmlConvert.ToInt32 (reader.Value ?? "0");
+      {
+        // The type attribute has no matching field in this class and is not stored.
+      }
       else if (reader.LocalName == "code")
         code = reader.Value;
       else if (reader.LocalName == "id")
