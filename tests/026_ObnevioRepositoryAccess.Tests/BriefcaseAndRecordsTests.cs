@@ -265,6 +265,16 @@ namespace Obnevio.RepositoryAccess.Tests
             Assert.True(read.IsEligibleByAnyEvent);
         }
         [Fact]
+        public void EventReader_WhoseResetFailed_StillCloses()
+        {
+            Session other = server.LogIn();
+            EventInfoReader events = Event.EnumAll(other);
+            other.LogOut();
+            Assert.ThrowsAny<ObnevioRepositoryException>(() => events.Reset());
+            events.Close();
+            Assert.True(events.IsClosed);
+        }
+        [Fact]
         public void VolumeChecksum_FindsTheElectronicFileChangedOnDisk()
         {
             VolumeInfo volume = Volume.Create(new VolumeInfo { Name = "V" + folder.Id, VolumeType = VolumeType.Physical, FixedPath = Path.GetTempPath() }, session);

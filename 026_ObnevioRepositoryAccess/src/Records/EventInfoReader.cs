@@ -70,9 +70,15 @@ namespace Obnevio.RepositoryAccess.Records
             {
                 // Close is idempotent: a second call finds the session null and does nothing.
                 this.current = null;
-                this.reader.Close();
+                if (this.reader != null)
+                {
+                    this.reader.Close();
+                }
                 this.reader = null;
-                this.response.Close();
+                if (this.response != default(HttpResponse))
+                {
+                    this.response.Close();
+                }
                 this.response = null;
                 this.request.Close();
                 this.request = null;
