@@ -671,9 +671,9 @@ namespace Obnevio.RepositoryAccess.Records
 
             if (this.expectedEndDate != DateTime.MaxValue)
             {
-                // "r" is the RFC1123 pattern; it does not convert the time to UTC, so a local time
-                // is written as if it were GMT.
-                writer.WriteAttributeString("freeze-end-date", expectedEndDate.ToString("r", CultureInfo.InvariantCulture));
+                // "r" is the RFC1123 pattern; it does not convert the time to UTC, so the time is
+                // converted to UTC first to match the GMT label.
+                writer.WriteAttributeString("freeze-end-date", expectedEndDate.ToUniversalTime().ToString("r", CultureInfo.InvariantCulture));
             }
 
             writer.WriteStartElement("entries", "http://obnevio.com/namespaces/cr/");
@@ -735,8 +735,8 @@ namespace Obnevio.RepositoryAccess.Records
                              && (reader.LocalName == "entry")
                              && (reader.NamespaceURI == "http://obnevio.com/namespaces/cr/"))
                         {
-                            // Leaves only the inner loop; the outer loop then reads on.
-                            break;
+                            // Stays in the inner loop so later entries are still read.
+                            continue;
                         }
                         else if ((reader.NodeType == XmlNodeType.EndElement)
                               && (reader.LocalName == "entries")
@@ -918,7 +918,7 @@ namespace Obnevio.RepositoryAccess.Records
             if (response.StatusCode != HttpStatusCode.OK)
             {
                 response.Close();
-                // DecodeError reads the response body, so it is used after response.Close() here.
+                // DecodeError reads only the status and headers, so it is used after response.Close() here.
                 throw ProtocolUtil.DecodeError(response);
             }
 
