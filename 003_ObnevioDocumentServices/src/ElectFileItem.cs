@@ -11,6 +11,9 @@ namespace Obnevio.DocumentServices
         /// </summary>
         public FileTarEntry[] GetTarEntries()
         {
+            // An electronic file whose reference did not resolve has no external path and no entry.
+            if (ExternalPath == null)
+                return new FileTarEntry[0];
             FileTarEntry[] tarEntries = new FileTarEntry[1];
             string EdocsStorePath = DSUtil.GetEdocStorePath(StoreId);
             tarEntries[0] = new FileTarEntry(EdocsStorePath, ExternalPath);
