@@ -1658,12 +1658,12 @@ namespace Obnevio.RepositoryAccess
                                 {
                                     gsId = BriefcaseFieldInfo.GetPsetMapping(reader, ref matchStrategy);
                                     // A mapping ID of 0 or below means there is no default
-                                    // template, which forces Create whatever strategy was parsed.
+                                    // template, which turns a Match strategy into Create.
                                     if (gsId > 0)
                                     {
                                         defaultTemplate = Template.GetInfo(gsId, (Session)Interface.Session);
                                     }
-                                    else
+                                    else if (matchStrategy == BriefcaseTemplateMatchStrategy.Match)
                                         matchStrategy = BriefcaseTemplateMatchStrategy.Create;
                                 }
                                 else if (reader.NodeType == XmlNodeType.Element && object.ReferenceEquals(namespaceURI, reader.NamespaceURI) && reader.LocalName == "matchingpsets")
