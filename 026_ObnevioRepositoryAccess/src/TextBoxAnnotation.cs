@@ -46,7 +46,7 @@ namespace Obnevio.RepositoryAccess
 				{
 					fillColor = value;
 				}
-				else if (value.BaseColor != fillColor)
+				else if (value != LfColor.TRANSPARENT && value.BaseColor != fillColor)
 				{
 					fillColor = value.BaseColor;
 				}
