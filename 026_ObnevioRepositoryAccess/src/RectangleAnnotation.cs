@@ -129,7 +129,7 @@ namespace Obnevio.RepositoryAccess
                 {
                     fillColor = value;
                 }
-                else if (value.BaseColor != this.fillColor)
+                else if (value != LfColor.TRANSPARENT && value.BaseColor != this.fillColor)
                 {
                     fillColor = value.BaseColor;
                 }
