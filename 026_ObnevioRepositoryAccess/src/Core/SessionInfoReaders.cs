@@ -53,9 +53,11 @@ namespace Obnevio.RepositoryAccess
             if (!IsClosed)
             {
                 current = null;
-                reader.Close();
+                if (reader != null)
+                    reader.Close();
                 reader = null;
-                response.Close();
+                if (response != null)
+                    response.Close();
                 response = null;
                 request.Close();
                 request = null;
