@@ -362,7 +362,8 @@ namespace Obnevio.RepositoryAccess
             {
                 current = default(T);
                 reader.Close();
-                response.Close();
+                if (response != null)
+                    response.Close();
                 request.Close();
                 session = null;
             }
