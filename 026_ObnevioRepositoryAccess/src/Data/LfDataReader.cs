@@ -137,7 +137,7 @@ namespace Obnevio.RepositoryAccess.Data {
 			table.Clear();
 			// The server side query is ended only for Query tables or when the connection is to be
 			// closed; other readers leave the operation open.
-			if (queryType == TableType.Query || behavior == CommandBehavior.CloseConnection) {
+			if (queryType == TableType.Query || (behavior & CommandBehavior.CloseConnection) == CommandBehavior.CloseConnection) {
 				// End the query.
 				ISession session = connection != null ? connection.Session : mySession;
 				using (HttpRequest request = SessionHelper.CreateRequest(session, new HttpUrl("/+LF/query/end/" + operationUuid.ToString()))) {
