@@ -851,10 +851,12 @@ namespace Obnevio.RepositoryAccess.Records
             if (!IsClosed)
             {
                 this.current = null;
-                reader.Close();
+                if (reader != null)
+                    reader.Close();
                 reader = null;
 
-                response.Close();
+                if (response != null)
+                    response.Close();
                 response = null;
 
                 request.Close();
