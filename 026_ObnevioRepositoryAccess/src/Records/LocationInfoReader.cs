@@ -90,9 +90,11 @@ namespace Obnevio.RepositoryAccess.Records
                 // The XML reader is closed before the response it reads from, and the response
                 // before the request that produced it.
                 current = null;
-                this.reader.Close();
+                if (this.reader != null)
+                    this.reader.Close();
                 this.reader = null;
-                this.response.Close();
+                if (this.response != null)
+                    this.response.Close();
                 this.response = null;
                 this.request.Close();
                 this.request = null;
