@@ -66,9 +66,11 @@ namespace Obnevio.RepositoryAccess {
             MethodTracer.GetMethodTracer().TraceMethod();
             if (!this.IsClosed) {
                 this.current = null;
-                this.reader.Close();
+                if (this.reader != null)
+                    this.reader.Close();
                 this.reader = null;
-                this.response.Close();
+                if (this.response != null)
+                    this.response.Close();
                 this.response = null;
                 this.request.Close();
                 this.request = null;
