@@ -59,10 +59,12 @@ namespace Obnevio.RepositoryAccess
             {
                 current = null;
 
-                reader.Close();
+                if (reader != null)
+                    reader.Close();
                 reader = null;
 
-                response.Close();
+                if (response != null)
+                    response.Close();
                 response = null;
 
                 request.Close();
