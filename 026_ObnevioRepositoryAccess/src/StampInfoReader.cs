@@ -67,9 +67,11 @@ public sealed class StampInfoReader : ObnevioObjectReader<StampInfo>, IStampInfo
       // clear cache
       current = null;
       // clean up
-      reader.Close();
+      if (reader != null)
+        reader.Close();
       reader = null;
-      response.Close();
+      if (response != null)
+        response.Close();
       response = null;
       request.Close();
       request = null;
