@@ -79,9 +79,11 @@ namespace Obnevio.RepositoryAccess
         // Close clears session last, so IsClosed stays false until every resource is released. A
         // second Close call does nothing.
         current = null;
-        reader.Close();
+        if (reader != null)
+          reader.Close();
         reader = null;
-        response.Close();
+        if (response != null)
+          response.Close();
         response = null;
         request.Close();
         request = null;
