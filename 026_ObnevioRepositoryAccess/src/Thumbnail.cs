@@ -278,7 +278,8 @@ namespace Obnevio.RepositoryAccess {
             MethodTracer.GetMethodTracer().TraceMethod();
             if (!IsClosed) {
                 current = null;
-                response.Close();
+                if (response != null)
+                    response.Close();
                 response = null;
                 request.Close();
                 request = null;
