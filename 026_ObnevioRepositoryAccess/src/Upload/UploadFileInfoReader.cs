@@ -78,9 +78,11 @@ namespace Obnevio.RepositoryAccess.Upload
             {
                 // Clears current so a closed reader never exposes the last item read.
                 current = null;
-                reader.Close();
+                if (reader != null)
+                    reader.Close();
                 reader = null;
-                response.Close();
+                if (response != null)
+                    response.Close();
                 response = null;
                 request.Close();
                 request = null;
