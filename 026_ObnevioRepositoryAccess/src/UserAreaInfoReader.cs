@@ -87,9 +87,9 @@ namespace Obnevio.RepositoryAccess
             if (!this.IsClosed)
             {
                 this.current = null!;
-                this.reader.Close();
+                this.reader?.Close();
                 this.reader = null!;
-                this.response.Close();
+                this.response?.Close();
                 this.response = null!;
                 this.request.Close();
                 this.request = null!;
