@@ -51,9 +51,11 @@ namespace Obnevio.RepositoryAccess
                 // Resources are released in reverse order of creation: the XML reader wraps the
                 // response stream, and the response came from the request.
                 current = null;
-                reader.Close();
+                if (reader != null)
+                    reader.Close();
                 reader = null;
-                response.Close();
+                if (response != null)
+                    response.Close();
                 response = null;
                 request.Close();
                 request = null;
