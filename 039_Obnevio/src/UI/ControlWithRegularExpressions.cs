@@ -344,11 +344,12 @@ namespace Obnevio.UI
                     // remove previous from this control
                     if (this.m_inputControl != null)
                     {
-                        // The old control is detached and its handler removed before the reference
-                        // changes, so it no longer toggles btnTest. A new delegate for the same
+                        // The old control is detached and its handlers removed before the reference
+                        // changes, so it no longer toggles btnTest or raises TextChanged. A new delegate for the same
                         // method compares equal, so the removal matches the earlier subscription.
                         this.Controls.Remove(this.m_inputControl);
                         this.m_inputControl.TextChanged -= new EventHandler(m_inputControl_TextChanged);
+                        this.m_inputControl.TextChanged -= new EventHandler(uxValueTextBox_TextChanged);
                     }
 
                     // set new reference
@@ -361,6 +362,7 @@ namespace Obnevio.UI
                         // layouts.
                         this.m_inputControl.Anchor = (AnchorStyles.Top | AnchorStyles.Left | AnchorStyles.Right);
                         this.m_inputControl.TextChanged += new EventHandler(m_inputControl_TextChanged);
+                        this.m_inputControl.TextChanged += new EventHandler(uxValueTextBox_TextChanged);
                         this.Controls.Add(this.m_inputControl);
                     }
 
@@ -892,15 +894,18 @@ namespace Obnevio.UI
                         }
                     }
 
-                    // In the TextBox path the element is inserted at the caret, and the caret then
+                    // Without delimiters, the TextBox path inserts the element at the caret, and the caret then
                     // moves to SelectionStart plus offset. Without delimiters, offset is relative
                     // to the element: with the caret at 5, "[^]" lands at 5–7 and the caret ends
                     // at 7, between ^ and ].
                     if (this.InputControl is TextBox)
                     {
                         TextBox tb = (TextBox)this.InputControl;
-                        controlText = controlText.Insert(tb.SelectionStart, regexString);
-                        offset = tb.SelectionStart + offset;
+                        if (!this.m_UseDelimiters)
+                        {
+                            controlText = controlText.Insert(tb.SelectionStart, regexString);
+                            offset = tb.SelectionStart + offset;
+                        }
                         tb.Text = controlText;
                         tb.SelectionStart = offset;
                         tb.SelectionLength = 0;
@@ -914,8 +919,8 @@ namespace Obnevio.UI
                         }
                         string start = cb.Text.Substring(0, cb.SelectionStart);
                         string end = cb.Text.Substring(cb.SelectionStart + cb.SelectionLength);
-                        cb.Text = controlText;
-                        cb.SelectionStart = start.Length + controlText.Length;
+                        cb.Text = this.m_UseDelimiters ? controlText : start + regexString + end;
+                        cb.SelectionStart = this.m_UseDelimiters ? offset : start.Length + offset;
                     }
 
                     this.InputControl.Focus();
