@@ -207,6 +207,12 @@ namespace Obnevio
                 {
                     Group group = match.Groups[i];
 
+                    // A group that took no part in the match has no position inside it.
+                    if (!group.Success)
+                    {
+                        continue;
+                    }
+
                     if (group.Index > 0)
                     {
                         matchResult.Append(match.Value.Substring(matchIndex, group.Index - match.Index - matchIndex));
