@@ -52,6 +52,22 @@ public class TokenEngineTests
     }
 
     [Fact]
+    public void SumOfDotDecimalTextsWhereTheCultureWritesACommaDecimalAddsTheirValues()
+    {
+        System.Globalization.CultureInfo culture = System.Threading.Thread.CurrentThread.CurrentCulture;
+        System.Threading.Thread.CurrentThread.CurrentCulture = new System.Globalization.CultureInfo("de-DE");
+        try
+        {
+            TokenResolver resolver = new TokenResolver(new Dictionary<string, object> { { "Nums", new List<object> { "1.5", "2.5" } } });
+            Assert.Equal("4", resolver.ResolveTokens("%(Nums#@Sum@#)"));
+        }
+        finally
+        {
+            System.Threading.Thread.CurrentThread.CurrentCulture = culture;
+        }
+    }
+
+    [Fact]
     public void UnfinishedTokenIsLeftAsTextAndReportsCodedErrors()
     {
         Assert.Equal("%(Name#@ToUpper", Resolver().ResolveTokens("%(Name#@ToUpper"));

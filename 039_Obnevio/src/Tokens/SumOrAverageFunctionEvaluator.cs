@@ -37,11 +37,13 @@ namespace Obnevio.Project.Tokens
                 string objString = System.Convert.ToString(obj);
                 if (obj != null)
                 {
-                    // The current culture is tried first. The invariant culture with
-                    // NumberStyles.Any follows, so "1.5" still parses where the decimal separator
-                    // is a comma. Values that parse in neither are ignored and not counted.
-                    if (double.TryParse(objString, out operand)
-                        || double.TryParse(objString, System.Globalization.NumberStyles.Any, System.Globalization.CultureInfo.InvariantCulture, out operand))
+                    // The current culture without group separators is tried first. The invariant
+                    // culture with NumberStyles.Any follows, so "1.5" still parses where the decimal
+                    // separator is a comma, and the current culture with group separators comes
+                    // last. Values that parse in none are ignored and not counted.
+                    if (double.TryParse(objString, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.CurrentCulture, out operand)
+                        || double.TryParse(objString, System.Globalization.NumberStyles.Any, System.Globalization.CultureInfo.InvariantCulture, out operand)
+                        || double.TryParse(objString, out operand))
                     {
                         total += operand;
                         numOperations++;
