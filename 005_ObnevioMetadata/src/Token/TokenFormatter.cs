@@ -127,8 +127,8 @@ namespace Obnevio.Metadata.Token
         {
             // Any value type goes through Convert.ToDecimal, including bool (true becomes 1) and
             // char, which throws InvalidCastException and is then reported as not numeric. An
-            // OverflowException from double or float values out of decimal range is not caught
-            // here.
+            // OverflowException from double or float values out of decimal range, or NaN, is
+            // reported the same way.
             if (value is ValueType)
             {
                 try
@@ -137,6 +137,10 @@ namespace Obnevio.Metadata.Token
                     return true;
                 }
                 catch (InvalidCastException exception)
+                {
+                    BaseProject.TraceDebugError(exception);
+                }
+                catch (OverflowException exception)
                 {
                     BaseProject.TraceDebugError(exception);
                 }
