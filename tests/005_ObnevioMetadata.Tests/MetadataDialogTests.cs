@@ -98,6 +98,18 @@ public class MetadataDialogTests
         }
     }
 
+    [Fact]
+    public void NumberField_TabWithTheCaretBeforeTheSign_KeepsTheValueNegative()
+    {
+        using (var field = new LfNumberField())
+        {
+            field.Text = "-5";
+            field.Select(0, 0);
+            typeof(LfNumberField).GetMethod("ProcessDialogKey", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).Invoke(field, new object[] { Keys.Tab });
+            Assert.Equal("-5", field.Text);
+        }
+    }
+
     [Theory]
     [InlineData(ObnevioFieldType.Number, "12.5", true)]
     [InlineData(ObnevioFieldType.Number, "twelve", false)]

@@ -300,7 +300,7 @@ namespace Obnevio.Metadata.UI
       }
       else if (constrainedMode)
       {
-        if (this.SelectionStart == 0 && this.SelectionLength == 0 && Text.StartsWith(this.negative))
+        if ((keyData == Keys.Subtract || keyData == Keys.OemMinus) && this.SelectionStart == 0 && this.SelectionLength == 0 && Text.StartsWith(this.negative))
         {
           Text = Text.Remove(0, 1);
           return true;
@@ -505,12 +505,12 @@ namespace Obnevio.Metadata.UI
         // continue typing as long as it is safe
         int posicionsAfterDecimal = Text.Length - selectionStart + this.SelectionLength;
         // Digits more than NumberScale places after the new separator are cut off. For "1234567"
-        // with the caret at 1: cutAfterIndex = 1 + 0 + 5 + 1 = 7, and "1.234567" becomes
-        // "1.23456".
+        // with the caret at 1: cutAfterIndex = 1 + 5 = 6, the cut falls after the separator at 7,
+        // and "1.234567" becomes "1.23456".
         int cutAfterIndex = -1;
         if (posicionsAfterDecimal > NumberScale)
         {
-          cutAfterIndex = SelectionStart + SelectionLength + NumberScale + 1;
+          cutAfterIndex = SelectionStart + NumberScale;
         }
 
         // A separator typed at the start, or just after the sign, becomes "0." so the number never
@@ -524,9 +524,9 @@ namespace Obnevio.Metadata.UI
           separator = this.decimalSeparator;
         }
         SelectedText = separator;
-        if (cutAfterIndex != -1 && Text.Length > cutAfterIndex)
+        if (cutAfterIndex != -1 && Text.Length > cutAfterIndex + separator.Length)
         {
-          Text = Text.Remove(cutAfterIndex);
+          Text = Text.Remove(cutAfterIndex + separator.Length);
         }
         this.SelectionStart = selectionStart + separator.Length;
       }
