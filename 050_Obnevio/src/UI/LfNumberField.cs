@@ -228,9 +228,9 @@ namespace Obnevio.UI
 
             if (constrainedMode)
             {
-                // This check does not test keyData, so any dialog key with the caret at position 0
-                // and no selection strips a leading negative sign.
-                if (this.SelectionStart == 0 && this.SelectionLength == 0 && this.Text.StartsWith(negative))
+                // Only the minus key with the caret at position 0 and no selection strips a leading
+                // negative sign.
+                if ((keyData == Keys.Subtract || keyData == Keys.OemMinus) && this.SelectionStart == 0 && this.SelectionLength == 0 && this.Text.StartsWith(negative))
                 {
                     this.Text = this.Text.Remove(0, 1);
                     return true;
@@ -420,9 +420,9 @@ namespace Obnevio.UI
                 //keep no more digits after the decimal than the scale allows
                 if (remainingLength > NumberScale)
                 {
-                    // This index runs past the inserted separator plus NumberScale digits, so
+                    // The cut falls past the inserted separator plus NumberScale digits, so
                     // anything beyond it is cut off after the insert.
-                    truncateIndex = SelectionStart + SelectionLength + NumberScale + 1;
+                    truncateIndex = SelectionStart + NumberScale;
                 }
 
                 // A separator typed at the start, or just after a leading sign, gets a zero put in
@@ -437,9 +437,9 @@ namespace Obnevio.UI
                 }
 
                 SelectedText = character;
-                if (truncateIndex != -1 && Text.Length > truncateIndex)
+                if (truncateIndex != -1 && Text.Length > truncateIndex + character.Length)
                 {
-                    Text = Text.Remove(truncateIndex);
+                    Text = Text.Remove(truncateIndex + character.Length);
                 }
                 SelectionStart = oldSelectionStart + character.Length;
                 return;
