@@ -86,9 +86,9 @@ namespace Obnevio.UI
         /// </summary>
         public void HandlePaintMessage()
         {
-            // The width check avoids drawing while no buffer exists. UpdateBuffer skips creating
-            // one when the size is zero.
-            if (Enabled && textbox.Width > 0)
+            // The null check avoids drawing while no buffer exists. UpdateBuffer skips creating
+            // one when the width or height is zero.
+            if (Enabled && bufferGraphics != null)
             {
                 // Clearing to transparent on every paint stops overlays from an earlier paint from
                 // remaining in the buffer.
@@ -183,12 +183,13 @@ namespace Obnevio.UI
 
         /// <summary>
         /// If a move happens while the buffer is absent (zero size), bufferGraphics is null and
-        /// this throws.
+        /// there is no clip to set.
         /// </summary>
         private void TextBox_LocationChanged(object sender, EventArgs e)
         {
             // this is necessary to prevent weird artifacts when resizing window
-            bufferGraphics.Clip = new Region(textbox.ClientRectangle);
+            if (bufferGraphics != null)
+                bufferGraphics.Clip = new Region(textbox.ClientRectangle);
         }
 
         private void TextBox_Resize(object sender, EventArgs e)
