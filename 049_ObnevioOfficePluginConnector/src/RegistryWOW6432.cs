@@ -38,11 +38,16 @@ namespace Obnevio.OfficePlugin.Connector
     {
         // need to P/Invoke the API
         [DllImport("Advapi32.dll", EntryPoint = "RegOpenKeyEx")]
-        static extern UInt32 RegOpenKeyEx(UIntPtr hKey, string lpSubKey, UInt32 ulOptions, Int32 samDesired, out Int32 phkResult);
+        static extern UInt32 RegOpenKeyEx(UIntPtr hKey, string lpSubKey, UInt32 ulOptions, Int32 samDesired, out IntPtr phkResult);
 
         // need to P/Invoke the API
         [DllImport("Advapi32.dll", EntryPoint = "RegCloseKey")]
-        static extern UInt32 RegCloseKey(Int32 hKey);
+        static extern UInt32 RegCloseKey(IntPtr hKey);
+
+        // need to P/Invoke the API
+        [DllImport("advapi32.dll")]
+        static extern Int32 RegQueryValueEx(IntPtr hKey, string lpValueName, Int32 lpReserved, ref UInt32 lpType,
+            IntPtr lpData, ref UInt32 lpcbData);
 
         // need to P/Invoke the API
         [DllImport("advapi32.dll")]
@@ -87,7 +92,7 @@ namespace Obnevio.OfficePlugin.Connector
 
         public static string GetRegKey64(UIntPtr inHive, String inKeyName, RegSAM in32or64key, string inPropertyName)
         {
-            Int32 hResult = 0;
+            IntPtr hResult = IntPtr.Zero;
             IntPtr pBuf = IntPtr.Zero;
             try
             {
@@ -137,7 +142,7 @@ namespace Obnevio.OfficePlugin.Connector
             {
                 // The finally block closes the key and frees the buffer on every return path,
                 // including the early null returns.
-                if (hResult != 0)
+                if (hResult != IntPtr.Zero)
                     RegCloseKey(hResult);
                 if (pBuf != IntPtr.Zero)
                 {
