@@ -710,6 +710,11 @@ namespace Obnevio.FieldsViewer.Controls
         right_to_left = CultureInfo.CurrentCulture.TextInfo.IsRightToLeft;
       }
 
+      if (right_to_left)
+      {
+        res.Append('\u200F');
+      }
+
       int i = 0;
       while (i != format.Length)
       {
