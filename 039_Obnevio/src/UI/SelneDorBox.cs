@@ -298,7 +298,7 @@ namespace Obnevio.UI
 		}
 
 		/// <include file='EntDocs.xml' path='doc/members/member[@name="SelneDorBox.UseInternalContextMenu"]/*'/>
-		[DefaultValue(false)]
+		[DefaultValue(true)]
 		[Category("Behavior")]
 		public bool UseInternalContextMenu
 		{
