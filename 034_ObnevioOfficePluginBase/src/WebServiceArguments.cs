@@ -135,13 +135,13 @@ namespace Obnevio.OfficePlugin.Base
             // Keys match without regard to case, so R and r are the same field. A repeated key
             // throws from Add in ParseQuery.
             Dictionary<string, string> dicQueries = new Dictionary<string,string>(StringComparer.InvariantCultureIgnoreCase);
-            // The query is taken from AbsoluteUri, which Uri has already escaped, and each part is
+            // The query is taken from Query, which Uri has already escaped, and each part is
             // then URL-decoded as UTF-8.
             int iStartOfQuery = uri.AbsoluteUri.IndexOf('?');
             //use System.Uri's parser for escape
             if (iStartOfQuery != -1)
             {
-                string queryString = uri.AbsoluteUri.Substring(iStartOfQuery);
+                string queryString = uri.Query;
 
                 // remove ? and split parts
                 if (queryString.Length > 0)
@@ -153,6 +153,7 @@ namespace Obnevio.OfficePlugin.Base
             // Clearing the query leaves only scheme, host, port and path in Url.
             UriBuilder builder = new UriBuilder(uri);
             builder.Query = string.Empty;
+            builder.Fragment = string.Empty;
             builder.Path = uri.AbsolutePath;
             ret.Url = builder.ToString();
             string v = string.Empty;
