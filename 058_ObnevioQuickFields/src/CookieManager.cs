@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Net;
 using System.Runtime.InteropServices;
 using System.Text;
@@ -149,7 +150,7 @@ namespace Obnevio.QuickFields
                 var todaysDate = DateTime.Today;
                 todaysDate = todaysDate.AddDays(-10);
                 todaysDate = todaysDate.ToUniversalTime();
-                var setDateFormatted = todaysDate.ToString("ddd, dd-MMM-yyyy HH:mm:ss") + " GMT";
+                var setDateFormatted = todaysDate.ToString("ddd, dd-MMM-yyyy HH:mm:ss", CultureInfo.InvariantCulture) + " GMT";
                 var domain = cookie.Domain;
                 try
                 {
