@@ -62,7 +62,7 @@ namespace Obnevio.OfficePlugin
                         }
                         catch
                         {
-                            // a cancelled or failing save leaves the file on disk as it is
+                            throw;
                         }
                         if (!hasChanges)
                         {
