@@ -52,12 +52,13 @@ namespace Obnevio.OfficePlugin.Office2007.Word
                     long length = new System.IO.FileInfo(fullname).Length;
                     try
                     {
-                        // Failures here are swallowed. Change detection then falls back to the
-                        // file length below.
+                        // Failures here are passed on to the caller; otherwise change detection
+                        // falls back to the file length below.
                         doc.Save();
                     }
                     catch
                     {
+                        throw;
                     }
                     // if the document reported no unsaved changes,
                     // then check the file ourselves to see if it has changes
