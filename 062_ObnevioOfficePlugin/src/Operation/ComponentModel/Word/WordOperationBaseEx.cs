@@ -185,8 +185,8 @@ namespace Obnevio.OfficePlugin.Operation.ComponentModel.Word
                 object oSaveFormat = needConvert ? saveFormat : missing;
                 object ignoreAllComparisonWarnings = true;
                 object addToRecentFiles = true;
-                prevDoc.Compare(needConvert ? (string)oCurConvertVersion : curVersion, ref author, ref compareTarget, ref missing, ref detectFormatChanges,
-                                    ref missing, ref ignoreAllComparisonWarnings, ref addToRecentFiles);
+                prevDoc.Compare(needConvert ? (string)oCurConvertVersion : curVersion, ref author, ref compareTarget, ref detectFormatChanges,
+                                    ref ignoreAllComparisonWarnings, ref addToRecentFiles, ref missing, ref missing);
                 prevDoc.SaveAs(ref oDiffPath, ref oSaveFormat, ref missing,
                                 ref missing, ref oFalse, ref missing,
                                 ref missing, ref missing, ref missing,
