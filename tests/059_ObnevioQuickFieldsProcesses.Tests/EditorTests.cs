@@ -3,9 +3,14 @@ using System.Collections.Generic;
 using System.Drawing;
 using System.IO;
 using System.Linq;
+using System.Runtime.InteropServices;
 using System.Text;
 using System.Xml;
+using Obnevio.BatchProcessor;
 using Obnevio.BatchProcessor.ComponentModel;
+using Obnevio.BatchProcessor.Runtime;
+using Obnevio.BatchProcessor.Tests;
+using Obnevio.Project;
 using Obnevio.Project.Data;
 using Obnevio.QuickFields.ComponentModel;
 using Obnevio.QuickFields.Processes.Designers;
@@ -21,6 +26,55 @@ namespace Obnevio.QuickFields.Processes.Tests
     /// </summary>
     public class EditorTests
     {
+        /// <summary>The capture engine stand-in under the ProgID of the repository import engine.</summary>
+        [ProgId("SELDEVEX.BPEngineEx.1")]
+        public class RepositoryImportEngine : CaptureEngine.FileImportEngine
+        {
+        }
+
+        /// <summary>Sessions whose engine manager makes the engine type it is given, as Quick Fields' does.</summary>
+        private sealed class CaptureSessions : SessionFactory
+        {
+            public override ISession CreateSession()
+            {
+                return new Session();
+            }
+
+            public override EngineManager CreateEngineManager()
+            {
+                return new EngineManager(null, null);
+            }
+        }
+
+        [Fact]
+        public void ADirectoryTypedIntoTheCaptureToolbarBecomesOneChoiceWithoutItsPartialPaths()
+        {
+            TestHost.Start();
+            SessionFactory factory = BPManager.Instance.SessionFactory;
+            BPManager.Instance.SessionFactory = new CaptureSessions();
+            try
+            {
+                BPManager.Instance.OpenNewSession();
+            }
+            finally
+            {
+                BPManager.Instance.SessionFactory = factory;
+            }
+            BPManager.Instance.CurrentSession.EngineManager.ChangeEngine(typeof(CaptureEngineProxy));
+            string scans = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "scans" + Guid.NewGuid().ToString("N"))).FullName;
+
+            using (BPToolbar toolbar = (BPToolbar)Activator.CreateInstance(typeof(CaptureEngineProxy).Assembly.GetType("Obnevio.QuickFields.Processes.Proxies.CaptureEngineToolbar"), true))
+            {
+                CommandChoice directory = ((LfToolbarComboBoxItem)toolbar.Items[5]).CommandChoice;
+                for (int typed = 1; typed <= scans.Length; typed++)
+                    directory.SelectedText = scans.Substring(0, typed);
+
+                Assert.Contains(scans, directory.Choices.Cast<string>());
+                Assert.DoesNotContain(scans.Substring(0, scans.Length - 1), directory.Choices.Cast<string>());
+            }
+            Directory.Delete(scans);
+        }
+
         [Fact]
         public void PatternTestShowsEachMatchOfAMultiValuePatternAsItsOwnValue()
         {

@@ -705,6 +705,10 @@ namespace Obnevio.QuickFields.Processes.Proxies
                 // Clearing the cache makes the next update read the directory back from the engine
                 // and not show a stale value.
                 this.searchDirectory = null;
+                if (!System.IO.Directory.Exists(toolbarItem.SelectedText))
+                {
+                    return;
+                }
                 engine.AddSearchDirectory(toolbarItem.SelectedText);
 
                 bool exist = false;
