@@ -26,8 +26,8 @@ namespace Obnevio.BatchProcessor.Processes.Tests
             }
         }
 
-        [Fact]
-        public void TheFileImportToolbarOffersTheEnginesPageFilters()
+        /// <summary>Opens a session whose engine is the file-import engine, as the batch processor does.</summary>
+        private static void OpenFileImportSession()
         {
             TestHost.Start();
             SessionFactory factory = BPManager.Instance.SessionFactory;
@@ -41,6 +41,12 @@ namespace Obnevio.BatchProcessor.Processes.Tests
                 BPManager.Instance.SessionFactory = factory;
             }
             BPManager.Instance.CurrentSession.EngineManager.ChangeEngine(typeof(UniversalCaptureProxy));
+        }
+
+        [Fact]
+        public void TheFileImportToolbarOffersTheEnginesPageFilters()
+        {
+            OpenFileImportSession();
 
             // the toolbar a file-import session shows
             using (UniversalCaptureToolbar toolbar = new UniversalCaptureToolbar())
@@ -54,18 +60,7 @@ namespace Obnevio.BatchProcessor.Processes.Tests
         [Fact]
         public void ADirectoryTypedIntoTheToolbarBecomesOneChoiceWithoutItsPartialPaths()
         {
-            TestHost.Start();
-            SessionFactory factory = BPManager.Instance.SessionFactory;
-            BPManager.Instance.SessionFactory = new FileImportSessions();
-            try
-            {
-                BPManager.Instance.OpenNewSession();
-            }
-            finally
-            {
-                BPManager.Instance.SessionFactory = factory;
-            }
-            BPManager.Instance.CurrentSession.EngineManager.ChangeEngine(typeof(UniversalCaptureProxy));
+            OpenFileImportSession();
             string scans = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "scans" + Guid.NewGuid().ToString("N"))).FullName;
 
             using (UniversalCaptureToolbar toolbar = new UniversalCaptureToolbar())
