@@ -46,7 +46,8 @@ namespace Obnevio.Metadata.ComponentModel
 
         public int KeySize { get; set; }
 
-        private static int GetPublicKeySize(X509Certificate2 cert)
+        /// <summary>The size of the certificate's public key, an elliptic-curve key's too.</summary>
+        public static int GetPublicKeySize(X509Certificate2 cert)
         {
             try
             {

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Text.RegularExpressions;
-using System.Security.Cryptography;
 using System.Security.Cryptography.X509Certificates;
 
 using Obnevio.RepositoryAccess;
@@ -106,28 +105,12 @@ namespace Obnevio.OfficePlugin.Connector.LFSOImpl
                 ExpirationOn = cert.NotAfter,
                 IssuedBy = GetCN(cert.Issuer),
                 IssuedOn = cert.NotBefore,
-                KeySize = GetPublicKeySize(cert),
+                KeySize = ObnevioCertificateDetails.GetPublicKeySize(cert),
                 Subject = GetCN(cert.Subject),
                 Thumbprint = cert.Thumbprint,
             };
 
             return csigCert;
-        }
-
-        private static int GetPublicKeySize(X509Certificate2 cert)
-        {
-            try
-            {
-                return cert.PublicKey.Key.KeySize;
-            }
-            catch (NotSupportedException)
-            {
-                // An elliptic-curve key, which PublicKey.Key cannot open, is read through ECDsa.
-                using (ECDsa ecdsa = cert.GetECDsaPublicKey())
-                {
-                    return ecdsa.KeySize;
-                }
-            }
         }
 
         /// <summary>
