@@ -254,11 +254,15 @@ namespace Obnevio.RepositoryAccess
                 throw new InvalidOperationException(Resources.EIC_BRIEFCASE_NO_INIT);
 
             dimporter = new ImporterDelegate(this.ProcessMethod);
-            // The task returned here is the IAsyncResult, and the callback and state arguments are
-            // not used.
-            return Task.Run(() => {
-                dimporter.Invoke(briefcaseStream);
-            });
+            ImporterDelegate importer = dimporter;
+            // The task returned here is the IAsyncResult. It carries the state argument, and the
+            // callback is invoked once the task completes.
+            Task task = Task.Factory.StartNew(s => {
+                importer.Invoke(briefcaseStream);
+            }, state);
+            if (callback != null)
+                task.ContinueWith(t => callback(t));
+            return task;
         }
 
         /// <summary>
@@ -1654,12 +1658,12 @@ namespace Obnevio.RepositoryAccess
                                 {
                                     gsId = BriefcaseFieldInfo.GetPsetMapping(reader, ref matchStrategy);
                                     // A mapping ID of 0 or below means there is no default
-                                    // template, which forces Create whatever strategy was parsed.
+                                    // template, which turns a Match strategy into Create.
                                     if (gsId > 0)
                                     {
                                         defaultTemplate = Template.GetInfo(gsId, (Session)Interface.Session);
                                     }
-                                    else
+                                    else if (matchStrategy == BriefcaseTemplateMatchStrategy.Match)
                                         matchStrategy = BriefcaseTemplateMatchStrategy.Create;
                                 }
                                 else if (reader.NodeType == XmlNodeType.Element && object.ReferenceEquals(namespaceURI, reader.NamespaceURI) && reader.LocalName == "matchingpsets")

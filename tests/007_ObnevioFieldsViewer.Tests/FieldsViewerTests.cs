@@ -108,6 +108,38 @@ public class FieldsViewerTests
     }
 
     [Fact]
+    public void Number_DecimalSeparatorAtTheStart_KeepsFiveDecimals()
+    {
+        var presenter = new TestPresenter();
+        presenter.Fields.Add(new FieldModel { FieldName = "Amount", FieldType = FieldType.Number, FieldValues = new object[] { "1234567" } });
+        var viewer = Viewer(presenter);
+        using (Host(viewer))
+        {
+            var amount = (TextBox)Inputs(viewer).Single();
+            amount.Select(0, 0);
+            string separator = System.Globalization.CultureInfo.CurrentCulture.NumberFormat.NumberDecimalSeparator.Substring(0, 1);
+            Invoke(amount, "OnKeyPress", new KeyPressEventArgs(separator[0]));
+            Assert.Equal("0" + separator + "12345", amount.Text);
+        }
+    }
+
+    [Fact]
+    public void UpdateFields_WritesTheRowsOfATableWithAGroupName()
+    {
+        var presenter = new TestPresenter();
+        presenter.Fields.Add(new FieldModel { FieldName = "Item", FieldType = FieldType.String, Size = 20, GroupId = 1, GroupName = "Lines", FieldValues = new object[] { "a1", "a2" } });
+        presenter.Fields.Add(new FieldModel { FieldName = "Qty", FieldType = FieldType.String, Size = 20, GroupId = 1, GroupName = "Lines", FieldValues = new object[] { "b1", "b2" } });
+        var viewer = Viewer(presenter);
+        using (Host(viewer))
+        {
+            Assert.Equal(new[] { "a1", "b1", "a2", "b2" }, Inputs(viewer).Select(c => c.Text));
+            viewer.UpdateFields(new Dictionary<string, object> { { "Item", new object[] { "c1", "c2" } } });
+            Application.DoEvents();
+            Assert.Equal(new[] { "c1", "b1", "c2", "b2" }, Inputs(viewer).Select(c => c.Text));
+        }
+    }
+
+    [Fact]
     public void Mask_TakesOnlyMatchingCharacters_TypedOrSet()
     {
         var presenter = new TestPresenter();
@@ -127,6 +159,15 @@ public class FieldsViewerTests
             Application.DoEvents();
             Assert.Equal("555-1234", phone.Text);
         }
+    }
+
+    [Fact]
+    public void RegexTest_ShowsTheMatchedGroups_WhenAnOptionalGroupTakesNoPart()
+    {
+        Type utility = typeof(FieldsCollectionViewer).Assembly.GetType("Obnevio.FieldsViewer.Controls.RegExUtility");
+        MethodInfo extract = utility.GetMethod("Extract", BindingFlags.Static | BindingFlags.NonPublic, null,
+            new[] { typeof(string), typeof(string), typeof(bool), typeof(bool), typeof(bool) }, null);
+        Assert.Equal("(42)", extract.Invoke(null, new object[] { "id: 42", @"(x)?(\d+)", false, true, true }));
     }
 
     [Fact]

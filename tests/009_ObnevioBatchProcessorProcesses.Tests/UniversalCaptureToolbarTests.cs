@@ -1,3 +1,5 @@
+using System;
+using System.IO;
 using System.Linq;
 using Obnevio.BatchProcessor.ComponentModel;
 using Obnevio.BatchProcessor.Processes.Proxies;
@@ -24,8 +26,8 @@ namespace Obnevio.BatchProcessor.Processes.Tests
             }
         }
 
-        [Fact]
-        public void TheFileImportToolbarOffersTheEnginesPageFilters()
+        /// <summary>Opens a session whose engine is the file-import engine, as the batch processor does.</summary>
+        private static void OpenFileImportSession()
         {
             TestHost.Start();
             SessionFactory factory = BPManager.Instance.SessionFactory;
@@ -39,6 +41,12 @@ namespace Obnevio.BatchProcessor.Processes.Tests
                 BPManager.Instance.SessionFactory = factory;
             }
             BPManager.Instance.CurrentSession.EngineManager.ChangeEngine(typeof(UniversalCaptureProxy));
+        }
+
+        [Fact]
+        public void TheFileImportToolbarOffersTheEnginesPageFilters()
+        {
+            OpenFileImportSession();
 
             // the toolbar a file-import session shows
             using (UniversalCaptureToolbar toolbar = new UniversalCaptureToolbar())
@@ -47,6 +55,24 @@ namespace Obnevio.BatchProcessor.Processes.Tests
                 Assert.Contains("*.tif", filters.Choices.Cast<string>());
                 Assert.Contains("*.png", filters.Choices.Cast<string>());
             }
+        }
+
+        [Fact]
+        public void ADirectoryTypedIntoTheToolbarBecomesOneChoiceWithoutItsPartialPaths()
+        {
+            OpenFileImportSession();
+            string scans = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "scans" + Guid.NewGuid().ToString("N"))).FullName;
+
+            using (UniversalCaptureToolbar toolbar = new UniversalCaptureToolbar())
+            {
+                CommandChoice directory = (CommandChoice)BaseProject.CommandManager["UC.ScanDirectory"];
+                for (int typed = 1; typed <= scans.Length; typed++)
+                    directory.SelectedText = scans.Substring(0, typed);
+
+                Assert.Contains(scans, directory.Choices.Cast<string>());
+                Assert.DoesNotContain(scans.Substring(0, scans.Length - 1), directory.Choices.Cast<string>());
+            }
+            Directory.Delete(scans);
         }
     }
 }

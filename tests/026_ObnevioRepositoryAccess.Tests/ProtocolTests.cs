@@ -56,6 +56,18 @@ namespace Obnevio.RepositoryAccess.Tests
         }
 
         [Fact]
+        public void Parse_SkipsAnOptionalBlockOfAnotherType()
+        {
+            byte[] listing = Listing(0x0201FA02);
+            // bytes 8-26 hold the counts block and its length: put a 3-byte block of type 1 there
+            byte[] other = listing.Take(8).Concat(new byte[] { 3, 0, 1, 0xAA, 0xBB }).Concat(listing.Skip(27)).ToArray();
+            EntryListReader reader = new EntryListReader(new MemoryStream(other));
+            Assert.True(reader.Parse());
+            Assert.Equal(new[] { ColumnID.Id, ColumnID.Name }, reader.GetColumns().Select(c => c.id).ToArray());
+            Assert.Equal(8, reader.GetValues()[1][0].value);
+        }
+
+        [Fact]
         public void Parse_WrongMagic_IsMalformed()
         {
             EntryListReader reader = new EntryListReader(new MemoryStream(Listing(0x12345678)));
@@ -93,6 +105,13 @@ namespace Obnevio.RepositoryAccess.Tests
             Assert.StartsWith("SELECT TOP 5 entry_id, name, ", sql);
             Assert.EndsWith(" FROM LF.entry WHERE ((name LIKE :p0 AND (parent_id = :p1 OR page_count > :p2))) ORDER BY modify_date DESC", sql);
             Assert.Equal(new object[] { "Inv%", 1, 10 }, translator.Parameters);
+        }
+
+        [Fact]
+        public void EntryPath_Merge_DropsTheNameThatDotDotCancels()
+        {
+            Assert.Equal("\\A\\B\\D", EntryPath.Merge("\\A\\B", "C\\..\\D"));
+            Assert.Equal("\\A\\D", EntryPath.Merge("\\A\\B", "..\\D"));
         }
     }
 
@@ -142,6 +161,17 @@ namespace Obnevio.RepositoryAccess.Tests
 
             security.RemoveAccessRuleAll(new EntryAccessRule(bob, EntryRights.Read, AccessControlType.Deny));
             Assert.Single(security.GetAccessRules().Cast<CommonAccessRule>());
+        }
+
+        [Fact]
+        public void ClientPermission_IntersectWithUnrestricted_KeepsTheRestrictedSide()
+        {
+            Obnevio.RepositoryAccess.Common.ObnevioClientPermission one = new Obnevio.RepositoryAccess.Common.ObnevioClientPermission();
+            one.AddRepository(Obnevio.RepositoryAccess.Common.ObnevioRepositoryAccess.PasswordAuth, "srv", "REPO");
+            Obnevio.RepositoryAccess.Common.ObnevioClientPermission all =
+                new Obnevio.RepositoryAccess.Common.ObnevioClientPermission(System.Security.Permissions.PermissionState.Unrestricted);
+            Assert.True(one.IsSubsetOf(all.Intersect(one)));
+            Assert.True(one.IsSubsetOf(one.Intersect(all)));
         }
     }
 

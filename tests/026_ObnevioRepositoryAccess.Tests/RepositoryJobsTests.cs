@@ -132,6 +132,17 @@ namespace Obnevio.RepositoryAccess.Tests
         }
 
         [Fact]
+        public void FieldValues_AddedAgainUnderTheSameName_TakeTheNewValueAndFlag()
+        {
+            FieldValueCollection values = new FieldValueCollection();
+            values.Add("Client", "Acme");
+            values.Add("CLIENT", "Globex", false);
+            Assert.Equal(1, values.Count);
+            Assert.Equal("Globex", values["Client"]);
+            Assert.False(values.IsIndependent("Client"));
+        }
+
+        [Fact]
         public void FolderListing_HasTheAskedColumnsAndFieldValues_Sorted()
         {
             FieldInfo amount = Field.Create(new FieldInfo(FieldType.Number) { Name = "Sum" + unique }, false, session);
@@ -158,6 +169,22 @@ namespace Obnevio.RepositoryAccess.Tests
                 Assert.Equal("B doc", listing.GetDatumAsString(1, SystemColumn.Name));
                 Assert.Equal("7", listing.GetDatumAsString(1, amount.Name));
                 Assert.Equal("A sub", listing.GetDatumAsString(2, SystemColumn.Name));
+            }
+        }
+
+        [Fact]
+        public void ForwardOnlyListing_GivesTheAskedRowsInTurn()
+        {
+            FolderInfo folder = NewFolder();
+            foreach (string name in new[] { "A", "B", "C", "D", "E" })
+                Document.Create(folder, name, EntryNameOption.None, session);
+            EntryListingSettings settings = new EntryListingSettings { CursorType = ListingCursorType.ForwardOnly };
+            settings.AddColumn(SystemColumn.Name);
+            settings.SetSortColumn(SystemColumn.Name, SortDirection.Ascending);
+            using (FolderListing listing = folder.OpenFolderListing(settings, 2))
+            {
+                Assert.Equal(new[] { "A", "B" }, listing.GetRowsData(1, 2).Select(r => r.GetDatumAsString(SystemColumn.Name)));
+                Assert.Equal(new[] { "C", "D" }, listing.GetRowsData(3, 2).Select(r => r.GetDatumAsString(SystemColumn.Name)));
             }
         }
 
@@ -207,6 +234,16 @@ namespace Obnevio.RepositoryAccess.Tests
             }
             using (StreamReader text = Document.ReadTextPagePart(id, 1, session))
                 Assert.Equal("page text", text.ReadToEnd());
+        }
+
+        [Fact]
+        public void ElectronicFile_ReadFromAnOffsetToTheEnd_GivesTheTail()
+        {
+            int id = Document.Create(NewFolder(), "Ranged", EntryNameOption.None, session);
+            WriteEdoc(Document.GetDocumentInfo(id, session), "0123456789");
+            string contentType;
+            using (StreamReader reader = new StreamReader(Document.ReadEdocRange(id, new StreamRange(6, 0), out contentType, session)))
+                Assert.Equal("6789", reader.ReadToEnd());
         }
 
         [Fact]

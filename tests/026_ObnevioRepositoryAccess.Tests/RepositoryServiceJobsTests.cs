@@ -94,6 +94,22 @@ namespace Obnevio.RepositoryAccess.Tests
         }
 
         [Fact]
+        public void AccessRule_ResetForOneAccount_KeepsTheOtherAccountsRules()
+        {
+            int id = DocumentWithPageText("Shared", "shared words");
+            AccountReference clerk = new AccountReference(Account.Create(new UserInfo { Name = "reader" + id, Password = "pw" }, false, session).LFSid, session);
+            AccountReference auditor = new AccountReference(Account.Create(new UserInfo { Name = "auditor" + id, Password = "pw" }, false, session).LFSid, session);
+            EntrySecurity security = Entry.GetAccessControl(id, session);
+            security.AddAccessRule(new EntryAccessRule(clerk, EntryRights.Read, AccessControlType.Deny));
+            security.AddAccessRule(new EntryAccessRule(auditor, EntryRights.Read, AccessControlType.Allow));
+            security.ResetAccessRule(new EntryAccessRule(clerk, EntryRights.Read, AccessControlType.Allow));
+            EntryInfo entry = Entry.GetEntryInfo(id, session);
+            entry.SetAccessControl(security);
+            entry.Save();
+            Assert.Equal(new[] { "Allow", "Allow" }, Entry.GetAccessControl(id, session).GetAccessRules().Cast<CommonAccessRule>().Select(r => r.AccessControlType.ToString()));
+        }
+
+        [Fact]
         public void Annotations_AreSavedOnAPage_AndReadBack()
         {
             int id = DocumentWithPageText("Annotated", "text");
@@ -159,6 +175,26 @@ namespace Obnevio.RepositoryAccess.Tests
             }
             using (Obnevio.RepositoryAccess.Linq.RepositoryContext context = new Obnevio.RepositoryAccess.Linq.RepositoryContext(session))
                 Assert.Equal(new[] { second, first }, context.Entries.Where(e => e.ParentId == folder.Id).OrderByDescending(e => e.Name).Select(e => e.EntryId).ToArray());
+        }
+
+        [Fact]
+        public void Query_WithKeyInfoAndCloseConnection_ReadsTheRowsThenClosesTheConnection()
+        {
+            int id = DocumentWithPageText("Keyed", "k");
+            using (Obnevio.RepositoryAccess.Data.LfConnection connection = new Obnevio.RepositoryAccess.Data.LfConnection(session))
+            using (Obnevio.RepositoryAccess.Data.LfCommand command = new Obnevio.RepositoryAccess.Data.LfCommand("SELECT entry_id FROM LF.entry WHERE parent_id = :folder", connection))
+            {
+                connection.Open();
+                command.Prepare();
+                command.Parameters[0].Value = folder.Id;
+                command.FinishParameters();
+                using (System.Data.Common.DbDataReader reader = command.ExecuteReader(System.Data.CommandBehavior.KeyInfo | System.Data.CommandBehavior.CloseConnection))
+                {
+                    Assert.True(reader.Read());
+                    Assert.Equal(id, reader.GetInt32(0));
+                }
+                Assert.Equal(System.Data.ConnectionState.Closed, connection.State);
+            }
         }
 
         [Fact]

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Security.Cryptography;
 using System.Security.Cryptography.X509Certificates;
 
 namespace Obnevio.Metadata.ComponentModel
@@ -45,6 +46,23 @@ namespace Obnevio.Metadata.ComponentModel
 
         public int KeySize { get; set; }
 
+        /// <summary>The size of the certificate's public key, an elliptic-curve key's too.</summary>
+        public static int GetPublicKeySize(X509Certificate2 cert)
+        {
+            try
+            {
+                return cert.PublicKey.Key.KeySize;
+            }
+            catch (NotSupportedException)
+            {
+                // An elliptic-curve key, which PublicKey.Key cannot open, is read through ECDsa.
+                using (ECDsa ecdsa = cert.GetECDsaPublicKey())
+                {
+                    return ecdsa.KeySize;
+                }
+            }
+        }
+
         /// <summary>
         /// Returns every certificate in the personal store that has a private key, with thumbprints
         /// lowercased. Returns an empty list when none qualify.
@@ -69,7 +87,7 @@ namespace Obnevio.Metadata.ComponentModel
                         ExpirationOn = cert.NotAfter,
                         IssuedBy = cert.GetNameInfo(X509NameType.SimpleName, true),
                         IssuedOn = cert.NotBefore,
-                        KeySize = cert.PublicKey.Key.KeySize,
+                        KeySize = GetPublicKeySize(cert),
                         Subject = cert.GetNameInfo(X509NameType.SimpleName, false),
                         Thumbprint = cert.Thumbprint.ToLowerInvariant(),
                     });
@@ -109,7 +127,7 @@ namespace Obnevio.Metadata.ComponentModel
                         ExpirationOn = cert.NotAfter,
                         IssuedBy = cert.GetNameInfo(X509NameType.SimpleName, true),
                         IssuedOn = cert.NotBefore,
-                        KeySize = cert.PublicKey.Key.KeySize,
+                        KeySize = GetPublicKeySize(cert),
                         Subject = cert.GetNameInfo(X509NameType.SimpleName, false),
                         Thumbprint = cert.Thumbprint.ToLowerInvariant(),
                     };

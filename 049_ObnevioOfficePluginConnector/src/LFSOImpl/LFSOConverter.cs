@@ -105,7 +105,7 @@ namespace Obnevio.OfficePlugin.Connector.LFSOImpl
                 ExpirationOn = cert.NotAfter,
                 IssuedBy = GetCN(cert.Issuer),
                 IssuedOn = cert.NotBefore,
-                KeySize = cert.PublicKey.Key.KeySize,
+                KeySize = ObnevioCertificateDetails.GetPublicKeySize(cert),
                 Subject = GetCN(cert.Subject),
                 Thumbprint = cert.Thumbprint,
             };
