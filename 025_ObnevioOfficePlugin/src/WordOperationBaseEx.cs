@@ -133,7 +133,6 @@ namespace Obnevio.OfficePlugin
 
                 object authorName = string.Empty;
                 object compareTarget = WdCompareTarget.wdCompareTargetCurrent;
-                object useFormat = true;
                 // The diff is saved as .doc only when the inputs were converted; otherwise Word
                 // picks the format.
                 object saveFormat = convert ? oSaveFormat : miss;
