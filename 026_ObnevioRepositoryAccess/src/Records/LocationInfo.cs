@@ -649,7 +649,7 @@ namespace Obnevio.RepositoryAccess.Records
             }
             while (reader.EOF == false)
             {
-                if (reader.NodeType == XmlNodeType.Element && (object)"http://obnevio.com/namespaces/cr/" == namespaceCr)
+                if (reader.NodeType == XmlNodeType.Element && (object)reader.NamespaceURI == namespaceCr)
                 {
                     // Child elements with unknown names are passed over by the Read at the bottom
                     // of the loop.
@@ -692,7 +692,7 @@ namespace Obnevio.RepositoryAccess.Records
                         description = reader.ReadString() ?? "";
                     }
                 }
-                else if (reader.NodeType == XmlNodeType.EndElement && (object)"http://obnevio.com/namespaces/cr/" == namespaceCr &&
+                else if (reader.NodeType == XmlNodeType.EndElement && (object)reader.NamespaceURI == namespaceCr &&
                     reader.LocalName == "location")
                 {
                     break;
