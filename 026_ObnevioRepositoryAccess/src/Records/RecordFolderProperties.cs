@@ -820,10 +820,13 @@ namespace Obnevio.RepositoryAccess.Records
 			transferredDate = newProps.transferredDate;
 			IsLastFinalDispositionActionProcessed = newProps.IsLastFinalDispositionActionProcessed;
 
-			// Queued event additions and removals are dropped because the event view now comes
-			// from the server or is kept as is.
-			addDates.Clear();
-			removeDates.Clear();
+			// Queued event additions and removals are dropped only when the event view now comes
+			// from the server. Kept local event edits keep their queue so that Save sends them.
+			if (!IsPropertyModified(RfpProperties.Events))
+			{
+				addDates.Clear();
+				removeDates.Clear();
+			}
 		}
 
 		/// <summary>
