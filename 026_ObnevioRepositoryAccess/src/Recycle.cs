@@ -531,12 +531,19 @@ namespace Obnevio.RepositoryAccess
     /// </summary>
     public bool Purge()
     {
-      // Builds /+LF/recyclebin/{EntryId}. A page or edoc is selected through the pg or edocid
-      // query argument, carrying FileId.
+      // Builds /+LF/recyclebin/{EntryId}, or /+LF/recyclebin/{EntryUuid} when EntryId is 0 or less.
+      // A page or edoc is selected through the pg or edocid query argument, carrying FileId.
       MethodTracer.GetMethodTracer().TraceMethod();
 
       HttpUrl path = new HttpUrl("/+LF/recyclebin");
-      path.AddPathComponent(EntryId);
+      if (EntryId > 0)
+      {
+        path.AddPathComponent(EntryId);
+      }
+      else
+      {
+        path.AddPathComponent(EntryUuid);
+      }
 
       if (ObjectType == RecycleBinObjectType.DeletedPage)
       {
