@@ -15,7 +15,7 @@ namespace Obnevio.RepositoryAccess
   internal class ReportReader : Stream
   {
     /// <summary>
-    /// Initial XML buffer size. Write grows the buffer when one flushed chunk is larger than this.
+    /// Initial XML buffer size. Write grows the buffer when the pending XML is larger than this.
     /// </summary>
     private const int BUFFER_SIZE = 256;
 
@@ -183,18 +183,18 @@ namespace Obnevio.RepositoryAccess
     /// <param name="count">Number of bytes to write to the stream.</param>
     public override void Write(byte[] buffer, int offset, int count)
     {
-      // Called only by the internal XmlWriter. It replaces the buffer contents instead of
-      // appending, so GenerateXml must drain the buffer before the next flush writes to it.
+      // Called only by the internal XmlWriter. It appends to any unread buffer contents, so
+      // several writes during one flush are all kept.
       MethodTracer.GetMethodTracer().TraceMethod();
 
-      if (count > xmlBuffer.Length)
-      {
-        xmlBuffer = new byte[count];
-      }
+      int pending = xmlLength - xmlOffset;
+      byte[] target = (pending + count > xmlBuffer.Length) ? new byte[pending + count] : xmlBuffer;
+      Array.Copy(xmlBuffer, xmlOffset, target, 0, pending);
+      xmlBuffer = target;
 
-      xmlLength = count;
+      xmlLength = pending + count;
 
-      Array.Copy(buffer, offset, xmlBuffer, 0, count);
+      Array.Copy(buffer, offset, xmlBuffer, pending, count);
 
       xmlOffset = 0;
     }
