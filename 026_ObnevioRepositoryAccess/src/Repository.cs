@@ -1791,11 +1791,14 @@ namespace Obnevio.RepositoryAccess
                     List<FileType> items = new List<FileType>();
                     while (reader.ReadToFollowing("file-type", XmlUtil.CR_NAMESPACE))
                     {
-                        // An empty file-type element has no children. Stepping past it keeps the
-                        // inner loop from reading into the next element. Its fields stay as empty
+                        // An empty file-type element has no children. It is added at once, so the
+                        // inner loop never reads into the next element. Its fields stay as empty
                         // strings.
                         if (reader.IsEmptyElement)	
-                            reader.Read();
+                        {
+                            items.Add(new FileType { Description = "", Extension = "", MimeType = "" });
+                            continue;
+                        }
                         
                         // Fields start as empty strings, so an element missing a child never
                         // yields null.
@@ -2031,10 +2034,11 @@ namespace Obnevio.RepositoryAccess
         {
             request.Method = HttpStrings.XReport;
             // A repository mounted from a CD is reached through localhost. Otherwise the request
-            // is addressed to the registration's IDN host name.
+            // is addressed to the registration's IDN host name, when there is a registration.
             if (isFromCD == false)
             {
-                request.Host = this.repositoryReg.GetIdnName();
+                if (this.repositoryReg != null)
+                    request.Host = this.repositoryReg.GetIdnName();
             }
             else
             {
@@ -2274,16 +2278,22 @@ namespace Obnevio.RepositoryAccess
                 {
                     // This path runs only after the HTTP save has thrown. If the WMI save also
                     // fails, the HTTP exception is rethrown.
-                    ManagementPath p = new ManagementPath("Lfcr_Repository.UUID='" + this.repositoryReg.Name + "'");
-                    using (ManagementObject repObj = new ManagementObject(this.scope, p, null))
+                    WqlObjectQuery wql =
+                        new WqlObjectQuery("SELECT * FROM Lfcr_Repository WHERE Name = '" +
+                                           this.repositoryReg.Name.Replace("'", "''") +
+                                           "'");
+                    using (ManagementObjectSearcher searcher = new ManagementObjectSearcher(this.scope, wql))
                     {
-                        // The WMI fallback writes the same subset of modified properties as the
-                        // HTTP request.
-                        if ((this.setProps & ModifiedProperties.AccessLogPath) != 0)
-                            repObj.SetPropertyValue("AccessLogPath", this.accessLogPath);
-                        if ((this.setProps & ModifiedProperties.AccessLogFormat) != 0)
-                            repObj.SetPropertyValue("AccessLogFormat", this.accessLogFormat);
-                        repObj.Put();
+                        foreach (ManagementObject repObj in searcher.Get())
+                        {
+                            // The WMI fallback writes the same subset of modified properties as the
+                            // HTTP request.
+                            if ((this.setProps & ModifiedProperties.AccessLogPath) != 0)
+                                repObj.SetPropertyValue("AccessLogPath", this.accessLogPath);
+                            if ((this.setProps & ModifiedProperties.AccessLogFormat) != 0)
+                                repObj.SetPropertyValue("AccessLogFormat", this.accessLogFormat);
+                            repObj.Put();
+                        }
                     }
                 }
                 catch (Exception)
