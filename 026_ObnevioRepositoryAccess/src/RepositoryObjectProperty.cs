@@ -29,7 +29,7 @@ namespace Obnevio.RepositoryAccess
   internal static class RepositoryObjectProperty
   {
     /// <summary>
-    /// Sends a PROPFIND without a Depth header and flattens every response into one name-to-value
+    /// Sends a PROPFIND with a "Depth: 0" header and flattens every response into one name-to-value
     /// map. Properties whose propstat status does not end in "200 OK" map to null. A name that
     /// appears twice anywhere in the reply makes Dictionary.Add throw ArgumentException.
     /// </summary>
@@ -41,6 +41,7 @@ namespace Obnevio.RepositoryAccess
       {
         req.Method = "PROPFIND";
         req.ContentType = "application/xml; charset=\"utf-8\"";
+        ((IDictionary<string, object>)req.Headers).Add("Depth", "0");
         XmlWriter writer = XmlWriter.Create(req.GetRequestStream());
         writer.WriteStartElement("D", "propfind", "DAV:");
         writer.WriteAttributeString("xmlns", "LF", null, "http://obnevio.com/namespaces/cr/");
@@ -90,9 +91,13 @@ namespace Obnevio.RepositoryAccess
                 if (xr.LocalName == "status" && xr.NamespaceURI == "DAV:")
                 {
                   // ReadElementContentAsString moves the reader past the element, so the loop
-                  // continues without calling Read. If a response has several propstat blocks, the
-                  // last status read decides for all of its properties.
+                  // continues without calling Read. Each status decides for the properties read
+                  // since the previous status, that is, those of its own propstat block.
                   status = xr.ReadElementContentAsString();
+                  foreach (System.Tuple<string, string> p in prop)
+                    props.Add(p.Item1, status.EndsWith("200 OK") ? p.Item2 : null);
+                  prop.Clear();
+                  status = null;
                   continue;
                 }
                 if (xr.NamespaceURI == "http://obnevio.com/namespaces/cr/fields/")
@@ -128,7 +133,7 @@ namespace Obnevio.RepositoryAccess
     }
 
     /// <summary>
-    /// Sends a PROPFIND with a "Depth: infinite" header and returns one PropResponse per DAV
+    /// Sends a PROPFIND with a "Depth: infinity" header and returns one PropResponse per DAV
     /// response element that carried an href. Unlike SendD0PropfindRequest, property names keep
     /// their own namespace and values keep their inner XML markup.
     /// </summary>
@@ -140,7 +145,7 @@ namespace Obnevio.RepositoryAccess
       {
         req.Method = "PROPFIND";
         req.ContentType = "application/xml; charset=\"utf-8\"";
-        ((IDictionary<string, object>)req.Headers).Add("Depth", "infinite");
+        ((IDictionary<string, object>)req.Headers).Add("Depth", "infinity");
         XmlWriter writer = XmlWriter.Create(req.GetRequestStream());
         writer.WriteStartElement("D", "propfind", "DAV:");
         writer.WriteAttributeString("xmlns", "LF", null, "http://obnevio.com/namespaces/cr/");
