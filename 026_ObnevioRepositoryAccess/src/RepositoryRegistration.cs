@@ -84,6 +84,7 @@ namespace Obnevio.RepositoryAccess
                     throw new ArgumentException("Repository name cannot be null or empty.", "value");
                 }
                 repoName = value;
+                idnRepoName = null;
             }
         }
 
@@ -379,8 +380,8 @@ namespace Obnevio.RepositoryAccess
         }
 
         /// <summary>
-        /// The ASCII form is cached on first use; the Name setter does not clear idnRepoName, so a
-        /// later rename keeps returning the old mapped name.
+        /// The ASCII form is cached on first use; the Name setter clears idnRepoName, so a
+        /// later rename maps the new name.
         /// </summary>
         internal string GetIdnName()
         {
