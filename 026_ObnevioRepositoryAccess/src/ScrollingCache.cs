@@ -188,13 +188,23 @@ namespace Obnevio.RepositoryAccess
         {
             if (markedRows.ContainsKey(rowIndex))
             {
-                // The enumerator is moved past the row before removal; the next GetNextMarkedRow
-                // call then moves once more.
-                if (itorMarkedRow.Current.Key == rowIndex)
+                // The enumerator is rebuilt after removal at the same position, so the next
+                // GetNextMarkedRow call returns the row after the current one.
+                int currentKey = itorMarkedRow.Current.Key;
+                bool removed = markedRows.Remove(rowIndex);
+                int skip = 0;
+                foreach (int key in markedRows.Keys)
+                {
+                    if (key > currentKey)
+                        break;
+                    skip++;
+                }
+                itorMarkedRow = markedRows.GetEnumerator();
+                while (skip-- > 0)
                 {
                     itorMarkedRow.MoveNext();
                 }
-                return markedRows.Remove(rowIndex);
+                return removed;
             }
             return false;
         }
@@ -370,6 +380,7 @@ namespace Obnevio.RepositoryAccess
                         rowCache.Remove(cachedRows[i]);
                     }
                     cachedRows.RemoveRange(0, upperRemoveStart);
+                    lowerRemoveEnd -= upperRemoveStart;
                     upperRemoveStart = 0;                
                 }
 
