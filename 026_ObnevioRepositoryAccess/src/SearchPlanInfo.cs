@@ -193,8 +193,8 @@ namespace Obnevio.RepositoryAccess
             if (!String.IsNullOrEmpty(source.name)) { Name = source.name; }
             this.IsDisabled = source.isDisabled;
             if (!String.IsNullOrEmpty(source.searchSyntax)) { SearchQuery = source.searchSyntax; }
-            // The ExecutionPlan setter always throws, so copying a source with a plan fails here.
-            if (!String.IsNullOrEmpty(source.plan)) { ExecutionPlan = source.plan; }
+            // The ExecutionPlan setter always throws, so the plan is copied into the field directly.
+            if (!String.IsNullOrEmpty(source.plan)) { plan = source.plan; }
         }
 
         /// <summary>
