@@ -54,9 +54,9 @@ namespace Obnevio.RepositoryAccess
         /// <param name="context">Represents the source and destination of a given serialized stream, and provides an additional caller-defined context.</param>
         protected SearchResultListing(SerializationInfo info, StreamingContext context) : base(info, context)
         {
-            // Deserialization sets the type to Folder. Only GetObjectData sets SearchResults on
-            // this instance.
-            this.listingType = EntryListingType.Folder;
+            // Deserialization sets the type to SearchResults, as the other constructors and
+            // GetObjectData do on this instance.
+            this.listingType = EntryListingType.SearchResults;
             this.search = (Search)info.GetValue("Search", typeof(Search));
             this.headers = (List<KeyValuePair<string, string>>)info.GetValue("SearchHeaders", typeof(List<KeyValuePair<string, string>>));
         }
