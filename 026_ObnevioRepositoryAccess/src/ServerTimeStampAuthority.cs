@@ -277,6 +277,7 @@ namespace Obnevio.RepositoryAccess
                 // After a delete, the object is treated as new with every property marked, so a
                 // later Save recreates it with a full PUT.
                 svr.DeleteTimeStampAuthority(name);
+                willDelete = false;
                 isNew = true;
                 setProps = (int)ServerTSAProperties.All;
             }
@@ -485,8 +486,12 @@ namespace Obnevio.RepositoryAccess
             MethodTracer.GetMethodTracer().TraceMethod();
             IRawTimeStamp digitalTimestamp = (IRawTimeStamp)objects[0];
             DateTime cutoffTime = (DateTime)objects[1];
-            // The "R" format does not convert to UTC, so cutoffTime is sent as its own clock value
-            // with a GMT label.
+            // The "R" format does not convert to UTC, so a local cutoffTime is converted first;
+            // other kinds are sent as their own clock value with a GMT label.
+            if (cutoffTime.Kind == DateTimeKind.Local)
+            {
+                cutoffTime = cutoffTime.ToUniversalTime();
+            }
             string cutoffTimeString = cutoffTime.ToString("R"); //RFC 1123 format
 
             writer.WriteStartElement(Xlf.CrPrefix, "digitaltimestamp", Xlf.CrNamespace);
