@@ -165,9 +165,9 @@ namespace Obnevio.RepositoryAccess
         /// </summary>
         public IdentityReference UserIdentity
         {
-            // Throws a NullReferenceException when no sid element was read or the object was
-            // deserialized, because userIdent is then null.
-            get { return userIdent.ConvertToIdentityReference(); }
+            // Returns null when no sid element was read or the object was deserialized, because
+            // userIdent is then null.
+            get { return userIdent != null ? userIdent.ConvertToIdentityReference() : null; }
             internal set { userIdent = LFIdentityReference.ConvertToLFIdentityReference(value); }
         }
 
