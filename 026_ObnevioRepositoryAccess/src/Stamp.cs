@@ -75,7 +75,7 @@ public static class Stamp
     }
 
     // 9.x does NOT support setting custom data at creation. So work around.
-    if (!string.IsNullOrEmpty(info.CustomData) && session.ServerVersionNumber <= 900)
+    if (!string.IsNullOrEmpty(info.CustomData) && session.ServerVersionNumber < 1000)
     {
       // Re-reading by id gives a server-bound object, so its update URI uses the new id.
       info2 = GetInfo(info2.Id, session);
