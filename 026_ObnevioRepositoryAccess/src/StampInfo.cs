@@ -161,6 +161,7 @@ public class StampInfo : ObnevioObject, IStampInfo
       if (value != data)
       {
         data = value;
+        size = new(0, 0);
         NoteModification(StampProperties.ImageData);
       }
     }
@@ -303,6 +304,7 @@ public class StampInfo : ObnevioObject, IStampInfo
     MethodTracer.GetMethodTracer().TraceMethod();
     // Flags the image as changed even if the array reference is unchanged, so the next Save sends
     // it.
+    size = new(0, 0);
     NoteModification(StampProperties.ImageData);
   }
 
@@ -361,6 +363,11 @@ public class StampInfo : ObnevioObject, IStampInfo
     if (!IsPropertyModified(StampProperties.ImageData))
     {
       data = temp.data;
+      size = new(0, 0);
+    }
+    if (!IsPropertyModified(StampProperties.CustomData))
+    {
+      data1 = temp.data1;
     }
     // Visibility, id and owner always come from the server, even when keepChanges is true.
     isPublic = temp.isPublic;
