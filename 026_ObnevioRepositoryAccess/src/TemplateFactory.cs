@@ -294,7 +294,7 @@ namespace Obnevio.RepositoryAccess
         }
 
         /// <summary>
-        /// Gets a Obnevio Account's explicit rights to a given template.
+        /// Gets a Obnevio Account's, including effective groups, effective rights to a given template.
         /// </summary>
         /// <param name="templateId">The Id of the template whose rights the client wants to retrieve.  Use 0 for the root.</param>
         /// <param name="lfAcct">The Obnevio Account for which to retrieve the template rights.</param>
@@ -302,7 +302,7 @@ namespace Obnevio.RepositoryAccess
         /// <returns></returns>
         public TemplateRights GetEffectiveRights(int templateId, AccountReference lfAcct, ISession session)
         {
-            return Template.GetAclDisplayRights(templateId, lfAcct, session);
+            return Template.GetEffectiveRights(templateId, lfAcct, session);
         }
 
         /// <summary>
