@@ -768,10 +768,9 @@ namespace Obnevio.RepositoryAccess
             {
                 throw new ArgumentNullException("fieldName");
             }
-            // The new position may be Count + 1. After the removal below that is one past the end
-            // of the shortened list, so List.Insert throws ArgumentOutOfRangeException. For
-            // example, with 3 fields, moving to position 4 inserts at index 3 of a 2-item list.
-            if (newPosition < 1 || newPosition > containingFields.Count + 1)
+            // The new position may be at most Count. After the removal below that is the end of
+            // the shortened list, so List.Insert still accepts it.
+            if (newPosition < 1 || newPosition > containingFields.Count)
             {
                 throw new ArgumentOutOfRangeException("newPosition");
             }
@@ -808,7 +807,7 @@ namespace Obnevio.RepositoryAccess
             {
                 throw new ArgumentOutOfRangeException("oldPosition");
             }
-            if (newPosition < 1 || newPosition > containingFields.Count + 1)
+            if (newPosition < 1 || newPosition > containingFields.Count)
             {
                 throw new ArgumentOutOfRangeException("newPosition");
             }
@@ -974,13 +973,16 @@ namespace Obnevio.RepositoryAccess
                     color = refreshed.color;
                 }
                 // These values are never edited locally, so the server's values always replace
-                // them. Field group names are replaced as well, even if GroupNames was modified
+                // them. Field group names are replaced only if GroupNames was not modified
                 // locally.
                 hasFormLogicRule = refreshed.hasFormLogicRule;
                 entryCount = refreshed.entryCount;
                 accessmask = refreshed.accessmask;
                 Id = refreshed.Id;
-                fieldGroups = new Dictionary<int, string>(refreshed.fieldGroups);
+                if (!IsPropertyModified(TemplateProperties.GroupNames))
+                {
+                    fieldGroups = new Dictionary<int, string>(refreshed.fieldGroups);
+                }
             }
 
             // Passes false to the base class, so base-level pending changes are dropped whatever
@@ -1286,6 +1288,7 @@ namespace Obnevio.RepositoryAccess
                 }
             }
 
+            reader.MoveToElement();
             // For an empty element there are no children and no end tag, so the reader is moved
             // past it and the method returns.
             if (reader.IsEmptyElement)
