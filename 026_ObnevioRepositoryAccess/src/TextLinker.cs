@@ -212,7 +212,7 @@ namespace Obnevio.RepositoryAccess {
         public IList<LfRectangle> GetRectanglesInRange(int begin, int end) {
             MethodTracer.GetMethodTracer().TraceMethod();
             // The end is treated as exclusive here, so a word is included only if its start is
-            // before end. The TextRange overload passes its inclusive end directly.
+            // before end. The TextRange overload passes its inclusive end plus one.
             List<LfRectangle> rectangles = new List<LfRectangle>(16);	// typical size
             if (begin < 0) {
                 begin = 0;
@@ -265,7 +265,7 @@ namespace Obnevio.RepositoryAccess {
         /// <returns>a set of bounding boxes covering the given range of text. This may be empty.</returns>
         public IList<LfRectangle> GetRectanglesInRange(TextRange range) {
             MethodTracer.GetMethodTracer().TraceMethod();
-            return GetRectanglesInRange(range.StartPosition, range.EndPosition);
+            return GetRectanglesInRange(range.StartPosition, range.EndPosition + 1);
         }
 
         /// <summary>
