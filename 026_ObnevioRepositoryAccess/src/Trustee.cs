@@ -2307,9 +2307,9 @@ namespace Obnevio.RepositoryAccess
                 throw new ArgumentNullException("session");
 
             TrusteeInfo info = new TrusteeInfo(sid, session);
-            // Only the Tags field is requested. The method returns info.Tags from that partial
-            // refresh.
-            info.Refresh(TrusteeInfo.TrusteeFields.Tags, false);
+            // Only Tags is requested, with the Sid and TrusteeType every partial request must
+            // carry. The method returns info.Tags from that partial refresh.
+            info.Refresh(TrusteeInfo.TrusteeFields.Sid | TrusteeInfo.TrusteeFields.TrusteeType | TrusteeInfo.TrusteeFields.Tags, false);
             return info.Tags;
         }
 
