@@ -547,9 +547,9 @@ namespace Obnevio.RepositoryAccess
 				map.Remove(pair.Key);
 			}
 
-			// Deleted entries were already taken off count when removed, so this lowers it again
-			// for each one removed from the map.
-			count -= remove.Count;
+			// Deleted entries were already taken off count when removed and have now left the map,
+			// so every entry still in the map is live.
+			count = map.Count;
 			ClearPending();
 		}
 
@@ -605,7 +605,14 @@ namespace Obnevio.RepositoryAccess
 						Refresh(true);
 					}
 
-					return map.Keys;
+					List<String> toReturn = new List<String>(count);
+
+					foreach (KeyValuePair<String, AttributeValue> metadata in map) {
+						if (!metadata.Value.IsDeleted)
+							toReturn.Add(metadata.Key);
+					}
+
+					return toReturn;
 				}
 			}
 
