@@ -91,11 +91,10 @@ namespace Obnevio.RepositoryAccess
             ReadonlyAccess = 0x20,
             AuditMaskAssigned = 0x40,
             /// <summary>
-            /// Tags shares its bits with Privileges and AuditMaskAssigned. Any change to either of
-            /// those therefore counts as a tag change in IsPropertyModified, and Refresh then keeps
-            /// the local tag lists.
+            /// Tags has its own bit, so changes to other properties do not count as a tag change
+            /// in IsPropertyModified.
             /// </summary>
-            Tags = 0x1 | 0x40
+            Tags = 0x80
         }
 		#endregion
 		#region fields
@@ -666,6 +665,7 @@ namespace Obnevio.RepositoryAccess
 			// out, so nothing is queued for the server.
 			if (this.tagsToUnassign != null && this.tagsToUnassign.Remove(tagReference))
 			{
+				this.tags.Add(tagReference);
 				return;
 			}
 
@@ -939,13 +939,10 @@ namespace Obnevio.RepositoryAccess
 			}
 
 			// Deleting the security settings skips the property save. The tag and watermark calls
-			// below still run, with lfSid already set to null.
+			// below still run with the trustee's sid, which is cleared afterwards.
 			if (this.WillDelete)
 			{
                 Trustee.DeleteSecurity(lfSid, Session);
-				// Clearing lfSid makes IsNew true again, so any later Save, Refresh or Delete
-				// throws until the object is identified again.
-				this.lfSid = null;
 				this.isSecured = false;
 			}
 			else
@@ -999,6 +996,12 @@ namespace Obnevio.RepositoryAccess
 			// queues, which IsModified does not track.
 			this.tagsToAssign = this.tagsToUnassign = null;
 			this.watermarksToRemove = this.watermarksToAdd = null;
+			if (this.WillDelete)
+			{
+				// Clearing lfSid makes IsNew true again, so any later Save, Refresh or Delete
+				// throws until the object is identified again.
+				this.lfSid = null;
+			}
 			this.setProps = 0;
 			this.ClearPending();
         }
