@@ -815,6 +815,7 @@ namespace Obnevio.RepositoryAccess.Upload
                 FileName = "";
                 FileSize = 0;
                 MimeType = "";
+                WillDelete = false;
             }
         }
 
