@@ -385,10 +385,9 @@ namespace Obnevio.RepositoryAccess
             // password throws ArgumentNullException.
             this.Password = source.password_;
             this.IsDisabled = source.disabled;
-            // This is copied from the mustChangePassword field, not from
-            // TemporaryPasswordAgeLimit. Through the setter, the copy's age limit becomes either 0
-            // or -1.
-            this.MustChangePassword = source.mustChangePassword;
+            // This is copied from the source temporary password age limit, so the copy keeps
+            // the same limit.
+            this.TemporaryPasswordAgeLimit = source.tempPassword;
             this.PasswordNeverExpires = source.passwordNeverExpires;
             this.CanChangePassword = source.canChangePassword;
             this.CanUsePassword = source.canUsePassword;
