@@ -20,7 +20,7 @@ namespace Obnevio.RepositoryAccess
     private List<VersionGroupEntry> versions = new List<VersionGroupEntry>(8);
     /// <summary>
     /// -1 means not known yet; GetVersionGroupEntriesFromServer fills it from the maxver element,
-    /// and MaxVersion caches a computed value here.
+    /// and otherwise MaxVersion computes the value from the local entries on each call.
     /// </summary>
     private int maxVersion = -1;
 
@@ -49,7 +49,7 @@ namespace Obnevio.RepositoryAccess
         // version; for versions 5 (marked), 4 and 2 it returns 4.
         int index = versions.FindIndex(rule => !rule.WillDelete);
         if(index != -1)
-          return (maxVersion = versions[index].Version);
+          return versions[index].Version;
 
         // With no live entries the result is 0, and nothing is cached, so the next call checks
         // again.
@@ -77,9 +77,8 @@ namespace Obnevio.RepositoryAccess
     {
       get
       {
-        // True when at least one live entry has IsModified false, so an entry with IsModified true
-        // does not count here.
-        return versions.FindAll(rule => !rule.WillDelete && !rule.IsModified).Count != 0;
+        // True when at least one entry is new, modified or marked for deletion.
+        return versions.FindAll(rule => rule.WillDelete || rule.IsNew || rule.IsModified).Count != 0;
       }
     }
 
