@@ -1827,15 +1827,14 @@ namespace Obnevio.RepositoryAccess
             catch (ObnevioRepositoryException e)
             {
                 // A password failure on an empty password is read as "valid but encrypted".
-                // VOLUME_NOT_EXIST is mapped to the same outcome, so this method returns true for
-                // it too, while ValidateExportedVolumePassword returns false for it.
-                if (e.ErrorCode == (int)ObnevioErrorCode.INVALID_PASSWORD ||
-                    e.ErrorCode == (int)ObnevioErrorCode.VOLUME_NOT_EXIST)
+                // VOLUME_NOT_EXIST yields false, as it does in ValidateExportedVolumePassword.
+                if (e.ErrorCode == (int)ObnevioErrorCode.INVALID_PASSWORD)
                 {
                     isEncrypted = true;
                     return true;
                 }
-                else if (e.ErrorCode == (int)ObnevioErrorCode.UNSUPPORTED_VOLUME_VERSION)
+                else if (e.ErrorCode == (int)ObnevioErrorCode.UNSUPPORTED_VOLUME_VERSION ||
+                    e.ErrorCode == (int)ObnevioErrorCode.VOLUME_NOT_EXIST)
                 {
                     isEncrypted = false;
                     return false;
