@@ -159,7 +159,7 @@ namespace Obnevio.RepositoryAccess
     public sealed class VolumeChecksumReport
     {
         /// <summary>
-        /// Filled once by FromXml; each lowercase element name in the report maps to its text.
+        /// Filled by FromXml on each completed refresh; each lowercase element name in the report maps to its text.
         /// </summary>
         Dictionary<string, string> props = new Dictionary<string, string>(8);
 
@@ -447,9 +447,10 @@ namespace Obnevio.RepositoryAccess
             {
                 HttpUrl url = new HttpUrl("/+LF/volcksum");
                 url.InsertQuery("opid", Operation.Id);
-                // Calling this a second time parses the same names into props again, and
-                // Dictionary.Add then throws ArgumentException. The cached arrays are also never
-                // cleared.
+                // The earlier properties and cached arrays are cleared before the names are parsed
+                // again.
+                props.Clear();
+                Array.Clear(results, 0, results.Length);
                 SendRequest(url, Operation.session);
                 return true;
             }
