@@ -498,10 +498,19 @@ namespace Obnevio.RepositoryAccess
                 }
             }
 
-            // Every element after the volume start is stored, including elements beyond the end of
-            // the volume; a repeated local name makes Dictionary.Add throw ArgumentException.
+            // Every element inside the volume is stored, and reading stops at the volume end tag;
+            // a repeated local name makes Dictionary.Add throw ArgumentException.
+            int volumeDepth = reader.Depth;
+            if (reader.IsEmptyElement)
+            {
+                return;
+            }
             while (reader.Read())
             {
+                if (reader.NodeType == System.Xml.XmlNodeType.EndElement && reader.Depth == volumeDepth)
+                {
+                    break;
+                }
                 if (reader.NodeType == System.Xml.XmlNodeType.Element)
                 {
                     // this leaves the reader positioned on the /value end element
