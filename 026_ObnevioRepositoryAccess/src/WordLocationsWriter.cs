@@ -24,6 +24,8 @@ namespace Obnevio.RepositoryAccess
 
         private bool firstTime;
 
+        private bool closed;
+
         #endregion
 
         #region public properties
@@ -161,6 +163,11 @@ namespace Obnevio.RepositoryAccess
         public void Close()
         {
             MethodTracer.GetMethodTracer().TraceMethod();
+            if (closed)
+            {
+                return;
+            }
+            closed = true;
             if (this.LocationFormat == LocationDataFormat.JSON)
             {
                 // When nothing was written, a complete empty document is emitted, so the JSON
