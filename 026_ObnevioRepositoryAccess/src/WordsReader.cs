@@ -58,6 +58,7 @@ namespace Obnevio.RepositoryAccess
                 }
                 if (ch == -1)
                 {
+                    eof = true;
                     pageWord = null;
                     return false;
                 }
@@ -153,9 +154,9 @@ namespace Obnevio.RepositoryAccess
                     }
                 }
                 // Position already counts the character that ended the word, so the last character
-                // of the word sits two back. Example: word "ab" read from offset 0, then a space
+                // of the word sits two back, or one back when the input ended the word. Example: word "ab" read from offset 0, then a space
                 // is read and Position is 3, so end is 1.
-                end = Position - 2;
+                end = (ch == -1 && lhs == '\0') ? Position - 1 : Position - 2;
             }
             else
             {
@@ -172,7 +173,7 @@ namespace Obnevio.RepositoryAccess
                 // The loop stops at the next word start without consuming it. Only the first
                 // character is taken from ch, which was already read. Later characters are pulled
                 // from the reader only after Peek shows they are separators.
-                if (ProtocolUtil.IsWordElement((char)ch) || ProtocolUtil.IsCJKCharacter((char)ch) || Char.IsHighSurrogate((char)ch))
+                if (ch == -1 || ch > char.MaxValue || ProtocolUtil.IsWordElement((char)ch) || ProtocolUtil.IsCJKCharacter((char)ch) || Char.IsHighSurrogate((char)ch))
                     break;
                 if (is1stRead)
                 {
