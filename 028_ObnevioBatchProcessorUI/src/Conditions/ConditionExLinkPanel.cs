@@ -1026,12 +1026,15 @@ namespace Obnevio.BatchProcessor.UI.Conditions
                 List<object> values = new List<object>();
                 object defaultValue = ((ICustomValueDescriptor)Condition).DefaultValue;
 
-                // The cast needs the default to hold IEnumerable<object>. A plain IEnumerable of
-                // value types, such as an int array, passes this check but fails the cast.
+                // Any enumerable default other than a string is added item by item, including
+                // enumerables of value types such as an int array.
                 if (defaultValue is IEnumerable<object> ||
-                    defaultValue is IEnumerable)
+                    (defaultValue is IEnumerable && !(defaultValue is string)))
                 {
-                    values.AddRange((IEnumerable<object>)defaultValue);
+                    foreach (object item in (IEnumerable)defaultValue)
+                    {
+                        values.Add(item);
+                    }
                 }
                 else if (defaultValue != null)
                 {
