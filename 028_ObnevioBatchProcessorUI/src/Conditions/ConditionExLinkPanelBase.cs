@@ -546,7 +546,7 @@ namespace Obnevio.BatchProcessor.UI.Conditions
                 ShowErrorContext();
                 return true;
             }
-            else if (keyData == Keys.Apps && !SuppressContextMenu)
+            else if (keyData == Keys.Apps && !SuppressContextMenu && host != null && host.ConditionContextMenu != null && !ReadOnly)
             {
                 // The menu appears below the panel, aligned with the end of the indent.
                 host.ConditionContextMenu.Show(this, new Point(Indent, this.Height));
@@ -810,7 +810,7 @@ namespace Obnevio.BatchProcessor.UI.Conditions
 
         void IInitialize.Initialize(IServiceProvider provider, object value)
         {
-            if (this.provider != null)
+            if (provider != null)
             {
                 Provider = provider;
             }
