@@ -545,7 +545,7 @@ namespace Obnevio.BatchProcessor.UI.Conditions
             }
             else if (Keys.Delete == keyData)
             {
-                if (CanDelete())
+                if (CanDelete() && !this.ReadOnly)
                 {
                     this.Delete();
                     return true;
@@ -570,12 +570,12 @@ namespace Obnevio.BatchProcessor.UI.Conditions
                 this.Copy();
                 return true;
             }
-            else if ((Keys.Control | Keys.X) == keyData)
+            else if ((Keys.Control | Keys.X) == keyData && !this.ReadOnly)
             {
                 this.Cut();
                 return true;
             }
-            else if ((Keys.Control | Keys.V) == keyData)
+            else if ((Keys.Control | Keys.V) == keyData && !this.ReadOnly)
             {
                 this.Paste();
                 return true;
