@@ -100,7 +100,7 @@ namespace Obnevio.BatchProcessor.UI.Conditions
       // through PreviousWidth.
       prevWidth = this.Width;
       if (condition.OperatorValue != null)
-        this.Text = converter.ConvertToString(context, condition.OperatorValue);
+        this.Text = converter != null ? converter.ConvertToString(context, condition.OperatorValue) : condition.OperatorValue.ToString();
       else
         this.Text = Resources.Empty;
     }
