@@ -142,10 +142,9 @@ namespace Obnevio.BatchProcessor.UI.Conditions
 
             if (indexedTypes.Contains(conditionType))
             {
-                // The indexer throws KeyNotFoundException when the IndexValue property of an
-                // indexed type has no TypeConverterAttribute, because no converter entry is added
-                // for that type.
-                TypeConverter converter = indexValueTypeConverters[conditionType];
+                // When the IndexValue property of an indexed type has no TypeConverterAttribute,
+                // no converter entry is added for that type, so converter stays null.
+                indexValueTypeConverters.TryGetValue(conditionType, out TypeConverter converter);
                 string indexText = condition.IndexValue!= null ? condition.IndexValue.ToString() : Resources.Empty;
                 if (converter != null && converter.CanConvertTo(context, typeof(string)))
                 {
@@ -526,6 +525,7 @@ namespace Obnevio.BatchProcessor.UI.Conditions
                 if (e.ClickedItem.Tag is Type)
                 {
                     // If clicked item is not an index value, do nothing
+                    host.RequestResumeLayout();
                     return;
                 }
 
@@ -533,6 +533,13 @@ namespace Obnevio.BatchProcessor.UI.Conditions
             }
             else
             {
+                if (e.ClickedItem.Tag is Type)
+                {
+                    // If clicked item is not an index value, do nothing
+                    host.RequestResumeLayout();
+                    return;
+                }
+
                 ConditionEx newCondition = Factory.CreateCondition(type, Factory.CreateBlankCondition());
                 newCondition.IndexValue = e.ClickedItem.Tag;
 
