@@ -331,7 +331,10 @@ namespace Obnevio.BatchProcessor.UI.Conditions
                 valueControl.ValueChanged -= new EventHandler<ChangedEventArgs<object>>(ValueControl_ValueChanged);
                 ((Control)valueControl).LostFocus -= new EventHandler(ValueControl_LostFocus);
                 this.Controls.Remove(((Control)valueControl));
+                valueControl = null;
             }
+            valueTypeConverter = null;
+            valueTypeEditor = null;
 
             if (Condition != null)
             {
