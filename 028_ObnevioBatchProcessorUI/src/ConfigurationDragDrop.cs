@@ -85,7 +85,7 @@ namespace Obnevio.BatchProcessor.UI
                     case SessionItemType.DocumentClass:
                         this.DoDocumentClassDrag(sourceSessionItem, targetSessionItem as DocumentClass);
                         break;
-                    case SessionItemType.Document:
+                    case SessionItemType.ClassManager:
                         this.DoClassManagerDrag(sourceSessionItem, targetSessionItem as ClassManager);
                         break;
                     case SessionItemType.ProcessCollection:
