@@ -152,13 +152,16 @@ namespace Obnevio.BatchProcessor.UI
                         // A fresh object is built, so nothing from current carries over except
                         // what is copied below.
                         DigitalSignatureProperties digitalSignatureProperties = new DigitalSignatureProperties();
-                        digitalSignatureProperties.CertificateKey = digitalSignatureOptions.Certificate.Thumbprint;
+                        if (digitalSignatureOptions.Certificate != null)
+                        {
+                            digitalSignatureProperties.CertificateKey = digitalSignatureOptions.Certificate.Thumbprint;
+                        }
                         digitalSignatureProperties.Comment = digitalSignatureOptions.Reason;
                         digitalSignatureProperties.Image = digitalSignatureOptions.ImageBytes;
                         digitalSignatureProperties.ImageMimeType = digitalSignatureOptions.ImageMimeType;
                         digitalSignatureProperties.SignDocument = this.uxSignTheDocument.Checked;
-                        // Taken from current.Image, the image held before the dialog opened.
-                        digitalSignatureProperties.UseImage = current.Image != null;
+                        // Taken from the image chosen in the dialog.
+                        digitalSignatureProperties.UseImage = digitalSignatureOptions.ImageBytes != null;
 
                         certInfo = digitalSignatureOptions.Certificate;
                         if (certInfo == null)
