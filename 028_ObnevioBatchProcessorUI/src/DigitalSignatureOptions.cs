@@ -62,11 +62,23 @@ namespace Obnevio.BatchProcessor.UI
                         {
                             bytes = File.ReadAllBytes(dialog.FileName);
                         }
-                        // Bytes and mime type change only after the image has been read, so a
-                        // failed read keeps the earlier image.
+                        // Bytes and mime type change only after the image has been read, and are
+                        // restored if it cannot be decoded, so a failure keeps the earlier image.
+                        byte[] prevBytes = this.ImageBytes;
+                        string prevMimeType = this.ImageMimeType;
                         this.ImageBytes = bytes;
                         this.ImageMimeType = mimeType;
-                        this.LoadImage();
+                        try
+                        {
+                            this.LoadImage();
+                        }
+                        catch
+                        {
+                            this.ImageBytes = prevBytes;
+                            this.ImageMimeType = prevMimeType;
+                            this.LoadImage();
+                            throw;
+                        }
                     }
                 }
             }
@@ -98,7 +110,7 @@ namespace Obnevio.BatchProcessor.UI
             }
             finally
             {
-                if (prevImage != null)
+                if (prevImage != null && uxSigImage.Image != prevImage)
                 {
                     prevImage.Dispose();
                 }
