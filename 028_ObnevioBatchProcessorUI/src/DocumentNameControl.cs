@@ -249,7 +249,7 @@ namespace Obnevio.BatchProcessor.UI
         {
             if (keyData == Keys.Return)
             {
-                if (this.Validate())
+                if (this.Validate() && this.IsValid)
                 ((IPropertySelector)this.Context.Container).SelectNextProperty();
                 
                 return true;
