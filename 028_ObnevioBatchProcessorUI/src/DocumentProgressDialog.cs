@@ -44,6 +44,9 @@ namespace Obnevio.BatchProcessor.UI
         public void IncrementDocumentProgress(string documentName, int pageCount)
         {
             this.pageCount = pageCount;
+            this.currentPageNumber = 0;
+            this.progressBarPages.Value = 0;
+            this.progressBarPages.Maximum = pageCount;
             if (!this.Visible)
             {
                 this.ShowStorageDialog();
