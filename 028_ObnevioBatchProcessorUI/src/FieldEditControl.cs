@@ -261,6 +261,7 @@ namespace Obnevio.BatchProcessor.UI
                                 };
                                 ctl.TokenControl.ShowTokenList = showTokenList;
                                 ctl.TokenControl.ShowingMenu += TokenControl_ShowingMenu;
+                                ctl.DeleteButtonClicked += container_DeleteButtonClicked;
                                 if (ctl.EditControl is IFieldControl fieldCtrl)
                                 {
                                     fieldCtrl.ValidateData -= fieldCtl_ValidateData;
