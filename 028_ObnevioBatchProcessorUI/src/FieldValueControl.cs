@@ -247,8 +247,14 @@ namespace Obnevio.BatchProcessor.UI
         protected override void OnReadOnlyChanged()
         {
             base.OnReadOnlyChanged();
-            uxValue.ReadOnly = ReadOnly;
-            uxValues.ReadOnly = ReadOnly;
+            if (uxValue != null)
+            {
+                uxValue.ReadOnly = ReadOnly;
+            }
+            if (uxValues != null)
+            {
+                uxValues.ReadOnly = ReadOnly;
+            }
         }
 
         /// <summary>
