@@ -29,6 +29,8 @@ namespace Obnevio.BatchProcessor.UI
         private string currentTemplate;
         private List<FieldProperties> fieldDefinitions = new List<FieldProperties>();
         private System.ComponentModel.IContainer components;
+        private Control subscribedParent;
+        private Control subscribedGrandParent;
         #endregion Private Fields
 
         #region Properties
@@ -154,6 +156,10 @@ namespace Obnevio.BatchProcessor.UI
 
                 
 
+                return;
+            }
+            if (BPFields == null)
+            {
                 return;
             }
             ScanningLogger.Current.Trace("Load Field Panel with same field definition", "Load");
@@ -346,18 +352,46 @@ namespace Obnevio.BatchProcessor.UI
         /// </summary>
         private void FieldViewerEditPanel_ParentChanged(object sender, EventArgs e)
         {
+            if (this.Parent == this.subscribedParent)
+            {
+                return;
+            }
+            DetachParentHandlers();
             if (this.Parent != null)
             {
+                this.subscribedParent = this.Parent;
                 this.Parent.ParentChanged += Parent_ParentChanged;
             }
         }
 
         private void Parent_ParentChanged(object sender, EventArgs e)
         {
-            if (this.Parent.Parent != null)
+            if (this.Parent != null && this.Parent.Parent != null && this.Parent.Parent != this.subscribedGrandParent)
             {
+                DetachGrandParent();
+                this.subscribedGrandParent = this.Parent.Parent;
                 this.Parent.Parent.ControlAdded += Parent_ControlAdded2;
                 this.Parent.Parent.ControlRemoved += Parent_ControlRemoved2;
+            }
+        }
+
+        private void DetachParentHandlers()
+        {
+            if (this.subscribedParent != null)
+            {
+                this.subscribedParent.ParentChanged -= Parent_ParentChanged;
+                this.subscribedParent = null;
+            }
+            DetachGrandParent();
+        }
+
+        private void DetachGrandParent()
+        {
+            if (this.subscribedGrandParent != null)
+            {
+                this.subscribedGrandParent.ControlAdded -= Parent_ControlAdded2;
+                this.subscribedGrandParent.ControlRemoved -= Parent_ControlRemoved2;
+                this.subscribedGrandParent = null;
             }
         }
 
@@ -439,6 +473,7 @@ namespace Obnevio.BatchProcessor.UI
         #region IDisposable Support
         protected override void Dispose(bool disposing)
         {
+            if (disposing) DetachParentHandlers();
             if (disposing && (components != null)) components.Dispose();
             base.Dispose(disposing);
         }
