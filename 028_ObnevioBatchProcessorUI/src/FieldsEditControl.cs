@@ -195,7 +195,7 @@ namespace Obnevio.BatchProcessor.UI
 
         Color IPropertyEditPanelTheme.MenuTextColor
         {
-            get { return ((IPropertyEditPanelTheme)BPTheme.Default).MenuBackColor; }
+            get { return ((IPropertyEditPanelTheme)BPTheme.Default).MenuTextColor; }
         }
 
         #endregion
