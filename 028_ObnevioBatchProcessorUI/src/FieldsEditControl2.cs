@@ -463,7 +463,7 @@ namespace Obnevio.BatchProcessor.UI
                     int verbListWidth = VerbSize.Width * visibleCount - 2 * VerbBorderHorz;
                     // The height is zero when no verb is visible, so an empty strip never
                     // hit-tests or repaints.
-                    return new Rectangle(RightToLeft ? host.Width - verbListWidth : 0, Y + host.titleHeight, host.Width, HasVerbsShowing ? VerbSize.Height : 0);
+                    return new Rectangle(RightToLeft ? host.Width - verbListWidth : 0, Y + host.titleHeight, verbListWidth, HasVerbsShowing ? VerbSize.Height : 0);
                 }
             }
             internal Rectangle GetVerbBounds(FieldVerb verb)
@@ -3344,6 +3344,10 @@ namespace Obnevio.BatchProcessor.UI
                 foreach (int id in formFields)
                 {
                     Field formField = GetFieldFromFieldId(id);
+                    if (formField == null)
+                    {
+                        continue;
+                    }
                     foreach (FieldProperties property in BPFields.Template.Fields)
                     {
                         if (formField.Properties.Id == property.Id)
