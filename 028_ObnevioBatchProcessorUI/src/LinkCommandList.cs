@@ -207,7 +207,7 @@ namespace Obnevio.BatchProcessor.UI
 					{
 						SelectNextLink(true);
 					}
-					else
+					if (SelectedLink == item)
 					{
 						SelectedLink = null;
 					}
@@ -463,8 +463,8 @@ namespace Obnevio.BatchProcessor.UI
 		protected override void OnResize(EventArgs e)
 		{
 			// Only a width change alters the wrapping, so only then are the instructions and link
-			// heights measured again.
-			if (previousWidth != this.Width && previousHeight == this.Height)
+			// heights measured again. InitializeComponent sizes the control before the list exists.
+			if (previousWidth != this.Width && links != null)
 			{
 				if (!string.IsNullOrEmpty(instructions))
 				{
@@ -617,7 +617,7 @@ namespace Obnevio.BatchProcessor.UI
 			}
 			else if (keyData == Keys.Enter)
 			{
-				if (SelectedLink != null && SelectedLink.ClickHandler != null)
+				if (SelectedLink != null && SelectedLink.Enabled && SelectedLink.ClickHandler != null)
 				{
 					SelectedLink.ClickHandler(SelectedLink, EventArgs.Empty);
 				}
