@@ -334,12 +334,12 @@ namespace Obnevio.BatchProcessor.UI
             {
                 // Ctrl+N and Delete act as Add and Remove only while the list has focus; any other
                 // key goes to the base handler.
-                if (keyData == (Keys.N | Keys.Control))
+                if ((keyData == (Keys.N | Keys.Control)) && this.uxAdd.Enabled)
                 {
                     this.uxAdd_Click(this.uxAdd, EventArgs.Empty);
                     return true;
                 }
-                else if (keyData == Keys.Delete)
+                else if ((keyData == Keys.Delete) && this.uxRemove.Enabled)
                 {
                     this.uxRemove_Click(this.uxRemove, EventArgs.Empty);
                     return true;
@@ -430,7 +430,7 @@ namespace Obnevio.BatchProcessor.UI
         /// </summary>
         public override void Save()
         {
-            this.uxAdd.Focus();
+            this.uxRegions.Focus();
         }
 
         public override void Load()
