@@ -165,6 +165,8 @@ namespace Obnevio.BatchProcessor.UI
 
             valueControl.BeforeShowTokenEditor += FieldEditControl2Wrapper_BeforeShowTokenEditor;
             valueControl.AfterShowTokenEditor += FieldEditControl2Wrapper_AfterShowTokenEditor;
+            valueControl.BeforeShowTokenDialog += FieldEditControl2Wrapper_BeforeShowTokenDialog;
+            valueControl.AfterShowTokenDialog += FieldEditControl2Wrapper_AfterShowTokenDialog;
 
             valueControl.ResolveTokens += FieldEditControl2Wrapper_ResolveTokens;
             valueControl.GoToDefinition += FieldEditControl2Wrapper_GoToDefinition;
