@@ -42,6 +42,8 @@ namespace Obnevio.BatchProcessor.UI
 
         private bool processingQueue;
 
+        private readonly object processLock = new object();
+
         private bool loading;
 
         private Queue<Pair<string, OutputMessageType>> messagesToAdd;
@@ -426,9 +428,9 @@ namespace Obnevio.BatchProcessor.UI
                         DataObject dataObject = new DataObject();
                         // The control's Text uses "\n" line breaks, so they are widened to the
                         // system newline for plain-text clipboard readers.
-                        string text = Text.Replace("\n", Environment.NewLine);
+                        string text = SelectedText.Replace("\n", Environment.NewLine);
                         dataObject.SetText(text, TextDataFormat.UnicodeText);
-                        dataObject.SetText(Rtf, TextDataFormat.Rtf);
+                        dataObject.SetText(SelectedRtf, TextDataFormat.Rtf);
                         // With copy false, the clipboard data is not kept after the application
                         // exits.
                         Clipboard.SetDataObject(dataObject, copy: false);
@@ -535,9 +537,17 @@ namespace Obnevio.BatchProcessor.UI
         {
             // Nothing is drained while Load is still filling the queue, so a file's messages are
             // shown together once loading is cleared.
-            if (this.messagesToAdd.Count > 0 && !this.processingQueue && !this.loading)
+            if (this.messagesToAdd.Count > 0 && !this.processingQueue && !this.loading && IsHandleCreated && System.Threading.Monitor.TryEnter(this.processLock))
             {
-                ProcessQueue();
+                try
+                {
+                    ProcessQueue();
+                }
+                finally
+                {
+                    this.processingQueue = false;
+                    System.Threading.Monitor.Exit(this.processLock);
+                }
             }
         }
 
@@ -556,8 +566,8 @@ namespace Obnevio.BatchProcessor.UI
                     this.messagesToAdd.Clear();
                 }
                 // A single message is appended in place on the UI thread, and AddSingle records it
-                // in the lists there. Several messages are added to the lists here, and the whole
-                // RTF is regenerated once.
+                // in the lists there. Several messages are added to the lists in one UI-thread
+                // call, and the whole RTF is regenerated once.
                 if (array.Length == 1)
                 {
                     Pair<string, OutputMessageType> pair = array[0];
@@ -572,13 +582,18 @@ namespace Obnevio.BatchProcessor.UI
                     for (int i = 0; i < array.Length; i++)
                     {
                         Pair<string, OutputMessageType> pair = array[i];
-                        AddMessageAndType(" " + pair.First, pair.Second);
                         LogOutputMessage(pair, isTrim: true);
                     }
-                    string rtf = GenerateRTF();
                     if (IsHandleCreated)
                     {
-                        BeginInvoke(this.setRTFHandler, rtf);
+                        BeginInvoke((MethodInvoker)delegate
+                        {
+                            for (int j = 0; j < array.Length; j++)
+                            {
+                                AddMessageAndType(" " + array[j].First, array[j].Second);
+                            }
+                            this.setRTFHandler(GenerateRTF());
+                        });
                     }
                 }
                 this.processingQueue = false;
@@ -842,41 +857,47 @@ namespace Obnevio.BatchProcessor.UI
         public void Load(string filename)
         {
             this.loading = true;
-            // DTDs are ignored and no resolver is set, so no external content is fetched while
-            // reading.
-            using (XmlTextReader xmlTextReader = new XmlTextReader(filename))
+            try
             {
-                xmlTextReader.DtdProcessing = DtdProcessing.Ignore;
-                xmlTextReader.XmlResolver = null;
-                // Whitespace nodes are skipped so the Name and NodeType checks land on the next
-                // element directly.
-                xmlTextReader.WhitespaceHandling = WhitespaceHandling.None;
-                xmlTextReader.ReadToFollowing("OutputMessages");
-                if (!xmlTextReader.IsEmptyElement)
+                // DTDs are ignored and no resolver is set, so no external content is fetched while
+                // reading.
+                using (XmlTextReader xmlTextReader = new XmlTextReader(filename))
                 {
-                    xmlTextReader.ReadStartElement("OutputMessages");
-                    // Each OutputMessage must contain Message followed by Type in that order. An
-                    // unknown Type name makes Enum.Parse throw.
-                    while (xmlTextReader.Name == "OutputMessage" && xmlTextReader.NodeType == XmlNodeType.Element)
+                    xmlTextReader.DtdProcessing = DtdProcessing.Ignore;
+                    xmlTextReader.XmlResolver = null;
+                    // Whitespace nodes are skipped so the Name and NodeType checks land on the next
+                    // element directly.
+                    xmlTextReader.WhitespaceHandling = WhitespaceHandling.None;
+                    xmlTextReader.ReadToFollowing("OutputMessages");
+                    if (!xmlTextReader.IsEmptyElement)
                     {
-                        xmlTextReader.ReadStartElement("OutputMessage");
-                        string first = xmlTextReader.ReadElementString("Message");
-                        OutputMessageType second = (OutputMessageType)Enum.Parse(typeof(OutputMessageType), xmlTextReader.ReadElementString("Type"));
+                        xmlTextReader.ReadStartElement("OutputMessages");
+                        // Each OutputMessage must contain Message followed by Type in that order. An
+                        // unknown Type name makes Enum.Parse throw.
+                        while (xmlTextReader.Name == "OutputMessage" && xmlTextReader.NodeType == XmlNodeType.Element)
+                        {
+                            xmlTextReader.ReadStartElement("OutputMessage");
+                            string first = xmlTextReader.ReadElementString("Message");
+                            OutputMessageType second = (OutputMessageType)Enum.Parse(typeof(OutputMessageType), xmlTextReader.ReadElementString("Type"));
+                            xmlTextReader.ReadEndElement();
+                            // Loaded messages go through the queue and appear on a later timer tick,
+                            // after loading is set back to false.
+                            this.messagesToAdd.Enqueue(new Pair<string, OutputMessageType>(first, second));
+                        }
                         xmlTextReader.ReadEndElement();
-                        // Loaded messages go through the queue and appear on a later timer tick,
-                        // after loading is set back to false.
-                        this.messagesToAdd.Enqueue(new Pair<string, OutputMessageType>(first, second));
                     }
-                    xmlTextReader.ReadEndElement();
-                }
-                else
-                {
-                    // An empty <OutputMessages/> element has no end tag to read, so the reader
-                    // only steps past it.
-                    xmlTextReader.Read();
+                    else
+                    {
+                        // An empty <OutputMessages/> element has no end tag to read, so the reader
+                        // only steps past it.
+                        xmlTextReader.Read();
+                    }
                 }
             }
-            this.loading = false;
+            finally
+            {
+                this.loading = false;
+            }
         }
 
         public void Save(string filename)
