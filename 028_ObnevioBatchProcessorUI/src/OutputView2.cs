@@ -663,6 +663,8 @@ namespace Obnevio.BatchProcessor.UI
         public void Load(string filename)
         {
             loading = true;
+            try
+            {
             using (XmlTextReader reader = new XmlTextReader(filename))
             {
                 reader.DtdProcessing = DtdProcessing.Prohibit;
@@ -694,8 +696,11 @@ namespace Obnevio.BatchProcessor.UI
                 else
                     reader.Read();
             }
-
-            loading = false;
+            }
+            finally
+            {
+                loading = false;
+            }
         }
 
         public void Save(string filename)
@@ -708,12 +713,15 @@ namespace Obnevio.BatchProcessor.UI
                 xmlWriter.WriteStartElement("OutputMessages");
                 // messages and messageTypes are filled in parallel, so index i gives a message and
                 // its type.
-                for (int i = 0; i < messages.Count; i++)
+                lock (writer)
                 {
-                    xmlWriter.WriteStartElement("OutputMessage");
-                    xmlWriter.WriteElementString("Message", messages[i]);
-                    xmlWriter.WriteElementString("Type", messageTypes[i].ToString());
-                    xmlWriter.WriteEndElement();
+                    for (int i = 0; i < messages.Count; i++)
+                    {
+                        xmlWriter.WriteStartElement("OutputMessage");
+                        xmlWriter.WriteElementString("Message", messages[i]);
+                        xmlWriter.WriteElementString("Type", messageTypes[i].ToString());
+                        xmlWriter.WriteEndElement();
+                    }
                 }
                 xmlWriter.WriteEndElement();
                 xmlWriter.WriteEndDocument();
@@ -743,9 +751,12 @@ namespace Obnevio.BatchProcessor.UI
             base.Clear();
             // Stored messages, their types and the writer content are cleared together so saving
             // and rendering stay consistent with the view.
-            messages.Clear();
-            messageTypes.Clear();
-            writer.Clear();
+            lock (writer)
+            {
+                messages.Clear();
+                messageTypes.Clear();
+                writer.Clear();
+            }
             this.Select(0, 0);
             UpdateRTF();
         }
@@ -1071,10 +1082,13 @@ namespace Obnevio.BatchProcessor.UI
 
                     // Adding to the writer happens on the timer thread; only the RTF refresh is
                     // marshalled to the UI thread below.
-                    for (int i = 0; i < messagePairs.Length; i++)
+                    lock (writer)
                     {
-                        Pair<string, OutputMessageType> messagePair = messagePairs[i];
-                        AddMessageAndType(messagePair.First, messagePair.Second);
+                        for (int i = 0; i < messagePairs.Length; i++)
+                        {
+                            Pair<string, OutputMessageType> messagePair = messagePairs[i];
+                            AddMessageAndType(messagePair.First, messagePair.Second);
+                        }
                     }
 
                     // Invoke needs a window handle; before one exists the messages stay in the
@@ -1145,7 +1159,12 @@ namespace Obnevio.BatchProcessor.UI
                 // end.
                 int start = this.SelectionStart;
                 int length = this.SelectionLength;
-                SetRTF(writer.Rtf);
+                string rtf;
+                lock (writer)
+                {
+                    rtf = writer.Rtf;
+                }
+                SetRTF(rtf);
 
                 if (scrollToEndWhenUpdating)
                 {
