@@ -763,23 +763,23 @@ namespace Obnevio.BatchProcessor.UI
             List<VirtualTextDisplay.Message> newMessages = new List<VirtualTextDisplay.Message>();
             foreach (OutputMessage message in messages)
             {
-                // Unlike AddMessage, this batch path skips the right-to-left check and adds
-                // messages without the Copyable or WhitespaceAfter state and without the
-                // OutputMessage tag. Messages from here therefore cannot be matched by Select or
-                // activated for navigation.
+                // Unlike AddMessage, this batch path skips the right-to-left check.
+                VirtualTextDisplay.MessageState messageState = VirtualTextDisplay.MessageState.Copyable | VirtualTextDisplay.MessageState.WhitespaceAfter;
                 List<VirtualTextDisplay.Phrase> processNamesAndTokensPhrases = this.GetProcessNamesAndTokensPhrases(message.Message);
 
                 if (processNamesAndTokensPhrases.Count > 0)
                 {
                     VirtualTextDisplay.PhrasedMessage phrasedMessage = new VirtualTextDisplay.PhrasedMessage(
                                     message.Message,
-                                    (byte)message.Type);
+                                    (byte)message.Type,
+                                    messageState,
+                                    message);
                     phrasedMessage.AddPhrases(processNamesAndTokensPhrases);
                     newMessages.Add(phrasedMessage);
                 }
                 else
                 {
-                    newMessages.Add(new VirtualTextDisplay.Message(message.Message, (byte)message.Type));
+                    newMessages.Add(new VirtualTextDisplay.Message(message.Message, (byte)message.Type, messageState, message));
                 }
             }
 
@@ -1731,16 +1731,17 @@ namespace Obnevio.BatchProcessor.UI
                     case "ChangeFont":
                         using (FontDialog fontDialog = new FontDialog())
                         {
-                            // The dialog starts from and writes back the control's own Font, while
-                            // ResetFont and OnFontCustomized use uxDisplay.Font. The font saved
-                            // here is the display's font, whether or not it picked up the new one.
-                            fontDialog.Font = this.Font;
+                            // The dialog starts from uxDisplay.Font, the font that ResetFont and
+                            // OnFontCustomized use. The display then takes the control's Font
+                            // again, so the font the settings give the control reaches it too.
+                            fontDialog.Font = this.uxDisplay.Font;
                             fontDialog.ShowColor = false;
                             fontDialog.AllowScriptChange = false;
                             fontDialog.ShowEffects = false;
 
                             if (fontDialog.ShowDialog(this) == DialogResult.OK)
                             {
+                                this.uxDisplay.Font = null;
                                 this.Font = fontDialog.Font;
                                 OnFontCustomized();
                             }
