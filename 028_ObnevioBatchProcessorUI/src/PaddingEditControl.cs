@@ -96,9 +96,9 @@ namespace Obnevio.BatchProcessor.UI
             }
             set
             {
-                // The fields are written only when their current padding differs from the stored
-                // Value.
-                if (this.Padding != (Padding)this.Value)
+                // The fields are written only when their current padding differs from the new
+                // value.
+                if (this.Padding != value)
                 {
                     nudLeft.Value = value.Left;
                     nudTop.Value = value.Top;
