@@ -72,7 +72,6 @@ namespace Obnevio.BatchProcessor.UI
                 }
                 else
                 {
-                    this.rbPages.Checked = true;
                     if (PageRangeEditControl.BLANKPAGERANGE == pageRange)
                     {
                         this.uxPageRange.Text = string.Empty;
@@ -81,6 +80,7 @@ namespace Obnevio.BatchProcessor.UI
                     {
                         this.uxPageRange.Text = pageRange;
                     }
+                    this.rbPages.Checked = true;
                 }
             }
         }
@@ -200,8 +200,8 @@ namespace Obnevio.BatchProcessor.UI
         /// <returns>True if the page range is a valid range</returns>
 		public bool ValidatePageRange()
 		{
-            // An empty box counts as valid without asking the COM object.
-            if (!string.IsNullOrEmpty(this.uxPageRange.Text))
+            // "All pages" or an empty box counts as valid without asking the COM object.
+            if (!this.rbAllPages.Checked && !string.IsNullOrEmpty(this.uxPageRange.Text))
             {
                 try
                 {
