@@ -89,9 +89,9 @@ namespace Obnevio.BatchProcessor.UI
             }
             set 
             {
-                // Only a null assignment removes the old root from the control. A non-null value
-                // is added as another top-level item.
-                if (value == null && this.rootItem != null)
+                // Any previous root is removed from the control before a non-null value is added
+                // as the top-level item.
+                if (this.rootItem != null)
                     this.axSessionTree1.DeleteItem(this.rootItem.Key);
                 this.rootItem = value;
                 if (this.rootItem != null)
