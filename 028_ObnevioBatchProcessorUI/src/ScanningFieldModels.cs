@@ -104,9 +104,9 @@ namespace Obnevio.BatchProcessor.UI
         {
             FieldModel fieldModel = new FieldModel();
 
-            // Add throws ArgumentException for a display name already present, including one
-            // stored by an earlier call on this instance, since the dictionary is never cleared.
-            fieldNamePairs.Add(fieldProp.DisplayName, fieldProp.Name);
+            // A display name already present, including one stored by an earlier call on this
+            // instance, is overwritten, since the dictionary is never cleared.
+            fieldNamePairs[fieldProp.DisplayName] = fieldProp.Name;
 
             fieldModel.FieldName = fieldProp.DisplayName;
             fieldModel.FieldType = ConvertToFieldType(fieldProp.Type);
