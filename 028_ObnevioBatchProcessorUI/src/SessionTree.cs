@@ -43,9 +43,10 @@ namespace Obnevio.BatchProcessor.UI
 
         private void BuildTree()
         {
+            Nodes.Clear();
+            _keyMapping.Clear();
             if (_rootItem == null)
             {
-                Nodes.Clear();
                 return;
             }
             TreeNode node = BuildItem(_rootItem, null);
@@ -138,7 +139,7 @@ namespace Obnevio.BatchProcessor.UI
                                 // When node is null (hidden item with no parent), the sub node
                                 // goes to the tree's top-level Nodes instead.
                                 subNode = BuildItem(property, node);
-                                if (subNode != null)
+                                if (subNode != null && subNode != node)
                                 {
                                     if (node != null)
                                     {
@@ -185,7 +186,7 @@ namespace Obnevio.BatchProcessor.UI
                             if (subItem != null)
                             {
                                 TreeNode subNode = BuildItem(subItem, node);
-                                if (subNode != null)
+                                if (subNode != null && subNode != node)
                                 {
                                     if (node != null)
                                     {
@@ -201,7 +202,7 @@ namespace Obnevio.BatchProcessor.UI
                                     designer.ChildAdded(node as Obnevio.BatchProcessor.ComponentModel.Design.ITreeNode, subNode as Obnevio.BatchProcessor.ComponentModel.Design.ITreeNode);
                                 }
                                 Type subType = subItem.GetType();
-                                if (compositeItemType.IsAssignableFrom(subType))
+                                if (subNode != null && compositeItemType.IsAssignableFrom(subType))
                                 {
                                     ICompositeTreeItem compositeItem = subItem as ICompositeTreeItem;
                                     ITreeNodeDesigner compositeNodeDesigner = BPItemDesigner.CreateItemDesigner(compositeItem);
@@ -321,6 +322,19 @@ namespace Obnevio.BatchProcessor.UI
             _keyMapping.Remove(item.Key);
         }
 
+        private void CleanupDescendants(TreeNode node)
+        {
+            foreach (TreeNode child in node.Nodes)
+            {
+                CleanupDescendants(child);
+                ISessionItem childItem = child.Tag as ISessionItem;
+                if (childItem != null)
+                {
+                    CleanupItem(child, childItem);
+                }
+            }
+        }
+
         #endregion Private/Internal Methods
 
         #region Public Methods
@@ -354,8 +368,8 @@ namespace Obnevio.BatchProcessor.UI
             get { return _rootItem; }
             set
             {
-                // Setting the same root again does not rebuild; a changed root adds the new tree
-                // without clearing the previous nodes unless the root becomes null.
+                // Setting the same root again does not rebuild; a changed root clears the previous
+                // nodes before the new tree is built.
                 if (_rootItem != value)
                 {
                     _rootItem = value;
@@ -383,7 +397,7 @@ namespace Obnevio.BatchProcessor.UI
         {
             TreeNode node = _keyMapping[parent.Key];
             TreeNode child = BuildItem(item, node);
-            if (child != null)
+            if (child != null && child != node)
             {
                 this.SuspendLayout();
                 node.Nodes.Add(child);
@@ -410,6 +424,7 @@ namespace Obnevio.BatchProcessor.UI
                 this.SuspendLayout();
                 node.Remove();
                 this.ResumeLayout();
+                CleanupDescendants(node);
                 CleanupItem(node, item);
             }
             else
@@ -600,11 +615,14 @@ namespace Obnevio.BatchProcessor.UI
             if (_keyMapping.ContainsKey(item.Key))
             {
                 TreeNode node = _keyMapping[item.Key];
-                // Assumes a designer exists for every mapped item; a null designer here throws.
+                // Items without a designer keep their node as it was built.
                 BPItemDesigner designer = BPItemDesigner.CreateItemDesigner(item);
-                ITreeNodeDesigner nodeDesigner = designer;
-                nodeDesigner.UpdateNode(node as Obnevio.BatchProcessor.ComponentModel.Design.ITreeNode);
-                ProcessNodeImage(designer, node, designer.IsItemValid);
+                if (designer != null)
+                {
+                    ITreeNodeDesigner nodeDesigner = designer;
+                    nodeDesigner.UpdateNode(node as Obnevio.BatchProcessor.ComponentModel.Design.ITreeNode);
+                    ProcessNodeImage(designer, node, designer.IsItemValid);
+                }
             }
         }
 
@@ -641,12 +659,19 @@ namespace Obnevio.BatchProcessor.UI
                 if (parentNode != null)
                 {
                     int index = oldNode.Index;
-                    // Built with a null parent, so a hidden new item returns null and the slot is
-                    // set to null.
-                    TreeNode newNode = BuildItem(newItem, null);
-                    // The old node is replaced without CleanupItem, so its key stays mapped to the
-                    // detached node.
-                    parentNode.Nodes[index] = newNode;
+                    // The old node's keys are released first so the new item may reuse them; a
+                    // hidden new item has no node of its own, so the old node is removed.
+                    CleanupDescendants(oldNode);
+                    CleanupItem(oldNode, item);
+                    TreeNode newNode = BuildItem(newItem, parentNode);
+                    if (newNode != null && newNode != parentNode)
+                    {
+                        parentNode.Nodes[index] = newNode;
+                    }
+                    else
+                    {
+                        parentNode.Nodes.RemoveAt(index);
+                    }
                     if (isSelected)
                     {
                         this.SelectedNode = newNode;
