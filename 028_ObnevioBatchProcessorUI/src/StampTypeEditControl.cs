@@ -72,8 +72,6 @@ namespace Obnevio.BatchProcessor.UI
             }
             set
             {
-                this.rbText.Checked = (value.Type == StampType.Text);
-                this.rbImage.Checked = (value.Type == StampType.Image);
                 this.textBox1.Text = value.Text;
                 this.textBox2.Text = value.ImageLocation;
                 // The text color has no editor here; the color of the value set is kept.
@@ -88,6 +86,8 @@ namespace Obnevio.BatchProcessor.UI
                     this.fontDialog1.Font.Dispose();
                 }
                 this.fontDialog1.Font = FontFromString(value.Font);
+                this.rbText.Checked = (value.Type == StampType.Text);
+                this.rbImage.Checked = (value.Type == StampType.Image);
             }
         }
 
@@ -258,7 +258,7 @@ namespace Obnevio.BatchProcessor.UI
                 // Fields are joined by "; " in the order FontFromString reads them. The size uses
                 // the current culture. Combined styles format as "Bold, Italic", which holds no ";
                 // " and which Enum.Parse reads back.
-                return string.Format("{0}; {1}; {2}", font.FontFamily, font.Size, font.Style);
+                return string.Format("{0}; {1}; {2}", font.FontFamily.Name, font.Size, font.Style);
             }
         }
 
