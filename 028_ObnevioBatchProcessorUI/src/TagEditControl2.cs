@@ -87,7 +87,7 @@ namespace Obnevio.BatchProcessor.UI
             // Adding to the new parent also moves the comment host away from any earlier parent.
             if (this.Parent != null)
                 this.Parent.Controls.Add(this.uxTokenControl);
-            else
+            else if (this.uxTokenControl.Parent != null)
                 this.uxTokenControl.Parent.Controls.Remove(this.uxTokenControl);
         }
 
