@@ -182,6 +182,7 @@ namespace Obnevio.BatchProcessor.UI
 
             // Iterates over a copy of the names, so the store can change while the controls are
             // being updated.
+            if (this.tags != null)
             foreach (string tagName in new List<string>(this.tags.TagValueStore.TagNames))
             {
                 // Controls are looked up by Name, which UpdateTags sets to the definition's
