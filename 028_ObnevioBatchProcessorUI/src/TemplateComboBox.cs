@@ -536,6 +536,8 @@ namespace Obnevio.BatchProcessor.UI
         {
             if (disposing)
             {
+                Obnevio.Project.BaseProject.ProjectDataCacheReset -= this.BaseProject_ProjectDataCacheReset;
+
                 if (components != null)
                 {
                     components.Dispose();
