@@ -2050,9 +2050,8 @@ namespace Obnevio.BatchProcessor.UI
                             SelectIndex(i, false, true, false, SelectEvents.Programatic);
                             selected = true;
                         }
-                        // This indexer throws KeyNotFoundException if a selection was saved for
-                        // the key but no focus was stored with it.
-                        if (selectionFocusByDocument[key] == items[i].ThumbnailKey)
+                        // A selection may be saved for the key without a focus stored with it.
+                        if (selectionFocusByDocument.ContainsKey(key) && selectionFocusByDocument[key] == items[i].ThumbnailKey)
                         {
                             // Set directly so no focus event fires during the restore.
                             this.selectionFocusIndex = i;
@@ -2609,16 +2608,27 @@ namespace Obnevio.BatchProcessor.UI
                                 break;
                             }
                         }
-                        int itemIndex = allThumbnails.IndexOf(item);
+                        int itemIndex;
+                        bool inLoadedRange;
+                        lock (queueLock)
+                        {
+                            itemIndex = allThumbnails.IndexOf(item);
+                            inLoadedRange = itemIndex >= loadedRange.First && itemIndex <= loadedRange.Second;
+                        }
                         // Only items in the loaded window are kept in memory. Items outside it get
                         // no thumbnail loaded here, but may still raise the event if displayed.
-                        if (itemIndex >= loadedRange.First && itemIndex <= loadedRange.Second)
+                        if (inLoadedRange)
                         {
                             Bitmap thumbnail = LoadThumbnail(item, thumbnailFiles);// get the filename it should have
-                            int loadedIndex = itemIndex - loadedRange.First;
-                            if (loadedIndex >= 0 && loadedIndex < loadedThumbnails.Count)
+                            lock (queueLock)
                             {
-                                loadedThumbnails[loadedIndex] = thumbnail;              // update the list of generated thumbnails
+                                itemIndex = allThumbnails.IndexOf(item);
+                                int loadedIndex = itemIndex - loadedRange.First;
+                                if (itemIndex >= loadedRange.First && itemIndex <= loadedRange.Second
+                                    && loadedIndex >= 0 && loadedIndex < loadedThumbnails.Count)
+                                {
+                                    loadedThumbnails[loadedIndex] = thumbnail;              // update the list of generated thumbnails
+                                }
                             }
                         }
                         // The event is raised only for displayed items, to cut down on repaints.
@@ -2940,6 +2950,7 @@ namespace Obnevio.BatchProcessor.UI
                 {
                     // The same range, or a call after shutdown, does nothing.
                     if (!displayedRange.Equals(value) && !disposed)
+                    lock (queueLock)
                     {
                         // Stops the timer thread from starting a new batch while the list is
                         // rebuilt.
@@ -3030,10 +3041,10 @@ namespace Obnevio.BatchProcessor.UI
                     thumbnailsToGenerate.Clear();
                     loadedThumbnails.Clear();
                     allThumbnails.Clear();
-                }
-                if (items != null)
-                {
-                    allThumbnails.AddRange(items);
+                    if (items != null)
+                    {
+                        allThumbnails.AddRange(items);
+                    }
                 }
             }
 
@@ -3053,9 +3064,9 @@ namespace Obnevio.BatchProcessor.UI
             {
                 // New pages are queued at once. They load only if inside the loaded window when
                 // processed.
-                allThumbnails.Add(item);
                 lock (queueLock)
                 {
+                    allThumbnails.Add(item);
                     thumbnailsToGenerate.Enqueue(10, item);
                 }
             }
