@@ -16,24 +16,31 @@ namespace Obnevio.WebAccess.ClientLib
         internal static readonly string DefaultOCRLanguage = "English";
 
         /// <summary>
-        /// Delete and retain share DeleteOnCheckin, "6" meaning delete and "7" retain. The setter
-        /// ignores its value, so assigning false still stores "6"; setting one mode overwrites the
-        /// other.
+        /// Delete and retain share DeleteOnCheckin, "6" meaning delete and "7" retain. Setting true
+        /// stores "6" and overwrites retain; setting false clears only the delete mode.
         /// </summary>
         public bool AlwaysDeleteOnCheckin
         {
             get { return DeleteOnCheckin == "6"; }
-            set { DeleteOnCheckin = "6"; }
+            set
+            {
+                if (value) DeleteOnCheckin = "6";
+                else if (DeleteOnCheckin == "6") DeleteOnCheckin = string.Empty;
+            }
         }
 
         /// <summary>
-        /// Same "6" code as AlwaysDeleteOnCheckin, stored in DeleteOnUndoCheckout; the assigned
-        /// value is ignored.
+        /// Same "6" code as AlwaysDeleteOnCheckin, stored in DeleteOnUndoCheckout; setting false
+        /// clears only the delete mode.
         /// </summary>
         public bool AlwaysDeleteOnUndoCheckOut
         {
             get { return DeleteOnUndoCheckout == "6"; }
-            set { DeleteOnUndoCheckout = "6"; }
+            set
+            {
+                if (value) DeleteOnUndoCheckout = "6";
+                else if (DeleteOnUndoCheckout == "6") DeleteOnUndoCheckout = string.Empty;
+            }
         }
 
         /// <summary>
