@@ -101,8 +101,9 @@ namespace Obnevio.WebAccess.ClientLib
                     }
                     else
                     {
+                        var newValues = value.ToList();
                         listValues.Clear();
-                        listValues.AddRange(value);
+                        listValues.AddRange(newValues);
                     }
                 }
             }
