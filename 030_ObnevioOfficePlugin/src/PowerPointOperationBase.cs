@@ -1237,7 +1237,7 @@ namespace Obnevio.OfficePlugin
             {
                 // Counts down from the last presentation. Failures are only traced, so disposal of
                 // the providers and the COM reference below always goes ahead.
-                for (int i = this.application.Presentations.Count - 1; i > 0; i--)
+                for (int i = this.application.Presentations.Count; i > 0; i--)
                 {
                     this.application.Presentations[i].Close();
                 }
