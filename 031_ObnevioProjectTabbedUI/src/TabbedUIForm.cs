@@ -1268,6 +1268,15 @@ namespace Obnevio.Project.TabbedUI
             // Get tag string from menu item
             string menuItemStr = (string)menuItem.Tag;
 
+            // Without a focused tool window the menu is a document's: Close closes the selected
+            // document, as the built-in menu does
+            if (wnd == null && menuItemStr != DockAssemblyInfo.Instance.Resources.GetString("Dock_MenuItem_CloseAllButThis"))
+            {
+                if (menuItemStr == DockAssemblyInfo.Instance.Resources.GetString("Dock_MenuItem_Close") && this.dockManager1.SelectedDocument != null)
+                    this.dockManager1.SelectedDocument.Close();
+                return;
+            }
+
             // Update AutoHide setting
             if (menuItemStr == DockAssemblyInfo.Instance.Resources.GetString("Dock_MenuItem_AutoHide"))
                 wnd.State = ActiproSoftware.UIStudio.Dock.ToolWindowState.AutoHide;
@@ -1774,6 +1783,9 @@ namespace Obnevio.Project.TabbedUI
                 catch (NullReferenceException)
                 {
                     // store the title for later (reread the other comment on delayLoadedTitles)
+
+                    if (this.delayLoadedTitles == null)
+                        this.delayLoadedTitles = new Dictionary<IBackendItem, string>();
 
                     if (this.delayLoadedTitles.ContainsKey(item))
                         this.delayLoadedTitles[item] = e.NewTitle;
