@@ -129,21 +129,26 @@ namespace Obnevio.OfficePlugin
 
                 //Turn off display alerts temporarily to surpress save prompts
                 application.DisplayAlerts = false;
-
-                oExcelWorkBook.SaveAs(oFilePath, fileFormat, missingValue, missingValue, missingValue,
-                    missingValue, XlSaveAsAccessMode.xlExclusive, missingValue, missingValue, missingValue, missingValue, true);
-
-                //Clear the saved flag regardless of MakeCopy setting.
-                DocumentSaveType docType = GetSupportedSaveTypes().Find(r =>
-                    String.Compare(r.Extension, saveAsExtension) == 0);
-                if ((docType != null) && (!docType.MakeCopy))
+                try
                 {
-                    // Only a save that is not a copy marks the workbook saved; a copy leaves the
-                    // flag as SaveAs set it.
-                    oExcelWorkBook.Saved = true;//Otherwise save will pop up a prompt
+                    oExcelWorkBook.SaveAs(oFilePath, fileFormat, missingValue, missingValue, missingValue,
+                        missingValue, XlSaveAsAccessMode.xlExclusive, missingValue, missingValue, missingValue, missingValue, true);
+
+                    //Clear the saved flag regardless of MakeCopy setting.
+                    DocumentSaveType docType = GetSupportedSaveTypes().Find(r =>
+                        String.Compare(r.Extension, saveAsExtension) == 0);
+                    if ((docType != null) && (!docType.MakeCopy))
+                    {
+                        // Only a save that is not a copy marks the workbook saved; a copy leaves the
+                        // flag as SaveAs set it.
+                        oExcelWorkBook.Saved = true;//Otherwise save will pop up a prompt
+                    }
                 }
-                //Re-enable the UI
-                application.DisplayAlerts = true;
+                finally
+                {
+                    //Re-enable the UI
+                    application.DisplayAlerts = true;
+                }
             }
             else
             {
