@@ -91,6 +91,7 @@ namespace Obnevio.Metadata.ComponentModel
         /// <param name="performListFieldValidation">Tells whether or not a warning should be raised if the value isn't in the lookup list for a lookup field.</param>
         public bool ValidateField(ObnevioField field, object[] value, List<FieldValidationError> errors, bool performListFieldValidation)
         {
+            int initialErrorCount = errors.Count;
             if (field.Type != ObnevioFieldType.WeblinkFieldType)
             {
                 object[] values = value;
@@ -120,6 +121,7 @@ namespace Obnevio.Metadata.ComponentModel
                 foreach (string strNextValue in values)
                 {
                     validationErrorIndex++;
+                    int valueErrorStart = errors.Count;
                     // Null elements and values holding tokens are skipped; tokens are resolved
                     // later, so their final value cannot be checked now.
                     if (strNextValue != null && !TokenParser.HasTokens(strNextValue))
@@ -300,7 +302,7 @@ namespace Obnevio.Metadata.ComponentModel
                                 }
 
                                 // Validate numeric masking
-                                if (errors.Count == 0 && !string.IsNullOrEmpty(field.Regex) && FieldValidator != null && !FieldValidator.ValidateMaskedNumber(field.Regex, strNextValue))
+                                if (errors.Count == valueErrorStart && !string.IsNullOrEmpty(field.Regex) && FieldValidator != null && !FieldValidator.ValidateMaskedNumber(field.Regex, strNextValue))
                                 {
                                     FieldValidationError fve = new FieldValidationError();
                                     fve.Field = field.Name;
@@ -443,7 +445,7 @@ namespace Obnevio.Metadata.ComponentModel
                                     }
 
                                     // Validate numeric masking
-                                    if (errors.Count == 0 && !string.IsNullOrEmpty(field.Regex) && FieldValidator != null && !FieldValidator.ValidateMaskedNumber(field.Regex, strNextValue))
+                                    if (errors.Count == valueErrorStart && !string.IsNullOrEmpty(field.Regex) && FieldValidator != null && !FieldValidator.ValidateMaskedNumber(field.Regex, strNextValue))
                                     {
                                         FieldValidationError fve = new FieldValidationError();
                                         fve.Field = field.Name;
@@ -465,7 +467,7 @@ namespace Obnevio.Metadata.ComponentModel
                 }
             }
 
-            return (errors.Count == 0);
+            return (errors.Count == initialErrorCount);
         }
     }
 }
