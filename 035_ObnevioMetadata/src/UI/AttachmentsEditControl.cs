@@ -252,11 +252,22 @@ namespace Obnevio.Metadata.UI
         }
 
         /// <summary>
-        /// load value for the first time
+        /// load value into the controls
         /// </summary>
         public override void LoadValue()
         {
-            // Runs once. A later Value change does not rebuild the grid or reload the options.
+            // A later Value change clears the grid and options and loads them again.
+            if (loaded)
+            {
+                this.uxAttachments.CellContentClick -= new DataGridViewCellEventHandler(this.uxAttachments_CellContentClick);
+                this.uxAttachments.CellValueChanged -= new DataGridViewCellEventHandler(this.uxAttachments_CellValueChanged);
+                this.uxMsgToAttValue.SelectedIndexChanged -= new EventHandler(this.uxMsgToAtt_SelectedIndexChanged);
+                this.uxApplySettings.CheckedChanged -= new EventHandler(this.uxApplySettings_CheckedChanged);
+                this.uxShouldLink.CheckedChanged -= new EventHandler(this.uxShouldLink_CheckedChanged);
+                uxAttachments.Rows.Clear();
+                uxMsgToAttValue.Items.Clear();
+                loaded = false;
+            }
             if (!loaded)
             {
                 bool enableSaveSeparatedMode = false;
