@@ -11,7 +11,7 @@ namespace Obnevio.Metadata.UI
     {
         /// <summary>
         /// One hidden label, shared by all instances, measures the text. Each measurement sets its
-        /// Width and Text first, so nothing carries over between controls.
+        /// Font, Width and Text first, so nothing carries over between controls.
         /// </summary>
         private static AutoSizingLabel autoSizingLabel1 = new AutoSizingLabel();
 
@@ -63,6 +63,7 @@ namespace Obnevio.Metadata.UI
 
         private void UpdateSize()
         {
+            autoSizingLabel1.Font = this.Font;
             autoSizingLabel1.Width = this.Width - this.indent.Horizontal;
             autoSizingLabel1.Text = this.Text;
             this.Height = autoSizingLabel1.Height + this.indent.Vertical;
@@ -79,6 +80,17 @@ namespace Obnevio.Metadata.UI
         protected override void OnTextChanged(EventArgs e)
         {
             base.OnTextChanged(e);
+
+            this.UpdateSize();
+        }
+
+        /// <summary>
+        /// Raises the <see cref="Control.FontChanged"/> event.
+        /// </summary>
+        /// <param name="e">An <see cref="EventArgs"/> that contains the event data.</param>
+        protected override void OnFontChanged(EventArgs e)
+        {
+            base.OnFontChanged(e);
 
             this.UpdateSize();
         }
@@ -133,6 +145,7 @@ namespace Obnevio.Metadata.UI
         public int GetHeight(int width)
         {
             // Measures without resizing this control, using the same formula as UpdateSize.
+            autoSizingLabel1.Font = this.Font;
             autoSizingLabel1.Width = width - this.indent.Horizontal;
             autoSizingLabel1.Text = this.Text;
             return autoSizingLabel1.Height + this.indent.Vertical;
