@@ -51,7 +51,7 @@ namespace Obnevio.Metadata.UI
         [DisplayName("Show Token List")]
         [Category("Tokens")]
         [Description("Show the token list.")]
-        [DefaultValue(false)]
+        [DefaultValue(true)]
         public bool ShowTokenList
         {
             get
