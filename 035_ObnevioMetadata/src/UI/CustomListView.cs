@@ -200,12 +200,12 @@ namespace Obnevio.Metadata.UI
                         {
                             var column = this.Columns[order[i]];
                             columnLeftBound += column.Width;
-                            columnIndex = i;
+                            columnIndex = order[i];
                         }
                         else
                             break;
                     }
-                    // Position 0 counts as the item itself, so a hit there returns null and no
+                    // Column 0 counts as the item itself, so a hit there returns null and no
                     // click is raised.
                     if(columnIndex > 0)
                     {
