@@ -186,7 +186,10 @@ namespace Obnevio.Metadata.UI
             // Row 0 is added and then copied, giving maxSize / 16 rows, so 32 gives 2.
             int numRows = maxSize / 16;
             dataGridView1.Rows.Add();
-            dataGridView1.Rows.AddCopies(0, numRows - 1);
+            if (numRows > 1)
+            {
+                dataGridView1.Rows.AddCopies(0, numRows - 1);
+            }
 
             for (int i = 0; i < numRows; i++)
             {
