@@ -119,8 +119,18 @@ namespace Obnevio.Metadata.UI
 
         public override void LoadValue()
         {
-            // Only the first call fills the controls. Later calls, including the one from
-            // OnValueChanged, change nothing.
+            // Each call fills the controls from the current Value. Handlers from an earlier
+            // load are detached first, so refilling does not write back to the distribution.
+            if (loaded)
+            {
+                this.uxMsgToAttValue.SelectedIndexChanged -= this.uxMsgToAtt_SelectedIndexChanged;
+                this.uxFileDistributionList.CheckedChanged -= this.uxFileDistributionList_CheckedChanged;
+                this.uxShouldLink.CheckedChanged -= this.uxShouldLink_CheckedChanged;
+                uxMsgToAttValue.Items.Clear();
+                uxAttToMsgValue.Text = string.Empty;
+                loaded = false;
+            }
+
             if (!loaded)
             {
                 foreach (ObnevioLinkType linkType in Distribution.LinkTypes)
@@ -144,8 +154,7 @@ namespace Obnevio.Metadata.UI
 
                 // LinkToMessage is only shown when filing is on; otherwise the box stays
                 // unchecked.
-                if (this.uxShouldLink.Enabled)
-                    this.uxShouldLink.Checked = Distribution.LinkToMessage;
+                this.uxShouldLink.Checked = this.uxShouldLink.Enabled && Distribution.LinkToMessage;
 
                 this.uxMsgToAttValue.Enabled = this.uxShouldLink.Checked;
 
