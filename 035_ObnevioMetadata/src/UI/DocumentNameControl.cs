@@ -287,10 +287,7 @@ namespace Obnevio.Metadata.UI
 			base.OnMouseMove(e);
 			bool flag = this.insideValidationButton;
 			Rectangle validationButtonBounds = this.GetValidationButtonBounds();
-			if (validationButtonBounds.Contains(e.Location))
-			{
-				this.insideValidationButton = true;
-			}
+			this.insideValidationButton = validationButtonBounds.Contains(e.Location);
 			if (flag != this.insideValidationButton)
 			{
 				base.Invalidate(validationButtonBounds);
