@@ -266,6 +266,7 @@ namespace Obnevio.Metadata.UI.EditPanel
                 {
                     this.HeightChanged(this, new ChangedEventArgs<int>(this.oldSize.Height, base.Size.Height));
                 }
+                this.oldSize = base.Size;
             }
             base.OnSizeChanged(e);
         }
