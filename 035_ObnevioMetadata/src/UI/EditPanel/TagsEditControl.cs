@@ -240,9 +240,9 @@ namespace Obnevio.Metadata.UI.EditPanel
 
         ObnevioTag tag = row.Tag as ObnevioTag;
         // Editing a comment ticks the row. With the handler detached, the select branch does not
-        // run, so TagValue takes the cell text as it is.
+        // run, so TagValue takes the cell text, or an empty string when the cell is cleared.
         row.Cells[SelectIndex].Value = true;
-        tag.TagValue = row.Cells[TagValueIndex].Value as string;
+        tag.TagValue = (row.Cells[TagValueIndex].Value as string) ?? string.Empty;
         // then add it back when we are done
         this.uxTags.CellValueChanged += uxTags_CellValueChanged;
       }
@@ -266,7 +266,7 @@ namespace Obnevio.Metadata.UI.EditPanel
 
       // The category title shows the tag count. Rows are built only on the first successful load,
       // so later Value changes update only this title.
-      if (Tags.Count > 0)
+      if (Tags != null && Tags.Count > 0)
       {
         this.Category = string.Format(Metadata.UI.Properties.Resources.Category_Tags_UpdateFormat, this.Tags.Count);
       }
@@ -339,7 +339,7 @@ namespace Obnevio.Metadata.UI.EditPanel
           // cells are greyed.
           selectCell.Enabled = !readOnly;
           // Ticked state depends on the current Value containing an equal ObnevioTag.
-          selectCell.Value = this.Tags.Contains(linkedTag);
+          selectCell.Value = this.Tags != null && this.Tags.Contains(linkedTag);
 
           DataGridViewTextAndImageCell tagNameCell = new DataGridViewTextAndImageCell();
           row.Cells.Add(tagNameCell);
