@@ -247,9 +247,12 @@ namespace Obnevio.Metadata.UI
                 string imageKey = this.GetImageKeyFromEntry(entryData.EntryItem);
                 ListViewItem item = new ListViewItem(subItems.ToArray(), imageKey);
                 item.Tag = entryData;
-                // Setting Text replaces the text of the first sub-item. The first visible column
-                // therefore always shows the "N" value, whatever code the layout lists first.
-                item.Text = entryData.GetValueByColumn("N");
+                // Setting Text replaces the text of the first sub-item, so the "N" value is only
+                // used as the item text when no column supplied a first sub-item.
+                if (subItems.Count == 0)
+                {
+                    item.Text = entryData.GetValueByColumn("N");
+                }
                 item.ToolTipText = toolTipText;
                 items.Add(item);
             }
