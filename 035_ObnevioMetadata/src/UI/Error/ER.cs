@@ -422,7 +422,7 @@ namespace Obnevio.Metadata.UI.Error
 
         internal static Exception NewObjectDisposedException(string objectName)
         {
-            return new IndexOutOfRangeException(FormatErrorMessage((int)ErrorType.ObjectDisposed, ObjectDisposed, objectName));
+            return new ObjectDisposedException(objectName, FormatErrorMessage((int)ErrorType.ObjectDisposed, ObjectDisposed, objectName));
         }
 
         internal static Exception NewIndexOutOfRangeException(object index)
