@@ -104,9 +104,9 @@ namespace Obnevio.Metadata.UI
         /// <returns>True if the key was processed; otherwise, false.</returns>
         protected override bool ProcessDialogKey(Keys keyData)
         {
-            // Space fires the first link's click, and returning true keeps the key from being
-            // handled again.
-            if (this.spaceClicksLink && keyData == Keys.Space)
+            // Space fires the first link's click when that link exists and is enabled, and
+            // returning true keeps the key from being handled again.
+            if (this.spaceClicksLink && keyData == Keys.Space && this.Links.Count > 0 && this.Links[0].Enabled)
             {
                 this.OnLinkClicked(new LinkLabelLinkClickedEventArgs(this.Links[0]));
                 return true;
