@@ -126,6 +126,12 @@ namespace Obnevio.Metadata.UI
             set
             {
                 image = value;
+                if (AutoSize)
+                {
+                    Size savedSize = size;
+                    UpdateSize();
+                    size = savedSize;
+                }
                 Invalidate();
             }
         }
