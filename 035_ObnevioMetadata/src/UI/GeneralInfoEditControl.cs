@@ -208,6 +208,10 @@ namespace Obnevio.Metadata.UI
         /// <param name="e">The event data.</param>
         private void uxFolderPath_LostFocus(object sender, EventArgs e)
         {
+            if (this.GeneralService == null)
+            {
+                return;
+            }
             // This does the same as the browse path, but uses the typed text, trimmed.
             var newGeneral = new ObnevioGeneral(this.GeneralService.UpdateGeneralFromParentEntryFullPath(this.uxFolderValue.Text.Trim()));
             if (newGeneral.ParentEntryChanged)
@@ -389,7 +393,10 @@ namespace Obnevio.Metadata.UI
                             selectedIndex = this.uxVolumeValue.Items.Count - 1;
                         }
                     }
-                    this.uxVolumeValue.SelectedIndex = selectedIndex;
+                    if (this.uxVolumeValue.Items.Count > 0)
+                    {
+                        this.uxVolumeValue.SelectedIndex = selectedIndex;
+                    }
                 }
 
                 if (uxClassificationValue.Visible)
