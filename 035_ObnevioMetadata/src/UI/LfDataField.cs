@@ -120,7 +120,7 @@ namespace Obnevio.Metadata.UI
             {
                 // The field value is the Base64 text of the bytes; an empty array gives an empty
                 // string.
-                return Convert.ToBase64String(this.Data);
+                return this.Data == null ? string.Empty : Convert.ToBase64String(this.Data);
             }
             set
             {
