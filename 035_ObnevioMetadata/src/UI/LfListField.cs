@@ -795,6 +795,7 @@ namespace Obnevio.Metadata.UI
             this.Items.Clear();
             if (this.maxListCount >= items.Count())
             {
+                this.cacheModel = false;
                 foreach (string item in items)
                 {
                     this.Items.Add(item);
