@@ -524,7 +524,7 @@ namespace Obnevio.Metadata.UI
 				}
 				// A literal space in the mask is stepped over unless a space itself is being
 				// typed.
-				if (vMask[nBegin] == ' ' && text[0] != ' ')
+				if (vMask[nBegin] == ' ' && text.Length > 0 && text[0] != ' ')
 				{
 					nBegin++;
 				}
@@ -565,7 +565,7 @@ namespace Obnevio.Metadata.UI
 								nBegin = j;
 								break;
 							}
-							if (flag ^ (vMask[nBegin] <= 65536))
+							if (flag ^ (vMask[j] <= 65536))
 							{
 								return nBegin;
 							}
@@ -691,7 +691,7 @@ namespace Obnevio.Metadata.UI
 				}
 				// Unparsable date text is returned as it is, and the stored value keeps the last
 				// real date.
-				this.m_storedvalue = actualDateFieldValue;
+				this.m_storedvalue = actualDateFieldValue ?? string.Empty;
 				return text2;
 			}
 			this.m_storedvalue = this.InsertString(text2, ref nPos);
@@ -789,7 +789,7 @@ namespace Obnevio.Metadata.UI
 			for (int i = 0; i < text2.Length; i++)
 			{
 				string text3 = text2.Substring(i, 1);
-				nPos = LfMaskedField.FormatString(ref text, ref text3, nPos, nPos + 1, this.m_Mask, list, DeleteCommand.None, allowWildcards);
+				nPos = LfMaskedField.FormatString(ref text, ref text3, nPos, text.Length - nPos - 1, this.m_Mask, list, DeleteCommand.None, allowWildcards);
 			}
 			return text;
 		}
@@ -994,7 +994,10 @@ namespace Obnevio.Metadata.UI
 				{
 					// Ctrl+X and Ctrl+Delete copy the selection and then clear it as a forward
 					// delete.
-					Clipboard.SetText(selectedText);
+					if (!string.IsNullOrEmpty(selectedText))
+					{
+						Clipboard.SetText(selectedText);
+					}
 					text2 = string.Empty;
 					delCommand = DeleteCommand.Forward;
 				}
