@@ -30,7 +30,7 @@ namespace Obnevio.Metadata.UI
         {
             get
             {
-                // Resolved from Context on first use and then kept. Context must be set before
+                // Resolved from Context on first use and kept until Context changes. Context must be set before
                 // anything reads this property.
                 if (signatureService == null)
                 {
@@ -88,6 +88,7 @@ namespace Obnevio.Metadata.UI
                 if (context != value)
                 {
                     this.context = value;
+                    this.signatureService = null;
                 }
             }
         }
