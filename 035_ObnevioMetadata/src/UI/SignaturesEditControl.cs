@@ -439,13 +439,14 @@ namespace Obnevio.Metadata.UI
             }
             // Starting removal needs the delete operation allowed, at least one removable
             // signature, and a non-empty list.
-            uxStartRemove.Enabled = SignatureService.IsOperationEnabled(SignatureOperation.Delete) && 
+            IDigitalSignatureService service = SignatureService;
+            uxStartRemove.Enabled = service != null && service.IsOperationEnabled(SignatureOperation.Delete) && 
                 uxSignaturesValue.AnyRemovable && uxSignaturesValue.SignatureCount > 0;
-            uxValidate.Enabled = SignatureService.IsOperationEnabled(SignatureOperation.Validate) && 
+            uxValidate.Enabled = service != null && service.IsOperationEnabled(SignatureOperation.Validate) && 
                 uxSignaturesValue.SignatureCount > 0;
-            uxValidateVersion.Enabled = SignatureService.IsOperationEnabled(SignatureOperation.Validate) &&
+            uxValidateVersion.Enabled = service != null && service.IsOperationEnabled(SignatureOperation.Validate) &&
                 uxSignaturesValue.SignatureCount > 0;
-            uxSign.Enabled = SignatureService.IsOperationEnabled(SignatureOperation.Sign);
+            uxSign.Enabled = service != null && service.IsOperationEnabled(SignatureOperation.Sign);
 
             // The panel heading carries the signature count. With none, it reverts to the plain
             // category text.
