@@ -286,7 +286,15 @@ namespace Obnevio.Metadata.UI.Utility
             }
 
             IconsUtil.SHGetFileInfo(extension, (uint)IconsUtil.FileAttributes.Temporary, out shinfo, (uint)cbFileInfo, (uint)flags);
-            return Icon.FromHandle(shinfo.hIcon);
+            try
+            {
+                return (Icon)Icon.FromHandle(shinfo.hIcon).Clone();
+            }
+            finally
+            {
+                if (shinfo.hIcon != IntPtr.Zero)
+                    DestroyIcon(shinfo.hIcon);
+            }
         }
 
         private static void ColorToHSV(Color color, out double hue, out double saturation, out double value)
@@ -388,8 +396,20 @@ namespace Obnevio.Metadata.UI.Utility
         /// <returns>The original icon with overlay image drawn on top of it.</returns>
         public static Icon GetOverlayIcon(Image originalIcon, Image overlay, bool isLarge, bool isLeft)
         {
-            return Icon.FromHandle(InnerDrawOverlayIcon(
-                originalIcon, overlay, isLarge, isLeft).GetHicon());
+            using (Bitmap bitmap = InnerDrawOverlayIcon(originalIcon, overlay, isLarge, isLeft))
+            {
+                IntPtr hIcon = bitmap.GetHicon();
+                try
+                {
+                    return (Icon)Icon.FromHandle(hIcon).Clone();
+                }
+                finally
+                {
+                    // Only Windows makes a user32 icon here; Mono's GetHicon hands out no such handle.
+                    if (Environment.OSVersion.Platform == PlatformID.Win32NT)
+                        DestroyIcon(hIcon);
+                }
+            }
         }
 
         /// <summary>
