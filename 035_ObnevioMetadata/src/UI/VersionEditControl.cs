@@ -238,7 +238,7 @@ namespace Obnevio.Metadata.UI
             ObnevioVersion ver = Version;
             if (ver == null)
                 return;
-            if (versionControlled != ver.VersionControlled)
+            if (versionControlled && !ver.VersionControlled)
             {
                 // only replaces the value if version control has been enabled
                 // never disable version control
