@@ -371,6 +371,7 @@ namespace Obnevio.Metadata.UI
     /// <returns></returns>
     private int CompareVersion(ObnevioVersionInfo x, ObnevioVersionInfo y)
     {
+      if (x == null || y == null) return (x == null ? 0 : 1) - (y == null ? 0 : 1);
       int result = 0;
 
       if (this.sortColumn == this.colVersion)
@@ -447,7 +448,7 @@ namespace Obnevio.Metadata.UI
           this.uxChangesValue.Text = verInfo.GetChangesString();
         }
 
-        if (verInfo.HasSignatures())
+        if (verInfo.HasSignatures() && this.VersionService != null)
         {
           // Signatures are fetched from the service only when the version reports having any;
           // otherwise the no-value text is shown.
@@ -1126,6 +1127,7 @@ namespace Obnevio.Metadata.UI
     private void uxVersionHistory_DoubleClick(object sender, EventArgs e)
     {
       // A double-click runs the service's default command on the current selection.
+      if (this.VersionService == null) return;
       this.OnDoVersioningCmd(this.selectedVersions, this.VersionService.GetDefaultCommand());
     }
 
