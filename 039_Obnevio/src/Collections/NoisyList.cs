@@ -139,8 +139,11 @@ namespace Obnevio.Collections
 		public new bool Remove(T item)
 		{
 			bool retVal = base.Remove(item);
-			OnItemRemoved (this, new ItemRemovedEventArgs (item));
-			OnContentsChanged(this, EventArgs.Empty);
+			if (retVal)
+			{
+				OnItemRemoved (this, new ItemRemovedEventArgs (item));
+				OnContentsChanged(this, EventArgs.Empty);
+			}
 			return retVal;
 		}
 
