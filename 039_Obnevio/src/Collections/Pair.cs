@@ -182,7 +182,8 @@ namespace Obnevio.Collections
 		/// <returns>A 32-bit signed integer hash code.</returns>
 		public override int GetHashCode()
 		{
-			return base.GetHashCode ();
+			int hash = first == null ? 0 : first.GetHashCode();
+			return (hash * 31) ^ (second == null ? 0 : second.GetHashCode());
 		}
 
 		/// <summary>
