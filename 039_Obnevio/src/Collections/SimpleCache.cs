@@ -279,6 +279,11 @@ namespace Obnevio.Collections
 
             using (new WriteLock(this.myLock))
             {
+                TValue existingValue;
+                if (this.innerCache.TryGetValue(key, out existingValue))
+                {
+                    return existingValue;
+                }
                 this.innerCache[key] = value;
                 return value;
             }
