@@ -332,7 +332,15 @@ namespace Obnevio.Collections
         //     item to remove from the dictionary
         bool ICollection<KeyValuePair<TKey, TValue>>.Remove(KeyValuePair<TKey, TValue> item)
         {
-            return Remove(item.Key);
+            try
+            {
+                readWriteLock.AcquireWriterLock(-1);
+                return ((ICollection<KeyValuePair<TKey, TValue>>)innerDictionary).Remove(item);
+            }
+            finally
+            {
+                if (this.readWriteLock.IsWriterLockHeld) this.readWriteLock.ReleaseWriterLock();
+            }
         }
 
         // Summary:
@@ -342,7 +350,16 @@ namespace Obnevio.Collections
         //     enumerator object
         IEnumerator<KeyValuePair<TKey, TValue>> IEnumerable<KeyValuePair<TKey, TValue>>.GetEnumerator()
         {
-            return innerDictionary.GetEnumerator();
+            try
+            {
+                readWriteLock.AcquireReaderLock(-1);
+                List<KeyValuePair<TKey, TValue>> listOfItems = new List<KeyValuePair<TKey, TValue>>(this.innerDictionary);
+                return listOfItems.GetEnumerator();
+            }
+            finally
+            {
+                if (this.readWriteLock.IsReaderLockHeld) this.readWriteLock.ReleaseReaderLock();
+            }
         }
 
         // Summary:
