@@ -85,8 +85,8 @@ namespace Obnevio.Collections
 		/// <value>An object that can be used to synchronize access to the ThreadSafeQueue.</value>
 		public object SyncRoot
 		{
-			// SyncRoot is the queue instance, which is a different object from syncLock.
-			get { return this; }
+			// SyncRoot is syncLock, the same object that the queue operations lock.
+			get { return this.syncLock; }
 		}
 
 		/// <summary>
@@ -131,6 +131,29 @@ namespace Obnevio.Collections
 			lock (this.syncLock)
 			{
 				base.Enqueue(obj);
+			}
+		}
+
+		/// <summary>
+		/// Removes all objects from the ThreadSafeQueue.
+		/// </summary>
+		public new void Clear()
+		{
+			lock (this.syncLock)
+			{
+				base.Clear();
+			}
+		}
+
+		/// <summary>
+		/// Copies the ThreadSafeQueue elements to a new array.
+		/// </summary>
+		/// <returns>A new array containing elements copied from the ThreadSafeQueue.</returns>
+		public new T[] ToArray()
+		{
+			lock (this.syncLock)
+			{
+				return base.ToArray();
 			}
 		}
 
