@@ -17,6 +17,11 @@ namespace Obnevio.Collections
         private ReaderWriterLockSlim queueLock = new ReaderWriterLockSlim();
 
         /// <summary>
+        /// The monitor object returned by SyncRoot. Every operation holds it, so a caller that locks it is synchronized with them.
+        /// </summary>
+        private readonly object syncRoot = new object();
+
+        /// <summary>
         /// Creates a new ThreadSafeQueueSlim instance.
         /// </summary>
         public ThreadSafeQueueSlim()
@@ -49,17 +54,20 @@ namespace Obnevio.Collections
         {
             get
             {
-                queueLock.EnterReadLock();
-                try
+                lock (syncRoot)
                 {
-                    // This reads base.Count rather than this.Count. The lock uses the default
-                    // no-recursion policy, so entering the read lock again through the hiding
-                    // Count property would throw LockRecursionException.
-                    return base.Count == 0;
-                }
-                finally
-                {
-                    queueLock.ExitReadLock();
+                    queueLock.EnterReadLock();
+                    try
+                    {
+                        // This reads base.Count rather than this.Count. The lock uses the default
+                        // no-recursion policy, so entering the read lock again through the hiding
+                        // Count property would throw LockRecursionException.
+                        return base.Count == 0;
+                    }
+                    finally
+                    {
+                        queueLock.ExitReadLock();
+                    }
                 }
             }
         }
@@ -74,14 +82,17 @@ namespace Obnevio.Collections
             // reaches the unlocked base member.
             get
             {
-                queueLock.EnterReadLock();
-                try
+                lock (syncRoot)
                 {
-                    return base.Count;
-                }
-                finally
-                {
-                    queueLock.ExitReadLock();
+                    queueLock.EnterReadLock();
+                    try
+                    {
+                        return base.Count;
+                    }
+                    finally
+                    {
+                        queueLock.ExitReadLock();
+                    }
                 }
             }
         }
@@ -101,8 +112,8 @@ namespace Obnevio.Collections
         /// <value>An object that can be used to synchronize access to the ThreadSafeQueueSlim.</value>
         public object SyncRoot
         {
-            // This returns the ReaderWriterLockSlim itself, not the queue.
-            get { return queueLock; }
+            // This returns the monitor object that every operation holds, not the queue.
+            get { return syncRoot; }
         }
 
         /// <summary>
@@ -114,15 +125,18 @@ namespace Obnevio.Collections
             // An empty queue gives default(T) instead of throwing, so a caller cannot tell an
             // empty queue from a stored default value.
             T peekItem = default(T);
-            queueLock.EnterReadLock();
-            try
+            lock (syncRoot)
             {
-                if (base.Count > 0)
-                    peekItem = base.Peek();
-            }
-            finally
-            {
-                queueLock.ExitReadLock();
+                queueLock.EnterReadLock();
+                try
+                {
+                    if (base.Count > 0)
+                        peekItem = base.Peek();
+                }
+                finally
+                {
+                    queueLock.ExitReadLock();
+                }
             }
             return peekItem;
         }
@@ -134,16 +148,19 @@ namespace Obnevio.Collections
         public new T Dequeue()
         {
             T dequeueItem = default(T);
-            queueLock.EnterWriteLock();
-            try
+            lock (syncRoot)
             {
-                // On an empty queue Queue<T>.Dequeue throws InvalidOperationException. The finally
-                // block still releases the write lock first.
-                dequeueItem = base.Dequeue();
-            }
-            finally
-            {
-                queueLock.ExitWriteLock();
+                queueLock.EnterWriteLock();
+                try
+                {
+                    // On an empty queue Queue<T>.Dequeue throws InvalidOperationException. The finally
+                    // block still releases the write lock first.
+                    dequeueItem = base.Dequeue();
+                }
+                finally
+                {
+                    queueLock.ExitWriteLock();
+                }
             }
             return dequeueItem;
         }
@@ -154,14 +171,17 @@ namespace Obnevio.Collections
         /// <param name="item">The object to enqueue.</param>
         public new void Enqueue(T item)
         {
-            queueLock.EnterWriteLock();
-            try
+            lock (syncRoot)
             {
-                base.Enqueue(item);
-            }
-            finally
-            {
-                queueLock.ExitWriteLock();
+                queueLock.EnterWriteLock();
+                try
+                {
+                    base.Enqueue(item);
+                }
+                finally
+                {
+                    queueLock.ExitWriteLock();
+                }
             }
         }
 
@@ -173,20 +193,23 @@ namespace Obnevio.Collections
         {
             // A write lock, not a read lock, is needed because the copy and the clear must happen
             // as one step.
-            queueLock.EnterWriteLock();
-            try
+            lock (syncRoot)
             {
-                // The copy enumerates the base queue directly, so it does not enter the lock a
-                // second time.
-                return new List<T>(this);
-            }
-            finally
-            {
-                // The clear happens while the write lock is still held. An Enqueue from another
-                // thread therefore cannot land between the copy and the clear and be dropped. Keep
-                // the clear before ExitWriteLock.
-                base.Clear();
-                queueLock.ExitWriteLock();
+                queueLock.EnterWriteLock();
+                try
+                {
+                    // The copy enumerates the base queue directly, so it does not enter the lock a
+                    // second time.
+                    return new List<T>(this);
+                }
+                finally
+                {
+                    // The clear happens while the write lock is still held. An Enqueue from another
+                    // thread therefore cannot land between the copy and the clear and be dropped. Keep
+                    // the clear before ExitWriteLock.
+                    base.Clear();
+                    queueLock.ExitWriteLock();
+                }
             }
         }
 
@@ -195,14 +218,17 @@ namespace Obnevio.Collections
         /// </summary>
         public new void Clear()
         {
-            queueLock.EnterWriteLock();
-            try
+            lock (syncRoot)
             {
-                base.Clear();
-            }
-            finally
-            {
-                queueLock.ExitWriteLock();
+                queueLock.EnterWriteLock();
+                try
+                {
+                    base.Clear();
+                }
+                finally
+                {
+                    queueLock.ExitWriteLock();
+                }
             }
         }
 
