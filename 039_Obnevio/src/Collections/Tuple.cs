@@ -257,7 +257,14 @@ namespace Obnevio.Collections
 		/// <returns>A 32-bit signed integer hash code.</returns>
 		public override int GetHashCode()
 		{
-			return base.GetHashCode ();
+			unchecked
+			{
+				int hash = 17;
+				hash = hash * 31 + (first == null ? 0 : first.GetHashCode());
+				hash = hash * 31 + (second == null ? 0 : second.GetHashCode());
+				hash = hash * 31 + (third == null ? 0 : third.GetHashCode());
+				return hash;
+			}
 		}
 
 		/// <summary>
