@@ -108,7 +108,10 @@ namespace Obnevio.ComponentModel
 		{
 			StringBuilder temp = new StringBuilder();
 			// For example value 3 with data "abc" gives "3; abc"; null data gives just "3".
-			temp.Append(enumValue.ToString());
+			if (enumValue != null)
+			{
+				temp.Append(enumValue.ToString());
+			}
 
 			if(enumData!=null)
 			{
