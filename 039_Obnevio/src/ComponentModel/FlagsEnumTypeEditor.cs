@@ -91,15 +91,15 @@ namespace Obnevio.ComponentModel
 
             foreach (object enumValue in Enum.GetValues(enumType))
             {
-                // The zero member is skipped because every value "contains" it. The (int) unboxing
-                // requires an enum whose underlying type is int.
-                if ((int)enumValue == 0)
+                // The zero member is skipped because every value "contains" it. Values are read
+                // as bits, whatever the underlying type of the enum.
+                if (ToBits(enumValue) == 0)
                     continue;
 
                 ListViewItem item = new ListViewItem(enumValue.ToString());
                 item.Tag = enumValue;
                 // evaluates whether a flag is set, may not work for enums containing enumvalues that are multiple flags or'd together
-                item.Checked = ((int)value & (int)enumValue) == (int)enumValue;
+                item.Checked = (ToBits(value) & ToBits(enumValue)) == ToBits(enumValue);
                 this.listView.Items.Add(item);
             }
 
@@ -135,7 +135,7 @@ namespace Obnevio.ComponentModel
 
             // Returning the original object when nothing changed tells the caller there was no
             // edit. A changed result is returned as a boxed int, not as the enum type.
-            if (newValue != (int)value)
+            if (newValue != unchecked((int)ToBits(value)))
             {
                 return newValue;
             }
@@ -183,10 +183,18 @@ namespace Obnevio.ComponentModel
             foreach (ListViewItem item in this.listView.Items)
             {
                 if (item.Checked)
-                    newValue |= (int)item.Tag;
+                    newValue |= unchecked((int)ToBits(item.Tag));
             }
 
             return newValue;
+        }
+
+        private static ulong ToBits(object value)
+        {
+            if (Type.GetTypeCode(value.GetType()) == TypeCode.UInt64)
+                return Convert.ToUInt64(value);
+
+            return unchecked((ulong)Convert.ToInt64(value));
         }
 
         /// <summary>
