@@ -56,7 +56,17 @@ namespace Obnevio.ComponentModel
         public bool AllowSubStarFilters
         {
             get { return this.allowSubStarFilters; }
-            set { this.allowSubStarFilters = value; }
+            set
+            {
+                this.allowSubStarFilters = value;
+                this.startsWith.Clear();
+                this.endsWith.Clear();
+                this.contains.Clear();
+                this.equals.Clear();
+                this.subFilters.Clear();
+                this.isStarFilter = false;
+                CreateFilterParts();
+            }
         }
 
         /// <summary>
