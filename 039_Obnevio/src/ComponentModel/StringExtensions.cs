@@ -88,8 +88,10 @@ namespace Obnevio.ComponentModel
                 if (split <= 0)
                 {
                     split = maxCharsPerLine;
-                    while (testValue[split] != ' ')
+                    while (split < testValue.Length && testValue[split] != ' ')
                         ++split;
+                    if (split == testValue.Length)
+                        split = testValue.IndexOf(' ');
                 }
 
                 lines.Add(testValue.Substring(0, split));
