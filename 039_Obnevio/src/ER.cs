@@ -527,7 +527,7 @@ namespace Obnevio
         /// <returns>An object disposed exception.</returns>
         internal static Exception NewObjectDisposedException(string objectName)
         {
-            return new IndexOutOfRangeException(ER.FormatErrorMessage(ER.ErrorType.ObjectDisposed, ER.ObjectDisposed, objectName));
+            return new ObjectDisposedException(objectName, ER.FormatErrorMessage(ER.ErrorType.ObjectDisposed, ER.ObjectDisposed, objectName));
         }
 
         /// <summary>
