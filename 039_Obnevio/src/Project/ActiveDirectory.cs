@@ -77,12 +77,24 @@ namespace Obnevio.Project
         /// </summary>
         static void EnsureLoaded()
         {
-            lock (syncLock)
+            if (m_userInfo != null)
             {
-                if (m_userInfo == null)
+                return;
+            }
+            LockCookie loadCookie = accessLock.UpgradeToWriterLock(Timeout.Infinite);
+            try
+            {
+                lock (syncLock)
                 {
-                    LoadUserInfo();
+                    if (m_userInfo == null)
+                    {
+                        LoadUserInfo();
+                    }
                 }
+            }
+            finally
+            {
+                accessLock.DowngradeFromWriterLock(ref loadCookie);
             }
         }
 
@@ -313,10 +325,18 @@ namespace Obnevio.Project
         /// </summary>
         public static void ClearUserInfoCache()
         {
-            // Takes no lock and resets only m_userInfo. The GUID and text maps keep their old
+            // Takes the writer lock and resets only m_userInfo. The GUID and text maps keep their old
             // contents until the next load replaces them.
-            m_userInfo = null;
-            lastUpdated = DateTime.MinValue;
+            accessLock.AcquireWriterLock(Timeout.Infinite);
+            try
+            {
+                m_userInfo = null;
+                lastUpdated = DateTime.MinValue;
+            }
+            finally
+            {
+                accessLock.ReleaseWriterLock();
+            }
         }
 
         /// <summary>
@@ -331,6 +351,7 @@ namespace Obnevio.Project
 
             string searchRoot = "";
             LockCookie cookie = new LockCookie();
+            bool upgraded = false;
             try
             {
                 // Matches entries that have any CN and any mail value and are either person users
@@ -339,13 +360,13 @@ namespace Obnevio.Project
                 string[] propertiesToList = new string[] { "CN", "displayName", "givenName", "name", "SN", "sAMAccountName", "mail", "proxyaddresses", "sAMAccountType", "member", "distinguishedName", "entryUUID",  "objectGUID" };
 				// When the domain name contains a backslash, only the part before it is used as
 				// the LDAP root.
-				if (Environment.UserDomainName.Contains("\\"))
+				if (m_UserDomainName.Contains("\\"))
                 {
-                    searchRoot = System.Environment.UserDomainName.Split(new char[] { '\\' })[0];
+                    searchRoot = m_UserDomainName.Split(new char[] { '\\' })[0];
                 }
 				else
 				{
-                    searchRoot = System.Environment.UserDomainName;
+                    searchRoot = m_UserDomainName;
                 }
 
                 DirectoryEntry rootDirectoryEntry = new DirectoryEntry("LDAP://" + searchRoot);
@@ -445,6 +466,7 @@ namespace Obnevio.Project
                 // Blocks until other readers release the lock. The cookie lets the finally block
                 // return this thread to reader mode.
                 cookie = accessLock.UpgradeToWriterLock(Timeout.Infinite);
+                upgraded = true;
                 m_userInfo = userInfo;
                 m_userInfoByGuid = userInfoByGUID;
                 ToStringtoDNMap.Clear();
@@ -470,8 +492,9 @@ namespace Obnevio.Project
             finally
             {
                 // Downgrades only if the upgrade happened, which restores the reader lock the
-                // caller's finally block releases.
-                if (accessLock.IsWriterLockHeld)
+                // caller's finally block releases. EnsureLoaded already holds the writer lock, so
+                // IsWriterLockHeld cannot tell whether this upgrade happened.
+                if (upgraded)
                     accessLock.DowngradeFromWriterLock(ref cookie);
             }
         }
