@@ -388,6 +388,7 @@ namespace Obnevio.Project
             // Only the distinguished name is read from XML, and the rest is copied from the live
             // cache. A cache miss leaves only the name set.
             string distinguishedName = reader.GetAttribute("DistinguishedName");
+            reader.Skip();
 
             ActiveDirectoryUser user;
             if (ActiveDirectory.TryGetUserByDistinguishedName(distinguishedName, out user))
@@ -400,8 +401,9 @@ namespace Obnevio.Project
                 this.LastName = user.LastName;
                 this.WindowsLogOn = user.WindowsLogOn;
                 this.Email = user.Email;
-                // Copies the lists so that this instance shares none with the cached entry. Guid
-                // and the user folder are not copied.
+                this.Guid = user.Guid;
+                // Copies the lists so that this instance shares none with the cached entry. The
+                // user folder is not copied.
                 this.proxyAddresses = new List<string>(user.ProxyAddresses);
                 this.AccountType = user.AccountType;
                 this.groups = new List<Guid>(user.groups);
