@@ -653,12 +653,15 @@ namespace Obnevio.Project
             helpInfo.Url = GetUrl(helpInfo.Url);
 
             string chmPage;
-            if (!helpTopicRedirect.TryGetValue(helpInfo.Keyword, out chmPage))
+            if (helpInfo.Keyword == null || !helpTopicRedirect.TryGetValue(helpInfo.Keyword, out chmPage))
             {
                 chmPage = helpInfo.Keyword;
             }
 
-            chmPage += ".htm";
+            if (helpInfo.Navigator != HelpNavigator.TopicId)
+            {
+                chmPage += ".htm";
+            }
 
             ShowHelpWrapper(helpInfo.Control, helpInfo.Url, helpInfo.Navigator, chmPage);
         }
@@ -670,7 +673,14 @@ namespace Obnevio.Project
         private static void ShowHelpWrapper(Control control, string url, HelpNavigator helpNavigator, string keyword)
         {
             ShowHelpCallback sfc = new ShowHelpCallback(ShowHelpFunction);
-            control.Invoke(sfc, new object[] { control, url, helpNavigator, keyword });
+            if (control == null)
+            {
+                control = Form.ActiveForm;
+            }
+            if (control != null)
+            {
+                control.Invoke(sfc, new object[] { control, url, helpNavigator, keyword });
+            }
         }
 
         private static void ShowHelpWrapper(Control control, string url)
@@ -784,14 +794,14 @@ namespace Obnevio.Project
                     cultureString = "en";
                     if (File.Exists(string.Format("{0}{1}\\{2}.{3}", helpUrl, cultureString, DefaultHelpPage, extension)))
                     {
-                        helpLink = string.Format("File://{0}{1}\\{2}", helpUrl, cultureString, DefaultHelpPage);
+                        helpLink = string.Format("File://{0}{1}\\{2}.{3}", helpUrl, cultureString, DefaultHelpPage, extension);
                     }
                     else
                     {
                         cultureString = "en-us";
                         if (File.Exists(string.Format("{0}{1}\\{2}.{3}", helpUrl, cultureString, DefaultHelpPage, extension)))
                         {
-                            helpLink = string.Format("File://{0}{1}\\{2}", helpUrl, cultureString, DefaultHelpPage);
+                            helpLink = string.Format("File://{0}{1}\\{2}.{3}", helpUrl, cultureString, DefaultHelpPage, extension);
                         }
                         else
                         {
