@@ -99,9 +99,9 @@ namespace Obnevio.Project
 
             try
             {
-                // This returns a wrapper over the live list, not a copy. Once the read lock is
-                // released, maintenance or registration can change what the caller sees.
-                return this.processes.AsReadOnly();
+                // This returns a wrapper over a copy of the list, taken under the read lock, so
+                // later maintenance or registration does not change what the caller sees.
+                return new List<ExternalProcessInfo>(this.processes).AsReadOnly();
             }
             finally
             {
