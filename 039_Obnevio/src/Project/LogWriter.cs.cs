@@ -322,7 +322,7 @@ namespace Obnevio.Project
                 {
                     textWriter.Close();
                     // Setting the writer to null lets a later Write reopen a file through
-                    // EnsureWriter. When the name is not unique that is a new file, because the
+                    // EnsureWriter. When no Filename is set that is a new file, because the
                     // name is rebuilt from the clock.
                     textWriter = null;
                 }
@@ -348,8 +348,9 @@ namespace Obnevio.Project
                 return true;
 
             string directoryToUse = this.directory;
-            string filenameToUse = null;
+            string filenameToUse = this.logFilePath;
             string logFileExtension = this.@extension;
+            string filePathToUse;
 
             if (string.IsNullOrEmpty(directoryToUse))
                 directoryToUse = Path.GetTempPath();
@@ -384,17 +385,16 @@ namespace Obnevio.Project
 
             EnsureDirectoryCreated();
 
-            // filenameToUse is always null at this point, so the Filename property is never used
-            // as input. The name is always the current tick count, for example
+            // When no Filename was given, the name is the current tick count, for example
             // "638400000000000000.log".
-            if (filenameToUse == null)
+            if (string.IsNullOrEmpty(filenameToUse))
                 filenameToUse = DateTime.Now.Ticks.ToString(CultureInfo.InvariantCulture);
 
             // A non-unique name is opened in append mode, and a unique one is opened in truncate
             // mode, which is harmless because that file did not exist.
             if (!this.shouldBeUnique)
             {
-                this.logFilePath = this.directory + filenameToUse + logFileExtension;
+                filePathToUse = this.directory + filenameToUse + logFileExtension;
             }
             else
             {
@@ -415,14 +415,14 @@ namespace Obnevio.Project
                         logFileExtension);
                 }
 
-                this.logFilePath = uniqueFile;
+                filePathToUse = uniqueFile;
             }
             
             // The subclass hook runs after the final path is known and before the file is opened.
             PreprocessFile();
             // Any exception thrown when opening the file reaches the caller's catch and becomes
             // LogException.
-            textWriter = CreateTextWriter(this.logFilePath, !this.shouldBeUnique, Encoding.UTF8);
+            textWriter = CreateTextWriter(filePathToUse, !this.shouldBeUnique, Encoding.UTF8);
 
             return true;
         }
