@@ -307,7 +307,7 @@ namespace Obnevio.Project
             if (components.Length == 1)
                 return qualifiedName;
 
-            return components[1];
+            return components[0];
         }
         #endregion
     }
