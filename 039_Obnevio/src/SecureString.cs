@@ -160,6 +160,9 @@ namespace Obnevio
         {
             m_CipherValue = copy.m_CipherValue;
             m_CustomKey = copy.m_CustomKey;
+            m_CurrentEncryptionVersion = copy.m_CurrentEncryptionVersion;
+            EncryptFunction = copy.EncryptFunction;
+            DecryptFunction = copy.DecryptFunction;
         }
 
         /// <summary>
@@ -180,11 +183,15 @@ namespace Obnevio
         /// </summary>
         public String Value
         {
-            get { return this.ToString(); }
+            get { return this.Decrypt(); }
             set
             {
                 if (value == string.Empty)
                 {
+                    if (emptyEncryptString == null)
+                    {
+                        emptyEncryptString = this.Encrypt(String.Empty, aesKey);
+                    }
                     m_CipherValue = emptyEncryptString;
                 }
                 else
@@ -404,7 +411,7 @@ namespace Obnevio
                 throw ER.NewArgumentNullException("writer");
             }
             writer.WriteStartElement(XmlElementName);
-            XmlUtility.WriteAttributeString(writer, "Version", Version);
+            XmlUtility.WriteAttributeString(writer, "Version", m_CurrentEncryptionVersion);
             writer.WriteAttributeString("Value", this.m_CipherValue);
             writer.WriteEndElement();
         }
@@ -414,12 +421,17 @@ namespace Obnevio
         public override Boolean Equals(Object obj)
         {
             // compare the decrypted values.
+            if (obj == null || !(obj is IConvertible || obj is char[] || obj is SecureString))
+            {
+                return false;
+            }
             return CompareTo(obj) == 0;
         }
 
         public override Int32 GetHashCode()
         {
-            return m_CipherValue.GetHashCode();
+            String clearText = Decrypt();
+            return clearText == null ? 0 : clearText.GetHashCode();
         }
 
         #region ILfSerializable Members
