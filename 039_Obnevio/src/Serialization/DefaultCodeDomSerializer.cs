@@ -241,6 +241,7 @@ namespace Obnevio.Serialization
                     if (IsPrimitive(itemType) || IsSpecialPrimitiveType(itemType))
                     {
                         //no seriailization issues here...
+                        itemSerializer = typeof(DefaultCodeDomSerializer);
                         return true;
                     }
                     // A non-primitive item type is accepted only if it names a serializer;
@@ -850,14 +851,15 @@ namespace Obnevio.Serialization
 					className);
 
 				collection.Add(classAssign);
-				// GetProperties returns public properties only. Indexers also appear, and their
-				// getter invoked with no arguments would throw.
+				// GetProperties returns public properties only. Indexers also appear, and they are
+				// skipped below because their getter needs index arguments.
 				PropertyInfo[] properties = type.GetProperties();
 				foreach (PropertyInfo property in properties)
 				{
 					// Cannot serialize static properties
 					if (property.GetGetMethod()?.IsStatic == true) continue;
 					if (property.GetSetMethod()?.IsStatic == true) continue;
+					if (property.GetIndexParameters().Length > 0) continue;
 
 					MethodInfo getMethod = property.GetGetMethod();
 
@@ -913,11 +915,14 @@ namespace Obnevio.Serialization
 							// target. Pop must follow each Push, or later siblings would see a
 							// stale context.
 							ExpressionContext pushedExpressionContext = new ExpressionContext(propertyRef, propertyRef.GetType(), propVal);
-							//Role a new Context...
-							manager.Context.Push(pushedExpressionContext);
-							//Simple Array Serialization...
-							collection.AddRange((CodeStatementCollection)SerializeArray(manager, propVal)); //Cast is dependent on the RSI guarentee above!
-							manager.Context.Pop();
+							if (propVal != null)
+							{
+								//Role a new Context...
+								manager.Context.Push(pushedExpressionContext);
+								//Simple Array Serialization...
+								collection.AddRange((CodeStatementCollection)SerializeArray(manager, propVal)); //Cast is dependent on the RSI guarentee above!
+								manager.Context.Pop();
+							}
 						}
 						else if (IsSerializableList(property.PropertyType))
 						{
@@ -940,7 +945,7 @@ namespace Obnevio.Serialization
 						else if (IsEnumType(property.PropertyType))
 						{
 							// the reference to the current variable...
-							CodeExpression enumReference = CreateEnumReference(property.PropertyType, propVal);
+							CodeExpression enumReference = CreateEnumReference(Nullable.GetUnderlyingType(property.PropertyType) ?? property.PropertyType, propVal);
 							CodeAssignStatement idxAssign = new CodeAssignStatement(
 								new CodePropertyReferenceExpression(statementExpression, property.Name),
 								enumReference);
@@ -1001,15 +1006,15 @@ namespace Obnevio.Serialization
 			else if (propType == typeof(DateTime))
 			{
 				DateTime dateVal = (DateTime)value;
-				// InvariantCulture and AssumeUniversal in the generated call must match how the
+				// InvariantCulture and RoundtripKind in the generated call must match how the
 				// date string is produced just below; otherwise the parse would shift or fail.
 				CodeExpression cultureInfoReference = new CodePropertyReferenceExpression(new CodeTypeReferenceExpression(typeof(CultureInfo)), "InvariantCulture");
-				CodeExpression datesStylesReference = new CodeFieldReferenceExpression(new CodeTypeReferenceExpression(typeof(DateTimeStyles)), "AssumeUniversal");
+				CodeExpression datesStylesReference = new CodeFieldReferenceExpression(new CodeTypeReferenceExpression(typeof(DateTimeStyles)), "RoundtripKind");
 
-				// The date is converted to UTC and written with the invariant culture. The
-				// generated Parse call then reads it back with AssumeUniversal, so the instant
-				// survives a change of time zone or locale.
-				CodeExpression primitiveDate = new CodePrimitiveExpression(dateVal.ToUniversalTime().ToString(CultureInfo.InvariantCulture));
+				// The date is written in the round-trip format with the invariant culture, keeping
+				// fractional seconds and kind. The generated Parse call reads it back with
+				// RoundtripKind, so the value survives a change of time zone or locale.
+				CodeExpression primitiveDate = new CodePrimitiveExpression(dateVal.ToString("o", CultureInfo.InvariantCulture));
 				return new CodeMethodInvokeExpression(new CodeTypeReferenceExpression(typeof(DateTime)),
 					"Parse",
 					primitiveDate,
