@@ -59,13 +59,13 @@ namespace Obnevio.Serialization
                         // For this class, we can only serialize primitive types like System,
                         // so if the type is something else, we'll add it to types list as
                         // invalid.
-                        if (type.IsPrimitive == false)
+                        if (DefaultCodeDomSerializer.IsPrimitive(type) == false && type.IsEnum == false)
                             types.Add(type);
                     }
                 }
 
-                // Enums and strings are not primitive and are reported here even though Serialize
-                // handles enums.
+                // Only items that Serialize would drop are reported here; enums and primitives
+                // such as strings are not.
                 return types;
             }
         }
