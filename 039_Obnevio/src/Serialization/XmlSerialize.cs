@@ -14,8 +14,8 @@ namespace Obnevio.Serialization
       /// <summary>
       /// Cache of serializers built with a custom root, keyed by GenerateKey. Serializers built
       /// with an XmlRootAttribute are not reused by the framework, so the cache keeps repeated
-      /// calls from building a new one each time. The dictionary has no lock, so concurrent first
-      /// use of a new key can throw on Add.
+      /// calls from building a new one each time. Access to the dictionary is guarded by a lock on
+      /// the dictionary itself.
       /// </summary>
       private static Dictionary<string, XmlSerializer> serializers = new Dictionary<string, XmlSerializer>();
 
@@ -91,6 +91,9 @@ namespace Obnevio.Serialization
 			// produce the same key.
 			string key = GenerateKey<T>(elementName);
 
+			lock ( serializers )
+			{
+
 			// Try to find a serializer for the type and element name specified.
 			if ( serializers.ContainsKey ( key ) )
 			{
@@ -106,6 +109,7 @@ namespace Obnevio.Serialization
                new XmlSerializer( typeof(T), new XmlRootAttribute(elementName) ) );
             // Read back from the dictionary so both branches end with the cached instance.
             serializer = serializers[key];
+			}
 			}
 
 			// The cache never stores null, so this check always passes. The default(T) return
@@ -160,10 +164,9 @@ namespace Obnevio.Serialization
 		/// <returns>The deserialized object or null.</returns>
 		public static object DeserializeObject ( Type objectType, XmlReader reader, string elementName ) 
 		{ 
-			// A new serializer with a custom root is built on every call and is not cached, unlike
-			// the generic XmlReader overload.
-			XmlRootAttribute root = new XmlRootAttribute ( elementName );
-			XmlSerializer serializer = new XmlSerializer(objectType, root);
+			// The serializer with a custom root is taken from the shared cache, like the generic
+			// XmlReader overload.
+			XmlSerializer serializer = GetSerializer ( objectType, elementName );
 			return serializer.Deserialize(reader); 
 		}
 		
@@ -199,21 +202,18 @@ namespace Obnevio.Serialization
 			XmlWriter	writer, 
 			string		elementName ) 
 		{
-			// This builds an uncached serializer with a custom root on every call, the same as the
+			// This takes the serializer with a custom root from the shared cache, the same as the
 			// non-generic deserialize overload.
-			XmlRootAttribute root = new XmlRootAttribute ( elementName );
-			XmlSerializer serializer = new XmlSerializer ( objectType, root );
+			XmlSerializer serializer = GetSerializer ( objectType, elementName );
 			serializer.Serialize ( writer, value );
 		}
 
 		/// <summary>
-		/// This uses a custom root with a stream but does not use the cache, so each call builds a
-		/// fresh serializer.
+		/// This uses a custom root with a stream and takes the serializer from the shared cache.
 		/// </summary>
 		public static T DeserializeObject<T> ( Stream reader, string elementName )
 		{
-			XmlRootAttribute root = new XmlRootAttribute(elementName);
-			XmlSerializer serializer = new XmlSerializer(typeof(T), root);
+			XmlSerializer serializer = GetSerializer(typeof(T), elementName);
 			return (T)serializer.Deserialize(reader);
 		}
 
@@ -276,6 +276,9 @@ namespace Obnevio.Serialization
 			// overload, so a serializer created by one overload is reused by the other.
 			string key = GenerateKey<T>( elementName );
 
+			lock ( serializers )
+			{
+
 			// Try to find a serializer for the type and element name specified.
 			if ( serializers.ContainsKey ( key ) )
 			{
@@ -290,6 +293,7 @@ namespace Obnevio.Serialization
 				serializers.Add(key, 
                new XmlSerializer(typeof(T), new XmlRootAttribute(elementName)));
             serializer = serializers[key];
+			}
 			}
 
 			// The cache never stores null, so this branch always runs.
@@ -344,6 +348,24 @@ namespace Obnevio.Serialization
          // For example, a type name followed by "Report" gives that name with "Report" appended
          // straight after it, with no separator.
          return typeof(T).AssemblyQualifiedName + elementName;
+		}
+
+		/// <summary>
+		/// Returns the cached serializer for the type and element name, creating it if needed.
+		/// </summary>
+		private static XmlSerializer GetSerializer(Type type, string elementName)
+		{
+			string key = type.AssemblyQualifiedName + elementName;
+			lock ( serializers )
+			{
+				XmlSerializer serializer;
+				if ( !serializers.TryGetValue( key, out serializer ) )
+				{
+					serializer = new XmlSerializer( type, new XmlRootAttribute( elementName ) );
+					serializers.Add( key, serializer );
+				}
+				return serializer;
+			}
 		}
 	}
 }
