@@ -3086,7 +3086,12 @@ namespace Obnevio.Serialization
             {
                 using (System.IO.Compression.GZipStream zipData = new System.IO.Compression.GZipStream(ms2, System.IO.Compression.CompressionMode.Decompress, true))
                 {
-                    zipData.Read(uncompressedData, 0, uncompressedData.Length);
+                    int totalRead = 0;
+                    int read;
+                    while (totalRead < uncompressedData.Length && (read = zipData.Read(uncompressedData, totalRead, uncompressedData.Length - totalRead)) > 0)
+                    {
+                        totalRead += read;
+                    }
                 }
             }
 
