@@ -268,9 +268,9 @@ namespace Obnevio
         {
             try
             {
-                // Handle # and 0 formats with a D/H in it as being representative of Int32 and don't format any further digits with 
+                // Handle the standard D format, and # and 0 formats with an H in it, as being representative of Int32 and don't format any further digits with 
                 // the normal numeric format provider.
-                if (format.Contains("D"))
+                if (Regex.IsMatch(format, @"^D\d*$"))
                 {
                     formattedValue = decimal.ToInt32(value).ToString(format, this.GetNumericFormatProvider(parserMatch, value, format));
                     return true;
