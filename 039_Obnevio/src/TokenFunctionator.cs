@@ -37,10 +37,13 @@ namespace Obnevio
 		{
 			// The lookup is case-sensitive on the name, while the enum parse below ignores case,
 			// so "toupper" and "ToUpper" get separate cache entries for the same definition.
-			if (IsKnownFunction(functionName))
+			lock (knownFunctions)
 			{
-				functionDefinition = knownFunctions[functionName];
-				return true;
+				if (IsKnownFunction(functionName))
+				{
+					functionDefinition = knownFunctions[functionName];
+					return true;
+				}
 			}
 			//if function is not already defined take the details from the parser function match
 			functionDefinition = new TokenFunctionDefinition();
@@ -87,13 +90,16 @@ namespace Obnevio
 		/// </summary>
 		public static void SetKnownTokenFunctionDefinitions(string functionName, TokenFunctionDefinition definition)
 		{
-			if (definition != null)
+			lock (knownFunctions)
 			{
-				knownFunctions[functionName] = definition;
-			}
-			else if(knownFunctions.ContainsKey(functionName))
-			{
-				knownFunctions.Remove(functionName);
+				if (definition != null)
+				{
+					knownFunctions[functionName] = definition;
+				}
+				else if(knownFunctions.ContainsKey(functionName))
+				{
+					knownFunctions.Remove(functionName);
+				}
 			}
 		}
 			
@@ -104,7 +110,10 @@ namespace Obnevio
 		/// <returns>Returns true if the function is known, false otherwise</returns>
 		public static bool IsKnownFunction(string functionName)
 		{
-			return knownFunctions.ContainsKey(functionName);
+			lock (knownFunctions)
+			{
+				return knownFunctions.ContainsKey(functionName);
+			}
 		}
 
 		public static bool IsMultiToSingle(TokenParserMatch match)
