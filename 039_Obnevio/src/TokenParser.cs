@@ -645,7 +645,8 @@ namespace Obnevio
                 binding,
                 true, CultureInfo.CurrentUICulture,
                 useLiteralName,
-                match.FunctionText);
+                match.FunctionText,
+                true);
         }
 
         /// <summary>
