@@ -406,6 +406,13 @@ namespace Obnevio
                                 mutipleResults[i].Append(iValue[i]);
                             }
                         }
+                        else if (iValue.Length == 1)
+                        {
+                            foreach (StringBuilder sb in mutipleResults)
+                            {
+                                sb.Append(iValue[0]);
+                            }
+                        }
                         else
                         {
                             for (int i = 0; i < iValue.Length; i++)
@@ -564,7 +571,7 @@ namespace Obnevio
                             int SCHEME_SEP_LEN = 3;
                             int slashSlashIndex = protocolSlashIndex + SCHEME_SEP_LEN;
                             if (protocolSlashIndex >= 0
-                                && slashSlashIndex < value.Length
+                                && slashSlashIndex <= value.Length
                                 && String.Equals(@"://", value.Substring(protocolSlashIndex, SCHEME_SEP_LEN))) // value contains '://' 
                             {
                                 firstTok = value.IndexOf(@"//", slashSlashIndex);
@@ -729,7 +736,10 @@ namespace Obnevio
                     for (int i = 0; i < array.Length; i++)
                     {
                         objValue = array.GetValue(i);
-                        vo = TypeDescriptor.GetConverter(objValue);
+                        if (objValue != null)
+                        {
+                            vo = TypeDescriptor.GetConverter(objValue);
+                        }
                         // Items are appended with their own ToString, and only the joined string
                         // goes through the converter and formatter.
                         sb.Append(objValue);
