@@ -214,7 +214,7 @@ namespace Obnevio.UI
             if (HasElipses)
             {
                 // A tooltip set by the caller is never replaced.
-                if (string.IsNullOrEmpty(ToolTipText))
+                if (autoToolTipUsed || string.IsNullOrEmpty(ToolTipText))
                 {
                     ToolTipText = Text;
                     autoToolTipUsed = true;
