@@ -790,13 +790,13 @@ namespace Obnevio.UI
             //Are they a mix of numbers and dates?  We put the numbers before the dates.
             if (isDateX || isDateY || isDecimalX || isDecimalY)
             {
-                if (isDateX || isDecimalX)
+                if (isDecimalX != isDecimalY)
                 {
-                    return -1;
+                    return isDecimalX ? -1 : 1;
                 }
-                if (isDateY || isDecimalY)
+                if (isDateX != isDateY)
                 {
-                    return 1;
+                    return isDateX ? -1 : 1;
                 }
             }
             return string.Compare(textX, textY);
