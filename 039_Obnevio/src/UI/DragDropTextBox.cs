@@ -350,7 +350,7 @@ namespace Obnevio.UI
 
                 Point pt = Control.MousePosition;
                 pt = this.PointToClient(pt);
-                this.dragIndex = this.GetCharFromPosition(pt);
+                this.dragIndex = this.GetCharIndexFromPosition(pt);
             }
 
             else
