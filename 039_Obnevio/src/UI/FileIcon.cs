@@ -24,6 +24,7 @@ namespace Obnevio.UI
         private const uint SHGFI_LARGEICON = 0x0;         // 'Large icon
         private const uint SHGFI_SMALLICON = 0x1;         // 'Small icon
         private const uint SHGFI_USEFILEATTRIBUTES = 0x10;
+        private const uint FILE_ATTRIBUTE_NORMAL = 0x80;
         private const uint SHGFI_ICON = 0x100;             // 'Get icon
 
         [DllImport("user32.dll")]
@@ -296,7 +297,7 @@ namespace Obnevio.UI
                     {
                         shgfi_flags |= SHGFI_SMALLICON;
                     }
-                    if (SHGetFileInfo("dummy", SHGFI_ICON, ref shinfo, (uint)Marshal.SizeOf(shinfo), shgfi_flags) != IntPtr.Zero)
+                    if (SHGetFileInfo(@file, FILE_ATTRIBUTE_NORMAL, ref shinfo, (uint)Marshal.SizeOf(shinfo), shgfi_flags) != IntPtr.Zero)
                     {
                         hIcon = shinfo.hIcon;
                     }
@@ -306,6 +307,11 @@ namespace Obnevio.UI
                 {
                     ICONINFO iconInfo;
                     FileIcon.GetIconInfo(hIcon, out iconInfo);
+                    try
+                    {
+                        WindowsAdvApi.DestroyIcon(hIcon);
+                    }
+                    catch { }
                     // GetIconInfo creates both bitmaps, and the caller owns the returned mask and
                     // colour handles. Null means neither source produced an icon or an exception
                     // occurred.
