@@ -47,7 +47,8 @@ namespace Obnevio.UI
                 reader.ReadStartElement("Location");
                 if (reader.IsStartElement("StartPosition"))
                 {
-                    form.StartPosition = XmlUtility.ReadElementContentAsEnum(reader, "StartPosition", FormStartPosition.Manual);
+                    XmlUtility.ReadElementContentAsEnum(reader, "StartPosition", FormStartPosition.Manual);
+                    form.StartPosition = FormStartPosition.Manual;
                 }
                 else
                 {
