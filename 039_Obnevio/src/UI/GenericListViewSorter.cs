@@ -192,7 +192,7 @@ namespace Obnevio.UI
             bool isSorted = isDateTimeX || isDateTimeY || isDecimalX || isDecimalY;
             if (isSorted)
             {
-                if (isDateTimeX || isDecimalX)
+                if (isDateTimeX || (isDecimalX && !isDateTimeY))
                 {
                     return -1;
                 }
