@@ -371,8 +371,8 @@ namespace Obnevio.UI
                     e.Graphics.FillPolygon(Brushes.Black, points);
 
                     // Draw Titles
-                    TextRenderer.DrawText(e.Graphics, this.FirstImageTitle, this.Font, new Rectangle(this.padding.Left, this.padding.Top, this.ImageSize.Width, this.Font.Height), this.ForeColor, this.Flags | TextFormatFlags.EndEllipsis | TextFormatFlags.SingleLine);
-                    TextRenderer.DrawText(e.Graphics, this.SecondImageTitle, this.Font, new Rectangle(this.padding.Left + this.ImageSize.Width + CenterSpace, this.padding.Top, this.ImageSize.Width, this.Font.Height), this.ForeColor, this.Flags | TextFormatFlags.EndEllipsis | TextFormatFlags.SingleLine);
+                    TextRenderer.DrawText(e.Graphics, this.RightToLeft ? this.SecondImageTitle : this.FirstImageTitle, this.Font, new Rectangle(this.padding.Left, this.padding.Top, this.ImageSize.Width, this.Font.Height), this.ForeColor, this.Flags | TextFormatFlags.EndEllipsis | TextFormatFlags.SingleLine);
+                    TextRenderer.DrawText(e.Graphics, this.RightToLeft ? this.FirstImageTitle : this.SecondImageTitle, this.Font, new Rectangle(this.padding.Left + this.ImageSize.Width + CenterSpace, this.padding.Top, this.ImageSize.Width, this.Font.Height), this.ForeColor, this.Flags | TextFormatFlags.EndEllipsis | TextFormatFlags.SingleLine);
                 }
 
                 if (!String.IsNullOrEmpty(tip.Description))
