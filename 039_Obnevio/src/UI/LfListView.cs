@@ -523,8 +523,8 @@ namespace Obnevio.UI
                     for (int i = 0; i < item.SubItems.Count; i++)
                     {
                         sr.Write(item.SubItems[i].Text);
-                        // The line ends only when the subitem index reaches the last column. A row
-                        // with fewer subitems than columns is written without a line break.
+                        // The line ends when the subitem index reaches the last column. A row
+                        // with fewer subitems than columns is ended after the loop.
                         if (i != this.Columns.Count - 1)
                         {
                             sr.Write('\t');
@@ -533,6 +533,10 @@ namespace Obnevio.UI
                         {
                             sr.WriteLine();
                         }
+                    }
+                    if (item.SubItems.Count < this.Columns.Count)
+                    {
+                        sr.WriteLine();
                     }
                 }
             }
@@ -544,9 +548,8 @@ namespace Obnevio.UI
             {
                 for (int i = 0; i < this.Columns.Count; i++)
                 {
-                    // Text is written as is, with no quoting, so commas, quotes or line breaks
-                    // inside a value become part of the delimited output.
-                    sw.Write(this.Columns[i].Text);
+                    // Values containing commas, quotes or line breaks are quoted by EscapeCsv.
+                    sw.Write(EscapeCsv(this.Columns[i].Text));
                     if (i != this.Columns.Count - 1)
                     {
                         sw.Write(',');
@@ -561,7 +564,7 @@ namespace Obnevio.UI
                 {
                     for (int i = 0; i < item.SubItems.Count; i++)
                     {
-                        sw.Write(item.SubItems[i].Text);
+                        sw.Write(EscapeCsv(item.SubItems[i].Text));
 
                         if (i != this.Columns.Count - 1)
                         {   
@@ -571,6 +574,10 @@ namespace Obnevio.UI
                         {
                             sw.WriteLine();
                         }
+                    }
+                    if (item.SubItems.Count < this.Columns.Count)
+                    {
+                        sw.WriteLine();
                     }
                 }   
             }
@@ -1010,6 +1017,19 @@ namespace Obnevio.UI
             {
                 ((IContextMenuHandler)InternalContextMenu.Context).HandleMenuItemClicked(sender, e);
             }
+        }
+
+        private static string EscapeCsv(string value)
+        {
+            if (value == null)
+            {
+                return string.Empty;
+            }
+            if (value.IndexOfAny(new char[] { ',', '"', '\r', '\n' }) >= 0)
+            {
+                return "\"" + value.Replace("\"", "\"\"") + "\"";
+            }
+            return value;
         }
 
         private static void DummyContextMenu_Opening(object sender, CancelEventArgs e)
