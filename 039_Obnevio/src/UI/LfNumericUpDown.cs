@@ -23,8 +23,7 @@ namespace Obnevio.UI
         public LfNumericUpDown()
         {
             // Runs the setter with the field still false, so the dummy menu is installed from
-            // construction. This makes the effective default true even though the attribute
-            // declares false.
+            // construction. This makes the effective default true, matching the attribute.
             this.UseCustomContextMenu = true;
         }
 
@@ -32,7 +31,7 @@ namespace Obnevio.UI
 
         #region "properties"
 
-        [DefaultValue(false)]
+        [DefaultValue(true)]
         public bool UseCustomContextMenu
         {
             get { return useCustomContextMenu; }
