@@ -159,7 +159,7 @@ namespace Obnevio.UI
 		///		<c>true</c> if the internal context menu is used;
 		///		otherwise, <c>false</c>.
 		/// </value>
-		[DefaultValue(false)]
+		[DefaultValue(true)]
 		public bool UseInternalContextMenu
 		{
 			get
@@ -424,7 +424,7 @@ namespace Obnevio.UI
 		public new void Undo()
 		{
 			// A pending code-set replacement takes priority over the native undo buffer.
-			if (textWasInserted)
+			if (!ReadOnly && textWasInserted)
 			{
 				// Goes through the Text setter, which stores the replaced text as previousText and
 				// sets textWasInserted again. A second Undo therefore swaps the two texts back.
