@@ -101,9 +101,9 @@ namespace Obnevio.UI
             if (control.Dock == DockStyle.None)
             {
                 control.Anchor = Convert(control.Anchor);
-                // Mirrors the position inside the parent: with a parent 300 wide, a control 50
+                // Mirrors the position inside the parent: with a parent client area 300 wide, a control 50
                 // wide at Left 20 moves to Left 230. A null Parent throws here.
-                control.Left = control.Parent.Width - control.Width - control.Left;
+                control.Left = control.Parent.ClientSize.Width - control.Width - control.Left;
             }
             else if (control.Dock == DockStyle.Left)
             {
