@@ -1273,7 +1273,7 @@ namespace Obnevio.UI
         /// even greated-grandchild or ... of the ancestor.</returns>
         private bool IsAncestor(TreeNode ancestor, TreeNode descendent)
         {
-            if (ancestor == descendent)
+            if (ancestor == descendent || descendent == null)
             {
                 return false;
             }
