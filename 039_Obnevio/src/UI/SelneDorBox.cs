@@ -1091,6 +1091,11 @@ namespace Obnevio.UI
                 int cursor_position = selectStart;
                 bool start = false;
                 bool? character = null;
+                if (selectLen > 0)
+                {
+                    if (CanDelete()) { Delete(); }
+                    return;
+                }
                 if (selectStart == charCount)
                     selectStart = charCount - 1;
                 else
