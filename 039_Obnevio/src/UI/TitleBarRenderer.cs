@@ -21,8 +21,8 @@ namespace Obnevio.UI
         private static TitleBarRenderer instance;
 
         /// <summary>
-        /// Entries are never removed before Dispose, so each distinct strip size or colour set adds
-        /// one brush.
+        /// Holds the brush for the most recent strip size and colour set; a new combination
+        /// releases the previous brush and replaces it.
         /// </summary>
         private Dictionary<CachedBrush, Brush> cachedBrushes = new Dictionary<CachedBrush, Brush>();
         private Dictionary<CachedPen, Pen> cachedPens = new Dictionary<CachedPen, Pen>();
@@ -88,6 +88,11 @@ namespace Obnevio.UI
             CachedBrush brushKey = new CachedBrush(e.AffectedBounds, backColor, gradientColor, gradientMode);
             if (!cachedBrushes.ContainsKey(brushKey))
             {
+                foreach (Brush brush in cachedBrushes.Values)
+                {
+                    brush.Dispose();
+                }
+                cachedBrushes.Clear();
                 cachedBrushes.Add(brushKey, new LinearGradientBrush(e.AffectedBounds, backColor, gradientColor, gradientMode));
             }
 
