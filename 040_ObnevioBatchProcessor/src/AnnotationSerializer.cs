@@ -106,11 +106,12 @@ namespace Obnevio.BatchProcessor
         /// </summary>
         private void Save()
         {
-            //delete the file first
-            File.Delete(file);
+            //write to a temporary file first
+            string tempFile = file + ".tmp";
+            File.Delete(tempFile);
 
-            // The old file is removed first so SaveAs writes a fresh document. File.Delete does
-            // not throw when the file is missing, so the first save also works.
+            // A leftover temporary file is removed so SaveAs writes a fresh document. The old file
+            // is only replaced once the new content has been fully written.
             Interop.BPINTERFACES10Lib.IBPXMLMarkup xml = new BPXMLMarkup();
 
             xml.WriteStartElement("Annotations", "");
@@ -130,7 +131,12 @@ namespace Obnevio.BatchProcessor
 
             xml.WriteEndElement();
 
-            xml.SaveAs(file);
+            xml.SaveAs(tempFile);
+
+            if (File.Exists(file))
+                File.Replace(tempFile, file, null);
+            else
+                File.Move(tempFile, file);
         }
 
         /// <summary>
