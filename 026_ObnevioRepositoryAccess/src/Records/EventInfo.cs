@@ -389,13 +389,13 @@ namespace Obnevio.RepositoryAccess.Records
             {
                 // Comparing as object tests reference equality on the NameTable-atomized namespace
                 // string rather than comparing characters.
-                if (reader.NodeType == System.Xml.XmlNodeType.Element && (object)CrNamespace == (object)crNs && reader.LocalName == "descrip")
+                if (reader.NodeType == System.Xml.XmlNodeType.Element && (object)reader.NamespaceURI == (object)crNs && reader.LocalName == "descrip")
                 {
                     // ReadString moves the reader onto the end of descrip, and the Read below then
                     // steps past it.
                     this.description = reader.ReadString() ?? string.Empty;
                 }
-                else if (reader.NodeType == System.Xml.XmlNodeType.EndElement && (object)CrNamespace == (object)crNs && reader.LocalName == "eventtype")
+                else if (reader.NodeType == System.Xml.XmlNodeType.EndElement && (object)reader.NamespaceURI == (object)crNs && reader.LocalName == "eventtype")
                 {
                     // Stops on the closing eventtype so the reader's next ReadToFollowing starts
                     // after this record.
