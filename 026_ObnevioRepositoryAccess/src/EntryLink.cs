@@ -609,6 +609,13 @@ namespace Obnevio.RepositoryAccess
                                 else if (xr.LocalName == "status" && xr.NamespaceURI == XmlUtil.DavUriString)
                                 {
                                     statusCode = xr.ReadElementContentAsString();
+                                    // Each status decides for the properties of its own propstat block.
+                                    foreach (Tuple<string, string> field in properties)
+                                    {
+                                        propertyDictionary.Add(field.Item1, statusCode.EndsWith("200 OK") ? field.Item2 : null);
+                                    }
+                                    properties.Clear();
+                                    statusCode = null;
                                 }
                                 else if (xr.NamespaceURI == XmlUtil.LfFieldsUriString)
                                 {
