@@ -225,6 +225,18 @@ namespace Obnevio.RepositoryAccess.Tests
         }
 
         [Fact]
+        public void RecordFolder_EventDateKeptOverARefresh_IsSaved()
+        {
+            EventInfo closing = Event.Create(new EventInfo { Name = "Kept " + folder.Id }, false, session);
+            folder.SetRecordFolder();
+            RecordFolderProperties properties = Folder.GetFolderInfo(folder.Id, session).GetRFProperties();
+            properties.SetEventDate(closing.Id, DateTime.UtcNow);
+            properties.Refresh(true);
+            properties.Save();
+            Assert.True(Folder.GetFolderInfo(folder.Id, session).GetRFProperties().IsEventSet(closing.Id));
+        }
+
+        [Fact]
         public void RecordFolder_CutOff_IsTransferredToTheScheduledLocation()
         {
             LocationInfo archive = Location.Create(new LocationInfo { Name = "Archive " + folder.Id, Address = "Cellar" }, false, session);
