@@ -65,6 +65,18 @@ namespace Obnevio.RepositoryAccess.Tests
         }
 
         [Fact]
+        public void ContextHit_LongerThanTheXmlWritersBuffer_IsReadWhole()
+        {
+            string text = "quarterly report " + string.Concat(Enumerable.Repeat("\u20ac\u20ac\u20ac&", 750));
+            int id = DocumentWithPageText("Long", text);
+            using (Search search = new Search(session, "{LF:LookIn=\"" + folder.Path + "\"} & quarterly") { ContextHitLength = 2048 })
+            {
+                search.Run();
+                Assert.Equal(text.Substring(0, 2048), search.GetContextHitListing(id).GetContextHit(1).Context);
+            }
+        }
+
+        [Fact]
         public void Search_WithBadSyntax_IsRefused()
         {
             Assert.Throws<ObnevioRepositoryException>(() => new Search(session, "{LF:Name=\"open").Run());
