@@ -278,6 +278,16 @@ namespace Obnevio.RepositoryAccess.Tests
         }
 
         [Fact]
+        public void RecycleBinRow_MadeFromTheUuid_IsPurged()
+        {
+            EntryInfo entry = Entry.GetEntryInfo(DocumentWithPageText("Binned by uuid", "text"), session);
+            entry.Delete();
+            entry.Save();
+            Assert.True(RecycleBinListingRow.ConstructRow(entry.Uuid, session).Purge());
+            Assert.False(RecycleBin.PurgeEntry(entry.Uuid, session));
+        }
+
+        [Fact]
         public void StampAndWatermark_AreKeptAndShownOnTheDocument()
         {
             int id = DocumentWithPageText("Stamped", "text");
