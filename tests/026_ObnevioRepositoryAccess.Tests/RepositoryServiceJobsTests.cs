@@ -288,6 +288,15 @@ namespace Obnevio.RepositoryAccess.Tests
         }
 
         [Fact]
+        public void Stamp_RefreshedWithoutChanges_DropsTheLocalCustomData()
+        {
+            StampInfo stamp = Stamp.GetInfo(Stamp.Create(new StampInfo { Name = "C" + folder.Id, IsPublic = true, ImageData = new byte[] { 1 }, CustomData = "kept" }, false, session).Id, session);
+            stamp.CustomData = "dropped";
+            stamp.Refresh(false);
+            Assert.Equal("kept", stamp.CustomData);
+        }
+
+        [Fact]
         public void StampAndWatermark_AreKeptAndShownOnTheDocument()
         {
             int id = DocumentWithPageText("Stamped", "text");
