@@ -262,7 +262,7 @@ namespace Obnevio.RepositoryAccess
 			if (info == null)
 				throw new ArgumentNullException("info");
 
-			ImageRectangles = info.GetRectanglesInRange(textStart, textEnd);
+			ImageRectangles = info.GetRectanglesInRange(textStart, textEnd < 0 ? textEnd : textEnd + 1);
 		}
 
 		/// <summary>
