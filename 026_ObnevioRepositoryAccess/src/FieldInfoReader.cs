@@ -79,7 +79,10 @@ namespace Obnevio.RepositoryAccess
                     reader.Close();
                 }
                 reader = null;
-                response.Close();
+                if (response != null)
+                {
+                    response.Close();
+                }
                 response = null;
                 request.Close();
                 request = null;
