@@ -307,6 +307,23 @@ namespace Obnevio.RepositoryAccess.Tests
             Assert.Empty(report.ElectronicFilesMissingChecksum);
         }
         [Fact]
+        public void VolumeChecksum_ReadWhilePendingAndRefreshedAgain_GivesTheFinalReport()
+        {
+            VolumeInfo volume = Volume.Create(new VolumeInfo { Name = "W" + folder.Id, VolumeType = VolumeType.Physical, FixedPath = Path.GetTempPath() }, session);
+            int id = Document.Create(folder, "Checked", volume.Name, EntryNameOption.None, session);
+            byte[] data = Encoding.UTF8.GetBytes("checked " + folder.Id);
+            Document.GetDocumentInfo(id, session).WriteEdoc("text/plain", data.Length, new MemoryStream(data));
+            File.WriteAllText(Directory.GetFiles(Path.Combine(server.DataDirectory, "blobs")).Single(f => File.ReadAllText(f) == "checked " + folder.Id), "changed");
+
+            VolumeChecksumReport report = new VolumeChecksumReport(volume.Id, 100, session);
+            Assert.Empty(report.ElectronicFileMismatches);
+            while (!report.Refresh())
+                System.Threading.Thread.Sleep(100);
+            Assert.True(report.Refresh());
+            Assert.Equal(new[] { id }, report.ElectronicFileMismatches.Select(f => f.EntryId));
+        }
+
+        [Fact]
         public void Notifications_OverTheHttpQueue_TellOfEntriesCreatedInTheSubscribedTreeByOtherSessions()
         {
             NotificationManager notifications = new NotificationManager(session) { InternalCode = "HTTP-Long-Polling" };

@@ -190,4 +190,43 @@ namespace Obnevio.RepositoryAccess.Tests
             Assert.Equal("Repository error 12345.", ObnevioResource.LookupObnevioErrorMessage(12345));
         }
     }
+
+    public class PageTextTests
+    {
+        [Fact]
+        public void WordsReader_LastWord_EndsAtItsLastCharacter_ThenTheStreamEnds()
+        {
+            WordsReader words = new WordsReader(new StringReader("ab cd"));
+            words.Read();
+            PageTextWord last = words.Read();
+            Assert.Equal(4, last.EndPosition);
+            Assert.Equal("", last.Separator);
+            Assert.Null(words.Read());
+            Assert.True(words.EndOfStream);
+        }
+
+        [Fact]
+        public void TextLinker_RangeEndingOnAWordsFirstCharacter_CoversThatWord()
+        {
+            MemoryStream locations = new MemoryStream();
+            using (WordLocationsWriter writer = new WordLocationsWriter(locations))
+            {
+                writer.Write(new Common.LfRectangle(10, 10, 20, 10));
+                writer.Write(new Common.LfRectangle(300, 10, 20, 10));
+            }
+            TextLinker linker = new TextLinker(new WordsReader(new StringReader("ab cd")), new WordLocationsReader(locations.ToArray()));
+            Assert.Equal(2, linker.GetRectanglesInRange(new TextRange(0, 3)).Count);
+        }
+
+        [Fact]
+        public void TemplateInfo_ReadFromAnEmptyPset_LeavesTheNextPsetToRead()
+        {
+            System.Xml.XmlReader reader = System.Xml.XmlReader.Create(new StringReader("<col xmlns='http://obnevio.com/namespaces/cr/'><pset id='1' name='A'/><pset id='2' name='B'/></col>"));
+            reader.ReadToFollowing("pset", "http://obnevio.com/namespaces/cr/");
+            new TemplateInfo().FromXml(reader);
+            TemplateInfo next = new TemplateInfo();
+            next.FromXml(reader);
+            Assert.Equal("B", next.Name);
+        }
+    }
 }

@@ -122,6 +122,14 @@ namespace Obnevio.RepositoryAccess.Tests
         }
 
         [Fact]
+        public void Account_Created_KeepsItsTemporaryPasswordLimit_AndHasNoTags()
+        {
+            AccountInfo created = Account.Create(new UserInfo { Name = "temp" + folder.Id, Password = "pw", TemporaryPasswordAgeLimit = 3 }, false, session);
+            Assert.Equal(3, ((UserInfo)created).TemporaryPasswordAgeLimit);
+            Assert.Empty(Trustee.GetAssignedTags(created.LFSid, session));
+        }
+
+        [Fact]
         public void Annotations_AreSavedOnAPage_AndReadBack()
         {
             int id = DocumentWithPageText("Annotated", "text");
