@@ -277,6 +277,21 @@ namespace Obnevio.RepositoryAccess.Tests
         }
 
         [Fact]
+        public void Upload_DeletedThenUploadedAgainBySameObject_KeepsTheNewFile()
+        {
+            Obnevio.RepositoryAccess.Upload.UploadFileInfo upload = new Obnevio.RepositoryAccess.Upload.UploadFileInfo("text/plain", session);
+            byte[] data = Encoding.UTF8.GetBytes("uploaded");
+            using (Stream stream = upload.GetUploadFileWriter(data.Length))
+                stream.Write(data, 0, data.Length);
+            upload.Delete();
+            upload.Save();
+            using (Stream stream = upload.GetUploadFileWriter(data.Length))
+                stream.Write(data, 0, data.Length);
+            upload.Save();
+            Assert.Equal(data.Length, Obnevio.RepositoryAccess.Upload.UploadFile.GetInfo(upload.FileName, session).FileSize);
+        }
+
+        [Fact]
         public void AuditLog_RecordsTheChangesOfTheSession()
         {
             Document.Create(folder, "Audited", EntryNameOption.None, session);
