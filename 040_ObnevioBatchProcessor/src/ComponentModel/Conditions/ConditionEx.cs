@@ -57,12 +57,14 @@ namespace Obnevio.BatchProcessor.ComponentModel.Conditions
                 object def = ((ICustomValueDescriptor)this).DefaultValue;
                 if (def != null)
                 {
-                    // An enumerable default is spread into several entries rather than stored as
-                    // one element. The cast to IEnumerable<object> throws when a non-generic or
-                    // value-typed sequence reaches this branch.
-                    if (def is IEnumerable<object> || def is IEnumerable)
+                    // An enumerable default other than a string is spread into several entries
+                    // rather than stored as one element, including sequences of value types.
+                    if (def is IEnumerable<object> || (def is IEnumerable && !(def is string)))
                     {
-                        value.AddRange((IEnumerable<object>)def);
+                        foreach (object item in (IEnumerable)def)
+                        {
+                            value.Add(item);
+                        }
                     }
                     else
                     {
