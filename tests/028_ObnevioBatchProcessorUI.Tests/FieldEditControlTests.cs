@@ -55,6 +55,31 @@ namespace Obnevio.BatchProcessor.UI.Tests
             }
         }
 
+        [Fact]
+        public void AStoredValueOfAMultiValuedFieldCanBeDeleted()
+        {
+            TestHost.Start();
+            BPManager.Instance.CurrentItem = BPManager.Instance.SessionFactory.CreateDocumentClass(typeof(DocumentClass));
+            using (Form form = new Form())
+            {
+                FieldProperties payees = new FieldProperties();
+                payees.Name = "Payees";
+                payees.Type = FieldType.String;
+                payees.IsMultiValued = true;
+                FieldEditControl editor = new FieldEditControl(payees);
+                form.Controls.Add(editor);
+                form.Show();
+
+                editor.Value = new object[] { "Acme", "Globex" };
+                FieldEditControlContainer acme = null;
+                foreach (Control row in editor.Controls[0].Controls)
+                    acme = acme ?? row as FieldEditControlContainer;
+                foreach (Control button in acme.Controls)
+                    (button as Button)?.PerformClick();
+                Assert.Equal(new object[] { "Globex" }, (object[])editor.Value);
+            }
+        }
+
         private static IEnumerable<object> EnumerateItems(ComboBox box)
         {
             foreach (object item in box.Items)
