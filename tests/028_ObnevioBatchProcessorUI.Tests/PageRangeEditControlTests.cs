@@ -34,5 +34,26 @@ namespace Obnevio.BatchProcessor.UI.Tests
                 Assert.True(pages.ValidatePageRange());
             }
         }
+
+        [Fact]
+        public void ARangeLoadedOverAllPagesIsKeptAndAllPagesIsSavedOverARefusedRange()
+        {
+            using (Form form = new Form())
+            {
+                PageRangeEditControl pages = new PageRangeEditControl();
+                form.Controls.Add(pages);
+                form.Show();
+
+                pages.Value = null;
+                pages.Value = "1-3";
+                Assert.Equal("1-3", pages.Value);
+
+                // choosing all pages drops a range the engine refuses
+                pages.Value = "4-2";
+                ((RadioButton)pages.Controls.Find("rbAllPages", true)[0]).Checked = true;
+                Assert.Equal(string.Empty, pages.Value);
+                Assert.Null(pages.ValidationMessage);
+            }
+        }
     }
 }
