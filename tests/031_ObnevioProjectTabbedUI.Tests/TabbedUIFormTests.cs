@@ -2,6 +2,8 @@ using System;
 using System.Collections.Generic;
 using System.Drawing;
 using System.IO;
+using System.Linq;
+using System.Reflection;
 using System.Text;
 using System.Windows.Forms;
 using System.Xml;
@@ -9,6 +11,8 @@ using Obnevio;
 using Obnevio.Project.TabbedUI;
 using Obnevio.UI;
 using Xunit;
+using DockManager = ActiproSoftware.UIStudio.Dock.DockManager;
+using DockAssemblyInfo = ActiproSoftware.Products.UIStudio.Dock.AssemblyInfo;
 
 namespace Obnevio.Project.TabbedUI.Tests
 {
@@ -125,6 +129,20 @@ namespace Obnevio.Project.TabbedUI.Tests
             Assert.False(floating.Visible);
             this.form.RestoreFloatingWindows();
             Assert.True(floating.Visible);
+        }
+
+        [Fact]
+        public void RightToLeftDocumentTabMenuClosesTheDocument()
+        {
+            this.form.RightToLeft = RightToLeft.Yes;
+            BindingFlags hidden = BindingFlags.NonPublic | BindingFlags.Instance;
+            DockManager dock = (DockManager)typeof(TabbedUIForm).GetField("dockManager1", hidden).GetValue(this.form);
+            // right-click on the document's tab, then Close in the form's own right-to-left menu
+            typeof(DockManager).GetMethod("ShowWindowContextMenu", hidden).Invoke(dock, new object[] { dock.SelectedDocument, Rectangle.Empty });
+            ContextMenuStrip menu = (ContextMenuStrip)typeof(TabbedUIForm).GetField("feignedActiproContextMenu", hidden).GetValue(this.form);
+            string close = DockAssemblyInfo.Instance.Resources.GetString("Dock_MenuItem_Close");
+            menu.Items.Cast<ToolStripItem>().First(i => i.Text == close).PerformClick();
+            Assert.Empty(this.form.Documents);
         }
 
         private Form FloatingFormOf(Control item)
