@@ -25,16 +25,23 @@ namespace Obnevio.OfficePlugin.Connector.LFSOWrapper
 			// always retain, so these two properties and AlwaysRetainOnCheckin read the same
 			// field.
 			get { return DeleteOnCheckin == "6"; }
-			// The setter ignores the value passed, so assigning false still stores "6"; the only
-			// way back is to set DeleteOnCheckin itself.
-			set { DeleteOnCheckin = "6"; }
+			// Setting false clears only the delete mode.
+			set
+			{
+				if (value) DeleteOnCheckin = "6";
+				else if (DeleteOnCheckin == "6") DeleteOnCheckin = string.Empty;
+			}
 		}
 		public bool AlwaysDeleteOnUndoCheckOut
 		{
 			// Same "6"/"7" coding as DeleteOnCheckin, kept in DeleteOnUndoCheckout for undoing a
 			// checkout.
 			get { return DeleteOnUndoCheckout == "6"; }
-			set { DeleteOnUndoCheckout = "6"; }
+			set
+			{
+				if (value) DeleteOnUndoCheckout = "6";
+				else if (DeleteOnUndoCheckout == "6") DeleteOnUndoCheckout = string.Empty;
+			}
 		}
 		public bool AlwaysRetainOnCheckin
 		{
