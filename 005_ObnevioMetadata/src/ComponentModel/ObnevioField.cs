@@ -344,8 +344,9 @@ namespace Obnevio.Metadata.ComponentModel
 					}
 					else
                     {
+						var newValues = value.ToList();
 						listValues.Clear();
-						listValues.AddRange(value);
+						listValues.AddRange(newValues);
 					}
 				}
 			}
