@@ -217,8 +217,9 @@ namespace Obnevio.OfficePlugin.Connector.LFSOWrapper
                     {
                         // Reuses the existing list so the reference the getter already handed out
                         // stays valid. Count() enumerates value before it is copied.
+                        var newValues = value.ToList();
                         listValues.Clear();
-                        listValues.AddRange(value);
+                        listValues.AddRange(newValues);
                     }
                 }
             }
