@@ -134,27 +134,31 @@ namespace Obnevio.OfficePlugin
                 object fileName = filePath;
 
                 // Alerts are turned off so an overwrite or compatibility prompt cannot stop the
-                // save. An exception from SaveAs skips the line that turns them back on.
+                // save. They are turned back on even when SaveAs throws.
                 application.DisplayAlerts = false;
-
-                // SaveAs moves the open workbook onto the temporary file, so later saves from
-                // Excel go there.
-                workBook.SaveAs(fileName,
-                                fileFormat, missing, missing, missing, missing,
-                                XlSaveAsAccessMode.xlExclusive,
-                                missing, missing, missing, missing, true);
-
-                // Unlike the checks above, this extension comparison is case-sensitive.
-                var docType = GetSupportedSaveTypes().Find(p => string.Compare(p.Extension, saveAsExtension) == 0);
-
-                if (docType != null
-                    && !docType.MakeCopy)
+                try
                 {
-                    //if it's not save as, set workbook saved status to true to prevent another prompt from showing
-                    ((_Workbook)workBook).Saved = true;
-                }
+                    // SaveAs moves the open workbook onto the temporary file, so later saves from
+                    // Excel go there.
+                    workBook.SaveAs(fileName,
+                                    fileFormat, missing, missing, missing, missing,
+                                    XlSaveAsAccessMode.xlExclusive,
+                                    missing, missing, missing, missing, true);
 
-                application.DisplayAlerts = true;
+                    // Unlike the checks above, this extension comparison is case-sensitive.
+                    var docType = GetSupportedSaveTypes().Find(p => string.Compare(p.Extension, saveAsExtension) == 0);
+
+                    if (docType != null
+                        && !docType.MakeCopy)
+                    {
+                        //if it's not save as, set workbook saved status to true to prevent another prompt from showing
+                        ((_Workbook)workBook).Saved = true;
+                    }
+                }
+                finally
+                {
+                    application.DisplayAlerts = true;
+                }
             }
             else
             {
