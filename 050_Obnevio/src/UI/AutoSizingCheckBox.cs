@@ -46,6 +46,12 @@ namespace Obnevio.UI
             UpdateSize();
         }
 
+        protected override void OnFontChanged(EventArgs e)
+        {
+            base.OnFontChanged(e);
+            UpdateSize();
+        }
+
         protected override void OnResize(EventArgs e)
         {
             // HeightChanged carries the old and new height; the stored value is updated only after
@@ -84,6 +90,7 @@ namespace Obnevio.UI
         {
             // Example: width 150 with the default indent measures the text at 131 pixels, and 4 is
             // added to the label height.
+            autoSizingLabel1.Font = Font;
             autoSizingLabel1.Width = (Width - indent.Horizontal);
             autoSizingLabel1.Text = Text;
             Height = (autoSizingLabel1.Height + indent.Vertical);
@@ -102,6 +109,7 @@ namespace Obnevio.UI
         /// </summary>
         public int GetHeight(int width)
         {
+            autoSizingLabel1.Font = Font;
             autoSizingLabel1.Width = width - indent.Horizontal;
             autoSizingLabel1.Text = Text;
             return autoSizingLabel1.Height + indent.Vertical;
