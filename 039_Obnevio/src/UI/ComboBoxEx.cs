@@ -466,7 +466,10 @@ namespace Obnevio.UI
             case Keys.Home:
                 CheckDelayLoadData();
                 inputString = String.Empty;
-                SelectedIndex = 0;
+                if( Items.Count > 0 )
+                {
+                    SelectedIndex = 0;
+                }
                 return true;
             case Keys.End:
                 CheckDelayLoadData();
