@@ -229,7 +229,7 @@ namespace Obnevio.UI
         [DisplayName("Show Token List")]
         [Category("Tokens")]
         [Description("Show the token list.")]
-        [DefaultValue(false)]
+        [DefaultValue(true)]
         public bool ShowTokenList
         {
             get
