@@ -216,7 +216,10 @@ namespace Obnevio.UI
             // rows, with headers "0", "10", "20", "30".
             int rowCount = this.maxSize / 0x10;
             this.uxData.Rows.Add();
-            this.uxData.Rows.AddCopies(0, rowCount - 1);
+            if (rowCount > 1)
+            {
+                this.uxData.Rows.AddCopies(0, rowCount - 1);
+            }
             for (int i = 0; i < rowCount; i++)
             {
                 this.uxData.Rows[i].HeaderCell.Value = Convert.ToString((int) (i * 0x10), 0x10);
