@@ -63,4 +63,14 @@ public class MetadataTests
             Assert.Equal("ACME", field.Element(ns + "FieldValue").Elements().Single().Value);
         }
     }
+
+    [Fact]
+    public void ListValuesTakeASequenceDrawnFromTheirOwnValues()
+    {
+        var field = new CommonField(1, "Status") { ListValues = new[] { "Open", "Paid", "Closed" } };
+
+        field.ListValues = field.ListValues.Where(v => v != "Closed");
+
+        Assert.Equal(new[] { "Open", "Paid" }, field.ListValues);
+    }
 }
