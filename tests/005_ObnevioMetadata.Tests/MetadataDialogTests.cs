@@ -130,6 +130,26 @@ public class MetadataDialogTests
     }
 
     [Fact]
+    public void FieldValidation_ValidFieldPassesWithOtherFieldsErrorsInTheList()
+    {
+        var field = new ObnevioField(1, "F", ObnevioFieldType.Number, new FieldStore());
+        var errors = new List<FieldValidationError> { new FieldValidationError { Field = "Other" } };
+        Assert.True(new FieldValidation(System.Globalization.CultureInfo.InvariantCulture).ValidateField(field, new object[] { "12.5" }, errors, true));
+        Assert.Single(errors);
+    }
+
+    [Fact]
+    public void AutoSizingCheckBox_MeasuresItsTextInItsOwnFont()
+    {
+        using (var box = new AutoSizingCheckBox { Width = 150, Text = "Paid" })
+        {
+            int small = box.Height;
+            box.Font = new System.Drawing.Font(box.Font.FontFamily, 24);
+            Assert.True(box.Height > small + 10, box.Height + " after " + small);
+        }
+    }
+
+    [Fact]
     public void RequiredFieldLeftEmpty_IsRefused()
     {
         var field = new ObnevioField(1, "F", ObnevioFieldType.String, new FieldStore()) { IsRequired = true };
