@@ -285,7 +285,7 @@ namespace Obnevio
 
         internal static Exception NewObjectDisposedException(string objectName)
         {
-            return new IndexOutOfRangeException(FormatErrorMessage((int)ErrorType.ObjectDisposed,
+            return new ObjectDisposedException(objectName, FormatErrorMessage((int)ErrorType.ObjectDisposed,
                 ObjectDisposed, objectName));
         }
 
