@@ -61,9 +61,9 @@ namespace Obnevio.FieldsViewer.Controls
 
         protected override bool ProcessDialogKey(Keys keyData)
         {
-            // Space raises a click on the first link, which must exist. Returning true stops any
+            // Space raises a click on the first link when it exists and is enabled. Returning true stops any
             // further handling of the key.
-            if (spaceClicksLink && keyData == Keys.Space)
+            if (spaceClicksLink && keyData == Keys.Space && Links.Count > 0 && Links[0].Enabled)
             {
                 OnLinkClicked(new LinkLabelLinkClickedEventArgs(Links[0]));
                 return true;
