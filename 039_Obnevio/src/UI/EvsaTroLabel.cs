@@ -129,7 +129,7 @@ namespace Obnevio.UI
         {
             // Space fires the first link's click, and returning true keeps the key from being
             // handled again.
-            if (this.spaceClicksLink && keyData == Keys.Space)
+            if (this.spaceClicksLink && keyData == Keys.Space && this.Links.Count > 0 && this.Links[0].Enabled)
             {
                 this.OnLinkClicked(new LinkLabelLinkClickedEventArgs(this.Links[0]));
                 return true;
