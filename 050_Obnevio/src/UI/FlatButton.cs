@@ -155,6 +155,12 @@ namespace Obnevio.UI
                         ImageAnimator.Animate(image, HandleAnimationFrameChanged);
                     }
 
+                    if (AutoSize)
+                    {
+                        Size savedSize = size;
+                        UpdateSize();
+                        size = savedSize;
+                    }
                     Invalidate();
                 }
             }
