@@ -54,7 +54,7 @@ namespace Obnevio.FieldsViewer.Controls
             get
             {
                 // Example: bytes 01 02 03 give "AQID".
-                return Convert.ToBase64String(this.Data);
+                return this.Data == null ? string.Empty : Convert.ToBase64String(this.Data);
             }
             set
             {
