@@ -62,7 +62,7 @@ namespace Obnevio.UI
         {
             get
             {
-                return Convert.ToBase64String(this.Data);
+                return this.Data == null ? string.Empty : Convert.ToBase64String(this.Data);
             }
 
             set
