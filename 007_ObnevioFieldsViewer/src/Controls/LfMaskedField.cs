@@ -725,7 +725,7 @@ namespace Obnevio.FieldsViewer.Controls
                             nBegin = nIndex;
                             break;
                         }
-                        else if (bIsChar ^ vMask[nBegin] <= 0x10000)
+                        else if (bIsChar ^ vMask[nIndex] <= 0x10000)
                         {
                             return nBegin;
                         }
