@@ -424,7 +424,7 @@ namespace Obnevio.UI
                     return nBegin;
                 }
                 // A space slot is stepped over unless the typed character is itself a space.
-                if (vMask[nBegin] == ' ' && InsertText[0] != ' ') // skip input place with brace...
+                if (vMask[nBegin] == ' ' && InsertText.Length > 0 && InsertText[0] != ' ') // skip input place with brace...
                 {
                     ++nBegin;
                 }
@@ -470,7 +470,7 @@ namespace Obnevio.UI
                             nBegin = i;
                             break; // w00t, we got one!
                         }
-                        if ((bIterateNonChars ^ (vMask[nBegin] <= 0x10000)))
+                        if ((bIterateNonChars ^ (vMask[i] <= 0x10000)))
                         {
                             return nBegin;
                         }
@@ -768,7 +768,7 @@ namespace Obnevio.UI
 			for (int i = 0; i < input.Length; i++)
 			{
 				string InsertString = input.Substring(i, 1);
-				nPos = FormatString(ref strValue, ref InsertString, nPos, nPos + 1, this.maskCharArray, astrFormatChoices, DeleteCommand.None, allowWildcards);
+				nPos = FormatString(ref strValue, ref InsertString, nPos, strValue.Length - (nPos + 1), this.maskCharArray, astrFormatChoices, DeleteCommand.None, allowWildcards);
 			}
 
 			return strValue;
