@@ -232,4 +232,48 @@ public class MetadataDialogTests
             Assert.True(dialog.Controls["uxOK"].Enabled);
         }
     }
+
+    [Fact]
+    public void VersionPage_SavedWithoutStartingVersionControl_KeepsItOn()
+    {
+        var property = new MetadataProperty { Version = new ObnevioVersion(true) };
+        using (MetadataDialog dialog = Show(property, ObnevioMetadataPages.VERHISTORY, ObnevioMetadataPage.VERHISTORY, false, new VersionService()))
+        {
+            Container(dialog).SaveValues();
+            Assert.True(property.Version.VersionControlled);
+        }
+    }
+
+    [Fact]
+    public void SignaturesPage_WithoutASignatureService_OpensWithSigningOff()
+    {
+        using (MetadataDialog dialog = Show(new MetadataProperty { Signatures = new ObnevioSignatures(2) }, ObnevioMetadataPages.SIGNATURES, ObnevioMetadataPage.SIGNATURES, false))
+        {
+            var page = (SignaturesEditControl)Container(dialog).SelectedPanel.EditControl;
+            Assert.False(page.Controls.Find("uxSign", true).Single().Enabled);
+        }
+    }
+
+    [Fact]
+    public void TagsPage_ValueClearedToNoTags_ShowsThePlainTitle()
+    {
+        using (var page = new TagsEditControl())
+        {
+            page.Value = new List<ObnevioTag> { new ObnevioTag(1, "Draft") };
+            page.Value = null;
+            Assert.Equal("Tags", page.Category);
+        }
+    }
+
+    [Fact]
+    public void ListField_ShortListAfterALongOne_KeepsItsItemsWhileTyping()
+    {
+        using (var field = new LfListField())
+        {
+            field.SetItems(Enumerable.Range(0, 50).Select(i => "v" + i), 10);
+            field.SetItems(new[] { "Open", "Paid" }, 10);
+            field.Text = "O";
+            Assert.Equal(2, field.Items.Count);
+        }
+    }
 }
