@@ -68,3 +68,15 @@ class SignatureService : IDigitalSignatureService
     public void OpenVersion(int versionNumber) { }
     public bool IsOperationEnabled(SignatureOperation op) { return true; }
 }
+
+class GeneralService : IGeneralService
+{
+    public bool OperationVisible(GeneralOperation op) { return true; }
+    public bool OperationEnabled(GeneralOperation op) { return op != GeneralOperation.Volume; }
+    public string GetParentEntryFullPath(string path) { return path; }
+    public ICollection<ObnevioClassificationLevel> GetAvailableClassificationLevels(int level) { return new ObnevioClassificationLevel[0]; }
+    public ICollection<ObnevioVolume> GetWritableVolumes() { return new[] { new ObnevioVolume(1, "DEFAULT") }; }
+    public IEnumerable<ObnevioEntryItem> GetSubEntries(int id) { return new ObnevioEntryItem[0]; }
+    public ObnevioGeneral UpdateGeneralFromParentEntryFullPath(string path) { return new ObnevioGeneral(); }
+    public string GetCandidateName(string name) { return name; }
+}

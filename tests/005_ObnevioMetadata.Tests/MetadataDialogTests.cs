@@ -255,6 +255,17 @@ public class MetadataDialogTests
     }
 
     [Fact]
+    public void GeneralPage_OnAVolumeThatIsNotWritable_Opens()
+    {
+        var general = new ObnevioGeneral { ParentEntryPath = "\\Invoices", Volume = new ObnevioVolume(2, "ARCHIVE") };
+        using (MetadataDialog dialog = Show(new MetadataProperty { General = general }, ObnevioMetadataPages.GENERAL, ObnevioMetadataPage.GENERAL, true, new GeneralService()))
+        {
+            var page = (GeneralInfoEditControl)Container(dialog).SelectedPanel.EditControl;
+            Assert.Equal("\\Invoices", page.Controls.Find("uxFolderValue", true).Single().Text);
+        }
+    }
+
+    [Fact]
     public void TagsPage_ValueClearedToNoTags_ShowsThePlainTitle()
     {
         using (var page = new TagsEditControl())
