@@ -277,6 +277,19 @@ public class MetadataDialogTests
     }
 
     [Fact]
+    public void MaskedDateField_CtrlXWithNothingSelected_KeepsTheBlankDate()
+    {
+        using (var field = new LfMaskedField { FieldType = ObnevioFieldType.Date })
+        {
+            field.FieldValue = "";
+            string blank = field.Text;
+            field.Select(0, 0);
+            typeof(LfMaskedField).GetMethod("OnKeyDown", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).Invoke(field, new object[] { new KeyEventArgs(Keys.Control | Keys.X) });
+            Assert.Equal(blank, field.Text);
+        }
+    }
+
+    [Fact]
     public void ListField_ShortListAfterALongOne_KeepsItsItemsWhileTyping()
     {
         using (var field = new LfListField())
