@@ -135,6 +135,14 @@ public class SerializationTests
         Assert.Equal("pa55 word", read.Decrypt());
         Assert.NotEqual(secret.Cipher, new SecureString("pa55 word").Cipher);
     }
+
+    [Fact]
+    public void SecureStringValueIsTheClearTextAndEqualValuesHashAlike()
+    {
+        SecureString secret = new SecureString("pa55 word");
+        Assert.Equal("pa55 word", secret.Value);
+        Assert.Equal(new SecureString("pa55 word").GetHashCode(), secret.GetHashCode());
+    }
 }
 
 public class CollectionAndUndoTests
@@ -192,6 +200,23 @@ public class CollectionAndUndoTests
         undo.Undo();
         Assert.Empty(text);
         Assert.False(undo.CanUndo());
+    }
+
+    [Fact]
+    public void EqualPairsAndTuplesAreOneKey()
+    {
+        HashSet<object> keys = new HashSet<object>
+        {
+            new Pair<string, int>("a", 1), new Pair<string, int>("a", 1),
+            new Obnevio.Collections.Tuple<string, int, bool>("a", 1, true), new Obnevio.Collections.Tuple<string, int, bool>("a", 1, true),
+        };
+        Assert.Equal(2, keys.Count);
+    }
+
+    [Fact]
+    public void TextGoingOnAfterDoubleSpacesSplitsIntoLines()
+    {
+        Assert.Equal(new[] { "abcdefg", "", "hijklmnop" }, Obnevio.ComponentModel.StringExtensions.Split("abcdefg  hijklmnop", 8));
     }
 }
 
