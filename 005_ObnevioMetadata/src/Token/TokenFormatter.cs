@@ -86,11 +86,11 @@ namespace Obnevio.Metadata.Token
         {
             try
             {
-                // A "D" anywhere in the format, for example "D5" or "0D", takes the integer path.
+                // The standard "D" format, for example "D5", takes the integer path.
                 // Decimal.ToInt32 truncates toward zero (3.9 becomes 3) and throws
                 // OverflowException outside the Int32 range, which the catch below turns into
                 // false.
-                if (format.Contains("D"))
+                if (System.Text.RegularExpressions.Regex.IsMatch(format, @"^D\d*$"))
                 {
                     formattedValue = Decimal.ToInt32(value).ToString(format, GetNumericFormatProvider(parserMatch, value, format));
                     return true;
