@@ -89,7 +89,7 @@ namespace Obnevio.FieldsViewer.Controls
                 // The D and H formats need an integer, so the value is converted to Int32 first. A
                 // fraction is truncated, and a value out of range throws, which the catch turns
                 // into false.
-                if (format.Contains("D"))
+                if (System.Text.RegularExpressions.Regex.IsMatch(format, @"^D\d*$"))
                 {
                     formattedValue = decimal.ToInt32(value).ToString(format, GetNumericFormatProvider(parserMatch, value, format));
                 }
