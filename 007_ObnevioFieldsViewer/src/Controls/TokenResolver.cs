@@ -303,6 +303,13 @@ namespace Obnevio.FieldsViewer.Controls
                                     returnTokenValueBuilders[i].Append(resolvedValues[i]);
                                 }
                             }
+                            else if (resolvedValues.Length == 1)
+                            {
+                                foreach (StringBuilder returnTokenValueBuilder in returnTokenValueBuilders)
+                                {
+                                    returnTokenValueBuilder.Append(resolvedValues[0]);
+                                }
+                            }
                             else
                             {
                                 for (int i = 0; i < resolvedValues.Length; i++)
@@ -495,7 +502,10 @@ namespace Obnevio.FieldsViewer.Controls
                         for (int j = 0; j < arrayValue.Length; j++)
                         {
                             currentValue = arrayValue.GetValue(j);
-                            converter = TypeDescriptor.GetConverter(currentValue);
+                            if (currentValue != null)
+                            {
+                                converter = TypeDescriptor.GetConverter(currentValue);
+                            }
                             joinValueBuilder.Append(ConvertTokenValueToString(converter, match, currentValue, options));
 
                             if (j != arrayValue.Length - 1)
