@@ -105,7 +105,7 @@ namespace Obnevio.FieldsViewer.Controls
                 control.Anchor = Convert(control.Anchor);
                 // Mirrors the x position within the parent. For example, with a parent 200 wide, a
                 // child 50 wide at left 10 moves to 140. This needs a non-null Parent.
-                control.Left = control.Parent.Width - control.Width - control.Left;
+                control.Left = control.Parent.ClientSize.Width - control.Width - control.Left;
             }
             else if (control.Dock == DockStyle.Left)
             {
