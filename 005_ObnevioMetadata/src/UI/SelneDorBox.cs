@@ -487,7 +487,7 @@ namespace Obnevio.Metadata.UI
     public virtual bool CanUndo()
     {
       // CanRedo is always false, even though Ctrl+Y is handled.
-      return textWasInserted || base.CanUndo;
+      return (!ReadOnly && textWasInserted) || base.CanUndo;
     }
 
     /// <summary>
@@ -555,7 +555,7 @@ namespace Obnevio.Metadata.UI
     /// </summary>
     public void Undo()
     {
-      if (textWasInserted)
+      if (!ReadOnly && textWasInserted)
       {
         //Undo  
         Text = previousText;
