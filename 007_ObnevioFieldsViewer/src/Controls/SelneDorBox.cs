@@ -323,7 +323,7 @@ namespace Obnevio.FieldsViewer.Controls
     public virtual bool CanUndo()
     {
       // True after a change made from code, even when the native TextBox has nothing to undo.
-      return this.textWasInserted || base.CanUndo;
+      return (!this.ReadOnly && this.textWasInserted) || base.CanUndo;
     }
 
     /// <summary>
@@ -398,7 +398,7 @@ namespace Obnevio.FieldsViewer.Controls
       // Assigning previousText goes through the Text setter, which stores the current text as
       // previousText, so a second Undo swaps back. For example, if code changes "a" to "b", Undo
       // gives "a" and Undo again gives "b".
-      if (this.textWasInserted)
+      if (!this.ReadOnly && this.textWasInserted)
       {
         // For some odd reason, a TextBox does not support Undo for
         // text that was insered from code.  We handle the undo operation
