@@ -1,0 +1,80 @@
+using System.Collections.Generic;
+using System.IO;
+using System.Windows.Forms;
+using Obnevio;
+using Obnevio.UI;
+using Xunit;
+
+public class TokenAndUiTests
+{
+    private static TokenResolver Resolver()
+    {
+        return new TokenResolver(new Dictionary<string, object>
+        {
+            { "Name", "a,b,c" },
+            { "N", 7 },
+            { "Price", 12.5m },
+            { "Items", new List<object> { "x", null, "y" } },
+        });
+    }
+
+    [Theory]
+    [InlineData("%(Name#@Split(/,)@#)-%(N)", "a-7|b-7|c-7")]
+    [InlineData("http://%(N)", "http://7")]
+    [InlineData("%(Price#\"0.00 USD\"#)", "12.50 USD")]
+    [InlineData("%(Items#[]#)", "x||y")]
+    public void TokensResolveOnPlainInput(string text, string expected)
+    {
+        Assert.Equal(expected, string.Join("|", Resolver().ResolveTokensToArray(text)).Replace("\r", "").Replace("\n", "|"));
+    }
+
+    [Fact]
+    public void CsvExportQuotesValuesAndEndsShortRows()
+    {
+        string file = Path.GetTempFileName();
+        using (LfListView list = new LfListView())
+        {
+            list.Columns.Add("Name");
+            list.Columns.Add("City");
+            list.Items.Add("Smith, John");
+            list.Items.Add("Lee").SubItems.Add("Oslo");
+            list.ExportToCSV(file);
+        }
+        Assert.Equal(new[] { "Name,City", "\"Smith, John\",", "Lee,Oslo" }, File.ReadAllLines(file));
+        File.Delete(file);
+    }
+
+    [Fact]
+    public void RtlConversionMirrorsInTheClientAreaOfAFramedForm()
+    {
+        using (Form form = new Form())
+        {
+            form.ClientSize = new System.Drawing.Size(300, 200);
+            Button button = new Button { Left = 20, Width = 50 };
+            form.Controls.Add(button);
+            RtlConverter.Convert(button, false);
+            Assert.Equal(230, button.Left);
+        }
+    }
+
+    [Fact]
+    public void UndoLeavesAReadOnlyBoxUnchanged()
+    {
+        using (LfRichTextBox box = new LfRichTextBox())
+        {
+            box.Text = "first";
+            box.Text = "second";
+            box.ReadOnly = true;
+            box.Undo();
+            Assert.Equal("second", box.Text);
+        }
+    }
+
+    [Fact]
+    public void MixedDatesAndNumbersCompareBothWaysAlike()
+    {
+        GenericComparer comparer = new GenericComparer(true);
+        Assert.Equal(-1, comparer.Compare("5", "2020-01-05"));
+        Assert.Equal(1, comparer.Compare("2020-01-05", "5"));
+    }
+}
