@@ -77,4 +77,23 @@ public class TokenAndUiTests
         Assert.Equal(-1, comparer.Compare("5", "2020-01-05"));
         Assert.Equal(1, comparer.Compare("2020-01-05", "5"));
     }
+
+    [Fact]
+    public void SavedLocationOfACentredFormIsRestored()
+    {
+        StringWriter text = new StringWriter();
+        using (Form form = new Form { StartPosition = FormStartPosition.CenterScreen, Bounds = new System.Drawing.Rectangle(50, 60, 300, 200) })
+        using (System.Xml.XmlWriter writer = System.Xml.XmlWriter.Create(text))
+        {
+            form.SavePosition(writer);
+        }
+        using (Form form = new Form { StartPosition = FormStartPosition.CenterScreen })
+        using (System.Xml.XmlReader reader = System.Xml.XmlReader.Create(new StringReader(text.ToString())))
+        {
+            reader.MoveToContent();
+            form.LoadPosition(reader);
+            form.Show();
+            Assert.Equal(new System.Drawing.Point(50, 60), form.Location);
+        }
+    }
 }
