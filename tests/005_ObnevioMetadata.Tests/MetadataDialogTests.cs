@@ -130,6 +130,26 @@ public class MetadataDialogTests
     }
 
     [Fact]
+    public void FieldValidation_ValidFieldPassesWithOtherFieldsErrorsInTheList()
+    {
+        var field = new ObnevioField(1, "F", ObnevioFieldType.Number, new FieldStore());
+        var errors = new List<FieldValidationError> { new FieldValidationError { Field = "Other" } };
+        Assert.True(new FieldValidation(System.Globalization.CultureInfo.InvariantCulture).ValidateField(field, new object[] { "12.5" }, errors, true));
+        Assert.Single(errors);
+    }
+
+    [Fact]
+    public void AutoSizingCheckBox_MeasuresItsTextInItsOwnFont()
+    {
+        using (var box = new AutoSizingCheckBox { Width = 150, Text = "Paid" })
+        {
+            int small = box.Height;
+            box.Font = new System.Drawing.Font(box.Font.FontFamily, 24);
+            Assert.True(box.Height > small + 10, box.Height + " after " + small);
+        }
+    }
+
+    [Fact]
     public void RequiredFieldLeftEmpty_IsRefused()
     {
         var field = new ObnevioField(1, "F", ObnevioFieldType.String, new FieldStore()) { IsRequired = true };
@@ -210,6 +230,74 @@ public class MetadataDialogTests
             Application.DoEvents();
             Assert.Equal("\\Invoices", dialog.SelectedFolder.Path);
             Assert.True(dialog.Controls["uxOK"].Enabled);
+        }
+    }
+
+    [Fact]
+    public void VersionPage_SavedWithoutStartingVersionControl_KeepsItOn()
+    {
+        var property = new MetadataProperty { Version = new ObnevioVersion(true) };
+        using (MetadataDialog dialog = Show(property, ObnevioMetadataPages.VERHISTORY, ObnevioMetadataPage.VERHISTORY, false, new VersionService()))
+        {
+            Container(dialog).SaveValues();
+            Assert.True(property.Version.VersionControlled);
+        }
+    }
+
+    [Fact]
+    public void SignaturesPage_WithoutASignatureService_OpensWithSigningOff()
+    {
+        using (MetadataDialog dialog = Show(new MetadataProperty { Signatures = new ObnevioSignatures(2) }, ObnevioMetadataPages.SIGNATURES, ObnevioMetadataPage.SIGNATURES, false))
+        {
+            var page = (SignaturesEditControl)Container(dialog).SelectedPanel.EditControl;
+            Assert.False(page.Controls.Find("uxSign", true).Single().Enabled);
+        }
+    }
+
+    [Fact]
+    public void GeneralPage_OnAVolumeThatIsNotWritable_Opens()
+    {
+        var general = new ObnevioGeneral { ParentEntryPath = "\\Invoices", Volume = new ObnevioVolume(2, "ARCHIVE") };
+        using (MetadataDialog dialog = Show(new MetadataProperty { General = general }, ObnevioMetadataPages.GENERAL, ObnevioMetadataPage.GENERAL, true, new GeneralService()))
+        {
+            var page = (GeneralInfoEditControl)Container(dialog).SelectedPanel.EditControl;
+            Assert.Equal("\\Invoices", page.Controls.Find("uxFolderValue", true).Single().Text);
+        }
+    }
+
+    [Fact]
+    public void TagsPage_ValueClearedToNoTags_ShowsThePlainTitle()
+    {
+        using (var page = new TagsEditControl())
+        {
+            page.Value = new List<ObnevioTag> { new ObnevioTag(1, "Draft") };
+            page.Value = null;
+            Assert.Equal("Tags", page.Category);
+        }
+    }
+
+    [Fact]
+    public void MaskedDateField_CtrlXWithNothingSelected_KeepsTheBlankDate()
+    {
+        using (var field = new LfMaskedField { FieldType = ObnevioFieldType.Date })
+        {
+            field.FieldValue = "";
+            string blank = field.Text;
+            field.Select(0, 0);
+            typeof(LfMaskedField).GetMethod("OnKeyDown", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).Invoke(field, new object[] { new KeyEventArgs(Keys.Control | Keys.X) });
+            Assert.Equal(blank, field.Text);
+        }
+    }
+
+    [Fact]
+    public void ListField_ShortListAfterALongOne_KeepsItsItemsWhileTyping()
+    {
+        using (var field = new LfListField())
+        {
+            field.SetItems(Enumerable.Range(0, 50).Select(i => "v" + i), 10);
+            field.SetItems(new[] { "Open", "Paid" }, 10);
+            field.Text = "O";
+            Assert.Equal(2, field.Items.Count);
         }
     }
 }

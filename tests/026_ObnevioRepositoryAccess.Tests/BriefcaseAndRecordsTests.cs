@@ -225,6 +225,18 @@ namespace Obnevio.RepositoryAccess.Tests
         }
 
         [Fact]
+        public void RecordFolder_EventDateKeptOverARefresh_IsSaved()
+        {
+            EventInfo closing = Event.Create(new EventInfo { Name = "Kept " + folder.Id }, false, session);
+            folder.SetRecordFolder();
+            RecordFolderProperties properties = Folder.GetFolderInfo(folder.Id, session).GetRFProperties();
+            properties.SetEventDate(closing.Id, DateTime.UtcNow);
+            properties.Refresh(true);
+            properties.Save();
+            Assert.True(Folder.GetFolderInfo(folder.Id, session).GetRFProperties().IsEventSet(closing.Id));
+        }
+
+        [Fact]
         public void RecordFolder_CutOff_IsTransferredToTheScheduledLocation()
         {
             LocationInfo archive = Location.Create(new LocationInfo { Name = "Archive " + folder.Id, Address = "Cellar" }, false, session);
@@ -294,6 +306,23 @@ namespace Obnevio.RepositoryAccess.Tests
             Assert.Equal(new[] { damaged }, report.ElectronicFileMismatches.Select(f => f.EntryId));
             Assert.Empty(report.ElectronicFilesMissingChecksum);
         }
+        [Fact]
+        public void VolumeChecksum_ReadWhilePendingAndRefreshedAgain_GivesTheFinalReport()
+        {
+            VolumeInfo volume = Volume.Create(new VolumeInfo { Name = "W" + folder.Id, VolumeType = VolumeType.Physical, FixedPath = Path.GetTempPath() }, session);
+            int id = Document.Create(folder, "Checked", volume.Name, EntryNameOption.None, session);
+            byte[] data = Encoding.UTF8.GetBytes("checked " + folder.Id);
+            Document.GetDocumentInfo(id, session).WriteEdoc("text/plain", data.Length, new MemoryStream(data));
+            File.WriteAllText(Directory.GetFiles(Path.Combine(server.DataDirectory, "blobs")).Single(f => File.ReadAllText(f) == "checked " + folder.Id), "changed");
+
+            VolumeChecksumReport report = new VolumeChecksumReport(volume.Id, 100, session);
+            Assert.Empty(report.ElectronicFileMismatches);
+            while (!report.Refresh())
+                System.Threading.Thread.Sleep(100);
+            Assert.True(report.Refresh());
+            Assert.Equal(new[] { id }, report.ElectronicFileMismatches.Select(f => f.EntryId));
+        }
+
         [Fact]
         public void Notifications_OverTheHttpQueue_TellOfEntriesCreatedInTheSubscribedTreeByOtherSessions()
         {

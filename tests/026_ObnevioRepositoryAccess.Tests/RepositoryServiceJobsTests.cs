@@ -65,6 +65,18 @@ namespace Obnevio.RepositoryAccess.Tests
         }
 
         [Fact]
+        public void ContextHit_LongerThanTheXmlWritersBuffer_IsReadWhole()
+        {
+            string text = "quarterly report " + string.Concat(Enumerable.Repeat("\u20ac\u20ac\u20ac&", 750));
+            int id = DocumentWithPageText("Long", text);
+            using (Search search = new Search(session, "{LF:LookIn=\"" + folder.Path + "\"} & quarterly") { ContextHitLength = 2048 })
+            {
+                search.Run();
+                Assert.Equal(text.Substring(0, 2048), search.GetContextHitListing(id).GetContextHit(1).Context);
+            }
+        }
+
+        [Fact]
         public void Search_WithBadSyntax_IsRefused()
         {
             Assert.Throws<ObnevioRepositoryException>(() => new Search(session, "{LF:Name=\"open").Run());
@@ -107,6 +119,14 @@ namespace Obnevio.RepositoryAccess.Tests
             entry.SetAccessControl(security);
             entry.Save();
             Assert.Equal(new[] { "Allow", "Allow" }, Entry.GetAccessControl(id, session).GetAccessRules().Cast<CommonAccessRule>().Select(r => r.AccessControlType.ToString()));
+        }
+
+        [Fact]
+        public void Account_Created_KeepsItsTemporaryPasswordLimit_AndHasNoTags()
+        {
+            AccountInfo created = Account.Create(new UserInfo { Name = "temp" + folder.Id, Password = "pw", TemporaryPasswordAgeLimit = 3 }, false, session);
+            Assert.Equal(3, ((UserInfo)created).TemporaryPasswordAgeLimit);
+            Assert.Empty(Trustee.GetAssignedTags(created.LFSid, session));
         }
 
         [Fact]
@@ -257,12 +277,46 @@ namespace Obnevio.RepositoryAccess.Tests
         }
 
         [Fact]
+        public void Upload_DeletedThenUploadedAgainBySameObject_KeepsTheNewFile()
+        {
+            Obnevio.RepositoryAccess.Upload.UploadFileInfo upload = new Obnevio.RepositoryAccess.Upload.UploadFileInfo("text/plain", session);
+            byte[] data = Encoding.UTF8.GetBytes("uploaded");
+            using (Stream stream = upload.GetUploadFileWriter(data.Length))
+                stream.Write(data, 0, data.Length);
+            upload.Delete();
+            upload.Save();
+            using (Stream stream = upload.GetUploadFileWriter(data.Length))
+                stream.Write(data, 0, data.Length);
+            upload.Save();
+            Assert.Equal(data.Length, Obnevio.RepositoryAccess.Upload.UploadFile.GetInfo(upload.FileName, session).FileSize);
+        }
+
+        [Fact]
         public void AuditLog_RecordsTheChangesOfTheSession()
         {
             Document.Create(folder, "Audited", EntryNameOption.None, session);
             AuditingFactory auditing = new AuditingFactory();
             using (StreamReader log = new StreamReader(auditing.GetCurrentLogContents(session)))
                 Assert.Contains(log.ReadToEnd().Split('\n'), line => line.Contains("user=\"admin\"") && line.Contains("Audited"));
+        }
+
+        [Fact]
+        public void RecycleBinRow_MadeFromTheUuid_IsPurged()
+        {
+            EntryInfo entry = Entry.GetEntryInfo(DocumentWithPageText("Binned by uuid", "text"), session);
+            entry.Delete();
+            entry.Save();
+            Assert.True(RecycleBinListingRow.ConstructRow(entry.Uuid, session).Purge());
+            Assert.False(RecycleBin.PurgeEntry(entry.Uuid, session));
+        }
+
+        [Fact]
+        public void Stamp_RefreshedWithoutChanges_DropsTheLocalCustomData()
+        {
+            StampInfo stamp = Stamp.GetInfo(Stamp.Create(new StampInfo { Name = "C" + folder.Id, IsPublic = true, ImageData = new byte[] { 1 }, CustomData = "kept" }, false, session).Id, session);
+            stamp.CustomData = "dropped";
+            stamp.Refresh(false);
+            Assert.Equal("kept", stamp.CustomData);
         }
 
         [Fact]
