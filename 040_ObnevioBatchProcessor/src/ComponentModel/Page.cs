@@ -127,7 +127,7 @@ namespace Obnevio.BatchProcessor.ComponentModel
         /// </summary>
         public string Key
         {
-            get { return ((ISessionItem)this).Key; }
+            get { return base.Key; }
         }
 
         /// <summary>
