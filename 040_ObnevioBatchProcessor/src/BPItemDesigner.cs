@@ -1646,10 +1646,9 @@ namespace Obnevio.BatchProcessor
                 }
             }
 
-            // This second pass runs only when the first pass found something. It matches on the
-            // concrete designer type instead, and the first match replaces the instance already
-            // created. If the first pass found nothing, the result stays null.
-            if (service != null)
+            // This second pass runs only when the first pass found nothing. It matches on the
+            // concrete designer type instead, and the first match is created.
+            if (service == null)
             {
                 foreach (DesignerAttribute designerAttr in allDesigners)
                 {
