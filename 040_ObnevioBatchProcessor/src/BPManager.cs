@@ -1118,8 +1118,12 @@ namespace Obnevio.BatchProcessor
             get { return currentPage; }
             set
             {
-                // Changing only the page keeps currentPageDesigner; it is dropped only when
-                // CurrentItem is set.
+                // Setting a different page, or setting CurrentItem, drops currentPageDesigner.
+                if (currentPage != value && currentPageDesigner != null)
+                {
+                    currentPageDesigner.Dispose();
+                    currentPageDesigner = null;
+                }
                 currentPage = value;
             }
         }
