@@ -304,16 +304,19 @@ namespace Obnevio.BatchProcessor
             Page page = this.Item as Page;
             if (page != null && !String.IsNullOrEmpty(page.AnnotationFile) )
             {
-                // The cast throws if the viewer service is missing, so annotations are loaded only
+                // The viewer service may be missing, so annotations are loaded only
                 // when an annotation viewer is registered.
                 IAnnotationViewer viewer = (IAnnotationViewer)GetService(typeof(IAnnotationViewer));
 
-                AnnotationSerializer annoSer = new AnnotationSerializer(page.AnnotationFile, new AnnotationSerializer.StampAnnotationImageDataCallback(StampDataCallback), page);
+                if (viewer != null)
+                {
+                    AnnotationSerializer annoSer = new AnnotationSerializer(page.AnnotationFile, new AnnotationSerializer.StampAnnotationImageDataCallback(StampDataCallback), page);
 
-                BPAnnotationCollection annotationCollection = new BPAnnotationCollection(page);
-                annotationCollection.AddRange(annoSer.Annotations);
+                    BPAnnotationCollection annotationCollection = new BPAnnotationCollection(page);
+                    annotationCollection.AddRange(annoSer.Annotations);
 
-                viewer.SetAnnotationCollection(annotationCollection, true);
+                    viewer.SetAnnotationCollection(annotationCollection, true);
+                }
             }
 
 
