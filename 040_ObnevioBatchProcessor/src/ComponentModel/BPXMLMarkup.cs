@@ -276,7 +276,8 @@ namespace Obnevio.BatchProcessor.ComponentModel
                 
                 xml = filename;
 
-                reader = new XmlTextReader(new StreamReader(filename, System.Text.Encoding.UTF8));
+                baseReader = new StreamReader(filename, System.Text.Encoding.UTF8);
+                reader = new XmlTextReader(baseReader);
                 ((XmlTextReader)reader).WhitespaceHandling = WhitespaceHandling.None;
                 ((XmlTextReader)reader).XmlResolver = null;
                 // Advances to the first node, which may be the XML declaration rather than an
@@ -482,10 +483,10 @@ namespace Obnevio.BatchProcessor.ComponentModel
         {
             if (reader != null)
             {
-                // The current node's name is compared ignoring case and regardless of node type,
-                // and a match returns true without moving. ReadToFollowing then matches names
+                // The current element's name is compared ignoring case, and a match returns true
+                // without moving. ReadToFollowing then matches names
                 // exactly.
-                if (string.Compare(elementName, reader.Name,true) == 0)
+                if (reader.NodeType == XmlNodeType.Element && string.Compare(elementName, reader.Name,true) == 0)
                 {
                     return true;
                 }
