@@ -422,16 +422,18 @@ namespace Obnevio.BatchProcessor.ComponentModel
 
         public bool Remove(T item)
         {
-            if (item.ItemType == SessionItemType.Document)
+            if (!items.Remove(item))
+                return false;
+            if (ReportStats && item.ItemType == SessionItemType.Document)
             {
                 DocumentManagerStats.Instance.RemoveDocuments(1, (item as IDocument).IsValid ? 0 : 1);
                 DocumentManagerStats.Instance.RemovePages((item as IDocument).Count);
             }
-            if (item.ItemType == SessionItemType.Page)
+            if (ReportStats && item.ItemType == SessionItemType.Page)
             {
                 DocumentManagerStats.Instance.RemovePages(1);
             }
-            return items.Remove(item);
+            return true;
         }
 
         #endregion
@@ -1011,7 +1013,7 @@ namespace Obnevio.BatchProcessor.ComponentModel
         void SerializeValues(XmlWriter writer, IServiceProvider provider)
         {
             writer.WriteStartElement("FieldValues");
-            for (int i = 0; i < this.FieldValueStore.FieldCount; i++)
+            for (int i = 0; i < Template.Count; i++)
             {
                 FieldProperties field = Template[i];
                 writer.WriteStartElement("FieldValue");
@@ -1029,6 +1031,8 @@ namespace Obnevio.BatchProcessor.ComponentModel
             // The switch is on the runtime type name. A string[] matches "String[]" and an
             // object[] matches "Object[]". Any other type writes a FieldValue with no Value
             // children.
+            if (value == null)
+                return;
             string type = value.GetType().Name;
             switch (type)
             {
@@ -1075,6 +1079,7 @@ namespace Obnevio.BatchProcessor.ComponentModel
                 {
 
                     string name = reader.GetAttribute("Name");
+                    bool isEmpty = reader.IsEmptyElement;
                     reader.Read();
                     List<string> valueString = new List<string>();
 
@@ -1085,7 +1090,7 @@ namespace Obnevio.BatchProcessor.ComponentModel
                         valueString.Add(reader.ReadElementContentAsString());
                     }
 
-                    if (reader.NodeType == XmlNodeType.EndElement)
+                    if (!isEmpty && reader.NodeType == XmlNodeType.EndElement)
                         reader.ReadEndElement();
 
                     this.FieldValueStore[name] = valueString.ToArray();
