@@ -442,10 +442,9 @@ namespace Obnevio.BatchProcessor.ComponentModel.Conditions
         /// </exception>
         public void CopyTo(IConditionNode[] array, int arrayIndex)
         {
-            // This attaches the entries already in the destination array before copying over them,
-            // not this node's own children. A null slot in the array throws when its parent is
-            // set.
-            var items = new List<IConditionNode>(array);
+            // This re-attaches this node's own children before copying them to the destination
+            // array. The entries already in the destination array are not touched.
+            var items = new List<IConditionNode>(conditions);
 
             items.ForEach(SetItemParent);
 
