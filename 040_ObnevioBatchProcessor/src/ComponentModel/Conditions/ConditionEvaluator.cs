@@ -946,7 +946,7 @@ namespace Obnevio.BatchProcessor.ComponentModel.Conditions
 		public static bool EvaluateDate(DateTime value, ConditionOperator op, List<object> conditionValue)
 		{
 			// Date, Time and DateTime differ only in the token type. It trims both sides in
-			// single-value comparisons, but not in Between or In.
+			// single-value comparisons and Between, but not in In.
 			return EvaluateDateTime(value, op, ConditionModifiers.None, conditionValue, TokenType.Date);
 		}
 		
@@ -1159,13 +1159,26 @@ namespace Obnevio.BatchProcessor.ComponentModel.Conditions
 			value1 = Convert.ToDateTime(conditionValue[0]);
 			value2 = Convert.ToDateTime(conditionValue[1]);
 
+			if (tokenType == TokenType.Date)
+			{
+				value = new DateTime(value.Year, value.Month, value.Day, 0, 0, 0);
+				value1 = new DateTime(value1.Year, value1.Month, value1.Day, 0, 0, 0);
+				value2 = new DateTime(value2.Year, value2.Month, value2.Day, 0, 0, 0);
+			}
+			else if (tokenType == TokenType.Time)
+			{
+				value = new DateTime(1970, 1, 1, value.Hour, value.Minute, value.Second);
+				value1 = new DateTime(1970, 1, 1, value1.Hour, value1.Minute, value1.Second);
+				value2 = new DateTime(1970, 1, 1, value2.Hour, value2.Minute, value2.Second);
+			}
+
 			switch (op)
 			{
 				case ConditionOperator.Between:
 					{
-						// Unlike the single-value path, the token type is not applied here. Date
-						// and Time ranges compare full timestamps, so a Date bound of 5 March
-						// (midnight) excludes later times on 5 March.
+						// As in the single-value path, the token type is applied above. Date
+						// ranges compare whole days, so a Date bound of 5 March includes later
+						// times on 5 March.
 						return (value >= value1 && value <= value2);
 					}
 				case ConditionOperator.NotBetween:
