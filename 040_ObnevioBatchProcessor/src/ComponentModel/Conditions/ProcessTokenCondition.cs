@@ -82,9 +82,9 @@ namespace Obnevio.BatchProcessor.ComponentModel.Conditions
         {
             public override bool CanConvertTo(ITypeDescriptorContext context, Type destinationType)
             {
-                // context is dereferenced without a null check, so this converter expects to be
-                // called with a descriptor context.
-                if (destinationType == typeof(string) && context.Instance != null)
+                // context is null when called through the context-free overloads, so it is checked
+                // before use.
+                if (destinationType == typeof(string) && context != null && context.Instance != null)
                 {
                     ProcessTokenCondition condition = context.Instance as ProcessTokenCondition;
 
@@ -98,7 +98,7 @@ namespace Obnevio.BatchProcessor.ComponentModel.Conditions
 
             public override object ConvertTo(ITypeDescriptorContext context, CultureInfo culture, object value, Type destinationType)
             {
-                ProcessTokenCondition condition = context.Instance as ProcessTokenCondition;
+                ProcessTokenCondition condition = context != null ? context.Instance as ProcessTokenCondition : null;
 
                 if (condition != null && condition.Definition != null && destinationType == typeof(string))
                 {
