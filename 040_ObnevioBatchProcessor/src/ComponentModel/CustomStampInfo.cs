@@ -5,6 +5,7 @@ using System.ComponentModel;
 using System.Drawing;
 using System.Drawing.Drawing2D;
 using System.Drawing.Imaging;
+using System.Globalization;
 using System.IO;
 using System.Xml;
 
@@ -80,7 +81,10 @@ namespace Obnevio.BatchProcessor.ComponentModel
       Image image = GetImage(text, dpi);
       if (image != null)
       {
-        return GetData(image);
+        using (image)
+        {
+          return GetData(image);
+        }
       }
       else
       {
@@ -156,7 +160,7 @@ namespace Obnevio.BatchProcessor.ComponentModel
       // Stored as "family; size; style". FontFamily.ToString gives "[FontFamily: Name=Arial]", so
       // the reader extracts the name after "Name=". Combined styles such as "Bold, Italic" parse
       // back with Enum.Parse.
-      return string.Format("{0}; {1}; {2}", font.FontFamily, font.Size, font.Style);
+      return string.Format(CultureInfo.InvariantCulture, "{0}; {1}; {2}", font.FontFamily, font.Size, font.Style);
     }
 
     private static Font FontFromString(string fontString)
@@ -176,7 +180,7 @@ namespace Obnevio.BatchProcessor.ComponentModel
       }
 
       string fontfamily = RegExUtility.Extract(fontStringParts[0], @"Name=(.*)]", false);
-      float size = Single.Parse(fontStringParts[1]);
+      float size = Single.Parse(fontStringParts[1].Replace(',', '.'), CultureInfo.InvariantCulture);
       FontStyle style = (FontStyle)Enum.Parse(typeof(FontStyle), fontStringParts[2]);
       return new Font(fontfamily, size, style);
     }
@@ -220,6 +224,7 @@ namespace Obnevio.BatchProcessor.ComponentModel
         return null;
       }
       Graphics gfx = null;
+      Bitmap bmp = null;
       Pen pen = null;
       Brush brush = null;
       // Scales the size from the 96-dpi basis to the target dpi, so a 12-point font at 300 dpi
@@ -265,7 +270,7 @@ namespace Obnevio.BatchProcessor.ComponentModel
           throw ER.NewException(ER.BitmapTooBig);
         }
 
-        Bitmap bmp = new Bitmap(Width, Height, PixelFormat.Format32bppArgb);
+        bmp = new Bitmap(Width, Height, PixelFormat.Format32bppArgb);
         gfx = Graphics.FromImage(bmp);
         gfx.Clear(Color.White);
         // Text is drawn black on white so the bitonal threshold gives a clean two-level result.
@@ -301,6 +306,10 @@ namespace Obnevio.BatchProcessor.ComponentModel
         if (null != gfx)
         {
           gfx.Dispose();
+        }
+        if (null != bmp)
+        {
+          bmp.Dispose();
         }
         if (null != pen)
         {
