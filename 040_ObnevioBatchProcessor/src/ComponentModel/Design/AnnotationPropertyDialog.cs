@@ -27,14 +27,14 @@ namespace Obnevio.BatchProcessor.ComponentModel.Design
         }
 
         /// <summary>
-        /// Writes the edited text back and sizes the annotation; with no template the size is
+        /// Writes the edited text back and sizes the annotation; with no text the size is
         /// zeroed, otherwise it is set from the measured text of the box font.
         /// </summary>
         protected override bool OnHandleOK()
         {
             annotation.Text = tb_text.Text;
 
-            if (string.IsNullOrEmpty(annotation.Template))
+            if (string.IsNullOrEmpty(annotation.Text))
             {
                 annotation.Height = 0;
                 annotation.Width = 0;
