@@ -70,6 +70,7 @@ namespace Obnevio.BatchProcessor.ComponentModel.Design
             this.customMaskError = design.customMaskError;
             this.designedField = design.designedField;
             this.visibility = design.visibility;
+            this.IsTemplateRequiredField = design.IsTemplateRequiredField;
 
             if (design.designProperties != null)
             {
