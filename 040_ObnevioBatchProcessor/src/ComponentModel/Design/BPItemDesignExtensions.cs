@@ -109,7 +109,7 @@ namespace Obnevio.BatchProcessor.ComponentModel.Design
         /// <returns></returns>
         public static bool IsPositioned(ActionItemAttribute attribute)
         {
-            return !attribute.HasPosition(ActionItemPositions.None);
+            return attribute.Position != ActionItemPositions.None;
         }
 
         /// <summary>
