@@ -5,6 +5,7 @@ using System.ComponentModel;
 using Obnevio.BatchProcessor.ComponentModel;
 using Obnevio.Collections;
 using System.Text.RegularExpressions;
+using System.Globalization;
 
 namespace Obnevio.BatchProcessor.ComponentModel.Design
 {
@@ -61,7 +62,7 @@ namespace Obnevio.BatchProcessor.ComponentModel.Design
                 int currentRangeIndex = int.MaxValue;
                 // TryParse sets the value to 0 when it fails, and a 0 minimum is mapped to page 1
                 // below. Example: "5-9,3" gives 3, "7-" gives 7.
-                if (!int.TryParse(ranges[i], out currentRangeIndex) && ranges[i].Contains("-"))
+                if (!int.TryParse(ranges[i], NumberStyles.AllowLeadingWhite | NumberStyles.AllowTrailingWhite, NumberFormatInfo.CurrentInfo, out currentRangeIndex) && ranges[i].Contains("-"))
                 {
                     string[] dashedRange = ranges[i].Split('-');
                     if (dashedRange.Length == 2)
