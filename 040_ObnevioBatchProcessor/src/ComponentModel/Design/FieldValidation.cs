@@ -74,7 +74,8 @@ namespace Obnevio.BatchProcessor.ComponentModel.Design
                         {
                             // The allowed values for position i are used when supplied; otherwise
                             // the field's own list is searched.
-                            IReadOnlyList<string> listValue = listValues == null || listValues.Count < i + 1 ? null : listValues[i];
+                            IReadOnlyList<string> listValue = null;
+                            if (listValues != null) listValues.TryGetValue(i, out listValue);
                             if (!field.IsFormField && field.GroupId <= 0 && !string.IsNullOrEmpty(stringValue) && !this.ContainsValue(field, listValue, stringValue))
                             {
                                 Obnevio.ComponentModel.FieldValidationError fieldValidationError = default;
