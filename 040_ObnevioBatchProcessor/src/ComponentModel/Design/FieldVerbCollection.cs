@@ -40,8 +40,7 @@ namespace Obnevio.BatchProcessor.ComponentModel.Design
 			if (x == null && y == null)
 				return true;
 
-			// Items are compared by Key, but the hash uses the object's own hash code, so equal
-			// keys can hash differently.
+			// Items are compared by Key, and the hash is taken from the Key as well.
 			return x.Key == y.Key;
 		}
 
@@ -49,7 +48,8 @@ namespace Obnevio.BatchProcessor.ComponentModel.Design
 		{
 			if (obj == null)
 				return 0;
-			return obj.GetHashCode();
+			object key = obj.Key;
+			return key == null ? 0 : key.GetHashCode();
 		}
 
 		#endregion
