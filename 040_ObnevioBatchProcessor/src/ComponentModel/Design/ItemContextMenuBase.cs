@@ -32,8 +32,7 @@ namespace Obnevio.BatchProcessor.ComponentModel.Design
 
         public void Dispose()
         {
-            // Dispose only clears the menu items; the strip itself is kept and reused by the next
-            // Show.
+            // Dispose only clears the menu items; the next Show generates the menu again.
             if (generatedContextMenu != null)
             {
                 generatedContextMenu.Items.Clear();
@@ -50,8 +49,8 @@ namespace Obnevio.BatchProcessor.ComponentModel.Design
 
         public void Show(int x, int y, Control control, ToolStripDropDownDirection direction)
         {
-            // The menu is generated once and reused on every later Show.
-            if (generatedContextMenu == null)
+            // The menu is generated once and reused on later Shows until its items are cleared.
+            if (generatedContextMenu == null || generatedContextMenu.Items.Count == 0)
             {
                 generatedContextMenu = GenerateContextMenu();
             }
