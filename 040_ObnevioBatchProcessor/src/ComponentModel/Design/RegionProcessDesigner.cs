@@ -107,9 +107,9 @@ namespace Obnevio.BatchProcessor.ComponentModel.Design
                             RectangleWithUnit oldRegion = (RectangleWithUnit)((IEnumWithData)oldValue).EnumData;
                             RectangleWithUnit newRegion = (RectangleWithUnit)((IEnumWithData)newValue).EnumData;
 
-                            // Equal regions trigger the moved notification; unequal ones only
+                            // Changed regions trigger the moved notification; equal ones only
                             // refresh the annotations.
-                            if (oldRegion.Equals(newRegion))
+                            if (!oldRegion.Equals(newRegion))
                                 annDesigner.NotifyAnnotationMoved(this, proxy.Zones[0], oldRegion.Rectangle, newRegion.Rectangle);
                             else
                                 BPManager.Instance.AnnotationManager.Update(proxy.Zones);
@@ -118,7 +118,7 @@ namespace Obnevio.BatchProcessor.ComponentModel.Design
                         {
                             RectangleWithUnit oldRegion = (RectangleWithUnit)oldValue;
                             RectangleWithUnit newRegion = (RectangleWithUnit)newValue;
-                            if (oldRegion.Equals(newRegion))
+                            if (!oldRegion.Equals(newRegion))
                                 annDesigner.NotifyAnnotationMoved(this, proxy.Zones[0], oldRegion.Rectangle, newRegion.Rectangle);
                         }
                     }
