@@ -249,12 +249,12 @@ namespace Obnevio.BatchProcessor.ComponentModel.Design
 
         protected override void OnAnnotationRemoved(object sender, Annotation removedAnnotation)
         {
-            // When the count equals the template's minimum, the removal is neither passed to the
-            // base nor recorded nor marked as a change. With MinimumZones 1 and one zone left,
-            // nothing happens.
+            // When the count left after the removal is below the template's minimum, the removal is
+            // neither passed to the base nor recorded nor marked as a change. With MinimumZones 1
+            // and no zone left, nothing happens.
             ZonePropertiesTemplate template = this.Collection.Template as ZonePropertiesTemplate;
             int zonesCount = ((ListBase<Annotation>)this.Collection).Count;
-            if (template != null && zonesCount == template.MinimumZones)
+            if (template != null && zonesCount < template.MinimumZones)
             {
                 return;
             }
