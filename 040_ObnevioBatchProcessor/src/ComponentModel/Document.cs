@@ -202,6 +202,8 @@ namespace Obnevio.BatchProcessor.ComponentModel
             var newDoc = (Document)this.DocumentClass.CreateDocument();
             newDoc.fields = fields.Clone() as BPFields;
             newDoc.tags = tags.Clone() as Tags;
+            newDoc.SetItemParent( newDoc.fields );
+            newDoc.SetItemParent( newDoc.tags );
             newDoc.Name = Name;
             newDoc.documentClass = documentClass;
             // Volume settings are shared by reference, not cloned, so both documents see the same
@@ -246,6 +248,8 @@ namespace Obnevio.BatchProcessor.ComponentModel
             var newDoc = (Document)this.DocumentClass.CreateDocument();
             newDoc.fields = fields.Clone() as BPFields;
             newDoc.tags = tags.Clone() as Tags;
+            newDoc.SetItemParent( newDoc.fields );
+            newDoc.SetItemParent( newDoc.tags );
             newDoc.Name = Name;
             newDoc.documentClass = documentClass;
             newDoc.volume = volume;
