@@ -189,7 +189,7 @@ namespace Obnevio.BatchProcessor.ComponentModel
 
                 m_pMyEngine = null;
                 currentEngineType = null;
-                // isInitialized is not reset here; ChangeEngine resets it itself.
+                isInitialized = false;
                 cookie = -1;
             }
             catch (COMException cex)   // NOTE: Interop wrapped exception
