@@ -68,11 +68,14 @@ namespace Obnevio.BatchProcessor.ComponentModel
                 if (!reader.IsEmptyElement)
                 {
                     // Handlers are removed from the old proxy before it is replaced so it no
-                    // longer drives IsEngineRunning.
+                    // longer drives IsEngineRunning; it is disposed as in ChangeEngine.
                     if(engineProxy != null)
                     {
                         engineProxy.EngineStarted -= new EventHandler(engineProxy_EngineStarted);
                         engineProxy.EngineStopped -= new EventHandler(engineProxy_EngineStopped);
+                        engineProxy.Dispose();
+                        if (EngineDisposed != null)
+                            EngineDisposed(this, new EventArgs<EngineProxy>(engineProxy));
                     }
 
                     // The result is null if the stored object is not an EngineProxy;
