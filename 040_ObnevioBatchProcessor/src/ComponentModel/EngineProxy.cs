@@ -650,7 +650,7 @@ namespace Obnevio.BatchProcessor.ComponentModel
                     if (file2 != null)
                     {
                         // Case-insensitive path comparison, as on Windows file systems.
-                        if (string.Compare(file2, path, true) == 0)
+                        if (string.Compare(file2, path, true) != 0)
                         {
                             // If in the same directory, then we need to move the singlepage temp file to an unique filename in that directory
                             var directory = Path.GetDirectoryName(path);
