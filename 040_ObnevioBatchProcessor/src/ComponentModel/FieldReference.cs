@@ -119,24 +119,30 @@ namespace Obnevio.BatchProcessor.ComponentModel
             if (reader.Name == "FieldRef")
             {
                 // A missing Id is read as -1. The field is then looked up by its Name attribute,
-                // and the id stays -1 if no match is found.
+                // and the id stays -1 if no match is found. Name is absent when the reference was
+                // saved unresolved.
                 referencedId = XmlUtility.GetAttributeAsInt32(reader, "Id", -1);
-                string fieldName = XmlUtility.GetAttributeAsString(reader, "Name", null);
+                string fieldName = reader.GetAttribute("Name");
                 if (referencedId == -1)
                 {
                     var properties = ResolveFieldByName(fieldName, provider);
                     if (properties != null)
                         referencedId = properties.Id;
                 }
-                // Attributes beyond Id and Name are taken to be field-design attributes.
-                int fieldDesignAttributeCount = 1 + 1;//_hasId and _hasName is always set to true so we initialize the befault attribute values to 2
-                if (reader.AttributeCount > fieldDesignAttributeCount)
-                {
-                    fieldDesign = CreateFieldDesignObject();
-                    fieldDesign.ReadXml(reader, version, provider);
-                }
-                // Moves past FieldRef. This assumes it is an empty element without child content.
+                // The design is written as a Field child element, so only a FieldRef with content
+                // has one; the reader ends past FieldRef either way.
+                bool isEmpty = reader.IsEmptyElement;
                 reader.Read();
+                if (!isEmpty)
+                {
+                    reader.MoveToContent();
+                    if (reader.Name == "Field")
+                    {
+                        fieldDesign = CreateFieldDesignObject();
+                        fieldDesign.ReadXml(reader, version, provider);
+                    }
+                    reader.ReadEndElement();
+                }
             }
         }
 
