@@ -333,9 +333,8 @@ namespace Obnevio.BatchProcessor.ComponentModel
         /// <returns>A list of available volumes.</returns>
         public static IList<VolumeProperties> GetVolumes(IConnectionFactory factory, ConnectionInfo info)
         {
-            // The info argument is not used; the provider is always created with null connection
-            // info.
-            using (IRepositoryInfoProvider provider = factory.CreateRepositoryInformationProvider(null))
+            // The provider is created with the given connection info.
+            using (IRepositoryInfoProvider provider = factory.CreateRepositoryInformationProvider(info))
             {
                 return new List<VolumeProperties>(provider.Volumes);
             }
