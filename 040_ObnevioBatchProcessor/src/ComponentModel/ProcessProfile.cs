@@ -245,11 +245,16 @@ namespace Obnevio.BatchProcessor.ComponentModel
                     // Name goes through the setter, so loading calls BPManager.UpdateItem.
                     this.Name = reader.GetAttribute("Name");
                     reader.Read();
-                    // Only a collection element literally named "Processes" is read; a profile
-                    // written with an overridden ProcessCollectionName loads with no steps.
-                    if (reader.Name == "Processes")//BugID:50811
+                    // The collection element is read when named ProcessCollectionName or the
+                    // default "Processes".
+                    if ((reader.Name == this.ProcessCollectionName) || (reader.Name == "Processes"))//BugID:50811
                     {
-                        if ((reader.Name == this.ProcessCollectionName) || (reader.Name == "Processes"))
+                        bool emptyCollection = reader.IsEmptyElement;
+                        if (emptyCollection)
+                        {
+                            reader.Read(); //move past the empty CollectionName node
+                        }
+                        else if ((reader.Name == this.ProcessCollectionName) || (reader.Name == "Processes"))
                         {
                             reader.Read(); //move past the CollectionName node
                             List<ProcessProxy> list = new List<ProcessProxy>();
@@ -258,7 +263,7 @@ namespace Obnevio.BatchProcessor.ComponentModel
                             SessionSerializeHelper.ReadDynamicList<ProcessProxy>(this, list, "Process", reader, version, provider, ReflectType.ProcessProxy);
                             this.innerList.AddRange(list);
                         }
-                        if (reader.NodeType == XmlNodeType.EndElement)
+                        if (!emptyCollection && reader.NodeType == XmlNodeType.EndElement)
                         {
                             reader.ReadEndElement(); //the Processes node
                         }
