@@ -47,6 +47,7 @@ namespace Obnevio.BatchProcessor.ComponentModel
                         ProcessFolder(revisionItem as Folder);
                         break;
                     case SessionItemType.Document:
+                        cachedTotalDocuments++;
                         ProcessDocument(revisionItem as IDocument);
                         break;
                 }
@@ -96,6 +97,7 @@ namespace Obnevio.BatchProcessor.ComponentModel
                         ProcessFolder(item as Folder);
                         break;
                     case SessionItemType.Document:
+                        cachedTotalDocuments++;
                         ProcessDocument(item as IDocument);
                         break;
                 }
