@@ -121,7 +121,7 @@ namespace Obnevio.BatchProcessor.ComponentModel
         [WizardIgnore]
         public virtual SampleImage DefaultSampleImage
         {
-            // Falls back to the first image and caches that choice. It is not cleared when that
+            // Falls back to the first image and caches that choice. It is cleared when that
             // image is removed.
             get
             {
@@ -249,7 +249,10 @@ namespace Obnevio.BatchProcessor.ComponentModel
         /// </summary>
         public void RemoveAt(int index)
         {
+            SampleImage removedImage = this.images[index];
             this.images.RemoveAt(index);
+            if (removedImage == this.defaultSampleImage)
+                this.defaultSampleImage = null;
         }
 
         [Browsable(false)]
@@ -275,6 +278,7 @@ namespace Obnevio.BatchProcessor.ComponentModel
         public void Clear()
         {
             this.images.Clear();
+            this.defaultSampleImage = null;
         }
 
         public bool Contains(SampleImage item)
@@ -295,7 +299,10 @@ namespace Obnevio.BatchProcessor.ComponentModel
 
         public bool Remove(SampleImage item)
         {
-            return this.images.Remove(item);
+            bool removed = this.images.Remove(item);
+            if (removed && item == this.defaultSampleImage)
+                this.defaultSampleImage = null;
+            return removed;
         }
 
         #endregion
