@@ -317,7 +317,7 @@ namespace Obnevio.BatchProcessor
 
 		internal static Exception NewObjectDisposedException(string objectName)
 		{
-			return new IndexOutOfRangeException(FormatErrorMessage((int)ErrorType.ObjectDisposed,
+			return new ObjectDisposedException(objectName, FormatErrorMessage((int)ErrorType.ObjectDisposed,
 				ER.ObjectDisposed, objectName));
 		}
 
