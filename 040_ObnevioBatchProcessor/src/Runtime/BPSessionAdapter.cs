@@ -287,8 +287,8 @@ namespace Obnevio.BatchProcessor.Runtime
                 if (m_pMySession == null)
                     InternalCreate();
 
-                //set the appropriate engine
-                if (engine != null)
+                //set the appropriate engine; a session that could not be created gets none
+                if (engine != null && m_pMySession != null)
                 {
                      currentEngine = engine;
                      m_pMySession.Engine = engine.BPEngineEx;
@@ -542,7 +542,8 @@ namespace Obnevio.BatchProcessor.Runtime
         protected virtual void InternalStartProcessing(string sessionXml)
         {
             InternalLoadSession(sessionXml);
-            m_pMySession.BeginProcessing();
+            if (m_pMySession != null)
+                m_pMySession.BeginProcessing();
         }
 
         protected virtual void InternalStopProcessing()
