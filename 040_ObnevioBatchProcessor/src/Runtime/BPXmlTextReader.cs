@@ -58,7 +58,7 @@ namespace Obnevio.BatchProcessor.Runtime
         /// <value><b>True</b> if there is any recorded errors.</value>
         public bool HasErrors
         {
-            // Null-safe, unlike GenerateErrorLog, which iterates the list directly.
+            // Null-safe, like GenerateErrorLog.
             get { return serializationErrors != null && serializationErrors.Count > 0; }
         }
 
@@ -69,11 +69,14 @@ namespace Obnevio.BatchProcessor.Runtime
         public virtual StringBuilder GenerateErrorLog()
         {
             StringBuilder builder = new StringBuilder();
-            // Throws when the reader was built with logReadErrors false, since the list is then
-            // null.
-            foreach (SerializationError error in serializationErrors)
+            // Returns an empty log when the reader was built with logReadErrors false, since the
+            // list is then null.
+            if (serializationErrors != null)
             {
-                error.GenerateErrorReport(builder);
+                foreach (SerializationError error in serializationErrors)
+                {
+                    error.GenerateErrorReport(builder);
+                }
             }
             return builder;
         }
