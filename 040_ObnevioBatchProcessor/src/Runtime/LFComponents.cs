@@ -280,6 +280,7 @@ public class BPProcessFactoryBase : IProcessFactory, IOcrProcessFactory
         if (this.ocrProcesses == null)Load();
 
         ProcessProxy process = genericProcess as ProcessProxy;
+        if (process == null) return null;
         // Membership is tested against the requested type, not the verified one that was created.
         if (OcrProcesses.Contains(processType) && process != null)
             process.IsOcrProcess = true;
