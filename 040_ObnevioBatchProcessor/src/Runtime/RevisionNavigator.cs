@@ -53,9 +53,8 @@ namespace Obnevio.BatchProcessor.Runtime
         public void NavigateDocument(bool forward, bool invalid)
         {
             IDocument document = GetDocument(forward, invalid);
-            // Documents without pages are never selected, even when the search returns one. The
-            // Can method still reports true for such a document, so a caller can see a move that
-            // then does nothing.
+            // Documents without pages are never selected. The search skips them, so the Can
+            // method reports true only when there is a document with pages to move to.
             if (document!=null && document.Count > 0) BPManager.Instance.ItemProcessor.SelectItem(document);
         }
 
@@ -236,6 +235,15 @@ namespace Obnevio.BatchProcessor.Runtime
                     document = GetNextInvalidDocument(item);
                 else
                     document = GetPreviousInvalidDocument(item);
+            }
+
+            // Skip documents without pages, continuing in the same direction.
+            while (document != null && document.Count == 0)
+            {
+                if (!invalid)
+                    document = forward ? GetNextDocument(document) : GetPreviousDocument(document);
+                else
+                    document = forward ? GetNextInvalidDocument(document) : GetPreviousInvalidDocument(document);
             }
 
             return document;
