@@ -30,10 +30,13 @@ namespace Obnevio.BatchProcessor.Runtime
 
             doc.Name = reader.GetAttribute("Name");
 
-            // ReadToFollowing has no scope limit. If the document has no DocumentProperties
-            // element, it could consume a following document's properties, or move to the end of
-            // the input.
-            reader.ReadToFollowing("DocumentProperties");
+            // The search has no scope limit but stops at the first DocumentProperties or Page
+            // element. If the document has neither, it could consume a following document's
+            // properties, or move to the end of the input.
+            while (reader.Read() && !(reader.NodeType == XmlNodeType.Element
+                && (reader.Name == "DocumentProperties" || reader.Name == "Page")))
+            {
+            }
             if (reader.Name == "DocumentProperties")
             {
                 reader.ReadToDescendant("DocumentProperty");
@@ -51,7 +54,7 @@ namespace Obnevio.BatchProcessor.Runtime
 
             // Every later Page element in the reader is added, so the reader should hold just one
             // document. Each page's file name is taken from the next ImageFile element.
-            while (reader.ReadToFollowing("Page"))
+            while ((reader.NodeType == XmlNodeType.Element && reader.Name == "Page") || reader.ReadToFollowing("Page"))
             {
                 Page page = doc.CreatePage();
                 reader.ReadToFollowing("ImageFile");
