@@ -1197,9 +1197,12 @@ namespace Obnevio.BatchProcessor.Runtime
             string sessionXml = GenerateSessionXml();
             BPSessionAdapter.Instance.ResumeProcessing(sessionXml, BPManager.Instance.CurrentSession.EngineManager.CurrentEngine);
 
-            // Relies on stats from an earlier StartProcessing; with no earlier run currentStats is
-            // null here.
-            currentStats.Resume();
+            // Resumes stats from an earlier StartProcessing; with no earlier run new stats are
+            // started here.
+            if (currentStats != null)
+                currentStats.Resume();
+            else
+                currentStats = Runtime.ScanningStats.Start();
         }
 
         public Page ScanSinglePage()
