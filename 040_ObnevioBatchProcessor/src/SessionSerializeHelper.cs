@@ -56,8 +56,13 @@ namespace Obnevio.BatchProcessor
             // with another name.
             while (reader.Name == elementName)
             {
-                // Null is added when the type is not resolved or not allowed.
+                // An element whose type is not resolved or not allowed is skipped, not added.
                 T temp = (T)ReadDynamicObject(null, reader, version, provider, reflectType);
+                if (temp == null)
+                {
+                    reader.Skip();
+                    continue;
+                }
                 list.Add(temp);
                 ISessionItem sessionItem = temp as ISessionItem;
                 if (sessionItem != null)
