@@ -155,6 +155,7 @@ namespace Obnevio.BatchProcessor.Utils102
         XmlWriterSettings settings = new XmlWriterSettings();
         settings.Encoding = Encoding.UTF8;
         settings.Indent = true;
+        settings.OmitXmlDeclaration = doc.TrimStart().StartsWith("<?xml", StringComparison.Ordinal);
         using (XmlWriter wr = XmlWriter.Create(filename, settings))
         {
           // The text is copied as is, so the Indent setting does not reformat it.
@@ -358,7 +359,7 @@ namespace Obnevio.BatchProcessor.Utils102
       {
         // The current node matches regardless of case and the reader does not move. The search
         // that follows compares names exactly.
-        if (0 == String.Compare(elementName, reader.Name, true))
+        if (reader.NodeType == XmlNodeType.Element && 0 == String.Compare(elementName, reader.Name, true))
         {
           return true;
         }
@@ -528,12 +529,17 @@ namespace Obnevio.BatchProcessor.Utils102
     /// </param>
     public void WriteStartElement(string elementName, string data)
     {
+      if (!string.IsNullOrEmpty(elementData))
+      {
+        Writer.WriteValue(elementData);
+        elementData = string.Empty;
+      }
       Writer.WriteStartElement(elementName);
       if (!String.IsNullOrEmpty(data))
       {
         // Text is held back until WriteEndElement so that WriteAttribute still works after this
-        // call, because writing text now would close the start tag. An empty value leaves any
-        // earlier pending text in place.
+        // call, because writing text now would close the start tag. Text still pending for the
+        // parent was written before this element started.
         elementData = data;
       }
     }
