@@ -344,12 +344,12 @@ namespace Obnevio.OfficePlugin
             {
                 new KeyValuePair<string, object>(EXTENSION_XLSX, XlFileFormat.xlOpenXMLWorkbook),
                 new KeyValuePair<string, object>(EXTENSION_XLTX, XlFileFormat.xlOpenXMLTemplate),
-                new KeyValuePair<string, object>(EXTENSION_XLS, XlFileFormat.xlWorkbookNormal),
+                new KeyValuePair<string, object>(EXTENSION_XLS, XlFileFormat.xlExcel8),
                 new KeyValuePair<string, object>(EXTENSION_CSV, XlFileFormat.xlCSV),
                 new KeyValuePair<string, object>(EXTENSION_XLSM, XlFileFormat.xlOpenXMLWorkbookMacroEnabled),
                 new KeyValuePair<string, object>(EXTENSION_XLT, XlFileFormat.xlTemplate),
                 new KeyValuePair<string, object>(EXTENSION_XLTM, XlFileFormat.xlOpenXMLTemplateMacroEnabled),
-                new KeyValuePair<string, object>(EXTENSION_PDF, (int)XlFileFormat.xlTypePDF)
+                new KeyValuePair<string, object>(EXTENSION_PDF, (int)XlFixedFormatType.xlTypePDF)
             };
 
             return fileFormats;
