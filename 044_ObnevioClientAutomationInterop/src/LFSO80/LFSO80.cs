@@ -232,6 +232,7 @@ namespace Obnevio.ClientAutomation.Interop.LFSO80
 	/// the interface lists only a subset of the members.
 	/// </summary>
 	[Guid("E9634E60-671A-4141-BADE-CAD6AA1AD822")]
+	[InterfaceType(ComInterfaceType.InterfaceIsIDispatch)]
     [TypeIdentifier]
     [ComImport()]
 	public interface ILFSearchListingParams
