@@ -120,7 +120,7 @@ namespace Obnevio.MelriZa
                 catch (WopiException e)
                 {
                     exceptionToLog = SetResponseHeadersFromException(context, e);
-                    ReturnStatus(context.Response, 413);
+                    ReturnStatus(context.Response, 500);
                     return;
                 }
                 catch (Exception e)
