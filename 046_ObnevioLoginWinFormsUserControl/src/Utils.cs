@@ -84,7 +84,7 @@ namespace Obnevio.LoginWinFormsUserControl
             lfsEndpoints.Sort((first, second) =>
             {
                 return first.RepositoryId == selectedRepositoryId
-                    ? -1
+                    ? (second.RepositoryId == selectedRepositoryId ? 0 : -1)
                     : second.RepositoryId == selectedRepositoryId
                     ? 1
                     : string.Compare(first.DisplayName, second.DisplayName);
