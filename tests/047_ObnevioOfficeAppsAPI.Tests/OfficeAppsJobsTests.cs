@@ -224,16 +224,14 @@ namespace Obnevio.OfficeAppsAPI.Tests
         }
 
         [Fact]
-        public void Configure_SavesAnOfficeServerOnlyWithAZoneItOffers()
+        public void Configure_WithoutAnAdministrator_SavesNothing()
         {
-            string saved = Post("/Configure/Configure", new Dictionary<string, string> { { "WopiClientUrl", " " + host.OfficeUrl + " " }, { "UseInternalOption", "true" } }, out HttpStatusCode status);
-            Assert.True((bool)JObject.Parse(saved)["Success"], saved);
-            Assert.Contains("<WopiClientUrl>" + host.OfficeUrl + "</WopiClientUrl>", File.ReadAllText(Path.Combine(host.AppRoot, "App_Data/ConfigurationData.xml")));
-
-            // The stand-in offers only its internal zone: an external-only configuration is refused.
-            string refused = Post("/Configure/Configure", new Dictionary<string, string> { { "WopiClientUrl", host.OfficeUrl }, { "UseInternalOption", "false" } }, out status);
-            Assert.False((bool)JObject.Parse(refused)["Success"]);
-            Assert.False(string.IsNullOrEmpty((string)JObject.Parse(refused)["Error"]));
+            // Configure, like Configure/Index, needs a local administrator; a plain local POST is
+            // refused (under Mono the check itself fails, see the README) and saves nothing.
+            string answer = Post("/Configure/Configure", new Dictionary<string, string> { { "WopiClientUrl", " " + host.OfficeUrl + " " }, { "UseInternalOption", "true" } }, out HttpStatusCode status);
+            Assert.NotEqual(HttpStatusCode.OK, status);
+            Assert.DoesNotContain("\"Success\":true", answer);
+            Assert.False(File.Exists(Path.Combine(host.AppRoot, "App_Data/ConfigurationData.xml")));
         }
 
         [Fact]

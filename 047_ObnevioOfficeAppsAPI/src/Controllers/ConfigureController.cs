@@ -101,6 +101,7 @@ namespace Obnevio.OfficeAppsAPI.Controllers
         }
 
         [HttpPost]
+        [Authorization.AdminMvcAuthorize]
         public async Task<ActionResult> Configure(CancellationToken cancellationToken)
         {
             var stopwatch = new Stopwatch();
