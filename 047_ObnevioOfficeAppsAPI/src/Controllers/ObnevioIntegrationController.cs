@@ -59,9 +59,14 @@ namespace Obnevio.OfficeAppsAPI.Controllers
         s_LastTimeOfHealthCheck = DateTime.UtcNow;
         System.Net.Http.HttpClient client = WopiFileUtil.GetHttpClientSingletonNoCertValidation();
         HttpRequest request = httpContext.Request;
-        string url = (request.Url.AbsoluteUri ?? "").EndsWith("/")
-          ? request.Url.AbsoluteUri + "healthcheck/index"
-          : request.Url.AbsoluteUri + "/healthcheck/index";
+        Uri localUri = new UriBuilder(request.Url)
+        {
+          Host = request.ServerVariables["LOCAL_ADDR"],
+          Port = int.Parse(request.ServerVariables["SERVER_PORT"])
+        }.Uri;
+        string url = (localUri.AbsoluteUri ?? "").EndsWith("/")
+          ? localUri.AbsoluteUri + "healthcheck/index"
+          : localUri.AbsoluteUri + "/healthcheck/index";
 
         using (HttpResponseMessage healthCheckResponse = await client.GetAsync(url, cancellationToken))
         {
