@@ -46,7 +46,9 @@ namespace Obnevio.OfficeAppsAPI.Controllers
           this.Request.Url,
           "{WopiAction} {@Form}",
           Request.Form[PARAM_MODE],
-          this.Request.Form.AllKeys.ToDictionary(k => k, k => this.Request.Form[k]));
+          this.Request.Form.AllKeys
+            .Where(k => !string.Equals(k, PARAM_ACCESS_TOKEN, StringComparison.OrdinalIgnoreCase) && !string.Equals(k, PARAM_PASSWORD, StringComparison.OrdinalIgnoreCase))
+            .ToDictionary(k => k, k => this.Request.Form[k]));
 
         // Get file repository id, entry id, and version.
         if (!FileInfoUtils.TryExtractFileId(this.Request.Form[PARAM_FILE_ID], out entryId, out version))
