@@ -6,6 +6,7 @@ using System.IO;
 using System.IO.Compression;
 using System.Text;
 using System.Web;
+using System.Web.Security;
 
 namespace Obnevio.OfficeAppsAPI.Utils
 {
@@ -14,6 +15,7 @@ namespace Obnevio.OfficeAppsAPI.Utils
     /// </summary>
     public class WOPIAccessTokenUtils
     {
+        private const string TokenPurpose = "WOPIAccessToken";
         public static string GetAccessToken(string lfAccessToken, Obnevio.MelriZa.RepositoryInfo repositoryInfo)
         {
             return GenerateAccessToken(lfAccessToken,
@@ -41,7 +43,7 @@ namespace Obnevio.OfficeAppsAPI.Utils
                     byte[] bytes = Encoding.UTF8.GetBytes(str);
                     gZipStream.Write(bytes, 0, bytes.Length);
                 }
-                return HttpServerUtility.UrlTokenEncode(stream.ToArray());
+                return HttpServerUtility.UrlTokenEncode(MachineKey.Protect(stream.ToArray(), TokenPurpose));
             }
         }
 
@@ -103,7 +105,7 @@ namespace Obnevio.OfficeAppsAPI.Utils
                     byte[] bytes = Encoding.UTF8.GetBytes(str);
                     gZipStream.Write(bytes, 0, bytes.Length);
                 }
-                return HttpServerUtility.UrlTokenEncode(stream.ToArray());
+                return HttpServerUtility.UrlTokenEncode(MachineKey.Protect(stream.ToArray(), TokenPurpose));
             }
         }
 
@@ -111,7 +113,7 @@ namespace Obnevio.OfficeAppsAPI.Utils
         {
             using (var outputStream = new MemoryStream())
             {
-                using (var inputStream = new MemoryStream(HttpServerUtility.UrlTokenDecode(accessToken)))
+                using (var inputStream = new MemoryStream(MachineKey.Unprotect(HttpServerUtility.UrlTokenDecode(accessToken), TokenPurpose)))
                 {
                     using (var gzipStream = new GZipStream(inputStream, CompressionMode.Decompress))
                     {
