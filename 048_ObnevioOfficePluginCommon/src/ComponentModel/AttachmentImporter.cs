@@ -266,14 +266,14 @@ namespace Obnevio.OfficePlugin.Common.ComponentModel
                 if (Opts.AutonameEmails && !string.IsNullOrEmpty(Opts.DefaultDocName))
                     this.SuggestName = Opts.DefaultDocName;
                 this.FileType = this.GetFileType(this.Extension, this.TypeFilter);
-                // A file that can be converted is stored as an image if the application sees it as
-                // an image, and otherwise as a plain attachment; it never keeps the convertible
-                // type itself.
-                if (this.FileType == ImportFileType.ImportAsOfficeDocument)
+                // A file with no special type is stored as an image if the application sees it as
+                // an image, and otherwise as a plain attachment; a convertible file keeps its type.
+                if (this.FileType == ImportFileType.ImportAsNormal)
                 {
                     this.FileType = App.Instance.IsAnImageFile(this.Path) ? ImportFileType.ImportAsImage : ImportFileType.ImportAsAttachment;
                 }
-                else if (Opts.KeepExtension)
+
+                if (this.FileType != ImportFileType.ImportAsOfficeDocument && Opts.KeepExtension)
                 {
                     this.SuggestName += this.Extension;
                 }
