@@ -22,19 +22,25 @@ namespace Obnevio.OfficePlugin.Common.ComponentModel
             // entry.
             get
             {
-                if (this.docMap.TryGetValue(docId, out OPArtifact doc))
+                lock (this.docMap)
                 {
+                    if (this.docMap.TryGetValue(docId, out OPArtifact doc))
+                    {
+                        return doc;
+                    }
+
+                    doc = OPArtifact.CreateOfflineArtifact();
+                    this.docMap.Add(docId, doc);
                     return doc;
                 }
-
-                doc = OPArtifact.CreateOfflineArtifact();
-                this.docMap.Add(docId, doc);
-                return doc;
             }
 
             set
             {
-                this.docMap[docId] = value;
+                lock (this.docMap)
+                {
+                    this.docMap[docId] = value;
+                }
             }
         }
 
