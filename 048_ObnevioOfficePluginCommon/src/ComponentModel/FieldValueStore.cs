@@ -39,7 +39,7 @@ namespace Obnevio.OfficePlugin.Common.ComponentModel
                                     for (int index = 0; index < rows.Length; index++)
                                     {
                                         var rowNumber = rows[index];
-                                        // A row of zero or below goes right after the last placed
+                                        // A row of zero or below goes right after the highest placed
                                         // row. Gaps are filled with null. Example: rows {3, 0, 1}
                                         // with values {a, b, c} give {c, null, a, b}. A later
                                         // value for the same row replaces the earlier one.
@@ -53,7 +53,7 @@ namespace Obnevio.OfficePlugin.Common.ComponentModel
                                         }
 
                                         vals[rowNumber - 1] = fieldPair.Value[index];
-                                        maxRowIndex = rowNumber;
+                                        maxRowIndex = System.Math.Max(maxRowIndex, rowNumber);
                                     }
 
                                     this.internalStore.Add(fieldPair.Key, vals.ToArray());
