@@ -263,10 +263,10 @@ namespace Obnevio.OfficePlugin.Common.ComponentModel
                 return;
             }
 
-            if (MessageParser.HasAttachment)
+            if (MessageParser.HasAttachment && MetadataProperty.MailItem != null)
             {
-                // Reads MailItem whenever the parser reports attachments, so this depends on at
-                // least one attachment having a name.
+                // Reads MailItem only when the parser reports attachments and at least one
+                // attachment has a name.
                 AttachmentsMetadataApplyAll = MetadataProperty.MailItem.AutoApply;
                 MailItemLinkToMessage = MetadataProperty.MailItem.LinkToMessage;
                 MailItemLinkType = MetadataProperty.MailItem.LinkType;
