@@ -1344,13 +1344,14 @@ namespace Obnevio.OfficePlugin.Common.ComponentModel
                 commField.Regex = field.Regex;
                 commField.IsRequired = field.IsRequired;
                 commField.IsMultiValued = field.IsMultiValued;
-                // A non-empty default also overwrites the field's stored value. Every call can
-                // therefore replace what the user entered and advance the session counter.
+                // A non-empty default whose tokens resolve also overwrites the field's stored value.
+                // Such a call can therefore replace what the user entered and advance the session counter.
                 if (!string.IsNullOrEmpty(field.DefaultValue))
                 {
                     //if the token resolution of default value has effects, just do it and update default value and field value to session number updated value.
                     commField.DefaultValue = this.GetDefaultValueForFieldHasToken(field.DefaultValue);
-                    this.FieldValueStore[field.Name] = new object[] { commField.DefaultValue };
+                    if (!string.Equals(commField.DefaultValue, field.DefaultValue, StringComparison.Ordinal))
+                        this.FieldValueStore[field.Name] = new object[] { commField.DefaultValue };
                 }
                 commField.ListValues = field.ListValues;
                 commonFields.Add(commField);
