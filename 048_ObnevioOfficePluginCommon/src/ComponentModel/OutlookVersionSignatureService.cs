@@ -87,12 +87,12 @@ namespace Obnevio.OfficePlugin.Common.ComponentModel
         /// <returns>Whether the command is supported.</returns>
         public override bool IsOperationSupported(ObnevioVersionInfo[] versions, ObnevioVersionCommand operation)
         {
-            if (operation == ObnevioVersionCommand.AttachCurrentVersion)
+            if (operation == ObnevioVersionCommand.AttachPrefferedVersion)
             {
                 return AttachDocument != null && versions.Length > 0;
             }
 
-            if (operation == ObnevioVersionCommand.AttachPrefferedVersion)
+            if (operation == ObnevioVersionCommand.AttachCurrentVersion)
             {
                 if (versions.Length == 0)
                     return false;
@@ -100,6 +100,7 @@ namespace Obnevio.OfficePlugin.Common.ComponentModel
                 if (AttachDocument == null)
                     return false;
 
+                // The electronic file is attached in its original format.
                 if (!this.connector.HasFeatureRight(CommonFeatureRights.OpenOriginalFormatDocument))
                     return false;
 
