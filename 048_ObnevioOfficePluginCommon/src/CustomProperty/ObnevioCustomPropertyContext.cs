@@ -254,8 +254,9 @@ namespace Obnevio.OfficePlugin.Common.CustomProperty
                     if (docMetadata == null)
                         docMetadata = connector.GetEntryMetadata(doc.Id);
 
-                    columns.AddRange(from r in docMetadata.FieldValues.Keys
-                                     select "F_" + r);
+                    if (docMetadata.FieldValues != null)
+                        columns.AddRange(from r in docMetadata.FieldValues.Keys
+                                         select "F_" + r);
 
                     entryItem = connector.GetSingleEntry(doc.Id, columns.ToArray());
                 }
