@@ -305,7 +305,7 @@ namespace Obnevio.OfficePlugin.Common.DocModel
         {
             if (argument.Queries == null)
             {
-                return new CheckInTaskParameters();
+                return new CheckInTaskParameters() { NewVersion = new NewVersionTaskParameters() { ForCheckIn = true } };
             }
 
             var result = new CheckInTaskParameters();
