@@ -1193,7 +1193,7 @@ namespace Obnevio.OfficePlugin.Common.DocModel
 
             // Each pass re-runs the PDF import with the current password; a "Password needed" or
             // "Invalid password" failure asks for a password and loops, any other outcome leaves
-            // the loop. Only a run with no exception returns normally.
+            // the loop. Only a run with no exception and no cancel returns normally.
             while (true)
             {
                 // Reset per attempt so an error, cancel flag or progress count from an earlier try
@@ -1308,11 +1308,12 @@ namespace Obnevio.OfficePlugin.Common.DocModel
                         break;
                     }
                 }
-                else { return; }
+                else if (!isCanceled) { return; }
+                else { break; }
             }
 
-            // Reached only by break: either the user dismissed the password dialog (reported as a
-            // cancel) or a non-password error occurred and is rethrown.
+            // Reached only by break: either the import was cancelled or the user dismissed the
+            // password dialog (reported as a cancel), or a non-password error occurred and is rethrown.
             if (isCanceled)
                 throw new BogusException(Resource.Properties.Resources.Warning_Operation_Cancelled);
             else
