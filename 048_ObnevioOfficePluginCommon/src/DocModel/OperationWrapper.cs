@@ -6,7 +6,7 @@ namespace Obnevio.OfficePlugin.Common.DocModel
 {
     /// <summary>
     /// Each method is a no-op when there is no connector. After a server call succeeds, the cached
-    /// security flags are updated locally instead of being read again from the server.
+    /// security flags are updated locally, except after a persistent lock, when they are read again from the server.
     /// </summary>
     public class OperationWrapper
     {        
@@ -41,6 +41,7 @@ namespace Obnevio.OfficePlugin.Common.DocModel
                 if (security.IsLockedByMe)
                 {
                     connector.Unlock(_EntryId);
+                    security.Flags &= ~(CommonEntrySecurityFlags.IsTempLockedByMe | CommonEntrySecurityFlags.IsTempLocked);
                 }                
             }            
         }
@@ -83,7 +84,7 @@ namespace Obnevio.OfficePlugin.Common.DocModel
                     if (security.HasRight(CommonEntryRights.CheckOut) || security.HasRight(CommonEntryRights.Edit))
                     {
                         connector.Lock(_EntryId);
-                        security.Flags |= CommonEntrySecurityFlags.IsLockedByMe | CommonEntrySecurityFlags.IsLocked; //assume it is locked now by this user
+                        security.Flags |= CommonEntrySecurityFlags.IsTempLockedByMe | CommonEntrySecurityFlags.IsTempLocked; //assume it is locked now by this user
                     }
                 }
             }
@@ -97,7 +98,9 @@ namespace Obnevio.OfficePlugin.Common.DocModel
                 {
                     if (!connector.IsReadOnly())
                     {
-                        return connector.PersistentLock(_EntryId, comment);
+                        CommonPLockData plockData = connector.PersistentLock(_EntryId, comment);
+                        security = connector.GetEntrySecurity(_EntryId);
+                        return plockData;
                     }
                 }
                 catch (Obnevio.RepositoryAccess.ObnevioRepositoryException ex)
@@ -175,9 +178,9 @@ namespace Obnevio.OfficePlugin.Common.DocModel
             if (connector != null && security.IsVersionControl && security.IsCheckout)
             {
                 connector.UndoCheckout(_EntryId);
-                // Only IsCheckout is cleared here, while Checkin clears IsCheckOut and
+                // IsCheckout and IsCheckOutByMe are cleared here, while Checkin clears IsCheckOut and
                 // IsCheckOutByMe.
-                CommonEntrySecurityFlags flags = CommonEntrySecurityFlags.IsCheckout;
+                CommonEntrySecurityFlags flags = CommonEntrySecurityFlags.IsCheckout | CommonEntrySecurityFlags.IsCheckOutByMe;
                 security.Flags &= ~flags;
             }
         }
