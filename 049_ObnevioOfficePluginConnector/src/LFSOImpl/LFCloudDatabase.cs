@@ -292,6 +292,8 @@ namespace Obnevio.OfficePlugin.Connector.LFSOImpl
                                     }
                                 }
                             }
+
+                            break;
                         }
                     }
                 }
