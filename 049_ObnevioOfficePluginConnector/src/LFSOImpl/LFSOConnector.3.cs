@@ -110,7 +110,7 @@ namespace Obnevio.OfficePlugin.Connector.LFSOImpl
                 result = DateTime.TryParse(v as string, CultureInfo.InvariantCulture, DateTimeStyles.None, out dt);
             else if (type == FieldType.DateTime)
                 result = DateTime.TryParse(v as string, CultureInfo.InvariantCulture, DateTimeStyles.None, out dt);
-            else if (type == FieldType.Time)
+            else if (type == FieldType.Time && v is string)
             {
                 // APSEVEN-1296: Server expects a short day to follow when setting time only
                 result = DateTime.TryParse("1/1/1970 " + (v as string).Trim(), CultureInfo.InvariantCulture, DateTimeStyles.None, out dt)
@@ -301,6 +301,7 @@ namespace Obnevio.OfficePlugin.Connector.LFSOImpl
             // flag unset.
             if (redactLog is int && (int)redactLog == 1)
                 clientFlags |= CommonEntrySecurityFlags.IsRedactLog;
+            listing.Dispose();
 
             EntryListingSettings sqlSettings2 = new EntryListingSettings();
             sqlSettings2.AddColumn(SystemColumn.Creator);
@@ -578,6 +579,7 @@ namespace Obnevio.OfficePlugin.Connector.LFSOImpl
                     var e = new AuditEvent(AuditEventType.ExportDoc, this.lfdb);
                     e.AuditReasonId = reason.Id;
                     e.Format = "pdf";
+                    e.EntryId = sourceDoc.Id;
                     e.Comment = reason.Comment;
                     // A page range is recorded only when there are pages; with five pages the
                     // range string is "1-5", built with the invariant culture.
