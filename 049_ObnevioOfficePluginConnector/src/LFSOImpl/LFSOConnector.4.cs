@@ -358,9 +358,9 @@ namespace Obnevio.OfficePlugin.Connector.LFSOImpl
             // The cutoff is truncated to whole minutes and marked as UTC before it is compared
             // with the deletion times, which are in UTC.
             cutoff = new DateTime(cutoff.Year, cutoff.Month, cutoff.Day, cutoff.Hour, cutoff.Minute, 0, 0, DateTimeKind.Utc);
-            // Rows are sorted by recycle bin type in descending order. Because the loop stops at
-            // the first row older than the cutoff, the scan relies on that order matching deletion
-            // time.
+            // Rows are sorted by recycle bin type in descending order. That order need not match
+            // deletion time, so rows older than the cutoff are skipped and the whole listing is
+            // scanned.
             using (RecycleBinListing rbl = RecycleBin.GetListing(RecycleBinColumn.RecycleBinType, SortDirection.Descending, lfdb))
             {
                 //search for the TOC we want to purge
@@ -368,7 +368,7 @@ namespace Obnevio.OfficePlugin.Connector.LFSOImpl
                 {
                     RecycleBinListingRow row = rbl.GetRecycleBinRow(i);
                     if (row.DeletedTimeUtc < cutoff)
-                        return;
+                        continue;
                     if (row.EntryUuid != tocuuid)
                         continue;
                     row.Purge();
