@@ -161,6 +161,8 @@ namespace Obnevio.OfficePlugin.Connector.LFSOImpl
 
         private string deleteOnUndoCheckout = string.Empty;
 
+        private string promptReadonlyWarning = string.Empty;
+
         public override QuickSearchOptions QuickSearchOptions
         {
             get
@@ -218,19 +220,18 @@ namespace Obnevio.OfficePlugin.Connector.LFSOImpl
         }
 
         /// <summary>
-        /// This reads and writes the same field as DeleteOnUndoCheckout, so setting one changes
-        /// what the other returns; only the profile key differs.
+        /// This reads and writes its own field, backed by the ReadOnlyWarning profile key.
         /// </summary>
         public override string PromptReadonlyWarning
         {
             get
             {
-                return deleteOnUndoCheckout;
+                return promptReadonlyWarning;
             }
 
             set
             {
-                deleteOnUndoCheckout = value;
+                promptReadonlyWarning = value;
                 Utility.SetProfile(lfdatabase, "HiddenDialogs", "ReadOnlyWarning", value);
             }
         }
@@ -804,6 +805,7 @@ namespace Obnevio.OfficePlugin.Connector.LFSOImpl
         {
             lfdatabase = lfdb;
             deleteOnUndoCheckout = Utility.GetProfileHiddenDialogs(lfdatabase, "DeleteModifiedDocOnUndoCheckout");
+            promptReadonlyWarning = Utility.GetProfileHiddenDialogs(lfdatabase, "ReadOnlyWarning");
             deleteOnCheckin = Utility.GetProfileHiddenDialogs(lfdatabase, "DeleteOnCheckIn");
             signExistingSignature = Utility.GetProfileSettingYesNo(lfdatabase, "SignExistingSignatures");
             removeExistingSignature = Utility.GetProfileSettingYesNo(lfdatabase, "RemoveExistingSignatures");
