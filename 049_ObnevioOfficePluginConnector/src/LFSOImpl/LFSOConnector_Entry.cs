@@ -634,7 +634,7 @@ namespace Obnevio.OfficePlugin.Connector.LFSOImpl
                                                         // the Equals of the stored type decides. For
                                                         // example, a DateTime stored here against a string
                                                         // that could not be parsed is never equal to it.
-                                                        if (!aobj[i].Equals(vals[i]))
+                                                        if (!object.Equals(aobj[i], vals[i]))
                                                         {
                                                             fVals[cfVal.Key] = vals;
                                                             goto upsetEnd;
