@@ -40,6 +40,7 @@ namespace Obnevio.OfficePlugin.Connector.LFSOImpl
       public Number(string numStr)
       {
         bool hasDot = false;
+        bool hasFraction = false;
         bool isNeg = false;
         double divider = 1;
         for (int i = 0; i < numStr.Length; ++i)
@@ -54,6 +55,8 @@ namespace Obnevio.OfficePlugin.Connector.LFSOImpl
             if (hasDot)
             {
               divider /= 10;
+              if (c != '0')
+                hasFraction = true;
               // For negatives each fraction digit is stored as its nines complement, so -1.25
               // becomes whole -2 plus fraction 0.75 once the step below runs.
               if (isNeg)
@@ -70,11 +73,13 @@ namespace Obnevio.OfficePlugin.Connector.LFSOImpl
         if (isNeg)
         {
           first = -first;
-          if (hasDot)
+          if (hasFraction)
           {
             first--;
             second += divider;
           }
+          else
+            second = 0;
         }
       }
 
