@@ -178,9 +178,9 @@ namespace Obnevio.OfficePlugin.Connector.LFSOWrapper
         /// </returns>
         public bool HasRight(CommonEntryRights right)
         {
-            // True when any bit of right is granted, not all of them. Asking for two rights when
-            // one is held returns true.
-            return (right & this.EffectiveRight) != 0;
+            // True only when every bit of right is granted. Asking for two rights when
+            // one is held returns false.
+            return right != 0 && (right & this.EffectiveRight) == right;
         }
 
         /// <summary>
@@ -193,8 +193,8 @@ namespace Obnevio.OfficePlugin.Connector.LFSOWrapper
         /// </returns>
         public bool HasVolRight(CommonVolumeRights right)
         {
-            // Same any-bit test as HasRight, applied to the volume rights.
-            return (right & this.VolumeRights) != 0;
+            // Same all-bits test as HasRight, applied to the volume rights.
+            return right != 0 && (right & this.VolumeRights) == right;
         }
 
         /// <summary>
