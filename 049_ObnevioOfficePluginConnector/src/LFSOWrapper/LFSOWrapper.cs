@@ -172,6 +172,7 @@ namespace Obnevio.OfficePlugin.Connector.LFSOWrapper
                         profileKey.SetValue("ErrorFolder", profile.ErrorFolder);
                         profileKey.SetValue("UserName", profile.UserName);
                         profileKey.SetValue("Password", profile.Password);
+                        profileKey.SetValue("EncryptedPassword", profile.EncryptedPassword ? "Yes" : "No");
                         // Size is stored as an invariant-culture string, which Reload turns back
                         // into an int.
                         profileKey.SetValue("Size", profile.Limit.ToString(CultureInfo.InvariantCulture));
