@@ -416,6 +416,7 @@ else
 obj = oPTokenDefinition.SourceValue;
 }
 string text;
+obj ??= string.Empty;
 Type type = obj.GetType();
 // Numbers without a format use StorageLong and DateTime uses ShortDateTime; every other type uses
 // ToString and ignores the format.
