@@ -922,7 +922,7 @@ namespace Obnevio.OfficePlugin.Connector.WebAccess
                         // for names that were not requested.
                         foreach (KeyValuePair<string, int> kvp in service.GetEmailFieldMap(missFieldNames))
                         {
-                            this.emailFieldMap.Add(kvp.Key, kvp.Value);
+                            this.emailFieldMap[kvp.Key] = kvp.Value;
                         }
                     }
                 );
