@@ -375,7 +375,7 @@ namespace Obnevio.OfficePlugin.Connector.WebAccess
         internal CommonEntry MoveEntryTo(string origPath, string destPath, string newName, CommonCreateEntryOptions options)
         {
             return WebConvert.From(((OPEntryResult)ExecuteWebServiceOperation(
-                nameof(MoveEntryTo), _Repository, origPath, destPath, newName, options).Result).ResultEntry);
+                nameof(MoveEntryTo), _Repository, origPath, destPath, newName, (int)options).Result).ResultEntry);
         }
 
         internal CommonEntry CopyEntry(string origPath, string destPath, string newName, CommonCreateEntryOptions options)
