@@ -801,14 +801,14 @@ namespace Obnevio.OfficePlugin.Connector.WebAccess
                             case OPFieldType.Number:
                                 {
                                     decimal numberValue;
-                                    // NumberStyles.None rejects signs, decimal points, separators
-                                    // and whitespace. For example "12.5" and "-3" become an empty
-                                    // string, and only plain digits pass.
-                                    if (decimal.TryParse(getValue, NumberStyles.None, CultureInfo.InvariantCulture, out numberValue))
+                                    // A leading sign and a decimal point are accepted; separators
+                                    // and whitespace are rejected. For example "12.5" and "-3"
+                                    // pass, while "1,000" becomes an empty string.
+                                    if (decimal.TryParse(getValue, NumberStyles.AllowLeadingSign | NumberStyles.AllowDecimalPoint, CultureInfo.InvariantCulture, out numberValue))
                                     {
-                                        // ToString with no argument uses the current culture.
-                                        // Plain digit strings contain no culture-specific
-                                        // characters, so their output is the same everywhere.
+                                        // ToString with no argument uses the current culture,
+                                        // the one the number field parses its text in, so "12.5"
+                                        // shows as "12,5" under a comma-decimal culture.
                                         value2 = numberValue.ToString();
                                     }
                                     break;
