@@ -630,21 +630,22 @@ namespace Obnevio
                     int second = convertToCalendar.GetSecond(date);
 
                     double milisecond = convertToCalendar.GetMilliseconds(date);
-                    // The target calendar's numbers are stored in a Gregorian DateTime only so
-                    // they can be formatted. For example, Gregorian 2024-03-21 to Persian yields
-                    // 1403, 1, 1, which is held as DateTime(1403, 1, 1). Numbers a Gregorian
-                    // DateTime cannot hold, such as month 13, throw here and reach the catch
-                    // below.
-                    date=new DateTime(year, month, day, hour, minute, second, (int)milisecond);
+                    // The target calendar's year and time are stored in a Gregorian DateTime only
+                    // so they can be formatted. For example, Gregorian 2024-03-21 to Persian yields
+                    // 1403, 1, 1, which is held as DateTime(1403, 1, 1). The month and day are
+                    // written into the pattern as literal text, so numbers a Gregorian DateTime
+                    // cannot hold, such as month 13, are still kept.
+                    date=new DateTime(year, 1, 1, hour, minute, second, (int)milisecond);
+                    string datePattern = Obnevio.Calendars.Culture.DateTimeFormat.ShortDatePattern.Replace("MM", "'" + month.ToString("00") + "'").Replace("dd", "'" + day.ToString("00") + "'");
                     // Midnight is treated as "date only", so a real 00:00:00.000 time is dropped
                     // from the output.
                     if (date.Hour == 0 && date.Minute == 0 && date.Second == 0 && date.Millisecond == 0)
                     {
-                        return date.ToString(Obnevio.Calendars.Culture.DateTimeFormat.ShortDatePattern, Obnevio.Calendars.Culture);
+                        return date.ToString(datePattern, Obnevio.Calendars.Culture);
                     }
                     else
                     {
-                        return date.ToString(Obnevio.Calendars.Culture);
+                        return date.ToString(datePattern + " " + Obnevio.Calendars.Culture.DateTimeFormat.LongTimePattern, Obnevio.Calendars.Culture);
                     }
                 }
             }
