@@ -214,7 +214,11 @@ namespace Obnevio.ComponentModel
             Binder binder, Type returnType, Type[] types, ParameterModifier[] modifiers)
         {
             // Name match is exact and case-sensitive, and the other filters are ignored; when
-            // properties is null this loop throws rather than falling back.
+            // properties is null the wrapped type's property is looked up instead.
+            if (properties == null)
+            {
+                return wrappedType.GetProperty(name, bindingAttr);
+            }
             foreach (PropertyInfo info in properties)
             {
                 if (info.Name == name)
@@ -305,7 +309,7 @@ namespace Obnevio.ComponentModel
             // attributes set, the stored array itself is returned.
             if (inherit || attributes == null)
             {
-                List<Attribute> atts = new List<Attribute>((Attribute[])wrappedType.GetCustomAttributes(true));
+                List<Attribute> atts = new List<Attribute>((Attribute[])wrappedType.GetCustomAttributes(typeof(Attribute), true));
                 if (attributes != null)
                     atts.AddRange(attributes);
                 return atts.ToArray();
@@ -408,9 +412,9 @@ namespace Obnevio.ComponentModel
 
         object ICustomTypeDescriptor.GetPropertyOwner(PropertyDescriptor pd)
         {
-            // The wrapper, not the wrapped object, is returned as owner, so descriptors get the
-            // wrapper as component.
-            return this;
+            // The wrapped object, not the wrapper, is returned as owner, so descriptors get the
+            // wrapped object as component.
+            return actualObject;
         }
 
         #endregion
