@@ -325,7 +325,10 @@ namespace Obnevio.ComponentModel
 					Type t2 = item.Value.GetType();
 					if (type.IsAssignableFrom(t2))
 					{
-						list.Add(item);
+						if (match == null || match(item.Value))
+						{
+							list.Add(item);
+						}
 					}
 				}
 			}
