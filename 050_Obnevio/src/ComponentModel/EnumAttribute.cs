@@ -36,8 +36,9 @@ namespace Obnevio.ComponentModel
                     return cache[enumType][enumText];
                 }
                 // Flag combinations such as "A, B" have no matching field, so GetField returns
-                // null and this line throws.
-                object[] attribute = enumType.GetField(enumText).GetCustomAttributes(typeof(DisplayNameAttribute), true);
+                // null and the value text itself is shown.
+                FieldInfo field = enumType.GetField(enumText);
+                object[] attribute = field == null ? null : field.GetCustomAttributes(typeof(DisplayNameAttribute), true);
                 if (attribute != null && attribute.Length > 0)
                 {
                     // Only the first DisplayNameAttribute is used; with none, the value name
