@@ -99,8 +99,8 @@ namespace Obnevio.ComponentModel
             object objectValue = null;
             if (internalDataStore.TryGetValue(dataId, out objectValue))
             {
-                // A stored null counts as found; for a value type T this cast throws.
-                if (objectValue is T || objectValue == null)
+                // A stored null counts as found only when T can hold null.
+                if (objectValue is T || (objectValue == null && default(T) == null))
                 {
                     value = (T) objectValue;
                     returnValue = true;
