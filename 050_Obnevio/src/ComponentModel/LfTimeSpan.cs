@@ -51,7 +51,13 @@ namespace Obnevio.ComponentModel
         /// </summary>
         public void ReadXml(XmlReader reader)
         {
-            string s = reader.ReadElementString("Duration");
+            bool isEmptyWrapper = reader.IsEmptyElement;
+            reader.ReadStartElement();
+            string s = isEmptyWrapper ? null : reader.ReadElementString("Duration");
+            if (!isEmptyWrapper)
+            {
+                reader.ReadEndElement();
+            }
             if (String.IsNullOrEmpty(s))
             {
                 timeSpan = default(TimeSpan);
