@@ -90,8 +90,7 @@ namespace Obnevio.ComponentModel
         /// </returns>
         public static string DateTimeToAscii(LfDateTime DateTime, string reserved, string TimeFormat, bool ReturnTimeOnly)
         {
-            // The prefix is added here and is passed again to DateToAscii below, so with a date
-            // part it appears twice in the output.
+            // The prefix is added here only, so it appears once in the output.
             StringBuilder str = new StringBuilder(reserved);
             int nChar = 0;
 
@@ -102,7 +101,7 @@ namespace Obnevio.ComponentModel
                 date.byDay = DateTime.byDay;
                 date.byMonth = DateTime.byMonth;
                 date.wYear = DateTime.wYear;
-                str.Append(DateToAscii(date, reserved));
+                str.Append(DateToAscii(date, string.Empty));
                 str.Append(" ");
             }
 
