@@ -51,10 +51,10 @@ namespace Obnevio.Project
             var sandboxDomain = AppDomain.CreateDomain(name);
             var typeName = Assembly.GetExecutingAssembly().FullName;
             sandboxDomain.Load(typeName);
-            var bindingFlags = BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.CreateInstance;
-            var loader = (AddOnManager) sandboxDomain.CreateInstance(
+            var bindingFlags = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.CreateInstance;
+            var loader = (SandboxLoader) sandboxDomain.CreateInstance(
                 typeName,
-                typeof (AddOnManager).ToString(),
+                typeof (SandboxLoader).FullName,
                 false,
                 bindingFlags,
                 null,
@@ -65,7 +65,7 @@ namespace Obnevio.Project
 			try
 			{
                 string[] pluginAssemblies;
-                pluginAssemblies = loader.DiscoverPluginAssemblies(subDirectory, trust, criteria, criteriaType);
+                pluginAssemblies = loader.Discover(subDirectory, trust, criteria, criteriaType);
                 LoadPluginTypes(pluginAssemblies, criteria, criteriaType, trust);
             }
             catch (ReflectionTypeLoadException ex)
@@ -94,7 +94,7 @@ namespace Obnevio.Project
 				// Choose the public types that satisfy the criteria provided
 				foreach (Type type in pluginAssembly.GetExportedTypes())
 				{
-					if (IncludeType(type, TrustLevel.ThirdParty, criteria, criteriaType))
+					if (IncludeType(type, trust, criteria, criteriaType))
 					{
 						object[] attrs = type.GetCustomAttributes(typeof(GenericAddOn), false);
 						if (attrs.Length == 1)
@@ -326,6 +326,14 @@ namespace Obnevio.Project
 
 		public event EventHandler OnAddOnLoaded;
 		public event EventHandler OnAddOnUnloaded;
+
+		private sealed class SandboxLoader : MarshalByRefObject
+		{
+			public string[] Discover(string directory, TrustLevel trust, Criteria criteria, Type criteriaType)
+			{
+				return new AddOnManager().DiscoverPluginAssemblies(directory, trust, criteria, criteriaType);
+			}
+		}
 
 		[Serializable()]
 		public enum Criteria
