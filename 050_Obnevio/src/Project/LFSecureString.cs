@@ -194,10 +194,28 @@ namespace Obnevio.Project
 
 		public void ReadXml(XmlReader reader)
 		{
-			if (reader.Name.CompareTo("SecureString") == 0)
+			reader.MoveToContent();
+			if (reader.Name.CompareTo("SecureString") == 0 && reader.GetAttribute("Value") != null)
 			{
 				m_Value = reader.GetAttribute("Value");
+				reader.Skip();
+				return;
 			}
+			bool isEmpty = reader.IsEmptyElement;
+			reader.ReadStartElement();
+			if (isEmpty)
+			{
+				return;
+			}
+			while (reader.MoveToContent() == XmlNodeType.Element)
+			{
+				if (reader.Name.CompareTo("SecureString") == 0)
+				{
+					m_Value = reader.GetAttribute("Value");
+				}
+				reader.Skip();
+			}
+			reader.ReadEndElement();
 		}
 
 		public void WriteXml(XmlWriter writer)
