@@ -173,7 +173,10 @@ namespace Obnevio.Project {
                 Key = reader.GetAttribute("Key");
 
                 // Steps inside the Menu element before the items.
+                bool isEmptyElement = reader.IsEmptyElement;
                 reader.Read();
+                if (isEmptyElement)
+                    return;
 
                 // Consumes any resource string stored ahead of the items.
                 XmlCompatibility.ReadResourceString(reader);
