@@ -900,7 +900,7 @@ namespace Obnevio.Project
                     }
                 }
                 this.Visible = command.Visible;
-                this.Enabled = command.Enabled;
+                this.Enabled = (source == CommandSource.MainMenu && contextCommand != null) ? contextCommand.Enabled : command.Enabled;
                 isDirty = false;
             }
         }
@@ -973,7 +973,7 @@ namespace Obnevio.Project
             writer.WriteAttributeString("Separator", menuItemType == LfMenuItemType.Separator ? bool.TrueString : bool.FalseString);
             writer.WriteAttributeString("Visible", isVisible ? bool.TrueString : bool.FalseString);
             writer.WriteAttributeString("Rank", itemRank.ToString());
-            writer.WriteString(command.ID);
+            writer.WriteString(ID);
             if (Menu != null)
             {
                 Menu.WriteXml(writer);
@@ -1040,6 +1040,7 @@ namespace Obnevio.Project
             {
                 DetachCommand(e);
                 contextCommand = null;
+                AttachCommand(command);
             }
             else if (e == command)
             {
