@@ -131,11 +131,13 @@ namespace Obnevio.Project
 
 				// Main menus must come before context menus in the file, which is the order
 				// WriteXml writes them.
-				reader.ReadToFollowing("MainMenu");
+				reader.Read();
+				reader.MoveToContent();
 				while (reader.Name == "MainMenu")
                 {
 					string id = reader.GetAttribute("ID");
 					LfMainMenu menu = new LfMainMenu();
+					bool isEmpty = reader.IsEmptyElement;
 
 					// Moves from the MainMenu start tag onto its first Menu child; each
 					// LfMenu.ReadXml leaves the reader past its own end tag.
@@ -147,12 +149,13 @@ namespace Obnevio.Project
 						menu.Menus.Add(submenu);
 					}
 					m_RegisteredMainMenus.Add(id, menu);
-					reader.ReadEndElement();
+					if (!isEmpty)
+						reader.ReadEndElement();
 				}
 
 				// Skips ahead when there were no main menus or something else sits between the
 				// sections.
-				if (reader.Name != "ContextMenu")
+				if (reader.Name != "ContextMenu" && reader.NodeType != XmlNodeType.EndElement)
 					reader.ReadToFollowing("ContextMenu");
 				while (reader.Name == "ContextMenu")
                 {
