@@ -78,11 +78,11 @@ namespace Obnevio.Project
                     if ((statusStrip.Items[k].Tag as LfToolbarItem).Rank <= item.Rank)
                         break;
                 }
-                // No item ranks at or below the new one, so k is -1; Add appends it to the end,
-                // not the front, of the strip.
+                // No item ranks at or below the new one, so k is -1; it is inserted at the front
+                // of the strip.
                 if (k == -1)
                 {
-                    statusStrip.Items.Add(button);
+                    statusStrip.Items.Insert(0, button);
                 }
                 else
                 {
