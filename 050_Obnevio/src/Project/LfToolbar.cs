@@ -605,7 +605,7 @@ namespace Obnevio.Project
                             // this one, and the item goes right after it, so equal ranks keep
                             // their generation order. Example: ranks [1, 3, 5] and a new rank 3
                             // gives index 2, so the strip becomes [1, 3, 3, 5]. If no entry
-                            // qualifies, the strip is empty, or sorting is off, temp stays -1 and
+                            // qualifies, the item goes first. If sorting is off, temp stays -1 and
                             // the item is appended.
                             if (sortByRank)
                             {
@@ -618,7 +618,7 @@ namespace Obnevio.Project
                                 }
                             }
 
-                            if (temp == -1)
+                            if (!sortByRank)
                                 toolStripControl.Items.Add(ui);
                             else
                                 toolStripControl.Items.Insert(temp + 1, ui);
@@ -1178,12 +1178,12 @@ namespace Obnevio.Project
             bool hasImage = false;
             foreach (ToolStripItem item in strip.Items)
             {
-                // The list is rebuilt on every opening. Separators and the overflow entry itself
-                // are left out, and every other entry's Tag is taken to be an LfToolbarItem.
+                // The list is rebuilt on every opening. Separators, the overflow entry itself and
+                // entries whose Tag is not an LfToolbarItem, such as Customize, are left out.
                 if (item is ToolStripSeparator || (object)overflow == (object)item)
                     continue;
-                LfToolbarItem lfitem = (LfToolbarItem)item.Tag;
-                if (lfitem.LinkedItem != null)
+                LfToolbarItem lfitem = item.Tag as LfToolbarItem;
+                if (lfitem == null || lfitem.LinkedItem != null)
                     continue; // don't add linked items to the menu
 
                 ToolStripMenuItem menuitem = new ToolStripMenuItem();
@@ -1545,9 +1545,8 @@ namespace Obnevio.Project
                 for (int i = 0; i < combo.Choices.Count; i++)
                 {
                     // The selection is moved to the matching instance in the new list, so
-                    // SelectedItem can find it there. Comparer<object>.Default needs the values to
-                    // implement IComparable, otherwise Compare throws.
-                    if (Comparer<object>.Default.Compare(selected, combo.Choices[i]) == 0)
+                    // SelectedItem can find it there. Values are matched with Equals.
+                    if (object.Equals(selected, combo.Choices[i]))
                     {
                         selected = combo.Choices[i];
                     }
@@ -1911,7 +1910,8 @@ namespace Obnevio.Project
                             item.Visible = XmlUtility.GetAttributeAsBoolean(reader, "Visible", true);
                             reader.Read();
                         }
-                        itemOrder.Add(item.Command.ID);
+                        if (item.Command != null)
+                            itemOrder.Add(item.Command.ID);
                     }
                 }
                 reader.ReadEndElement();
@@ -1931,6 +1931,7 @@ namespace Obnevio.Project
                     for (int i = 0; i < unsortedItems.Length; i++)
                     {
                         if (unsortedItems[i] != null && unsortedItems[i].Tag is LfToolbarItem &&
+                            ((LfToolbarItem)unsortedItems[i].Tag).Command != null &&
                             ((LfToolbarItem)unsortedItems[i].Tag).Command.ID == cmdid)
                         {
                             UIItem.Items.Add(unsortedItems[i]);
@@ -2009,7 +2010,7 @@ namespace Obnevio.Project
                     // the command
                     foreach (LfToolbarItem item2 in this.Items)
                     {
-                        if (item2.Command.ID == command)
+                        if (item2.Command != null && item2.Command.ID == command)
                         {
                             item = item2;
                             break;
