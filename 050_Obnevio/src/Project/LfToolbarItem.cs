@@ -192,6 +192,7 @@ namespace Obnevio.Project
                             }
                             contextCommand = activeCommand;
                             AttachCommand(contextCommand);
+                            isChanged = true;
                         }
                     }
 
@@ -677,10 +678,9 @@ namespace Obnevio.Project
                 {
                     contextCommand.Checked = value;
                 }
-                else
+                else if (command != null)
                 {
-                    // With no context command this dereferences command even if it is null, unlike
-                    // the other setters.
+                    // With no context command the base command is used, as in the other setters.
                     command.Checked = value;
                 }
             }
