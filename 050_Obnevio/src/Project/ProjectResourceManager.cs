@@ -268,7 +268,7 @@ namespace Obnevio.Project
             }
 
             // the unique key for the caching system
-            string key = id + "_" + size.ToString();
+            string key = id + "_" + size.ToString() + "_" + resourceID.ToString() + "_" + (m_Culture == null ? String.Empty : m_Culture.Name);
 
             // check first to see if this image is in cache, if so then simply return that image
             if (m_Icons.ContainsKey(key))
@@ -358,17 +358,20 @@ namespace Obnevio.Project
 
             ResourceManager resources;
 
+            // the unique key for the caching system
+            string key = id + "_" + resourceID.ToString() + "_" + (m_Culture == null ? String.Empty : m_Culture.Name);
+
             // first try to get it from the cache
-            if (m_Images.ContainsKey(id))
+            if (m_Images.ContainsKey(key))
             {
-                WeakReference wref = (WeakReference)m_Images[id];
+                WeakReference wref = (WeakReference)m_Images[key];
                 if (wref.IsAlive)
                 {
                     return (Image)wref.Target;
                 }
                 else
                 {
-                    m_Images.Remove(id);
+                    m_Images.Remove(key);
                 }
             }
 
@@ -393,7 +396,7 @@ namespace Obnevio.Project
             {
                 return null;
             }
-            m_Images.Add(id, new WeakReference(image));
+            m_Images.Add(key, new WeakReference(image));
             return image;
         }
 
