@@ -602,11 +602,11 @@ namespace Obnevio.Project.WinForms
 
         protected virtual void InsertToolStripItemToParent(ToolStripMenuItem item, ToolStripMenuItem subItem, int rank)
         {
-            // A result of -1 means no child ranks at or below the new item, yet the item is
-            // appended at the end rather than placed at the front.
+            // A result of -1 means no child ranks at or below the new item, so the item is
+            // placed at the front.
             if (rank == -1)
             {
-                item.DropDownItems.Add(subItem);
+                item.DropDownItems.Insert(0, subItem);
             }
             else
             {
