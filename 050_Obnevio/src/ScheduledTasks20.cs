@@ -326,6 +326,7 @@ namespace Obnevio
             // point to the same runtime wrapper.
             Marshal.ReleaseComObject(comHandlerAction);
             comHandlerAction = null;
+            action = null;
         }
 
         public void SetPrincipal(_TASK_LOGON_TYPE logonType)
