@@ -422,6 +422,8 @@ namespace Obnevio.UI
             exp.Value = value;
             exp.Unit = unit;
             exp.DeleteImage = this.DeleteImage;
+            exp.ReadOnly = this.readOnly;
+            exp.SupportMouseWheel = this.supportMouseWheel;
             // Computed before the entry is added, so entries get 0, 1, 2… in order, and uxAdd is
             // then moved after the last one.
             exp.TabIndex = this.Controls.Count - 1;
