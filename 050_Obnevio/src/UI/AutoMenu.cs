@@ -162,7 +162,12 @@ namespace Obnevio.UI
 				BaseProject.CommandManager.CommandAdded -= new CommandEventHandler(CommandManager_OnCommandAdded);
 				BaseProject.CommandManager.CommandRemoved -= new CommandEventHandler(CommandManager_OnCommandRemoved);
 				//remove all the items from the list and detach the event handler from them
+				List<LfMenuItem> items = new List<LfMenuItem>();
 				foreach ( LfMenuItem item in m_menu.Items )
+				{
+					items.Add(item);
+				}
+				foreach ( LfMenuItem item in items )
 				{
 					item.Command.Clicked -= new CommandClickHandler(cmd_Clicked);
 					m_menu.Items.Remove(item);
