@@ -57,6 +57,7 @@ namespace Obnevio.UI
 
         private void UpdateSize()
         {
+            autoSizingLabel1.Font = Font;
             autoSizingLabel1.Width = Width - indent.Horizontal;
             autoSizingLabel1.Text = Text;
             // The result is the label's wrapped height plus 4, for example a 30-pixel label gives
@@ -72,6 +73,7 @@ namespace Obnevio.UI
         public int GetHeight(int width)
         {
             // Widths below 18 give the label a zero or negative width.
+            autoSizingLabel1.Font = Font;
             autoSizingLabel1.Width = width - indent.Horizontal;
             autoSizingLabel1.Text = Text;
             return autoSizingLabel1.Height + indent.Vertical;
