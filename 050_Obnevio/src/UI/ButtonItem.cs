@@ -339,7 +339,7 @@ namespace Obnevio.UI
         {
             get
             {
-                return ((SolidBrush)hotTrackedBrush).Color;
+                return ((SolidBrush)mouseDownBrush).Color;
             }
 
             set
