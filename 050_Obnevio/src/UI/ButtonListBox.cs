@@ -353,8 +353,8 @@ namespace Obnevio.UI
                 Controls[i].Top = top;
                 top += Controls[i].Height + Controls[i].Margin.Bottom;
             }
-            // The total includes the scroll offset, so it depends on the current scroll position.
-            PreferredHeight = top;
+            // The scroll offset is added back, so the total does not depend on the scroll position.
+            PreferredHeight = top + ((this.AutoScroll && this.VerticalScroll.Visible) ? this.VerticalScroll.Value : 0);
         }
 
         public ButtonItem SelectedItem 
@@ -516,9 +516,9 @@ namespace Obnevio.UI
                     int lastMatchIndex = -1;
                     for (int i = 0; i < buttons.Count; i++)
                     {
-                        // An empty Description throws here, because the first character is read
-                        // without a length check.
-                        if (Char.ToUpper(((ButtonItem)buttons[i]).Description[0]) == ch)
+                        // An empty or null Description never matches, because its first character is
+                        // read only after an emptiness check.
+                        if (!string.IsNullOrEmpty(((ButtonItem)buttons[i]).Description) && Char.ToUpper(((ButtonItem)buttons[i]).Description[0]) == ch)
                         {
                             if (matchIndex == -1)
                             {
@@ -553,7 +553,7 @@ namespace Obnevio.UI
                         {
                             ButtonItem item = (ButtonItem)buttons[i];
 
-                            if (Char.ToUpper(item.Description[0]) >= ch)
+                            if (!string.IsNullOrEmpty(item.Description) && Char.ToUpper(item.Description[0]) >= ch)
                             {
                                 selectTarget = item;
                                 break;
