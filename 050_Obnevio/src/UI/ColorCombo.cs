@@ -257,10 +257,10 @@ namespace Obnevio.UI
 
             if(this.AllowChooseAnyColor)
 			{
-				// Only reached when no item matches. Colors.IndexOf gives an index within Colors,
-				// which equals the Items index only when no transparent label sits at index zero.
+				// Only reached when no item matches. The added colour sits just before the "more"
+				// label, at Count − 2 in Items.
 				this.Colors.Add(color);
-				this.SelectedIndex = this.Colors.IndexOf(color);
+				this.SelectedIndex = this.Items.Count - 2;
 				this.customColorHasBeenAdded = true;
 			}
 		}
@@ -495,15 +495,16 @@ namespace Obnevio.UI
 
         private void Colors_ItemInserted(object sender, Obnevio.Collections.NoisyList<Color>.ItemInsertedEventArgs e)
 		{
+			int index = this.AllowChooseTransparent ? e.Index + 1 : e.Index;
 			//there has not been any item placed yet which equates to nothing being opened when the list pops up 
-            if(e.Index == this.Items.Count && e.Index != 0 && this.AllowChooseAnyColor)
+            if(index == this.Items.Count && e.Index != 0 && this.AllowChooseAnyColor)
 			{
 				//insert the item before the last item in the collection
-                this.Items.Insert(e.Index - 1, e.Item);
+                this.Items.Insert(index - 1, e.Item);
 			}
 			else
 			{
-				this.Items.Insert(e.Index, e.Item);
+				this.Items.Insert(index, e.Item);
 			}
 		}
 
@@ -511,11 +512,12 @@ namespace Obnevio.UI
 		{
             // A removal at the last index is skipped when custom colours are on, since that index
             // holds the "more" label.
-            if(e.Index == this.Items.Count - 1 && this.AllowChooseAnyColor)
+            int index = this.AllowChooseTransparent ? e.Index + 1 : e.Index;
+            if(index == this.Items.Count - 1 && this.AllowChooseAnyColor)
 			{
 				return;
 			}			
-			this.Items.RemoveAt(e.Index);
+			this.Items.RemoveAt(index);
 		}
 
 		private void Colors_ItemRemoved(object sender, Obnevio.Collections.NoisyList<Color>.ItemRemovedEventArgs e)
