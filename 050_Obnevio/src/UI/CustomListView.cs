@@ -111,6 +111,7 @@ namespace Obnevio.UI
                             }
                             return item.SubItems[ch.Index];
                         }
+                        ix += ch.Width;
                     }
                 }
             }
