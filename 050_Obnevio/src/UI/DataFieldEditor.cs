@@ -67,7 +67,7 @@ namespace Obnevio.UI
                 {
                     // Setting a different value rebuilds the grid and drops all cell contents, so
                     // set MaxSize before Data.
-                    int rows = value % 0x10;
+                    int rows = (0x10 - (value % 0x10)) % 0x10;
                     this.maxSize = rows + value;
                     this.UpdateDataGrid();
                 }
