@@ -636,14 +636,14 @@ namespace Obnevio.UI
                         }
                     }
 
-                    // When every column is searched (-1), the current cell goes to column 0 of the
-                    // found row.
+                    // When every column is searched (-1), the current cell goes to the first
+                    // visible column of the found row.
                     int columnIndex = Math.Max(this.ColumnIndexForNavigation, 0);
                     if (index != -1)
                     {
                         if (CurrentCellAddress.Y != index)
                         {
-                            CurrentCell = this[columnIndex, index];
+                            CurrentCell = this.ColumnIndexForNavigation >= 0 ? this[columnIndex, index] : GetNextVisibleCell(this.Rows[index]);
                         }
                     }
                     else if (index == -1)
@@ -757,7 +757,7 @@ namespace Obnevio.UI
                 if (cell != null && !cell.ReadOnly && rectCheckBox.Contains(e.Location))
                 {
                     // checkbox was clicked, update the other rows's value
-                    bool checkValue = (bool)cell.Value;
+                    bool checkValue = cell.Value is bool && (bool)cell.Value;
 
                     if (this.IsCurrentCellInEditMode)
                     {
@@ -846,7 +846,7 @@ namespace Obnevio.UI
                 if (cell is DataGridViewCheckBoxCell && !cell.ReadOnly && !rectCheckBox.Contains(e.Location))
                 {
                     // checkbox cell was double clicked outside the box, toggle its value
-                    cell.Value = !((bool)cell.Value);
+                    cell.Value = !(cell.Value is bool && (bool)cell.Value);
                     EndEdit();
                 }
             }
