@@ -40,8 +40,7 @@ namespace Obnevio.UI
             this.Text = headerText;
             this.targetColumnIndex = targetColumnIndex;
             this.host = host;
-            // The row total is taken once here. Rows added or removed later leave the count stale,
-            // so the header may stop matching the rows.
+            // The row total is taken here and taken again from the grid whenever the rows are counted.
             this.totalDataGridViewRow = this.host.RowCount;
 
             this.host.Controls.Add(this);
@@ -66,6 +65,7 @@ namespace Obnevio.UI
                     ((DataGridViewCheckBoxCell)row.Cells[targetColumnIndex]).Value = this.Checked;
                 }
 
+                totalDataGridViewRow = host.RowCount;
                 checkedDataGridViewRow = this.Checked ? totalDataGridViewRow : 0;
                 // Refreshes the cell being edited so it shows the new value.
                 host.RefreshEdit();
@@ -86,6 +86,7 @@ namespace Obnevio.UI
             if (e.ColumnIndex == targetColumnIndex)
             {
                 dataGridViewValueChanged = true;
+                totalDataGridViewRow = host.RowCount;
 
                 // The cast to bool throws when the cell value is null. The count stays between 0
                 // and the row total.
