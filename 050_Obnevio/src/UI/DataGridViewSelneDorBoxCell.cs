@@ -95,8 +95,9 @@ namespace Obnevio.UI
             {
                 return;
             }
-            // Uses the cell's Selected property rather than cellState for the background color.
-            using (SolidBrush backBrush = new SolidBrush((this.Selected) ? cellStyle.SelectionBackColor : cellStyle.BackColor))
+            // Uses cellState rather than the cell's Selected property for the background color.
+            bool selected = (cellState & DataGridViewElementStates.Selected) != 0;
+            using (SolidBrush backBrush = new SolidBrush((selected) ? cellStyle.SelectionBackColor : cellStyle.BackColor))
             {
                 if ((paintParts & DataGridViewPaintParts.Background) != 0)
                 {
@@ -140,7 +141,7 @@ namespace Obnevio.UI
                     if (s == null)
                         s = string.Empty;
 
-                    TextRenderer.DrawText(graphics, s, cellStyle.Font, r, (Selected) ? cellStyle.SelectionForeColor : cellStyle.ForeColor, Flags);
+                    TextRenderer.DrawText(graphics, s, cellStyle.Font, r, (selected) ? cellStyle.SelectionForeColor : cellStyle.ForeColor, Flags);
 
                 }
 
@@ -213,8 +214,8 @@ namespace Obnevio.UI
         {
             base.InitializeEditingControl(rowIndex, initialFormattedValue, dataGridViewCellStyle);
             DataGridViewSelneDorBoxEditingControl ctl = this.DataGridView.EditingControl as DataGridViewSelneDorBoxEditingControl;
-            // Takes the raw Value, not initialFormattedValue, and throws if Value is not a string.
-            ctl.EditingControlFormattedValue = (string)this.Value;
+            // Takes initialFormattedValue rather than the raw Value.
+            ctl.EditingControlFormattedValue = initialFormattedValue as string;
             ctl.SetErrorText(this.ErrorText);
             if (this.OwningColumn is DataGridViewSelneDorBoxColumn)
             {
