@@ -36,6 +36,7 @@ namespace Obnevio.UI
 
         protected override void OnSizeChanged(EventArgs e)
         {
+            base.OnSizeChanged(e);
             ResizeChildren();
         }
 
