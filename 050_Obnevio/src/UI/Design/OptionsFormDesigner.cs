@@ -32,6 +32,7 @@ namespace Obnevio.UI.Design
 			DesignerVerb verb3 = new DesignerVerb("Add Pre-Made Page", this.OnAddPreMadePage);
 			this.m_verbs.Add(verb1);
 			this.m_verbs.Add(verb2);
+			this.m_verbs.Add(verb3);
 		}
 
 		protected virtual void OnAddNewOptionsPage(Object sender, EventArgs e)
