@@ -26,7 +26,7 @@ namespace Obnevio.UI
         public DialogBase(bool showHelpButton)
         {
             this.InitializeComponent();
-            if(showHelpButton)
+            if(!showHelpButton)
             {
                 helpButton.Visible = false;
                 okButton.Location = cancelButton.Location;
