@@ -338,7 +338,7 @@ namespace Obnevio.UI
          }
          else if (!string.IsNullOrEmpty(CaptionText))
          {
-            g.DrawString(CaptionText, SystemFonts.CaptionFont, SystemBrushes.ActiveCaptionText, CloseButtonLocation.Right + 3, 3, StringFormat.GenericDefault);
+            g.DrawString(CaptionText, SystemFonts.CaptionFont, SystemBrushes.ActiveCaptionText, RightToLeft == RightToLeft.No ? 3 : CloseButtonLocation.Right + 3, 3, StringFormat.GenericDefault);
          }
 
       }
