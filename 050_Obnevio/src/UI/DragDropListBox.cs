@@ -88,7 +88,15 @@ namespace Obnevio.UI
                     // Horizontal layout is produced by switching the list to multi-column with a
                     // horizontal scrollbar.
                     HorizontalScrollbar = value;
+                    if (value)
+                    {
+                        DrawMode = System.Windows.Forms.DrawMode.OwnerDrawFixed;
+                    }
                     MultiColumn = value;
+                    if (!value)
+                    {
+                        DrawMode = System.Windows.Forms.DrawMode.OwnerDrawVariable;
+                    }
                 }
             }
         }
@@ -114,7 +122,8 @@ namespace Obnevio.UI
                         // its hatched overlay is erased.
                         foreach (var index in cutItemIndices)
                         {
-                            Invalidate(GetItemRectangle(index));
+                            if (index < Items.Count)
+                                Invalidate(GetItemRectangle(index));
                         }
                     }
                     cutItemIndices = null;
@@ -497,7 +506,7 @@ namespace Obnevio.UI
                     {
                         // The clicked index is skipped here because setting SelectedIndex below
                         // selects it.
-                        if (index != iterator)
+                        if (index != iterator && iterator >= 0)
                         {
                             SetSelected(iterator, true);
                         }
