@@ -897,7 +897,7 @@ namespace Obnevio.UI
     /// </summary>
     private void EnsureImageExists(TreeNode node, string oldImageKey, string newImageKey)
     {
-      if (ImageList.Images.ContainsKey(oldImageKey) && !ImageList.Images.ContainsKey(newImageKey))
+      if (ImageList != null && ImageList.Images.ContainsKey(oldImageKey) && !ImageList.Images.ContainsKey(newImageKey))
       {
         Bitmap grayImage = new Bitmap(ImageList.ImageSize.Width, ImageList.ImageSize.Height);
         using (Graphics g = Graphics.FromImage(grayImage))
