@@ -76,6 +76,10 @@ namespace Obnevio.UI.EditPanel
                         // give label top 46 and separator top 46 + 8 = 54.
                         CollapseLabel.Top = baseEditControl.Control.Bottom + verticalSpacing;
                         SeparatorLabel.Top = baseEditControl.Control.Bottom + verticalSpacing + (int)Math.Ceiling((CollapseLabel.Height / 2.0));
+                        if (EditControl != null)
+                        {
+                            EditControl.Control.Top = CollapseLabel.Bottom + verticalSpacing;
+                        }
                         // Height reaches the edit control's bottom only while it is visible;
                         // otherwise it ends at the collapse label.
                         Height = (EditControl != null && EditControl.Control.Visible) ? EditControl.Control.Bottom : CollapseLabel.Bottom;
@@ -84,6 +88,10 @@ namespace Obnevio.UI.EditPanel
                     {
                         CollapseLabel.Top = 0;
                         SeparatorLabel.Top = (int)Math.Ceiling((CollapseLabel.Height / 2.0));
+                        if (EditControl != null)
+                        {
+                            EditControl.Control.Top = CollapseLabel.Bottom + verticalSpacing;
+                        }
                         Height = (EditControl != null && EditControl.Control.Visible) ? EditControl.Control.Bottom : CollapseLabel.Bottom;
                     }
                 }
