@@ -270,8 +270,8 @@ namespace Obnevio.UI.EditPanel
                 dropDownButton1.Bounds = new Rectangle(
                     xDropButton,
                     this.border,
-                    this.Height - 2 * border,
-                    dropDownButton1.Width);
+                    dropDownButton1.Width,
+                    this.Height - 2 * border);
                     
                 
                 // Vertically centres the modal button.
@@ -538,7 +538,10 @@ namespace Obnevio.UI.EditPanel
                     try
                     {
                         object newObject = this.UITypeEditor.EditValue(Context, this.Provider, this.Value);
-                        this.Value = newObject;
+                        if (!this.ReadOnly)
+                        {
+                            this.Value = newObject;
+                        }
                     }
                     catch(Exception)
                     {
