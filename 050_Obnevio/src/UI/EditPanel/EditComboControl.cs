@@ -292,6 +292,8 @@ namespace Obnevio.UI.EditPanel
                     if(this.SelectedItem != null && this.SelectedItem.GetType() == Context.PropertyDescriptor.PropertyType)
                     {
                         this.Value = this.SelectedItem;
+                        this.ValidationMessage = null;
+                        this.IsValid = true;
                     }
                     else if(this.TypeConverter != null && this.TypeConverter.CanConvertFrom(Context, this.Context.PropertyDescriptor.PropertyType))
                     {
