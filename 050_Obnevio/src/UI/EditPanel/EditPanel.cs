@@ -246,10 +246,10 @@ namespace Obnevio.UI.EditPanel
             set {
                 if (HelpLabel.Text != value) {
                     HelpLabel.Text = value;
-                    // Visibility follows ShowHelp, so empty text hides both the label and the help
-                    // button. The button shows again only when text is set while showHelp is true.
+                    // Label visibility follows ShowHelp. Empty text hides the help button, and any
+                    // non-empty text shows it again.
                     HelpLabel.Visible = ShowHelp;
-                    HelpButton.Visible = ShowHelp;
+                    HelpButton.Visible = !String.IsNullOrEmpty(value);
                     UpdateLayout();
                 }
             }
@@ -758,7 +758,8 @@ namespace Obnevio.UI.EditPanel
                 // The old font is disposed only when it is not a system font, since system fonts
                 // are shared. A caller must not reuse a font it handed in earlier after replacing
                 // it.
-                if (TitleLabel.Font != null && !TitleLabel.Font.IsSystemFont)
+                if (TitleLabel.Font != null && !TitleLabel.Font.IsSystemFont
+                    && !ReferenceEquals(TitleLabel.Font, value) && !ReferenceEquals(TitleLabel.Font, HeaderBar.Font))
                     TitleLabel.Font.Dispose();
                 TitleLabel.Font = value;
             }
