@@ -358,6 +358,11 @@ namespace Obnevio.UI.EditPanel
                             if (c is IEditPanel)
                                 this.panelsVisiblePriorToSequentialMode.Add((IEditPanel)c);
                         }
+                        foreach (Control c in HeaderFooterControls)
+                        {
+                            if (c is IEditPanel)
+                                this.panelsVisiblePriorToSequentialMode.Add((IEditPanel)c);
+                        }
 
                         this.panelsContainer.Controls.Add(this.helpPanel);
 
@@ -535,7 +540,8 @@ namespace Obnevio.UI.EditPanel
 				if (panel.Title == title)
 					match = panel;
 			}
-			RemovePanel(match);
+			if (match != null)
+				RemovePanel(match);
 		}
 
 		public void RemovePanel(IEditPanel editPanel) {
@@ -921,12 +927,14 @@ namespace Obnevio.UI.EditPanel
 
 				#region Layout Footers
 				foreach (Control child in this.FooterControls) {
-					boundsTable[child].X = child.Margin.Left;
-					boundsTable[child].Y = y + child.Margin.Top;
-					int w = this.Width - child.Margin.Horizontal;
-					int h = child is IHeightDependsOnWidth ? ((IHeightDependsOnWidth)child).GetHeight(w) : child.Height;
-					boundsTable[child].Height = h;
-					y += child.Margin.Top + h + child.Margin.Bottom;
+					if (child.Visible) {
+						boundsTable[child].X = child.Margin.Left;
+						boundsTable[child].Y = y + child.Margin.Top;
+						int w = this.Width - child.Margin.Horizontal;
+						int h = child is IHeightDependsOnWidth ? ((IHeightDependsOnWidth)child).GetHeight(w) : child.Height;
+						boundsTable[child].Height = h;
+						y += child.Margin.Top + h + child.Margin.Bottom;
+					}
 				}
 				#endregion Layout Footers
 				if (boundsTable[panelsContainer].Height >= panelContainerHeight || needVScroll || !AllowVScroll)
