@@ -399,7 +399,7 @@ namespace Obnevio.UI.EditPanel
             #region Fields
 
             /// <summary>
-            /// Null until a non-null theme reaches `InitializeDrawing`.
+            /// Null whenever `InitializeDrawing` last ran without a theme.
             /// </summary>
             private Pen BorderPen;
             private IEditPanelTabTheme theme;
@@ -473,6 +473,7 @@ namespace Obnevio.UI.EditPanel
                 if (this.BorderPen != null)
                 {
                     this.BorderPen.Dispose();
+                    this.BorderPen = null;
                 }
 
                 if (this.theme != null)
@@ -502,6 +503,11 @@ namespace Obnevio.UI.EditPanel
             /// </summary>
             protected override void OnRenderToolStripBorder(ToolStripRenderEventArgs e)
             {
+                if (this.BorderPen == null)
+                {
+                    return;
+                }
+
                 ToolStrip strip = e.ToolStrip;
                 ToolStripItem current = null;
 
