@@ -261,6 +261,7 @@ namespace Obnevio.UI.EditPanel
             this.buttons.Clear();
             this.Controls.Clear();
             this.customControl = null;
+            this.warningLink = null;
 
             this.enumType = enumType;
             this.InitializeControls();
@@ -823,7 +824,7 @@ namespace Obnevio.UI.EditPanel
                 if (currentValue == null)
                     return (byte)newValue;
                 else
-                    return (byte)currentValue | (byte)newValue;
+                    return (byte)((byte)currentValue | (byte)newValue);
             }
 
             if (typeof(short) == underlyingType)
@@ -831,7 +832,7 @@ namespace Obnevio.UI.EditPanel
                 if (currentValue == null)
                     return (short)newValue;
                 else
-                    return (short)currentValue | (short)newValue;
+                    return (short)((short)currentValue | (short)newValue);
             }
 
             if (typeof(int) == underlyingType)
@@ -855,7 +856,7 @@ namespace Obnevio.UI.EditPanel
                 if (currentValue == null)
                     return (ushort)newValue;
                 else
-                    return (ushort)currentValue | (ushort)newValue;
+                    return (ushort)((ushort)currentValue | (ushort)newValue);
             }
 
             if (typeof(uint) == underlyingType)
@@ -958,7 +959,7 @@ namespace Obnevio.UI.EditPanel
             // set readonly of all buttons
             for (int i = 0; i < this.buttons.Count; i++)
             {
-                this.buttons[i].Enabled = !this.ReadOnly;
+                this.buttons[i].Enabled = !this.ReadOnly && !((EnumValueInfo)this.buttons[i].Tag).ReadOnly;
             }
 
             // set readonly of custom control
