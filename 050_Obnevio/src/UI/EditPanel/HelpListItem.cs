@@ -238,7 +238,7 @@ namespace Obnevio.UI.EditPanel
             }
             // When this block is skipped, `ExampleBounds` keeps the rectangle from an earlier
             // `Draw`.
-            if (!string.IsNullOrEmpty(this.example) && string.IsNullOrEmpty(this.exampleLink))
+            if (!string.IsNullOrEmpty(this.example))
             {
                 bool exampleLinkExists = !string.IsNullOrEmpty(this.exampleLink);
 
