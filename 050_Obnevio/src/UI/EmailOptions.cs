@@ -216,7 +216,11 @@ namespace Obnevio.UI
       List<string> addressList = new List<string>();
       foreach (string address in addresses)
       {
-        addressList.Add(address.Trim());
+        string trimmed = address.Trim();
+        if (trimmed.Length > 0)
+        {
+          addressList.Add(trimmed);
+        }
       }
 
       return addressList;
