@@ -45,8 +45,8 @@ namespace Obnevio.UI.FindReplace
             if (options.MatchWholeWord)
             {
                 // The search text becomes group 1 so PerformFind reports only the word, not a
-                // trailing newline. Example: "cat" becomes "\b(cat)(\b|\n|\r)".
-                findExpression = string.Format("\\b({0})(\\b|\\n|\\r)", findExpression);
+                // trailing newline. Example: "cat" becomes "\b(cat)(?=\b|\n|\r)".
+                findExpression = string.Format("\\b({0})(?=\\b|\\n|\\r)", findExpression);
             }
 
             System.Collections.Generic.List<string> extensions = new System.Collections.Generic.List<string>();
