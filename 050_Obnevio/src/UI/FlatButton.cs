@@ -703,6 +703,11 @@ namespace Obnevio.UI
         {
             if (disposing && components != null)
                 components.Dispose();
+            if (disposing && animateImage)
+            {
+                animateImage = false;
+                ImageAnimator.StopAnimate(image, HandleAnimationFrameChanged);
+            }
             base.Dispose(disposing);
         }
         #endregion
