@@ -648,9 +648,9 @@ namespace Obnevio.UI
             var rtlConvert = (RightToLeft == RightToLeft.Yes);
             // AutoScrollPosition is zero or negative, which moves content back by the scrolled
             // amount. In right-to-left mode x starts at the right edge (proposedWidth) and moves
-            // left. In left-to-right mode with a visible vertical scroll bar, the row starts after
-            // the bar's width.
-            int x = (AutoScroll && HorizontalScroll.Visible ? AutoScrollPosition.X : 0) + (rtlConvert ? proposedWidth : 0) + (!rtlConvert && VerticalScroll.Visible ? SystemInformation.VerticalScrollBarWidth : 0),
+            // left. In left-to-right mode the row starts at the client area's left edge, which
+            // already excludes any scroll bar.
+            int x = (AutoScroll && HorizontalScroll.Visible ? AutoScrollPosition.X : 0) + (rtlConvert ? proposedWidth : 0),
                 y = (AutoScroll && VerticalScroll.Visible ? AutoScrollPosition.Y : 0),
                 maxX = 0,
                 maxY = 0;
