@@ -453,6 +453,10 @@ namespace Obnevio.UI
             labels = new Control[MaxControls];
             controls = new Control[MaxControls];
             Controls.Clear();
+            foreach (var control in previousControlWidths.Keys)
+            {
+                control.Resize -= HandleControlResize;
+            }
             previousControlWidths.Clear();
             previousControlHeights.Clear();
         }
@@ -854,7 +858,8 @@ namespace Obnevio.UI
 
         void HandleControlHeightChanged(object sender, ChangedEventArgs<int> e)
         {
-            if (AutoSizeHeight) UpdateLayout();
+            // A child's height moves the rows beneath it even when the panel's height is fixed.
+            UpdateLayout();
         }
 
         public void HandleControlResize(object sender, EventArgs e)
