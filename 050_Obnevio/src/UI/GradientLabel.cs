@@ -83,7 +83,7 @@ namespace Obnevio.UI
         /// <summary>
         /// Gets or sets the second color used to create the gradient.
         /// </summary>
-        [DefaultValue(typeof(Color), "0, 0, 0")]
+        [DefaultValue(typeof(Color), "ControlLight")]
         public Color GradientColor
         {
             get
