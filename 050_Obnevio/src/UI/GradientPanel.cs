@@ -87,7 +87,7 @@ namespace Obnevio.UI
 		/// <summary>
 		/// This color will be painted at the bottom right corner of the GradientPanel.
 		/// </summary>
-		[DefaultValue(typeof(Color), "0, 0, 0")]
+		[DefaultValue(typeof(Color), "ControlLight")]
 		public Color GradientColor
 		{
 			get { return gradientColor; }
