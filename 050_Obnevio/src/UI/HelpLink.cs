@@ -364,7 +364,7 @@ namespace Obnevio.UI
         [Category("Behavior")]
         [DesignerSerializationVisibility(DesignerSerializationVisibility.Visible)]
         [DispId(-516)]
-        [DefaultValue(true)]
+        [DefaultValue(false)]
         [Browsable(true)]
         new public bool TabStop
         {
@@ -695,6 +695,7 @@ namespace Obnevio.UI
                     try
                     {
                         temp = Process.Start(VideoUrl);
+                        videoProcess = temp;
                     }
                     catch (Exception ex)
                     {
@@ -716,6 +717,7 @@ namespace Obnevio.UI
                     try
                     {
                         temp2 = Process.Start(WebsiteUrl);
+                        websiteProcess = temp2;
                     }
                     catch (Exception ex)
                     {
@@ -998,7 +1000,7 @@ namespace Obnevio.UI
             if (!object.ReferenceEquals(base.Font, regularFont)
                 && !object.ReferenceEquals(base.Font, underlinedFont))
             {
-                Font = base.Font;
+                Font = new Font(base.Font, base.Font.Style);
             }
         }
 
