@@ -109,8 +109,9 @@ namespace Obnevio.UI
         /// </summary>
         protected override void OnPaint(System.Windows.Forms.PaintEventArgs e)
         {
-            // Replaces only the alpha on each paint and keeps the pen's RGB. 255 is opaque.
-            this.m_pen.Color = Color.FromArgb(this.Opacity, this.m_pen.Color);
+            // For a solid pen, replaces only the alpha on each paint and keeps the pen's RGB. 255 is opaque.
+            if (this.m_pen.PenType == System.Drawing.Drawing2D.PenType.SolidColor)
+                this.m_pen.Color = Color.FromArgb(this.Opacity, this.m_pen.Color);
             e.Graphics.DrawLine(this.m_pen, this.m_leftPoint, this.m_rightPoint);
 
             base.OnPaint(e);
