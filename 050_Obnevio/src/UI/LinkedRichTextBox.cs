@@ -323,6 +323,8 @@ namespace Obnevio.UI
 			// Requires a link at exactly this start and oldLength. It is read first so its handler
 			// and focus carry over to the new link at the same start.
 			Link linkToReplace = this[start, oldLength];
+			if (linkToReplace == null)
+				throw ER.NewArgumentOutOfRangeException("start", start, "No link exists with this start and length.");
 			this.RemoveLink(start, oldLength);
 			this.RemoveText(start, oldLength);
 			this.InsertText(start, newText);
@@ -450,7 +452,7 @@ namespace Obnevio.UI
 				this.SelectionColor = 	 ColorTranslator.FromHtml("#0069BA");
 				if (focused)
 				{
-					this.SelectionFont = new Font(this.Font, FontStyle.Regular);
+					this.SelectionFont = new Font(this.Font, FontStyle.Underline);
 				}
 				this.Select(0, 0);
 			}
