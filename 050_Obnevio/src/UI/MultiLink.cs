@@ -242,7 +242,7 @@ namespace Obnevio.UI
                 string text = this.textbox.Text.Substring(this.startIndex, this.length);
                 // First case: the link ends exactly where the next line starts, so the rectangle
                 // runs from the link start to the textbox's right edge.
-                Rectangle bounds = new Rectangle(p.X, 0, this.textbox.Width - p.X, this.textbox.Font.Height);
+                Rectangle bounds = new Rectangle(p.X, startLine * this.textbox.Font.Height, this.textbox.Width - p.X, this.textbox.Font.Height);
 
                 // add this region
                 regions.Add(new Pair<string, Rectangle>(text, bounds));
