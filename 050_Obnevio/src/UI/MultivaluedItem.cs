@@ -321,7 +321,7 @@ namespace Obnevio.UI
                     IReadOnly readOnlyControl = ValueControl as IReadOnly;
                     if (readOnlyControl != null)
                         readOnlyControl.ReadOnly = value;
-                    else
+                    else if (ValueControl != null)
                         ValueControl.Enabled = !value;
 
                     // Order matters: UpdateLayout reads gripWidth and the button Visible flags, so
