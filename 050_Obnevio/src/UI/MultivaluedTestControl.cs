@@ -141,8 +141,9 @@ namespace Obnevio.UI
 
         private void EnsureBlankItem()
         {
-            // With read-only set, or with only one value allowed, no blank row is ever added.
-            if (!this.ReadOnly && this.AllowMultipleValues)
+            // With read-only set no blank row is ever added; with only one value allowed, a row is
+            // added only when the control is empty.
+            if (!this.ReadOnly && (this.AllowMultipleValues || this.Controls.Count == 0))
             {
                 bool needAdd = false;
                 if (this.Controls.Count > 0)
