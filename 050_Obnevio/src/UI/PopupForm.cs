@@ -189,10 +189,9 @@ namespace Obnevio.UI
         protected override void OnMouseLeave(EventArgs e)
         {
             // MouseLeave also fires when the pointer moves onto a child control. Fading restarts
-            // only if the pointer is really outside, measured with the form's size from the client
-            // origin.
+            // only if the pointer is really outside, measured against the client area.
             Point relativeLocation = this.PointToClient(Control.MousePosition);
-            Rectangle logicalBounds = new Rectangle(Point.Empty, Size);
+            Rectangle logicalBounds = new Rectangle(Point.Empty, ClientSize);
             if (!logicalBounds.Contains(relativeLocation))
             {
                 this.timer1.Start();
