@@ -42,7 +42,7 @@ namespace Obnevio.UI
         {
             // StartPage is zero-based, so Previous is disabled on the first page.
             this.uxPrevPage.Enabled = this.uxPrintPreview.StartPage > 0;
-            this.uxPageNumber.Text = String.Format(Resource.PrintPreviewPageFormat, uxPrintPreview.StartPage, 0);
+            this.uxPageNumber.Text = String.Format(Resource.PrintPreviewPageFormat, uxPrintPreview.StartPage + 1, pageCount);
         }
 
         #endregion
@@ -97,9 +97,18 @@ namespace Obnevio.UI
             // The handler is attached only for this one Print call, so later prints leave
             // pageCount alone. Removal works with a new delegate because delegates compare by
             // target and method.
+            PrintController previousController = Document.PrintController;
+            Document.PrintController = new PreviewPrintController();
             Document.PrintPage += new PrintPageEventHandler(Document_PrintPage);
-            Document.Print();
-            Document.PrintPage -= new PrintPageEventHandler(Document_PrintPage);
+            try
+            {
+                Document.Print();
+            }
+            finally
+            {
+                Document.PrintPage -= new PrintPageEventHandler(Document_PrintPage);
+                Document.PrintController = previousController;
+            }
         }
         void Document_PrintPage(object sender, System.Drawing.Printing.PrintPageEventArgs e)
         {
