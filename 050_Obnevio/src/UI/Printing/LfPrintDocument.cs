@@ -184,9 +184,9 @@ namespace Obnevio.UI.Printing
         protected override void OnBeginPrint(PrintEventArgs e)
         {
             base.OnBeginPrint(e);
-            // This resets the page counter but not currentCopy, which is only ever incremented or
-            // set back to 1 inside OnPrintPage.
+            // This resets the page counter and currentCopy, so every run starts again at copy 1.
             this.currentPage = 0;
+            this.currentCopy = 1;
             // The print action decides whether ranges and copies apply, so it is captured before
             // any page is counted.
             this.currentPrintAction = e.PrintAction;
