@@ -330,7 +330,6 @@ namespace Obnevio.UI.Printing
               BaseProject.ShowErrorMessage(ER.NewException(ER.PrinterNotFoundByDocument, ex, this.GetDisplayName(objectToPrint)));
             }
 
-            if (pageSetupDialog.PageSettings.PrinterSettings.IsValid)
             {
               //The PageSetupDialog dialog will crash if there was a printer selected and was remove or disabled.
               //In this case change the selected printer to an available printer
@@ -352,7 +351,10 @@ namespace Obnevio.UI.Printing
               // instead.
               if (!printerIsAvailable)
                 pageSetupDialog.PrinterSettings.PrinterName = anotherSystemPrinterName;
+            }
 
+            if (pageSetupDialog.PageSettings.PrinterSettings.IsValid)
+            {
               try
               {
                 //The default page setup dialog wants the minimum Margins to not be smeller than the page's HardMargin (non printable area on a page in currrent printer).
