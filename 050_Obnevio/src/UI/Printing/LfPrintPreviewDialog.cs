@@ -18,8 +18,8 @@ namespace Obnevio.UI.Printing
     public class LfPrintPreviewDialog : Form
     {
         /// <summary>
-        /// Cleared after a confirmed page setup, so the next rendered page reads the row and column
-        /// counts from the document again.
+        /// Cleared after a confirmed page setup or a new document, so the next rendered page reads
+        /// the row and column counts from the document again.
         /// </summary>
         private bool pageCountsHaveBeenSet;
         private IContainer components = null;
@@ -158,6 +158,7 @@ namespace Obnevio.UI.Printing
                     }
 
                     // Forces a new render, which raises PrintPage on the new document.
+                    this.pageCountsHaveBeenSet = false;
                     this.uxPreview.InvalidatePreview();
                 }
             }
