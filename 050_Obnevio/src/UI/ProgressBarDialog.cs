@@ -66,7 +66,7 @@ namespace Obnevio.UI
         ControlBox = value;
         if (value)
         {
-          Height = uxCancel.Bottom + 10;
+          ClientSize = new Size(ClientSize.Width, uxCancel.Bottom + 10);
         }
         else
         {
@@ -358,15 +358,35 @@ namespace Obnevio.UI
       Application.DoEvents();
     }
 
+    /// <summary>
+    /// Set by a close requested through the window's system menu, title-bar X or Alt+F4, and
+    /// cleared when that close reaches HandleFormClosing.
+    /// </summary>
+    private bool closeFromSystemMenu;
+
+    /// <inheritdoc/>
+    protected override void WndProc(ref Message m)
+    {
+      // WM_SYSCOMMAND with SC_CLOSE marks a close started by the user rather than by code. The
+      // WM_CLOSE it leads to comes within this call on Windows, and as the next message under
+      // Mono on X11.
+      if (m.Msg == 0x0112 && ((int)m.WParam.ToInt64() & 0xFFF0) == 0xF060)
+      {
+        closeFromSystemMenu = true;
+      }
+      base.WndProc(ref m);
+    }
+
     private void HandleFormClosing(object sender, FormClosingEventArgs e)
     {
       // Closing by the user is turned into a cancel request, and the dialog stays open. Closes
       // from code still go through.
-      if (e.CloseReason == CloseReason.UserClosing)
+      if (e.CloseReason == CloseReason.UserClosing && closeFromSystemMenu)
       {
         e.Cancel = true;
         uxCancel.Enabled = false;
       }
+      closeFromSystemMenu = false;
     }
     #endregion
 
