@@ -1763,7 +1763,8 @@ namespace Obnevio.UI
             // Ctrl+N anywhere inside the list adds a record, the same as clicking the add button.
             if (keyData == (Keys.Control | Keys.N))
             {
-                AddNewRecord();
+                if (uxAddButton.Enabled && !ReadOnly)
+                    AddNewRecord();
                 return true;
             }
 
