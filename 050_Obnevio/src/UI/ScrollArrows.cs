@@ -466,6 +466,10 @@ namespace Obnevio.UI
         {
             // The mouse is read at each tick rather than from events, so scrolling continues while
             // the pointer rests in a hot zone.
+            if (this.control == null)
+            {
+                return;
+            }
             Point position = this.control.PointToClient(Control.MousePosition);
             this.Scroll(position);
         }
