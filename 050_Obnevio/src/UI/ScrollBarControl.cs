@@ -393,18 +393,16 @@ namespace Obnevio.UI
             {
                 scrollAmount = -scrollAmount;
             }
-            // Scroll clamps to VScrollMax - 1 rather than VScrollMax, so it never reaches the last
-            // position. CanScroll(Down) tests against VScrollMax, so it still reports true one
-            // pixel before that position.
+            // Scroll clamps to VScrollMax, the same bound that CanScroll(Down) tests against.
             if (orientation == ScrollOrientation.VerticalScroll	&& uxVScrollBar.Visible)
             {
                 if (uxVScrollBar.Value + scrollAmount < 0)
                 {
                     scrollAmount = -uxVScrollBar.Value;
                 }
-                else if (uxVScrollBar.Value + scrollAmount > VScrollMax - 1)
+                else if (uxVScrollBar.Value + scrollAmount > VScrollMax)
                 {
-                    scrollAmount = VScrollMax - uxVScrollBar.Value - 1;
+                    scrollAmount = VScrollMax - uxVScrollBar.Value;
                 }
                 uxVScrollBar.Value += scrollAmount;
             }
@@ -414,9 +412,9 @@ namespace Obnevio.UI
                 {
                     scrollAmount = -uxHScrollBar.Value;
                 }
-                else if (uxHScrollBar.Value + scrollAmount > HScrollMax - 1)
+                else if (uxHScrollBar.Value + scrollAmount > HScrollMax)
                 {
-                    scrollAmount = HScrollMax - uxHScrollBar.Value - 1;
+                    scrollAmount = HScrollMax - uxHScrollBar.Value;
                 }
                 uxHScrollBar.Value += scrollAmount;
             }
