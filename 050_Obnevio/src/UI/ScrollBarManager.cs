@@ -76,6 +76,7 @@ namespace Obnevio.UI
 						this.viewArea.Resize -= new EventHandler(this.viewArea_Resize);
 						this.viewArea.LocationChanged -= new EventHandler(this.viewArea_LocationChanged);
 						this.viewArea.MouseWheel -= new MouseEventHandler(Scroll_MouseWheel);
+						this.viewArea.Disposed -= new EventHandler(this.viewArea_Disposed);
 					}
 					
 					this.viewArea = value;
@@ -89,6 +90,9 @@ namespace Obnevio.UI
 						this.viewArea.Resize += new EventHandler(this.viewArea_Resize);
 						this.viewArea.LocationChanged += new EventHandler(this.viewArea_LocationChanged);
 						this.viewArea.MouseWheel += new MouseEventHandler(Scroll_MouseWheel);
+						this.viewArea.Disposed += new EventHandler(this.viewArea_Disposed);
+						Obnevio.Project.BaseProject.CommandManager.PreProcessCommand -= new ProcessCommandHandler(this.CommandManager_PreProcessCommand);
+						Obnevio.Project.BaseProject.CommandManager.PreProcessCommand += new ProcessCommandHandler(this.CommandManager_PreProcessCommand);
 					}
 				}
 			}
@@ -354,6 +358,7 @@ namespace Obnevio.UI
                 viewArea.Resize += new EventHandler(this.viewArea_Resize);
                 viewArea.LocationChanged += new EventHandler(this.viewArea_LocationChanged);
                 viewArea.MouseWheel += new MouseEventHandler(this.Scroll_MouseWheel);
+                viewArea.Disposed += new EventHandler(this.viewArea_Disposed);
             }
 
             if (scrollArea != null)
@@ -905,6 +910,16 @@ namespace Obnevio.UI
 		private void viewArea_LocationChanged(object sender, EventArgs e)
 		{
 			this.UpdateScrollbars();
+		}
+
+		/// <summary>
+		/// Handles the ViewArea's Disposed event by detaching from the command manager
+		/// </summary>
+		/// <param name="sender">The object (a view area)</param>
+		/// <param name="e">Event trigger arguments</param>
+		private void viewArea_Disposed(object sender, EventArgs e)
+		{
+			Obnevio.Project.BaseProject.CommandManager.PreProcessCommand -= new ProcessCommandHandler(this.CommandManager_PreProcessCommand);
 		}
 
 		/// <summary>
