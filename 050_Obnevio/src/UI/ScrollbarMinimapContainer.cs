@@ -15,7 +15,7 @@ namespace Obnevio.UI
         public event TitleChangedEventHandler TitleChanged;
         public event DescriptionChangedEventHandler DescriptionChanged;
         public event EventHandler VisibleChanged;
-        private bool visible;
+        private bool visible = true;
         private ScrollbarMinimap minimap;
         private System.ComponentModel.IContainer components;
 
