@@ -293,7 +293,7 @@ namespace Obnevio.UI
 		{
 			// Remove stays enabled only while an assignment is selected, so the selected item here
 			// is expected to be non-null.
-			if (this.uxCommands.SelectedItem != null)
+			if (this.uxAssignments.SelectedItem != null)
 			{
 				CommandManager.CommandKeyMap keyMap = BaseProject.CommandManager.GetKeyMap(keyCategory);
 				Display<Keys> item = this.uxAssignments.SelectedItem as Display<Keys>;
