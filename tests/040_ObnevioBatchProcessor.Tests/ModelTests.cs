@@ -153,5 +153,36 @@ namespace Obnevio.BatchProcessor.Tests
             Assert.Equal("Amount", Assert.Single(template.Fields).Name);
             Assert.Equal("Vendor", Assert.Single(read.LongTermFields).Name);
         }
+
+        [Fact]
+        public void FieldValuesAreSavedAndReadBackWhenSomeFieldsHaveNoValue()
+        {
+            TemplateProperties invoice = new TemplateProperties(1, "Invoice");
+            foreach (string name in new[] { "Vendor", "Note", "Amount" })
+                invoice.Fields.Add(new FieldProperties { Id = invoice.Fields.Count + 1, Name = name });
+            BPFields fields = new BPFields();
+            fields.Template = invoice;
+            fields.SetFieldValue(invoice["Vendor"], new object[] { "Acme" });
+            fields.SetFieldValue(invoice["Amount"], new object[0]);
+
+            System.Text.StringBuilder xml = new System.Text.StringBuilder();
+            using (System.Xml.XmlWriter writer = System.Xml.XmlWriter.Create(xml))
+            {
+                writer.WriteStartElement("Document");
+                ((ISessionXmlSerialize)fields).WriteXml(writer, null);
+                writer.WriteElementString("Next", "");
+                writer.WriteEndElement();
+            }
+            BPFields read = new BPFields();
+            using (System.Xml.XmlReader reader = System.Xml.XmlReader.Create(new StringReader(xml.ToString())))
+            {
+                reader.ReadToFollowing("BPFields");
+                ((ISessionXmlSerialize)read).ReadXml(reader, new Version(1, 0), null);
+                Assert.Equal("Next", reader.Name);
+            }
+
+            Assert.Equal(new object[] { "Acme" }, read.FieldValueStore["Vendor"]);
+            Assert.Empty(read.FieldValueStore["Amount"]);
+        }
     }
 }
