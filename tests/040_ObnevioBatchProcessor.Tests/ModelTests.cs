@@ -184,5 +184,18 @@ namespace Obnevio.BatchProcessor.Tests
             Assert.Equal(new object[] { "Acme" }, read.FieldValueStore["Vendor"]);
             Assert.Empty(read.FieldValueStore["Amount"]);
         }
+
+        [Fact]
+        public void AConditionGroupCopiesItsConditionsIntoANewList()
+        {
+            CompositeConditionEx group = new CompositeConditionEx();
+            CompositeConditionEx child = new CompositeConditionEx();
+            group.Add(child);
+
+            List<IConditionNode> copy = new List<IConditionNode>(group);
+
+            Assert.Same(child, Assert.Single(copy));
+            Assert.Same(group, ((IConditionNode)child).Parent);
+        }
     }
 }
