@@ -344,6 +344,7 @@ namespace Obnevio.BatchProcessor.ComponentModel
                     XmlWriterSettings settings = new XmlWriterSettings();
                     settings.Encoding = System.Text.Encoding.UTF8;
                     settings.Indent = true;
+                    settings.OmitXmlDeclaration = xml.TrimStart().StartsWith("<?xml", StringComparison.Ordinal);
 
                     using (XmlWriter writer = XmlWriter.Create(filename, settings))
                     {
@@ -643,8 +644,13 @@ namespace Obnevio.BatchProcessor.ComponentModel
         public void WriteStartElement(string elementName, string data)
         {
             // The data is held back so that WriteAttribute can still add attributes to this
-            // element. There is only one pending value, and it is written at the next
-            // WriteEndElement, whichever element that closes.
+            // element, and written at its WriteEndElement. Text still pending for the parent is
+            // written before this element starts.
+            if (!string.IsNullOrEmpty(elementData))
+            {
+                Writer.WriteValue(elementData);
+                elementData = string.Empty;
+            }
             Writer.WriteStartElement(elementName);
             if (!string.IsNullOrEmpty(data))
             {
