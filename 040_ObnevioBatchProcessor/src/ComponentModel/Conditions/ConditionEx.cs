@@ -50,9 +50,8 @@ namespace Obnevio.BatchProcessor.ComponentModel.Conditions
             // list is never null after construction unless a caller assigns null.
             value = new List<object>();
 
-            // The interface is looked up by its full name string, so renaming or moving
-            // ICustomValueDescriptor makes this check fail quietly and no default gets applied.
-            if (this.GetType().GetInterface("Obnevio.QuickFields.ComponentModel.Conditions.ICustomValueDescriptor") != null)
+            // The default is applied only when the concrete type implements ICustomValueDescriptor.
+            if (this is ICustomValueDescriptor)
             {
                 object def = ((ICustomValueDescriptor)this).DefaultValue;
                 if (def != null)
