@@ -111,8 +111,8 @@ namespace Obnevio.BatchProcessor.ComponentModel
             DocumentRevision doc = this.DocumentManager;
             if (doc != null)
             {
-                // Only Repository and Folder items are descended into. Any other item type adds
-                // nothing to the totals.
+                // Repository and Folder items are descended into and a Document is counted with
+                // its pages. Any other item type adds nothing to the totals.
                 foreach ( IRevisionItem item in doc )
                 {
                     switch (item.ItemType)
@@ -124,6 +124,7 @@ namespace Obnevio.BatchProcessor.ComponentModel
                             this.ProcessFolder( item as Folder );
                             break;
                         case SessionItemType.Document:
+                            this.cachedTotalDocuments++;
                             this.ProcessDocument( item as IDocument );
                             break;
                     }
