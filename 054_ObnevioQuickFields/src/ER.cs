@@ -178,7 +178,7 @@ namespace Obnevio.QuickFields
 
         internal static Exception NewObjectDisposedException(string objectName)
         {
-            return new IndexOutOfRangeException(
+            return new ObjectDisposedException(objectName,
                 FormatErrorMessage((int)ErrorType.ObjectDisposed,
                                    ObjectDisposed, objectName));
         }
