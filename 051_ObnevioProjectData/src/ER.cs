@@ -377,7 +377,7 @@ namespace Obnevio.Project.Data
         /// <returns>The constructed exception.</returns>
         internal static Exception NewObjectDisposedException(string objectName)
         {
-            return new System.IndexOutOfRangeException(FormatErrorMessage(
+            return new System.ObjectDisposedException(objectName, FormatErrorMessage(
                 ER.ErrorType.ObjectDisposed, 7, objectName));
         }
 
