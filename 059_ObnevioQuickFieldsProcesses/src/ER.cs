@@ -190,7 +190,7 @@ namespace Obnevio.QuickFields.Processes
 
         static internal Exception NewObjectDisposedException(string objectName)
         {
-            return new IndexOutOfRangeException(FormatErrorMessage((int)ErrorType.ObjectDisposed, ObjectDisposed, objectName));
+            return new ObjectDisposedException(objectName, FormatErrorMessage((int)ErrorType.ObjectDisposed, ObjectDisposed, objectName));
         }
 
         static internal Exception NewIndexOutOfRangeException(object index)
