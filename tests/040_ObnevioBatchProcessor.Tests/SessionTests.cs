@@ -2,6 +2,8 @@ using System;
 using System.Drawing;
 using System.Drawing.Imaging;
 using System.IO;
+using System.Threading;
+using System.Xml;
 using Obnevio.BatchProcessor.ComponentModel;
 using Xunit;
 
@@ -59,6 +61,44 @@ namespace Obnevio.BatchProcessor.Tests
             Assert.Equal(new[] { 2, 1 }, processor.CompletedDocuments.ConvertAll(d => d.Count).ToArray());
             Assert.Equal(Path.Combine(folder, "page3.png"), processor.CompletedDocuments[1][0].ImageFile);
             Assert.True(File.Exists(((IStorageItem)processor.CompletedDocuments[0][1]).XmlFile));
+        }
+
+        [Fact]
+        public void AProcessOfAnUnknownTypeIsLeftOutWhenTheListIsRead()
+        {
+            System.Collections.Generic.List<ProcessProxy> processes = new System.Collections.Generic.List<ProcessProxy>();
+            XmlReader reader = XmlReader.Create(new StringReader("<Processes><Process Type=\"Plugins.Stamp, Plugins\"><Text>Paid</Text></Process><Next /></Processes>"));
+            reader.Read();
+            reader.Read();
+            Thread read = new Thread(() => SessionSerializeHelper.ReadDynamicList(null, processes, "Process", reader, null, null));
+            read.IsBackground = true;
+            read.Start();
+
+            Assert.True(read.Join(TimeSpan.FromSeconds(5)), "reading did not end");
+            Assert.Empty(processes);
+            Assert.Equal("Next", reader.Name);
+        }
+
+        [Fact]
+        public void ScanningCanBeResumedBeforeItWasEverStarted()
+        {
+            TestHost.Start();
+            EngineManager engines = BPManager.Instance.CurrentSession.EngineManager;
+            engines.ChangeEngine(typeof(EngineProxy));
+            engines.CurrentEngine.BPEngineEx.Directory = TestHost.TempFolder("scan");
+            ISessionProcessor shared = BPManager.Instance.SessionProcessor;
+            CaptureSessionProcessor processor = new CaptureSessionProcessor();
+            BPManager.Instance.SessionProcessor = processor;
+            try
+            {
+                processor.ResumeScanning();
+
+                Assert.True(processor.Stopped.WaitOne(TimeSpan.FromSeconds(20)), "processing did not stop");
+            }
+            finally
+            {
+                BPManager.Instance.SessionProcessor = shared;
+            }
         }
     }
 }
