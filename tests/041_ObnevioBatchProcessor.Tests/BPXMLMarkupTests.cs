@@ -31,5 +31,19 @@ namespace Obnevio.BatchProcessor.Utils.Tests
             COMException exists = Assert.Throws<COMException>(() => writer.SaveAs(file));
             Assert.Equal("Unable to save file because another file already exists with that file name and directory.", exists.Message);
         }
+
+        [Fact]
+        public void LoadedMarkupWithADeclarationIsSavedAsAFileThatReadsBack()
+        {
+            string file = Path.Combine(Path.GetTempPath(), "markup-" + Guid.NewGuid().ToString("N") + ".xml");
+            BPXMLMarkup markup = new BPXMLMarkup();
+            markup.SetDocument("<?xml version=\"1.0\" encoding=\"utf-8\"?><Process Name=\"Deskew\" />");
+            markup.SaveAs(file);
+
+            BPXMLMarkup reader = new BPXMLMarkup();
+            reader.OpenFile(file);
+            Assert.True(reader.FindElement("Process"));
+            Assert.Equal("Deskew", reader.ReadAttribute("Name"));
+        }
     }
 }
