@@ -78,5 +78,44 @@ namespace Obnevio.OfficePlugin.Common.Tests
             Assert.False(security.IsPlocked);
             Assert.Equal(versions + 1, connector.GetVersionHistory(document.Id).Versions.Count);
         }
+
+        [Fact]
+        public void TempLockRemovedThenTakenAgain_LocksTheEntryAgain()
+        {
+            CommonEntry document = NewDocument("text");
+            connector.Lock(document.Id);
+            OperationWrapper wrapper = new OperationWrapper(connector, document.Id, connector.GetEntrySecurity(document.Id));
+
+            wrapper.RemoveTempLock();
+            wrapper.AddTempLock();
+
+            Assert.True(connector.GetEntrySecurity(document.Id).IsLockedByMe);
+        }
+
+        [Fact]
+        public void PersistentLockTakenThenRemoved_ReleasesTheLock()
+        {
+            CommonEntry document = NewDocument("text");
+            OperationWrapper wrapper = new OperationWrapper(connector, document.Id, connector.GetEntrySecurity(document.Id));
+
+            wrapper.AddPersistentLock("editing");
+            wrapper.RemovePLock(true);
+
+            Assert.False(connector.GetEntrySecurity(document.Id).IsPlocked);
+        }
+
+        [Fact]
+        public void CheckOutUndoneThenCheckedOutAgain_IsCheckedOut()
+        {
+            CommonEntry document = NewDocument("text");
+            connector.PutUnderVersionControl(document.Id, new CommonNewVersionOptions());
+            OperationWrapper wrapper = new OperationWrapper(connector, document.Id, connector.GetEntrySecurity(document.Id));
+
+            wrapper.Checkout();
+            wrapper.UndoCheckout();
+            wrapper.Checkout();
+
+            Assert.True(connector.GetEntrySecurity(document.Id).IsCheckOutByMe);
+        }
     }
 }
