@@ -80,6 +80,16 @@ namespace Obnevio.OfficePlugin.Common.Tests
         }
 
         [Fact]
+        public void FieldValuesWithRowNumbers_UnnumberedValueGoesAfterTheHighestRow()
+        {
+            var store = new Obnevio.OfficePlugin.Common.ComponentModel.FieldValueStore(
+                new Dictionary<string, object[]> { { fieldName, new object[] { "b", "a", "c" } } },
+                new Dictionary<string, int[]> { { fieldName, new[] { 2, 1, 0 } } });
+
+            Assert.Equal(new object[] { "a", "b", "c" }, store[fieldName]);
+        }
+
+        [Fact]
         public void TempLockRemovedThenTakenAgain_LocksTheEntryAgain()
         {
             CommonEntry document = NewDocument("text");
