@@ -9,6 +9,7 @@ namespace Obnevio.ClientAutomation.Interop.LFSO81
 	/// </summary>
 	[ComImport]
 	[Guid("514AD497-2CCF-4072-9337-5C45AE7491BD")]
+	[InterfaceType(ComInterfaceType.InterfaceIsIDispatch)]
 	[TypeIdentifier]
 	public interface ILFSearchListingParams
 	{
