@@ -11,6 +11,7 @@ namespace Obnevio.ClientAutomation.Interop.LFSO82
 	[ComImport]
 	[TypeIdentifier]
 	[Guid("11CF33D0-C3E3-4FE2-AE90-9176E8335E19")]
+	[InterfaceType(ComInterfaceType.InterfaceIsIDispatch)]
 	public interface ILFSearchListingParams
 	{
 		[DispId(800)]
