@@ -6,6 +6,7 @@ namespace Obnevio.ClientAutomation.Interop.LFSO83
 
     [ComImport]
     [Guid("7C05295C-6AF8-4016-9387-5BBE0AD83CD7")]
+    [InterfaceType(ComInterfaceType.InterfaceIsIDispatch)]
     [TypeIdentifier]
     public interface ILFSearchListingParams
     {
