@@ -235,6 +235,7 @@ namespace Obnevio.OfficePlugin.Connector.LFSOImpl
                 AuditEvent ae = new AuditEvent(AuditEventType.EdocExport, lfdb);
                 ae.AuditReasonId = reason.Id;
                 ae.Format = "pdf";
+                ae.EntryId = entryId;
                 ae.Comment = reason.Comment;
                 ae.Version = version;
                 if (pageCount > 0)
