@@ -431,7 +431,7 @@ namespace Obnevio.UI
                 // Optional slots take a letter from the AM/PM choices. nNum counts the optional
                 // slots before this one and picks the letter in the choice, so at the second of
                 // "??" the typed letter is compared with the second letter of each choice.
-                if (vMask[nBegin] == (int)MaskChars.cOptionalChar)
+                if (vMask[nBegin] == (int)MaskChars.cOptionalChar && InsertText.Length > 0)
                 {
                     int nNum = 0;
                     while (vMask[nBegin - nNum - 1] == (int)MaskChars.cOptionalChar)
