@@ -528,7 +528,7 @@ namespace Obnevio.Metadata.UI
 				{
 					nBegin++;
 				}
-				if (vMask[nBegin] == (int)MaskChars.OtherThing)
+				if (vMask[nBegin] == (int)MaskChars.OtherThing && text.Length > 0)
 				{
 					int num3;
 					// Counts the consecutive OtherThing slots before this one. That count is the
