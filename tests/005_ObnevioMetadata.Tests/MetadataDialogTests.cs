@@ -290,6 +290,28 @@ public class MetadataDialogTests
     }
 
     [Fact]
+    public void MaskedTimeField_KeyWithoutACharacterAtTheAmPmSlot_KeepsTheText()
+    {
+        var culture = System.Threading.Thread.CurrentThread.CurrentCulture;
+        try
+        {
+            System.Threading.Thread.CurrentThread.CurrentCulture = new System.Globalization.CultureInfo("en-US");
+            using (var field = new LfMaskedField { FieldType = ObnevioFieldType.Time })
+            {
+                field.FieldValue = "";
+                string blank = field.Text;
+                field.Select(blank.Length - 2, 0);
+                typeof(LfMaskedField).GetMethod("OnKeyDown", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).Invoke(field, new object[] { new KeyEventArgs(Keys.F2) });
+                Assert.Equal(blank, field.Text);
+            }
+        }
+        finally
+        {
+            System.Threading.Thread.CurrentThread.CurrentCulture = culture;
+        }
+    }
+
+    [Fact]
     public void ListField_ShortListAfterALongOne_KeepsItsItemsWhileTyping()
     {
         using (var field = new LfListField())
