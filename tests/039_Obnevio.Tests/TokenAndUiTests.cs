@@ -71,6 +71,18 @@ public class TokenAndUiTests
     }
 
     [Fact]
+    public void LetterKeyInAButtonListWithAnUntitledButtonSelectsTheMatchingButton()
+    {
+        using (ButtonListBox list = new ButtonListBox { AutoScroll = true })
+        {
+            list.AddButton("blank", "", null, null, Padding.Empty);
+            ButtonItem beta = list.AddButton("Beta", null, null);
+            typeof(ButtonListBox).GetMethod("ProcessDialogKey", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).Invoke(list, new object[] { Keys.B });
+            Assert.Same(beta, list.SelectedItem);
+        }
+    }
+
+    [Fact]
     public void MixedDatesAndNumbersCompareBothWaysAlike()
     {
         GenericComparer comparer = new GenericComparer(true);
