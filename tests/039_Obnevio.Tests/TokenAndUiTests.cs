@@ -83,6 +83,26 @@ public class TokenAndUiTests
     }
 
     [Fact]
+    public void AutoMenuTornDownLeavesItsMenuEmpty()
+    {
+        Obnevio.Project.Command command = new Obnevio.Project.Command { ID = "AutoMenuTest", SuggestedRank = 2 };
+        command.AddMetadata("AutoMenuTest");
+        Obnevio.Project.BaseProject.CommandManager.Add(command);
+        try
+        {
+            AutoMenu auto = new AutoMenu("AutoMenuTest");
+            Obnevio.Project.LfMenu menu = auto.CreateContextMenu("AutoMenuTest");
+            Assert.Equal(2, menu.Items.Count);
+            auto.DestroyMenu();
+            Assert.Empty(menu.Items);
+        }
+        finally
+        {
+            Obnevio.Project.BaseProject.CommandManager.Remove(command);
+        }
+    }
+
+    [Fact]
     public void MixedDatesAndNumbersCompareBothWaysAlike()
     {
         GenericComparer comparer = new GenericComparer(true);
