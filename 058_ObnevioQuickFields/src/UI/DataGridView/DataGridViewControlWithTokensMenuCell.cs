@@ -361,7 +361,8 @@ namespace Obnevio.QuickFields.UI.DataGridView
                 return;
             }
 
-            using (SolidBrush cellBackground = new SolidBrush(this.Selected ? cellStyle.SelectionBackColor : cellStyle.BackColor))
+            bool selected = (cellState & DataGridViewElementStates.Selected) != 0;
+            using (SolidBrush cellBackground = new SolidBrush(selected ? cellStyle.SelectionBackColor : cellStyle.BackColor))
             {
                 // Paint the content's background
                 if ((paintParts & DataGridViewPaintParts.Background) == DataGridViewPaintParts.Background)
@@ -403,7 +404,7 @@ namespace Obnevio.QuickFields.UI.DataGridView
                     {
                         textColor = Color.Gray;
                     }
-                    else if (this.Selected)
+                    else if (selected)
                     {
                         textColor = cellStyle.SelectionForeColor;
                     }
