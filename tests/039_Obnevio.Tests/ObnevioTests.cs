@@ -243,6 +243,20 @@ public class DialogTests
             Assert.False(box.Visible);
         }
     }
+
+    [Fact]
+    public void ProgressDialogClosedByItsOwnerCloses()
+    {
+        ProgressBarItem[] items = { new ProgressBarItem { Key = "Step", Caption = "Step", Maximum = 3, Step = 1 } };
+        using (ProgressEvent progress = new ProgressEvent("Work", true, "Working", items))
+        {
+            progress.Show(null, false);
+            progress.Close();
+            Application.DoEvents();
+            Assert.False(progress.IsProgressShowing);
+            Assert.False(progress.IsCancelled);
+        }
+    }
 }
 
 public class WizardTests
