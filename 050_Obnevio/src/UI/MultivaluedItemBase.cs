@@ -321,14 +321,13 @@ namespace Obnevio.UI
                 {
                     this.readOnly = value;
                     // Prefers a true read-only mode so the text stays selectable. Other controls
-                    // are just disabled. This dereferences ValueControl, so a value control must
-                    // be set first.
+                    // are just disabled. Without a value control there is nothing to switch.
                     if (this.ValueControl is Obnevio.ComponentModel.IReadOnly)
                     {
                         var readOnlyValueControl = (Obnevio.ComponentModel.IReadOnly)this.ValueControl;
                         readOnlyValueControl.ReadOnly = value;
                     }
-                    else
+                    else if (this.ValueControl != null)
                     {
                         this.ValueControl.Enabled = !value;
                     }
