@@ -53,7 +53,7 @@ namespace Obnevio.BatchProcessor.UI
         private bool hasChanged;
         private bool autoAddNewLineBetweenMessages = true;
         private bool autoShowEnabled = true;
-        private bool visible;
+        private bool visible = true;
         private string description;
         private VoidDelegate updateRTFHandler;
         private IOutputViewTheme customTheme;
