@@ -257,6 +257,28 @@ public class DialogTests
             Assert.False(progress.IsCancelled);
         }
     }
+
+    [Fact]
+    public void RemoveOnACommandWithoutKeysRemovesNothing()
+    {
+        Command command = new Command { ID = "Test.NoKeys" };
+        command.AddMetadata(new ShortcutKeyDialog.Metadata("Test", 1, 1, "No keys"));
+        BaseProject.CommandManager.Add(command);
+        try
+        {
+            using (ShortcutKeyDialog dialog = new ShortcutKeyDialog())
+            {
+                dialog.Show();
+                Application.DoEvents();
+                ((Button)dialog.Controls.Find("uxRemove", true).Single()).PerformClick();
+                Assert.Empty(((ListBox)dialog.Controls.Find("uxAssignments", true).Single()).Items);
+            }
+        }
+        finally
+        {
+            BaseProject.CommandManager.Remove(command);
+        }
+    }
 }
 
 public class WizardTests
