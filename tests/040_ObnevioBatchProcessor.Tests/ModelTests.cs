@@ -197,5 +197,22 @@ namespace Obnevio.BatchProcessor.Tests
             Assert.Same(child, Assert.Single(copy));
             Assert.Same(group, ((IConditionNode)child).Parent);
         }
+
+        [Fact]
+        public void ThePageDesignerFollowsTheCurrentPage()
+        {
+            TestHost.Start();
+            Document document = new Document();
+            Page first = new Page();
+            Page second = new Page();
+            document.Add(first);
+            document.Add(second);
+            BPManager.Instance.CurrentItem = document;
+
+            BPManager.Instance.CurrentPage = first;
+            Assert.Same(first, BPManager.Instance.CurrentPageDesigner.Item);
+            BPManager.Instance.CurrentPage = second;
+            Assert.Same(second, BPManager.Instance.CurrentPageDesigner.Item);
+        }
     }
 }
