@@ -243,6 +243,42 @@ public class DialogTests
             Assert.False(box.Visible);
         }
     }
+
+    [Fact]
+    public void ProgressDialogClosedByItsOwnerCloses()
+    {
+        ProgressBarItem[] items = { new ProgressBarItem { Key = "Step", Caption = "Step", Maximum = 3, Step = 1 } };
+        using (ProgressEvent progress = new ProgressEvent("Work", true, "Working", items))
+        {
+            progress.Show(null, false);
+            progress.Close();
+            Application.DoEvents();
+            Assert.False(progress.IsProgressShowing);
+            Assert.False(progress.IsCancelled);
+        }
+    }
+
+    [Fact]
+    public void RemoveOnACommandWithoutKeysRemovesNothing()
+    {
+        Command command = new Command { ID = "Test.NoKeys" };
+        command.AddMetadata(new ShortcutKeyDialog.Metadata("Test", 1, 1, "No keys"));
+        BaseProject.CommandManager.Add(command);
+        try
+        {
+            using (ShortcutKeyDialog dialog = new ShortcutKeyDialog())
+            {
+                dialog.Show();
+                Application.DoEvents();
+                ((Button)dialog.Controls.Find("uxRemove", true).Single()).PerformClick();
+                Assert.Empty(((ListBox)dialog.Controls.Find("uxAssignments", true).Single()).Items);
+            }
+        }
+        finally
+        {
+            BaseProject.CommandManager.Remove(command);
+        }
+    }
 }
 
 public class WizardTests

@@ -276,7 +276,8 @@ namespace Obnevio.BatchProcessor.ComponentModel
                 
                 xml = filename;
 
-                reader = new XmlTextReader(new StreamReader(filename, System.Text.Encoding.UTF8));
+                baseReader = new StreamReader(filename, System.Text.Encoding.UTF8);
+                reader = new XmlTextReader(baseReader);
                 ((XmlTextReader)reader).WhitespaceHandling = WhitespaceHandling.None;
                 ((XmlTextReader)reader).XmlResolver = null;
                 // Advances to the first node, which may be the XML declaration rather than an
@@ -343,6 +344,7 @@ namespace Obnevio.BatchProcessor.ComponentModel
                     XmlWriterSettings settings = new XmlWriterSettings();
                     settings.Encoding = System.Text.Encoding.UTF8;
                     settings.Indent = true;
+                    settings.OmitXmlDeclaration = xml.TrimStart().StartsWith("<?xml", StringComparison.Ordinal);
 
                     using (XmlWriter writer = XmlWriter.Create(filename, settings))
                     {
@@ -482,10 +484,10 @@ namespace Obnevio.BatchProcessor.ComponentModel
         {
             if (reader != null)
             {
-                // The current node's name is compared ignoring case and regardless of node type,
-                // and a match returns true without moving. ReadToFollowing then matches names
+                // The current element's name is compared ignoring case, and a match returns true
+                // without moving. ReadToFollowing then matches names
                 // exactly.
-                if (string.Compare(elementName, reader.Name,true) == 0)
+                if (reader.NodeType == XmlNodeType.Element && string.Compare(elementName, reader.Name,true) == 0)
                 {
                     return true;
                 }
@@ -642,8 +644,13 @@ namespace Obnevio.BatchProcessor.ComponentModel
         public void WriteStartElement(string elementName, string data)
         {
             // The data is held back so that WriteAttribute can still add attributes to this
-            // element. There is only one pending value, and it is written at the next
-            // WriteEndElement, whichever element that closes.
+            // element, and written at its WriteEndElement. Text still pending for the parent is
+            // written before this element starts.
+            if (!string.IsNullOrEmpty(elementData))
+            {
+                Writer.WriteValue(elementData);
+                elementData = string.Empty;
+            }
             Writer.WriteStartElement(elementName);
             if (!string.IsNullOrEmpty(data))
             {
