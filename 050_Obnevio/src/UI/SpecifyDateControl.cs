@@ -389,9 +389,9 @@ namespace Obnevio.UI
         // List index 0 (January) maps to month 1. With no month selected, -1 + 1 gives 0.
         int monthOfYear = this.uxMonthOfYear.SelectedIndex + 1;
         string monthOfYearDate = this.uxMonthOfYearDate.Text;
-        // Reading Value requires a day of the week to be selected; this list starts with no
-        // selection.
-        DayOfWeek dayOfWeek = ((Display<DayOfWeek>)this.uxDayOfWeek.SelectedItem).Value;
+        // This list starts with no selection; no selection reads as Sunday, the Date default.
+        Display<DayOfWeek> displayDayOfWeek = (Display<DayOfWeek>)this.uxDayOfWeek.SelectedItem;
+        DayOfWeek dayOfWeek = (displayDayOfWeek != null) ? displayDayOfWeek.Value : DayOfWeek.Sunday;
         string dayOfWeekDate = this.uxDayOfWeekDate.Text;
         string customMonth = this.uxMonth.Text;
         string customDay = this.uxDay.Text;
