@@ -503,7 +503,7 @@ namespace Obnevio.UI
         }
 
         /// <summary>
-        /// Replaces from text.Length before the caret to text.Length after it, clamped to the end.
+        /// Replaces from text.Length before the caret up to the caret.
         /// With "call ab", the caret at 7, "ab" typed and item "about", the span is 5 to 7 and the
         /// result is "call about" with the caret at 10. Typed must not be longer than the text
         /// before the caret.
@@ -513,7 +513,7 @@ namespace Obnevio.UI
             if (this.SelectedItem != null)
             {
                 int selectionStart1 = textbox.SelectionStart - text.Length;
-                int selectionEnd1 = textbox.SelectionStart + text.Length;
+                int selectionEnd1 = textbox.SelectionStart;
                 if (selectionEnd1 >= textbox.Text.Length)
                 {
                     selectionEnd1 = textbox.Text.Length;
