@@ -182,10 +182,10 @@ namespace Obnevio.UI
 
                     this.SetDays(value.DaysOfTheWeek);
 
-                    // Intervals of 60 minutes or more that are a multiple of 15 are shown in
-                    // hours. For example, 90 minutes becomes 1.5 hours, while 45 or 70 minutes
+                    // Intervals of 60 minutes or more that are a whole number of hours are shown
+                    // in hours. For example, 120 minutes becomes 2 hours, while 45 or 90 minutes
                     // stays in minutes.
-                    if (value.Interval.TotalMinutes % 15 == 0 && value.Interval.TotalMinutes >= 60)
+                    if (value.Interval.TotalMinutes % 60 == 0 && value.Interval.TotalMinutes >= 60)
                     {
                         // Changing the index fires the unit handler, which rescales Maximum before
                         // SetInterval clamps the value.
