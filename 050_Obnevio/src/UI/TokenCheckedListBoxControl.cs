@@ -186,8 +186,12 @@ namespace Obnevio.UI
                     uxTokenTextbox.Text = value[0];
                 }
                 else
+                {
+                    ShowingTokenTextbox = false;
+
                     for (int i = 0; i < uxCheckListBox.Items.Count; i++)
                         uxCheckListBox.SetItemChecked(i, value.Contains((string)uxCheckListBox.Items[i]));
+                }
             }
         }
 
@@ -366,7 +370,7 @@ namespace Obnevio.UI
         {
             // prevValue is null until the first commit, so the first ValueChanged carries null as
             // its old value.
-            if ((object)prevValue != (object)Value)
+            if (prevValue == null || !prevValue.SequenceEqual(Value))
             {
                 OnValueChanged(new ChangedEventArgs<List<string>>(prevValue, Value));
                 // This stores a list built separately from the one passed in the event.
