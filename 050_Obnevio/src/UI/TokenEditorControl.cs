@@ -99,7 +99,7 @@ namespace Obnevio.UI
                     this.tokenStartedAsMultivalued = value;
                     this.uxSelectFunctionLink.TokenIsMultiValued = this.tokenIsMultivalued;
                 }
-                this.uxIncludeIndex.Enabled = value;
+                this.uxIncludeIndex.Enabled = value && !this.readOnly;
                 this.uxApplyIndexPanel.Visible = value;
                 this.uxDoesNotSupportMVLabel.Visible = !value;
             }
