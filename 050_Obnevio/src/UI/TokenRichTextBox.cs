@@ -412,7 +412,8 @@ namespace Obnevio.UI
           {
             // Matched by value, so links keep their text and positions while now referring to the
             // newly supplied menu items.
-            if ((string)tL.Token.Value == (string)t.Value)
+            string linkName = (tL.Token != null) ? (string)tL.Token.Value : tL.DelimitedName;
+            if (linkName == (string)t.Value)
               tL.ReplaceToken(t);
           }
         }
@@ -456,7 +457,7 @@ namespace Obnevio.UI
       // Shift is masked out so that upper-case letters and shifted digits and symbols fall into
       // the same ranges. NumPad digits count as text only when NumLock is on, because otherwise
       // those keys move the caret.
-      if (keyData == Keys.Space || 
+      if (key == (int)Keys.Space || 
           keyData == Keys.Return || keyData == (Keys.Control | Keys.Return) || (key >= (int)Keys.D0 && key <= (int)Keys.D9) || (key >= (int)Keys.A && key <= (int)Keys.Z) ||
           ((key >= (int)Keys.NumPad0 && key <= (int)Keys.NumPad9 && isNumLock) || (key >= (int)Keys.Multiply && key <= (int)Keys.Divide) || (key >= (int)Keys.Oem1 && key <= (int)Keys.Oem102)))
       {
@@ -548,11 +549,12 @@ namespace Obnevio.UI
         {
           if (keyData == (Keys.Right | Keys.Shift | Keys.Control))
           {
-            // Measured from SelectionLength rather than from an absolute index, so the word search
-            // starts at the expected place only when SelectionStart is 0.
-            int endOfCurrentWord = this.SelectionLength + link.Length;
+            // Measured from the absolute selection end, so the word search starts just after the
+            // link.
+            int endOfCurrentWord = this.SelectionEnd + link.Length;
             int nextWhiteSpace = StringExtensions.FindNext(this.Text, CharType.WhiteSpace, endOfCurrentWord, true);
             int nextWord = StringExtensions.FindNext(this.Text, CharType.NonWhiteSpace, nextWhiteSpace, true);
+            nextWord = (nextWord == -1) ? this.Text.Length : nextWord;
             // nextWord is an absolute index, so subtracting SelectionStart turns it back into a
             // length.
             this.SelectionLength = nextWord - this.SelectionStart;
@@ -605,6 +607,7 @@ namespace Obnevio.UI
             if (nextWord > tL.StartIndex && nextWord < tL.EndIndex)
             {
               nextWord = StringExtensions.FindNext(this.Text, CharType.NonWhiteSpace, tL.EndIndex, true);
+              nextWord = (nextWord == -1) ? text.Length : nextWord;
               break;
             }
           }
