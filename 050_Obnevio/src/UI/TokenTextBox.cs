@@ -486,9 +486,9 @@ namespace Obnevio.UI
 
                         foreach (Display<TokenListMenuItem> displayToInclude in displaysReturned)
                         {
-                            // The label casts Value to string, so the tokens used here are
-                            // expected to have string values.
-                            ToolStripMenuItem item = new ToolStripMenuItem((string)displayToInclude.Value.Value);
+                            // The label is the item's value, or its display text when it has
+                            // none, as in the search above.
+                            ToolStripMenuItem item = new ToolStripMenuItem(displayToInclude.Value.Value != null ? (string)displayToInclude.Value.Value : displayToInclude.Value.Display);
                             item.Tag = displayToInclude.Value;
                             // Suggestions are kept in suggestionItems so a click on one can be
                             // told apart from other unknown items. The list is cleared on every
@@ -654,7 +654,7 @@ namespace Obnevio.UI
                 return;
             }
 
-            if (e.Token != null && e.Token.HasError)
+            if (e.Token == null || e.Token.HasError)
             {
                 e.IsValid = false;
                 return;
@@ -852,7 +852,7 @@ namespace Obnevio.UI
                 string format = token.Match.IsFormatted ? token.Match.FormatText : null;
                 string function = token.Match.IsFunction ? token.Match.FunctionText : null;
                 string bindingText = token.Match.HasBinding ? token.Match.BindingText : null;
-                string mid = TokenParser.CreateToken((string)replacementToken.Value, regExPattern, index, format, bindingText, true, System.Globalization.CultureInfo.CurrentUICulture, false, function, true);
+                string mid = TokenParser.CreateToken(replacementToken.Value != null ? (string)replacementToken.Value : replacementToken.Display, regExPattern, index, format, bindingText, true, System.Globalization.CultureInfo.CurrentUICulture, false, function, true);
 
                 // Replace the token
                 Text = start + mid + end;
