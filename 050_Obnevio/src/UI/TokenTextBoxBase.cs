@@ -417,8 +417,8 @@ namespace Obnevio.UI
         {
             if (keyData == Keys.Apps && !this.DisableFeatures && this.UseInternalContextMenu)
             {
-                TokenParserMatch tokenParserMatch = GetSelectedToken();
-                SelneDorBox.InternalContextMenu.Tag = tokenParserMatch;
+                // The wrapper, as on right-click: the menu handlers read it as a TokenParserMatchEx.
+                SelneDorBox.InternalContextMenu.Tag = tokens.Find(IsTokenSelected);
 
                 // Keyboard-opened menu is shown at the control's centre since no pointer location
                 // applies.
