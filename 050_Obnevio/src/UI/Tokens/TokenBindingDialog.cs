@@ -34,7 +34,7 @@ namespace Obnevio.UI.Tokens
             uxText.Text = string.Empty;
 
             // This copy is taken before the filtering below, so the field keeps the full
-            // unfiltered list while the parameter list is filtered in place.
+            // unfiltered list while a separate copy of the parameter list is filtered.
             this.allTokens.AddRange(allTokens);
             if (menuTokens != null)
                 this.menuTokens.AddRange(menuTokens);
@@ -48,6 +48,7 @@ namespace Obnevio.UI.Tokens
             // the constructor.
             if (tokenFilter != null)
             {
+                allTokens = new List<ControlWithTokens.TokenListMenuItem>(allTokens);
                 // Walk backwards so that RemoveAt does not shift the items that are still to be
                 // tested.
                 for (int i = allTokens.Count - 1; i >= 0; --i)
