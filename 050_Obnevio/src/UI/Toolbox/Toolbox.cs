@@ -705,7 +705,7 @@ public abstract class Toolbox : Control, ICommandControl
         foreach (ToolboxCategory category in Categories) {
             AddDefaultCategory(category.Name);
             foreach (ToolboxItem item in category.Items) {
-                AddToDefault(item);
+                AddToDefault(new ToolboxItem(this, item.Name, item.Category, item.Key, item.ToolTipText, item.Image, item.Data));
             }
             defaultCategories[category.Name].IsExpanded = category.IsExpanded;
         }
@@ -1774,7 +1774,14 @@ public abstract class Toolbox : Control, ICommandControl
                 }
                 break;
             case "Toolbox.Rename":
-                (SelectedItem as ToolboxItem).Rename();
+                if (SelectedItem is ToolboxItem)
+                {
+                    (SelectedItem as ToolboxItem).Rename();
+                }
+                else if (SelectedItem is ToolboxCategory)
+                {
+                    (SelectedItem as ToolboxCategory).Rename();
+                }
                 break;
             case "Toolbox.ChooseItems":
                 ChooseItems();
@@ -1839,7 +1846,7 @@ public abstract class Toolbox : Control, ICommandControl
                 e.Enabled = SelectedItem != null;
                 break;
             case "Toolbox.Rename":
-                e.Enabled = SelectedItem is ToolboxItem;
+                e.Enabled = SelectedItem is ToolboxItem || SelectedItem is ToolboxCategory;
                 break;
             case "Toolbox.ChooseItems":
                 e.Enabled = true;
