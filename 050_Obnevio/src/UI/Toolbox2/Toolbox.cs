@@ -3270,6 +3270,11 @@ namespace Obnevio.UI.Toolbox2
 		{
 			base.OnMouseUp(e);
 
+			if (e.Button == MouseButtons.Left)
+			{
+				dragBoxFromMouseDown = Rectangle.Empty;
+			}
+
 			if (!mouseClickWasHandled)
 			{
 				if (e.Button == MouseButtons.Left)
