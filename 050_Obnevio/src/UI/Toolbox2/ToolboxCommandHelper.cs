@@ -343,13 +343,16 @@ namespace Obnevio.UI.Toolbox2
 
 				// Selects the previous member.
 				case (Keys.Shift | Keys.LButton | Keys.Back):
-					// Unlike forward Tab, the Categorized branch and the default branch for the
-					// backward combination do not return true, so the key is still reported as
-					// unhandled after the selection moves.
+					// As with forward Tab, the Categorized branch and the default branch for the
+					// backward combination return true, so the key is reported as handled after
+					// the selection moves.
 					if (toolbox.Settings.TabHandling != ToolboxTabHandling.Ignore)
 					{
 						if (toolbox.Settings.TabHandling == ToolboxTabHandling.Categorized)
+						{
 							toolbox.SelectedMember = toolbox.Navigator.GetPreviousWithinCategory();
+							return true;
+						}
 						else if (toolbox.Settings.TabHandling == ToolboxTabHandling.NoWrapping)
 						{
 							IToolboxMember next = toolbox.Navigator.GetPrevious(false);
@@ -362,7 +365,10 @@ namespace Obnevio.UI.Toolbox2
 							}
 						}
 						else
+						{
 							toolbox.SelectedMember = toolbox.Navigator.GetPrevious(true);
+							return true;
+						}
 					}
 					break;
 			}
