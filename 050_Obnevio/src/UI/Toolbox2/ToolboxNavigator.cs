@@ -51,9 +51,8 @@ namespace Obnevio.UI.Toolbox2
                 //  otherwise, can't go past first item in expanded category
                 else
                 {
-                    // With no argument, this overload looks in the category of
-                    // toolbox.SelectedMember.
-                    return GetFirstItemInCategory();
+                    // This looks in the category given by member.
+                    return GetFirstItemInCategory(member);
                 }
             }
             else if (member is IToolboxItem)
