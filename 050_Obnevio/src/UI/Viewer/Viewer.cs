@@ -502,7 +502,7 @@ namespace Obnevio.UI.Viewer
             // With AsyncInvoke it returns before the item is shown.
             if (InvokeRequired)
             {
-                if (options.AsyncInvoke)
+                if (options != null && options.AsyncInvoke)
                 {
                     BeginInvoke(new ViewItemDelegate(ViewItem), new object[] { item, options });
                 }
@@ -564,6 +564,10 @@ namespace Obnevio.UI.Viewer
 
             // The keys shown now are written into the options so the designer hooks can keep them
             // or change them. The keys are compared again after the hooks run.
+            if (options == null)
+            {
+                options = CreateDefaultOptions();
+            }
             options.ActualPanel1 = actualPanel1 != null ? actualPanel1.Key : null;
             options.ActualPanel2 = actualPanel2 != null ? actualPanel2.Key : null;
             designer.BeforePanelsInitialized(this, options);
@@ -1089,6 +1093,10 @@ namespace Obnevio.UI.Viewer
                     OnUninitializeToolbar(lowerToolbar, DockStyle.Bottom, lowerToolstrip);
                     lowerToolbar = value;
                     InitializeToolbar(lowerToolbar, DockStyle.Bottom);
+                    if (lowerToolbar == null)
+                    {
+                        LowerToolbarObject = null;
+                    }
                 }
             }
         }
@@ -1110,6 +1118,10 @@ namespace Obnevio.UI.Viewer
                     OnUninitializeToolbar(upperToolbar, DockStyle.Top, upperToolstrip);
                     upperToolbar = value;
                     InitializeToolbar(upperToolbar, DockStyle.Top);
+                    if (upperToolbar == null)
+                    {
+                        UpperToolbarObject = null;
+                    }
                 }
             }
         }
