@@ -209,6 +209,7 @@ namespace Obnevio.UI
 
             this.ClearSelection();
             this.messages.Clear();
+            this.ResetDisplayedMessagesCache();
             this.UpdateUI(false);
         }
 
@@ -1217,8 +1218,6 @@ namespace Obnevio.UI
                         this.messagesToProcess.Clear();
                     }
 
-                    this.messages.AddRange(queuedMessages);
-
                     foreach (Message message in queuedMessages)
                     {
                         // A message constructed with HasBeenCheckedForBackwardsCharacters already
@@ -1227,6 +1226,24 @@ namespace Obnevio.UI
                         if (message.HasBeenCheckedForBackwardsCharacters == false)
                         {
                             message.HasBackwardsCharacters = Message.DoesTextHaveBackwardsCharacters(message.Text, this.RightToLeft == RightToLeft.Yes);
+                        }
+                    }
+
+                    if (this.IsHandleCreated)
+                    {
+                        this.Invoke((MethodInvoker)delegate
+                        {
+                            lock (((ICollection)this.messages).SyncRoot)
+                            {
+                                this.messages.AddRange(queuedMessages);
+                            }
+                        });
+                    }
+                    else
+                    {
+                        lock (((ICollection)this.messages).SyncRoot)
+                        {
+                            this.messages.AddRange(queuedMessages);
                         }
                     }
 
@@ -1297,6 +1314,12 @@ namespace Obnevio.UI
 
         protected override void Dispose(bool disposing)
         {
+            if (disposing && this.processingTimer != null)
+            {
+                this.processingTimer.Stop();
+                this.processingTimer.Dispose();
+            }
+
             if (disposing && (this.components != null))
             {
                 this.components.Dispose();
@@ -1446,7 +1469,10 @@ namespace Obnevio.UI
                     {
                         this.phrases.Add(phrase);
                     }
+                }
 
+                if (this.phrases != null)
+                {
                     this.phrases.Sort(this);
                 }
             }
