@@ -191,7 +191,7 @@ namespace Obnevio.Project.Data
             // Type and Column are always written, as empty strings when absent, so the reader
             // always finds both attributes.
             if(fColumn!=null && fColumn.Type!=null)
-                xmlWriter.WriteAttributeString("Type", fColumn.Type.FullName);
+                xmlWriter.WriteAttributeString("Type", fColumn.Type.AssemblyQualifiedName);
             else
                 xmlWriter.WriteAttributeString("Type", string.Empty);
             
