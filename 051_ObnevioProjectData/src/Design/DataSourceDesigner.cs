@@ -28,8 +28,7 @@ namespace Obnevio.Project.Data.Design
 
         /// <summary>
         /// Create(TypeConfigurationFile) only instantiates a configured designer type whose simple
-        /// Name is in this list. The match is on Type.Name, not the full name, so any namespace
-        /// passes.
+        /// Name is in this list and which is defined in this class's own assembly.
         /// </summary>
         private static List<string> dataSourceWhitelist = new List<string>{ "DataSourceDesigner", "DataSourceAttributeDesginer" };
         
@@ -117,6 +116,9 @@ namespace Obnevio.Project.Data.Design
         private static Type ReturnValidTypeOrNull(Type typeToCheck)
         {
             if (!dataSourceWhitelist.Contains(typeToCheck.Name))
+                return null;
+
+            if (typeToCheck.Assembly != typeof(DataSourceDesigner).Assembly)
                 return null;
 
             return typeToCheck;
