@@ -39,7 +39,7 @@ namespace Obnevio.Project.Data.Runtime.Odbc
             builder["NULL"] = "NO";
             builder["Collate"] = "Machine";
             builder["BACKGROUNDFETCH"] = "NO";
-            builder["DELETED"] = "NO";
+            builder["DELETED"] = "YES";
             this.ConnectionString = builder.ConnectionString;
         }
 
