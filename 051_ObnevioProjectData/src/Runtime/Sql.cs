@@ -302,9 +302,9 @@ namespace Obnevio.Project.Data.Runtime
                 connection.Open();
                 using (var command = connection.CreateCommand())
                 {
-                    // Only the bare t.name is selected, with no schema, so two tables of the same
-                    // name in different schemas both match.
-                    command.CommandText = "SELECT [table] = t.name "
+                    // The schema is selected with the table name so that names can be built the
+                    // same way GetTableName lists them.
+                    command.CommandText = "SELECT [schema] = s.name, [table] = t.name "
                         + "FROM sys.schemas AS s "
                         + "INNER JOIN sys.tables AS t ON s.[schema_id] = t.[schema_id] "
                         + "WHERE EXISTS(SELECT 1 FROM sys.identity_columns WHERE [object_id] = t.[object_id]);";
@@ -315,15 +315,19 @@ namespace Obnevio.Project.Data.Runtime
                         {
                             while (reader.Read())
                             {
-                                names.Add(reader.GetString(reader.GetOrdinal("table")));
+                                string schemaName = reader.GetString(reader.GetOrdinal("schema"));
+                                string tableName = reader.GetString(reader.GetOrdinal("table"));
+                                names.Add(String.Equals(schemaName, "dbo", StringComparison.OrdinalIgnoreCase)
+                                    ? tableName
+                                    : String.Format("{0}.{1}", schemaName, tableName));
                             }
                         }
                     }
                 }
             }
 
-            // The join compares table names exactly, so a table listed as "sales.Orders" never
-            // matches the bare "Orders" from the query and keeps no identity flag.
+            // The join compares table names exactly, so "sales.Orders" matches only the query row
+            // built from schema "sales" and table "Orders".
             return ((IEnumerable<Table>)this.TableNames).Join(
                 names,
                 table => table.Name,
