@@ -400,14 +400,13 @@ namespace Obnevio.Project.Data
         public void WriteXml(XmlWriter writer, IServiceProvider provider)
         {
             writer.WriteStartElement(XmlElementName);
-            // The branch depends on whether a connection string is present, not on dataSource, and
+            // The branch is taken when a connection string is present or dataSource is None, and
             // it writes None so that ReadXml takes the connection-string path.
-            if (this.HasManualConnectionString)
+            if (this.HasManualConnectionString || this.dataSource == DataSourceType.None)
             {
                 writer.WriteAttributeString("DataSourceType", DataSourceType.None.ToString());
-                // customAdapter must be set whenever a manual connection string is present;
-                // otherwise this line throws a NullReferenceException.
-                writer.WriteAttributeString("DataProvider", customAdapter.InvariantName);
+                // A missing customAdapter is written as an empty provider name.
+                writer.WriteAttributeString("DataProvider", customAdapter != null ? customAdapter.InvariantName : string.Empty);
                 XmlUtility.WriteAttributeString(writer, "Authenticated", false);
                 writer.WriteStartElement("ConnectionString");
                 this.manualConnectionString.WriteXml(writer);
