@@ -82,11 +82,17 @@ namespace Obnevio.Project.Data
         {
             if (xmlReader.Name == XmlElementName)
             {
-                fstrName = xmlReader.ReadElementContentAsString();
+                xmlReader.ReadStartElement(XmlElementName);
+                fstrName = xmlReader.ReadElementString("Name");
                 // Any existing parameters are replaced by a fresh collection filled from the
                 // reader.
                 fParameters = new StoredProcedureParameterCollection();
+                // A Parameters element is read with this element's end tag; without one, the end
+                // tag is consumed here.
+                bool hasParameters = xmlReader.Name == StoredProcedureParameterCollection.XmlElementName;
                 fParameters.ReadXml(xmlReader, version, provider);
+                if (!hasParameters)
+                    xmlReader.ReadEndElement();
             }
         }
 
@@ -116,7 +122,7 @@ namespace Obnevio.Project.Data
         {
             // The name is shared and the parameter collection is cloned, so the two procedures do
             // not share a collection.
-            return new StoredProcedure() { fstrName = fstrName, fParameters = Paramenters.Clone() };
+            return new StoredProcedure() { fstrName = fstrName, fParameters = Paramenters == null ? null : Paramenters.Clone() };
         }
 
         object ICloneable.Clone()
