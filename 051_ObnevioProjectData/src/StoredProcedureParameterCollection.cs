@@ -199,16 +199,16 @@ namespace Obnevio.Project.Data
             {
                 // Steps onto the first child; the loop then reads Parameter elements until the
                 // reader returns to the closing Parameters tag.
+                bool isEmptyElement = xmlReader.IsEmptyElement;
                 xmlReader.Read();
-                if (!xmlReader.IsEmptyElement)
+                if (!isEmptyElement)
                 {
-                    do
+                    while (xmlReader.Name != XmlElementName)
                     {
                         StoredProcedureParameter parameter = new StoredProcedureParameter();
                         parameter.ReadXml(xmlReader, version, provider);
                         innerList.Add(parameter);
                     }
-                    while (xmlReader.Name != XmlElementName);
 
                     // Consumes the Parameters end tag; the second ReadEndElement below then
                     // consumes the enclosing element's end tag.
