@@ -70,8 +70,8 @@ namespace Obnevio.Project.Data.UI
 			this.editedCriterion = criterion;
 			// The token button appears only when there is at least one token to offer.
 			this.uxValueTokens.ShowTokenButton = tokenList != null && tokenList.Count > 0;
-			this.uxValueTokens.Tokens = tokenList.AsReadOnly();
-			this.uxValueTokens.AllTokens = allTokens.AsReadOnly();
+			this.uxValueTokens.Tokens = (tokenList ?? new List<ControlWithTokens.TokenListMenuItem>()).AsReadOnly();
+			this.uxValueTokens.AllTokens = (allTokens ?? new List<ControlWithTokens.TokenListMenuItem>()).AsReadOnly();
 		}
 		#endregion
 
