@@ -103,9 +103,9 @@ namespace Obnevio.Project.Data.UI
       set 
       { 
         this.showTokenDialogItem = value;
-        // The cast assumes every child of uxParameters is a CustomQueryEditorParameter; another
-        // control type there would throw InvalidCastException.
-        foreach (CustomQueryEditorParameter qParam in this.uxParameters.Controls)
+        // Rows that already exist are updated here; rows added later pick up the setting in
+        // AddParameter.
+        foreach (CustomQueryEditorParameter qParam in this.uxParameters.GetValueControls())
         {
           qParam.ShowTokenDialogItem = value;
         }
