@@ -204,6 +204,11 @@ namespace Obnevio.Project.Data.UI.Pages
             OnAdministerClicked();
         }
 
+        private void HandleRefreshLinkClicked(object sender, LinkLabelLinkClickedEventArgs e)
+        {
+            RefreshDataSources();
+        }
+
         private void HandleSourceTypeChanged(object sender, EventArgs e)
         {
             OnSourceTypeChanged();
@@ -277,6 +282,7 @@ namespace Obnevio.Project.Data.UI.Pages
             this.uxRefreshLink.LookStupidLikeStandardLinkLabel = true;
             this.uxRefreshLink.Name = "uxRefreshLink";
             this.uxRefreshLink.UseSystemPainting = true;
+            this.uxRefreshLink.LinkClicked += new System.Windows.Forms.LinkLabelLinkClickedEventHandler(this.HandleRefreshLinkClicked);
             // 
             // uxAdministerClick
             // 
