@@ -45,8 +45,12 @@ namespace Obnevio.Project.Data.UI
                 // focus goes to OK so Enter accepts.
                 if (uxParameters.Rows.Count - 1 > e.RowIndex)
                 {
-                    uxParameters.CurrentCell = uxParameters[1, e.RowIndex + 1];
-                    uxParameters.BeginEdit(true);
+                    int nextRow = e.RowIndex + 1;
+                    BeginInvoke(new MethodInvoker(delegate
+                    {
+                        uxParameters.CurrentCell = uxParameters[1, nextRow];
+                        uxParameters.BeginEdit(true);
+                    }));
                 }
                 else
                     uxOK.Focus();
