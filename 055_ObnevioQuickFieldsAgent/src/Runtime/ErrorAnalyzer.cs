@@ -293,7 +293,8 @@ namespace Obnevio.QuickFields.Agent.Runtime
                             // returned.
                             if (bool.TryParse(line.Substring(index + 1).ToLowerInvariant(), out wasKilled))
                             {
-                                wasInactive = !wasKilled;
+                                wasInactive = !wasKilled && includeInactive;
+                                wasKilled = wasKilled && includeKilled;
                             }
                         }
 
