@@ -180,7 +180,10 @@ namespace Obnevio.QuickFields.Agent.Runtime
                 // caller).
                 this.status = AsyncOperationStatus.Running;
                 this.validationProcess.WaitForExit();
-                this.status = AsyncOperationStatus.Finished;
+                if (this.status == AsyncOperationStatus.Running)
+                {
+                    this.status = AsyncOperationStatus.Finished;
+                }
             }
             catch (Exception exception)
             {
