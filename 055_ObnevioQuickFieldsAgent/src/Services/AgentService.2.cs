@@ -987,7 +987,8 @@ namespace Obnevio.QuickFields.Agent.Services
       // Closing the import stream flushes it to disk before CloseSessionImportStream moves the
       // file.
       localStream.Close();
-      stream.Close();
+      if (stream != null)
+        stream.Close();
     }
 
     public static ComponentModel.SessionReference CloseSessionImportStream(AgentService service, string transferId)
