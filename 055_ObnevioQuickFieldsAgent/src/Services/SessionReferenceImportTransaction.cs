@@ -305,6 +305,8 @@ namespace Obnevio.QuickFields.Agent.Services
 					// has been called.
 					if (String.IsNullOrEmpty (this.sessionName) || !string.Equals (this.sessionName, oldSessionName)) {
 						this.referenceName = this.sessionName;
+						foreach (char c in invalidFileChars)
+							this.referenceName = this.referenceName.Replace (c, '_');
 						this.referenceName = this.SuggestReferenceName (this.referenceName);
 					}
 				}
