@@ -193,11 +193,26 @@ namespace Obnevio.QuickFields.Agent.Services
                 }
 
                 // start the timer again for the next interval
-                this.SetTimer(this.CalculateNextInterval(this.NextTime));
+                if (this.IsEnabled && this.theTimer != null)
+                {
+                    this.SetTimer(this.CalculateNextInterval(this.NextTime));
+                }
 
             }
             catch
             {
+                try
+                {
+                    if (this.IsEnabled && this.theTimer != null)
+                    {
+                        this.SetTimer(this.CalculateNextInterval(this.NextTime));
+                    }
+                }
+                catch
+                {
+                    this.IsEnabled = false;
+                    this.NextTime = null;
+                }
             }
         }
         #endregion
