@@ -181,9 +181,11 @@ namespace Obnevio
         /// <returns>A hash code for the current Object</returns>
         public override int GetHashCode()
         {
-            // This is reference-based while Equals is value-based, so equal instances can hash
-            // differently. They are not reliable as dictionary keys.
-            return base.GetHashCode();
+            // Combines the display text and the value, matching Equals.
+            int hash = DisplayValue != null ? DisplayValue.GetHashCode() : 0;
+            if( Value != null )
+                hash = hash * 31 + Value.GetHashCode();
+            return hash;
         }
 
         public virtual int CompareTo( object obj )
@@ -200,9 +202,9 @@ namespace Obnevio
                 }
                 else
                 {
-                    // The arguments are swapped, so this branch sorts by display text in
-                    // descending order while value comparison sorts ascending.
-                    return string.Compare( other.DisplayValue, DisplayValue );
+                    // This branch sorts by display text in ascending order, as value comparison
+                    // does.
+                    return string.Compare( DisplayValue, other.DisplayValue );
                 }
             }
             else
