@@ -412,7 +412,7 @@ namespace Obnevio {
 
             // first test culture specific path
             if (System.IO.File.Exists(string.Format(@"{0}{1}\{2}.{3}", new object[] { helpUrl, culture, DefaultHelpPage, extension }))) {
-                location = string.Format(@"{0}{1}\{2}.{3}", new object[] { helpUrl, culture, keyWord, extension });
+                location = string.Format(@"File://{0}{1}\{2}.{3}", new object[] { helpUrl, culture, keyWord, extension });
             } else {
                 // then iso2
                 culture = GetCultureString(HelpProviderLocalization.ISO2);
