@@ -314,8 +314,9 @@ namespace Obnevio.QuickFields.Agent
 			try
 			{
 				// Returns the cached result without a round trip while the client is open. A new
-				// ConnectResult is fetched only after the client has left the Opened state.
-				if (this.channel != null && this.State == CommunicationState.Opened && this.connectResult != null)
+				// ConnectResult is fetched only after the client or the channel has left the Opened state.
+				if (this.channel != null && this.State == CommunicationState.Opened &&
+					((ICommunicationObject)this.channel).State == CommunicationState.Opened && this.connectResult != null)
 				{
 					return this.connectResult;
 				}
