@@ -138,6 +138,8 @@ namespace Obnevio.QuickFields.Agent.Nodes
 				{
 					if (retryResult == null)
 						retryResult = true;
+					else
+						this.ShowErrorDialog(p);
 				}
 				// if it is any other exception, show an error dialog box to the user
 				catch (Exception e)
