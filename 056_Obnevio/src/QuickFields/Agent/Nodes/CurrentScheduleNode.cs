@@ -319,7 +319,7 @@ namespace Obnevio.QuickFields.Agent.Nodes
                 // The comparison is by reference. When a new object comes back, the cache entry
                 // and the node tag are both swapped, so later commands and sorts see the new
                 // snapshot.
-                if ((object)snapshot != (object)newSnapshot)
+                if (newSnapshot != null && (object)snapshot != (object)newSnapshot)
                 {
                     ResultNode node = (ResultNode)listview.SelectedNodes[0];
                     int snapshotIndex = CachedItems.IndexOf(snapshot);
@@ -671,7 +671,7 @@ namespace Obnevio.QuickFields.Agent.Nodes
                 {
                     // A null date sorts after every non-null date, and two nulls are equal. In
                     // ascending order, schedules with no date go to the end.
-                    case 3:
+                    case 4:
                         {
                             if (xsnap.nextRun != null)
                             {
@@ -685,7 +685,7 @@ namespace Obnevio.QuickFields.Agent.Nodes
                             }
                         }
 
-                    case 6:
+                    case 7:
                         {
                             if (xsnap.lastRun != null)
                             {
@@ -697,6 +697,11 @@ namespace Obnevio.QuickFields.Agent.Nodes
                                 return ysnap.lastRun == null ? 0 :
                                                                     1;
                             }
+                        }
+
+                    case 3:
+                        {
+                            return xsnap.placeInQueue.CompareTo(ysnap.placeInQueue);
                         }
 
                     case 0:
