@@ -84,13 +84,13 @@ namespace Obnevio.QuickFields.Agent.Nodes
 						// Compare duration over TimeSpans
 						if (columnIndex == 3)
 						{
-							TimeSpan xTimeSpan;
-							if (!TimeSpan.TryParse(xCompareString, out xTimeSpan))
+							long xTicks;
+							if (!long.TryParse(xCompareString, out xTicks))
 								return 1;
-							TimeSpan yTimeSpan;
-							if (!TimeSpan.TryParse(yCompareString, out yTimeSpan))
+							long yTicks;
+							if (!long.TryParse(yCompareString, out yTicks))
 								return -1;
-							return xTimeSpan.CompareTo(yTimeSpan);
+							return TimeSpan.FromTicks(xTicks).CompareTo(TimeSpan.FromTicks(yTicks));
 						}
 
 						// Compare file size as ints.
