@@ -338,8 +338,9 @@ namespace Obnevio.QuickFields.Agent.Nodes
 								int index = this.CachedItems.IndexOf(result);
 								this.CachedItems[index] = newResult;
 
-								// SetResultNode appends sub-items to those already present on the
-								// node.
+								// SetResultNode appends sub-items, so the existing ones are cleared
+								// first.
+								node.SubItemDisplayNames.Clear();
 								this.SetResultNode(newResult, node);
 							}
 						}
