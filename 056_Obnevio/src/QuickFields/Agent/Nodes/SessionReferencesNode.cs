@@ -240,6 +240,7 @@ namespace Obnevio.QuickFields.Agent.Nodes
         {
             node.ImageIndex = 8;
             node.DisplayName = item.name;
+            node.SubItemDisplayNames.Clear();
             node.SubItemDisplayNames.Add(item.sessionName);
             // A missing description is shown as an empty string so the file path and id stay in
             // their columns.
