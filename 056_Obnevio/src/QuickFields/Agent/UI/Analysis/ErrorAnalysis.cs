@@ -22,6 +22,7 @@ namespace Obnevio.QuickFields.Agent.UI.Analysis
         string tempFile;
         HistoryFilter filter;
         byte[] buffer = new byte[4096];
+        readonly object queryLock = new object();
         bool maxSizeReached;
 
         public ErrorAnalysis(SessionAnalysis analysis, bool canRemove)
@@ -124,6 +125,7 @@ namespace Obnevio.QuickFields.Agent.UI.Analysis
         void QueryServer(object state)
         {
             HistoryFilter filter = (HistoryFilter)state;
+            Monitor.Enter(this.queryLock);
             try
             {
                 AsyncOperationResult result = this.analysis.API.StartErrorAnalysis(filter.CreateFilter());
@@ -157,7 +159,14 @@ namespace Obnevio.QuickFields.Agent.UI.Analysis
                     }
                 }
 
-                LoadResults();
+                if (filter == this.filter)
+                {
+                    LoadResults();
+                }
+                else
+                {
+                    DeleteTempFiles();
+                }
             }
             catch (Exception ex)
             {
@@ -179,6 +188,7 @@ namespace Obnevio.QuickFields.Agent.UI.Analysis
                     catch { }
                     this.transferId = string.Empty;
                 }
+                Monitor.Exit(this.queryLock);
             }
         }
 
