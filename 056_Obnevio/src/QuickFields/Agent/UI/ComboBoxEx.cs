@@ -248,8 +248,8 @@ namespace Obnevio.QuickFields.Agent.UI
         /// </summary>
         public void UpdateList()
         {
-            // Items are cleared and refilled only when IsDataLoaded is false. Once a load has
-            // completed, this does nothing unless AlwaysDelayLoad is on.
+            // The loaded flag is reset so the items are cleared and refilled by the next check.
+            this.isDataLoaded = false;
             CheckDelayLoadData();
         }
 
@@ -692,9 +692,13 @@ namespace Obnevio.QuickFields.Agent.UI
                     }
                 }
             }
-            catch
+            catch( Exception ex)
             {
-                // Suppress all exceptions so the program does not crash.
+                // Suppress all exceptions so the program does not crash, optionally showing them.
+                if( ShowMessageBoxOnDelayLoadError)
+                {
+                    MessageBox.Show( this, ex.Message);
+                }
             }
         }
 
