@@ -234,11 +234,11 @@ namespace Obnevio.QuickFields.Agent.UI
 		#region Protected Methods
 		protected override void OnVisibleChanged( EventArgs e )
 		{
-			// Runs on every change to visible once the handle exists, so showing the dialog raises
-			// BrowseForSession right away.
-			if ( this.IsHandleCreated && this.Visible )
+			// When the dialog is shown with no path yet, the popup timer raises BrowseForSession
+			// once the dialog has appeared.
+			if ( this.IsHandleCreated && this.Visible && string.IsNullOrEmpty( uxUNCSessionPath.Text ) )
 			{
-				uxBrowse.PerformClick();
+				this.uxPopupTimer.Enabled = true;
 			}
 			base.OnVisibleChanged( e );
 		}
