@@ -253,6 +253,10 @@ namespace Obnevio.QuickFields.Agent.UI
                 try
                 {
                     OpenFolder(previousPath);
+                    if (folderStack.Count == 0)
+                    {
+                        this.SetCurrentFolder(rootItem);
+                    }
                 }
                 catch
                 {
@@ -548,6 +552,11 @@ namespace Obnevio.QuickFields.Agent.UI
                     }
                 }
 
+                if (logicalDrive != null)
+                {
+                    numDrives = uxFolderNameCombo.Items.IndexOf(logicalDrive);
+                }
+
                 // With no matching drive the synthetic entries are inserted from index 1, just
                 // after the root item.
                 if (numDrives == -1)
@@ -809,7 +818,7 @@ namespace Obnevio.QuickFields.Agent.UI
             Wrapper folder = (Wrapper)uxFolderNameCombo.SelectedItem;
             // Assumes a selected folder; UpdateUI keeps Refresh disabled when nothing is selected.
             AgentItemBrowseInfo info = client.OpenBrowseStream(folder.WrappedData.name);
-            folder.WrappedData.children = info.children;
+            folder.WrappedData.children = info != null ? info.children : null;
             this.SetCurrentFolder(folder);
         }
 
