@@ -176,6 +176,8 @@ namespace Obnevio
 
 		public override bool Equals(object obj)
 		{
+			if (obj == null || !(obj is char[] || obj is SecureString || obj is IConvertible))
+				return false;
 			return this.CompareTo(obj) == 0;
 		}
 
