@@ -328,7 +328,7 @@ namespace Obnevio.Serialization
 				if (useChunkEncoding)
 				{
 					byte[] buffer = new byte[1024];
-					using (FileStream stream = new FileStream(filename, FileMode.Open))
+					using (FileStream stream = new FileStream(filename, FileMode.Open, FileAccess.Read))
 					{
 						int bytesRead = 0;
 						do
@@ -400,7 +400,8 @@ namespace Obnevio.Serialization
                     {
                         string base64 = reader.ReadElementContentAsString();
                         byte[] buffer = Convert.FromBase64String(base64);
-                        File.WriteAllBytes(filename, buffer);
+                        using (FileStream output = new FileStream(filename, fileMode))
+                            output.Write(buffer, 0, buffer.Length);
                     }
                 }
                 else if (reader.IsEmptyElement)
