@@ -143,10 +143,11 @@ namespace Obnevio.QuickFields
                     }
                 }
 
-                BPFields fields = ((QF8DocumentClass)documentClass).Fields;
+                BPFields fields = (documentClass is QF8DocumentClass) ? ((QF8DocumentClass)documentClass).Fields : null;
 
                 // Check required field.  This check ignores templates because there is no hard
                 // required flags in stored class or template.
+                if (fields != null)
                 foreach (FieldProperties fieldProperties in fields.Fields)
                 {
                     if ((fieldProperties.IsRequired || ((fields.Template != null) && 
