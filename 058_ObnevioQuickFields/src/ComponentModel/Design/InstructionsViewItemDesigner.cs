@@ -22,6 +22,10 @@ namespace Obnevio.QuickFields.ComponentModel.Design
         /// </summary>
         private static InstructionsViewer initializedPanel;
         /// <summary>
+        /// All panels whose click event has been subscribed.
+        /// </summary>
+        private static List<InstructionsViewer> initializedPanels = new List<InstructionsViewer>();
+        /// <summary>
         /// Instructions are cached per item type, so attributes are read and images built only once
         /// per type for the life of the process.
         /// </summary>
@@ -77,11 +81,11 @@ namespace Obnevio.QuickFields.ComponentModel.Design
             {
                 panel.AddInstructions(instructions);
 
-                if (initializedPanel != panel)
+                if (!initializedPanels.Contains(panel))
                 {
-                    // Only the latest panel is tracked. Switching back to an earlier panel
-                    // subscribes it again and adds a second handler.
+                    // Each panel is subscribed only once, even when switching back to it.
                     panel.InstructionClicked += new EventHandler<EventArgs<string>>(this.InstructionClicked);
+                    initializedPanels.Add(panel);
                     initializedPanel = panel;
                 }
             }
