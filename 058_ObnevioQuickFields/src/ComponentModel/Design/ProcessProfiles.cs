@@ -102,8 +102,8 @@ namespace Obnevio.QuickFields.ComponentModel.Design
         }
 
         /// <summary>
-        /// The base result is computed but not used in the return. Deletion is allowed by the
-        /// matching manage right alone, or always when the options say MustAllow.
+        /// The base result is kept and narrowed. Deletion is allowed when the base allows it and
+        /// the matching manage right is held, or always when the options say MustAllow.
         /// </summary>
         protected override bool CanDeleteItem(DeleteItemOptions deleteOptions)
         {
@@ -113,7 +113,7 @@ namespace Obnevio.QuickFields.ComponentModel.Design
                 operatorRight = QFSettings.OperatorRightsSetting.ManagePublicProfiles;
             else
                 operatorRight = QFSettings.OperatorRightsSetting.ManagePersonalProfiles;
-            return QFManager.HasOperatorRight(operatorRight) || deleteOptions.MustAllow;
+            return (isAllowed && QFManager.HasOperatorRight(operatorRight)) || deleteOptions.MustAllow;
         }
 	}
 
