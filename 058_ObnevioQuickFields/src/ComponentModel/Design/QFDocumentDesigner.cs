@@ -5,6 +5,7 @@ using System.ComponentModel;
 using System.Drawing;
 using System.Drawing.Drawing2D;
 using System.IO;
+using System.Runtime.InteropServices;
 using System.Windows.Forms;
 
 using Obnevio.BatchProcessor;
@@ -47,6 +48,9 @@ namespace Obnevio.QuickFields.ComponentModel.Design
         private static string currentProperty = string.Empty;
 
         private static Dictionary<FieldProperties, object[]> prevFieldValues = new Dictionary<FieldProperties, object[]>();
+
+        [DllImport("user32.dll")]
+        private static extern bool DestroyIcon(IntPtr handle);
 
         public QFDocumentDesigner()
         {
@@ -104,13 +108,24 @@ namespace Obnevio.QuickFields.ComponentModel.Design
                             }
                         }
 
-                        // The handle comes from GetHicon and outlives the disposed bitmap; a new
-                        // icon is built on every read of this property.
+                        // The handle comes from GetHicon; a new icon is built on every read of
+                        // this property.
                         IntPtr icon = bookmarkFlatBitmap.GetHicon();
 
-                        // Note that we are intentionally not calling DestroyIcon so the icon shouldn't get cached since the bitmap is normally
-                        // using memory from the saved icon resource
-                        return Icon.FromHandle(icon);
+                        // The returned icon is an owned copy, so the temporary handle is destroyed here
+                        try
+                        {
+                            using (Icon tempIcon = Icon.FromHandle(icon))
+                            {
+                                return (Icon)tempIcon.Clone();
+                            }
+                        }
+                        finally
+                        {
+                            // Only Windows makes a user32 icon here; Mono's GetHicon hands out no such handle.
+                            if (Environment.OSVersion.Platform == PlatformID.Win32NT)
+                                DestroyIcon(icon);
+                        }
                     }
                 }
                 else
@@ -349,9 +364,8 @@ namespace Obnevio.QuickFields.ComponentModel.Design
             var isAdmin = QFManager.CurrentSession.DisplayMode == SessionDisplayMode.Administrator;
             var hideWhenAdmin = QFSettings.Current.HideMetadataFromAdminInRevision;
             // Hidden fields are shown only to administrators, and only when the setting does not
-            // hide metadata from them too. fieldDesign is read without a null check, unlike
-            // IsFieldReadOnly.
-            return fieldDesign.IsHiddenEffective && (!isAdmin || hideWhenAdmin);
+            // hide metadata from them too. A field with no design is not hidden.
+            return fieldDesign != null && fieldDesign.IsHiddenEffective && (!isAdmin || hideWhenAdmin);
         }
 
         IList<FieldProperties> IFieldItemDesigner.SortFields(IEnumerable<FieldProperties> fields)
