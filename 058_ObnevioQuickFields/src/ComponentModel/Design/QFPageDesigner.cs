@@ -79,7 +79,12 @@ namespace Obnevio.QuickFields.ComponentModel.Design
                     }
                 }
                 // Without a Run Process entry in the menu there is nowhere to attach the choices.
-                if (toolsContainer == null) return;
+                if (toolsContainer == null)
+                {
+                    SetRankings(menu);
+                    base.OnBeforeGenerateContextMenuStrip(menu);
+                    return;
+                }
 
                 LfMenu processMenu = new LfMenu();
                 // The profile, organization and class menus and their items are built but never
