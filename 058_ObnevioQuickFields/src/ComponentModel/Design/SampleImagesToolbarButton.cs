@@ -70,8 +70,8 @@ public class SampleImagesToolbarButton
 			}
 			// At session level the pre-processing sample is labelled with the generic sample page
 			// text instead of its own display text. preProcessing is only dereferenced when
-			// isSessionLevel is true.
-			LfMenuItem sampleMenuItem = LfMenuItem.CreateDynamicMenuItem(isSessionLevel && preProcessing.SampleImage == sampleImageInfo.SampleImage ? Resources.SamplePage : sampleImageInfo.DisplayText, string.Empty, Resources.SampleImages, sampleImageInfo.SampleImage, string.Empty, HandleViewSampleImage, null);
+			// isSessionLevel is true and it exists.
+			LfMenuItem sampleMenuItem = LfMenuItem.CreateDynamicMenuItem(isSessionLevel && preProcessing != null && preProcessing.SampleImage == sampleImageInfo.SampleImage ? Resources.SamplePage : sampleImageInfo.DisplayText, string.Empty, Resources.SampleImages, sampleImageInfo.SampleImage, string.Empty, HandleViewSampleImage, null);
 			if (sampleMenuItem != null)
 			{
 				// Invalid samples stay visible but disabled inside a document class; at session
