@@ -283,6 +283,14 @@ namespace Obnevio.QuickFields.ComponentModel.Design
         }
 
         /// <summary>
+        /// Gets this instance's own visibility flag, without the global preference.
+        /// </summary>
+        private bool InstanceVisible
+        {
+            get { return base.IsVisible; }
+        }
+
+        /// <summary>
         /// Top fraction of the zoom field bounds relative to the page bounds.
         /// </summary>
         public float TopFraction { get; set; }
@@ -315,9 +323,9 @@ namespace Obnevio.QuickFields.ComponentModel.Design
             pageNumber = copy.pageNumber;
             zoomFieldColor = copy.zoomFieldColor;
             Region = copy.Region;
-            // Takes the getter value, so copying while the global preference is off leaves the
-            // copy hidden.
-            IsVisible = copy.IsVisible;
+            // Takes the instance flag, so the global preference does not affect the copy's own
+            // visibility.
+            IsVisible = copy.InstanceVisible;
             ZoomOutPercent = copy.ZoomOutPercent;
         }
 
@@ -355,11 +363,11 @@ namespace Obnevio.QuickFields.ComponentModel.Design
         public override void WriteXml(XmlWriter writer, IServiceProvider provider)
         {
             writer.WriteStartElement(XmlElementName); // <ZoomField>
-            // Saved from Text, not FieldName; readers load it back into FieldName.
-            writer.WriteAttributeString("FieldName", this.Text);
+            // Saved from FieldName; readers load it back into FieldName.
+            writer.WriteAttributeString("FieldName", FieldName);
           
             XmlUtility.WriteAttributeString(writer, "Enabled", enabled);
-            XmlUtility.WriteAttributeString(writer, "Visible", IsVisible);
+            XmlUtility.WriteAttributeString(writer, "Visible", InstanceVisible);
             XmlUtility.WriteAttributeString(writer, "Page", pageNumber);
             XmlUtility.WriteAttributeString(writer, "Color", zoomFieldColor);
             XmlUtility.WriteAttributeString(writer, "Top", this.Region.Top);
