@@ -109,6 +109,10 @@ namespace Obnevio.QuickFields.ComponentModel.Design
                                     // for saving.
                                     BPManager.Instance.CurrentSession.MarkModified(BPManager.Instance.CurrentItemDesigner.Item);
                                 }
+                                else if (BPManager.Instance.CurrentItem != null)
+                                {
+                                    BPManager.Instance.CurrentSession.MarkModified(BPManager.Instance.CurrentItem);
+                                }
                             }
                         }
                         break;
@@ -142,6 +146,10 @@ namespace Obnevio.QuickFields.ComponentModel.Design
                         if (BPManager.Instance.CurrentItemDesigner != null)
                         {
                             BPManager.Instance.CurrentSession.MarkModified(BPManager.Instance.CurrentItemDesigner.Item);
+                        }
+                        else if (BPManager.Instance.CurrentItem != null)
+                        {
+                            BPManager.Instance.CurrentSession.MarkModified(BPManager.Instance.CurrentItem);
                         }
                     }
                     else
