@@ -19,6 +19,8 @@ namespace Obnevio.QuickFields.ComponentModel
 		/// carries the same suffix.
 		/// </summary>
 		static string processId;
+		static readonly object ticksLock = new object();
+		static long lastTicks;
 		string filename, userId, id;
 		bool canRename;
 		private Size cachedSize = Size.Empty;
@@ -132,9 +134,9 @@ namespace Obnevio.QuickFields.ComponentModel
 			}
 			set
 			{
-				// Writes to the current file name without clearing the cached size, so Size can
-				// report the old image's dimensions.
+				// Writes to the current file name and clears the cached size so it is read again.
 				File.WriteAllBytes(Filename, value);
+				cachedSize = Size.Empty;
 			}
 		}
 
@@ -277,6 +279,12 @@ namespace Obnevio.QuickFields.ComponentModel
 		{
 			//Set the filename for the masterForm
 			DateTime dt = DateTime.Now;
+			long ticks;
+			lock (ticksLock)
+			{
+				ticks = Math.Max(dt.Ticks, lastTicks + 1);
+				lastTicks = ticks;
+			}
 
 			if (String.IsNullOrEmpty(processId))
 			{
@@ -290,10 +298,10 @@ namespace Obnevio.QuickFields.ComponentModel
 				}
 			}
 
-			// File name is the directory, the current ticks in hexadecimal, then the process id in
-			// brackets, such as "...\8D9A1B2C3D4E5F6(1234)"; the process id keeps concurrent
-			// instances apart.
-			return String.Format("{0}{1}({2})", MasterFormManager.MasterFormImageDirectory, dt.Ticks.ToString("X"), processId);
+			// File name is the directory, the current ticks (advanced if needed so each call in this
+			// process differs) in hexadecimal, then the process id in brackets, such as
+			// "...\8D9A1B2C3D4E5F6(1234)"; the process id keeps concurrent instances apart.
+			return String.Format("{0}{1}({2})", MasterFormManager.MasterFormImageDirectory, ticks.ToString("X"), processId);
 		}
 
 		public void CopyMasterFormToUniqueFile()
