@@ -249,16 +249,16 @@ namespace Obnevio.QuickFields.ComponentModel
             set { personalProfiles = value; }
         }
         /// <summary>
-        /// The setters assign the fields directly. Each getter that follows can still return null
-        /// in operator mode without the right, so Parent would then fail to be set.
+        /// The setters assign the fields directly. Parent is set through the fields too, since each
+        /// getter can return null in operator mode without the right.
         /// </summary>
         public QFProcessProfilesRoot():base()
         {
             // create a public and a personal process profiles ...
             this.ManagablePublicProfiles = new QFPublicProcessProfiles();
-            this.ManagablePublicProfiles.Parent = this;
+            this.publicProfiles.Parent = this;
             this.ManagablePersonalProfiles = new QFPersonalProcessProfiles();
-            this.ManagablePersonalProfiles.Parent = this;
+            this.personalProfiles.Parent = this;
         }
 
         [EditorBrowsable(EditorBrowsableState.Never)]
