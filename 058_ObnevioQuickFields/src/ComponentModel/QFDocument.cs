@@ -522,6 +522,8 @@ namespace Obnevio.QuickFields.ComponentModel
 
 		private QFLoadedDocumentProperties loadedProperties;
 
+		private volatile bool loadingFromStorage;
+
 		private int pageCount;
 
 		private string name;
@@ -623,6 +625,7 @@ namespace Obnevio.QuickFields.ComponentModel
 						if ( reader.Name == "PageId" )
 						{
 							page.PermanentKey = reader.ReadElementContentAsInt();
+							continue;
 						}
 						reader.Read();
 					}
@@ -1091,8 +1094,8 @@ namespace Obnevio.QuickFields.ComponentModel
 				}
 				this.HasBookmarkedPages = bookmarked;
 
-				// The loop breaks at the first bookmarked page, so the pages after it are not
-				// moved to the copy.
+				// Every selected page moves to the copy, and any bookmarked page among them marks
+				// the copy as having bookmarked pages.
 				foreach ( Page page in movedPageCache )
 				{
 					page.Parent = documentCopy;
@@ -1100,7 +1103,6 @@ namespace Obnevio.QuickFields.ComponentModel
 					if ( page.IsBookmarked )
 					{
 						documentCopy.HasBookmarkedPages = true;
-						break;
 					}
 				}
 				this.MarkModified();
@@ -1522,7 +1524,7 @@ namespace Obnevio.QuickFields.ComponentModel
 			get
 			{
 				QFLoadedDocumentProperties properties = loadedProperties;
-				if ( properties == null )
+				if ( properties == null || loadingFromStorage )
 				{
 					lock ( this )
 					{
@@ -1530,11 +1532,19 @@ namespace Obnevio.QuickFields.ComponentModel
 						if ( properties == null )
 						{
 							properties = new QFLoadedDocumentProperties( this );
-							loadedProperties = properties;
-							SetState( QFDocumentState.Loaded, true );
-							if ( HasState( QFDocumentState.Unloaded ) )
+							loadingFromStorage = true;
+							try
 							{
-								LoadDocumentInternal();
+								loadedProperties = properties;
+								SetState( QFDocumentState.Loaded, true );
+								if ( HasState( QFDocumentState.Unloaded ) )
+								{
+									LoadDocumentInternal();
+								}
+							}
+							finally
+							{
+								loadingFromStorage = false;
 							}
 						}
 					}
