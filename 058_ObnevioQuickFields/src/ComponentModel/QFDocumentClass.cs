@@ -194,10 +194,13 @@ namespace Obnevio.QuickFields.ComponentModel
       string filename,
       bool shouldInitialize)
     {
-      return new QFElectronicDocument(filename)
+      QFElectronicDocument document = new QFElectronicDocument(filename)
       {
         DocumentClassId = DocumentClassId
       };
+      if (shouldInitialize)
+        InitializeDocument(document);
+      return document;
     }
 
     public QFDocument AssignDocument(IDocument document, string pageRange)
@@ -378,8 +381,8 @@ namespace Obnevio.QuickFields.ComponentModel
                           else
                             objectList.Add(text);
                         }
-                        else if (text == null)
-                          objectList.Add(values[index]);
+                        else if (text == null && fieldValue[index] != null)
+                          objectList.Add(fieldValue[index]);
                       }
                     }
                     else
