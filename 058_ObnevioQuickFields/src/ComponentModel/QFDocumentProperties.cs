@@ -234,7 +234,7 @@ namespace Obnevio.QuickFields.ComponentModel
                 reader.Read();
                 this.OnReadSessionXmlProperties(reader, version, provider);
 
-                if (reader.NodeType == XmlNodeType.EndElement)
+                if (reader.NodeType == XmlNodeType.EndElement && reader.Name == name)
                     reader.ReadEndElement();
             }
         }
