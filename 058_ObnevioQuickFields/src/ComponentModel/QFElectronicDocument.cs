@@ -65,9 +65,16 @@ namespace Obnevio.QuickFields.ComponentModel
 
         protected override IDocument CreateCopyDocumentObject()
         {
-            // The copy points at the same file path, so deleting either document removes the file
-            // the other one uses.
-            return new QFElectronicDocument(this.ElectronicFile);
+            // The copy gets its own copy of the backing file, so deleting either document leaves
+            // the other one's file in place.
+            string copyFile = this.ElectronicFile;
+            if (!string.IsNullOrEmpty(copyFile) && System.IO.File.Exists(copyFile))
+            {
+                copyFile = System.IO.Path.Combine(System.IO.Path.GetDirectoryName(this.ElectronicFile) ?? string.Empty,
+                    System.Guid.NewGuid().ToString("N") + System.IO.Path.GetExtension(this.ElectronicFile));
+                System.IO.File.Copy(this.ElectronicFile, copyFile);
+            }
+            return new QFElectronicDocument(copyFile);
         }
     }
 }
