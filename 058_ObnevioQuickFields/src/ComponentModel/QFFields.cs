@@ -367,7 +367,7 @@ namespace Obnevio.QuickFields.ComponentModel
 
                 if (verificationMaps != null && verificationMaps.ContainsKey(tempName))
                 {
-                    this.FieldValueStore.VerificationMap.Assign(tempName, verificationMaps[tempName]);
+                    this.FieldValueStore.VerificationMap.Assign(fProps.Name, verificationMaps[tempName]);
                 }
             }
             this.TemplateRequiredFields.Clear();
