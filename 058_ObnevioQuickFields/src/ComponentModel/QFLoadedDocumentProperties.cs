@@ -340,8 +340,12 @@ namespace Obnevio.QuickFields.ComponentModel
 
         public bool Remove(Page page)
         {
-            this.NotifyStatsPagesRemoved(1);
-            return this.pages.Remove(page);
+            bool removed = this.pages.Remove(page);
+            if (removed && this.ReportStats)
+            {
+                this.NotifyStatsPagesRemoved(1);
+            }
+            return removed;
         }
 
         #endregion
@@ -388,7 +392,7 @@ namespace Obnevio.QuickFields.ComponentModel
 
             if (repository != null)
             {
-                restored |= this.RestoreFieldsAndTemplateFromArchive(this.fields, repository, documentClass);
+                restored |= this.RestoreFieldsAndTemplateFromArchive(this.Fields, repository, documentClass);
                 restored |= this.RestoreTagsFromArchive(this.Tags, repository, documentClass);
                 RestoreVolumeFromArchive(this.volume, repository, documentClass);
             }
