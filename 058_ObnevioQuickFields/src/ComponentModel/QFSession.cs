@@ -578,9 +578,13 @@ namespace Obnevio.QuickFields.ComponentModel
                 SessionId = (Guid)createParams["SessionId"];               
             }
 
-            if (reader.Name == "AutoSavePath" && string.IsNullOrEmpty(AutoSavePath))
+            if (reader.Name == "AutoSavePath")
             {
-                AutoSavePath = reader.ReadElementContentAsString();
+                string savedPath = reader.ReadElementContentAsString();
+                if (string.IsNullOrEmpty(AutoSavePath))
+                {
+                    AutoSavePath = savedPath;
+                }
             }
 
             SecuritySettings.ReadXml(reader, version, provider);
@@ -769,9 +773,12 @@ namespace Obnevio.QuickFields.ComponentModel
         {
             if (reader.IsStartElement("Scripting"))
             {
-                ((XmlTextReader)reader).WhitespaceHandling = WhitespaceHandling.All;
+                XmlTextReader textReader = reader as XmlTextReader;
+                if (textReader != null)
+                    textReader.WhitespaceHandling = WhitespaceHandling.All;
                 scriptXml = reader.ReadOuterXml();
-                ((XmlTextReader)reader).WhitespaceHandling = WhitespaceHandling.None;
+                if (textReader != null)
+                    textReader.WhitespaceHandling = WhitespaceHandling.None;
             }
             else
             {
