@@ -76,7 +76,7 @@ namespace Obnevio.QuickFields.ComponentModel
                 return null;
             }
 
-            string address = "http://" + uri.Host + uri.Segments[0] + uri.Segments[1];
+            string address = "http://" + uri.Authority + uri.Segments[0] + uri.Segments[1];
             int sessionId;
             // The last segment must be a whole number; a trailing slash leaves a segment such as
             // "12/", which fails to parse.
