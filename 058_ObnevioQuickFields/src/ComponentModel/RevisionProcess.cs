@@ -478,10 +478,10 @@ namespace Obnevio.QuickFields.ComponentModel
         {
             if (propertyName == "Enabled")
             {
-                // Writing the field directly skips the AlwaysDisabled check and the
+                // Setting through the property applies the AlwaysDisabled check and raises the
                 // ReadOnlyChanged event. The lookup below still runs and sets the Enabled property
                 // through reflection.
-                enabled = (bool)value;
+                Enabled = (bool)value;
             }
             PropertyInfo property = GetPropertyInfo(propertyName);
             if (property != null)
