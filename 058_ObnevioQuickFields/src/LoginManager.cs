@@ -79,6 +79,7 @@ namespace Obnevio.QuickFields
                     return false;
                 }
                 Logger.Log(string.Format("SSO Check Response Code: {0}", response.StatusCode));
+                using (response)
                 if (response.StatusCode == HttpStatusCode.Found)
                 {
                     //If the repository isn't found AND are not authenticated moved temporarily will redirect to WebSTS
@@ -161,7 +162,9 @@ namespace Obnevio.QuickFields
         {
             if (response.ContentType.ToLowerInvariant().Contains("text/html"))
             {
-                string htmlContent = new StreamReader(response.GetResponseStream()).ReadToEnd();
+                string htmlContent;
+                using (var reader = new StreamReader(response.GetResponseStream()))
+                    htmlContent = reader.ReadToEnd();
                 if (!string.IsNullOrEmpty(htmlContent))
                 {
                     return htmlContent.Contains("LFDS()");
