@@ -275,8 +275,10 @@ namespace Obnevio.QuickFields.Options
       {
          // Every control that only matters when the pane is in use follows this checkbox.
          bool isUsingOP = this.uxUseOutputPane.Checked;
-         this.uxAutosave.Enabled = isUsingOP;
-         this.uxAutosaveFrequency.Enabled = isUsingOP;
+         // Autosave controls also keep the administrator lock, and the spinner stays off while autosave is unchecked.
+         bool autosaveAllowed = QFManager.CurrentSession == null || QFManager.CurrentSession.DisplayMode == SessionDisplayMode.None || QFManager.CurrentSession.DisplayMode == SessionDisplayMode.Administrator;
+         this.uxAutosave.Enabled = isUsingOP && autosaveAllowed;
+         this.uxAutosaveFrequency.Enabled = isUsingOP && autosaveAllowed && this.uxAutosave.Checked;
          this.uxShowOutputPaneOnError.Enabled = isUsingOP;
          this.uxShowOutputPaneOnSummary.Enabled = isUsingOP;
          this.uxShowOutputPaneOnWarning.Enabled = isUsingOP;
