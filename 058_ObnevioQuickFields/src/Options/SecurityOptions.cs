@@ -377,22 +377,22 @@ namespace Obnevio.QuickFields.Options
 
         private void HandleSetSettingsPasswordClicked(object sender, EventArgs e)
         {
-            // A cancelled dialog sets the temporary password to null; GetValuesFromUI then writes
-            // an empty password if the box is still checked.
-            tempAdminPassword = ShowPasswordDialog(Resources.AdminPasswordDialog, string.Empty);
-            if (tempAdminPassword != null)
+            // A cancelled dialog leaves the temporary password as it was.
+            var password = ShowPasswordDialog(Resources.AdminPasswordDialog, string.Empty);
+            if (password != null)
             {
+                tempAdminPassword = password;
                 SetDirty();
             }
         }
 
         private void HandleSetOpenPasswordClicked(object sender, EventArgs e)
         {
-            // A cancelled dialog sets the temporary password to null; GetValuesFromUI then writes
-            // an empty password if the box is still checked.
-            tempSessionPassword = ShowPasswordDialog(Resources.SessionPasswordDialog, string.Empty);
-            if (tempSessionPassword != null)
+            // A cancelled dialog leaves the temporary password as it was.
+            var password = ShowPasswordDialog(Resources.SessionPasswordDialog, string.Empty);
+            if (password != null)
             {
+                tempSessionPassword = password;
                 SetDirty();
             }
         }
