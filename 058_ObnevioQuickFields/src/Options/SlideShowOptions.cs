@@ -195,9 +195,10 @@ namespace Obnevio.QuickFields.Options
             if (settings != null)
             {
                 settings.SlideShowFullScreen = uxFullScreen.Checked;
-                // Casting SelectedItem to decimal throws when nothing is selected, which happens
-                // whenever the stored frequency did not match one of the list values.
-                settings.SlideShowFrequency = (decimal)uxSlideDuration.SelectedItem;
+                // When nothing is selected, which happens whenever the stored frequency did not
+                // match one of the list values, the stored frequency is kept.
+                if (uxSlideDuration.SelectedItem != null)
+                    settings.SlideShowFrequency = (decimal)uxSlideDuration.SelectedItem;
 
                 settings.SlideShowScaleFitToHeight = uxScaleHeight.Checked;
 
