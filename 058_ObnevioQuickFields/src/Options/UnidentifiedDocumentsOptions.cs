@@ -277,16 +277,20 @@ namespace Obnevio.QuickFields.Options
                 {
                     // The combo boxes hold just the saved entry until their list is delay-loaded,
                     // so the saved volume or template shows without connecting to the repository.
+                    uxVolumes.Items.Clear();
                     uxVolumes.Items.Add(settings.Volume);
                     uxVolumes.SelectedIndex = 0;
+                    uxVolumes.IsDataLoaded = false;
                 }
 
                 if (settings.Template != null)
                 {
-                    // Items are added without clearing first, so each repeated call of this method
-                    // (setting Value, first show, cancel) appends the saved template again.
+                    // Items are cleared first, so each repeated call of this method
+                    // (setting Value, first show, cancel) shows the saved template once.
+                    uxTemplates.Items.Clear();
                     uxTemplates.Items.Add(settings.Template);
                     uxTemplates.SelectedIndex = 0;
+                    uxTemplates.IsDataLoaded = false;
                 }
 
                 uxAllowToConnect.Checked = settings.UseProfile;
