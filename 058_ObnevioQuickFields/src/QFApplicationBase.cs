@@ -88,7 +88,13 @@ namespace Obnevio.QuickFields
         {
             // Options are saved while the engine and managers still exist, before anything is
             // disposed.
-            SaveOptions();
+            try
+            {
+                SaveOptions();
+            }
+            catch
+            {
+            }
 
             // Give our derived classes a chance to shut down as well... make sure it's first
             // so that it can finish working with the engine etc and we can delete all of these
@@ -250,7 +256,7 @@ namespace Obnevio.QuickFields
             }
 
             // Outside the try block, so a failure saving common settings propagates to the
-            // shutdown caller.
+            // caller.
             BPManager.Instance.Settings.SaveCommonSettings();
         }
 
