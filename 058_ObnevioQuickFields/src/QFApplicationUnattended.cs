@@ -94,7 +94,7 @@ namespace Obnevio.QuickFields
             if (!String.IsNullOrEmpty(CommandLine.AgentSessionValidateLog))
             {
                 string path = Path.GetDirectoryName(CommandLine.AgentSessionValidateLog);
-                if(!Directory.Exists(path))
+                if(!string.IsNullOrEmpty(path) && !Directory.Exists(path))
                 {
                     try
                     {
@@ -144,9 +144,9 @@ namespace Obnevio.QuickFields
             {
                 string path = Path.GetDirectoryName(CommandLine.SummaryFile);
                 // Path.GetDirectoryName returns an empty string for a bare file name, and
-                // Directory.Exists("") is false, so such a name would reach CreateDirectory with
-                // an empty path.
-                if (!Directory.Exists(path))
+                // Directory.Exists("") is false, so an empty path is skipped explicitly before
+                // CreateDirectory.
+                if (!string.IsNullOrEmpty(path) && !Directory.Exists(path))
                 {
                     Directory.CreateDirectory(path);
                 }
@@ -213,7 +213,7 @@ namespace Obnevio.QuickFields
                             // instead of polling until the timeout. EngineStartError was cleared
                             // before StartProcessing, so only an error from this run ends the wait
                             // here.
-                            if (engine.EngineStartError != null)
+                            if (engine != null && engine.EngineStartError != null)
                                 break;
                         } while (true);
                         // Pumps Windows Forms messages while waiting, because processing may post
