@@ -1475,7 +1475,7 @@ namespace Obnevio.QuickFields
                 case "View.Administration":
                     // Only switches from operator to administrator mode; the command never
                     // switches back.
-                    if (QFManager.CurrentSession.DisplayMode == SessionDisplayMode.Operator)
+                    if (QFManager.CurrentSession != null && QFManager.CurrentSession.DisplayMode == SessionDisplayMode.Operator)
                     {
                         QFManager.Instance.SessionProcessor.SwitchToAdministrativeMode();
                     }
@@ -2139,9 +2139,8 @@ namespace Obnevio.QuickFields
                     case "Action.AssignDocument":
                     case "Action.AssignDocumentToDocumentClass":
                         // The sender itself is passed, so a document class sender leads to an
-                        // assignment without the dialog; the dialog is shown only when the sender
-                        // is a document.
-                        OnAssignDocument(sender, (sender is QFDocument));
+                        // assignment without the dialog; otherwise the dialog is shown.
+                        OnAssignDocument(sender, true);
                         break;
 
                     case "Action.AssignDocumentLast":
