@@ -183,7 +183,11 @@ namespace Obnevio.QuickFields
 
         public ISessionItem FindRevisionItem(string key)
         {
-            ISessionItem item = QFManager.CurrentSession.DocumentManager.FindItem(key);
+            ISessionItem item = null;
+            if (QFManager.CurrentSession.DocumentManager != null)
+            {
+                item = QFManager.CurrentSession.DocumentManager.FindItem(key);
+            }
             return item;
         }
 
