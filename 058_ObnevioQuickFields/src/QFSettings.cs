@@ -2206,7 +2206,7 @@ namespace Obnevio.QuickFields
 
                 case "OutputErrorColor":
                 case "OutputWarningColor":
-                case "OutputMessageColor":
+                case "OutputInformationColor":
                 case "OutputTokenColor":
                 case "OutputProcessingSummaryColor":
                 case "OutputProcessNameColor":
