@@ -501,6 +501,7 @@ namespace Obnevio.QuickFields.Runtime
         private string path;
         private string directory;
         private bool isDisposed = false;
+        private bool showErrorSubscribed = false;
         private ISession sessionToSave;
         #endregion
 
@@ -524,16 +525,21 @@ namespace Obnevio.QuickFields.Runtime
                 // Save a list of all errors that occured during autosave.
                 try
                 {
-                    // A new handler is added on every run and never removed, so handlers build up
-                    // on the static event. Older ones stay but only record errors while the thread
-                    // id matches.
-                    BaseProject.ShowError += (source, args) =>
-                        {
-                            if (Thread.CurrentThread.ManagedThreadId == autosaveThreadId)
+                    // One handler is added per manager on the static event. It holds the manager
+                    // only weakly and only records errors while the thread id matches.
+                    if (!showErrorSubscribed)
+                    {
+                        showErrorSubscribed = true;
+                        WeakReference owner = new WeakReference(this);
+                        BaseProject.ShowError += (source, args) =>
                             {
-                                autoSaveErrors.Add(args.Exception);
-                            }
-                        };
+                                AutoSaveManager manager = owner.Target as AutoSaveManager;
+                                if (manager != null && Thread.CurrentThread.ManagedThreadId == manager.autosaveThreadId)
+                                {
+                                    manager.autoSaveErrors.Add(args.Exception);
+                                }
+                            };
+                    }
 
                     object result = null;
                     // A failed save is marked by e.Cancel, not by an exception, so
