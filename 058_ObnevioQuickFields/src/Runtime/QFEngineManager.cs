@@ -90,7 +90,7 @@ namespace Obnevio.QuickFields.Runtime
                         TypeConfigurationFile configFile = communityEngines[cid];
 
                         //Note that processOptions element is OPTIONAL
-                        using (StringReader sr = new StringReader(configFile.AdditionalXml))
+                        using (StringReader sr = new StringReader(configFile.AdditionalXml ?? string.Empty))
                         {
                             bool visible = true;
                             // Without a rank attribute, or when it fails to parse, TryParse leaves
@@ -145,6 +145,10 @@ namespace Obnevio.QuickFields.Runtime
                     catch (FileNotFoundException)
                     {
                         // If the file can't be found, then nothing is "installed" associated with this CID
+                    }
+                    catch (XmlException ex)
+                    {
+                        BaseProject.ShowErrorMessage(ex);
                     }
                 }
             }
