@@ -82,7 +82,7 @@ namespace Obnevio.QuickFields.Runtime
             // With no length and no end identification, a document can only be split when a page
             // matches again; an enabled identification condition marks each matching page as a new
             // start.
-            if (identifiedClass.Identifications.EnabledCount > 0 &&
+            if (identifiedClass != null && identifiedClass.Identifications.EnabledCount > 0 &&
                 identifiedClass.DocumentLength <= 0 &&
                 identifiedClass.EndIdentifications.EnabledCount == 0)
             {
