@@ -89,10 +89,13 @@ namespace Obnevio.QuickFields.Runtime
                                     if (reader.ReadToFollowing("processOptions"))
                                     {
                                         // TryParse writes false on failure, so an unreadable
-                                        // "visible" attribute hides the step; only a missing
-                                        // processOptions element or empty AdditionalXml leaves it
-                                        // visible.
-                                        bool.TryParse(reader.GetAttribute("visible"), out visible);
+                                        // "visible" attribute hides the step; a missing "visible"
+                                        // attribute, a missing processOptions element or empty
+                                        // AdditionalXml leaves it visible.
+                                        if (reader.GetAttribute("visible") != null)
+                                        {
+                                            bool.TryParse(reader.GetAttribute("visible"), out visible);
+                                        }
                                         int.TryParse(reader.GetAttribute("rank"), out rank);
                                     }
                                 }
@@ -233,7 +236,10 @@ namespace Obnevio.QuickFields.Runtime
                 item.IsOcrProcess = true;
             }
 
-            item.Name = ProcessDesigner.GetUniqueName(GetDefaultTypeName(processType), contextItem, processType);
+            if (item != null)
+            {
+                item.Name = ProcessDesigner.GetUniqueName(GetDefaultTypeName(processType), contextItem, processType);
+            }
             return returnItem;
         }
 
