@@ -495,6 +495,8 @@ namespace Obnevio.QuickFields.Runtime
                     selectedItem = sampleImg;
                     break;
                 case SessionItemType.Variable:
+                    if (m_documentClass == null)
+                        goto default;
                     sampleImg = returnValue;
 
                     if (autoAdd)
@@ -539,7 +541,7 @@ namespace Obnevio.QuickFields.Runtime
 
             // And then view the selected SampleImage node for the opportunity to perform an OCR on the Image.
             AutoViewItem(autoView, selectedItem);
-            return null;
+            return sampleImg;
         }
 		
 		/// <summary>
@@ -579,7 +581,7 @@ namespace Obnevio.QuickFields.Runtime
                         {
                             QFPage newImage = tester.TestProcesses(OCRProxy as ProcessProxy, returnImage.ImageFile);
 
-                            if (File.Exists(newImage.TextFile))
+                            if (newImage != null && File.Exists(newImage.TextFile))
                             {
                                 returnImage.TextFile = newImage.TextFile;
                                 returnImage.LocFile = newImage.LocationFile;
