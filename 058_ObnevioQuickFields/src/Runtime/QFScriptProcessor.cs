@@ -203,7 +203,7 @@ namespace Obnevio.QuickFields.Runtime
                     document = (QFDocument)unidentifiedDocumentScript.Result;
                 }
 
-                if (document.IsIdentified)
+                if (document != null && document.IsIdentified)
                 {
                     var identifiedDocumentScript = CreateScriptEventArg<IResultScriptEvent<object>>(
                       "Document.Identified", document);
