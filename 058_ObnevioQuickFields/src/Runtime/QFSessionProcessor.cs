@@ -196,11 +196,8 @@ namespace Obnevio.QuickFields.Runtime
 			get { return currentLock; }
 			set
 			{
-				// The incoming lock is stored before the old one is disposed, so the value
-				// disposed here is the new one, not the previous lock. The assignment below stores
-				// the same value again.
-				currentLock = value;
-				if (currentLock != null)
+				// The previous lock is disposed before the incoming lock is stored.
+				if (currentLock != null && currentLock != value)
 					currentLock.Dispose();
 
 				currentLock = value;
@@ -1390,7 +1387,7 @@ namespace Obnevio.QuickFields.Runtime
 
 				// With send-immediately each document was stored with its summary suppressed. This
 				// sends the combined storage summary once at the end of the run.
-				if (QFManager.CurrentSession.SendImmediately)
+				if (QFManager.CurrentSession != null && QFManager.CurrentSession.SendImmediately)
 				{
 					base.OnAfterStoreItem(null, null);
 
