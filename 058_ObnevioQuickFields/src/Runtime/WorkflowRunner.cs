@@ -106,8 +106,8 @@ namespace Obnevio.QuickFields.Runtime
                 {
                     (new DataContractSerializer(typeof(InstanceCreationData))).WriteObject(ms, instanceData);
                     // The response is requested only to send the request and surface an HTTP error
-                    // status as an exception; its content is not read and it is not disposed here.
-                    command.GetResponse();
+                    // status as an exception; its content is not read and it is disposed at once.
+                    using (command.GetResponse()) { }
                 }
             }
             catch (Exception ex)
