@@ -205,8 +205,8 @@ namespace Obnevio.QuickFields.Scripting
 
             set
             {
-                // Matching is by EventId and only changes row selection; check box values are left
-                // as they are.
+                // Matching is by EventId; matching rows are selected and checked, and other check
+                // box values are left as they are.
                 this.uxEvents.ClearSelection();
 
                 if (value != null)
@@ -220,6 +220,7 @@ namespace Obnevio.QuickFields.Scripting
                                 if (value != null && ((QFScriptEvent)row.Tag).EventId == evt.EventId)
                                 {
                                     row.Selected = true;
+                                    row.Cells[0].Value = true;
                                 }
                             }
                         }
