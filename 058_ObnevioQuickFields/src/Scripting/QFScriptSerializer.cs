@@ -381,9 +381,8 @@ namespace Obnevio.QuickFields.Scripting
                     {
                         code = sr.ReadToEnd();
                     }
-                    // These two reads expect Code to hold exactly one node before its end tag.
-                    reader.Read(); // CDATA
-                    reader.Read(); // </Code>
+                    // Skip steps over the whole Code element, whatever it holds.
+                    reader.Skip(); // <Code>...</Code>
                 }
 
                 reader.ReadEndElement(); // </Document>
