@@ -239,9 +239,9 @@ namespace Obnevio.QuickFields.UI
 
             // Index stays -1 when nothing is selected or there is no ClassManager, and both arrows
             // are disabled.
-            this.uxUp.Enabled = (index != -1) && (index > 0);
+            this.uxUp.Enabled = (index != -1) && (index > 0) && !ReadOnly;
             // The index test comes first, so Count is never read while classManager is null.
-            this.uxDown.Enabled = (index != -1) && (index < classManager.Count - 1);
+            this.uxDown.Enabled = (index != -1) && (index < classManager.Count - 1) && !ReadOnly;
 
             // The control resizes to fit the list, so its height follows the number of classes.
             this.Height = this.uxClassList.PreferredHeight;
