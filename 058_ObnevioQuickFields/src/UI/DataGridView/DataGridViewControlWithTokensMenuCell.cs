@@ -224,8 +224,8 @@ namespace Obnevio.QuickFields.UI.DataGridView
             // The editor text is taken from the raw Value, not initialFormattedValue, so a Value
             // that is not a string throws here.
             cwt.InputControl.Text = (string)Value;
-            // The handler is added each time an editor is attached and is never removed in this
-            // class.
+            // The handler is added each time an editor is attached and is removed when the editor
+            // is detached.
             cwt.GetAvailableTokens += HandleGetAvailableTokens;
             OnAttachingEditor(cwt);
         }
@@ -240,6 +240,7 @@ namespace Obnevio.QuickFields.UI.DataGridView
             {
                 // The null check lets detaching go on when the editing control is not a
                 // ControlWithTokens.
+                cwt.GetAvailableTokens -= HandleGetAvailableTokens;
                 OnDetachingEditor(cwt);
             }
             base.DetachEditingControl();
