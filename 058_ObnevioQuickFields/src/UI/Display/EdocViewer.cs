@@ -185,7 +185,8 @@ namespace Obnevio.QuickFields.UI.Display
 			}
 
 			// Runs even after a failure so the idle screen still describes the document.
-			LookUpDocumentInformation(doc);
+			if (doc != null)
+				LookUpDocumentInformation(doc);
 		}
 
 		public EdocViewerBase CurrentViewerBase
