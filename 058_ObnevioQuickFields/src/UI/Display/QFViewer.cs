@@ -253,7 +253,7 @@ namespace Obnevio.QuickFields.UI.Display
 		protected override void OnUninitializeToolbar(LfToolbar toolbar, DockStyle dockStyle, object toolstrip)
 		{
 			BPToolbar bpToolbar = toolbar as BPToolbar;
-			if (bpToolbar != null && !BaseProject.ToolbarSystem.GetFrameToolbarIDs().Contains(bpToolbar.Id))
+			if (bpToolbar != null && BaseProject.ToolbarSystem.GetFrameToolbar(bpToolbar.Id) == toolbar)
 			{
 				BaseProject.ToolbarSystem.RemoveFrameToolbar(bpToolbar.Id);
 			}
