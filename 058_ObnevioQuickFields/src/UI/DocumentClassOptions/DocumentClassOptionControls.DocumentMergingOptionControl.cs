@@ -228,6 +228,7 @@ namespace Obnevio.QuickFields.UI.DocumentClassOptions
                 }
             }
             //Fields Options Exceptions
+            uxFieldsExceptions.Items.Clear();
             foreach (System.Collections.Generic.KeyValuePair<string, MetadataUpdateOptions.FieldOverwriteOptions> item in docClass.MetadataUpdateOptions.FieldExceptions)
             {
                 ListViewItem.ListViewSubItem fieldNameSubItem = new ListViewItem.ListViewSubItem();
@@ -243,6 +244,7 @@ namespace Obnevio.QuickFields.UI.DocumentClassOptions
             {
                 ListViewItem.ListViewSubItem fieldNameSubItem = new ListViewItem.ListViewSubItem();
                 fieldNameSubItem.Text = item.Key;
+                fieldNameSubItem.Tag = true;
                 ListViewItem.ListViewSubItem actionSubItem = new ListViewItem.ListViewSubItem();
                 actionSubItem.Text = DocumentMergingOption.GetFieldMergeActionDisplayName(item.Value);
                 actionSubItem.Tag = item.Value;
@@ -303,13 +305,21 @@ namespace Obnevio.QuickFields.UI.DocumentClassOptions
             // The exceptions are cleared and rebuilt from the list. Assigning by indexer means
             // that a repeated field name keeps the last row's action.
             docClass.MetadataUpdateOptions.FieldExceptions.Clear();
+            docClass.MetadataUpdateOptions.MultiValueFieldExceptions.Clear();
             foreach (ListViewItem item in uxFieldsExceptions.Items)
             {
                 // Rows whose action subitem has no FieldOverwriteOptions in Tag are skipped. This
                 // happens when a row was added with no action selected.
                 if (item.SubItems[1].Tag is MetadataUpdateOptions.FieldOverwriteOptions)
                 {
-                    docClass.MetadataUpdateOptions.FieldExceptions[item.SubItems[0].Text] = (MetadataUpdateOptions.FieldOverwriteOptions)item.SubItems[1].Tag;
+                    if (item.SubItems[0].Tag is bool && (bool)item.SubItems[0].Tag)
+                    {
+                        docClass.MetadataUpdateOptions.MultiValueFieldExceptions[item.SubItems[0].Text] = (MetadataUpdateOptions.FieldOverwriteOptions)item.SubItems[1].Tag;
+                    }
+                    else
+                    {
+                        docClass.MetadataUpdateOptions.FieldExceptions[item.SubItems[0].Text] = (MetadataUpdateOptions.FieldOverwriteOptions)item.SubItems[1].Tag;
+                    }
                 }
             }
             // The link is null when the box is unchecked. The `as` cast also gives null when the
