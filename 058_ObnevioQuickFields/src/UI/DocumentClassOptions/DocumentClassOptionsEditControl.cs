@@ -114,9 +114,9 @@ namespace Obnevio.QuickFields.UI.DocumentClassOptions
         {
             get
             {
-                // Reads the batch processor's current item, not Context.Instance, so the options
-                // shown here follow whatever item is current.
-                QF8DocumentClass docClass = BPManager.Instance.CurrentItem as QF8DocumentClass;
+                // Reads the document class from the context, so the options shown here belong to
+                // the class being edited.
+                QF8DocumentClass docClass = Context != null ? Context.Instance as QF8DocumentClass : null;
                 if (docClass == null)
                 {
                     return null;
