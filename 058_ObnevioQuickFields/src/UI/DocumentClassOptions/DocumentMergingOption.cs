@@ -148,6 +148,9 @@ namespace Obnevio.QuickFields.UI.DocumentClassOptions
                     fieldNames.AddRange(docClass.MetadataUpdateOptions.FieldExceptions.Keys);
                     fieldNames.AddRange(docClass.MetadataUpdateOptions.MultiValueFieldExceptions.Keys);
 
+                    blocks[blockIndex++] = string.Format(Resources.DocClassSummary_MergeFields_Multi,
+                        multiFieldOption);
+
                     blocks[blockIndex++] = string.Format(Resources.DocClassSummary_MergeFields_WithExceptions,
                         multiFieldOption, string.Join(", ", fieldNames.ToArray()));
                 }
