@@ -522,7 +522,7 @@ namespace Obnevio.QuickFields.UI.DocumentClassOptions
                 {
                     e.Add(publishedWorkflow.Name);
                     if (publishedWorkflow.Name == this.Workflow)
-                        e.SelectedItem = publishedWorkflow;
+                        e.SelectedItem = publishedWorkflow.Name;
                 }
             }
         }
