@@ -24,7 +24,7 @@ namespace Obnevio.QuickFields.UI
 
             if (string.IsNullOrEmpty(ssoSite))
             {
-                ssoSite = this.webAccessUrl.AbsolutePath;
+                ssoSite = this.webAccessUrl.AbsoluteUri;
             }
 
             // Cookies are cleared before navigating, so cookies left from an earlier sign-in can't
