@@ -15,7 +15,8 @@ namespace Obnevio.QuickFields.UI
             // different days cannot be told apart.
             string content = $"{DateTime.Now.ToString("HH:mm:ss.ff")}: {message}";
 
-            // Throws if the folder does not exist; the file is opened and closed on each call.
+            // The folder is created if it does not exist; the file is opened and closed on each call.
+            Directory.CreateDirectory(logFolder);
             File.AppendAllLines(path, new[] { content });
         }
     }
