@@ -110,6 +110,8 @@ namespace Obnevio.QuickFields.UI
         /// <param name="e">An EventArgs that contains the event data.</param>
         protected override void OnLoad(EventArgs e)
         {
+            base.OnLoad(e);
+
             if (this.designer != null)
             {
                 // Added before the nodes are built, so it is already registered when each node is
