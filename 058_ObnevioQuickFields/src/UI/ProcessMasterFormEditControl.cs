@@ -101,10 +101,13 @@ namespace Obnevio.QuickFields.UI
 
                 SetImage(icon.ToBitmap(), Resources.Generating);
             }
-            // Must be set before queueing, so the worker's later DateTime.Now is newer and its
+            // Stamped at request time and passed to the worker, so only the latest request's
             // result is accepted.
-            generateTime = DateTime.Now;
-            ThreadPool.QueueUserWorkItem(new WaitCallback(GenerateImage), Value);
+            DateTime requestTime = DateTime.Now;
+            if (requestTime <= generateTime)
+                requestTime = generateTime.AddTicks(1);
+            generateTime = requestTime;
+            ThreadPool.QueueUserWorkItem(new WaitCallback(GenerateImage), new object[] { Value, requestTime });
         }
 
         private delegate void SetImageCallback(Image image, DateTime time, string label);
@@ -123,12 +126,12 @@ namespace Obnevio.QuickFields.UI
 
 
         /// <summary>
-        /// Runs on the UI thread through Invoke; a result whose time is not after generateTime is
+        /// Runs on the UI thread through Invoke; a result whose time is earlier than generateTime is
         /// ignored, so a slower earlier request cannot overwrite a newer one.
         /// </summary>
         void SetImageSafe(Image img, DateTime time, string text)
         {
-            if (generateTime < time)
+            if (generateTime <= time)
                 SetImage(img, text);
         }
 
@@ -138,7 +141,9 @@ namespace Obnevio.QuickFields.UI
         /// </summary>
         void GenerateImage(object state)
         {
-            MasterFormContainer formContainer = state as MasterFormContainer;
+            object[] request = (object[])state;
+            MasterFormContainer formContainer = request[0] as MasterFormContainer;
+            DateTime requestTime = (DateTime)request[1];
             MasterForm selectedMasterForm = GetSelectedMasterForm(formContainer);
 
             if (!IsHandleCreated)
@@ -156,12 +161,19 @@ namespace Obnevio.QuickFields.UI
                 {
                     // The thumbnail is built here on the worker thread; only the assignment to the
                     // control is marshalled to the UI thread.
-                    Invoke(new SetImageCallback(SetImageSafe), GenerateThumbnail(selectedMasterForm.Filename), DateTime.Now, selectedMasterForm.UserId);
+                    Invoke(new SetImageCallback(SetImageSafe), GenerateThumbnail(selectedMasterForm.Filename), requestTime, selectedMasterForm.UserId);
                 }
                 catch (Exception ex)
                 {
                     BaseProject.ShowErrorMessage(ex, true);
-                    Invoke(new SetImageCallback(SetImageSafe), Resources.ThumbnailError, DateTime.Now, Resources.Error);
+                    try
+                    {
+                        Invoke(new SetImageCallback(SetImageSafe), Resources.ThumbnailError, requestTime, Resources.Error);
+                    }
+                    catch (InvalidOperationException)
+                    {
+                        // The panel was closed while the thumbnail was being built.
+                    }
 
                 }
             }
