@@ -214,10 +214,10 @@ namespace Obnevio.QuickFields.UI
 
             // The index stays -1 when there is no selection or no profile, and this disables both
             // arrows.
-            this.uxUp.Enabled = index != -1 && index > 0;
+            this.uxUp.Enabled = !this.ReadOnly && index != -1 && index > 0;
             // The index is -1 whenever the profile is null, so the short-circuit keeps
             // profile.Count from being read.
-            this.uxDown.Enabled = index != -1 && index < profile.Count - 1;
+            this.uxDown.Enabled = !this.ReadOnly && index != -1 && index < profile.Count - 1;
 
         }
 
