@@ -203,7 +203,8 @@ namespace Obnevio.QuickFields.UI
                     }
 
                     // Viewing Properties based on the L R Select
-                    string focusedCategory = selectedCategories.ContainsKey(Item.ItemType)? selectedCategories[Item.ItemType] : string.Empty;
+                    SessionItemType itemType = ((ISessionItem)item).ItemType;
+                    string focusedCategory = selectedCategories.ContainsKey(itemType)? selectedCategories[itemType] : string.Empty;
                     // An unknown or empty category gives whatever IndexOfCategory returns for a
                     // miss, so none of the index branches below match and no property is chosen
                     // unless SelectDocumentName is set.
@@ -243,8 +244,8 @@ namespace Obnevio.QuickFields.UI
                             // Only the third tab restores the last property picked for this item
                             // type; a stored null leaves propertyToSelect null, which the
                             // IsNullOrEmpty check below skips.
-                            if (selectedProperties.ContainsKey(Item.ItemType))
-                                propertyToSelect = selectedProperties[Item.ItemType];
+                            if (selectedProperties.ContainsKey(itemType))
+                                propertyToSelect = selectedProperties[itemType];
                             else
                                 propertyToSelect = "Volume";
                         }
