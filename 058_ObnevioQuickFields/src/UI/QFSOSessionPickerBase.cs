@@ -280,11 +280,11 @@ namespace Obnevio.QuickFields.UI
                         BPManager.ShowErrorBox(ex.Message);
                     }
                 }
-                // The throw sits outside the try so the catch above cannot absorb it. It leaves
-                // the click handler as an unhandled exception.
+                // Without access the message is shown and the dialog stays open.
                 if (exceptionOccurred)
                 {
-                    throw new Exception(Resources.PublishDialog_PublishFail_NoAccessRight);
+                    BPManager.ShowErrorBox(Resources.PublishDialog_PublishFail_NoAccessRight);
+                    this.DialogResult = DialogResult.None;
                 }
             }
         }
