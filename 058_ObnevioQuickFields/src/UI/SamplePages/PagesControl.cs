@@ -308,6 +308,7 @@ namespace Obnevio.QuickFields.UI.SamplePages
                     }
                     else
                     {
+                        doingDelete = false;
                         return;
                     }
                 }
@@ -366,15 +367,14 @@ namespace Obnevio.QuickFields.UI.SamplePages
         int IComparer<PageItem>.Compare(PageItem first, PageItem second)
         {
             uint uFirst;
-            if (!uint.TryParse(first.ValueControl.PageNumber, out uFirst))
-            {
-                return 1;
-            }
+            bool firstValid = uint.TryParse(first.ValueControl.PageNumber, out uFirst);
 
             uint uSecond;
-            if (!uint.TryParse(second.ValueControl.PageNumber, out uSecond))
+            bool secondValid = uint.TryParse(second.ValueControl.PageNumber, out uSecond);
+
+            if (!firstValid || !secondValid)
             {
-                return -1;
+                return secondValid.CompareTo(firstValid);
             }
 
             return uFirst.CompareTo(uSecond);
