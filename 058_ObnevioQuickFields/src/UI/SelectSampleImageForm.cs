@@ -14,7 +14,7 @@ namespace Obnevio.QuickFields.UI
 	/// <summary>
 	/// Lists the sample images that have an image and renders a scaled, bordered preview of the
 	/// selected one on a thread-pool thread. Results return through Invoke and are shown only if
-	/// stamped after the latest Regenerate call.
+	/// stamped at or after the latest Regenerate call.
 	/// </summary>
 	[HelpTopic(Keyword="Sample Images")]
 	public class SelectSampleImageForm : Form
@@ -189,7 +189,7 @@ namespace Obnevio.QuickFields.UI
             // Forces HandleSelectedIndexChanged to render even when index 0 was already selected
             // in an earlier list.
             this.newContext = true;
-            this.uxSampleImages.SelectedIndex = 0;
+            this.uxSampleImages.SelectedIndex = this.uxSampleImages.Items.Count > 0 ? 0 : -1;
             this.uxOK.Enabled = this.uxSampleImages.SelectedItem != null;
         }
 
@@ -288,9 +288,8 @@ namespace Obnevio.QuickFields.UI
         /// <param name="text">Name of the sample image.</param>
         private void SetImageSafe(Image img, DateTime time, string text)
         {
-            // Strictly later only; a result stamped at or before the latest Regenerate is
-            // discarded.
-            if (this.generateTime < time)
+            // A result stamped before the latest Regenerate is discarded.
+            if (this.generateTime <= time)
             {
                 this.SetImage(img, text);
             }
@@ -303,6 +302,7 @@ namespace Obnevio.QuickFields.UI
 		private void GenerateImage(object state)
 		{
             // Sanity check.
+            DateTime requested = this.generateTime;
             SampleImages container = state as SampleImages;
             SampleImage select = this.GetSelectedSampleImage(container);
 
@@ -332,10 +332,10 @@ namespace Obnevio.QuickFields.UI
 			{
 				try
 				{
-                    // Arguments are evaluated left to right, so the thumbnail is rendered on this
-                    // worker thread and the timestamp is taken after rendering ends. A null
-                    // thumbnail from a failed render clears the preview.
-                    this.Invoke(new SetImageCallback(SetImageSafe), this.GenerateThumbnail(select.ImageFile), DateTime.Now, select.Name);
+                    // The thumbnail is rendered on this worker thread and stamped with the request
+                    // time read before the selection was read. A null thumbnail from a failed
+                    // render clears the preview.
+                    this.Invoke(new SetImageCallback(SetImageSafe), this.GenerateThumbnail(select.ImageFile), requested, select.Name);
 				}
 				catch(Exception x)
 				{
@@ -346,7 +346,7 @@ namespace Obnevio.QuickFields.UI
 					{
 						try
 						{
-                            this.Invoke(new SetImageCallback(SetImageSafe), Resources.ThumbnailError, DateTime.Now, Resources.Error);
+                            this.Invoke(new SetImageCallback(SetImageSafe), Resources.ThumbnailError, requested, Resources.Error);
                         }
                         catch
 						{}
