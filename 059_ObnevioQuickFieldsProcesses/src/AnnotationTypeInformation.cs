@@ -88,7 +88,7 @@ namespace Obnevio.QuickFields.Processes
       }
       else if (this.type == AnnotationTypeEnum.Redaction)
       {
-        this.redactionColor = annotationColor;
+        this.RedactionColor = annotationColor;
       }
       else if (this.type == AnnotationTypeEnum.StickyNote)
       {
@@ -350,7 +350,7 @@ namespace Obnevio.QuickFields.Processes
         TextBoxRotation = this.TextBoxRotation,
         TextBoxText = this.TextBoxText,
         TextBoxFontSize = this.TextBoxFontSize,
-        CustomStampInfo = this.CustomStampInfo.Clone()
+        CustomStampInfo = this.CustomStampInfo == null ? null : this.CustomStampInfo.Clone()
       };
     }
 
