@@ -18,6 +18,7 @@ namespace Obnevio.QuickFields.Processes.Designers
 	{
 
 		private Process findRegionsProcess = null;
+		private int lastExitCode = 0;
 		/// <summary>
 		/// By default both exchange files are fixed names in the temp folder, so instances that
 		/// share these defaults use the same files.
@@ -57,7 +58,7 @@ namespace Obnevio.QuickFields.Processes.Designers
 				if ( findRegionsProcess == null )
 					return 0;
 				else
-					return findRegionsProcess.ExitCode;
+					return lastExitCode;
 			}
 		}
 
@@ -142,10 +143,11 @@ namespace Obnevio.QuickFields.Processes.Designers
 					this.findRegionsProcess.Start();
 					// Blocks the calling thread with no timeout until the utility exits.
 					this.findRegionsProcess.WaitForExit();
+					this.lastExitCode = this.findRegionsProcess.ExitCode;
 					if ( this.findRegionsProcess.ExitCode != 0 )
 					{
-						// A nonzero exit returns an empty collection, and closing the process
-						// means the ExitCode property can no longer be read afterwards.
+						// A nonzero exit returns an empty collection; the exit code is kept
+						// before closing so the ExitCode property can still report it.
 						this.findRegionsProcess.Close();
 						return checkboxAnnotations;
 					}
