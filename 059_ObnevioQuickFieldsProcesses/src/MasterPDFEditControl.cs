@@ -153,10 +153,10 @@ namespace Obnevio.QuickFields.Processes
 
         private void SetImageSafe(Image img, DateTime time, string text)
         {
-            // Only apply an image produced after the latest Regenerate began; generateTime is
+            // Only apply an image produced no earlier than the latest Regenerate began; generateTime is
             // reset just before each build is started, so a result stamped earlier comes from a
             // superseded build and is dropped rather than overwriting the newer placeholder.
-            if (this.generateTime < time)
+            if (this.generateTime <= time)
             {
                 this.SetImage(img, text);
             }
@@ -192,7 +192,7 @@ namespace Obnevio.QuickFields.Processes
                 catch (Exception ex)
                 {
                     BaseProject.ShowErrorMessage(ex, true);
-                    this.Invoke(new SetImageCallback(this.SetImageSafe), Resources.ErrorGeneratingThumbnail, DateTime.Now, Resources.Error);
+                    this.Invoke(new SetImageCallback(this.SetImageSafe), Resources.ErrorGeneratingThumbnail.ToBitmap(), DateTime.Now, Resources.Error);
                 }
                 finally
                 {
