@@ -1313,12 +1313,11 @@ namespace Obnevio.QuickFields.ComponentModel
         /// <returns></returns>
         public TokenVerificationInformation Clone()
         {
-            // Copies Table and Column through their copy constructors; the shown code does not
-            // check either for null first.
+            // Copies Table and Column through their copy constructors; an unset one stays null.
             return new TokenVerificationInformation()
             {
-                Column = new Column(this.Column),
-                Table = new Table(this.Table),
+                Column = this.Column != null ? new Column(this.Column) : null,
+                Table = this.Table != null ? new Table(this.Table) : null,
                 Delimiter = this.Delimiter,
                 Name = this.Name,
                 Value = this.Value
