@@ -224,14 +224,22 @@ namespace Obnevio.QuickFields.UI
 
         private void HandleCopy_LinkClicked(object sender, LinkLabelLinkClickedEventArgs e)
         {
-            MasterFormContainer formContainer = this.Value as MasterFormContainer;
-            MasterForm selectedForm = this.GetSelectedMasterForm(formContainer);
-            if (selectedForm != null)
+            try
             {
-                MasterFormManager.CreateMasterFormFromSampleImage(selectedForm, BPManager.Instance.CurrentItemDesigner as IMasterFormContainerDesigner, null);
-                BPManager.Instance.CurrentItemDesigner.CurrentSampleImage = selectedForm;
-                QFItemDesigner.RefreshCurrentSampleImage();
-                BPManager.Instance.PropertyViewer.SelectProperty("MasterFormName");
+                MasterFormContainer formContainer = this.Value as MasterFormContainer;
+                MasterForm selectedForm = this.GetSelectedMasterForm(formContainer);
+                if (selectedForm != null)
+                {
+                    MasterFormManager.CreateMasterFormFromSampleImage(selectedForm, BPManager.Instance.CurrentItemDesigner as IMasterFormContainerDesigner, null);
+                    BPManager.Instance.CurrentItemDesigner.CurrentSampleImage = selectedForm;
+                    QFItemDesigner.RefreshCurrentSampleImage();
+                    BPManager.Instance.PropertyViewer.SelectProperty("MasterFormName");
+                }
+            }
+            catch (Exception ex)
+            {
+                Project.BaseProject.ShowErrorMessage(ex, isLogError: true);
+                BPManager.ShowErrorBox(ex.Message);
             }
         }
 
