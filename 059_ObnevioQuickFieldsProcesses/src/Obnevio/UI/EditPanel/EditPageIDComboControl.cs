@@ -292,7 +292,7 @@ namespace Obnevio.UI.EditPanel
                     this.uxComboBox.Items.Clear();
                 }
 
-                if (setToZero)
+                if (setToZero && this.uxComboBox.Items.Count > 0)
                     this.uxComboBox.SelectedIndex = 0;
             }
         }
@@ -305,8 +305,8 @@ namespace Obnevio.UI.EditPanel
                     this.Save();
             }
 
-            // Unlike OnReadOnlyChanged, this ignores ReadOnly.
-            this.uxComboBox.Enabled = this.uxDefaults.Checked;
+            // Like OnReadOnlyChanged, this honours ReadOnly.
+            this.uxComboBox.Enabled = this.uxDefaults.Checked && !this.ReadOnly;
         }
 
         private void Custom_CheckedChanged(object sender, System.EventArgs e)
