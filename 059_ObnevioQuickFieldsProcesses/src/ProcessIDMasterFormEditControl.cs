@@ -195,7 +195,7 @@ namespace Obnevio.QuickFields.Processes
             // The stamp must be taken after the placeholder is shown and before the work item is
             // queued. Any result timed before this moment is treated as stale by SetImageSafe.
             generateTime = DateTime.Now;
-            ThreadPool.QueueUserWorkItem(GenerateImage, masterForm);
+            ThreadPool.QueueUserWorkItem(GenerateImage, new object[] { masterForm, generateTime });
         }
 
         /// <summary>
@@ -315,13 +315,13 @@ namespace Obnevio.QuickFields.Processes
         }
 
         /// <summary>
-        /// Applies an image only when it was produced after the last Regenerate call stamped
-        /// generateTime. A thumbnail from an earlier selection that finishes late carries an older
+        /// Applies an image only when its stamp is not older than the one the last Regenerate call
+        /// stored in generateTime. A thumbnail from an earlier selection that finishes late carries an older
         /// time and is ignored, so it can't overwrite the placeholder or a newer result.
         /// </summary>
         void SetImageSafe(Image img, DateTime time, string text)
         {
-            if (generateTime < time)
+            if (generateTime <= time)
                 SetImage(img, text);
         }
 
@@ -332,7 +332,9 @@ namespace Obnevio.QuickFields.Processes
         /// </summary>
         void GenerateImage(object state)
         {
-            MasterForm masterForm = (MasterForm)state;
+            object[] args = (object[])state;
+            MasterForm masterForm = (MasterForm)args[0];
+            DateTime time = (DateTime)args[1];
 
             // wait a short while for the handle to be created
             if (!this.IsHandleCreated)
@@ -349,19 +351,22 @@ namespace Obnevio.QuickFields.Processes
             {
                 if (masterForm == null)
                 {
-                    Invoke(new SetImageCallback(SetImageSafe), GenerateThumbnail(null), DateTime.Now, null);
+                    Invoke(new SetImageCallback(SetImageSafe), GenerateThumbnail(null), time, null);
                 }
                 else
                 {
                     try
                     {
                         Invoke(new SetImageCallback(SetImageSafe),
-                            GenerateThumbnail(masterForm.Filename), DateTime.Now, masterForm.UserId);
+                            GenerateThumbnail(masterForm.Filename), time, masterForm.UserId);
                     }
                     catch (Exception ex)
                     {
                         BaseProject.ShowErrorMessage(ex, true);
-                        Invoke(new SetImageCallback(SetImageSafe), Resources.ErrorGeneratingThumbnail, DateTime.Now, Resources.Error);
+                        using (Icon icon = new Icon(Resources.ErrorGeneratingThumbnail, 16, 16))
+                        {
+                            Invoke(new SetImageCallback(SetImageSafe), icon.ToBitmap(), time, Resources.Error);
+                        }
                     }
                 }
             }
