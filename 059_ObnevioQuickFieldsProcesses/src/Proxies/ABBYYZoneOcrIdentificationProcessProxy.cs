@@ -47,12 +47,11 @@ namespace Obnevio.QuickFields.Processes.Proxies
         #region IIdentificationCondition Members
 
         /// <summary>
-        /// Reads Conditions directly, so IdentificationCondition must be set before this is
-        /// enumerated.
+        /// Reads Conditions directly. A null IdentificationCondition yields no condition nodes.
         /// </summary>
         IEnumerable IIdentificationCondition.ConditionNodes
         {
-            get { return base.IdentificationCondition.Conditions; }
+            get { return base.IdentificationCondition == null ? new object[0] : (IEnumerable)base.IdentificationCondition.Conditions; }
         }
 
         /// <summary>
