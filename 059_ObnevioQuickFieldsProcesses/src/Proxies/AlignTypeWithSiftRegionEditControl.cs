@@ -79,7 +79,9 @@ namespace Obnevio.QuickFields.Processes.Proxies
 
                 if (this.Context != null && this.Context.Instance is IZoneItem)
                 {
-                    var unused = ((IZoneItem) this.Context.Instance).Zones;
+                    var zones = ((IZoneItem) this.Context.Instance).Zones;
+                    if (zones.Count == 1)
+                        zones[0].RectangleChanged += Zone_RectangleChanged;
                 }
             }
         }
