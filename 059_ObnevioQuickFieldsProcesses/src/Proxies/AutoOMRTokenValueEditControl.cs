@@ -52,7 +52,7 @@ namespace Obnevio.QuickFields.Processes.Proxies
         public override void  Save()
         {
             AutoOMRTokenValuesInformation loNewValues = new AutoOMRTokenValuesInformation();
-            AutoOMRTokenValuesInformation loValue = (AutoOMRTokenValuesInformation)Value;
+            AutoOMRTokenValuesInformation loValue = Value as AutoOMRTokenValuesInformation ?? new AutoOMRTokenValuesInformation();
             if (showingGroupingTokens)
             {
                 loNewValues.TrueToken = loValue.TrueToken;
@@ -66,8 +66,8 @@ namespace Obnevio.QuickFields.Processes.Proxies
                         llstTokens.Add((string)uxTokenValues.Rows[liIndex].Cells[0].Value);
                 }
                 loNewValues.Tokens = llstTokens;
-                // This assumes at least one row; Load always adds the "none" row, but deleting it
-                // with the Delete key would make this index -1.
+                // This assumes at least one row; Load always adds the "none" row, and the Delete
+                // key does not remove it.
                 loNewValues.NoneToken = (string)uxTokenValues.Rows[uxTokenValues.Rows.Count - 1].Cells[0].Value;
             }
             else
@@ -288,9 +288,10 @@ namespace Obnevio.QuickFields.Processes.Proxies
                         // keeps Remove off the placeholder row if it ever appears.
                         foreach (DataGridViewRow liRow in uxTokenValues.SelectedRows)
                         {
-                            if (!liRow.IsNewRow)
+                            if (!liRow.IsNewRow && liRow.Index != uxTokenValues.Rows.Count - 1)
                                 uxTokenValues.Rows.Remove(liRow);
                         }
+                        Save();
                         return true;
                     }
                     else if (uxTokenValues.SelectedCells.Count > 0)
@@ -301,6 +302,7 @@ namespace Obnevio.QuickFields.Processes.Proxies
                         {
                             liCell.Value = string.Empty;
                         }
+                        Save();
                         return true;
                     }
                 }
