@@ -391,6 +391,8 @@ namespace Obnevio.QuickFields.Processes.Proxies
 				}
 			}
 			catch { }
+
+			base.Dispose(dispose);
 		}
 
 		protected override void LoadProperties(string text)
