@@ -67,7 +67,7 @@ namespace Obnevio.QuickFields.Processes.Proxies
 			{
 				this.uxStampText.Text = info.StampText;
 				this.SelectedColor = info.Color;
-				this.SelectedFont = info.Font;
+				this.SelectedFont = info.Font == null ? null : (Font)info.Font.Clone();
 				this.uxBorderWidth.Value = info.BorderWidth;
 				this.uxHorizontalPadding.Value = info.HorizontalPadding;
 				this.uxVerticalPadding.Value = info.VerticalPadding;
@@ -281,7 +281,7 @@ namespace Obnevio.QuickFields.Processes.Proxies
 				{
 					// System fonts are shared and must not be disposed, but any other font held
 					// here is owned by this dialog. A font passed in through CustomStampInfo is
-					// therefore disposed when it is replaced.
+					// copied first, so only the dialog's copy is disposed when it is replaced.
 					if (this.font != null && !this.font.IsSystemFont)
 					{
 						this.font.Dispose();
