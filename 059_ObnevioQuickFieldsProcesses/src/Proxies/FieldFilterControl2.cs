@@ -158,7 +158,10 @@ namespace Obnevio.QuickFields.Processes.Proxies
                 }
                 else if (valueStyle == ValueStyle.Multiple)
                 {
-                    fieldValues.AddRange(this.uxValue.Value);
+                    if (this.uxValue.Value != null)
+                    {
+                        fieldValues.AddRange(this.uxValue.Value);
+                    }
                 }
 
                 value.Values = fieldValues;
@@ -179,11 +182,15 @@ namespace Obnevio.QuickFields.Processes.Proxies
                     {
                         // A multivalued field never offers In, NotIn, Equals or NotEquals in the
                         // menu (see IsOperatorSupported). Such stored operators are therefore
-                        // shown as MultivaluedContains instead. Note that NotIn and NotEquals also
-                        // map to the contains form, not to MultivaluedNotContains.
-                        if (op == ConditionOperator.In || op == ConditionOperator.NotIn || op == ConditionOperator.Equals || op == ConditionOperator.NotEquals)
+                        // shown as MultivaluedContains instead. Note that NotIn and NotEquals
+                        // map to MultivaluedNotContains.
+                        if (op == ConditionOperator.In || op == ConditionOperator.Equals)
                         {
                             op = ConditionOperator.MultivaluedContains;
+                        }
+                        else if (op == ConditionOperator.NotIn || op == ConditionOperator.NotEquals)
+                        {
+                            op = ConditionOperator.MultivaluedNotContains;
                         }
                     }
 
