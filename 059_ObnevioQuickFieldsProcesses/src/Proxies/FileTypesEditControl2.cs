@@ -311,7 +311,7 @@ namespace Obnevio.QuickFields.Processes.Proxies
       else
         uxOffice2007.Enabled = false;
 
-      hasPDFIfilter = availableExtensions.Contains("pdf");
+      hasPDFIfilter = IsPdfFilterInstalled();
       if (hasPDFIfilter)
       {
         uxPDF.Enabled = !ReadOnly;
@@ -397,6 +397,12 @@ namespace Obnevio.QuickFields.Processes.Proxies
       }
     }
 
+    private static bool IsPdfFilterInstalled()
+    {
+      RegistryKey pdfKey = Registry.ClassesRoot.OpenSubKey(".pdf");
+      return pdfKey != null && CanExtractText(pdfKey);
+    }
+
     private bool CheckAvailability(List<string> availableExtensions, List<string> disabledFilters, string ext)
     {
       if (string.IsNullOrEmpty(ext)) return false;
@@ -476,7 +482,7 @@ namespace Obnevio.QuickFields.Processes.Proxies
                              availableExtensions.Contains("docm") || availableExtensions.Contains("xlsm") || availableExtensions.Contains("pptm"));
       uxPDF.Enabled = !ReadOnly;
       // The PDF filter option needs both an editable PDF box and an installed PDF filter.
-      uxUsePDFIFilter.Enabled = uxPDF.Enabled && availableExtensions.Contains("pdf");
+      uxUsePDFIFilter.Enabled = uxPDF.Enabled && IsPdfFilterInstalled();
       uxCustom.Enabled = !ReadOnly;
       uxCustomExtensions.Enabled = uxCustom.Checked && !ReadOnly;
 
