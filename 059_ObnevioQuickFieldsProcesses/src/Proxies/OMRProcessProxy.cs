@@ -196,7 +196,7 @@ namespace Obnevio.QuickFields.Processes.Proxies
         {
             this.OnPublishZones(writer);
             Obnevio.BatchProcessor.ComponentModel.BPPropertyBagHelper.WritePropertyBagStartElement(writer, Obnevio.BatchProcessor.ComponentModel.BPPropertyBagWriteStyle.DataMinerProcess);
-            Obnevio.BatchProcessor.ComponentModel.BPPropertyBagHelper.WritePropertyElement(writer, "Confidence", ((double)this.GetConfidence() / 100.0).ToString());
+            Obnevio.BatchProcessor.ComponentModel.BPPropertyBagHelper.WritePropertyElement(writer, "Confidence", ((double)this.GetConfidence() / 100.0).ToString(System.Globalization.CultureInfo.InvariantCulture));
             Obnevio.BatchProcessor.ComponentModel.BPPropertyBagHelper.WritePropertyElement(writer, "AnchorRadius", this.GetAnchorRadius().ToString());
             // Only the first form in the container is published as the master form, so at least
             // one form must be present or this indexer fails.
