@@ -450,7 +450,7 @@ namespace Obnevio.QuickFields.Processes.Proxies
             // starting at 0.
             if (rect.Left > imageRegion.Width)
             {
-                rect.X = imageRegion.Width - rect.Width;
+                rect.X = Math.Max(0, imageRegion.Width - rect.Width);
                 this.MatchZoneRegion = rect;
             }
             else if (rect.Left + rect.Width > imageRegion.Width)
@@ -470,7 +470,7 @@ namespace Obnevio.QuickFields.Processes.Proxies
 
             if (rect.Top > imageRegion.Height)
             {
-                rect.Y = imageRegion.Height - rect.Height;
+                rect.Y = Math.Max(0, imageRegion.Height - rect.Height);
                 this.MatchZoneRegion = rect;
             }
             else if (rect.Top + rect.Height > imageRegion.Height)
@@ -491,7 +491,7 @@ namespace Obnevio.QuickFields.Processes.Proxies
             if (rect.Left > imageRegion.Width)
             {
 
-                rect.X = imageRegion.Width - rect.Width;
+                rect.X = Math.Max(0, imageRegion.Width - rect.Width);
                 this.SearchZoneRegion = rect;
             }
             else if (rect.Left + rect.Width > imageRegion.Width)
@@ -512,7 +512,7 @@ namespace Obnevio.QuickFields.Processes.Proxies
 
             if (rect.Top > imageRegion.Height)
             {
-                rect.Y = imageRegion.Height - rect.Height;
+                rect.Y = Math.Max(0, imageRegion.Height - rect.Height);
                 this.SearchZoneRegion = rect;
             }
             else if (rect.Top + rect.Height > imageRegion.Height)
