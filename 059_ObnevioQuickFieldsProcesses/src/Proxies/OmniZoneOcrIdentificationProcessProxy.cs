@@ -53,9 +53,8 @@ namespace Obnevio.QuickFields.Processes.Proxies
 
         System.Collections.IEnumerable IIdentificationCondition.ConditionNodes
         {
-            // Reads the base property directly, so this throws if no condition is set, unlike
-            // Condition below.
-            get { return base.IdentificationCondition.Conditions; }
+            // Uses an empty composite condition when none is set, like Condition below.
+            get { return (base.IdentificationCondition ?? new CompositeConditionEx()).Conditions; }
         }
 
         IConditionNode IIdentificationCondition.Condition
