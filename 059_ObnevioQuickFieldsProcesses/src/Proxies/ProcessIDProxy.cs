@@ -152,8 +152,8 @@ namespace Obnevio.QuickFields.Processes.Proxies
 		protected override void OnPublishProperties(XmlWriter writer, IServiceProvider provider)
 		{
 			base.OnPublishProperties(writer, provider);
-			// The count of 6 must match the number of property elements written below.
-			writer.WritePropertyBagStartElement(6);
+			// The count of 7 must match the number of property elements written below.
+			writer.WritePropertyBagStartElement(7);
 			// The Lines, Text and Sift flags are each published separately as boolean strings
 			// taken from the inherited Alignment.
 			bool bLineCleanup = (this.Alignment.EnumValue & CleanupAlignmentWithSift.Lines) == CleanupAlignmentWithSift.Lines;
