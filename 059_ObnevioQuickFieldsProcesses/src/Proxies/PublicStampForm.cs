@@ -174,14 +174,16 @@ namespace Obnevio.QuickFields.Processes.Proxies
         {
             if (properties != null && properties.ImageBytes != null)
             {
+                Image img = null;
                 try
                 {
                     if (uxSampleImage.Image != null)
                         uxSampleImage.Image.Dispose();
+                    uxSampleImage.Image = null;
 
                     // This expects an indexed bitmap whose entry 0 is the stamp ink. Any failure,
                     // such as a palette with no entries, is shown in an error box.
-                    Image img = properties.CreateBitmap();
+                    img = properties.CreateBitmap();
                     // Palette returns a copy, so the edited palette has to be assigned back below.
                     System.Drawing.Imaging.ColorPalette palette = img.Palette;
                     palette.Entries[0] = this.StampColor;
@@ -191,6 +193,8 @@ namespace Obnevio.QuickFields.Processes.Proxies
                 }
                 catch (Exception ex)
                 {
+                    if (img != null)
+                        img.Dispose();
                     BPManager.ShowErrorBox(ex.Message);
                 }
             }
