@@ -229,6 +229,7 @@ namespace Obnevio.QuickFields.Processes.Proxies
 			else
 			{
 				this.valueOfKeepPDFThatUserWants = this.uxKeepPdf.Checked;
+				this.OnValueChanged();
 			}
 		}
 		
