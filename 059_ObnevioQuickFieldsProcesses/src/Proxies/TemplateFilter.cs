@@ -96,9 +96,8 @@ namespace Obnevio.QuickFields.Processes.Proxies
         /// <inheritdoc />
         public override void SetValue(SELDEVEXFilter value)
         {
-            // An empty Template returns before the flag is checked, so a filter holding only
-            // UseNoTemplateFilter with an empty Template loads as unselected.
-            if (string.IsNullOrEmpty(value.Template))
+            // An empty Template without UseNoTemplateFilter loads as unselected.
+            if (string.IsNullOrEmpty(value.Template) && !value.UseNoTemplateFilter)
             {
                 IsSelected = false;
                 return;
