@@ -110,9 +110,9 @@ namespace Obnevio.QuickFields.Processes.Revision
 		///</returns>
 		public virtual DataProcessTrigger Clone()
 		{
-			// Always creates the base type. OnCloned copies the members, so a derived class adds
+			// Creates an instance of the runtime type. OnCloned copies the members, so a derived class adds
 			// its own state there.
-			DataProcessTrigger copy = new DataProcessTrigger();
+			DataProcessTrigger copy = (DataProcessTrigger)Activator.CreateInstance( this.GetType(), true );
 			this.OnCloned( copy );
 			return copy;
 		}
