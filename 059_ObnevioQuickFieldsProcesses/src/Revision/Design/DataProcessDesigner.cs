@@ -174,9 +174,10 @@ public class DataProcessDesigner : System.Collections.Generic.IComparer<System.C
     // look for custom designer information from the attribute
     foreach (System.ComponentModel.DesignerAttribute attribute in Obnevio.AttributeHelper.GetAttributes<System.ComponentModel.DesignerAttribute>(process.GetType()))
     {
-      // Type.GetType returns null for a name it cannot resolve, and calling IsAssignableFrom on
-      // that null throws here.
-      if (Type.GetType(attribute.DesignerBaseTypeName).IsAssignableFrom(typeof(DataProcessDesigner)))
+      // Type.GetType returns null for a name it cannot resolve, and such an attribute is
+      // skipped here.
+      Type baseType = Type.GetType(attribute.DesignerBaseTypeName);
+      if (baseType != null && baseType.IsAssignableFrom(typeof(DataProcessDesigner)))
       {
         Type designerType = Type.GetType(attribute.DesignerTypeName);
         if (designerType != null)
