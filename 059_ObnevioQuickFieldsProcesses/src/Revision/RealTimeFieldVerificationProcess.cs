@@ -312,8 +312,11 @@ namespace Obnevio.QuickFields.Processes.Revision
                         message.Process = this.Name;
 
                         message.NonFocusing = true;
-                        // ProcessResults is not null-checked here, unlike the other logging paths.
-                        BPManager.Instance.ProcessResults.AddMessage( message );
+                        // The message is added only when ProcessResults exists.
+                        if( BPManager.Instance.ProcessResults != null )
+                        {
+                            BPManager.Instance.ProcessResults.AddMessage( message );
+                        }
                     }
                     // handle verify checkbox
                     SetFieldVerificationMark( trans, outputField.Field.Name, true, outputField.MarkField, verificationMark );
