@@ -123,9 +123,8 @@ namespace Obnevio.QuickFields.Processes.Revision.UI
             bool found = false;
             foreach (DataGridViewRow row in uxOutputFields.Rows)
             {
-                // This is a reference comparison, unlike the Equals check in
-                // HandleFieldsSelectedChanged.
-                if (row.Cells[0].Value == uxFields.SelectedItem)
+                // This uses Equals, like the check in HandleFieldsSelectedChanged.
+                if (object.Equals(row.Cells[0].Value, uxFields.SelectedItem))
                 {
                     found = true;
                     break;
@@ -317,7 +316,10 @@ namespace Obnevio.QuickFields.Processes.Revision.UI
             List<ControlWithTokens.TokenListMenuItem> tokens = new List<ControlWithTokens.TokenListMenuItem>();
             // The token list is requested from the designer again on each resolve, with no
             // caching.
-            CurrentDesigner.RequestTokens(tokens);
+            if (CurrentDesigner != null)
+            {
+                CurrentDesigner.RequestTokens(tokens);
+            }
             e.Tokens = tokens;
         }
 
