@@ -144,6 +144,8 @@ namespace Obnevio.QuickFields.Processes.Revision.UI
 			this.uxWhenFieldChange.Enabled = !ReadOnly;
 			this.uxKey.Enabled = !ReadOnly;
 			this.uxWhenProcessed.Enabled = !ReadOnly;
+			this.uxViewDocument.Enabled = !ReadOnly;
+			this.uxDocumentSent.Enabled = !ReadOnly;
 			this.UpdateUI();
 		}
 		#endregion
@@ -186,8 +188,8 @@ namespace Obnevio.QuickFields.Processes.Revision.UI
 		}
 
 		/// <summary>
-		/// ItemCheck fires before CheckedItems changes, so the Save here sees the list as it was
-		/// before this click.
+		/// ItemCheck fires before CheckedItems changes, so the Save here is posted to run after
+		/// the list reflects this click.
 		/// </summary>
 		private void uxTriggerFields_ItemCheck(object sender, ItemCheckEventArgs e)
 		{
@@ -202,7 +204,7 @@ namespace Obnevio.QuickFields.Processes.Revision.UI
 				return;
 			}
 
-			this.Save();
+			this.BeginInvoke((MethodInvoker)this.Save);
 		}
 		#endregion
 
