@@ -146,9 +146,9 @@ namespace Obnevio.QuickFields.Processes.Revision.UI
 
 		private void UpdateUI()
 		{
-			// Without an adapter the table combo is disabled, which also replaces the read-only
-			// state set just before.
-			this.uxTable.Enabled = this.Designer.IsAdapterSet;
+			// Without an adapter, or while the panel is read-only, the table combo is
+			// disabled.
+			this.uxTable.Enabled = this.Designer.IsAdapterSet && !this.ReadOnly;
 			// Column choice waits for a table, since the column list comes from the selected
 			// table.
 			this.uxColumn.Enabled = this.uxTable.SelectedItem != null && !this.ReadOnly;
