@@ -117,6 +117,7 @@ namespace Obnevio.QuickFields.Processes.UI
     protected override void OnLoad(EventArgs e)
     {
       base.OnLoad(e);
+      ValueChanged(this, EventArgs.Empty);
     }
 
     /// <summary>
