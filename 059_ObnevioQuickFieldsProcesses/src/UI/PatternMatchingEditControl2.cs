@@ -136,9 +136,9 @@ namespace Obnevio.QuickFields.Processes.UI
 
         PatternMatchingTokenType retType;
         // Any label other than the two multi-match ones saves as OneMatch.
-        if (tempTokenType == Resources.PatternMatchingAllMatches)
+        if (tempTokenType == Resources.TextRetrieverAllMatches)
           retType = PatternMatchingTokenType.AllMatches;
-        else if (tempTokenType == Resources.PatternMatchingAllMatchesMV)
+        else if (tempTokenType == Resources.TextRetrieverAllMatchesMV)
           retType = PatternMatchingTokenType.AllMatchMV;
         else
           retType = PatternMatchingTokenType.OneMatch;
