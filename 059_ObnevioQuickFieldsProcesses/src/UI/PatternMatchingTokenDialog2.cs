@@ -310,7 +310,7 @@ namespace Obnevio.QuickFields.Processes.UI
 
         private void HandleGetTokens(object sender, RequestEventArgs<ControlWithTokens.TokenListMenuItem[]> e)
         {
-            e.Value = this.GetTokenMenu().ToArray();
+            e.Value = this.GetTokenMenu()?.ToArray() ?? new ControlWithTokens.TokenListMenuItem[0];
         }
 
         /// <summary>
