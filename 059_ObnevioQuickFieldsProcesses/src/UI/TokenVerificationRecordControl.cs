@@ -23,6 +23,9 @@ namespace Obnevio.QuickFields.Processes.UI
 	{
 		private IContainer components;
 
+		// Items each record was loaded from, so data a record does not hold survives a save.
+		private Dictionary<Record, TokenVerificationInformation> loadedItems = new Dictionary<Record, TokenVerificationInformation>();
+
         public TokenVerificationRecordControl()
         {
             InitializeComponent();
@@ -69,6 +72,7 @@ namespace Obnevio.QuickFields.Processes.UI
 				PreventLoad = true;
                 List<TokenVerificationInformation> list = Value as List<TokenVerificationInformation>;
 				RecordList.ClearRecords(false);
+				loadedItems.Clear();
 				if (list != null)
 				{
 					List<Pair<string, object[]>> records = new List<Pair<string, object[]>>();
@@ -86,6 +90,13 @@ namespace Obnevio.QuickFields.Processes.UI
 						records.Add(new Pair<string, object[]>(infoName, new object[] { table, column, info.Value }));
 					}
 					RecordList.AddRecordRange(records.ToArray());
+					int index = 0;
+					foreach (Record record in RecordList.Records)
+					{
+						if (index < list.Count)
+							loadedItems[record] = list[index];
+						index++;
+					}
 				}
 				PreventLoad = false;
 				UpdateAddButton();
@@ -106,8 +117,11 @@ namespace Obnevio.QuickFields.Processes.UI
 				Display<Column> column = recordValues[1] as Display<Column>;
 				string value = recordValues[2] as string;
 				TokenVerificationInformation info = new TokenVerificationInformation();
-				// The delimiter is not stored in a record, so items saved from this list always
-				// have a null Delimiter.
+				// The delimiter is not stored in a record; it is carried over from the item the
+				// record was loaded from.
+				TokenVerificationInformation source;
+				if (loadedItems.TryGetValue(record, out source))
+					info.Delimiter = source.Delimiter;
 				info.Table = table.Value;
 				info.Column = column.Value;
 				info.Name = record.Title;
