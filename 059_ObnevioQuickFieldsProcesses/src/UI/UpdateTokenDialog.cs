@@ -37,8 +37,8 @@ namespace Obnevio.QuickFields.Processes.UI
         // In the UI, the required process should be present in the process combo box.
         private string missingToken = null;
         /// <summary>
-        /// Once set, UpdateTokenList reads this name instead of the selected process until the list
-        /// is rebuilt.
+        /// Once set, UpdateTokenList reads this name instead of the selected process until another
+        /// process is selected.
         /// </summary>
         private string missingProcess = null;
         /// <summary>
@@ -317,6 +317,11 @@ namespace Obnevio.QuickFields.Processes.UI
         /// <param name="e">Args associated with the event.</param>
         private void uxProcesses_SelectedIndexChanged(object sender, EventArgs e)
         {
+            if (!string.IsNullOrEmpty(this.missingProcess) && (string)this.uxProcesses.SelectedItem != this.missingProcess)
+            {
+                this.uxProcesses.Items.Remove(this.missingProcess);
+                this.missingProcess = null;
+            }
             this.UpdateTokenList(this.uxProcesses.SelectedIndex, null);
         }
         #endregion Event handling
@@ -378,10 +383,10 @@ namespace Obnevio.QuickFields.Processes.UI
                         }
                         if (initToken != null)
                         {
-                            if (tok.Name == initToken.TokenName)
+                            if (tok.Name == initToken.TokenName && (initProcessIndex == -1 || processName == initToken.ProcessName || (string)this.uxProcesses.Items[initProcessIndex] != initToken.ProcessName))
                             {
-                                // If several processes create a token with this name, the last one
-                                // listed wins.
+                                // If several processes create a token with this name, the stored
+                                // process is preferred; otherwise the last one listed wins.
                                 initProcessIndex = this.uxProcesses.Items.IndexOf(processName);
                             }
                         }
