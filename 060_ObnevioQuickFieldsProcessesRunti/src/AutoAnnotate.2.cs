@@ -303,13 +303,13 @@ namespace Obnevio.QuickFields.Processes.Runtime
         pXMLMarkup.WriteStartElement("Annotations", null);
         if (regexps != null)
         {
-          // MatchCase is not written here, so a reload reads it as false and the pattern turns
-          // case-insensitive.
+          // MatchCase is written as True or False so a reload restores it through Convert.ToBoolean.
           for (int i = 0; i < regexps.Count; i++)
           {
             pXMLMarkup.WriteStartElement("Annotation", null);
             pXMLMarkup.WriteAttribute("Name", this.regexpNames[i]);
             pXMLMarkup.WriteAttribute("Regexp", this.regexps[i]);
+            pXMLMarkup.WriteAttribute("MatchCase", this.cases[i].ToString());
             pXMLMarkup.WriteEndElement();
           }
         }
@@ -326,6 +326,8 @@ namespace Obnevio.QuickFields.Processes.Runtime
 
         // Save the color
         pXMLMarkup.WriteStartElement("Color", ColorToString(color));
+        pXMLMarkup.WriteStartElement("AnnotationError", this.useError.ToString());
+        pXMLMarkup.WriteStartElement("AnnotationProtection", this.protection.ToString());
       }
       catch (Exception e)
       {
@@ -420,11 +422,11 @@ namespace Obnevio.QuickFields.Processes.Runtime
 
         if (p.First > end)
         {
-          // The end fell in a gap, so step back to the last word before it. When that equals index
-          // and start was in no word, the match lies wholly between words and (0, -1) makes the
-          // caller loop run zero times.
+          // The end fell in a gap, so step back to the last word before it. When that lies before
+          // index and start was in no word, the match lies wholly between words and (0, -1) makes
+          // the caller loop run zero times.
           i--;
-          if (!found && index == i)
+          if (!found && index > i)
             return new Pair<int, int>(0, -1);
 
           return new Pair<int, int>(index, i);
