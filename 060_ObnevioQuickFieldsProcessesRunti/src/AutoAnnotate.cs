@@ -296,6 +296,7 @@ namespace Obnevio.QuickFields.Processes.Runtime
             pXMLMarkup.WriteStartElement("Annotation", null);
             pXMLMarkup.WriteAttribute("Name", regexpNames[i]);
             pXMLMarkup.WriteAttribute("Regexp", regexps[i]);
+            pXMLMarkup.WriteAttribute("MatchCase", cases[i].ToString());
             pXMLMarkup.WriteEndElement();
           }
         }
@@ -320,6 +321,8 @@ namespace Obnevio.QuickFields.Processes.Runtime
           pXMLMarkup.WriteStartElement("AnnotationType", "Redaction");
         }
         pXMLMarkup.WriteStartElement("Color", this.ColorToString(color));
+        pXMLMarkup.WriteStartElement("AnnotationError", useError.ToString());
+        pXMLMarkup.WriteStartElement("AnnotationProtection", protection.ToString());
       }
       catch (Exception ex)
       {
@@ -409,7 +412,7 @@ namespace Obnevio.QuickFields.Processes.Runtime
           // Steps back to the last word that begins before the match end; the loop exits by
           // return, so the decrement never affects iteration.
           i--;
-          if (!region && startRegion == i)
+          if (!region && startRegion > i)
           {
             return new Pair<int, int>(0, -1);
           }
