@@ -280,6 +280,7 @@ namespace Obnevio.QuickFields.Processes.Runtime
             xmlmarkup.Close();
           }
           sr.Close();
+          File.Delete(xmlFile);
         }
 
         // Load output files
@@ -433,7 +434,7 @@ namespace Obnevio.QuickFields.Processes.Runtime
 
       // pageFile holds the folder, not a file name; with no image or text, pagePath is empty and
       // both parts are empty.
-      pageFile = Path.GetDirectoryName(pagePath);
+      pageFile = string.IsNullOrEmpty(pagePath) ? string.Empty : Path.GetDirectoryName(pagePath);
       string filename = Path.GetFileNameWithoutExtension(pagePath);
       foreach (var match in tokenMatches)
       {
