@@ -263,7 +263,7 @@ namespace Obnevio.QuickFields.Processes.Runtime
                         }
                         else
                         {
-                            parsedCommandLineStringBuilder.Append(parsedCommandLine.Substring(parsedIndex, match.EndIndex - match.StartIndex + 1));
+                            parsedCommandLineStringBuilder.Append(parsedCommandLine.Substring(parsedIndex, match.EndIndex - parsedIndex + 1));
                         }
                         parsedIndex = match.EndIndex + 1;
                     }
@@ -304,7 +304,7 @@ namespace Obnevio.QuickFields.Processes.Runtime
                 // overwritten in place by copying.
                 if (useText && File.Exists(parsedTText))
                 {
-                    if (pBPPage.Text == null)
+                    if (pBPPage.Text == null || string.IsNullOrEmpty(pBPPage.Text.Filename))
                     {
                         pBPPage.Text = CreateTextFile();
                         pBPPage.Text.Filename = parsedTText;
@@ -319,7 +319,7 @@ namespace Obnevio.QuickFields.Processes.Runtime
                 // otherwise overwrite the existing file.
                 if (useAnnotations && File.Exists(parsedAnnotations))
                 {
-                    if (pBPPage.Annotations == null)
+                    if (pBPPage.Annotations == null || string.IsNullOrEmpty(pBPPage.Annotations.Filename))
                     {
                         pBPPage.Annotations = CreateAnnotationFile();
                         pBPPage.Annotations.Filename = parsedAnnotations;
@@ -526,7 +526,7 @@ namespace Obnevio.QuickFields.Processes.Runtime
                 }
                 else
                 {
-                    parsedPath.Append(input.Substring(parsedIndex, match.EndIndex - match.StartIndex + 1));
+                    parsedPath.Append(input.Substring(parsedIndex, match.EndIndex - parsedIndex + 1));
                 }
                 parsedIndex = match.EndIndex + 1;
             }
