@@ -401,6 +401,8 @@ namespace Obnevio.QuickFields.Processes.Runtime
           xmlMarkup.WriteStartElement("Type", "Highlight");
         else if (annotationType == BPAnnotationTypeEx.BP_ANNO_FILED_NOTE_EX)
           xmlMarkup.WriteStartElement("Type", "StickyNote");
+        else if (annotationType == BPAnnotationTypeEx.BP_ANNO_TEXT_RECTANGLE_EX)
+          xmlMarkup.WriteStartElement("Type", "TextBox");
         else if (annotationType == BPAnnotationTypeEx.BP_ANNO_GRAPHIC_EX)
         {
           if (isCustomStamp)
