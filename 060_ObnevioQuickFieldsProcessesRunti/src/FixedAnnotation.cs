@@ -542,10 +542,12 @@ namespace Obnevio.QuickFields.Processes.Runtime
                 xmlMarkup.WriteAttribute("Range", PageRange.Range.ToString());
                 xmlMarkup.WriteEndElement();
 
-                // Blackout and textbox types both fall through to "Redaction", which
+                // The blackout type falls through to "Redaction", which
                 // LoadProperties reads back as blackout.
                 if (annotationType == BPAnnotationTypeEx.bpHighlight)
                     xmlMarkup.WriteStartElement("Type", "Highlight");
+                else if (annotationType == BPAnnotationTypeEx.bpTextbox)
+                    xmlMarkup.WriteStartElement("Type", "TextBox");
                 else if (annotationType == BPAnnotationTypeEx.bpStickyNote)
                     xmlMarkup.WriteStartElement("Type", "StickyNote");
                 else if (annotationType == BPAnnotationTypeEx.bpStamp)
