@@ -265,7 +265,7 @@ namespace Obnevio.QuickFields.Processes.Runtime
                         {
                             // Only the first resolved value is used; an empty match counts as no
                             // match.
-                            Match pm = option.Expression.Match(tokenValues[0]);
+                            Match pm = option.Expression.Match(tokenValues.Length > 0 ? tokenValues[0] : string.Empty);
                             if (!pm.Success || pm.Value == string.Empty)
                             {
                                 rs = string.Empty;
@@ -509,14 +509,14 @@ namespace Obnevio.QuickFields.Processes.Runtime
                     PMOptions option = pmOptions[i];
                     pXMLMarkup.WriteStartElement("Pattern", null);
                     pXMLMarkup.WriteAttribute("Name", option.TokenName);
-                    pXMLMarkup.WriteAttribute("Type", option.TokenType.ToString());
+                    pXMLMarkup.WriteAttribute("Type", (option.MatchToken ? SearchType.Token : SearchType.Text).ToString());
                     pXMLMarkup.WriteAttribute("Lines", option.Line);
                     pXMLMarkup.WriteAttribute("Value", option.Value);
                     pXMLMarkup.WriteAttribute("Regexp", option.Expression.ToString());
                     pXMLMarkup.WriteAttribute("MatchCase", ((option.Expression.Options & RegexOptions.IgnoreCase) != RegexOptions.IgnoreCase).ToString());
-                    // Type and ReturnType both store TokenType. MatchAll, which LoadProperties
-                    // reads, is not written, and a reload fails on Type when it is parsed as
-                    // SearchType.
+                    // Type stores the search source. MatchAll, which LoadProperties reads, and
+                    // ReturnType both store TokenType.
+                    pXMLMarkup.WriteAttribute("MatchAll", option.TokenType.ToString());
                     pXMLMarkup.WriteAttribute("ReturnType", option.TokenType.ToString());
                     pXMLMarkup.WriteAttribute("MarkInvalid", option.MarkInvalid.ToString());
                     pXMLMarkup.WriteAttribute("ClearInvalid", option.ClearInvalid.ToString());
