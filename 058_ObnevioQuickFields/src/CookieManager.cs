@@ -21,6 +21,9 @@ namespace Obnevio.QuickFields
         [DllImport("wininet.dll", CharSet = CharSet.Auto, SetLastError = true)]
         private static extern bool InternetSetCookie(string lpszUrlName, string lpszCookieName, string lpszCookieData);
 
+        [DllImport("wininet.dll", CharSet = CharSet.Auto, SetLastError = true)]
+        private static extern int InternetSetCookieEx(string lpszUrlName, string lpszCookieName, string lpszCookieData, int dwFlags, IntPtr dwReserved);
+
         // Flag that lets the HttpOnly cookies be read as well.
         private const int InternetCookieHttponly = 0x0000_2000; // important!
         
@@ -159,7 +162,8 @@ namespace Obnevio.QuickFields
                 catch
                 {
                 }
-                InternetSetCookie(domain, cookie.Name, cookie.ToString() + "; expires = " + setDateFormatted);
+                if (InternetSetCookieEx(domain, cookie.Name, cookie.ToString() + "; expires = " + setDateFormatted, InternetCookieHttponly, IntPtr.Zero) == 0)
+                    Logger.Log("ClearCookies: could not expire cookie " + cookie.Name + ", error " + Marshal.GetLastWin32Error());
             }
         }
         #endregion
