@@ -20,7 +20,7 @@ namespace Obnevio.Connection.Web
         private static CookieContainer cookieContainer;
         /// <summary>
         /// Flag for InternetGetCookieEx that makes HttpOnly cookies part of the returned cookie
-        /// string.
+        /// string, and for InternetSetCookieEx that lets them be overwritten.
         /// </summary>
         private const int InternetCookieHttponly = 0x2000;
 
@@ -35,6 +35,9 @@ namespace Obnevio.Connection.Web
 
         [DllImport("wininet.dll", SetLastError = true, CharSet = CharSet.Auto)]
         private static extern bool InternetSetCookie(string lpszUrlName, string lpszCookieName, string lpszCookieData);
+
+        [DllImport("wininet.dll", SetLastError = true, CharSet = CharSet.Auto)]
+        private static extern int InternetSetCookieEx(string lpszUrlName, string lpszCookieName, string lpszCookieData, int dwFlags, IntPtr dwReserved);
 
         /// <summary>
         /// Converts the cookies taken from the WebView2 browser and replaces the whole stored set.
@@ -185,7 +188,7 @@ namespace Obnevio.Connection.Web
                 // This really should use c.Domain, but a bug in the CookieContainer class causes it to throw an exception.
                 // Using the url should work for correctly URL-encoded urls.
                 // See Microsoft Connect, Submission ID 465513 (http://connect.microsoft.com/VisualStudio/feedback/details/465513/).
-                _ = InternetSetCookie(domain, c.Name, c.ToString() + "; expires = " + expiry);
+                _ = InternetSetCookieEx(domain, c.Name, c.ToString() + "; expires = " + expiry, InternetCookieHttponly, IntPtr.Zero);
             }
         }
     }
