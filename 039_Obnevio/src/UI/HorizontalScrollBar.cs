@@ -426,6 +426,7 @@ namespace Obnevio.UI
 			{
 				// When hiding is off, the bar stays visible and is only disabled while there is
 				// nothing to scroll.
+				Visible = true;
 				Enabled = MaximumScrollValue != 0;
 			}
 		}
