@@ -128,4 +128,27 @@ public class TokenAndUiTests
             Assert.Equal(new System.Drawing.Point(50, 60), form.Location);
         }
     }
+
+    private class TypedSuggestBox : SuggestBox
+    {
+        public TypedSuggestBox(string typed) { Typed = typed; }
+    }
+
+    [Fact]
+    public void AcceptedSuggestionKeepsTheTextAfterTheCaret()
+    {
+        using (Form form = new Form())
+        {
+            TextBox text = new TextBox { Text = "call ab now" };
+            TypedSuggestBox suggestions = new TypedSuggestBox("ab");
+            form.Controls.Add(text);
+            form.Controls.Add(suggestions);
+            form.Show();
+            suggestions.Items.Add("about");
+            suggestions.SelectedIndex = 0;
+            text.SelectionStart = 7;
+            Assert.True(SuggestBox.ProcessDialogKey(text, suggestions, Keys.Return));
+            Assert.Equal("call about now", text.Text);
+        }
+    }
 }
