@@ -151,4 +151,13 @@ public class TokenAndUiTests
             Assert.Equal("call about now", text.Text);
         }
     }
+
+    [Fact]
+    public void FreshDateControlReadsItsValue()
+    {
+        using (SpecifyDateControl control = new SpecifyDateControl())
+        {
+            Assert.Equal(System.DayOfWeek.Sunday, control.Value.DayOfWeek);
+        }
+    }
 }
