@@ -160,4 +160,19 @@ public class TokenAndUiTests
             Assert.Equal(System.DayOfWeek.Sunday, control.Value.DayOfWeek);
         }
     }
+
+    [Fact]
+    public void CheckedItemsReplaceTheTextOfTheTokenListBox()
+    {
+        using (Form form = new Form())
+        {
+            TokenCheckedListBoxControl control = new TokenCheckedListBoxControl();
+            control.Items.AddRange(new object[] { "A", "B", "C" });
+            form.Controls.Add(control);
+            form.Show();
+            control.Value = new List<string> { "free text" };
+            control.Value = new List<string> { "A", "C" };
+            Assert.Equal(new[] { "A", "C" }, control.Value);
+        }
+    }
 }
