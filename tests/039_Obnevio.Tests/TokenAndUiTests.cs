@@ -175,4 +175,11 @@ public class TokenAndUiTests
             Assert.Equal(new[] { "A", "C" }, control.Value);
         }
     }
+
+    [Fact]
+    public void PhrasesOutsideTheTextAreSkipped()
+    {
+        VirtualTextDisplay.PhrasedMessage message = new VirtualTextDisplay.PhrasedMessage("abc");
+        message.AddPhrases(new[] { new VirtualTextDisplay.Phrase(5, 2, 0), new VirtualTextDisplay.Phrase(0, 1, 0) });
+    }
 }
