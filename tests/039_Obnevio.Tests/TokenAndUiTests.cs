@@ -182,4 +182,14 @@ public class TokenAndUiTests
         VirtualTextDisplay.PhrasedMessage message = new VirtualTextDisplay.PhrasedMessage("abc");
         message.AddPhrases(new[] { new VirtualTextDisplay.Phrase(5, 2, 0), new VirtualTextDisplay.Phrase(0, 1, 0) });
     }
+
+    [Fact]
+    public void UnknownTokenLinkTakesTheTokenOnceItIsListed()
+    {
+        using (TokenRichTextBox box = new TokenRichTextBox { TokenValue = "Hi %(Name)" })
+        {
+            box.UpdateAvailableTokens(new List<ControlWithTokens.TokenListMenuItem> { new ControlWithTokens.TokenListMenuItem("Name", "Name") });
+            Assert.Equal("Hi %(Name)", box.TokenValue);
+        }
+    }
 }
