@@ -85,9 +85,9 @@ namespace Obnevio.Project.Data
         {
             xmlWriter.WriteStartElement("Column");
             xmlWriter.WriteAttributeString("Name", name);
-            // Only FullName is stored, so Type.GetType on reading resolves it for types in the
-            // calling assembly or mscorlib, and yields null otherwise.
-            xmlWriter.WriteAttributeString("Type", type.FullName);
+            // The assembly-qualified name is stored, so Type.GetType on reading resolves types
+            // outside the calling assembly and mscorlib too.
+            xmlWriter.WriteAttributeString("Type", type.AssemblyQualifiedName);
             xmlWriter.WriteAttributeString("ReadOnly", readOnly.ToString());
             xmlWriter.WriteEndElement();
         }
