@@ -159,6 +159,20 @@ namespace QuickFieldsAgentTests
         }
 
         [Fact]
+        public void AnImportedSessionNamedWithAPathKeepsItsReferenceInTheReferencesFolder()
+        {
+            // The console's import: the reference takes the name stored in the session file.
+            string sessionFile = Path.Combine(this.agent.DataDirectory, "Escaping.qfx");
+            File.WriteAllText(sessionFile, "<Session><Name>../Escaped</Name><Description>d</Description><SessionId>5f0c2d1e-0000-4000-8000-000000000002</SessionId></Session>");
+            string transactionId = this.agent.Client.BeginImportReferenceTransaction();
+            this.agent.Client.ChangeUNCPath(transactionId, sessionFile);
+            this.agent.Client.CompleteImportReferenceTransaction(transactionId);
+
+            Assert.False(File.Exists(Path.Combine(this.agent.DataDirectory, "Escaped.xml")));
+            Assert.True(File.Exists(Path.Combine(this.agent.DataDirectory, "SessionReferences", ".._Escaped.xml")));
+        }
+
+        [Fact]
         public void SettingsAreReadAndChanged()
         {
             GenericTransfer transfer = this.agent.Client.BeginTransferringItems(ItemTransferCategory.Settings, null, null);
