@@ -183,9 +183,11 @@ namespace Obnevio.Collections
         /// <returns>A hash code for the current Object</returns>
         public override int GetHashCode()
         {
-            // This is reference-based while Equals is value-based, so equal instances can hash
-            // differently. They are not reliable as dictionary keys.
-            return base.GetHashCode();
+            // Combines the display text and the value, matching Equals.
+            int hash = DisplayValue != null ? DisplayValue.GetHashCode() : 0;
+            if( Value != null )
+                hash = hash * 31 + Value.GetHashCode();
+            return hash;
         }
 
         public virtual int CompareTo( object obj )
@@ -202,9 +204,9 @@ namespace Obnevio.Collections
                 }
                 else
                 {
-                    // The arguments are swapped, so this branch sorts by display text in
-                    // descending order while value comparison sorts ascending.
-                    return string.Compare( other.DisplayValue, DisplayValue );
+                    // This branch sorts by display text in ascending order, as value comparison
+                    // does.
+                    return string.Compare( DisplayValue, other.DisplayValue );
                 }
             }
             else
