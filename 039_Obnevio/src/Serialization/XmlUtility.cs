@@ -1587,7 +1587,8 @@ namespace Obnevio.Serialization
                     {
                         string content = reader.ReadElementContentAsString();
                         byte[] bits = System.Convert.FromBase64String(content);
-                        File.WriteAllBytes(filename, bits);
+                        using (FileStream fs = new FileStream(filename, fileMode))
+                            fs.Write(bits, 0, bits.Length);
                     }
                 }
                 else
