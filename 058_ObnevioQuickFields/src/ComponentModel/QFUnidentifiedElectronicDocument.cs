@@ -190,8 +190,10 @@ namespace Obnevio.QuickFields.ComponentModel
     /// <see cref="QFDocument.CreateCopyDocumentObject"/>
     protected override IDocument CreateCopyDocumentObject()
     {
-      // The copy is built from the same electronic file path, so it points to the same attachment.
-      return new QFUnidentifiedElectronicDocument(ElectronicFile);
+      // The copy gets its own copy of the electronic file, as the base makes it, so deleting either
+      // document leaves the other one's attachment in place.
+      QFElectronicDocument copy = (QFElectronicDocument)base.CreateCopyDocumentObject();
+      return new QFUnidentifiedElectronicDocument(copy.ElectronicFile);
     }
 
     #endregion
