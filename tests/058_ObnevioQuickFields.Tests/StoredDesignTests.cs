@@ -30,5 +30,23 @@ namespace Obnevio.QuickFields.Tests
             }
             Assert.Equal("Invoice Number", read.FieldName);
         }
+
+        [Fact]
+        public void APublishedDocumentWhosePagesCarryPageIdsReadsBackAllItsPages()
+        {
+            // as Publish writes it (no indentation): each page's PageId follows its files and tokens
+            string page = "<Page><ImageFile>{0}.tif</ImageFile><TextFile /><LocationFile /><AnnotationFile /><TokenManager /><PageId>{1}</PageId></Page>";
+            string xml = "<Document Name=\"Invoice\" Electronic=\"False\" Identified=\"True\" Invalid=\"False\" DocumentClassId=\"1\">" +
+                "<ElectronicFile /><DocumentProperties><Folder><Path>Scans</Path><Tags Count=\"0\" /><Fields Count=\"0\" /></Folder>" +
+                "<Volume Id=\"1\">DEFAULT</Volume><Tags Count=\"0\" /><Fields /><Template Id=\"-1\" /><AdditionalFields /><Comment />" +
+                "</DocumentProperties><PropertyBag /><TokenManager /><StatusMessages /><Pages>" +
+                string.Format(page, "first", 41) + string.Format(page, "second", 42) + "</Pages></Document>";
+
+            QFDocument document = QFDocument.CreateFromPublishedXml(xml);
+
+            Page[] pages = ((IEnumerable<Page>)document).ToArray();
+            Assert.Equal(new[] { "first.tif", "second.tif" }, pages.Select(p => p.ImageFile));
+            Assert.Equal(new[] { 41, 42 }, pages.Select(p => p.PermanentKey));
+        }
     }
 }
