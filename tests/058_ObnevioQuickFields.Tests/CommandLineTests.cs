@@ -3,6 +3,8 @@ using System.CodeDom.Compiler;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
+using System.Net;
+using System.Net.Sockets;
 using Microsoft.CSharp;
 using Xunit;
 
@@ -95,6 +97,46 @@ namespace Obnevio.QuickFields.Tests
             Assert.Equal("False|False|" + missing + "|False|False|False|False|SessionFileNotFound", Parse(missing));
             // an unknown switch is passed over; -ci without its culture is an error
             Assert.Equal("False|False||False|False|False|False|MissingCultureString", Parse("-bogus", "-ci"));
+        }
+
+        [Fact]
+        public void ASessionLinkIsDownloadedFromTheServerPortItNames()
+        {
+            // the session server stand-in on a free port, holding one session under an unusual id
+            TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
+            probe.Start();
+            int port = ((IPEndPoint)probe.LocalEndpoint).Port;
+            probe.Stop();
+            int id = new Random().Next(100000, 999999);
+            string data = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(data);
+            File.WriteAllText(Path.Combine(data, "invoices.qfx"), "<Session><Name>Invoices</Name><Description /></Session>");
+            File.WriteAllText(Path.Combine(data, "index.xml"), "<Sessions NextId=\"" + id + "\" />");
+            DirectoryInfo dir = new DirectoryInfo(Path.GetDirectoryName(typeof(CommandLineParser).Assembly.Location));
+            while (!File.Exists(Path.Combine(dir.FullName, "stubs/SessionServer/bin/Debug/SessionServer.exe")))
+                dir = dir.Parent;
+            ProcessStartInfo start = new ProcessStartInfo("mono", string.Format("\"{0}\" -port {1} -data \"{2}\"",
+                Path.Combine(dir.FullName, "stubs/SessionServer/bin/Debug/SessionServer.exe"), port, data))
+                { UseShellExecute = false, RedirectStandardOutput = true };
+            using (Process server = Process.Start(start))
+            {
+                string downloaded = Path.Combine(Path.GetTempPath(), "Session" + id + ".qfx");
+                try
+                {
+                    // it says when it listens
+                    server.StandardOutput.ReadLine();
+                    Assert.Equal("False|False|" + downloaded + "|False|False|False|False|None",
+                        Parse("lfqf://127.0.0.1:" + port + "/QFSO/" + id));
+                    Assert.Contains("<Name>Invoices</Name>", File.ReadAllText(downloaded));
+                }
+                finally
+                {
+                    server.Kill();
+                    server.WaitForExit();
+                    File.Delete(downloaded);
+                    Directory.Delete(data, true);
+                }
+            }
         }
     }
 }
