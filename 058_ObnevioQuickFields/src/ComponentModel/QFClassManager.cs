@@ -204,12 +204,12 @@ namespace Obnevio.QuickFields.ComponentModel
         foreach (QFDocumentClass documentClass in this)
         {
           // Stops once the reader leaves the DocumentClass elements, even if some classes have no
-          // element left. Every class in the list is cast to QF8DocumentClass, so any other class
-          // type would throw here.
+          // element left. A class that is not a QF8DocumentClass has no cache file and is passed
+          // over.
           if (reader.Name != "DocumentClass")
             break;
 
-          ((QF8DocumentClass)documentClass).LoadCacheFile(reader.GetAttribute("FilePath"));
+          (documentClass as QF8DocumentClass)?.LoadCacheFile(reader.GetAttribute("FilePath"));
 
           // Moves the reader to the next sibling element before the next class is handled.
           reader.Read();
