@@ -103,10 +103,10 @@ namespace Obnevio.QuickFields.Runtime
                                 {
                                     if (xr.ReadToFollowing("processOptions"))
                                     {
-                                        // A missing or unparsable visible attribute gives false,
-                                        // hiding the engine; only a file with no options element
-                                        // keeps true.
-                                        bool.TryParse(xr.GetAttribute("visible"), out visible);
+                                        // An unparsable visible attribute gives false, hiding the
+                                        // engine; a missing one or no options element keeps true.
+                                        if (xr.GetAttribute("visible") != null)
+                                            bool.TryParse(xr.GetAttribute("visible"), out visible);
                                         int.TryParse(xr.GetAttribute("rank"), out rank);
                                     }
                                 }
