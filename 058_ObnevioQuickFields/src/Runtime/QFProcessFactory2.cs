@@ -161,6 +161,10 @@ namespace Obnevio.QuickFields.Runtime
                     {
                         // handle missing file exceptions
                     }
+                    catch (XmlException ex)
+                    {
+                        BaseProject.ShowErrorMessage(ex);
+                    }
                 }
             }
         }
