@@ -56,6 +56,30 @@ namespace Obnevio.QuickFields.Tests
         }
 
         [Fact]
+        public void ASummaryFileNamedWithoutAFolderIsWrittenAndTheRunGoesOn()
+        {
+            string folder = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(folder);
+            // the program runs in its own folder, so a bare summary name lands there
+            string summary = Path.GetFullPath(Path.Combine(Path.GetDirectoryName(typeof(QFManager).Assembly.Location),
+                "../../../../054_ObnevioQuickFields/bin/Debug", Guid.NewGuid().ToString("N") + ".log"));
+            try
+            {
+                RunQuickFields(string.Format("-u -os \"{0}/result.xml\" -errorFile \"{0}/errors.xml\" -summaryFile {1} \"{0}/missing.qfx\"", folder, Path.GetFileName(summary)));
+
+                Assert.True(File.Exists(summary));
+                XmlDocument errorLog = new XmlDocument();
+                errorLog.Load(Path.Combine(folder, "errors.xml"));
+                Assert.Equal("FileNotFoundException", ((XmlElement)errorLog.SelectSingleNode("/Errors/Error")).GetAttribute("Type"));
+            }
+            finally
+            {
+                File.Delete(summary);
+                Directory.Delete(folder, true);
+            }
+        }
+
+        [Fact]
         public void AnUnattendedRunStopsAtTheLicenceAndWritesItsResultAndErrorFiles()
         {
             string folder = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N"));
