@@ -11,6 +11,7 @@ namespace Obnevio.QuickFields
             var filePath = Path.Combine(Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData),
                 @"Obnevio\Obnevio Scanning"), logFilename);
             var logMessge = string.Format("{0}: {1}", DateTime.Now.ToString("HH:mm:ss.ff"), message);
+            Directory.CreateDirectory(Path.GetDirectoryName(filePath));
             File.AppendAllLines(filePath, new[] { logMessge });
         }
     }
