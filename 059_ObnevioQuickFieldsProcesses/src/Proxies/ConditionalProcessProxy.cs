@@ -79,7 +79,7 @@ namespace Obnevio.QuickFields.Processes.Proxies
         [Browsable(false)]
         System.Collections.IEnumerable IIdentificationCondition.ConditionNodes
         {
-            get { return this.IdentificationCondition.Conditions; }
+            get { return (this.IdentificationCondition ?? new CompositeConditionEx()).Conditions; }
         }
         IConditionNode IIdentificationCondition.Condition
         {
