@@ -49,7 +49,7 @@ namespace Obnevio.QuickFields.Processes.Proxies
         }
 
         [Browsable(false)]
-        IEnumerable IIdentificationCondition.ConditionNodes => IdentificationCondition.Conditions;
+        IEnumerable IIdentificationCondition.ConditionNodes => (IdentificationCondition ?? new CompositeConditionEx()).Conditions;
 
         IConditionNode IIdentificationCondition.Condition => base.IdentificationCondition;
 
