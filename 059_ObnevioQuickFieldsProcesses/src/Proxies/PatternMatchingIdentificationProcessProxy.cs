@@ -49,14 +49,14 @@ namespace Obnevio.QuickFields.Processes.Proxies
         #region IIdentificationCondition Members
 
         /// <summary>
-        /// Explicit interface members read IdentificationCondition without a null check, so they
-        /// expect the base to always supply a condition.
+        /// ConditionNodes uses an empty composite when no IdentificationCondition is set; Condition
+        /// returns it without a null check.
         /// </summary>
         IEnumerable IIdentificationCondition.ConditionNodes
         {
             get
             {
-                return this.IdentificationCondition.Conditions;
+                return (this.IdentificationCondition ?? new CompositeConditionEx()).Conditions;
             }
         }
 
