@@ -64,14 +64,14 @@ namespace Obnevio.QuickFields.Processes.Proxies
         }
 
         /// <summary>
-        /// Unlike Condition this does not guard against a null IdentificationCondition, so it must
-        /// be set before the nodes are enumerated.
+        /// Like Condition, this uses a fresh empty composite when no IdentificationCondition is
+        /// set.
         /// </summary>
         IEnumerable IIdentificationCondition.ConditionNodes
         {
             get
             {
-                return base.IdentificationCondition.Conditions;
+                return (base.IdentificationCondition ?? new CompositeConditionEx()).Conditions;
             }
         }
 
