@@ -126,9 +126,9 @@ namespace Obnevio.QuickFields.Processes.Designers
 						writer.WriteElementString( "Right", matchRegion.Right.ToString() );
 						writer.WriteElementString( "Top", matchRegion.Top.ToString() );
 						writer.WriteElementString( "Bottom", matchRegion.Bottom.ToString() );
-						// The percentage becomes a fraction, so 85 is written as 0.85; ToString
-						// uses the current culture, so the decimal separator may be a comma.
-						writer.WriteElementString( "Confidence", ( ( (double) confidence ) / 100 ).ToString() );
+						// The percentage becomes a fraction, so 85 is written as 0.85, with a point
+						// in every culture.
+						writer.WriteElementString( "Confidence", ( ( (double) confidence ) / 100 ).ToString( System.Globalization.CultureInfo.InvariantCulture ) );
 						writer.WriteElementString( "ImagePath", imageFile );
 						writer.WriteElementString( "OutputPath", this.outputXmlPath );
 						writer.WriteElementString( "LookLeft", lookRegion.Left.ToString() );
