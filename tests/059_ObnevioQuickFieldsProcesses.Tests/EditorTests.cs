@@ -176,6 +176,31 @@ namespace Obnevio.QuickFields.Processes.Tests
         }
 
         [Fact]
+        public void AFieldVerificationNotYetGivenATableCanBeCopied()
+        {
+            Obnevio.QuickFields.Processes.Revision.RealTimeFieldVerificationProcess verification = new Obnevio.QuickFields.Processes.Revision.RealTimeFieldVerificationProcess();
+            verification.Criteria.Value = "%(Vendor Id)";
+
+            Obnevio.QuickFields.Processes.Revision.RealTimeFieldVerificationProcess copy = (Obnevio.QuickFields.Processes.Revision.RealTimeFieldVerificationProcess)verification.Clone(false);
+
+            Assert.False(copy.Criteria.IsConfigured);
+            Assert.Equal("%(Vendor Id)", copy.Criteria.Value);
+        }
+
+        [Fact]
+        public void ANotInFilterOnAMultivaluedFieldLoadsAndSavesAsDoesNotContain()
+        {
+            using (FieldFilterControl2 control = new FieldFilterControl2())
+            {
+                control.Value = new FieldFilter { Name = "Colours", FieldType = Obnevio.ComponentModel.FieldType.StringType, IsMultiValued = true, ConditionType = Obnevio.BatchProcessor.ComponentModel.Conditions.ConditionOperator.NotIn, Values = new List<string> { "Red", "Blue" } };
+
+                FieldFilter saved = control.Value;
+                Assert.Equal(Obnevio.BatchProcessor.ComponentModel.Conditions.ConditionOperator.MultivaluedNotContains, saved.ConditionType);
+                Assert.Equal(new[] { "Red", "Blue" }, saved.Values.ToArray());
+            }
+        }
+
+        [Fact]
         public void RealTimeRevisionTriggerKeepsItsFieldsKeyAndWhenItRuns()
         {
             Obnevio.QuickFields.Processes.Revision.DataProcessTrigger trigger = new Obnevio.QuickFields.Processes.Revision.DataProcessTrigger();
