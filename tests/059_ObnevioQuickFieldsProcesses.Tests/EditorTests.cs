@@ -17,6 +17,7 @@ using Obnevio.QuickFields.Processes.Designers;
 using Obnevio.QuickFields.Processes.Proxies;
 using Obnevio.QuickFields.Processes.UI;
 using Obnevio.UI;
+using Obnevio.UI.EditPanel;
 using Xunit;
 
 namespace Obnevio.QuickFields.Processes.Tests
@@ -117,6 +118,60 @@ namespace Obnevio.QuickFields.Processes.Tests
 
                 form.SelectedStamp = null;
                 Assert.Null(form.SelectedStamp);
+            }
+        }
+
+        [Fact]
+        public void PatternListKeepsAnAllMatchesPatternWhenAnotherPatternIsDeleted()
+        {
+            Type type = typeof(PatternWithTestControl).Assembly.GetType("Obnevio.QuickFields.Processes.UI.PatternMatchingEditControl2");
+            using (EditPanelControlBase control = (EditPanelControlBase)Activator.CreateInstance(type, true))
+            {
+                control.Value = new List<PatternMatchingInformation>
+                {
+                    new PatternMatchingInformation("Invoice", SearchType.Text, "1", string.Empty, @"INV-\d+", false, PatternMatchingTokenType.OneMatch, false, false),
+                    new PatternMatchingInformation("Amounts", SearchType.Text, "1", string.Empty, @"\d+\.\d\d", false, PatternMatchingTokenType.AllMatches, false, false),
+                };
+                RecordList records = (RecordList)control.Controls.Find("uxRecords", true).Single();
+
+                records.DeleteRecord(records.Records[0]);
+
+                PatternMatchingInformation kept = ((List<PatternMatchingInformation>)control.Value).Single();
+                Assert.Equal("Amounts", kept.TokenName);
+                Assert.Equal(PatternMatchingTokenType.AllMatches, kept.ReturnType);
+            }
+        }
+
+        [Fact]
+        public void TemplateFilterForDocumentsWithoutATemplateLoadsSelectedAndSavesTheSameChoice()
+        {
+            using (TemplateFilter filter = new TemplateFilter())
+            {
+                // as the capture engine hands over its no-template-assigned setting
+                filter.SetValue(new SELDEVEXFilter { UseNoTemplateFilter = true });
+                Assert.True(filter.IsSelected);
+
+                SELDEVEXFilter saved = new SELDEVEXFilter();
+                filter.GetValue(saved);
+                Assert.True(saved.UseNoTemplateFilter);
+            }
+        }
+
+        [Fact]
+        public void TokenVerificationListKeepsTheDelimitersOfItsItemsWhenOneIsDeleted()
+        {
+            using (TokenVerificationRecordControl control = new TokenVerificationRecordControl())
+            {
+                TokenVerificationInformation vendor = new TokenVerificationInformation { Name = "Vendor", Table = new Table("Vendors"), Column = new Column("VendorId"), Value = "%(Vendor Id)", Delimiter = ";" };
+                TokenVerificationInformation po = new TokenVerificationInformation { Name = "PO", Table = new Table("Orders"), Column = new Column("PO"), Value = "%(PO)", Delimiter = " " };
+                control.Value = new List<TokenVerificationInformation> { vendor, po };
+                RecordList records = (RecordList)control.Controls.Find("uxRecords", true).Single();
+
+                records.DeleteRecord(records.Records[0]);
+
+                TokenVerificationInformation kept = ((List<TokenVerificationInformation>)control.Value).Single();
+                Assert.Equal("PO", kept.Name);
+                Assert.Equal(" ", kept.Delimiter);
             }
         }
 
