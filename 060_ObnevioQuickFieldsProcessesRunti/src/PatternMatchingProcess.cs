@@ -280,7 +280,7 @@ namespace Obnevio.QuickFields.Processes.Runtime
                             if (pmOption.TokenType == PatternMatchingTokenType.OneMatch)
                             {
 
-                                Match match = pmOption.Expression.Match(tokenValue[0]);
+                                Match match = pmOption.Expression.Match(tokenValue.Length > 0 ? tokenValue[0] : string.Empty);
 
                                 if (match.Success && match.Value != string.Empty)
                                 {
@@ -555,11 +555,12 @@ namespace Obnevio.QuickFields.Processes.Runtime
 
                     pXMLMarkup.WriteStartElement("Pattern", null);
                     pXMLMarkup.WriteAttribute("Name", pmOption.TokenName);
-                    pXMLMarkup.WriteAttribute("Type", pmOption.TokenType.ToString());
+                    pXMLMarkup.WriteAttribute("Type", (pmOption.MatchToken ? SearchType.Token : SearchType.Text).ToString());
                     pXMLMarkup.WriteAttribute("Lines", pmOption.Line);
                     pXMLMarkup.WriteAttribute("Value", pmOption.Value);
                     pXMLMarkup.WriteAttribute("Regexp", pmOption.Expression.ToString());
                     pXMLMarkup.WriteAttribute("MatchCase", ((pmOption.Expression.Options & RegexOptions.IgnoreCase) != RegexOptions.IgnoreCase).ToString());
+                    pXMLMarkup.WriteAttribute("MatchAll", pmOption.TokenType.ToString());
                     pXMLMarkup.WriteAttribute("ReturnType", pmOption.TokenType.ToString());
                     pXMLMarkup.WriteAttribute("MarkInvalid", pmOption.MarkInvalid.ToString());
                     pXMLMarkup.WriteAttribute("ClearInvalid", pmOption.ClearInvalid.ToString());
