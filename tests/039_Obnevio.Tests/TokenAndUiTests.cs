@@ -128,4 +128,68 @@ public class TokenAndUiTests
             Assert.Equal(new System.Drawing.Point(50, 60), form.Location);
         }
     }
+
+    private class TypedSuggestBox : SuggestBox
+    {
+        public TypedSuggestBox(string typed) { Typed = typed; }
+    }
+
+    [Fact]
+    public void AcceptedSuggestionKeepsTheTextAfterTheCaret()
+    {
+        using (Form form = new Form())
+        {
+            TextBox text = new TextBox { Text = "call ab now" };
+            TypedSuggestBox suggestions = new TypedSuggestBox("ab");
+            form.Controls.Add(text);
+            form.Controls.Add(suggestions);
+            form.Show();
+            suggestions.Items.Add("about");
+            suggestions.SelectedIndex = 0;
+            text.SelectionStart = 7;
+            Assert.True(SuggestBox.ProcessDialogKey(text, suggestions, Keys.Return));
+            Assert.Equal("call about now", text.Text);
+        }
+    }
+
+    [Fact]
+    public void FreshDateControlReadsItsValue()
+    {
+        using (SpecifyDateControl control = new SpecifyDateControl())
+        {
+            Assert.Equal(System.DayOfWeek.Sunday, control.Value.DayOfWeek);
+        }
+    }
+
+    [Fact]
+    public void CheckedItemsReplaceTheTextOfTheTokenListBox()
+    {
+        using (Form form = new Form())
+        {
+            TokenCheckedListBoxControl control = new TokenCheckedListBoxControl();
+            control.Items.AddRange(new object[] { "A", "B", "C" });
+            form.Controls.Add(control);
+            form.Show();
+            control.Value = new List<string> { "free text" };
+            control.Value = new List<string> { "A", "C" };
+            Assert.Equal(new[] { "A", "C" }, control.Value);
+        }
+    }
+
+    [Fact]
+    public void PhrasesOutsideTheTextAreSkipped()
+    {
+        VirtualTextDisplay.PhrasedMessage message = new VirtualTextDisplay.PhrasedMessage("abc");
+        message.AddPhrases(new[] { new VirtualTextDisplay.Phrase(5, 2, 0), new VirtualTextDisplay.Phrase(0, 1, 0) });
+    }
+
+    [Fact]
+    public void UnknownTokenLinkTakesTheTokenOnceItIsListed()
+    {
+        using (TokenRichTextBox box = new TokenRichTextBox { TokenValue = "Hi %(Name)" })
+        {
+            box.UpdateAvailableTokens(new List<ControlWithTokens.TokenListMenuItem> { new ControlWithTokens.TokenListMenuItem("Name", "Name") });
+            Assert.Equal("Hi %(Name)", box.TokenValue);
+        }
+    }
 }

@@ -90,7 +90,7 @@ namespace Obnevio.QuickFields.Runtime
                         TypeConfigurationFile configFile = communityEngines[cid];
 
                         //Note that processOptions element is OPTIONAL
-                        using (StringReader sr = new StringReader(configFile.AdditionalXml))
+                        using (StringReader sr = new StringReader(configFile.AdditionalXml ?? string.Empty))
                         {
                             bool visible = true;
                             // Without a rank attribute, or when it fails to parse, TryParse leaves
@@ -103,10 +103,10 @@ namespace Obnevio.QuickFields.Runtime
                                 {
                                     if (xr.ReadToFollowing("processOptions"))
                                     {
-                                        // A missing or unparsable visible attribute gives false,
-                                        // hiding the engine; only a file with no options element
-                                        // keeps true.
-                                        bool.TryParse(xr.GetAttribute("visible"), out visible);
+                                        // An unparsable visible attribute gives false, hiding the
+                                        // engine; a missing one or no options element keeps true.
+                                        if (xr.GetAttribute("visible") != null)
+                                            bool.TryParse(xr.GetAttribute("visible"), out visible);
                                         int.TryParse(xr.GetAttribute("rank"), out rank);
                                     }
                                 }
@@ -145,6 +145,10 @@ namespace Obnevio.QuickFields.Runtime
                     catch (FileNotFoundException)
                     {
                         // If the file can't be found, then nothing is "installed" associated with this CID
+                    }
+                    catch (XmlException ex)
+                    {
+                        BaseProject.ShowErrorMessage(ex);
                     }
                 }
             }
