@@ -191,28 +191,23 @@ namespace Obnevio.QuickFields.Agent.Services
                     // next schedule.
                     this.TimeElapsed.Invoke(this, e);
                 }
+            }
+            catch
+            {
+            }
 
+            try
+            {
                 // start the timer again for the next interval
                 if (this.IsEnabled && this.theTimer != null)
                 {
                     this.SetTimer(this.CalculateNextInterval(this.NextTime));
                 }
-
             }
             catch
             {
-                try
-                {
-                    if (this.IsEnabled && this.theTimer != null)
-                    {
-                        this.SetTimer(this.CalculateNextInterval(this.NextTime));
-                    }
-                }
-                catch
-                {
-                    this.IsEnabled = false;
-                    this.NextTime = null;
-                }
+                this.IsEnabled = false;
+                this.NextTime = null;
             }
         }
         #endregion
