@@ -17,11 +17,6 @@ namespace Obnevio.QuickFields.ComponentModel.Design
     public class InstructionsViewItemDesigner : BPViewItemDesigner
     {
         /// <summary>
-        /// Remembers the last panel whose click event was subscribed, so re-initializing the same
-        /// panel does not attach a second handler.
-        /// </summary>
-        private static InstructionsViewer initializedPanel;
-        /// <summary>
         /// All panels whose click event has been subscribed.
         /// </summary>
         private static List<InstructionsViewer> initializedPanels = new List<InstructionsViewer>();
@@ -86,7 +81,6 @@ namespace Obnevio.QuickFields.ComponentModel.Design
                     // Each panel is subscribed only once, even when switching back to it.
                     panel.InstructionClicked += new EventHandler<EventArgs<string>>(this.InstructionClicked);
                     initializedPanels.Add(panel);
-                    initializedPanel = panel;
                 }
             }
         }
