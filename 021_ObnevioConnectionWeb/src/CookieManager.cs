@@ -34,9 +34,6 @@ namespace Obnevio.Connection.Web
             IntPtr lpReserved);
 
         [DllImport("wininet.dll", SetLastError = true, CharSet = CharSet.Auto)]
-        private static extern bool InternetSetCookie(string lpszUrlName, string lpszCookieName, string lpszCookieData);
-
-        [DllImport("wininet.dll", SetLastError = true, CharSet = CharSet.Auto)]
         private static extern int InternetSetCookieEx(string lpszUrlName, string lpszCookieName, string lpszCookieData, int dwFlags, IntPtr dwReserved);
 
         /// <summary>

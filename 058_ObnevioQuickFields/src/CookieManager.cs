@@ -19,9 +19,6 @@ namespace Obnevio.QuickFields
            string url, string cookieName, StringBuilder cookieData, ref int size, int dwFlags, IntPtr lpReserved);
 
         [DllImport("wininet.dll", CharSet = CharSet.Auto, SetLastError = true)]
-        private static extern bool InternetSetCookie(string lpszUrlName, string lpszCookieName, string lpszCookieData);
-
-        [DllImport("wininet.dll", CharSet = CharSet.Auto, SetLastError = true)]
         private static extern int InternetSetCookieEx(string lpszUrlName, string lpszCookieName, string lpszCookieData, int dwFlags, IntPtr dwReserved);
 
         // Flag that lets the HttpOnly cookies be read as well.
