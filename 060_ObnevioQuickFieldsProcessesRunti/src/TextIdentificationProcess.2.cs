@@ -62,8 +62,6 @@ namespace Obnevio.QuickFields.Processes.Runtime
                     {
                         // Read each "Search" element
                         regexpNames.Add(xmlReader.ReadAttribute("Name"));
-                        // Loads from "RegExp", but SaveProperties writes "Regexp", so the names
-                        // differ in case.
                         regexps.Add(xmlReader.ReadAttribute("RegExp"));
                         matchCases.Add(Boolean.Parse(xmlReader.ReadAttribute("MatchCase")));
                     }
@@ -130,7 +128,7 @@ namespace Obnevio.QuickFields.Processes.Runtime
                 {
                     xmlWriter.WriteStartElement("Search", null);
                     xmlWriter.WriteAttribute("Name", regexpNames[i]);
-                    xmlWriter.WriteAttribute("Regexp", regexps[i]);
+                    xmlWriter.WriteAttribute("RegExp", regexps[i]);
                     xmlWriter.WriteAttribute("MatchCase", matchCases[i].ToString());
                     xmlWriter.WriteEndElement();
                 }
