@@ -232,7 +232,7 @@ namespace Obnevio.QuickFields.Processes.Runtime
 					}
 
 					string message;
-					if (subInPlaces[i])
+					if (!canSubstitute)
 					{
 						message = string.Format(Resources.PatternMatchingTestFormat,
 							TokenParser.RetrieveTokens(searchInputs[i])[0].TokenName, result);
@@ -281,18 +281,23 @@ namespace Obnevio.QuickFields.Processes.Runtime
 		{
 			try
 			{
-				// Attribute names written here differ from those read by LoadProperties.
-				xmlWriter.WriteStartElement("PageRange", PageRange.Range);
+				// Attribute names written here match those read by LoadProperties.
+				xmlWriter.WriteStartElement("PageRange", null);
+				xmlWriter.WriteAttribute("Range", PageRange.Range);
+				xmlWriter.WriteEndElement();
 				xmlWriter.WriteStartElement("Substitutions", null);
 				for (int i = 0; i < regexps.Count; i++)
 				{
 					xmlWriter.WriteStartElement("Substitution", null);
 					xmlWriter.WriteAttribute("Name", names[i]);
+					xmlWriter.WriteAttribute("Type", (matchTokens[i] ? SearchType.Token : SearchType.Text).ToString());
 					xmlWriter.WriteAttribute("SearchText", searchInputs[i]);
-					xmlWriter.WriteAttribute("Regexp", regexps[i]);
-					xmlWriter.WriteAttribute("Substitution", substitutions[i]);
+					xmlWriter.WriteAttribute("Lines", lines[i]);
+					xmlWriter.WriteAttribute("RegExp", regexps[i]);
+					xmlWriter.WriteAttribute("Replacement", substitutions[i]);
 					xmlWriter.WriteAttribute("MatchCase", matchCases[i].ToString());
-					xmlWriter.WriteAttribute("SubInPlace", subInPlaces[i].ToString());
+					xmlWriter.WriteAttribute("SubstituteInPlace", subInPlaces[i].ToString());
+					xmlWriter.WriteAttribute("ClearNotFound", clearInvalids[i].ToString());
 					xmlWriter.WriteEndElement();
 				}
 				xmlWriter.WriteEndElement();
