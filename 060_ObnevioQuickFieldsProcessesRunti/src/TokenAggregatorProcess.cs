@@ -376,7 +376,7 @@ namespace Obnevio.QuickFields.Processes.Runtime
         private void AssignSingleValueToken(IBPTokenManager tokenManager, TAOptions option, IBPStatusMessages statusMessages)
         {
             // Resolve the value
-            string resolvedValue = ResolveTokens(tokenManager, option.TokenValue[0]);
+            string resolvedValue = ResolveTokens(tokenManager, option.TokenValue == null || option.TokenValue.Length == 0 ? string.Empty : option.TokenValue[0]);
 
             if (option.IsExistingToken)
             {
