@@ -135,7 +135,7 @@ namespace Obnevio.QuickFields.Processes.Runtime
 				for (int i = 0; i < options.Count; i++)
 				{
 					TAOptions option = options[i];
-					xmlWriter.WriteStartElement("Token", null);
+					xmlWriter.WriteStartElement("CreateToken", null);
 					xmlWriter.WriteAttribute("IsMultivalued", option.IsMultivalued.ToString());
 					xmlWriter.WriteAttribute("UpdateExistingTokens", option.IsExistingToken.ToString());
 					xmlWriter.WriteAttribute("AppendValues", option.AppendValues.ToString());
