@@ -464,12 +464,12 @@ namespace Obnevio.OfficePlugin.Operation.ComponentModel.Word
                 const string ButtonContentString = @"<button id=""{0}"" label=""{1}"" description=""{2}"" onAction=""Action"" supertip=""{2}"" />";
                 foreach (var d in availableProperties)
                 {
-                    // Names and descriptions are inserted without XML escaping, so characters such
-                    // as quotes or '<' in them would produce invalid menu XML.
+                    // Names and descriptions are XML-escaped so that characters such as quotes or
+                    // '<' in them keep the menu XML valid.
                     var buttonXmlContent = string.Format(ButtonContentString,
                         GetControlIdOfCustomProperty(d.Id),
-                        d.Name,  // label
-                        d.Description);  // description
+                        System.Security.SecurityElement.Escape(d.Name),  // label
+                        System.Security.SecurityElement.Escape(d.Description));  // description
 
                     buffer.Append(buttonXmlContent);
                 }
