@@ -35,15 +35,31 @@ namespace Obnevio.DistributedProcessing.Common.Communication
             }
 
             T client = default(T);
-            if( clients.TryTake( out client ) )
+            try
             {
+                if( clients.TryTake( out client ) )
+                {
+                    return EnsureClientIsOpen( client, nodeAddress );
+                }
+
+                //we couldnt take, we will have to try to add.
+                TryIncreaseCapacity( 1 );
+                client = clients.Take();
                 return EnsureClientIsOpen( client, nodeAddress );
             }
-
-            //we couldnt take, we will have to try to add.
-            TryIncreaseCapacity( 1 );
-            client = clients.Take();
-            return EnsureClientIsOpen( client, nodeAddress );
+            catch
+            {
+                lock( dataLock )
+                {
+                    numClientsCheckedOut--;
+                    if( client != null )
+                    {
+                        numClients--;
+                        timesClientsWereLastUsed.RemoveAt( 0 );
+                    }
+                }
+                throw;
+            }
         }
 
         //assuming that the client is open
@@ -107,7 +123,21 @@ namespace Obnevio.DistributedProcessing.Common.Communication
             }
             for( int i = 0; i < actualNumClientsToIncreaseBy; i++ )
             {
-                T client = CreateClient( nodeAddress );
+                T client;
+                try
+                {
+                    client = CreateClient( nodeAddress );
+                }
+                catch
+                {
+                    int numNotCreated = actualNumClientsToIncreaseBy - i;
+                    lock( dataLock )
+                    {
+                        numClients -= numNotCreated;
+                        timesClientsWereLastUsed.RemoveRange( timesClientsWereLastUsed.Count - numNotCreated, numNotCreated );
+                    }
+                    throw;
+                }
                 clients.Add( client );
             }
         }
