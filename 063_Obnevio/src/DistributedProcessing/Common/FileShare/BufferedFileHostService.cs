@@ -95,9 +95,10 @@ namespace Obnevio.DistributedProcessing.Common.FileShare
             // The session is created before the file is registered, so if creating the file
             // throws, no path is recorded for an id whose file does not exist.
             var fileTransferId = fileTransferSessions.CreatePushFileTransferSession(hostedFileId, filePath);
-            // The id becomes visible to lookups here while chunks may still be arriving, so a
-            // reader can find a file that is not yet complete.
-            fileHostData.Add(filePath, hostedFileId);
+            // The id becomes visible to lookups only when the push session is closed, so a
+            // reader cannot find a file that is not yet complete.
+            lock (pendingPushFiles)
+                pendingPushFiles[fileTransferId] = Tuple.Create(filePath, hostedFileId);
             return fileTransferId;
         }
 
@@ -114,6 +115,17 @@ namespace Obnevio.DistributedProcessing.Common.FileShare
             ArgumentContract.AssertNotInvalid(  fileTransferId);
 
             fileTransferSessions.CloseFileTransferSession(fileTransferId);
+
+            Tuple<string, HostedFileId> pending;
+            bool found;
+            lock (pendingPushFiles)
+            {
+                found = pendingPushFiles.TryGetValue(fileTransferId, out pending);
+                if (found)
+                    pendingPushFiles.Remove(fileTransferId);
+            }
+            if (found)
+                fileHostData.Add(pending.Item1, pending.Item2);
         }
 
         public bool HostFileAndAssociateWithJobs(HostedFileId hostedFileId,
@@ -292,5 +304,6 @@ namespace Obnevio.DistributedProcessing.Common.FileShare
         readonly FileHostData fileHostData;
         FileHostDataManager fileHostDataManager;
         FileTransferSessionCollection fileTransferSessions = new FileTransferSessionCollection();
+        readonly Dictionary<FileTransferId, Tuple<string, HostedFileId>> pendingPushFiles = new Dictionary<FileTransferId, Tuple<string, HostedFileId>>();
     }
 }
