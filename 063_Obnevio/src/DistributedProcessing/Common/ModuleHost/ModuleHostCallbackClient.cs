@@ -115,13 +115,15 @@ namespace Obnevio.DistributedProcessing.Common.ModuleHost
 
             IChannel channel = (IChannel)client;
 
-            // A channel that is faulted or closing is handed back to the cache here, yet the same
-            // client is still returned to the caller.
-            if ( channel.State == CommunicationState.Faulted
+            // A channel that is faulted or closing is aborted and dropped from the cache, and
+            // another client is checked out in its place.
+            while ( channel.State == CommunicationState.Faulted
                 || channel.State == CommunicationState.Closing
                 || channel.State == CommunicationState.Closed)
             {
-                this.clientCache.CheckInClient(client);
+                channel.Abort();
+                client = this.clientCache.CheckOutClient();
+                channel = (IChannel)client;
             }
 
             return client;
