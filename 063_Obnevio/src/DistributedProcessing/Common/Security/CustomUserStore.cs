@@ -166,6 +166,9 @@ namespace Obnevio.DistributedProcessing.Common.Security
                 string normalizedUserName = NormalizeUserName(userName);
 
                 userCredentials.Remove(normalizedUserName);
+
+                //Write out the store file
+                Save();
             }
 
             public bool Validate(string userName, string password)
