@@ -29,8 +29,8 @@ namespace Obnevio.DistributedProcessing.Common.Utilities
     }
 
     /// <summary>
-    /// Ids come from a counter that starts at 0, so the first id returned is the one IsInvalid
-    /// reports as invalid; after long.MaxValue the counter wraps to 1.
+    /// Ids come from a counter that starts at 1, so no id returned is one IsInvalid reports as
+    /// invalid; after long.MaxValue the counter wraps to 1.
     /// </summary>
     public AsyncOperationId StartNewOperation()
     {
@@ -169,7 +169,7 @@ namespace Obnevio.DistributedProcessing.Common.Utilities
     }
 
     #region Data members
-    private AsyncOperationId nextOperationId;
+    private AsyncOperationId nextOperationId = new AsyncOperationId(1);
     private TimeSpan timeCompletedOperationsToBeKeptInMemory;
     #endregion Data members
     #endregion Data members
