@@ -93,7 +93,10 @@ namespace Obnevio.DistributedProcessing.Common.Utilities
         /// </summary>
         public void WaitTillTimeOutOrStopping(TimeSpan timeout)
         {
-            this.SubServiceStopping.WaitOne(timeout);
+            if (this.SubServiceStopping.WaitOne(timeout))
+            {
+                this.SubServiceStopping.Set();
+            }
         }
 
         /// <summary>
@@ -103,6 +106,7 @@ namespace Obnevio.DistributedProcessing.Common.Utilities
         public void WaitTillStopping()
         {
             this.SubServiceStopping.WaitOne();
+            this.SubServiceStopping.Set();
         }
 
         #endregion
@@ -126,6 +130,7 @@ namespace Obnevio.DistributedProcessing.Common.Utilities
         /// </summary>
         private void InvokeOnStart(object sender, EventArgs args)
         {
+            this.SubServiceStopping.Reset();
             this.OnStart();
         }
 
