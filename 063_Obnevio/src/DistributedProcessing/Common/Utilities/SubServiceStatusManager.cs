@@ -26,6 +26,11 @@ namespace Obnevio.DistributedProcessing.Common.Utilities
         /// </summary>
         private Queue<SubServiceStatusChangeRequest> requestQueue = new Queue<SubServiceStatusChangeRequest>();
 
+        /// <summary>
+        /// True while a task is processing the request queue. Guarded by queueLock.
+        /// </summary>
+        private bool processingTaskRunning = false;
+
         #endregion
 
         #region Public Events
@@ -114,7 +119,14 @@ namespace Obnevio.DistributedProcessing.Common.Utilities
             {
                 SubServiceStatusChangeRequest request = null;
                 request = this.DequeueNextRequest(out queueHasOtherRequestsToProcess);
-                ProcessRequest(request);
+                try
+                {
+                    ProcessRequest(request);
+                }
+                catch (Exception)
+                {
+                    // a failing handler must not stop the remaining requests from being processed
+                }
             }
         }
 
@@ -128,31 +140,36 @@ namespace Obnevio.DistributedProcessing.Common.Utilities
             if (request == null)
                 return;
 
-            if (request.Action == SubServiceStatusChange.Start)
+            try
             {
-                if (this.ComponentLifetimeStatus != SubServiceStatus.Started)
+                if (request.Action == SubServiceStatusChange.Start)
                 {
-                    this.ComponentLifetimeStatus = SubServiceStatus.Starting;
-                    this.OnStart();
-                    this.ComponentLifetimeStatus = SubServiceStatus.Started;
+                    if (this.ComponentLifetimeStatus != SubServiceStatus.Started)
+                    {
+                        this.ComponentLifetimeStatus = SubServiceStatus.Starting;
+                        this.OnStart();
+                        this.ComponentLifetimeStatus = SubServiceStatus.Started;
+                    }
                 }
+                else if (request.Action == SubServiceStatusChange.Stop)
+                {
+                    if (this.ComponentLifetimeStatus != SubServiceStatus.Stopped)
+                    {
+                        this.ComponentLifetimeStatus = SubServiceStatus.Stopping;
+                        this.OnStop();
+                        this.ComponentLifetimeStatus = SubServiceStatus.Stopped;
+                    }
+                }
+                else
+                    throw new InvalidOperationException(string.Format("Cannot execute service manager action, {0}.", request.Action));
             }
-            else if (request.Action == SubServiceStatusChange.Stop)
+            finally
             {
-                if (this.ComponentLifetimeStatus != SubServiceStatus.Stopped)
-                {
-                    this.ComponentLifetimeStatus = SubServiceStatus.Stopping;
-                    this.OnStop();
-                    this.ComponentLifetimeStatus = SubServiceStatus.Stopped;
-                }
+                // the calling thread should not waited on via the returned event if synchronous operation not being done, the event is not allocated.
+                // calling thread does not need to be notified that the operation has completed. In this case nothing is done
+                if (!request.AsyncOperation)
+                    request.CallingThreadShouldContinueEvent.Set();
             }
-            else
-                throw new InvalidOperationException(string.Format("Cannot execute service manager action, {0}.", request.Action));
-
-            // the calling thread should not waited on via the returned event if synchronous operation not being done, the event is not allocated.
-            // calling thread does not need to be notified that the operation has completed. In this case nothing is done
-            if (!request.AsyncOperation)
-                request.CallingThreadShouldContinueEvent.Set();
         }
 
         /// <summary>
@@ -165,11 +182,13 @@ namespace Obnevio.DistributedProcessing.Common.Utilities
             {
                 if (this.requestQueue.Count == 0)
                 {
+                    this.processingTaskRunning = false;
                     queueHasOtherRequestsToProcess = false;
                     return null;
                 }
                 SubServiceStatusChangeRequest dequeuedRequest = this.requestQueue.Dequeue();
-                queueHasOtherRequestsToProcess = this.requestQueue.Count > 0;
+                // keep looping until an empty queue is observed under the lock
+                queueHasOtherRequestsToProcess = true;
                 return dequeuedRequest;
             }
         }
@@ -185,13 +204,16 @@ namespace Obnevio.DistributedProcessing.Common.Utilities
             lock (this.queueLock)
             {
                 //since the processing method dequeues until all are processed we only need to have one task processing the request queue
-                bool noTaskRunning = (this.requestQueue.Count == 0);
+                bool noTaskRunning = !this.processingTaskRunning;
 
                 SubServiceStatusChangeRequest request = new SubServiceStatusChangeRequest(action, asyncRequest);
                 this.requestQueue.Enqueue(request);
 
                 if (noTaskRunning)
+                {
+                    this.processingTaskRunning = true;
                     Task.Factory.StartNew(ProcessRequests);
+                }
 
                 // at this point the event will be null if an an asyncronous request is being made
                 return request.CallingThreadShouldContinueEvent;
