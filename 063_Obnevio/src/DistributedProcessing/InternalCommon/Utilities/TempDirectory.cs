@@ -110,9 +110,10 @@ namespace Obnevio.DistributedProcessing.InternalCommon.Utilities
 
         public void EmptyTempDirectory()
         {
-            // Removes the session folder itself, not just its contents; later path requests need
-            // the folder recreated first.
+            // Removes the session folder itself, not just its contents, then recreates it empty
+            // for later path requests.
             Directory.Delete(sessionTempDirectoryPath, true);
+            Directory.CreateDirectory(sessionTempDirectoryPath);
         }
 
         public void DeleteTaskTempDirectory(TaskId taskId)
