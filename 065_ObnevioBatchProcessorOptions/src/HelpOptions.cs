@@ -76,6 +76,7 @@ namespace Obnevio.BatchProcessor.Options
 					this.uxOnlineHelp.Checked = true;
 					break;
 
+				case HelpProviderMethod.Web:
 				case HelpProviderMethod.Local:
 					this.uxOnlineHelp.Checked = false;
 					break;
