@@ -220,9 +220,8 @@ namespace Obnevio.QuickFields.Processes.Runtime
 
 		private void AssignSingleValueToken(IBPTokenManager tokenManager, TAOptions option, IBPStatusMessages statusMessages)
 		{
-			// Only the first configured value is used; with no values this indexes a null or empty
-			// array and the COM error from OnProcess results.
-			string resolvedVal = ResolveTokens(tokenManager, option.TokenValue[0]);
+			// Only the first configured value is used; with no values the value is empty.
+			string resolvedVal = ResolveTokens(tokenManager, option.TokenValue == null || option.TokenValue.Length == 0 ? string.Empty : option.TokenValue[0]);
 			if (option.IsExistingToken)
 			{
 				try
