@@ -290,7 +290,7 @@ namespace Obnevio.QuickFields.Processes.Runtime
                 for (int index = 0; index < this.options.Count; index++)
                 {
                     TAOptions tokenOptions = this.options[index];
-                    xmlWriter.WriteStartElement("Token", null);
+                    xmlWriter.WriteStartElement("CreateToken", null);
                     xmlWriter.WriteAttribute("IsMultivalued", tokenOptions.IsMultivalued.ToString());
                     xmlWriter.WriteAttribute("UpdateExistingTokens", tokenOptions.IsExistingToken.ToString());
                     xmlWriter.WriteAttribute("AppendValues", tokenOptions.AppendValues.ToString());
