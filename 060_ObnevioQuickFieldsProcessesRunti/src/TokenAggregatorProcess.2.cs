@@ -70,8 +70,11 @@ namespace Obnevio.QuickFields.Processes.Runtime
 		{
 			try
 			{
-				xmlWriter.WriteStartElement("PageRange", PageRange.Range);
+				xmlWriter.WriteStartElement("PageRange", null);
+				xmlWriter.WriteAttribute("Range", PageRange.Range);
+				xmlWriter.WriteEndElement();
 				xmlWriter.WriteStartElement("TokenCapture", tokenToCapture);
+				xmlWriter.WriteEndElement();
 			}
 			catch (Exception ex)
 			{
