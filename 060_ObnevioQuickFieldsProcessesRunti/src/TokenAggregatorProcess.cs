@@ -779,7 +779,9 @@ namespace Obnevio.QuickFields.Processes.Runtime
         {
             try
             {
-                xmlWriter.WriteStartElement("PageRange", this.PageRange.Range);
+                xmlWriter.WriteStartElement("PageRange", null);
+                xmlWriter.WriteAttribute("Range", this.PageRange.Range);
+                xmlWriter.WriteEndElement();
 
                 xmlWriter.WriteStartElement("Substitutions", null);
                 // The rule count is taken from the regexps list, which relies on the parallel
@@ -788,11 +790,14 @@ namespace Obnevio.QuickFields.Processes.Runtime
                 {
                     xmlWriter.WriteStartElement("Substitution", null);
                     xmlWriter.WriteAttribute("Name", this.names[count]);
+                    xmlWriter.WriteAttribute("Type", (this.matchTokens[count] ? SearchType.Token : SearchType.Text).ToString());
                     xmlWriter.WriteAttribute("SearchText", this.searchInputs[count]);
-                    xmlWriter.WriteAttribute("Regexp", this.regexps[count]);
-                    xmlWriter.WriteAttribute("Substitution", this.substitutions[count]);
+                    xmlWriter.WriteAttribute("Lines", this.lines[count]);
+                    xmlWriter.WriteAttribute("RegExp", this.regexps[count]);
+                    xmlWriter.WriteAttribute("Replacement", this.substitutions[count]);
                     xmlWriter.WriteAttribute("MatchCase", this.matchCases[count].ToString());
-                    xmlWriter.WriteAttribute("SubInPlace", this.subInPlaces[count].ToString());
+                    xmlWriter.WriteAttribute("SubstituteInPlace", this.subInPlaces[count].ToString());
+                    xmlWriter.WriteAttribute("ClearNotFound", this.clearInvalids[count].ToString());
                     xmlWriter.WriteEndElement(); //</Substitution>
                 }
                 xmlWriter.WriteEndElement(); // </Substitutions>
