@@ -63,7 +63,7 @@ namespace Obnevio.QuickFields.Processes.Runtime
                     if (currentElementName == "Search")
                     {
                         regexpNames.Add(xmlReader.ReadAttribute("Name"));
-                        regexps.Add(xmlReader.ReadAttribute("Regexp"));
+                        regexps.Add(xmlReader.ReadAttribute("RegExp"));
                         matchCases.Add(Boolean.Parse(xmlReader.ReadAttribute("MatchCase")));
                     }
 
@@ -147,7 +147,7 @@ namespace Obnevio.QuickFields.Processes.Runtime
                 {
                     xmlWriter.WriteStartElement("Search", null);
                     xmlWriter.WriteAttribute("Name", regexpNames[i]);
-                    xmlWriter.WriteAttribute("Regexp", regexps[i]);
+                    xmlWriter.WriteAttribute("RegExp", regexps[i]);
                     xmlWriter.WriteAttribute("MatchCase", matchCases[i].ToString());
                     xmlWriter.WriteEndElement();
                 }
