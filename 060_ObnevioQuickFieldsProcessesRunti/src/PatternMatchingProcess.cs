@@ -544,7 +544,8 @@ namespace Obnevio.QuickFields.Processes.Runtime
             try
             {
 
-                pXMLMarkup.WriteStartElement("PageRange", PageRange.Range);
+                pXMLMarkup.WriteStartElement("PageRange", null);
+                pXMLMarkup.WriteAttribute("Range", PageRange.Range);
                 pXMLMarkup.WriteEndElement();
 
                 pXMLMarkup.WriteStartElement("Patterns", null);
