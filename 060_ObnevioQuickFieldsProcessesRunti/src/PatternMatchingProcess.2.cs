@@ -498,7 +498,8 @@ namespace Obnevio.QuickFields.Processes.Runtime
             try
             {
                 // <PageRange Range="0"/>
-                pXMLMarkup.WriteStartElement("PageRange", base.PageRange.Range);
+                pXMLMarkup.WriteStartElement("PageRange", null);
+                pXMLMarkup.WriteAttribute("Range", base.PageRange.Range);
                 pXMLMarkup.WriteEndElement();
 
                 // <Patterns>
