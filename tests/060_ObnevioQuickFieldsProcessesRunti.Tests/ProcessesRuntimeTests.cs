@@ -53,11 +53,55 @@ namespace Obnevio.QuickFields.Processes.Runtime.Tests
             Assert.Single(tokens.Added);
         }
 
+        [Fact]
+        public void TokenAssignerReloadsTheAssignmentsItSaved()
+        {
+            TokenManager tokens = new TokenManager();
+            IBPProcessEx assigner = (IBPProcessEx)Activator.CreateInstance(LicensedCOMBuilder.GetTypeFromProgID("TokenAssigner.BPProcessEx.1"));
+            assigner.LoadProperties(Markup("<Process Name=\"Assign\"><AssignedTokens>"
+                + "<CreateToken IsMultivalued=\"False\" UpdateExistingTokens=\"False\" AppendValues=\"False\"><Name>Invoice</Name><ProcessName>Assign</ProcessName>"
+                + "<TokenValues><TokenValue>INV-1</TokenValue></TokenValues></CreateToken>"
+                + "</AssignedTokens></Process>"));
+
+            IBPProcessEx reloaded = (IBPProcessEx)Activator.CreateInstance(LicensedCOMBuilder.GetTypeFromProgID("TokenAssigner.BPProcessEx.1"));
+            reloaded.LoadProperties(Saved(assigner, "Assign"));
+            Assert.True(reloaded.Process(new Context(tokens)));
+
+            Assert.Equal("INV-1", tokens.GetToken("Invoice").TokenValue);
+        }
+
+        [Fact]
+        public void TokenAggregatorReloadsTheTokenItCapturesAndItsPageRange()
+        {
+            TokenManager tokens = new TokenManager("Amount");
+            IBPProcessEx aggregator = (IBPProcessEx)Activator.CreateInstance(LicensedCOMBuilder.GetTypeFromProgID("TokenAggregator.BPProcessEx.1"));
+            aggregator.LoadProperties(Markup("<Process Name=\"Amounts\"><PageRange Range=\"2-3\" /><TokenCapture>%(Amount)</TokenCapture></Process>"));
+
+            BPProcess reloaded = (BPProcess)Activator.CreateInstance(LicensedCOMBuilder.GetTypeFromProgID("TokenAggregator.BPProcessEx.1"));
+            ((IBPProcessEx)reloaded).LoadProperties(Saved(aggregator, "Amounts"));
+            tokens.GetToken("Amount").TokenValueEx = "10";
+            Assert.True(((IBPProcessEx)reloaded).Process(new Context(tokens)));
+
+            Assert.Equal("2-3", reloaded.GetPageRange().Range);
+            Assert.Equal(new object[] { "10" }, (object[])tokens.GetToken("Amounts").TokenValueEx);
+        }
+
         private static IBPXMLMarkup Markup(string xml)
         {
             BPXMLMarkup markup = new BPXMLMarkup();
             markup.SetDocument(xml);
             return markup;
+        }
+
+        // the settings a process saves, in the Process element the engine keeps them in
+        private static IBPXMLMarkup Saved(IBPProcessEx process, string name)
+        {
+            BPXMLMarkup markup = new BPXMLMarkup();
+            markup.WriteStartElement("Process", null);
+            markup.WriteAttribute("Name", name);
+            process.SaveProperties(markup);
+            markup.WriteEndElement();
+            return Markup(markup.GetDocument());
         }
 
         /// <summary>The licensed ProgIDs the design-time proxies (and the session's identifications) create;
@@ -98,7 +142,7 @@ namespace Obnevio.QuickFields.Processes.Runtime.Tests
         }
 
         // The engine's side of a run, as far as the processes use it: its token class (found by
-        // its ProgID, as the engine's would be), token list, document and context.
+        // its ProgID, as the engine's would be), page range, token list, document and context.
 
         [ProgId("BPObjects10.BPToken.1")]
         public class Token : IBPToken
@@ -114,6 +158,18 @@ namespace Obnevio.QuickFields.Processes.Runtime.Tests
             {
                 get { return Convert.ToString(TokenValueEx); }
                 set { TokenValueEx = value; }
+            }
+        }
+
+        [ProgId("BPObjects10.BPPageRange.1")]
+        public class PageRange : IBPPageRange
+        {
+            public string XML { get { return string.Empty; } }
+            public string Range { get; set; }
+
+            public bool InRange(int lPageNumber)
+            {
+                return true;
             }
         }
 
