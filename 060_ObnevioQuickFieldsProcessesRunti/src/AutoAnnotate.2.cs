@@ -297,7 +297,9 @@ namespace Obnevio.QuickFields.Processes.Runtime
       try
       {
         // Save the page range
-        pXMLMarkup.WriteStartElement("PageRange", PageRange.Range);
+        pXMLMarkup.WriteStartElement("PageRange", null);
+        pXMLMarkup.WriteAttribute("Range", PageRange.Range);
+        pXMLMarkup.WriteEndElement();
 
         // Save the regular expressions
         pXMLMarkup.WriteStartElement("Annotations", null);

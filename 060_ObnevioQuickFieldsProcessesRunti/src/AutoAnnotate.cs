@@ -285,7 +285,9 @@ namespace Obnevio.QuickFields.Processes.Runtime
     {
       try
       {
-        pXMLMarkup.WriteStartElement("PageRange", PageRange.Range);
+        pXMLMarkup.WriteStartElement("PageRange", null);
+        pXMLMarkup.WriteAttribute("Range", PageRange.Range);
+        pXMLMarkup.WriteEndElement();
 
         pXMLMarkup.WriteStartElement("Annotations", null);
         if (regexps != null)
