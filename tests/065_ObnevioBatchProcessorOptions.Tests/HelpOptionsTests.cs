@@ -37,5 +37,18 @@ namespace Obnevio.BatchProcessor.Options.Tests
                 Assert.False(ScanSettings.Current.CanCheckForInternetHelpPing);
             }
         }
+
+        [Fact]
+        public void CancelShowsTheStoredWebChoiceAgain()
+        {
+            ScanSettings.Current.HelpMethod = HelpProviderMethod.Web;
+            using (HelpOptions page = new HelpOptions())
+            {
+                CheckBox offline = Box(page, "uxOnlineHelp");
+                offline.Checked = true;
+                page.RaiseOnCancel();
+                Assert.False(offline.Checked);
+            }
+        }
     }
 }
