@@ -75,5 +75,20 @@ namespace Obnevio.DistributedProcessing.Common.Tests
             // The end of the file closed the session.
             Assert.Throws<ArgumentException>(() => fileHost.PullFileChunk(transfer, 2));
         }
+
+        [Fact]
+        public void APushedFileIsServedOnlyOnceItsPushSessionIsClosed()
+        {
+            Directory.CreateDirectory(directory);
+            IBufferedFileHost fileHost = new BufferedFileHostService(new TempDirectory(directory, "share"));
+            HostedFileId fileId = HostedFileId.CreateUniqueHostedFileID("doc.txt");
+            FileTransferId push = fileHost.CreatePushFileTransferSession(fileId);
+            fileHost.PushFileChunk(push, new FileChunk { FileTransferId = push, Data = new byte[] { 1, 2, 3 }, NumDataBytes = 3 });
+            Assert.Throws<ArgumentException>(() => fileHost.CreatePullFileTransferSession(fileId));
+
+            fileHost.ClosePushFileTransferSession(push);
+            FileChunk chunk = fileHost.PullFileChunk(fileHost.CreatePullFileTransferSession(fileId), 0);
+            Assert.Equal(3, chunk.NumDataBytes);
+        }
     }
 }
