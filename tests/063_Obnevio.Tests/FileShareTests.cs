@@ -90,5 +90,14 @@ namespace Obnevio.DistributedProcessing.Common.Tests
             FileChunk chunk = fileHost.PullFileChunk(fileHost.CreatePullFileTransferSession(fileId), 0);
             Assert.Equal(3, chunk.NumDataBytes);
         }
+
+        [Fact]
+        public void TempFilesCanBeWrittenAfterTheTempDirectoryIsEmptied()
+        {
+            var temp = new TempDirectory(directory, "share");
+            temp.EmptyTempDirectory();
+
+            File.WriteAllText(temp.GetTempFilePath("txt"), "hello");
+        }
     }
 }
