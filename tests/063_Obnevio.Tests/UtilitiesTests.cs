@@ -33,5 +33,18 @@ namespace Obnevio.DistributedProcessing.Common.Tests
 
             Assert.True(Task.WaitAll(new[] { first, second }, TimeSpan.FromSeconds(5)));
         }
+
+        [Fact]
+        public void AStartWhoseHandlerThrowsReturnsAndALaterStartRunsAgain()
+        {
+            var manager = new SubServiceStatusManager();
+            int starts = 0;
+            manager.StartInvoked += (sender, e) => { if (++starts == 1) throw new InvalidOperationException("first start fails"); };
+
+            Assert.True(Task.Run(() => manager.Start()).Wait(TimeSpan.FromSeconds(5)));
+            Assert.True(Task.Run(() => manager.Start()).Wait(TimeSpan.FromSeconds(5)));
+            Assert.Equal(2, starts);
+            Assert.Equal(SubServiceStatus.Started, manager.ComponentLifetimeStatus);
+        }
     }
 }
