@@ -59,8 +59,11 @@ namespace Obnevio.QuickFields.Processes.Runtime
         {
             try
             {
-                xmlWriter.WriteStartElement("PageRange", PageRange.Range);
+                xmlWriter.WriteStartElement("PageRange", null);
+                xmlWriter.WriteAttribute("Range", PageRange.Range);
+                xmlWriter.WriteEndElement();
                 xmlWriter.WriteStartElement("TokenCapture", tokenToCapture);
+                xmlWriter.WriteEndElement();
             }
             catch (Exception e)
             {
@@ -290,7 +293,7 @@ namespace Obnevio.QuickFields.Processes.Runtime
                 for (int index = 0; index < this.options.Count; index++)
                 {
                     TAOptions tokenOptions = this.options[index];
-                    xmlWriter.WriteStartElement("Token", null);
+                    xmlWriter.WriteStartElement("CreateToken", null);
                     xmlWriter.WriteAttribute("IsMultivalued", tokenOptions.IsMultivalued.ToString());
                     xmlWriter.WriteAttribute("UpdateExistingTokens", tokenOptions.IsExistingToken.ToString());
                     xmlWriter.WriteAttribute("AppendValues", tokenOptions.AppendValues.ToString());
@@ -376,7 +379,7 @@ namespace Obnevio.QuickFields.Processes.Runtime
         private void AssignSingleValueToken(IBPTokenManager tokenManager, TAOptions option, IBPStatusMessages statusMessages)
         {
             // Resolve the value
-            string resolvedValue = ResolveTokens(tokenManager, option.TokenValue[0]);
+            string resolvedValue = ResolveTokens(tokenManager, option.TokenValue == null || option.TokenValue.Length == 0 ? string.Empty : option.TokenValue[0]);
 
             if (option.IsExistingToken)
             {
@@ -776,7 +779,9 @@ namespace Obnevio.QuickFields.Processes.Runtime
         {
             try
             {
-                xmlWriter.WriteStartElement("PageRange", this.PageRange.Range);
+                xmlWriter.WriteStartElement("PageRange", null);
+                xmlWriter.WriteAttribute("Range", this.PageRange.Range);
+                xmlWriter.WriteEndElement();
 
                 xmlWriter.WriteStartElement("Substitutions", null);
                 // The rule count is taken from the regexps list, which relies on the parallel
@@ -785,11 +790,14 @@ namespace Obnevio.QuickFields.Processes.Runtime
                 {
                     xmlWriter.WriteStartElement("Substitution", null);
                     xmlWriter.WriteAttribute("Name", this.names[count]);
+                    xmlWriter.WriteAttribute("Type", (this.matchTokens[count] ? SearchType.Token : SearchType.Text).ToString());
                     xmlWriter.WriteAttribute("SearchText", this.searchInputs[count]);
-                    xmlWriter.WriteAttribute("Regexp", this.regexps[count]);
-                    xmlWriter.WriteAttribute("Substitution", this.substitutions[count]);
+                    xmlWriter.WriteAttribute("Lines", this.lines[count]);
+                    xmlWriter.WriteAttribute("RegExp", this.regexps[count]);
+                    xmlWriter.WriteAttribute("Replacement", this.substitutions[count]);
                     xmlWriter.WriteAttribute("MatchCase", this.matchCases[count].ToString());
-                    xmlWriter.WriteAttribute("SubInPlace", this.subInPlaces[count].ToString());
+                    xmlWriter.WriteAttribute("SubstituteInPlace", this.subInPlaces[count].ToString());
+                    xmlWriter.WriteAttribute("ClearNotFound", this.clearInvalids[count].ToString());
                     xmlWriter.WriteEndElement(); //</Substitution>
                 }
                 xmlWriter.WriteEndElement(); // </Substitutions>

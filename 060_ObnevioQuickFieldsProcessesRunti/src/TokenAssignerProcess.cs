@@ -135,7 +135,7 @@ namespace Obnevio.QuickFields.Processes.Runtime
 				for (int i = 0; i < options.Count; i++)
 				{
 					TAOptions option = options[i];
-					xmlWriter.WriteStartElement("Token", null);
+					xmlWriter.WriteStartElement("CreateToken", null);
 					xmlWriter.WriteAttribute("IsMultivalued", option.IsMultivalued.ToString());
 					xmlWriter.WriteAttribute("UpdateExistingTokens", option.IsExistingToken.ToString());
 					xmlWriter.WriteAttribute("AppendValues", option.AppendValues.ToString());
@@ -220,9 +220,8 @@ namespace Obnevio.QuickFields.Processes.Runtime
 
 		private void AssignSingleValueToken(IBPTokenManager tokenManager, TAOptions option, IBPStatusMessages statusMessages)
 		{
-			// Only the first configured value is used; with no values this indexes a null or empty
-			// array and the COM error from OnProcess results.
-			string resolvedVal = ResolveTokens(tokenManager, option.TokenValue[0]);
+			// Only the first configured value is used; with no values the value is empty.
+			string resolvedVal = ResolveTokens(tokenManager, option.TokenValue == null || option.TokenValue.Length == 0 ? string.Empty : option.TokenValue[0]);
 			if (option.IsExistingToken)
 			{
 				try
