@@ -1,4 +1,4 @@
-// Example of the repository client library (026): runs its core jobs, in order, against a
+// Example of the repository client library (Obnevio.RepositoryAccess): runs its core jobs, in order, against a
 // repository server given on the command line and prints what came back.
 //   mono RepositoryExample.exe host:port [repository] [user] [password]
 using System;

@@ -1,5 +1,5 @@
-// Added for 003 (Obnevio.DocumentServices): the entry, page, electronic-file and
-// annotation properties that 003's VolumeMaker writes into a volume. New file; none of 026's own files are changed.
+// The entry, page, electronic-file and annotation properties that the VolumeMaker of
+// Obnevio.DocumentServices writes into a volume.
 using System;
 using System.Collections.Generic;
 using System.Security.Principal;

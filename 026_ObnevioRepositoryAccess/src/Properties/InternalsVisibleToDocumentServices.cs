@@ -1,5 +1,4 @@
-// Added for 003 (Obnevio.DocumentServices): its DSMethodTracer traces through 026's internal MethodTracerBase.
-// New file; none of 026's own files are changed.
+// The DSMethodTracer of Obnevio.DocumentServices traces through the internal MethodTracerBase.
 using System.Runtime.CompilerServices;
 
 [assembly: InternalsVisibleTo("Obnevio.DocumentServices")]
