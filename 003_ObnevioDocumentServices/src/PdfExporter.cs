@@ -55,13 +55,13 @@ internal sealed class PdfExporter
       // and IsEncrypted first, or these checks miss an attached electronic file or encryption that
       // is turned on later.
       this.isPdfAConformant = (value & PdfExportOptions.PdfAConformance) != 0;
-      bool flag = (value & PdfExportOptions.IncludeElecDoc) != 0;
+      bool includeElecDoc = (value & PdfExportOptions.IncludeElecDoc) != 0;
       if (!this.isPdfAConformant)
         return;
       // PDF/A export is refused only when an electronic file is both requested and non-empty. With
       // a zero ElecDocumentSize the IncludeElecDoc flag is allowed, because no attachment will be
       // written.
-      if (flag && this.Document.GetStatistics().ElecDocumentSize != 0L)
+      if (includeElecDoc && this.Document.GetStatistics().ElecDocumentSize != 0L)
         throw new ArgumentException("PDF/A restriction: embedded files are prohibited.");
       if (this.IsEncrypted)
         throw new ArgumentException("PDF/A restriction: encryption prohibited.");
@@ -160,9 +160,9 @@ internal sealed class PdfExporter
       pdfDictionary.Put(PdfName.Destoutputprofile, (PdfObject) p1.AddToBody((PdfObject) pdfIccBased).IndirectReference);
       p1.ExtraCatalog.Put(PdfName.Outputintents, (PdfObject) new PdfArray((PdfObject) pdfDictionary));
     }
-    int num1 = (this.Options & PdfExportOptions.IncludeText) != 0 ? 1 : 0;
-    bool flag = false;
-    int num2 = 0;
+    bool includeText = (this.Options & PdfExportOptions.IncludeText) != 0;
+    bool pageWritten = false;
+    int processedPages = 0;
     // The async path works in batches. Page bitmaps are rendered on this thread, decomposition
     // runs concurrently, and results are written back strictly in page order, so the PDF page
     // order matches Pages.
@@ -173,7 +173,7 @@ internal sealed class PdfExporter
         bool hasNext = true;
         while (hasNext)
         {
-          int num3 = 0;
+          int imagedPages = 0;
           long maxPixelSum = 0;
           List<PdfExporter.Internals.AsyncExportedPageData> pageList = new List<PdfExporter.Internals.AsyncExportedPageData>();
           try
@@ -182,7 +182,7 @@ internal sealed class PdfExporter
             // summed pixels. For example, with 4 processors the defaults allow at most 40 pages, 4
             // of them imaged, or 268435456 pixels. Pages without an image count only toward
             // MaxPagesPerBatch.
-            while (pageList.Count < this.m_asyncExportOptions.MaxPagesPerBatch && num3 < this.m_asyncExportOptions.MaxImagedPagesPerBatch && maxPixelSum < this.m_asyncExportOptions.MaxPixelsPerBatch)
+            while (pageList.Count < this.m_asyncExportOptions.MaxPagesPerBatch && imagedPages < this.m_asyncExportOptions.MaxImagedPagesPerBatch && maxPixelSum < this.m_asyncExportOptions.MaxPixelsPerBatch)
             {
               if (!(hasNext = asyncPages.MoveNext()))
                 break;
@@ -210,9 +210,9 @@ internal sealed class PdfExporter
                 decompTask = this.ProcessImageDecompositionAsync(current, (LfiBitmapSource) fullPageBitmap, settings, CancellationToken.None);
                 // The product is done in long, so large pages cannot overflow int. For example,
                 // 10000 x 30000 pixels is 300000000, which is more than int.MaxValue.
-                long num4 = (long) ((BitmapSource) fullPageBitmap).PixelWidth * (long) ((BitmapSource) fullPageBitmap).PixelHeight;
-                maxPixelSum += num4;
-                ++num3;
+                long pixelCount = (long) ((BitmapSource) fullPageBitmap).PixelWidth * (long) ((BitmapSource) fullPageBitmap).PixelHeight;
+                maxPixelSum += pixelCount;
+                ++imagedPages;
               }
               PdfExporter.Internals.AsyncExportedPageData asyncExportedPageData = new PdfExporter.Internals.AsyncExportedPageData(current, fullPageBitmap, decompTask);
               pageList.Add(asyncExportedPageData);
@@ -224,24 +224,24 @@ internal sealed class PdfExporter
               {
                 // GetDecompositionResult blocks until this page's decomposition task finishes. Any
                 // failure inside the task comes out of this call wrapped in an AggregateException.
-                flag = this.WriteImagedPage_Decomposed(document, p1, num1 != 0, pageInfo, data.GetDecompositionResult());
+                pageWritten = this.WriteImagedPage_Decomposed(document, p1, includeText, pageInfo, data.GetDecompositionResult());
               }
               else
               {
-                if (num1 != 0)
+                if (includeText)
                 {
                   document.SetPageSize(PdfExporter.GetPageSize(this.PdfPageSize));
                   document.SetMargins(48f /*0x30*/, 48f, 36f, 36f);
                   document.NewPage();
                   this.WritePageText(pageInfo, document);
                   this.WriteWatermarksAsText(pageInfo, document, p1);
-                  flag = true;
+                  pageWritten = true;
                 }
               }
-              ++num2;
+              ++processedPages;
               // Progress is raised once per processed page, including pages that produced no PDF
               // output. Setting StopProcessing ends both the inner loop and the batch loop.
-              PageExportedEventArgs e = new PageExportedEventArgs(num2, this.Pages.GetTotalPageCount());
+              PageExportedEventArgs e = new PageExportedEventArgs(processedPages, this.Pages.GetTotalPageCount());
               this.Exporter.OnPageExported(e);
               if (e.StopProcessing)
               {
@@ -273,21 +273,21 @@ internal sealed class PdfExporter
           if (pageInfo.ImageDataSize != 0)
           {
             if (this.m_canUseImageDecomposition)
-              flag |= this.WriteImagedPage_Decomposed(document, p1, num1 != 0, pageInfo);
+              pageWritten |= this.WriteImagedPage_Decomposed(document, p1, includeText, pageInfo);
             else
-              flag |= this.WriteImagedPage_SingleImage(document, p1, num1 != 0, pageInfo);
+              pageWritten |= this.WriteImagedPage_SingleImage(document, p1, includeText, pageInfo);
           }
-          else if (num1 != 0)
+          else if (includeText)
           {
             document.SetPageSize(PdfExporter.GetPageSize(this.PdfPageSize));
             document.SetMargins(48f /*0x30*/, 48f, 36f, 36f);
             document.NewPage();
             this.WritePageText(pageInfo, document);
             this.WriteWatermarksAsText(pageInfo, document, p1);
-            flag = true;
+            pageWritten = true;
           }
-          ++num2;
-          PageExportedEventArgs e = new PageExportedEventArgs(num2, this.Pages.GetTotalPageCount());
+          ++processedPages;
+          PageExportedEventArgs e = new PageExportedEventArgs(processedPages, this.Pages.GetTotalPageCount());
           this.Exporter.OnPageExported(e);
           if (e.StopProcessing)
             break;
@@ -296,7 +296,7 @@ internal sealed class PdfExporter
     }
     // iText refuses to close a document that has no pages. A single blank TIFF page is added so an
     // export that wrote nothing still yields a valid PDF.
-    if (!flag)
+    if (!pageWritten)
     {
       document.NewPage();
       iTextSharp.text.Image tiffImage = TiffImage.GetTiffImage(new RandomAccessFileOrArray(DSUtil.GetBlankTiffImage()), 1);
@@ -506,12 +506,12 @@ internal sealed class PdfExporter
   private List<AnnotationBase> ConfigureImageRenderedAnnotations(IPageContents pageInfo)
   {
     List<AnnotationBase> annotationBaseList = new List<AnnotationBase>();
-    bool flag = this.Options.HasFlag((Enum) PdfExportOptions.RenderAnnotationsAsImage);
-    if (this.IncludeAnnotations & flag || this.BlackoutRedactions)
+    bool renderAnnotationsAsImage = this.Options.HasFlag((Enum) PdfExportOptions.RenderAnnotationsAsImage);
+    if (this.IncludeAnnotations & renderAnnotationsAsImage || this.BlackoutRedactions)
     {
       foreach (AnnotationBase annotation in pageInfo.GetAnnotations())
       {
-        if (this.IncludeAnnotations & flag)
+        if (this.IncludeAnnotations & renderAnnotationsAsImage)
           annotationBaseList.Add(annotation);
         else if (this.BlackoutRedactions && annotation.AnnotationType == AnnotationType.Redaction)
           annotationBaseList.Add(annotation);
@@ -568,7 +568,7 @@ internal sealed class PdfExporter
     imageExporter.Exporter = this.Exporter;
     imageExporter.IgnoreProgressReport = true;
     List<AnnotationBase> imageRenderedAnnotations = this.ConfigureImageRenderedAnnotations(pageInfo);
-    bool flag = imageRenderedAnnotations != null && imageRenderedAnnotations.Count > 0;
+    bool hasImageRenderedAnnotations = imageRenderedAnnotations != null && imageRenderedAnnotations.Count > 0;
     // PDF/A pages are encoded as JPEG, and other exports use Flate-compressed TIFF.
     // CompressionQuality applies to the chosen format, and -1 means lossless.
     imageExporter.PageFormat = this.isPdfAConformant ? DocumentPageFormat.Jpeg : DocumentPageFormat.TiffFlate;
@@ -580,7 +580,7 @@ internal sealed class PdfExporter
         annotations = imageRenderedAnnotations,
         BlackoutRedactions = this.BlackoutRedactions,
         Exporter = this.Exporter,
-        IncludeAnnotations = flag,
+        IncludeAnnotations = hasImageRenderedAnnotations,
         Watermarks = this.Watermarks,
         WatermarkIntensity = this.WatermarkIntensity
       }
@@ -809,27 +809,27 @@ internal sealed class PdfExporter
         this.Exporter.FilterOutAnnotation(list);
         positions = TextExporter.GetRedactedPositions(list);
       }
-      int num = 0;
+      int textOffset = 0;
       using (StreamReader streamReader = pageInfo.ReadTextPagePart())
       {
         MultiColumnText multiColumnText = (MultiColumnText) null;
         Paragraph paragraph = new Paragraph();
         paragraph.Alignment = 0;
-        int num1 = -1;
+        int currentRunDirection = -1;
         while (!streamReader.EndOfStream)
         {
           string text = streamReader.ReadLine();
           // The +2 counts a CR/LF pair per line, so the character offsets used for redactions
           // match positions in the stored text. This holds only if the text uses two-character
           // line breaks.
-          int num2 = text.Length + 2;
+          int lineLength = text.Length + 2;
           if (this.BlackoutRedactions && positions.Count > 0 && text.Length > 0)
-            text = TextExporter.GetRedactedString(positions, text, num, num + text.Length - 1, this.RedactionCharacter);
-          num += num2;
-          int runDirection = PdfExporter.GetRunDirection(text, num1);
+            text = TextExporter.GetRedactedString(positions, text, textOffset, textOffset + text.Length - 1, this.RedactionCharacter);
+          textOffset += lineLength;
+          int runDirection = PdfExporter.GetRunDirection(text, currentRunDirection);
           // A new column starts whenever the run direction changes. 3 is right-to-left and uses a
           // 72 pt inset; 2 is left-to-right and uses 48 pt.
-          if (num1 != runDirection)
+          if (currentRunDirection != runDirection)
           {
             if (multiColumnText != null)
             {
@@ -844,7 +844,7 @@ internal sealed class PdfExporter
             else
               multiColumnText.AddSimpleColumn(48f /*0x30*/, PdfExporter.GetPageSize(this.PdfPageSize).Width - 48f /*0x30*/);
             multiColumnText.RunDirection = runDirection;
-            num1 = runDirection;
+            currentRunDirection = runDirection;
           }
           ((Phrase) paragraph).Add(this.GetPhase(text));
         }
@@ -879,48 +879,48 @@ internal sealed class PdfExporter
       // Intensity is a percentage turned into a gray level, so 100 is black and 0 is white. For
       // example, 30 gives a gray of 0.7. The value -1 means the page-wide WatermarkIntensity is
       // used, and the result is clamped to the range 0 to 1.
-      float num1 = 1f - (float) (watermark.Intensity == -1 ? this.WatermarkIntensity : watermark.Intensity) / 100f;
-      if ((double) num1 > 1.0)
-        num1 = 1f;
-      else if ((double) num1 < 0.0)
-        num1 = 0.0f;
-      BaseColor color = new BaseColor(num1, num1, num1);
+      float gray = 1f - (float) (watermark.Intensity == -1 ? this.WatermarkIntensity : watermark.Intensity) / 100f;
+      if ((double) gray > 1.0)
+        gray = 1f;
+      else if ((double) gray < 0.0)
+        gray = 0.0f;
+      BaseColor color = new BaseColor(gray, gray, gray);
       if (watermark.Span > 0 && !string.IsNullOrWhiteSpace(watermark.Text))
       {
         // Span is the percentage of the page box the rotated text may fill, with a floor of 5%.
         // For example, 50 on Letter gives 306 x 396 pt.
-        float num2 = (float) watermark.Span / 100f;
-        if ((double) num2 < 0.05000000074505806)
-          num2 = 0.05f;
+        float span = (float) watermark.Span / 100f;
+        if ((double) span < 0.05000000074505806)
+          span = 0.05f;
         iTextSharp.text.Rectangle pageSize = PdfExporter.GetPageSize(this.PdfPageSize);
-        float num3 = pageSize.Width * num2;
-        float num4 = pageSize.Height * num2;
+        float maxWidth = pageSize.Width * span;
+        float maxHeight = pageSize.Height * span;
         iTextSharp.text.Font font = new iTextSharp.text.Font(defaultBaseFont, 128f /*0x80*/, 0, color);
         Chunk chunk = new Chunk(watermark.Text, font);
-        int val1_1 = -watermark.Angle;
-        double num5 = (double) val1_1 / 180.0 * Math.PI;
+        int angle = -watermark.Angle;
+        double radians = (double) angle / 180.0 * Math.PI;
         // The rotated box is width·|cos| + height·|sin| by height·|cos| + width·|sin|, where
         // height is taken as 1.5 x the font size. For example, at 45 degrees, text 400 wide and
         // 150 high gives about 389 x 389.
-        float num6 = (float) Math.Abs(Math.Cos(num5));
-        float num7 = (float) Math.Abs(Math.Sin(num5));
-        float num8;
-        float num9;
-        float num10;
-        float num11;
+        float cos = (float) Math.Abs(Math.Cos(radians));
+        float sin = (float) Math.Abs(Math.Sin(radians));
+        float textWidth;
+        float textHeight;
+        float boxWidth;
+        float boxHeight;
         // Starting from 128 pt, the size shrinks by the worse of the two fit ratios and is
         // truncated to a whole number, repeating until the text fits. The size never goes below 8
         // pt, so a long text may still overflow its span.
         do
         {
-          num8 = chunk.GetWidthPoint();
-          num9 = (float) font.CalculatedSize * 1.5f;
-          num10 = (float) ((double) num8 * (double) num6 + (double) num9 * (double) num7);
-          num11 = (float) ((double) num9 * (double) num6 + (double) num8 * (double) num7);
-          if ((double) num10 > (double) num3 || (double) num11 > (double) num4)
+          textWidth = chunk.GetWidthPoint();
+          textHeight = (float) font.CalculatedSize * 1.5f;
+          boxWidth = (float) ((double) textWidth * (double) cos + (double) textHeight * (double) sin);
+          boxHeight = (float) ((double) textHeight * (double) cos + (double) textWidth * (double) sin);
+          if ((double) boxWidth > (double) maxWidth || (double) boxHeight > (double) maxHeight)
           {
-            float val1_2 = Math.Min(num3 / num10, num4 / num11);
-            font.Size = (float) (int) ((double) font.Size * (double) val1_2);
+            float shrink = Math.Min(maxWidth / boxWidth, maxHeight / boxHeight);
+            font.Size = (float) (int) ((double) font.Size * (double) shrink);
           }
           else
             break;
@@ -930,79 +930,79 @@ internal sealed class PdfExporter
           font.Size = 8f;
         float size = font.Size;
         Phrase phrase = new Phrase(chunk);
-        float num12 = 0.0f;
-        float num13 = 0.0f;
+        float anchorX = 0.0f;
+        float anchorY = 0.0f;
         // Positions keep a 4 pt inset from the page edge. The rotated text is anchored at its
         // centre, and the anchor is shifted by the sine term depending on the sign of the angle,
         // so the tilted text stays inside the page.
         switch (watermark.Position)
         {
           case WatermarkPosition.TopLeft:
-            num12 = 4f + ((double) val1_1 < 0.0 ? (float) ((double) num6 * (double) num8 / 2.0) : num10 / 2f);
-            num13 = (float) ((double) pageSize.Height - (double) num11 / 2.0 - 4.0);
+            anchorX = 4f + ((double) angle < 0.0 ? (float) ((double) cos * (double) textWidth / 2.0) : boxWidth / 2f);
+            anchorY = (float) ((double) pageSize.Height - (double) boxHeight / 2.0 - 4.0);
             break;
           case WatermarkPosition.TopCenter:
-            num12 = (double) val1_1 < 0.0 ? (float) ((double) pageSize.Width / 2.0 - (double) num7 * (double) num9 / 4.0) : (float) ((double) pageSize.Width / 2.0 + (double) num7 * (double) num9 / 4.0);
-            num13 = (float) ((double) pageSize.Height - (double) num11 / 2.0 - 4.0);
+            anchorX = (double) angle < 0.0 ? (float) ((double) pageSize.Width / 2.0 - (double) sin * (double) textHeight / 4.0) : (float) ((double) pageSize.Width / 2.0 + (double) sin * (double) textHeight / 4.0);
+            anchorY = (float) ((double) pageSize.Height - (double) boxHeight / 2.0 - 4.0);
             break;
           case WatermarkPosition.TopRight:
-            num12 = (double) val1_1 < 0.0 ? (float) ((double) pageSize.Width - (double) num10 / 2.0 - 4.0) : (float) ((double) pageSize.Width - (double) num10 / 2.0 + (double) num7 * (double) num9 / 2.0 - 4.0);
-            num13 = (float) ((double) pageSize.Height - (double) num11 / 2.0 - 4.0);
+            anchorX = (double) angle < 0.0 ? (float) ((double) pageSize.Width - (double) boxWidth / 2.0 - 4.0) : (float) ((double) pageSize.Width - (double) boxWidth / 2.0 + (double) sin * (double) textHeight / 2.0 - 4.0);
+            anchorY = (float) ((double) pageSize.Height - (double) boxHeight / 2.0 - 4.0);
             break;
           case WatermarkPosition.MiddleLeft:
-            num12 = 4f + ((double) val1_1 < 0.0 ? (float) ((double) num6 * (double) num8 / 2.0) : num10 / 2f);
-            num13 = pageSize.Height / 2f;
+            anchorX = 4f + ((double) angle < 0.0 ? (float) ((double) cos * (double) textWidth / 2.0) : boxWidth / 2f);
+            anchorY = pageSize.Height / 2f;
             break;
           case WatermarkPosition.DeadCenter:
-            num12 = (double) val1_1 < 0.0 ? (float) ((double) pageSize.Width / 2.0 - (double) num7 * (double) num9 / 4.0) : (float) ((double) pageSize.Width / 2.0 + (double) num7 * (double) num9 / 4.0);
-            num13 = pageSize.Height / 2f;
+            anchorX = (double) angle < 0.0 ? (float) ((double) pageSize.Width / 2.0 - (double) sin * (double) textHeight / 4.0) : (float) ((double) pageSize.Width / 2.0 + (double) sin * (double) textHeight / 4.0);
+            anchorY = pageSize.Height / 2f;
             break;
           case WatermarkPosition.MiddleRight:
-            num12 = (double) val1_1 < 0.0 ? (float) ((double) pageSize.Width - (double) num10 / 2.0 - 4.0) : (float) ((double) pageSize.Width - (double) num10 / 2.0 + (double) num7 * (double) num9 / 2.0 - 4.0);
-            num13 = pageSize.Height / 2f;
+            anchorX = (double) angle < 0.0 ? (float) ((double) pageSize.Width - (double) boxWidth / 2.0 - 4.0) : (float) ((double) pageSize.Width - (double) boxWidth / 2.0 + (double) sin * (double) textHeight / 2.0 - 4.0);
+            anchorY = pageSize.Height / 2f;
             break;
           case WatermarkPosition.BottomLeft:
-            num12 = 4f + ((double) val1_1 < 0.0 ? (float) ((double) num6 * (double) num8 / 2.0) : num10 / 2f);
-            num13 = (float) ((double) num7 * (double) num8 / 2.0) + 4f;
+            anchorX = 4f + ((double) angle < 0.0 ? (float) ((double) cos * (double) textWidth / 2.0) : boxWidth / 2f);
+            anchorY = (float) ((double) sin * (double) textWidth / 2.0) + 4f;
             break;
           case WatermarkPosition.BottomCenter:
-            num12 = (double) val1_1 < 0.0 ? (float) ((double) pageSize.Width / 2.0 - (double) num7 * (double) num9 / 4.0) : (float) ((double) pageSize.Width / 2.0 + (double) num7 * (double) num9 / 4.0);
-            num13 = (float) ((double) num7 * (double) num8 / 2.0) + 4f;
+            anchorX = (double) angle < 0.0 ? (float) ((double) pageSize.Width / 2.0 - (double) sin * (double) textHeight / 4.0) : (float) ((double) pageSize.Width / 2.0 + (double) sin * (double) textHeight / 4.0);
+            anchorY = (float) ((double) sin * (double) textWidth / 2.0) + 4f;
             break;
           case WatermarkPosition.BottomRight:
-            num12 = (double) val1_1 < 0.0 ? (float) ((double) pageSize.Width - (double) num10 / 2.0 - 4.0) : (float) ((double) pageSize.Width - (double) num10 / 2.0 + (double) num7 * (double) num9 / 2.0 - 4.0);
-            num13 = (float) ((double) num7 * (double) num8 / 2.0) + 4f;
+            anchorX = (double) angle < 0.0 ? (float) ((double) pageSize.Width - (double) boxWidth / 2.0 - 4.0) : (float) ((double) pageSize.Width - (double) boxWidth / 2.0 + (double) sin * (double) textHeight / 2.0 - 4.0);
+            anchorY = (float) ((double) sin * (double) textWidth / 2.0) + 4f;
             break;
         }
         // Watermarks go on DirectContentUnder, so they are drawn beneath the page text. The angle
         // is negated because of the sign convention of watermark.Angle.
-        ColumnText.ShowTextAligned(wmContent, 1, phrase, num12, num13, (float) val1_1);
+        ColumnText.ShowTextAligned(wmContent, 1, phrase, anchorX, anchorY, (float) angle);
         if (!string.IsNullOrWhiteSpace(watermark.HeaderText) && watermark.HeaderScale > 0)
         {
           // Header and footer sizes are percentages of the final main text size. The offsets move
           // along the rotated vertical axis, so the header sits above the main line and the footer
           // below it.
           font.Size = size * (float) watermark.HeaderScale / 100f;
-          float x = num12;
-          float y = (float) ((double) num13 + (double) num6 * ((double) size - (double) font.Size / 2.0));
-          if (val1_1 < 0)
-            x += (float) ((double) num7 * ((double) size - (double) font.Size / 2.0));
+          float x = anchorX;
+          float y = (float) ((double) anchorY + (double) cos * ((double) size - (double) font.Size / 2.0));
+          if (angle < 0)
+            x += (float) ((double) sin * ((double) size - (double) font.Size / 2.0));
           else
-            x -= (float) ((double) num7 * ((double) size - (double) font.Size / 2.0));
+            x -= (float) ((double) sin * ((double) size - (double) font.Size / 2.0));
           Phrase phrase2 = new Phrase(watermark.HeaderText, font);
-          ColumnText.ShowTextAligned(wmContent, 1, phrase2, x, y, (float) val1_1);
+          ColumnText.ShowTextAligned(wmContent, 1, phrase2, x, y, (float) angle);
         }
         if (!string.IsNullOrWhiteSpace(watermark.FooterText) && watermark.FooterScale > 0)
         {
           font.Size = size * (float) watermark.FooterScale / 100f;
-          float x = num12;
-          float y = (float) ((double) num13 - (double) num6 * (double) font.Size);
-          if (val1_1 < 0)
-            x -= num7 * font.Size;
+          float x = anchorX;
+          float y = (float) ((double) anchorY - (double) cos * (double) font.Size);
+          if (angle < 0)
+            x -= sin * font.Size;
           else
-            x += num7 * font.Size;
+            x += sin * font.Size;
           Phrase phrase3 = new Phrase(watermark.FooterText, font);
-          ColumnText.ShowTextAligned(wmContent, 1, phrase3, x, y, (float) val1_1);
+          ColumnText.ShowTextAligned(wmContent, 1, phrase3, x, y, (float) angle);
         }
       }
     }
@@ -1137,8 +1137,8 @@ internal sealed class PdfExporter
     }
     PdfExporter.ProcessLocations(locations, pageInfo);
     // Word rectangles are in image pixels. For example, at 300 DPI one pixel is 0.24 pt.
-    float num1 = 72f / pageImageDpiX;
-    float num2 = 72f / pageImageDpiY;
+    float scaleX = 72f / pageImageDpiX;
+    float scaleY = 72f / pageImageDpiY;
     PdfContentByte directContent = pdfWriter.DirectContent;
     directContent.BeginText();
     try
@@ -1181,8 +1181,8 @@ internal sealed class PdfExporter
                 else
                   font = ((Chunk) phrase.Chunks[0]).Font;
                 BaseFont baseFont = font.BaseFont ?? font.GetCalculatedBaseFont(true);
-                Rectangle rectangle = new Rectangle((float) locations[index].Left * num1, (float) locations[index].Top * num2, (float) locations[index].Right * num1, (float) locations[index].Bottom * num2);
-                int val2 = Math.Max((int) rectangle.Height, 1);
+                Rectangle rectangle = new Rectangle((float) locations[index].Left * scaleX, (float) locations[index].Top * scaleY, (float) locations[index].Right * scaleX, (float) locations[index].Bottom * scaleY);
+                int fontSize = Math.Max((int) rectangle.Height, 1);
                 // GetWidth returns glyph units per 1000 of the font size. Horizontal scaling
                 // stretches the word to fill its box. For example, a box 100 pt wide holding text
                 // of 2000 units at a height of 10 gives a natural width of 20 pt, so the text is
@@ -1190,12 +1190,12 @@ internal sealed class PdfExporter
                 float width = baseFont.GetWidth(result.Text) * rectangle.Height;
                 if ((double) width != 0.0)
                 {
-                  directContent.SetFontAndSize(baseFont, (float) val2);
+                  directContent.SetFontAndSize(baseFont, (float) fontSize);
                   // PDF's origin is at the bottom-left, while the rectangles are measured from the
                   // top, so the baseline is flipped against the page height.
                   directContent.SetTextMatrix(rectangle.Left, pdfWriter.PageSize.Height - rectangle.Height - rectangle.Bottom);
-                  float val2_1 = rectangle.Width * 100f / width;
-                  directContent.SetHorizontalScaling(1000f * val2_1);
+                  float widthPercent = rectangle.Width * 100f / width;
+                  directContent.SetHorizontalScaling(1000f * widthPercent);
                   directContent.ShowText(result.Text + PdfExporter.FilterDelimiters(result.TrailingDelimiter));
                 }
               }
@@ -1259,38 +1259,38 @@ internal sealed class PdfExporter
   private static void ProcessLocations(LfRectangle[] locations, IPageContents page)
   {
     LfSize lfSize = new LfSize(page.ImageWidth, page.ImageHeight);
-    float num1 = 1f;
+    float yScale = 1f;
     // With unequal resolutions, Y values are rescaled by yRes/xRes so the coordinates match an
     // image with square pixels. For example, 200 x 100 DPI gives a factor of 0.5.
     if (page.ImageXResolution != page.ImageYResolution && page.ImageXResolution != 0 && page.ImageYResolution != 0)
-      num1 = (float) page.ImageYResolution / (float) page.ImageXResolution;
+      yScale = (float) page.ImageYResolution / (float) page.ImageXResolution;
     for (int index = 0; index < locations.Length; ++index)
     {
-      locations[index].Y = (int) ((double) num1 * (double) locations[index].Y);
-      locations[index].Height = (int) ((double) num1 * (double) locations[index].Height);
+      locations[index].Y = (int) ((double) yScale * (double) locations[index].Y);
+      locations[index].Height = (int) ((double) yScale * (double) locations[index].Height);
       // Word boxes are rotated the same way as the page image. At 90 degrees, x becomes the height
       // minus the old bottom, y becomes the old x, and width and height swap.
       switch (page.ImageRotation)
       {
         case PageRotation.Clockwise:
-          int num2 = locations[index].Bottom;
+          int oldBottom = locations[index].Bottom;
           locations[index].Y = locations[index].X;
-          locations[index].X = lfSize.Height - num2;
-          int num3 = locations[index].Width;
+          locations[index].X = lfSize.Height - oldBottom;
+          int oldWidth = locations[index].Width;
           locations[index].Width = locations[index].Height;
-          locations[index].Height = num3;
+          locations[index].Height = oldWidth;
           break;
         case PageRotation.UpsideDown:
           locations[index].X = lfSize.Width - locations[index].Right;
           locations[index].Y = lfSize.Height - locations[index].Bottom;
           break;
         case PageRotation.Counterclockwise:
-          int num4 = locations[index].Right;
+          int oldRight = locations[index].Right;
           locations[index].X = locations[index].Y;
-          locations[index].Y = lfSize.Width - num4;
-          int num5 = locations[index].Width;
+          locations[index].Y = lfSize.Width - oldRight;
+          int oldWidthCcw = locations[index].Width;
           locations[index].Width = locations[index].Height;
-          locations[index].Height = num5;
+          locations[index].Height = oldWidthCcw;
           break;
       }
     }
@@ -1303,16 +1303,16 @@ internal sealed class PdfExporter
   private static string FilterDelimiters(string delimiter)
   {
     StringBuilder stringBuilder = new StringBuilder();
-    bool flag = false;
+    bool hasNonSpace = false;
     foreach (char ch in delimiter)
     {
       if (char.IsWhiteSpace(ch) && (int) ch != 32 /*0x20*/ || char.IsControl(ch))
         break;
       if ((int) ch != 32 /*0x20*/)
-        flag = true;
+        hasNonSpace = true;
       stringBuilder.Append(ch);
     }
-    return flag ? stringBuilder.ToString() : "";
+    return hasNonSpace ? stringBuilder.ToString() : "";
   }
 
   internal static class Internals
