@@ -40,13 +40,13 @@ namespace Obnevio.RepositoryAccess
       {
         throw new ArgumentOutOfRangeException(nameof(arrayIndex));
       }
-      int num = 0;
-      int num2 = index;
-      int num3 = arrayIndex;
-      while (num < count)
+      int copied = 0;
+      int source = index;
+      int target = arrayIndex;
+      while (copied < count)
       {
-        array[num3++] = Items[num2++];
-        num++;
+        array[target++] = Items[source++];
+        copied++;
       }
     }
   }

@@ -203,17 +203,17 @@ namespace Obnevio.RepositoryAccess.Common
                     ObnevioRepositoryAccess existing = permission5.Access & permission4.GetRepositoryAccess(permission5.Server, permission5.Repository);
                     if (existing != ObnevioRepositoryAccess.None)
                     {
-                        bool flag = false;
+                        bool found = false;
                         for (int k = 0; k < permission2.repositories.Count; k++)
                         {
                             if ((permission2.repositories[k].Server == permission5.Server) && (permission2.repositories[k].Repository == permission5.Repository))
                             {
                                 permission2.repositories[k].Access &= existing;
-                                flag = true;
+                                found = true;
                                 break;
                             }
                         }
-                        if (!flag)
+                        if (!found)
                         {
                             permission2.AddRepository(existing, permission5.Server, permission5.Repository);
                         }

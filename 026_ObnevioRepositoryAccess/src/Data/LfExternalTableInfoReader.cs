@@ -34,16 +34,16 @@ namespace Obnevio.RepositoryAccess.Data
             this.session = session;
             // If Reset throws, whatever was opened so far is closed here, since the caller never
             // receives the instance and cannot call Close.
-            bool flag = false;
+            bool opened = false;
             try
             {
                 this.request = SessionHelper.CreateRequest(session, uri);
                 this.Reset();
-                flag = true;
+                opened = true;
             }
             finally
             {
-                if (!flag)
+                if (!opened)
                 {
                     if (this.reader != null)
                     {
