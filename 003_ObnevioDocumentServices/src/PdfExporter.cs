@@ -27,10 +27,10 @@ internal sealed class PdfExporter
 {
   private const int BUFFER_LENGTH = 65536 /*0x010000*/;
   private PdfExportOptions options;
-  private EmbeddedFontSelector emFonts = (EmbeddedFontSelector) null;
+  private EmbeddedFontSelector emFonts = null;
   private bool isPdfAConformant;
   public const int LosslessCompressionQuality = -1;
-  private IPdfImageDecompositionHelper m_imageDecompositionHelper = (IPdfImageDecompositionHelper) null;
+  private IPdfImageDecompositionHelper m_imageDecompositionHelper = null;
   private bool m_canUseImageDecomposition = false;
   private bool m_canUseImageDecompAsync = false;
   private PdfExporter.Internals.AsyncExportOptions m_asyncExportOptions = new PdfExporter.Internals.AsyncExportOptions();
@@ -106,8 +106,8 @@ internal sealed class PdfExporter
   public void Export(Stream outputStream)
   {
     DSMethodTracer.GetMethodTracer().TraceMethod();
-    iTextSharp.text.Document document = (iTextSharp.text.Document) null;
-    iTextSharp.text.pdf.PdfWriter p1 = (iTextSharp.text.pdf.PdfWriter) null;
+    iTextSharp.text.Document document = null;
+    iTextSharp.text.pdf.PdfWriter p1 = null;
     if (this.PdfPageMargins == null)
       this.PdfPageMargins = new PdfPageMargins();
     document = new iTextSharp.text.Document(PdfExporter.GetPageSize(this.PdfPageSize), this.PdfPageMargins.Left, this.PdfPageMargins.Right, this.PdfPageMargins.Top, this.PdfPageMargins.Bottom);
@@ -189,8 +189,8 @@ internal sealed class PdfExporter
               IPageContents current = asyncPages.Current;
               int pageNumber = current.PageNumber;
               ImageExporter imageExporter = this.ConfigurePdfPageImageExporter(current);
-              LfiWriteableBitmap fullPageBitmap = (LfiWriteableBitmap) null;
-              Task<IPdfImageDecompositionResult> decompTask = (Task<IPdfImageDecompositionResult>) null;
+              LfiWriteableBitmap fullPageBitmap = null;
+              Task<IPdfImageDecompositionResult> decompTask = null;
               if (imageExporter != null)
               {
                 try
@@ -349,7 +349,7 @@ internal sealed class PdfExporter
     pdfDocument.SetPageSize(new Rectangle(pdfPageImage.ScaledWidth, pdfPageImage.ScaledHeight));
     pdfDocument.SetMargins(0.0f, 0.0f, 0.0f, 0.0f);
     pdfDocument.NewPage();
-    if (this.IncludeAnnotations && !this.Options.HasFlag((Enum) PdfExportOptions.RenderAnnotationsAsImage))
+    if (this.IncludeAnnotations && !this.Options.HasFlag(PdfExportOptions.RenderAnnotationsAsImage))
     {
       // The last argument is the inverse of the page rotation. For example, a 90 degree image
       // rotation gives 270, and 0 stays 0 because of the % 360.
@@ -401,7 +401,7 @@ internal sealed class PdfExporter
     pdfDocument.SetMargins(0.0f, 0.0f, 0.0f, 0.0f);
     pageImageDecomposed.SetMargins(0.0f, 0.0f, 0.0f, 0.0f);
     pdfDocument.NewPage();
-    if (this.IncludeAnnotations && !this.Options.HasFlag((Enum) PdfExportOptions.RenderAnnotationsAsImage))
+    if (this.IncludeAnnotations && !this.Options.HasFlag(PdfExportOptions.RenderAnnotationsAsImage))
     {
       // The inverse rotation is computed the same way as in the single-image path, so annotations
       // line up with the decomposed image.
@@ -459,7 +459,7 @@ internal sealed class PdfExporter
     {
       // The Asian CJK fonts come from the iTextAsian resource assembly. SafeAddFont skips any font
       // that assembly cannot supply.
-      BaseFont.AddToResourceSearch((object) path);
+      BaseFont.AddToResourceSearch(path);
       this.SafeAddFont(fontSelector, "STSong-Light", "UniGB-UCS2-H", false, 10f);
       this.SafeAddFont(fontSelector, "MSung-Light", "UniCNS-UCS2-H", false, 10f);
       this.SafeAddFont(fontSelector, "HeiseiKakuGo-W5", "UniJIS-UCS2-H", false, 10f);
@@ -506,7 +506,7 @@ internal sealed class PdfExporter
   private List<AnnotationBase> ConfigureImageRenderedAnnotations(IPageContents pageInfo)
   {
     List<AnnotationBase> annotationBaseList = new List<AnnotationBase>();
-    bool renderAnnotationsAsImage = this.Options.HasFlag((Enum) PdfExportOptions.RenderAnnotationsAsImage);
+    bool renderAnnotationsAsImage = this.Options.HasFlag(PdfExportOptions.RenderAnnotationsAsImage);
     if (this.IncludeAnnotations & renderAnnotationsAsImage || this.BlackoutRedactions)
     {
       foreach (AnnotationBase annotation in pageInfo.GetAnnotations())
@@ -563,7 +563,7 @@ internal sealed class PdfExporter
   private ImageExporter ConfigurePdfPageImageExporter(IPageContents pageInfo)
   {
     if (pageInfo.ImageDataSize == 0)
-      return (ImageExporter) null;
+      return null;
     ImageExporter imageExporter = new ImageExporter();
     imageExporter.Exporter = this.Exporter;
     imageExporter.IgnoreProgressReport = true;
@@ -591,7 +591,7 @@ internal sealed class PdfExporter
   private iTextSharp.text.Image GetPdfPageImage(IPageContents pageInfo, int retryAttempts = 3)
   {
     if (pageInfo.ImageDataSize == 0)
-      return (iTextSharp.text.Image) null;
+      return null;
     if (retryAttempts < 1)
       retryAttempts = 1;
     ImageExporter pdfPageImageExporter = this.ConfigurePdfPageImageExporter(pageInfo);
@@ -607,7 +607,7 @@ internal sealed class PdfExporter
           // returns null, and that page is skipped.
           pdfPageImageExporter.ExportImages((Stream) output);
           if (output.Length == 0L)
-            return (iTextSharp.text.Image) null;
+            return null;
           break;
         }
         catch (Exception ex)
@@ -630,7 +630,7 @@ internal sealed class PdfExporter
       throw new InvalidOperationException("GetPdfPageImageDecomposed().");
     ImageExporter pdfPageImageExporter = this.ConfigurePdfPageImageExporter(pageInfo);
     if (pdfPageImageExporter == null)
-      return (IPdfImageDecompositionResult) null;
+      return null;
     Dictionary<string, string> settings = new Dictionary<string, string>();
     settings["BitsPerPixel"] = pdfPageImageExporter.BitsPerPixel.ToString();
     // The bitmap is disposed after Process returns, so the helper must finish with it
@@ -802,7 +802,7 @@ internal sealed class PdfExporter
     }
     else
     {
-      List<RedactedRange> positions = (List<RedactedRange>) null;
+      List<RedactedRange> positions = null;
       if (this.BlackoutRedactions)
       {
         List<AnnotationBase> list = Enumerable.ToList<AnnotationBase>((IEnumerable<AnnotationBase>) pageInfo.GetAnnotations());
@@ -812,7 +812,7 @@ internal sealed class PdfExporter
       int textOffset = 0;
       using (StreamReader streamReader = pageInfo.ReadTextPagePart())
       {
-        MultiColumnText multiColumnText = (MultiColumnText) null;
+        MultiColumnText multiColumnText = null;
         Paragraph paragraph = new Paragraph();
         paragraph.Alignment = 0;
         int currentRunDirection = -1;
@@ -1114,7 +1114,7 @@ internal sealed class PdfExporter
     DSMethodTracer.GetMethodTracer().TraceMethod();
     if (pageInfo.TextDataSize == 0 || pageInfo.LocationsDataSize == 0)
       return;
-    List<RedactedRange> redactions = (List<RedactedRange>) null;
+    List<RedactedRange> redactions = null;
     if (this.BlackoutRedactions)
     {
       List<AnnotationBase> list = Enumerable.ToList<AnnotationBase>((IEnumerable<AnnotationBase>) pageInfo.GetAnnotations());
@@ -1431,12 +1431,12 @@ internal sealed class PdfExporter
           {
           }
           this.DecompositionTask.Dispose();
-          this.DecompositionTask = (Task<IPdfImageDecompositionResult>) null;
+          this.DecompositionTask = null;
         }
         if (this.PageBitmap == null)
           return;
         ((LfiBitmapSource) this.PageBitmap).Dispose();
-        this.PageBitmap = (LfiWriteableBitmap) null;
+        this.PageBitmap = null;
       }
     }
   }
