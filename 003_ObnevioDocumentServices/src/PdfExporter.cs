@@ -107,19 +107,19 @@ internal sealed class PdfExporter
   {
     DSMethodTracer.GetMethodTracer().TraceMethod();
     iTextSharp.text.Document document = null;
-    iTextSharp.text.pdf.PdfWriter p1 = null;
+    iTextSharp.text.pdf.PdfWriter pdfWriter = null;
     if (this.PdfPageMargins == null)
       this.PdfPageMargins = new PdfPageMargins();
     document = new iTextSharp.text.Document(PdfExporter.GetPageSize(this.PdfPageSize), this.PdfPageMargins.Left, this.PdfPageMargins.Right, this.PdfPageMargins.Top, this.PdfPageMargins.Bottom);
     this.SetPreferredFonts();
-    p1 = iTextSharp.text.pdf.PdfWriter.GetInstance(document, outputStream);
+    pdfWriter = iTextSharp.text.pdf.PdfWriter.GetInstance(document, outputStream);
     // The caller owns outputStream. With this set to false, document.Close() finishes the PDF but
     // leaves the stream open for the caller to use or dispose.
-    p1.CloseStream = false;
+    pdfWriter.CloseStream = false;
     if (this.isPdfAConformant)
-      p1.PdfxConformance = 4;
+      pdfWriter.PdfxConformance = 4;
     else
-      p1.PdfVersion = '6';
+      pdfWriter.PdfVersion = '6';
     if (this.IsEncrypted)
     {
       int encryptionType;
@@ -139,7 +139,7 @@ internal sealed class PdfExporter
       }
       // Encryption has to be configured before document.Open(), because iText writes the header
       // and encryption dictionary when the document opens.
-      p1.SetEncryption(encryptionType, this.UserPassword, this.OwnerPassword, PdfExporter.GetPermission(this.Options));
+      pdfWriter.SetEncryption(encryptionType, this.UserPassword, this.OwnerPassword, PdfExporter.GetPermission(this.Options));
     }
     // This decides between the decomposed and single-image paths, and between batched async and
     // sequential page processing. It must run after isPdfAConformant is known, because it picks
@@ -157,8 +157,8 @@ internal sealed class PdfExporter
       pdfDictionary.Put(PdfName.S, (PdfObject) PdfName.GtsPdfa1);
       PdfICCBased pdfIccBased = new PdfICCBased(ICC_Profile.GetInstance(Obnevio.DocumentServices.Properties.Resources.srgb));
       ((PdfDictionary) pdfIccBased).Remove(PdfName.Alternate);
-      pdfDictionary.Put(PdfName.Destoutputprofile, (PdfObject) p1.AddToBody((PdfObject) pdfIccBased).IndirectReference);
-      p1.ExtraCatalog.Put(PdfName.Outputintents, (PdfObject) new PdfArray((PdfObject) pdfDictionary));
+      pdfDictionary.Put(PdfName.Destoutputprofile, (PdfObject) pdfWriter.AddToBody((PdfObject) pdfIccBased).IndirectReference);
+      pdfWriter.ExtraCatalog.Put(PdfName.Outputintents, (PdfObject) new PdfArray((PdfObject) pdfDictionary));
     }
     bool includeText = (this.Options & PdfExportOptions.IncludeText) != 0;
     bool pageWritten = false;
@@ -224,7 +224,7 @@ internal sealed class PdfExporter
               {
                 // GetDecompositionResult blocks until this page's decomposition task finishes. Any
                 // failure inside the task comes out of this call wrapped in an AggregateException.
-                pageWritten = this.WriteImagedPage_Decomposed(document, p1, includeText, pageInfo, data.GetDecompositionResult());
+                pageWritten = this.WriteImagedPage_Decomposed(document, pdfWriter, includeText, pageInfo, data.GetDecompositionResult());
               }
               else
               {
@@ -234,7 +234,7 @@ internal sealed class PdfExporter
                   document.SetMargins(48f /*0x30*/, 48f, 36f, 36f);
                   document.NewPage();
                   this.WritePageText(pageInfo, document);
-                  this.WriteWatermarksAsText(pageInfo, document, p1);
+                  this.WriteWatermarksAsText(pageInfo, document, pdfWriter);
                   pageWritten = true;
                 }
               }
@@ -273,9 +273,9 @@ internal sealed class PdfExporter
           if (pageInfo.ImageDataSize != 0)
           {
             if (this.m_canUseImageDecomposition)
-              pageWritten |= this.WriteImagedPage_Decomposed(document, p1, includeText, pageInfo);
+              pageWritten |= this.WriteImagedPage_Decomposed(document, pdfWriter, includeText, pageInfo);
             else
-              pageWritten |= this.WriteImagedPage_SingleImage(document, p1, includeText, pageInfo);
+              pageWritten |= this.WriteImagedPage_SingleImage(document, pdfWriter, includeText, pageInfo);
           }
           else if (includeText)
           {
@@ -283,7 +283,7 @@ internal sealed class PdfExporter
             document.SetMargins(48f /*0x30*/, 48f, 36f, 36f);
             document.NewPage();
             this.WritePageText(pageInfo, document);
-            this.WriteWatermarksAsText(pageInfo, document, p1);
+            this.WriteWatermarksAsText(pageInfo, document, pdfWriter);
             pageWritten = true;
           }
           ++processedPages;
@@ -305,11 +305,11 @@ internal sealed class PdfExporter
     // The attachment is written after all pages, and only when the stored electronic file is
     // non-empty.
     if ((this.Options & PdfExportOptions.IncludeElecDoc) != 0 && this.Document.GetStatistics().ElecDocumentSize != 0L)
-      this.WriteFileAttachment(document, p1);
+      this.WriteFileAttachment(document, pdfWriter);
     // XMP metadata is created last, just before Close. PDF/A needs it, and it should describe the
     // finished document.
-    if (p1 != null)
-      p1.CreateXmpMetadata();
+    if (pdfWriter != null)
+      pdfWriter.CreateXmpMetadata();
     if (document == null)
       return;
     document.Close();
@@ -327,23 +327,23 @@ internal sealed class PdfExporter
       return false;
     float width = ((Rectangle) pdfPageImage).Width;
     float height = ((Rectangle) pdfPageImage).Height;
-    int dpi1 = pdfPageImage.DpiX;
-    int dpi2 = pdfPageImage.DpiY;
+    int dpiX = pdfPageImage.DpiX;
+    int dpiY = pdfPageImage.DpiY;
     // The Y/X DPI ratio is taken from the real DPI values before they are clamped, so annotation
     // coordinates keep the image's true aspect ratio.
-    float ratio = dpi1 > 0 ? (float) dpi2 / (float) dpi1 : 1f;
+    float ratio = dpiX > 0 ? (float) dpiY / (float) dpiX : 1f;
     // The image is scaled by 7200/dpi percent, which is 72/dpi, so one inch of image becomes 72
     // points. For example, 2550 pixels at 300 DPI is scaled to 24%, giving 612 pt, the width of a
     // Letter page. A DPI of 72 or less, including 0, is treated as 72, so each pixel becomes one
     // point.
-    if (dpi1 <= 72 /*0x48*/)
-      dpi1 = 72 /*0x48*/;
-    if (dpi2 <= 72 /*0x48*/)
-      dpi2 = 72 /*0x48*/;
+    if (dpiX <= 72 /*0x48*/)
+      dpiX = 72 /*0x48*/;
+    if (dpiY <= 72 /*0x48*/)
+      dpiY = 72 /*0x48*/;
     // A soft mask is turned off for PDF/A output.
     pdfPageImage.Smask = !this.isPdfAConformant;
     pdfPageImage.SetAbsolutePosition(0.0f, 0.0f);
-    pdfPageImage.ScalePercent(7200f / (float) dpi1, 7200f / (float) dpi2);
+    pdfPageImage.ScalePercent(7200f / (float) dpiX, 7200f / (float) dpiY);
     // The page takes the exact size of the scaled image with zero margins. The configured
     // PdfPageSize does not affect imaged pages.
     pdfDocument.SetPageSize(new Rectangle(pdfPageImage.ScaledWidth, pdfPageImage.ScaledHeight));
@@ -359,7 +359,7 @@ internal sealed class PdfExporter
     // The hidden OCR text uses the same clamped DPI as the image scaling to convert word pixel
     // positions to points.
     if (includeText)
-      this.WritePageOcrText(pageInfo, dpi1, dpi2, pdfWriter);
+      this.WritePageOcrText(pageInfo, dpiX, dpiY, pdfWriter);
     pdfDocument.Add((IElement) pdfPageImage);
     return true;
   }
@@ -387,14 +387,14 @@ internal sealed class PdfExporter
       return false;
     float width = pageImageDecomposed.Width;
     float height = pageImageDecomposed.Height;
-    int dpi1 = pageImageDecomposed.DpiX;
-    int dpi2 = pageImageDecomposed.DpiY;
-    float ratio = dpi1 > 0 ? (float) dpi2 / (float) dpi1 : 1f;
-    if (dpi1 <= 72 /*0x48*/)
-      dpi1 = 72 /*0x48*/;
-    if (dpi2 <= 72 /*0x48*/)
-      dpi2 = 72 /*0x48*/;
-    pageImageDecomposed.ScalePercent(7200f / (float) dpi1, 7200f / (float) dpi2);
+    int dpiX = pageImageDecomposed.DpiX;
+    int dpiY = pageImageDecomposed.DpiY;
+    float ratio = dpiX > 0 ? (float) dpiY / (float) dpiX : 1f;
+    if (dpiX <= 72 /*0x48*/)
+      dpiX = 72 /*0x48*/;
+    if (dpiY <= 72 /*0x48*/)
+      dpiY = 72 /*0x48*/;
+    pageImageDecomposed.ScalePercent(7200f / (float) dpiX, 7200f / (float) dpiY);
     Rectangle rectangle = new Rectangle(pageImageDecomposed.ScaledWidth, pageImageDecomposed.ScaledHeight);
     pdfDocument.SetPageSize(rectangle);
     pageImageDecomposed.SetPageSize(rectangle);
@@ -409,7 +409,7 @@ internal sealed class PdfExporter
       this.Annotate(pageInfo, coords, pdfWriter, this.emFonts, !this.BlackoutRedactions);
     }
     if (includeText)
-      this.WritePageOcrText(pageInfo, dpi1, dpi2, pdfWriter);
+      this.WritePageOcrText(pageInfo, dpiX, dpiY, pdfWriter);
     // The decomposed layers are written after the annotations and OCR text have been drawn on the
     // page.
     pageImageDecomposed.WriteToPdfPage(pdfDocument, pdfWriter);
