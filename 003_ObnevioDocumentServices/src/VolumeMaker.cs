@@ -247,7 +247,7 @@ namespace Obnevio.DocumentServices
         /// <summary>
         /// A bitmask for tracking which XMLs we have written
         /// </summary>
-        private WriterState flag;
+        private WriterState writtenSections;
 
         #endregion Internal Variables
 
@@ -262,16 +262,16 @@ namespace Obnevio.DocumentServices
             // writer field.
             string propPath = Path.Combine(RootDirectoryPath, "prop.xml");
 
-            // The flag is what stops a second prop.xml from being started after the first one has
-            // been closed.
-            if (writer != null || (this.flag & WriterState.Prop) != 0)
+            // The Prop bit of writtenSections is what stops a second prop.xml from being started after
+            // the first one has been closed.
+            if (writer != null || (this.writtenSections & WriterState.Prop) != 0)
             {
                 throw new InvalidOperationException("VolumeMaker is not in a valid state for the requested operation.");
             }
 
             // The writer's file name constructor creates the file, or truncates it if it already
             // exists.
-            this.flag |= WriterState.Prop;
+            this.writtenSections |= WriterState.Prop;
             writer = new InternalXmlWriter(propPath);
             writer.CurrentState = WriterState.Prop;
             writer.WriteStartDocument();
@@ -304,7 +304,7 @@ namespace Obnevio.DocumentServices
 
             // The Prop bit is already set by StartTemplatesAndFields, so setting it here again
             // changes nothing.
-            flag |= WriterState.Prop;
+            writtenSections |= WriterState.Prop;
 
             // write a prop element
             writer.WriteStartElement("prop", "http://obnevio.com/namespaces/cr/");
@@ -408,12 +408,12 @@ namespace Obnevio.DocumentServices
             string linkPath = Path.Combine(RootDirectoryPath, "link.xml");
 
             //check the state of the object so that we do not overwrite existing link file
-            if (writer != null || (this.flag & WriterState.Link) != 0)
+            if (writer != null || (this.writtenSections & WriterState.Link) != 0)
             {
                 throw new InvalidOperationException("VolumeMaker is not in a valid state for the requested operation.");
             }
 
-            this.flag |= WriterState.Link;
+            this.writtenSections |= WriterState.Link;
             // create link.xml
             writer = new InternalXmlWriter(linkPath);
             writer.CurrentState = WriterState.Link;
@@ -484,12 +484,12 @@ namespace Obnevio.DocumentServices
 
             // The Tag bit is set when the section starts, so tag.xml can be opened only once for
             // each volume.
-            if (writer != null || (this.flag & WriterState.Tag) != 0)
+            if (writer != null || (this.writtenSections & WriterState.Tag) != 0)
             {
                 throw new InvalidOperationException("VolumeMaker is not in a valid state for the requested operation.");
             }
 
-            this.flag |= WriterState.Tag;
+            this.writtenSections |= WriterState.Tag;
 
             // create tag.xml
             writer = new InternalXmlWriter(tagPath);
@@ -583,12 +583,12 @@ namespace Obnevio.DocumentServices
         {
             string stampPath = Path.Combine(RootDirectoryPath, "stamp.xml");
 
-            if (writer != null || (this.flag & WriterState.Stamp) != 0)
+            if (writer != null || (this.writtenSections & WriterState.Stamp) != 0)
             {
                 throw new InvalidOperationException("VolumeMaker is not in a valid state for the requested operation.");
             }
 
-            this.flag |= WriterState.Stamp;
+            this.writtenSections |= WriterState.Stamp;
 
             //create stamp.xml
             writer = new InternalXmlWriter(stampPath);
@@ -698,12 +698,12 @@ namespace Obnevio.DocumentServices
 
             // toc.xml can be started only once. The entry tree of the whole volume has to be
             // written inside this one section.
-            if (writer != null || (this.flag & WriterState.Toc) != 0)
+            if (writer != null || (this.writtenSections & WriterState.Toc) != 0)
             {
                 throw new InvalidOperationException("VolumeMaker is not in a valid state for the requested operation.");
             }
 
-            this.flag |= WriterState.Toc;
+            this.writtenSections |= WriterState.Toc;
 
             //create tocPath
             writer = new InternalXmlWriter(tocPath);
@@ -1621,12 +1621,12 @@ namespace Obnevio.DocumentServices
             string vergrpPath = Path.Combine(RootDirectoryPath, "vergrp.xml");
 
             //check the state of the object so that we do not overwrite existing version group file
-            if (writer != null || (this.flag & WriterState.VersionGroup) != 0)
+            if (writer != null || (this.writtenSections & WriterState.VersionGroup) != 0)
             {
                 throw new InvalidOperationException("VolumeMaker is not in a valid state for the requested operation.");
             }
 
-            this.flag |= WriterState.VersionGroup;
+            this.writtenSections |= WriterState.VersionGroup;
             // create vergrp.xml
             writer = new InternalXmlWriter(vergrpPath);
             writer.CurrentState = WriterState.VersionGroup;
@@ -1665,31 +1665,31 @@ namespace Obnevio.DocumentServices
             // We need to make sure that all the XML sections
             // are present, even if they are empty.
 
-            if (((int)this.flag & (int)WriterState.Prop) == 0)
+            if ((this.writtenSections & WriterState.Prop) == 0)
             {
                 this.StartTemplatesAndFields();
                 this.EndTemplatesAndFields();
             }
 
-            if (((int)this.flag & (int)WriterState.Link) == 0)
+            if ((this.writtenSections & WriterState.Link) == 0)
             {
                 this.StartEntryLinkTypes();
                 this.EndEntryLinkTypes();
             }
 
-            if (((int)this.flag & (int)WriterState.Stamp) == 0)
+            if ((this.writtenSections & WriterState.Stamp) == 0)
             {
                 this.StartStamps();
                 this.EndStamps();
             }
 
-            if (((int)this.flag & (int)WriterState.Tag) == 0)
+            if ((this.writtenSections & WriterState.Tag) == 0)
             {
                 this.StartTags();
                 this.EndTags();
             }
 
-            if (((int)this.flag & (int)WriterState.VersionGroup) == 0)
+            if ((this.writtenSections & WriterState.VersionGroup) == 0)
             {
                 this.StartVersionGroups();
                 this.EndVersionGroups();
