@@ -87,23 +87,23 @@ namespace Obnevio.RepositoryAccess
                             break;
                         case "effauditmask":
                             {
-                                uint num = 0u;
+                                uint auditMask = 0u;
                                 string s = reader.ReadString();
                                 // An empty or missing audit mask leaves both masks at zero instead
                                 // of handing an empty string to the number parser.
                                 if (!string.IsNullOrEmpty(s))
                                 {
-                                    num = XmlUtil.ToUInt32(s);
+                                    auditMask = XmlUtil.ToUInt32(s);
                                 }
                                 // Each audit class takes two bits, success in the even bit and
                                 // failure in the odd bit above it, so the even-bit mask 0x55555555
                                 // keeps success flags; for example 0b1110 gives success 0b0100 and
                                 // failure 0b0101.
-                                SuccessAuditMasks = (AuditClasses)(num & 0x55555555);
+                                SuccessAuditMasks = (AuditClasses)(auditMask & 0x55555555);
                                 // Shifting right by one moves each odd failure bit onto the even
                                 // position of its class, so both masks share the same AuditClasses
                                 // values.
-                                FailureAuditMasks = (AuditClasses)(num >> 1 & 0x55555555);
+                                FailureAuditMasks = (AuditClasses)(auditMask >> 1 & 0x55555555);
                                 break;
                             }
                         case "effreadonly":

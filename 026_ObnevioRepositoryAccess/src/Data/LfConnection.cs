@@ -396,9 +396,9 @@ namespace Obnevio.RepositoryAccess.Data
                 session = new Session();
                 // TryGetValue is used because the ApplicationName property indexes the base
                 // dictionary, which throws when the key is absent.
-                if (csb.TryGetValue("Application Name", out object val1))
+                if (csb.TryGetValue("Application Name", out object applicationNameValue))
                 {
-                    string applicationName = val1 as string;
+                    string applicationName = applicationNameValue as string;
                     if (applicationName != null)
                     {
                         session.ApplicationName = applicationName;
