@@ -422,8 +422,7 @@ namespace Obnevio.RepositoryAccess
 
         internal static HttpUrl GetUri()
         {
-            var uri = new HttpUrl("/+LF/linktype");
-            return uri;
+            return new HttpUrl("/+LF/linktype");
         }
 
         internal static HttpUrl GetUri(int linkTypeId)

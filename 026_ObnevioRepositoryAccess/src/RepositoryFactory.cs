@@ -173,8 +173,7 @@ namespace Obnevio.RepositoryAccess
         public ILongOperationReader EnumLongOperations(int sessionID, ISession session)
         {
             // Only the given session's operations are enumerated.
-            ILongOperationReader longOpReader = Repository.EnumLongOperations(sessionID, session);
-            return longOpReader;
+            return Repository.EnumLongOperations(sessionID, session);
         }
 
         /// <summary>

@@ -122,8 +122,7 @@ namespace Obnevio.RepositoryAccess
                         {
                             // Only the text content of the first matching element is returned. An
                             // element with no text yields an empty string, not null.
-                            string val = reader.ReadString();
-                            return val;
+                            return reader.ReadString();
                         }
                     }
 

@@ -435,14 +435,12 @@ public static class Stamp
   internal static HttpUrl GetUriPublic()
   {
     // Collection URIs have no level query, unlike the single-stamp URIs below.
-    HttpUrl uri = new HttpUrl("/+LF/stamp/public");
-    return uri;
+    return new HttpUrl("/+LF/stamp/public");
   }
 
   internal static HttpUrl GetUriPersonal()
   {
-    HttpUrl uri = new HttpUrl("/+LF/stamp/personal");
-    return uri;
+    return new HttpUrl("/+LF/stamp/personal");
   }
 
   internal static HttpUrl GetUri(int stampId)

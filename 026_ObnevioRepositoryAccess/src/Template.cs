@@ -1806,8 +1806,7 @@ namespace Obnevio.RepositoryAccess
     {
       // Without an id or name this addresses the whole template collection; enumeration, extended
       // properties and multi-id batch rights calls use it.
-      HttpUrl uri = new HttpUrl("/+LF/pset");
-      return uri;
+      return new HttpUrl("/+LF/pset");
     }
 
     // Returns the uri to a template identified by id.

@@ -121,8 +121,7 @@ namespace Obnevio.RepositoryAccess
                 // Returns a copy, so callers can reorder or replace array items without touching
                 // the template's own list. The FieldInfo objects inside are still shared with the
                 // template.
-                IFieldInfo[] result = containingFields.ToArray();
-                return result;
+                return containingFields.ToArray();
             }
         }
 

@@ -157,8 +157,7 @@ namespace Obnevio.RepositoryAccess.Activity
       // swap byte 6 with byte 7
       temp = v1[6]; v1[6] = v1[7]; v1[7] = temp;
 
-      var v2 = new System.Guid(v1);
-      return v2;
+      return new System.Guid(v1);
     }
     #endregion
   }
