@@ -144,20 +144,20 @@ namespace Obnevio.RepositoryAccess.Activity
       // The first three GUID fields are byte-reversed here before the System.Guid(byte[])
       // constructor, which reads those fields little-endian. For example, incoming bytes 00 01 02
       // 03 become 03 02 01 00 at the front of the array.
-      byte[] v1 = bs.ToByteArray();
+      byte[] bytes = bs.ToByteArray();
 
       // swap byte order accoridng to GuidConverter.ConvertToString
       byte temp;
       // swap byte 0 with byte 3
-      temp = v1[0]; v1[0] = v1[3]; v1[3] = temp;
+      temp = bytes[0]; bytes[0] = bytes[3]; bytes[3] = temp;
       // swap byte 1 with byte 2
-      temp = v1[1]; v1[1] = v1[2]; v1[2] = temp;
+      temp = bytes[1]; bytes[1] = bytes[2]; bytes[2] = temp;
       // swap byte 4 with byte 5
-      temp = v1[4]; v1[4] = v1[5]; v1[5] = temp;
+      temp = bytes[4]; bytes[4] = bytes[5]; bytes[5] = temp;
       // swap byte 6 with byte 7
-      temp = v1[6]; v1[6] = v1[7]; v1[7] = temp;
+      temp = bytes[6]; bytes[6] = bytes[7]; bytes[7] = temp;
 
-      return new System.Guid(v1);
+      return new System.Guid(bytes);
     }
     #endregion
   }
