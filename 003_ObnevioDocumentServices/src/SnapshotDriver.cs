@@ -349,7 +349,7 @@ namespace Obnevio.DocumentServices
             // ERROR_INSUFFICIENT_BUFFER is the expected result.
             PrinterNativeMethods.EnumPrinters(PrinterEnumFlags.PRINTER_ENUM_LOCAL, null, 2, IntPtr.Zero, 0, ref pcbNeeded, ref cReturned);
             int lastError = Marshal.GetLastWin32Error();
-            if (lastError == 122)   //  ERROR_INSUFFICIENT_BUFFER
+            if (lastError == WIN32_ERROR.ERROR_INSUFFICIENT_BUFFER)
             {
                 PRINTER_INFO_2[] printers;
                 IntPtr _pSecD = Marshal.AllocHGlobal((int)pcbNeeded);
