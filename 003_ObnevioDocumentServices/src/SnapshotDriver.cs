@@ -461,7 +461,7 @@ namespace Obnevio.DocumentServices
             int error = 0;
             IntPtr pPrinter;
             PRINTER_DEFAULTS defaults = new PRINTER_DEFAULTS();
-            defaults.DesiredAccess = 0xF000C; //PRINTER_ALL_ACCESS
+            defaults.DesiredAccess = (int)PRINTER_ACCESS.ALL;
             defaults.pDatatype = IntPtr.Zero;
             defaults.pDevMode = IntPtr.Zero;
             IntPtr defaultPtr = Marshal.AllocHGlobal(Marshal.SizeOf(typeof(PRINTER_DEFAULTS)));
@@ -471,9 +471,9 @@ namespace Obnevio.DocumentServices
             if (!PrinterNativeMethods.OpenPrinter(printerName, out pPrinter, defaultPtr))
             {
                 error = Marshal.GetLastWin32Error();
-                if (error == 5) //ERROR_ACCESS_DENIED
+                if (error == WIN32_ERROR.ERROR_ACCESS_DENIED)
                 {
-                    defaults.DesiredAccess = 0x08; //PRINTER_ACCESS_USE
+                    defaults.DesiredAccess = (int)PRINTER_ACCESS.USE;
                     Marshal.StructureToPtr(defaults, defaultPtr, true);
                     if (!PrinterNativeMethods.OpenPrinter(printerName, out pPrinter, defaultPtr))
                     {
