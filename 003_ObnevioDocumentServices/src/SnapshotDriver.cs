@@ -84,7 +84,7 @@ namespace Obnevio.DocumentServices
                 printerName = FindLocalSnapshotPrinter();
             }
             if (string.IsNullOrEmpty(printerName))
-                throw new Win32Exception(1797); //ERROR_UNKNOWN_PRINTER
+                throw new Win32Exception(WIN32_ERROR.ERROR_UNKNOWN_PRINTER_DRIVER);
             OpenSnapshotPrinter(printerName);
         }
 
@@ -200,10 +200,10 @@ namespace Obnevio.DocumentServices
         {
             // No shared area means PrepareBatch was not called or CompleteBatch already ran.
             if (fileMap == null)
-                throw new Win32Exception(232);  //ERROR_NO_DATA, batch context not valid
+                throw new Win32Exception(WIN32_ERROR.ERROR_NO_DATA);  // batch context not valid
             // A TimeSpan of zero waits indefinitely, as the parameter text describes.
             if (!doneEvent.WaitOne(timeout == TimeSpan.Zero ? TimeSpan.FromMilliseconds(-1) : timeout))
-                throw new Win32Exception(1460);  //ERROR_TIMEOUT
+                throw new Win32Exception(WIN32_ERROR.ERROR_TIMEOUT);
             // The event is manual-reset, so it must be reset here or the next wait would return at
             // once.
             doneEvent.Reset();
@@ -269,7 +269,7 @@ namespace Obnevio.DocumentServices
                 // error 3001 is raised.
                 mutex = new Mutex(true, SNAPSHOT_MUTEX, out newCreated);
                 if (!newCreated)
-                    throw new Win32Exception(3001);
+                    throw new Win32Exception(WIN32_ERROR.ERROR_PRINTER_DRIVER_IN_USE);
             }
 
             int size = Marshal.SizeOf(typeof(SnapshotDriverArea));
