@@ -795,7 +795,7 @@ internal sealed class PdfExporter
       MultiColumnText multiColumnText = new MultiColumnText();
       Paragraph paragraph = new Paragraph();
       paragraph.Alignment = 0;
-      ((Phrase) paragraph).Add(this.GetPhase(" "));
+      ((Phrase) paragraph).Add(this.GetPhrase(" "));
       multiColumnText.AddSimpleColumn(48f /*0x30*/, PdfExporter.GetPageSize(this.PdfPageSize).Width - 48f /*0x30*/);
       multiColumnText.AddElement((IElement) paragraph);
       pdfDocument.Add((IElement) multiColumnText);
@@ -846,7 +846,7 @@ internal sealed class PdfExporter
             multiColumnText.RunDirection = runDirection;
             currentRunDirection = runDirection;
           }
-          ((Phrase) paragraph).Add(this.GetPhase(text));
+          ((Phrase) paragraph).Add(this.GetPhrase(text));
         }
         // With no text lines, multiColumnText is still null here. This branch relies on the reader
         // yielding at least one line.
@@ -857,7 +857,7 @@ internal sealed class PdfExporter
         else
         {
           multiColumnText.AddSimpleColumn(72f, PdfExporter.GetPageSize(this.PdfPageSize).Width - 72f);
-          ((Phrase) paragraph).Add(this.GetPhase(" "));
+          ((Phrase) paragraph).Add(this.GetPhrase(" "));
         }
         pdfDocument.Add((IElement) multiColumnText);
       }
@@ -1008,7 +1008,7 @@ internal sealed class PdfExporter
     }
   }
 
-  private Phrase GetPhase(string line)
+  private Phrase GetPhrase(string line)
   {
     string text = line == null ? "\n" : line + "\n";
     // PDF/A requires embedded fonts, so it uses the embedded selector. Other exports use the
