@@ -1,4 +1,4 @@
-// The attribute helper of the core helpers (056), built in this assembly, with the enum-value
+// The attribute helper, which the Quick Fields Agent console also takes from this assembly, with the enum-value
 // lookups its token-function callers use (GetEnumValueAttribute, GetDescription<T>).
 using System;
 using System.Collections.Generic;

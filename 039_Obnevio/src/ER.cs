@@ -137,7 +137,7 @@ namespace Obnevio
         /// </summary>
         internal const int TokenNotCompletedRegex = 979;
 
-        // Codes of the project half of the assembly (part 050). Their codes 100-102, 105 and 110
+        // Codes of the UI framework and project classes. Their codes 100-102, 105 and 110
         // repeat codes above, so those five have no map entry and show the DefaultError text.
         internal const int ScrollbarManager_FailedToScroll = 0100;
         internal const int ButtonListBox_UniqueKeyRequired = 0101;

@@ -33,7 +33,7 @@ namespace AgentConsoleTests
         }
 
         /// <summary>
-        /// Plays MMC and its user with the agent (055, built beside this repository's tests) running as its service:
+        /// Plays MMC and its user with the Quick Fields Agent (built beside this repository's tests) running as its service:
         /// loads the snap-in in the console stand-in, expands its root (the agents of its config file) and the local
         /// agent, imports a session file under the session references node (the import dialog filled in as a user
         /// does), adds a daily schedule on it under the schedules node, and opens the settings dialog, which lists

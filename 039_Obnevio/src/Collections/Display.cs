@@ -1,4 +1,4 @@
-// The value-with-display-text of the core helpers (056), built in this assembly under the
+// The value-with-display-text, which the Quick Fields Agent console also takes from this assembly, under the
 // namespace its collection callers use; Obnevio.Display<T> (Display.Obnevio.cs) derives from it.
 using System;
 

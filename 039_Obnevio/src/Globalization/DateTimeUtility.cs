@@ -1,4 +1,4 @@
-// The date and time formatting of the masked fields (a renamed copy stands in 005), with the
+// The date and time formatting of the masked fields (a renamed copy stands in Obnevio.Metadata), with the
 // struct-based and culture-default forms the masked field of this assembly calls.
 using System;
 using System.Collections.Generic;

@@ -1,4 +1,4 @@
-// Regular expression helpers of the token engine (a renamed copy stands in 007), with the
+// Regular expression helpers of the token engine (a renamed copy stands in Obnevio.FieldsViewer), with the
 // display-list search the token text box calls.
 using System;
 using System.Collections.Generic;

@@ -1,4 +1,4 @@
-// The horizontal counterpart of VerticalScrollBar (050), for the toolbox scroll arrows.
+// The horizontal counterpart of VerticalScrollBar, for the toolbox scroll arrows.
 using System;
 using System.Windows.Forms;
 using Obnevio.ComponentModel;

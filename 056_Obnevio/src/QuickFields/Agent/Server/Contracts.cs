@@ -1,4 +1,4 @@
-// Client-side data contracts of the agent's service (055), in the form of Reference.cs: the types the console
+// Client-side data contracts of the agent's service, in the form of Reference.cs: the types the console
 // sends and receives that Reference.cs does not hold.
 using System;
 using System.Runtime.Serialization;
