@@ -23,31 +23,31 @@ namespace Obnevio.UI.Properties
 			// Container or caller read-only wins outright; the property's own ReadOnlyAttribute is
 			// consulted only when neither forces it, so that attribute can never make a property
 			// editable.
-			bool flag = container.ReadOnly | forceReadOnly;
-			if (!flag)
+			bool readOnly = container.ReadOnly | forceReadOnly;
+			if (!readOnly)
 			{
-				flag = PropertyEditPanelFactory.GetReadOnly(property);
+				readOnly = PropertyEditPanelFactory.GetReadOnly(property);
 			}
-			bool flag2 = false;
+			bool useDefaultEditControl = false;
 			bool showInstructions = true;
 			EditPanelLocation location = EditPanelLocation.Properties;
-			// flag2 is the attribute's UseDefaultEditControl. It is true when no
+			// useDefaultEditControl takes the attribute's UseDefaultEditControl; it is true when no
 			// EditControlAttribute supplies a control type.
-			EditPanelControlBase editPanelControlBase = PropertyEditPanelFactory.GetEditControl(property, out flag2, out showInstructions, out location);
+			EditPanelControlBase customControl = PropertyEditPanelFactory.GetEditControl(property, out useDefaultEditControl, out showInstructions, out location);
 			UITypeEditor editor = PropertyEditPanelFactory.GetEditor(property);
 			TypeConverter converter = PropertyEditPanelFactory.GetConverter(property);
-			if (editPanelControlBase != null)
+			if (customControl != null)
 			{
-				if (editPanelControlBase.RequiresUITypeEditor)
+				if (customControl.RequiresUITypeEditor)
 				{
-					editPanelControlBase.UITypeEditor = editor;
+					customControl.UITypeEditor = editor;
 				}
-				if (editPanelControlBase.RequiresTypeConverter)
+				if (customControl.RequiresTypeConverter)
 				{
-					editPanelControlBase.TypeConverter = converter;
+					customControl.TypeConverter = converter;
 				}
-				editPanelControlBase.Context = context;
-				editPanelControlBase.ReadOnly = flag;
+				customControl.Context = context;
+				customControl.ReadOnly = readOnly;
 			}
 			// A UITypeEditor always yields a DisplayControl, even when a custom control exists; it
 			// is used alone only when there is no custom control.
@@ -58,12 +58,12 @@ namespace Obnevio.UI.Properties
 					Context = context,
 					UITypeEditor = editor,
 					TypeConverter = converter,
-					ReadOnly = flag
+					ReadOnly = readOnly
 				};
 			}
 			// Combo and text box are fallbacks tried only when neither a custom control nor a
 			// DisplayControl was produced.
-			if (editControl == null && editPanelControlBase == null && converter != null)
+			if (editControl == null && customControl == null && converter != null)
 			{
 				try
 				{
@@ -72,7 +72,7 @@ namespace Obnevio.UI.Properties
 						EditComboControl editComboControl = new EditComboControl();
 						editComboControl.Context = context;
 						editComboControl.TypeConverter = converter;
-						editComboControl.ReadOnly = flag;
+						editComboControl.ReadOnly = readOnly;
 						// Exclusive standard values use DropDownList so the user can only pick
 						// listed values; otherwise free text is allowed alongside the list.
 						if (converter.GetStandardValuesExclusive(context))
@@ -91,7 +91,7 @@ namespace Obnevio.UI.Properties
 						{
 							Context = context,
 							TypeConverter = converter,
-							ReadOnly = flag
+							ReadOnly = readOnly
 						};
 					}
 				}
@@ -104,39 +104,39 @@ namespace Obnevio.UI.Properties
 					}), ex);
 				}
 			}
-			EditPanelControlBase editPanelControlBase2 = null;
-			if (editPanelControlBase != null)
+			EditPanelControlBase panelControl = null;
+			if (customControl != null)
 			{
 				// With UseDefaultEditControl set, the custom control is wrapped together with the
 				// DisplayControl. Without a DisplayControl, the custom control stands alone.
-				if (editControl != null && flag2)
+				if (editControl != null && useDefaultEditControl)
 				{
 					CompositeDisplayControl compositeDisplayControl = new CompositeDisplayControl();
 					compositeDisplayControl.BaseEditControl = editControl;
-					compositeDisplayControl.EditControl = editPanelControlBase;
-					compositeDisplayControl.ReadOnly = flag;
-					editPanelControlBase2 = compositeDisplayControl;
+					compositeDisplayControl.EditControl = customControl;
+					compositeDisplayControl.ReadOnly = readOnly;
+					panelControl = compositeDisplayControl;
 				}
 				else
 				{
-					editPanelControlBase2 = editPanelControlBase;
+					panelControl = customControl;
 				}
 			}
 			else if (editControl != null)
 			{
-				editPanelControlBase2 = editControl;
+				panelControl = editControl;
 			}
 			else
 			{
 				// Last resort when no control could be built: an empty, disabled text box keeps
 				// the panel layout intact.
-				editPanelControlBase2 = new EditTextBoxControl
+				panelControl = new EditTextBoxControl
 				{
 					Enabled = false
 				};
 			}
-			editPanelControlBase2.Margin = new Padding(3);
-			PropertyEditPanel propertyEditPanel = new PropertyEditPanel(property, context, container, editPanelControlBase2);
+			panelControl.Margin = new Padding(3);
+			PropertyEditPanel propertyEditPanel = new PropertyEditPanel(property, context, container, panelControl);
 			propertyEditPanel.ShowInstructions = showInstructions;
 			propertyEditPanel.EditPanelLocation = location;
 			propertyEditPanel.Name = property.Name;
