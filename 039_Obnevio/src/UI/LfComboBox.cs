@@ -459,17 +459,17 @@ namespace Obnevio.UI
 
 		public void Cut()
 		{
-			WinAPI.SendMessage(Handle, 768, IntPtr.Zero, IntPtr.Zero);
+			WinAPI.SendMessage(Handle, WM.CUT, IntPtr.Zero, IntPtr.Zero);
 		}
 
 		public void Copy()
 		{
-			WinAPI.SendMessage(Handle, 769, IntPtr.Zero, IntPtr.Zero);
+			WinAPI.SendMessage(Handle, WM.COPY, IntPtr.Zero, IntPtr.Zero);
 		}
 
 		public void Paste()
 		{
-			WinAPI.SendMessage(Handle, 770, IntPtr.Zero, IntPtr.Zero);
+			WinAPI.SendMessage(Handle, WM.PASTE, IntPtr.Zero, IntPtr.Zero);
 		}
 
 		public void Delete()
@@ -480,7 +480,7 @@ namespace Obnevio.UI
 				// character after the caret.
 				SelectionLength = 1;
 			}
-			WinAPI.SendMessage(Handle, 771, IntPtr.Zero, IntPtr.Zero);
+			WinAPI.SendMessage(Handle, WM.CLEAR, IntPtr.Zero, IntPtr.Zero);
 		}
 
 		/// <summary>

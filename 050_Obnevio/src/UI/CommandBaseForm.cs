@@ -151,7 +151,7 @@ namespace Obnevio.UI
             // Key-down messages go through these steps in order: the focused control and its
             // command-aware ancestors, then normal shortcut processing, then the ProcessCommand
             // event.
-            if (m.Msg == 0x0100 || m.Msg == 0x0104) // WM_KEYDOWN || WM_SYSKEYDOWN
+            if (m.Msg == WM.KEYDOWN || m.Msg == WM.SYSKEYDOWN)
             {
                 // A key claimed by a control returns false, so the message goes on to that control
                 // instead of being treated as a form shortcut.

@@ -366,7 +366,7 @@ namespace Obnevio.UI
         [DebuggerStepThrough()]
         protected override void WndProc(ref Message m)
         {
-            if (m.Msg == 0x0014)
+            if (m.Msg == WM.ERASEBKGND)
             {
                 // Clearing the message code turns this message into a no-op before the base list
                 // view handles it.

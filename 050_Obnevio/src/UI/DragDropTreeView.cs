@@ -544,7 +544,7 @@ namespace Obnevio.UI
     {
       // The background erase is swallowed because OnDrawNode fills each row itself; erasing first
       // would make rows flicker while dragging.
-      if (m.Msg == 0x14) // Supress the wm_eraseBkgrnd message
+      if (m.Msg == WM.ERASEBKGND) // Supress the wm_eraseBkgrnd message
       {
         m.Msg = 0;
         return;

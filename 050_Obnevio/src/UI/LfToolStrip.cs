@@ -100,7 +100,7 @@ namespace Obnevio.UI
 			// 0x21 is WM_MOUSEACTIVATE. Base processing runs first, then the result is overwritten
 			// with 1, so a click on an inactive window activates it and the click is still
 			// delivered to the toolstrip.
-			if (m.Msg == 0x21) // WM_MOUSEACTIVATE
+			if (m.Msg == WM.MOUSEACTIVATE)
 			{
 				base.WndProc(ref m);
 				m.Result = (IntPtr)1;

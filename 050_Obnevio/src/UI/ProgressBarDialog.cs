@@ -370,7 +370,7 @@ namespace Obnevio.UI
       // WM_SYSCOMMAND with SC_CLOSE marks a close started by the user rather than by code. The
       // WM_CLOSE it leads to comes within this call on Windows, and as the next message under
       // Mono on X11.
-      if (m.Msg == 0x0112 && ((int)m.WParam.ToInt64() & 0xFFF0) == 0xF060)
+      if (m.Msg == WM.WM_SYSCOMMAND && ((int)m.WParam.ToInt64() & 0xFFF0) == 0xF060)
       {
         closeFromSystemMenu = true;
       }

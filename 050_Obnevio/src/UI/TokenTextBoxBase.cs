@@ -500,7 +500,7 @@ namespace Obnevio.UI
         {
             // Window paint message: the default paint runs first so underlines are drawn on top of
             // the text.
-            if (m.Msg == 0xF)
+            if (m.Msg == WM.PAINT)
             {
                 base.WndProc(ref m);
 

@@ -120,7 +120,7 @@ namespace Obnevio.UI
         [System.Diagnostics.DebuggerStepThrough]
         protected override void WndProc(ref Message m)
         {
-            if (m.Msg == (int)0x0014) // WM_ERASEBKGND 
+            if (m.Msg == WM.ERASEBKGND)
             {
                 // Skipping background erasing avoids flicker; the default handler never sees the
                 // message.
