@@ -58,7 +58,7 @@ namespace Obnevio.BatchProcessor.ComponentModel
         [SRDisplayName("RegionDisplayName")]
         Region,
 
-        // Names 059's OMR processes give the whole page and a part of it; not offered as choices
+        // Names the OMR processes of Obnevio.QuickFields.Processes give the whole page and a part of it; not offered as choices
         // of their own.
         [System.ComponentModel.Browsable(false)]
         WholePage = EntirePage,

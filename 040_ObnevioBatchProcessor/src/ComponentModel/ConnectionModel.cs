@@ -1,4 +1,4 @@
-// Batch Processor connection model: the entries, pages, stores and locks a connection provider (021) works with.
+// Batch Processor connection model: the entries, pages, stores and locks a connection provider (Obnevio.Connection.Web) works with.
 using System;
 using System.Collections.Generic;
 using System.Xml.Linq;

@@ -10,7 +10,7 @@ namespace Obnevio.BatchProcessor.ComponentModel
         Verified,
         Failed,
         Warning,
-        // The name 059's revision process gives a field that did not pass verification.
+        // The name the revision process of Obnevio.QuickFields.Processes gives a field that did not pass verification.
         Suspect = Failed
     }
 

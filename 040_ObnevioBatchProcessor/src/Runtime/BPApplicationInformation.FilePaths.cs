@@ -3,7 +3,7 @@ using System.IO;
 namespace Obnevio.BatchProcessor.Runtime
 {
     /// <summary>
-    /// The per-user and machine-wide files of an application that the capture program (058) reads
+    /// The per-user and machine-wide files of an application that the capture program (Quick Fields) reads
     /// and writes: settings, window layout, options and help. An application overrides the ones it keeps
     /// elsewhere; by default each lies in the settings folder.
     /// </summary>

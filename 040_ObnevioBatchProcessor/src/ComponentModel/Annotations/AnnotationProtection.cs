@@ -22,7 +22,7 @@ namespace Obnevio.BatchProcessor.ComponentModel.Annotations
         /// </summary>
         [SRDisplayNameAttribute("AnnotationProtectionPrivate")]
         Private = 2,
-        // The name 059's annotation processes give no protection; not offered as a choice of its own.
+        // The name the annotation processes of Obnevio.QuickFields.Processes give no protection; not offered as a choice of its own.
         [System.ComponentModel.Browsable(false)]
         None = Public
     }

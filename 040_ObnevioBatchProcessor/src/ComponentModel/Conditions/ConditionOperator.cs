@@ -178,7 +178,7 @@ namespace Obnevio.BatchProcessor.ComponentModel.Conditions
         /// </summary>
         NotEndsWith,
 
-        // Names 059's conditions and field filters give the same operators; the lists offer each
+        // Names the conditions and field filters of Obnevio.QuickFields.Processes give the same operators; the lists offer each
         // operator once.
         [Browsable(false)]
         EqualTo = Equal,

@@ -30,7 +30,7 @@ namespace Obnevio.BatchProcessor.ComponentModel.Conditions
         /// <summary>The name other versions of the callers give Pair.</summary>
         Tuple = Pair,
 
-        /// <summary>The names 059's OMR conditions give a single (checked) value and a list of values.</summary>
+        /// <summary>The names the OMR conditions of Obnevio.QuickFields.Processes give a single (checked) value and a list of values.</summary>
         FormattedBoolMode = Single,
         MultipleValueFormat = List
     }

@@ -129,14 +129,14 @@ namespace Interop.BPINTERFACES10Lib
 		bpTokenTypeReplaceAlways = 0x400,
 		bpTokenTypeReplaceIfBlank = 0x800,
 		bpTokenTypeAppendToValue = 0x1000,
-		// Names the 10 runtime processes (060) use: a token of no special kind, the multi-valued flag,
+		// Names the 10 runtime processes (Obnevio.QuickFields.Processes.Runtime) use: a token of no special kind, the multi-valued flag,
 		// and a token set from outside the engine (the next free flag).
 		bpTokenTypeNormal = bpTokenTypeUndefined,
 		bpTokenTypeMultiValue = bpTokenTypeMultiValued,
 		bpTokenTypeExternal = 0x2000,
 	}
 
-	/// <summary>Whether a token's value has been verified (from the fuller copy of this interop, 060).</summary>
+	/// <summary>Whether a token's value has been verified (from the fuller copy of this interop in Obnevio.QuickFields.Processes.Runtime).</summary>
 	public enum BPTokenVerificationStatus
 	{
 		bpTokenStatusVerified = 0,

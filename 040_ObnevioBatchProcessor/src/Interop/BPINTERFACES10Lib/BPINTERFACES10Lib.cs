@@ -66,7 +66,7 @@ namespace Interop.BPINTERFACES10Lib
 		}
 
 	
-		// Members of the fuller copy of this interop (060), built here once.
+		// Members of the fuller copy of this interop in Obnevio.QuickFields.Processes.Runtime, built here once.
 		string DocumentID { get; set; }
 
 		/// <summary>

@@ -1,5 +1,5 @@
 // COM interop definitions of the engine's file objects (annotation, location and text files), from the
-// fuller copy of Interop.BPINTERFACES10Lib in 060; built once here.
+// fuller copy of Interop.BPINTERFACES10Lib in Obnevio.QuickFields.Processes.Runtime; built once here.
 using System.Runtime.InteropServices;
 
 namespace Interop.BPINTERFACES10Lib

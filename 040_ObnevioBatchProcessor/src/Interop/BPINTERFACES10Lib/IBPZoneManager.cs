@@ -24,7 +24,7 @@ public interface IBPZoneManager
         get;
     }
 
-    // Members 060's fixed annotation calls: the zones are read from and written to the process's
+    // Members the fixed annotation process of Obnevio.QuickFields.Processes.Runtime calls: the zones are read from and written to the process's
     // markup, and handed out one copy at a time (an IBPZoneEx).
     [MethodImpl(MethodImplOptions.InternalCall)]
     void LoadProperties([In][MarshalAs(UnmanagedType.Interface)] IBPXMLMarkup pXMLMarkup);
@@ -41,7 +41,7 @@ public interface IBPZoneManager
 }
 
 /// <summary>
-/// A zone on a page, measured in its Units (the 10 engine's form of 017's IBPZoneEx; its type-library
+/// A zone on a page, measured in its Units (the 10 engine's form of the IBPZoneEx of Interop.BPINTERFACES81Lib; its type-library
 /// id is not in this code, so it is declared as a plain interface).
 /// </summary>
 public interface IBPZoneEx
