@@ -3,7 +3,7 @@ using System.Runtime.CompilerServices;
 using System.Runtime.InteropServices;
 
 // The interop assembly of the engine's client type library: the canonical home of the SelsaTo
-// types, against which copies embedded in other assemblies (003) are matched by GUID.
+// types, against which copies embedded in other assemblies (Obnevio.DocumentServices) are matched by GUID.
 [assembly: ImportedFromTypeLib("SelsaTo")]
 [assembly: Guid("4EF741F4-77C2-4169-AD9C-53A5779090D5")]
 
@@ -227,7 +227,7 @@ namespace SelsaTo
     }
 
     /// <summary>
-    /// The same IID as the copy embedded in 003, so both name one interface.
+    /// The same IID as the copy embedded in Obnevio.DocumentServices, so both name one interface.
     /// </summary>
     [ComImport, Guid("AE64860A-C9EE-44B4-A400-E4FD30E5F077"), InterfaceType(ComInterfaceType.InterfaceIsDual), TypeLibType(TypeLibTypeFlags.FDual | TypeLibTypeFlags.FDispatchable), DefaultMember("XML")]
     public interface IBPPageEx
