@@ -154,25 +154,25 @@ namespace Obnevio.BatchProcessor.ComponentModel.Design
                 else if (field.Type == FieldType.Long || field.Type == FieldType.Short)
                 {
                     long result = 0;
-                    bool flag1 = long.TryParse(stringValue, out result);
-                    bool flag2 = true;
-                    if (!flag1)
+                    bool parsed = long.TryParse(stringValue, out result);
+                    bool allDigits = true;
+                    if (!parsed)
                     {
                         // A digits-only string that fails to parse has overflowed long, so it is
                         // treated as the type's maximum and fails the range check below.
-                        for (int index = 0; index < stringValue.Length & flag2; ++index)
-                            flag2 = char.IsDigit(stringValue[index]);
+                        for (int index = 0; index < stringValue.Length & allDigits; ++index)
+                            allDigits = char.IsDigit(stringValue[index]);
                     }
                     // A leading minus makes the string non-digit, so "-5" parses and then fails
                     // the lower bound of zero.
-                    if (!flag1 & flag2)
+                    if (!parsed & allDigits)
                     {
                         if (field.Type == FieldType.Long)
                             result = long.MaxValue;
                         else
                             result = int.MaxValue;
                     }
-                    if (!flag1 && !flag2)
+                    if (!parsed && !allDigits)
                     {
                         Obnevio.ComponentModel.FieldValidationError fieldValidationError = default;
                         fieldValidationError.Index = i;
@@ -217,24 +217,24 @@ namespace Obnevio.BatchProcessor.ComponentModel.Design
                     }
                     else
                     {
-                        // num1 counts digits, num2 counts digits after the point and stays -1
-                        // until a point is seen, and flag records a minus sign.
-                        int num1 = 0;
-                        int num2 = -1;
-                        bool flag = false;
+                        // digitCount counts digits, fractionDigits counts digits after the point and stays
+                        // -1 until a point is seen, and minusSeen records a minus sign.
+                        int digitCount = 0;
+                        int fractionDigits = -1;
+                        bool minusSeen = false;
                         foreach (char c in stringValue)
                         {
                             if (char.IsDigit(c))
                             {
-                                ++num1;
-                                if (num2 > -1)
-                                    ++num2;
+                                ++digitCount;
+                                if (fractionDigits > -1)
+                                    ++fractionDigits;
                             }
                             else if (c == '.')
                             {
                                 // A second decimal point reports an error and ends the scan of
                                 // this value.
-                                if (num2 != -1)
+                                if (fractionDigits != -1)
                                 {
                                     Obnevio.ComponentModel.FieldValidationError fieldValidationError = default;
                                     fieldValidationError.Index = i;
@@ -243,13 +243,13 @@ namespace Obnevio.BatchProcessor.ComponentModel.Design
                                     errors.Add(fieldValidationError);
                                     break;
                                 }
-                                num2 = 0;
+                                fractionDigits = 0;
                             }
                             else if (c == '-')
                             {
                                 // A second minus sign reports an error but the scan continues, so
                                 // more errors can be added for the same value.
-                                if (flag)
+                                if (minusSeen)
                                 {
                                     Obnevio.ComponentModel.FieldValidationError fieldValidationError = default;
                                     fieldValidationError.Index = i;
@@ -258,7 +258,7 @@ namespace Obnevio.BatchProcessor.ComponentModel.Design
                                     errors.Add(fieldValidationError);
                                 }
                                 else
-                                    flag = true;
+                                    minusSeen = true;
                             }
                         }
                     }
