@@ -851,7 +851,7 @@ namespace Obnevio.BatchProcessor
             }
 
             string displayName = string.Empty;
-            DisplayNameAttribute[] displayNames = (DisplayNameAttribute[])(object)itemType.GetCustomAttributes(typeof(DisplayNameAttribute), true);
+            DisplayNameAttribute[] displayNames = (DisplayNameAttribute[])itemType.GetCustomAttributes(typeof(DisplayNameAttribute), true);
             if ((displayNames != null) && (displayNames.Length > 0))
             {
                 // The first attribute with a non-empty display name wins. If none is found,
@@ -909,7 +909,7 @@ namespace Obnevio.BatchProcessor
             else
             {
                 Type designerBaseType = typeof(BPItemDesigner);
-                DesignerAttribute[] attrs = (DesignerAttribute[])(object)itemType.GetCustomAttributes(typeof(DesignerAttribute), true);
+                DesignerAttribute[] attrs = (DesignerAttribute[])itemType.GetCustomAttributes(typeof(DesignerAttribute), true);
                 if (attrs != null && attrs.Length > 0)
                 {
                     for (int i = 0; i < attrs.Length && designerType == null; i++)
@@ -964,7 +964,7 @@ namespace Obnevio.BatchProcessor
             }
 
             Image image = null;
-            BitmapAttribute[] images = (BitmapAttribute[])(object)itemType.GetCustomAttributes(typeof(BitmapAttribute), true);
+            BitmapAttribute[] images = (BitmapAttribute[])itemType.GetCustomAttributes(typeof(BitmapAttribute), true);
             if (images != null && images.Length > 0)
             {
                 // The loop condition runs after the assignment, so the loop stops at the first
@@ -1007,7 +1007,7 @@ namespace Obnevio.BatchProcessor
             }
 
             Icon icon = null;
-            BitmapAttribute[] icons = (BitmapAttribute[])(object)itemType.GetCustomAttributes(typeof(BitmapAttribute), true);
+            BitmapAttribute[] icons = (BitmapAttribute[])itemType.GetCustomAttributes(typeof(BitmapAttribute), true);
             if (icons != null && icons.Length > 0)
             {
                 for (int i = 0; i < icons.Length && icon == null; icon = icons[i].Icon, i++)
@@ -1047,7 +1047,7 @@ namespace Obnevio.BatchProcessor
             }
 
             string description = string.Empty;
-            DescriptionAttribute[] descriptions = (DescriptionAttribute[])(object)itemType.GetCustomAttributes(
+            DescriptionAttribute[] descriptions = (DescriptionAttribute[])itemType.GetCustomAttributes(
                 typeof(DescriptionAttribute), true);
             if (descriptions != null && descriptions.Length > 0)
             {
@@ -1087,7 +1087,7 @@ namespace Obnevio.BatchProcessor
             }
 
             BPStandardCommands supportedCommands = BPStandardCommands.None;
-            StandardCommandSupportAttribute[] supportedCommandAttributes = (StandardCommandSupportAttribute[])(object)
+            StandardCommandSupportAttribute[] supportedCommandAttributes = (StandardCommandSupportAttribute[])
                 itemType.GetCustomAttributes(typeof(StandardCommandSupportAttribute), true);
             if (supportedCommandAttributes != null && supportedCommandAttributes.Length > 0)
             {
@@ -1315,7 +1315,7 @@ namespace Obnevio.BatchProcessor
             }
 
             bool allowWizard = true;
-            WizardIgnoreAttribute[] attri = (WizardIgnoreAttribute[])(object)
+            WizardIgnoreAttribute[] attri = (WizardIgnoreAttribute[])
                 itemType.GetCustomAttributes(typeof(WizardIgnoreAttribute), true);
             if (attri != null && attri.Length > 0)
             {
@@ -1622,10 +1622,10 @@ namespace Obnevio.BatchProcessor
                 itemType = item.GetType();
 
             List<DesignerAttribute> allDesigners = new List<DesignerAttribute>();
-            allDesigners.AddRange((DesignerAttribute[])(object)derivedDesignerType.GetCustomAttributes(typeof(DesignerAttribute), true));
+            allDesigners.AddRange((DesignerAttribute[])derivedDesignerType.GetCustomAttributes(typeof(DesignerAttribute), true));
             if (itemType != null)
             {
-                allDesigners.AddRange((DesignerAttribute[])(object)itemType.GetCustomAttributes(typeof(DesignerAttribute), true));
+                allDesigners.AddRange((DesignerAttribute[])itemType.GetCustomAttributes(typeof(DesignerAttribute), true));
             }
 
             this.OnGetDesignerService(allDesigners);

@@ -137,14 +137,14 @@ namespace Obnevio.BatchProcessor.ComponentModel
                     Type processType = process.GetType();
                     // These entries let a handler identify which process raised the error without
                     // parsing the message.
-                    Data["IsProcessException"] = (object)true;
-                    Data["ProcessName"] = (object)process.Name;
-                    Data["ProcessMode"] = (object)process.Mode.ToString();
-                    Data["ProcessType"] = (object)processType.AssemblyQualifiedName;
+                    Data["IsProcessException"] = true;
+                    Data["ProcessName"] = process.Name;
+                    Data["ProcessMode"] = process.Mode.ToString();
+                    Data["ProcessType"] = processType.AssemblyQualifiedName;
                     // This is the assembly's file path on disk. It can be empty for assemblies
                     // loaded from memory.
-                    Data["ProcessLocation"] = (object)processType.Assembly.Location;
-                    Data["ProcessBpType"] = (object)process.ProcessType.ToString();
+                    Data["ProcessLocation"] = processType.Assembly.Location;
+                    Data["ProcessBpType"] = process.ProcessType.ToString();
                 }
             }
 

@@ -70,7 +70,7 @@ namespace Obnevio.BatchProcessor.ComponentModel.Design
                     {
                         // A list value is checked only when it is not the default value, compared
                         // ignoring case, and is not blank.
-                        if (PerformListFieldContentsValidation && (!field.IsFormField || field.IsParentFormField) && (!(field.DefaultValue is string) || !string.Equals((string)((object)field.DefaultValue), stringValue, StringComparison.OrdinalIgnoreCase)) && !string.IsNullOrEmpty(stringValue.Trim()))
+                        if (PerformListFieldContentsValidation && (!field.IsFormField || field.IsParentFormField) && (!(field.DefaultValue is string) || !string.Equals((string)field.DefaultValue, stringValue, StringComparison.OrdinalIgnoreCase)) && !string.IsNullOrEmpty(stringValue.Trim()))
                         {
                             // The allowed values for position i are used when supplied; otherwise
                             // the field's own list is searched.
@@ -83,7 +83,7 @@ namespace Obnevio.BatchProcessor.ComponentModel.Design
                                 fieldValidationError.Index = i;
                                 fieldValidationError.Message = Obnevio.BatchProcessor.ER.GetValidationError(951, new object[1]
                                 {
-                  (object) stringValue
+                  stringValue
                                 });
                                 errors.Add(fieldValidationError);
                             }
@@ -99,12 +99,12 @@ namespace Obnevio.BatchProcessor.ComponentModel.Design
                             if (string.IsNullOrEmpty(field.RegexError))
                                 fieldValidationError.Message = Obnevio.BatchProcessor.ER.GetValidationError(952, new object[1]
                                 {
-                    (object) field.Regex
+                    field.Regex
                                 });
                             else
                                 fieldValidationError.Message = Obnevio.BatchProcessor.ER.GetValidationError(953, new object[1]
                                 {
-                    (object) field.RegexError
+                    field.RegexError
                                 });
                             errors.Add(fieldValidationError);
                         }
@@ -116,7 +116,7 @@ namespace Obnevio.BatchProcessor.ComponentModel.Design
                         fieldValidationError.Index = i;
                         fieldValidationError.Message = Obnevio.BatchProcessor.ER.GetValidationError(954, new object[1]
                         {
-              (object) (stringValue.Length - field.Size)
+              (stringValue.Length - field.Size)
                         });
                         errors.Add(fieldValidationError);
                     }

@@ -41,7 +41,7 @@ namespace Obnevio.BatchProcessor.ComponentModel.Design
 
         public override ProcessProxy ConvertTo(ISessionItem sourceItem, ProcessCategoryTypes targetType)
         {
-            Obnevio.Serialization.ILfSerializable sSource = (object)sourceItem as Obnevio.Serialization.ILfSerializable;
+            Obnevio.Serialization.ILfSerializable sSource = sourceItem as Obnevio.Serialization.ILfSerializable;
 
             StringBuilder sbSource = new StringBuilder();
 
@@ -74,7 +74,7 @@ namespace Obnevio.BatchProcessor.ComponentModel.Design
 
                     ILfSerializable sTarget = (ILfSerializable)Activator.CreateInstance(type);
                     sTarget.ReadXml(xmlReader, null, null);
-                    var processProxy = (object)sTarget as ProcessProxy;
+                    var processProxy = sTarget as ProcessProxy;
 
                     // Identifications and pre-processes get an empty page range on paged
                     // processes, so a copied range is not carried over.
