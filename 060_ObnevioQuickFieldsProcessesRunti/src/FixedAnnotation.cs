@@ -697,7 +697,7 @@ namespace Obnevio.QuickFields.Processes.Runtime
                     if (pairList == null)
                     {
                         if (!typeMismatch && bPStatusMessages != null)
-                            PrintMessage(ER.FormatErrorMessage(1, 4200), bPStatusMessages, BPStatusMessageType.bpStatusTypeWarning);
+                            PrintMessage(ER.FormatErrorMessage(1, ER.LookupNoResultsFound), bPStatusMessages, BPStatusMessageType.bpStatusTypeWarning);
 
                         if (criteria.Table != null)
                         {
