@@ -18,7 +18,7 @@ namespace BPINTERFACES81Lib
             // match what the native component exposes, or FindConnectionPoint fails.
             Guid tmp0 = new Guid(new byte[16] { 0xb2, 0xfd, 0xd6, 0xc3, 0x57, 0x47, 0xf2, 0x4e, 0xa3, 0x59, 0xbf, 0xd0, 0xc3, 0xfa, 0x2c, 0x74 });
             m_ConnectionPointContainer.FindConnectionPoint(ref tmp0, out pCP);
-            m_ConnectionPoint = (IConnectionPoint)pCP;
+            m_ConnectionPoint = pCP;
             m_aEventSinkHelpers = new ArrayList();
         }
 

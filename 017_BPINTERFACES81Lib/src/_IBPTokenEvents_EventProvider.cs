@@ -13,7 +13,7 @@ namespace BPINTERFACES81Lib
             // again after the last one has been removed.
             Guid tmp0 = new Guid(new byte[16] { 0x52, 0x26, 0x82, 0x42, 0x6f, 0x2c, 0xe2, 0x41, 0x86, 0xb6, 0x65, 0x2, 0x29, 0xd6, 0x2f, 0x2c });
             m_ConnectionPointContainer.FindConnectionPoint(ref tmp0, out pCP);
-            m_ConnectionPoint = (IConnectionPoint)pCP;
+            m_ConnectionPoint = pCP;
             m_aEventSinkHelpers = new ArrayList();
         }
 

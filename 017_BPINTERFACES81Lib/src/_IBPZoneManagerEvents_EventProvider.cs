@@ -13,7 +13,7 @@ namespace BPINTERFACES81Lib
             // subscription and again after the last one has been removed.
             Guid tmp0 = new Guid(new byte[16] { 0x34, 0x3, 0x3c, 0x31, 0xab, 0x5e, 0xbc, 0x42, 0x87, 0xd9, 0x31, 0x47, 0xa6, 0xcf, 0xf4, 0x9c });
             m_ConnectionPointContainer.FindConnectionPoint(ref tmp0, out pCP);
-            m_ConnectionPoint = (IConnectionPoint)pCP;
+            m_ConnectionPoint = pCP;
             m_aEventSinkHelpers = new ArrayList();
         }
 
