@@ -1,295 +1,270 @@
 using System;
-using Obnevio.ComponentModel;
+using System.Drawing;
+using System.Collections.Generic;
 using System.Windows.Forms;
+using Obnevio.BatchProcessor.ComponentModel;
+using System.Resources;
+using Obnevio.BatchProcessor;
+using Obnevio.Project;
+using Obnevio.UI;
+using Obnevio.Base;
 
 namespace Obnevio.BatchProcessor
 {
   /// <summary>
-  /// This class contains all UI functions related to scanning and the scanner source.
+  /// This class generates commands for use within an application. Each user interface
+  /// method can be overriden to modify the command information that the method
+  /// generates.
   /// </summary>
   public partial class BPCommands : IDisposable
   {
-    #region Scanning Commands
     /// <summary>
-    /// Initilize the Scanning UI commands.
+    /// List of all the commands the manager creates.
     /// </summary>
-    protected virtual void CreateScanCommands()
+    private readonly List<Command> commands = new List<Command>();
+    /// <summary>
+    /// Whether or no the UI should be configured for right to left languages.
+    /// </summary>
+    private bool rtl = false;
+
+    /// <summary>
+    /// Commands added here are removed in Dispose but are not registered with the command manager.
+    /// </summary>
+    public virtual void AddCommands(IEnumerable<Command> addlCommands)
     {
-      // Every scanning command shares the ScanItemClicked and ScanItemUpdate handlers, which tell
-      // them apart by ID, so the IDs set below must match the case labels in those handlers.
-      CreateScanStart();
-      CreateScanStop();
-      CreateScanResume();
-      CreateScanRescan();
-      CreateScanRescanCurrent();
-      CreateScanShowSetup();
-      CreateScanShowOptions();
-      CreateScanShowSettings();
+      commands.AddRange(addlCommands);
+    }
+
+
+    /// <summary>
+    /// Constructor that takes whether or not the view should be right to left.
+    /// </summary>
+    /// <param name="rightToLeft">Whether or not the mode is right to left</param>
+    public BPCommands(RightToLeft rightToLeft)
+    {
+      rtl = rightToLeft == RightToLeft.Yes;
     }
 
     /// <summary>
-    /// Initializes the start scanning command
+    /// Method to make sure the navigation commands are up to date
     /// </summary>
-    protected virtual void CreateScanStart()
+    public void UpdateNavigation()
     {
-      // Tagging with ScanCommand puts the command in the scan command group; Ctrl+S is the default
-      // key, and a user may reassign it.
-      Project.Command cmd = new Project.Command();
-      cmd.DisplayName = Resources.Command_ScanStart;
-      cmd.Description = Resources.Command_ScanStartDesc;
-      cmd.ID = "Scan.Start";
-      cmd.Key = Keys.S | Keys.Control;
-      cmd.IconFile = Resources.ScanningIcon;
-      cmd.Metadata.Add(new MetadataItem(ScanCommand));
-      cmd.SuggestedRank = 1;
-      cmd.Clicked += ScanItemClicked;
-      cmd.Update += (sender, args) => ScanItemUpdate(sender, args);
-      AddCommand(cmd);
-    }
-
-    /// <summary>
-    /// Initializes the stop scanning command
-    /// </summary>
-    protected virtual void CreateScanStop()
-    {
-      // Stop uses Ctrl+O by default; it shares the scan handlers, so it is always enabled while
-      // visible.
-      Project.Command cmd = new Project.Command();
-      cmd.DisplayName = Resources.Command_ScanStop;
-      cmd.Description = Resources.Command_ScanStopDesc;
-      cmd.ID = "Scan.Stop";
-      cmd.Key = Keys.O | Keys.Control;
-      cmd.IconFile = Resources.StopIcon;
-      cmd.Metadata.Add(new MetadataItem(ScanCommand));
-      cmd.SuggestedRank = 1;
-      cmd.Clicked += ScanItemClicked;
-      cmd.Update += (sender, args) => ScanItemUpdate(sender, args);
-      AddCommand(cmd);
-    }
-
-    /// <summary>
-    /// Initializes the show scanner setup command
-    /// </summary>
-    protected virtual void CreateScanShowSetup()
-    {
-      // ScanItemUpdate enables this one only when the current engine supports the Setup dialog.
-      Project.Command cmd = new Project.Command();
-      cmd.DisplayName = Resources.Command_ScanShowSetup;
-      cmd.Description = Resources.Command_ScanShowSetupDesc;
-      cmd.ID = "Scan.ShowSetup";
-      cmd.IconFile = Resources.ScannerSetupIcon;
-      cmd.Metadata.Add(new MetadataItem(ScanCommand));
-      cmd.SuggestedRank = 1;
-      cmd.Clicked += ScanItemClicked;
-      cmd.Update += (sender, args) => ScanItemUpdate(sender, args);
-      AddCommand(cmd);
-    }
-
-    /// <summary>
-    /// Initializes the show scanner options command
-    /// </summary>
-    protected virtual void CreateScanShowOptions()
-    {
-      // ScanItemUpdate enables this one only when the current engine supports the Options dialog.
-      Project.Command cmd = new Project.Command();
-      cmd.DisplayName = Resources.Command_ScanShowOptions;
-      cmd.Description = Resources.Command_ScanShowOptionsDesc;
-      cmd.ID = "Scan.ShowOptions";
-      cmd.IconFile = Resources.ScannerOptionsIcon;
-      cmd.Metadata.Add(new MetadataItem(ScanCommand));
-      cmd.SuggestedRank = 1;
-      cmd.Clicked += ScanItemClicked;
-      cmd.Update += (sender, args) => ScanItemUpdate(sender, args);
-      AddCommand(cmd);
-    }
-
-    /// <summary>
-    /// Initializes the show scanner settings command
-    /// </summary>
-    protected virtual void CreateScanShowSettings()
-    {
-      // The ID "Scan.ShowSettings" maps to the Advanced dialog kind in ScanItemUpdate, not to one
-      // named Settings.
-      Project.Command cmd = new Project.Command();
-      cmd.DisplayName = Resources.Command_ScanShowSettings;
-      cmd.Description = Resources.Command_ScanShowSettingsDesc;
-      cmd.ID = "Scan.ShowSettings";
-      cmd.IconFile = Resources.ScannerSettingsIcon;
-      cmd.Metadata.Add(new MetadataItem(ScanCommand));
-      cmd.SuggestedRank = 1;
-      cmd.Clicked += ScanItemClicked;
-      cmd.Update += (sender, args) => ScanItemUpdate(sender, args);
-      AddCommand(cmd);
-    }
-
-    /// <summary>
-    /// Initializes the resume scanning command
-    /// </summary>
-    protected virtual void CreateScanResume()
-    {
-      // Resume has no case in ScanItemUpdate, so it stays enabled whenever the handler runs.
-      Project.Command cmd = new Project.Command();
-      cmd.DisplayName = Resources.Command_Resume;
-      cmd.Description = Resources.Command_ResumeDesc;
-      cmd.ID = "Scan.Resume";
-      cmd.IconFile = Resources.ResumeScanning;
-      cmd.Metadata.Add(new MetadataItem(ScanCommand));
-      cmd.SuggestedRank = 1;
-      cmd.Clicked += ScanItemClicked;
-      cmd.Update += (sender, args) => ScanItemUpdate(sender, args);
-      AddCommand(cmd);
-    }
-
-    /// <summary>
-    /// Initializes the rescan command
-    /// </summary>
-    protected virtual void CreateScanRescan()
-    {
-      // Rescan has no default key and no case in ScanItemUpdate, so it stays enabled.
-      Project.Command cmd = new Project.Command();
-      cmd.DisplayName = Resources.Command_Rescan;
-      cmd.Description = Resources.Command_RescanDesc;
-      cmd.ID = "Scan.Rescan";
-      cmd.IconFile = Resources.Rescan;
-      cmd.Metadata.Add(new MetadataItem(ScanCommand));
-      cmd.SuggestedRank = 1;
-      cmd.Clicked += ScanItemClicked;
-      cmd.Update += (sender, args) => ScanItemUpdate(sender, args);
-      AddCommand(cmd);
-    }
-
-    /// <summary>
-    /// Initializes the rescan current page command
-    /// </summary>
-    protected virtual void CreateScanRescanCurrent()
-    {
-      // This reuses the Rescan name and description, so it looks the same as Scan.Rescan in menus;
-      // only the ID and the Page metadata tell them apart.
-      Project.Command cmd = new Project.Command();
-      cmd.DisplayName = Resources.Command_Rescan;
-      cmd.Description = Resources.Command_RescanDesc;
-      cmd.ID = "Scan.RescanCurrent";
-      cmd.IconFile = Resources.Rescan;
-      // Show command in drop menus under Page metadata
-      cmd.Metadata.Add(new MetadataItem(Resources.Page_Name));
-      cmd.SuggestedRank = 1;
-      cmd.Clicked += ScanItemClicked;
-      cmd.Update += (sender, args) => ScanItemUpdate(sender, args);
-      AddCommand(cmd);
-    }
-    #endregion Scanning Commands
-
-    #region Scanning UI
-    /// <summary>
-    /// Handles evaluting if the scanning commands should be enabled or not
-    /// </summary>
-    /// <param name="source">The command source</param>
-    /// <param name="e">The command being updated</param>
-    protected virtual void ScanItemUpdate(object source, CommandUpdateArgs updateArgs)
-    {
-      ScanItemUpdate(source, updateArgs.Command);
-    }
-
-    protected virtual void ScanItemUpdate(object source, Obnevio.Project.Command e)
-    {
-      // Every command starts visible and enabled, and only the three dialog commands below can be
-      // turned off.
-      e.Visible = true;
-      e.Enabled = true;
-
-      ComponentModel.EngineProxy enginePrototype = null;
-      if (BPManager.Instance.CurrentSession != null)
-        enginePrototype = BPManager.Instance.CurrentSession.EngineManager.CurrentEngine;
-
-      // With no session or no engine, even the dialog commands stay enabled, because the switch
-      // below is never reached.
-      if (enginePrototype == null)
+      // Navigation state may change on worker threads, so the update is marshaled onto the UI
+      // thread.
+      if (BPManager.Instance.MainForm != null && BPManager.Instance.MainForm.InvokeRequired)
       {
-        e.Enabled = true;
+        BPManager.Instance.MainForm.BeginInvoke(new VoidDelegate(UpdateNavigation));
         return;
       }
-      // IDs not listed here keep the enabled value set above.
-      switch (e.ID)
+
+      try
       {
-        case "Scan.ShowSettings":
-          e.Enabled = enginePrototype.SupportsDialog(ComponentModel.EngineProxy.EngineDialogs.Advanced);
-          break;
-        case "Scan.ShowSetup":
-          e.Enabled = enginePrototype.SupportsDialog(ComponentModel.EngineProxy.EngineDialogs.Setup);
-          break;
-        case "Scan.ShowOptions":
-          e.Enabled = enginePrototype.SupportsDialog(ComponentModel.EngineProxy.EngineDialogs.Options);
-          break;
+        // Errors in update handlers are shown, not thrown, so one bad command cannot stop the
+        // caller.
+        foreach (Command cmd in BaseProject.CommandManager.GetCommandsWithMetadata(NavigateCommand))
+        {
+          NavigateItemUpdate(BPManager.Instance.CurrentItem, cmd);
+        }
+      }
+      catch (Exception err)
+      {
+        BaseProject.ShowErrorMessage(err);
       }
     }
 
     /// <summary>
-    /// Handles when one of the scanning commands are clicked
+    /// Assigns an icon off the Icon.
     /// </summary>
-    /// <param name="source">The command that was clicked on</param>
-    /// <param name="args">Arguments for the click event</param>
-    protected virtual void ScanItemClicked(object sender, CommandClickedArgs args)
+    /// <param name="cmd">The command to assign to.</param>
+    /// <param name="icon">The icon to assign.</param>
+    protected void AssignIconToCommand(Command cmd, System.Drawing.Icon icon)
     {
+      // Both sizes are set on the same Icon property, so the 32-pixel image replaces the 16-pixel
+      // one. In right-to-left mode the image is mirrored horizontally.
+      using (Icon icon16 = new Icon(icon, 16, 16))
+      {
+        Image img = icon16.ToBitmap();
+        if (rtl)
+        {
+          img.RotateFlip(RotateFlipType.RotateNoneFlipX);
+        }
+        cmd.IconFile = icon;
+      }
+
+      using (Icon icon32 = new Icon(icon, 32, 32))
+      {
+        Image img = icon32.ToBitmap();
+        if (rtl)
+        {
+          img.RotateFlip(RotateFlipType.RotateNoneFlipX);
+        }
+        cmd.IconFile = icon;
+      }
     }
 
     /// <summary>
-    /// Gets whether a sample image is being scanned (scan commands wait for it to end).
+    /// Creates all of the commands. This method can be
+    /// overriden to modify the top level menu hierarchy.
     /// </summary>
-    protected bool IsScanningSampleImage { get; set; }
+    public virtual void Create()
+    {
+      // Create runs in this order: file, edit, view, action, navigate, scan, help, then any extras
+      // a subclass adds.
+      CreateFileCommands();
+      CreateEditCommands();
+      CreateViewCommands();
+      CreateActionCommands();
+      CreateNavigateCommands();
+      CreateScanCommands();
+      CreateHelpCommands();
+      CreateOtherCommands();
+    }
 
     /// <summary>
-    /// The engine of the current session, or null.
+    /// String used for file commands
     /// </summary>
-    private ComponentModel.EngineProxy CurrentEngine
+    protected internal virtual string FileCommand
     {
       get
       {
-        ISession session = BPManager.Instance.CurrentSession;
-        return session == null || session.EngineManager == null ? null : session.EngineManager.CurrentEngine;
+        return Resources.FileCommand;
       }
     }
 
     /// <summary>
-    /// Shows the setup dialog of the current engine.
+    /// String used for edit commands
     /// </summary>
-    protected virtual void ShowSetupDialog()
+    protected internal virtual string EditCommand
     {
-      if (CurrentEngine != null)
-        CurrentEngine.ShowSetupDialog(BPManager.Instance.MainFormHandle);
+      get
+      {
+        return Resources.EditCommand;
+      }
     }
 
     /// <summary>
-    /// Shows the options dialog of the current engine.
+    /// String used for view commands
     /// </summary>
-    protected virtual void ShowScanOptions()
+    protected internal virtual string ViewCommand
     {
-      if (CurrentEngine != null)
-        CurrentEngine.ShowOptionsDialog(BPManager.Instance.MainFormHandle);
+      get
+      {
+        return Resources.ViewCommand;
+      }
     }
 
     /// <summary>
-    /// Shows the advanced settings dialog of the current engine.
+    /// String used for help commands
     /// </summary>
-    protected virtual void ShowScanSettings()
+    protected internal virtual string HelpCommand
     {
-      if (CurrentEngine != null)
-        CurrentEngine.ShowAdvancedDialog(BPManager.Instance.MainFormHandle);
+      get
+      {
+        return Resources.HelpCommand;
+      }
     }
 
     /// <summary>
-    /// The item a command acts on: the item it was clicked for, else the item of the context
-    /// menu it came from, else the current item.
+    /// String used for action commands
     /// </summary>
-    protected ISessionItem GetCommandContextItem(CommandArgs args)
+    protected internal virtual string ActionCommand
     {
-      ISessionItem item = args.UserData as ISessionItem;
-      if (item != null)
-        return item;
-      if (args.EventContext != null && args.EventContext.Source == Obnevio.Project.Design.CommandSource.ContextMenu && Obnevio.Project.LfContextMenu.Context is ISessionItem)
-        return (ISessionItem)Obnevio.Project.LfContextMenu.Context;
-      return BPManager.Instance.CurrentItem;
+      get
+      {
+        return Resources.ActionCommand;
+      }
     }
 
-    #endregion Scanning UI
+
+    /// <summary>
+    /// String used for scan commands
+    /// </summary>
+    protected internal virtual string ScanCommand
+    {
+      get
+      {
+        return Resources.ScanCommand;
+      }
+    }
+
+    /// <summary>
+    /// String used for navigation commands
+    /// </summary>
+    protected internal virtual string NavigateCommand
+    {
+      get
+      {
+        return Resources.NavigateCommand;
+      }
+    }
+
+    /// <summary>
+    /// Helper method for the commands to add commands to be disposed off.
+    /// </summary>
+    /// <param name="command">The command to be added</param>
+    /// <summary>Metadata format naming the group a command is listed under in the shortcut key dialog.</summary>
+    protected const string ShortcutFormat = "ShortcutKeyDialog.{0}";
+
+    /// <summary>Metadata that keeps a command out of the shortcut key dialog.</summary>
+    protected const string HideIndicator = "ShortcutKeyDialog.Hide";
+
+    protected int AddCommand(Command command)
+    {
+      // A subclass can veto a command here. A vetoed command returns -1 and is neither tracked nor
+      // disposed.
+      if (OnBeforeAddCommand(command))
+      {
+        commands.Add(command);
+        BaseProject.CommandManager.Add(command);
+        return commands.Count - 1;
+      }
+      return -1;
+    }
+
+    /// <summary>
+    /// Allows command to be modified prior to adding them to the command group.
+    /// </summary>
+    /// <param name="command">The command to be added</param>
+    /// <returns>True to add false to not add</returns>
+    protected virtual bool OnBeforeAddCommand(Project.Command command)
+    {
+      return true;
+    }
+
+    /// <summary>
+    /// Method to override to create more commands but should not be called.
+    /// </summary>
+    protected virtual void CreateOtherCommands()
+    {
+    }
+    #region IDisposable Members
+
+    /// <summary>
+    /// This method cleans up and removes all of the commands that belong
+    /// to this command generator.
+    /// </summary>
+    public void Dispose()
+    {
+      Dispose(true);
+    }
+
+    /// <summary>
+    /// Disposing implementation to remove all the commands we are managing from
+    /// the command manager.
+    /// </summary>
+    /// <param name="disposing">Whether or not we are actually disposing.</param>
+    protected virtual void Dispose(Boolean disposing)
+    {
+      // Only commands still registered are removed, so Dispose can run twice safely.
+      foreach (Command cmd in commands)
+      {
+        if (BaseProject.CommandManager.Contains(cmd))
+        {
+          BaseProject.CommandManager.Remove(cmd);
+        }
+      }
+    }
+    #endregion IDisposable Members
   }
 }
