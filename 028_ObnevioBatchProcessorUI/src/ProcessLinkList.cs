@@ -539,10 +539,8 @@ namespace Obnevio.BatchProcessor.UI
     protected override void OnMouseMove(MouseEventArgs e)
     {
       base.OnMouseMove(e);
-      bool flag = false;
       ProcessLink hotTrackedLink = this.hotTrackedLink;
       this.hotTrackedLink = this.GetLinkAtPoint(e.Location);
-      flag = this.hotTrackedLink != null;
       // Both the old and the new hot link are repainted, so the font change shows on each.
       if ((object) this.hotTrackedLink != (object) hotTrackedLink)
       {
@@ -555,7 +553,7 @@ namespace Obnevio.BatchProcessor.UI
           this.Invalidate(this.linkRects[this.hotTrackedLink]);
         }
       }
-      this.Cursor = flag ? Cursors.Hand : Cursors.Default;
+      this.Cursor = this.hotTrackedLink != null ? Cursors.Hand : Cursors.Default;
       if (this.tooltipTimer == null || this.disableTooltips)
       {
         return;
