@@ -338,7 +338,7 @@ namespace Obnevio.BatchProcessor.UI
       {
         // Compared by reference, so repainting happens only when a different link object is
         // selected, and never while suspendLayout is set.
-        if ((object) this.selectedLink != (object) value)
+        if (this.selectedLink != value)
         {
           this.selectedLink = value;
           if (!this.suspendLayout)
@@ -391,7 +391,7 @@ namespace Obnevio.BatchProcessor.UI
       {
         // Tooltips are keyed by the full name of the link's Type and appear 21 px below the
         // cursor. Ids never registered with SetToolTip are ignored by Show.
-        this.ToolTip.Show(linkAtPoint.Type.FullName, (IWin32Window) this, new Point(client.X, client.Y + 21));
+        this.ToolTip.Show(linkAtPoint.Type.FullName, this, new Point(client.X, client.Y + 21));
       }
     }
 
@@ -443,20 +443,20 @@ namespace Obnevio.BatchProcessor.UI
           // the border inside the band.
           e.Graphics.DrawRectangle(this.categoryBorderPen, new Rectangle(rect.X, rect.Y, rect.Width - 1, rect.Height - 1));
         }
-        TextRenderer.DrawText((IDeviceContext) e.Graphics, link.Key, this.categoryFont, this.categoryRects[link.Key], this.ForeColor, this.flags);
+        TextRenderer.DrawText(e.Graphics, link.Key, this.categoryFont, this.categoryRects[link.Key], this.ForeColor, this.flags);
         foreach (KeyValuePair<string, ProcessLink> pair in link.Value)
         {
           ProcessLink link1 = pair.Value;
-          Font font = (object) this.hotTrackedLink != (object) link1 ? this.Font : this.hotLinkFont;
+          Font font = this.hotTrackedLink != link1 ? this.Font : this.hotLinkFont;
           if (link1.Image != null)
           {
             int x = this.RightToLeft == RightToLeft.No ? 6 : this.Width - link1.Image.Width - 6;
             e.Graphics.DrawImage(link1.Image, x, this.linkRects[link1].Y + (this.linkRects[link1].Height - link1.Image.Height) / 2);
-            TextRenderer.DrawText((IDeviceContext) e.Graphics, link1.Text, font, this.linkRects[link1], this.linkColor, this.flags);
+            TextRenderer.DrawText(e.Graphics, link1.Text, font, this.linkRects[link1], this.linkColor, this.flags);
           }
           else
           {
-            TextRenderer.DrawText((IDeviceContext) e.Graphics, link1.Text, font, this.linkRects[link1], this.linkColor, this.flags);
+            TextRenderer.DrawText(e.Graphics, link1.Text, font, this.linkRects[link1], this.linkColor, this.flags);
           }
         }
       }
@@ -488,12 +488,12 @@ namespace Obnevio.BatchProcessor.UI
         // the old and new sizes.
         if (this.HeightChanged != null && this.previousHeight != this.Height)
         {
-          this.HeightChanged((object) this, new ChangedEventArgs<int>(this.previousHeight, this.Height));
+          this.HeightChanged(this, new ChangedEventArgs<int>(this.previousHeight, this.Height));
         }
 
         if (this.WidthChanged != null && this.previousWidth != this.Width)
         {
-          this.WidthChanged((object) this, new ChangedEventArgs<int>(this.previousWidth, this.Width));
+          this.WidthChanged(this, new ChangedEventArgs<int>(this.previousWidth, this.Width));
         }
 
         this.previousHeight = this.Height;
@@ -531,7 +531,7 @@ namespace Obnevio.BatchProcessor.UI
         if (linkAtPoint != null)
         {
           this.SelectedLink = linkAtPoint;
-          BaseProject.CommandManager["Action.AddProcess"].Click(this, (object) this.SelectedLink.Type, Obnevio.Project.Design.CommandSource.Unknown);
+          BaseProject.CommandManager["Action.AddProcess"].Click(this, this.SelectedLink.Type, Obnevio.Project.Design.CommandSource.Unknown);
         }
       }
     }
@@ -542,7 +542,7 @@ namespace Obnevio.BatchProcessor.UI
       ProcessLink hotTrackedLink = this.hotTrackedLink;
       this.hotTrackedLink = this.GetLinkAtPoint(e.Location);
       // Both the old and the new hot link are repainted, so the font change shows on each.
-      if ((object) this.hotTrackedLink != (object) hotTrackedLink)
+      if (this.hotTrackedLink != hotTrackedLink)
       {
         if (hotTrackedLink != null)
         {
@@ -561,11 +561,11 @@ namespace Obnevio.BatchProcessor.UI
 
       // Moving onto a different link or off all links hides the current tooltip and starts a new
       // delay.
-      if ((object) this.hotTrackedLink != (object) hotTrackedLink)
+      if (this.hotTrackedLink != hotTrackedLink)
       {
-        this.ToolTip.Hide((IWin32Window) this);
+        this.ToolTip.Hide(this);
       }
-      if ((object) this.hotTrackedLink != (object) hotTrackedLink)
+      if (this.hotTrackedLink != hotTrackedLink)
       {
         this.tooltipTimer.Start();
       }
@@ -591,13 +591,13 @@ namespace Obnevio.BatchProcessor.UI
       {
         ProcessLink link = this.hotTrackedLink;
         // Cleared before invalidating so the repaint draws the link in the normal font.
-        this.hotTrackedLink = (ProcessLink) null;
+        this.hotTrackedLink = null;
         this.Invalidate(this.linkRects[link]);
       }
       if (this.tooltipTimer != null)
       {
         this.tooltipTimer.Stop();
-        this.ToolTip.Hide((IWin32Window) this);
+        this.ToolTip.Hide(this);
       }
       this.Cursor = Cursors.Default;
     }
@@ -667,7 +667,7 @@ namespace Obnevio.BatchProcessor.UI
           }
         }
       }
-      return (ProcessLink) null;
+      return null;
     }
 
     /// <summary>
@@ -707,7 +707,7 @@ namespace Obnevio.BatchProcessor.UI
     {
       System.ComponentModel.ComponentResourceManager resources = new System.ComponentModel.ComponentResourceManager(typeof (ProcessLinkList));
       this.SuspendLayout();
-      resources.ApplyResources((object) this, "$this");
+      resources.ApplyResources(this, "$this");
       this.AutoScaleMode = AutoScaleMode.Font;
       this.Name = "ProcessLinkList";
       this.ResumeLayout(false);
@@ -880,7 +880,7 @@ namespace Obnevio.BatchProcessor.UI
       ProcessLinkToolTipInfo registeredToolTip = this.registeredToolTips[this.current];
       if (!registeredToolTip.HasImage)
       {
-        TextRenderer.DrawText((IDeviceContext) e.Graphics, registeredToolTip.Description, this.Font, new Rectangle(this.padding.Left, this.padding.Top, e.Bounds.Width - this.padding.Horizontal, e.Bounds.Height - this.padding.Vertical), this.ForeColor, this.Flags);
+        TextRenderer.DrawText(e.Graphics, registeredToolTip.Description, this.Font, new Rectangle(this.padding.Left, this.padding.Top, e.Bounds.Width - this.padding.Horizontal, e.Bounds.Height - this.padding.Vertical), this.ForeColor, this.Flags);
       }
       else
       {
@@ -930,8 +930,8 @@ namespace Obnevio.BatchProcessor.UI
                      };
           }
           e.Graphics.FillPolygon(Brushes.Black, points);
-          TextRenderer.DrawText((IDeviceContext) e.Graphics, this.rightToLeft ? Resources.Process_After : Resources.Process_Before, this.Font, new Rectangle(this.padding.Left, this.padding.Top, this.ImageSize.Width, this.Font.Height), this.ForeColor, this.Flags | TextFormatFlags.EndEllipsis | TextFormatFlags.SingleLine);
-          TextRenderer.DrawText((IDeviceContext) e.Graphics, this.rightToLeft ? Resources.Process_Before : Resources.Process_After, this.Font, new Rectangle(this.padding.Left + this.ImageSize.Width + this.centerSpace, this.padding.Top, this.ImageSize.Width, this.Font.Height), this.ForeColor, this.Flags | TextFormatFlags.EndEllipsis | TextFormatFlags.SingleLine);
+          TextRenderer.DrawText(e.Graphics, this.rightToLeft ? Resources.Process_After : Resources.Process_Before, this.Font, new Rectangle(this.padding.Left, this.padding.Top, this.ImageSize.Width, this.Font.Height), this.ForeColor, this.Flags | TextFormatFlags.EndEllipsis | TextFormatFlags.SingleLine);
+          TextRenderer.DrawText(e.Graphics, this.rightToLeft ? Resources.Process_Before : Resources.Process_After, this.Font, new Rectangle(this.padding.Left + this.ImageSize.Width + this.centerSpace, this.padding.Top, this.ImageSize.Width, this.Font.Height), this.ForeColor, this.Flags | TextFormatFlags.EndEllipsis | TextFormatFlags.SingleLine);
         }
         if (string.IsNullOrEmpty(registeredToolTip.Description))
         {
@@ -941,7 +941,7 @@ namespace Obnevio.BatchProcessor.UI
         // The description goes below the images, and below the label row as well when both images
         // are shown.
         int val1 = this.padding.Top + (flag ? this.Font.Height + this.headerToImageSpace : 0) + this.ImageSize.Height + this.imageToTextSpace;
-        TextRenderer.DrawText((IDeviceContext) e.Graphics, registeredToolTip.Description, this.Font, new Rectangle(this.padding.Left, val1, e.Bounds.Width - this.padding.Horizontal, e.Bounds.Height - val1), this.ForeColor, this.Flags);
+        TextRenderer.DrawText(e.Graphics, registeredToolTip.Description, this.Font, new Rectangle(this.padding.Left, val1, e.Bounds.Width - this.padding.Horizontal, e.Bounds.Height - val1), this.ForeColor, this.Flags);
       }
     }
 
