@@ -69,15 +69,15 @@ namespace Obnevio.BatchProcessor.UI
     /// </summary>
     public void UpdateHeight()
     {
-      int val1_1 = this.Image != null ? this.Image.Width : 0;
-      int width = this.host.ClientWidth - val1_1 - 6;
+      int imageWidth = this.Image != null ? this.Image.Width : 0;
+      int width = this.host.ClientWidth - imageWidth - 6;
       Size proposedSize = new Size(width, int.MaxValue);
       Size size = TextRenderer.MeasureText(this.text, this.host.LinkFont, proposedSize, this.host.LinkFlags);
       this.height = Math.Max(size.Height, this.Image != null ? this.Image.Height : 0);
       // In left-to-right layout the text starts after the indent and image; in right-to-left it is
       // right-aligned against the image, which sits on the right.
-      int num = this.host.RightToLeft == RightToLeft.No ? 6 + val1_1 : this.host.Width - val1_1 - 6 - size.Width;
-      this.textExtent = new Rectangle(num, (this.height - size.Height) / 2, size.Width, size.Height);
+      int textLeft = this.host.RightToLeft == RightToLeft.No ? 6 + imageWidth : this.host.Width - imageWidth - 6 - size.Width;
+      this.textExtent = new Rectangle(textLeft, (this.height - size.Height) / 2, size.Width, size.Height);
     }
   }
 
@@ -269,36 +269,36 @@ namespace Obnevio.BatchProcessor.UI
       // shifted up by the scroll offset. Per category the height is header + 4, then 4 + link
       // height for each link, then 8. A 15 px header with two 16 px links takes 15 + 4 + 20 + 20 +
       // 8 = 67 px.
-      int x = -this.scrollbar.Value + 4;
-      int num = this.scrollbar.Visible ? this.scrollbar.Width : 0;
+      int y = -this.scrollbar.Value + 4;
+      int scrollbarWidth = this.scrollbar.Visible ? this.scrollbar.Width : 0;
       foreach (KeyValuePair<string, SortedList<string, ProcessLink>> link in this.links)
       {
-        int num1 = this.RightToLeft == RightToLeft.No ? 0 : num;
-        this.categoryRects[link.Key] = new Rectangle(new Point(num1, x), this.categoryRects[link.Key].Size);
-        x += this.categoryRects[link.Key].Height;
-        x += 4;
+        int categoryLeft = this.RightToLeft == RightToLeft.No ? 0 : scrollbarWidth;
+        this.categoryRects[link.Key] = new Rectangle(new Point(categoryLeft, y), this.categoryRects[link.Key].Size);
+        y += this.categoryRects[link.Key].Height;
+        y += 4;
         foreach (KeyValuePair<string, ProcessLink> pair in link.Value)
         {
-          int val1 = pair.Value.Image != null ? pair.Value.Image.Width : 0;
-          x += 4;
-          int num2 = (this.RightToLeft == RightToLeft.No ? 6 + val1 : num);
+          int imageWidth = pair.Value.Image != null ? pair.Value.Image.Width : 0;
+          y += 4;
+          int linkLeft = (this.RightToLeft == RightToLeft.No ? 6 + imageWidth : scrollbarWidth);
           // Links start one indent plus the image width in from the left; in right-to-left they
           // start after a left-docked scrollbar and the image sits on the right. Rectangles are
           // always rebuilt for every link, so linkRects has an entry for each listed link after
           // this runs.
-          this.linkRects[pair.Value] = new Rectangle(num2, x, this.Width - 6 - val1 - num, pair.Value.Height);
-          x += pair.Value.Height;
+          this.linkRects[pair.Value] = new Rectangle(linkLeft, y, this.Width - 6 - imageWidth - scrollbarWidth, pair.Value.Height);
+          y += pair.Value.Height;
         }
-        x += 8;
+        y += 8;
       }
-      // x now holds the full content height, independent of the scroll offset. LargeChange equals
+      // y now holds the full content height, independent of the scroll offset. LargeChange equals
       // the client height, so the highest reachable Value is Maximum - LargeChange + 1; with 500
       // px of content in a 300 px control, Value runs from 0 to 201.
-      x += this.scrollbar.Value;
-      if (x > this.Height)
+      y += this.scrollbar.Value;
+      if (y > this.Height)
       {
         this.scrollbar.LargeChange = this.Height;
-        this.scrollbar.Maximum = x;
+        this.scrollbar.Maximum = y;
         if (!this.scrollbar.Visible)
         {
           this.scrollbar.Value = 0;
@@ -414,8 +414,8 @@ namespace Obnevio.BatchProcessor.UI
       // With no current selection IndexOf gives -1, so forward picks the first link and backward
       // picks the second to last; with 5 links that is index 3. Order is category enumeration
       // order, then key order within each category, wrapping at both ends.
-      int num = forward ? (index + 1) % processLinkList.Count : (index - 1 + processLinkList.Count) % processLinkList.Count;
-      this.SelectedLink = processLinkList[num];
+      int nextIndex = forward ? (index + 1) % processLinkList.Count : (index - 1 + processLinkList.Count) % processLinkList.Count;
+      this.SelectedLink = processLinkList[nextIndex];
     }
 
     protected override void OnPaint(PaintEventArgs e)
@@ -446,17 +446,17 @@ namespace Obnevio.BatchProcessor.UI
         TextRenderer.DrawText(e.Graphics, link.Key, this.categoryFont, this.categoryRects[link.Key], this.ForeColor, this.flags);
         foreach (KeyValuePair<string, ProcessLink> pair in link.Value)
         {
-          ProcessLink link1 = pair.Value;
-          Font font = this.hotTrackedLink != link1 ? this.Font : this.hotLinkFont;
-          if (link1.Image != null)
+          ProcessLink processLink = pair.Value;
+          Font font = this.hotTrackedLink != processLink ? this.Font : this.hotLinkFont;
+          if (processLink.Image != null)
           {
-            int x = this.RightToLeft == RightToLeft.No ? 6 : this.Width - link1.Image.Width - 6;
-            e.Graphics.DrawImage(link1.Image, x, this.linkRects[link1].Y + (this.linkRects[link1].Height - link1.Image.Height) / 2);
-            TextRenderer.DrawText(e.Graphics, link1.Text, font, this.linkRects[link1], this.linkColor, this.flags);
+            int x = this.RightToLeft == RightToLeft.No ? 6 : this.Width - processLink.Image.Width - 6;
+            e.Graphics.DrawImage(processLink.Image, x, this.linkRects[processLink].Y + (this.linkRects[processLink].Height - processLink.Image.Height) / 2);
+            TextRenderer.DrawText(e.Graphics, processLink.Text, font, this.linkRects[processLink], this.linkColor, this.flags);
           }
           else
           {
-            TextRenderer.DrawText(e.Graphics, link1.Text, font, this.linkRects[link1], this.linkColor, this.flags);
+            TextRenderer.DrawText(e.Graphics, processLink.Text, font, this.linkRects[processLink], this.linkColor, this.flags);
           }
         }
       }
@@ -838,7 +838,7 @@ namespace Obnevio.BatchProcessor.UI
       else
       {
         ProcessLinkToolTipInfo registeredToolTip = this.registeredToolTips[this.current];
-        int val1 = 0;
+        int toolTipHeight = 0;
         if (string.IsNullOrEmpty(registeredToolTip.Description))
         {
           if (!registeredToolTip.HasImage)
@@ -848,7 +848,7 @@ namespace Obnevio.BatchProcessor.UI
           }
           else
           {
-            val1 = this.padding.Top + this.ImageSize.Height + this.padding.Bottom;
+            toolTipHeight = this.padding.Top + this.ImageSize.Height + this.padding.Bottom;
           }
         }
         else
@@ -856,20 +856,20 @@ namespace Obnevio.BatchProcessor.UI
           int height = TextRenderer.MeasureText(registeredToolTip.Description, this.Font, new Size(this.ToolTipWidth - this.padding.Horizontal, int.MaxValue), this.Flags).Height;
           if (!registeredToolTip.HasImage)
           {
-            val1 = this.padding.Top + height + this.padding.Bottom;
+            toolTipHeight = this.padding.Top + height + this.padding.Bottom;
           }
           else
           {
             // With a 26 px description and a 13 px font, an entry with both images is 6 + 88 + 6 +
             // 26 + 6 = 132, plus 13 + 2 for the label row = 147 px.
-            val1 = this.padding.Top + this.ImageSize.Height + this.imageToTextSpace + height + this.padding.Bottom;
+            toolTipHeight = this.padding.Top + this.ImageSize.Height + this.imageToTextSpace + height + this.padding.Bottom;
           }
         }
         if (registeredToolTip.BeforeImage != null && registeredToolTip.AfterImage != null)
         {
-          val1 += this.Font.Height + this.headerToImageSpace;
+          toolTipHeight += this.Font.Height + this.headerToImageSpace;
         }
-        e.ToolTipSize = new Size(this.ToolTipWidth, val1);
+        e.ToolTipSize = new Size(this.ToolTipWidth, toolTipHeight);
       }
     }
 
@@ -884,8 +884,8 @@ namespace Obnevio.BatchProcessor.UI
       }
       else
       {
-        bool flag = registeredToolTip.AfterImage != null && registeredToolTip.BeforeImage != null;
-        if (!flag)
+        bool hasBothImages = registeredToolTip.AfterImage != null && registeredToolTip.BeforeImage != null;
+        if (!hasBothImages)
         {
           Image image = registeredToolTip.AfterImage == null ? registeredToolTip.BeforeImage : registeredToolTip.AfterImage;
           Rectangle rectangle = new Rectangle((e.Bounds.Width - this.ImageSize.Width) / 2, this.padding.Top, this.ImageSize.Width, this.ImageSize.Height);
@@ -906,27 +906,27 @@ namespace Obnevio.BatchProcessor.UI
           // Arrow between the images: with the 13 px gap it is 6 px wide and 12 px tall, starting
           // 3 px into the gap and vertically centred on the images. In right-to-left it points
           // left.
-          int num1 = this.centerSpace / 2;
-          int num2 = num1 * 2;
-          int num3 = this.padding.Left + this.ImageSize.Width + (this.centerSpace - num1) / 2;
-          int num4 = this.padding.Top + this.Font.Height + this.headerToImageSpace + (this.ImageSize.Height - num2) / 2;
+          int arrowWidth = this.centerSpace / 2;
+          int arrowHeight = arrowWidth * 2;
+          int arrowLeft = this.padding.Left + this.ImageSize.Width + (this.centerSpace - arrowWidth) / 2;
+          int arrowTop = this.padding.Top + this.Font.Height + this.headerToImageSpace + (this.ImageSize.Height - arrowHeight) / 2;
           Point[] points = new Point[0];
           if (this.rightToLeft)
           {
             points = new Point[3]
                      {
-                       new Point(num3 + num1, num4),
-                       new Point(num3 + num1, num4 + num2),
-                       new Point(num3, num4 + num2 / 2)
+                       new Point(arrowLeft + arrowWidth, arrowTop),
+                       new Point(arrowLeft + arrowWidth, arrowTop + arrowHeight),
+                       new Point(arrowLeft, arrowTop + arrowHeight / 2)
                      };
           }
           else
           {
             points = new Point[3]
                      {
-                       new Point(num3 + 1, num4),
-                       new Point(num3 + 1, num4 + num2),
-                       new Point(num3 + num1 + 1, num4 + num2 / 2)
+                       new Point(arrowLeft + 1, arrowTop),
+                       new Point(arrowLeft + 1, arrowTop + arrowHeight),
+                       new Point(arrowLeft + arrowWidth + 1, arrowTop + arrowHeight / 2)
                      };
           }
           e.Graphics.FillPolygon(Brushes.Black, points);
@@ -940,8 +940,8 @@ namespace Obnevio.BatchProcessor.UI
 
         // The description goes below the images, and below the label row as well when both images
         // are shown.
-        int val1 = this.padding.Top + (flag ? this.Font.Height + this.headerToImageSpace : 0) + this.ImageSize.Height + this.imageToTextSpace;
-        TextRenderer.DrawText(e.Graphics, registeredToolTip.Description, this.Font, new Rectangle(this.padding.Left, val1, e.Bounds.Width - this.padding.Horizontal, e.Bounds.Height - val1), this.ForeColor, this.Flags);
+        int textTop = this.padding.Top + (hasBothImages ? this.Font.Height + this.headerToImageSpace : 0) + this.ImageSize.Height + this.imageToTextSpace;
+        TextRenderer.DrawText(e.Graphics, registeredToolTip.Description, this.Font, new Rectangle(this.padding.Left, textTop, e.Bounds.Width - this.padding.Horizontal, e.Bounds.Height - textTop), this.ForeColor, this.Flags);
       }
     }
 
