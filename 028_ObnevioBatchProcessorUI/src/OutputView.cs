@@ -675,14 +675,14 @@ namespace Obnevio.BatchProcessor.UI
         private string GenerateRTF()
         {
             StringBuilder stringBuilder = new StringBuilder();
-            string value = "{" + string.Format("\\rtf1\\ansi\\ansicpg1252\\deff0\\deflang1033{0}", "{\\fonttbl{\\f0\\fnil\\fcharset0 " + Font.FontFamily.Name + ";}") + "}";
-            stringBuilder.AppendLine(value);
-            string arg = string.Format("\\red{0}\\green{1}\\blue{2}", ErrorColor.R, ErrorColor.G, ErrorColor.B);
-            string arg2 = string.Format("\\red{0}\\green{1}\\blue{2}", WarningColor.R, WarningColor.G, WarningColor.B);
-            string arg3 = string.Format("\\red{0}\\green{1}\\blue{2}", NormalColor.R, NormalColor.G, NormalColor.B);
-            string arg4 = string.Format("\\red{0}\\green{1}\\blue{2}", TokenColor.R, TokenColor.G, TokenColor.B);
-            string value2 = "{" + string.Format("\\colortbl ;{0};{1};{2};{3};", arg, arg2, arg3, arg4) + "}";
-            stringBuilder.AppendLine(value2);
+            string header = "{" + string.Format("\\rtf1\\ansi\\ansicpg1252\\deff0\\deflang1033{0}", "{\\fonttbl{\\f0\\fnil\\fcharset0 " + Font.FontFamily.Name + ";}") + "}";
+            stringBuilder.AppendLine(header);
+            string errorColor = string.Format("\\red{0}\\green{1}\\blue{2}", ErrorColor.R, ErrorColor.G, ErrorColor.B);
+            string warningColor = string.Format("\\red{0}\\green{1}\\blue{2}", WarningColor.R, WarningColor.G, WarningColor.B);
+            string normalColor = string.Format("\\red{0}\\green{1}\\blue{2}", NormalColor.R, NormalColor.G, NormalColor.B);
+            string tokenColor = string.Format("\\red{0}\\green{1}\\blue{2}", TokenColor.R, TokenColor.G, TokenColor.B);
+            string colorTable = "{" + string.Format("\\colortbl ;{0};{1};{2};{3};", errorColor, warningColor, normalColor, tokenColor) + "}";
+            stringBuilder.AppendLine(colorTable);
             // With no messages the document holds only the header and color table, so Clear still
             // leaves valid RTF.
             if (this.messages.Count > 0)
@@ -691,45 +691,45 @@ namespace Obnevio.BatchProcessor.UI
                 {
                     // RTF font size is in half-points, so a 10 pt font gives 20 and 10.25 pt gives
                     // 20.5, which rounds away from zero to 21.
-                    int num = (int)Math.Round(2f * Font.SizeInPoints, MidpointRounding.AwayFromZero);
+                    int fontSize = (int)Math.Round(2f * Font.SizeInPoints, MidpointRounding.AwayFromZero);
                     // Only the first paragraph gets \pard, alignment and size. Later \par
                     // paragraphs inherit them, so the right-to-left setting here applies to every
                     // line.
                     string format = RightToLeft == RightToLeft.No ? "\\viewkind4\\uc1\\pard\\cf{0}{3}\\f0\\fs{1} {2}\\par" : "\\viewkind4\\uc1\\pard\\rtlpar\\qr\\cf{0}{3}\\f0\\fs{1} {2}\\par";
-                    string arg5 = Font.Bold ? (Font.Italic ? "\\b\\i" : "\\b") : (Font.Italic ? "\\i" : "");
-                    string arg6 = PrepareForRTF(this.messages[0]);
+                    string fontStyle = Font.Bold ? (Font.Italic ? "\\b\\i" : "\\b") : (Font.Italic ? "\\i" : "");
+                    string firstMessage = PrepareForRTF(this.messages[0]);
                     // The color table starts with an empty entry, so index 0 is the default color
                     // and Error, Warning, Normal and Token sit at 1 to 4. The index is the type's
                     // numeric value plus one, so the OutputMessageType order must match the table
                     // order built above.
-                    stringBuilder.AppendLine(string.Format(format, (int)(this.messageTypes[0] + 1), num, arg6, arg5));
+                    stringBuilder.AppendLine(string.Format(format, (int)(this.messageTypes[0] + 1), fontSize, firstMessage, fontStyle));
                     for (int i = 1; i < this.messages.Count; i++)
                     {
-                        string arg7 = PrepareForRTF(this.messages[i]);
-                        stringBuilder.AppendLine(string.Format("\\cf{0} {1}\\par", (int)(this.messageTypes[i] + 1), arg7));
+                        string message = PrepareForRTF(this.messages[i]);
+                        stringBuilder.AppendLine(string.Format("\\cf{0} {1}\\par", (int)(this.messageTypes[i] + 1), message));
                     }
                 }
                 else
                 {
                     // Without colors every paragraph uses \cf0, the default color, but the font
                     // size and style still follow Font.
-                    int num2 = (int)Math.Round(2f * Font.SizeInPoints, MidpointRounding.AwayFromZero);
-                    string arg10 = Font.Bold ? (Font.Italic ? "\\b\\i" : "\\b") : (Font.Italic ? "\\i" : "");
-                    string arg8 = PrepareForRTF(this.messages[0]);
+                    int fontSize = (int)Math.Round(2f * Font.SizeInPoints, MidpointRounding.AwayFromZero);
+                    string fontStyle = Font.Bold ? (Font.Italic ? "\\b\\i" : "\\b") : (Font.Italic ? "\\i" : "");
+                    string firstMessage = PrepareForRTF(this.messages[0]);
                     stringBuilder.AppendLine(string.Format("\\viewkind4\\uc1\\pard\\cf{0}{3}\\f0\\fs{1} {2}\\par", new object[4]
                     {
                         0,
-                        num2,
-                        arg8,
-                        arg10
+                        fontSize,
+                        firstMessage,
+                        fontStyle
                     }));
                     for (int j = 1; j < this.messages.Count; j++)
                     {
-                        string arg9 = PrepareForRTF(this.messages[j]);
+                        string message = PrepareForRTF(this.messages[j]);
                         stringBuilder.AppendLine(string.Format("\\cf{0} {1}\\par", new object[2]
                         {
                             0,
-                            arg9
+                            message
                         }));
                     }
                 }
