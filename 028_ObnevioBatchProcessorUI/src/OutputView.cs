@@ -790,8 +790,7 @@ namespace Obnevio.BatchProcessor.UI
         {
             text = Regex.Replace(text, "\\\\|\\{|\\}", "\\$&");
             StringBuilder stringBuilder = new StringBuilder();
-            string text2 = text;
-            foreach (char c in text2)
+            foreach (char c in text)
             {
                 if (c > '\u007f')
                 {
