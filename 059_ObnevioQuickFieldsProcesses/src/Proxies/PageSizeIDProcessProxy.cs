@@ -39,8 +39,7 @@ namespace Obnevio.QuickFields.Processes.Proxies
             // instead of a second value being added.
             if (item.Value.Count == 0)
             {
-                object obj2 = "True";
-                item.Value.Add(obj2);
+                item.Value.Add("True");
             }
             else
             {
