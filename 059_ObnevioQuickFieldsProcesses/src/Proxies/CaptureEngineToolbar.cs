@@ -397,12 +397,12 @@ namespace Obnevio.QuickFields.Processes.Proxies
 
             // This exact-match check, unlike the case-insensitive checks in the handlers, can add
             // a filter that differs from an existing choice only in case.
-            if (!commandChoice.Choices.Contains((object)docFilter))
+            if (!commandChoice.Choices.Contains(docFilter))
             {
                 commandChoice.Choices.Add(docFilter);
             }
 
-            commandChoice.SelectedObject = (object)docFilter;
+            commandChoice.SelectedObject = docFilter;
             commandChoice.SelectedText = docFilter;
 
             updatingText = false;
