@@ -1366,22 +1366,21 @@ namespace Obnevio.FieldsViewer.Controls
             }
 
 
-            // This builds a keyboard-state array for ToUnicode. Index 0x10 is Shift, 0x11 is
-            // Control and 0x14 is Caps Lock, whose low bit marks the toggle as on. The result is
-            // the character this key produces.
+            // This builds a keyboard-state array for ToUnicode. The low bit of the Caps Lock
+            // entry marks the toggle as on. The result is the character this key produces.
             byte[] keyState = new byte[0x100];
             if (e.Shift)
             {
-                keyState[0x10] = 0xff;
+                keyState[WinAPI.VK_SHIFT] = 0xff;
             }
             if (e.Control)
             {
-                keyState[0x11] = 0xff;
+                keyState[WinAPI.VK_CONTROL] = 0xff;
             }
 
             if (Control.IsKeyLocked(Keys.Capital))
             {
-                keyState[0x14] = 1;
+                keyState[WinAPI.VK_CAPITAL] = 1;
             }
 
             StringBuilder buffer = new StringBuilder(0x40);

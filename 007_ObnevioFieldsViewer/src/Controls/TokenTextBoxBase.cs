@@ -423,9 +423,9 @@ namespace Obnevio.FieldsViewer.Controls
 
         protected override void WndProc(ref Message m)
         {
-            // 0x0F is WM_PAINT. The base control paints the text first, then the underlines are
-            // drawn over it. They are skipped while text direction and control direction disagree.
-            if (m.Msg == 0x0f)
+            // The base control paints the text first, then the underlines are drawn over it. They
+            // are skipped while text direction and control direction disagree.
+            if (m.Msg == WinAPI.WM_PAINT)
             {
                 this.Invalidate();
                 base.WndProc(ref m);
