@@ -124,7 +124,7 @@ namespace Obnevio.BatchProcessor.UI
                     if (value) // remove show-selection-always
                         longvalue &= -33L;
                     else // add show-selection-always
-                        longvalue |= 0x00000020;
+                        longvalue |= ShowSelAlways;
 
                     styles = new IntPtr(longvalue);
                 }
@@ -134,7 +134,7 @@ namespace Obnevio.BatchProcessor.UI
                     if (value) // remove show-selection-always
                         intValue &= -33;
                     else // add show-selection-always
-                        intValue |= 32; // 0x00000020;
+                        intValue |= ShowSelAlways;
 
                     styles = new IntPtr(intValue);
                 }
