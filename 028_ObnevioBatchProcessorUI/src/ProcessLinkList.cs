@@ -433,7 +433,7 @@ namespace Obnevio.BatchProcessor.UI
         Rectangle rect = new Rectangle(this.categoryRects[link.Key].X, this.categoryRects[link.Key].Y - 4, this.categoryRects[link.Key].Width, this.categoryRects[link.Key].Height + 8);
         // The gradient rectangle starts one pixel above the fill and is one pixel taller, so the
         // first painted row does not pick up the wrapped end colour of the gradient.
-        using (Brush brush = (Brush) new LinearGradientBrush(new Rectangle(rect.X, rect.Y - 1, rect.Width, rect.Height + 1), this.categoryBackColor, this.categoryGradientColor, LinearGradientMode.Vertical))
+        using (Brush brush = new LinearGradientBrush(new Rectangle(rect.X, rect.Y - 1, rect.Width, rect.Height + 1), this.categoryBackColor, this.categoryGradientColor, LinearGradientMode.Vertical))
         {
           e.Graphics.FillRectangle(brush, rect);
         }
@@ -524,7 +524,7 @@ namespace Obnevio.BatchProcessor.UI
     {
       // Raises Click for any button; adding a process happens only on a left click that hits a
       // link.
-      base.OnClick((System.EventArgs) e);
+      base.OnClick(e);
       if (e.Button == MouseButtons.Left)
       {
         ProcessLink linkAtPoint = this.GetLinkAtPoint(e.Location);
@@ -625,8 +625,8 @@ namespace Obnevio.BatchProcessor.UI
       // current item's factory and added to that item.
       if (this.SelectedLink != null)
       {
-        ProcessProxy proxy = ((ProcessList) (object) BPManager.Instance.CurrentItem).Factory.CreateProcess(this.SelectedLink.Type) as ProcessProxy;
-        BPManager.Instance.ItemProcessor.AddItem(BPManager.Instance.CurrentItem, (ISessionItem) proxy);
+        ProcessProxy proxy = ((ProcessList) BPManager.Instance.CurrentItem).Factory.CreateProcess(this.SelectedLink.Type) as ProcessProxy;
+        BPManager.Instance.ItemProcessor.AddItem(BPManager.Instance.CurrentItem, proxy);
       }
       return true;
     }
@@ -754,7 +754,7 @@ namespace Obnevio.BatchProcessor.UI
       if (disposing && this.font != null && !this.font.IsSystemFont)
       {
         this.font.Dispose();
-        this.font = (Font) null;
+        this.font = null;
       }
       base.Dispose(disposing);
     }
@@ -987,7 +987,7 @@ namespace Obnevio.BatchProcessor.UI
         if (this.beforeImage != null)
         {
           this.beforeImage.Dispose();
-          this.beforeImage = (Image) null;
+          this.beforeImage = null;
         }
         if (this.afterImage == null)
         {
@@ -995,7 +995,7 @@ namespace Obnevio.BatchProcessor.UI
         }
 
         this.afterImage.Dispose();
-        this.afterImage = (Image) null;
+        this.afterImage = null;
       }
     }
   }
