@@ -339,10 +339,10 @@ namespace Obnevio.QuickFields.Processes.Proxies
                 advancedOptions.Confidence = (int)propBag["CONFIDENCE"];
                 advancedOptions.MarkField = (bool)propBag["INVALIDFIELDS"];
 
-                bool flag;
-                if (propBag.TryGetValue("NUMERICBIAS", out flag))
+                bool numericBias;
+                if (propBag.TryGetValue("NUMERICBIAS", out numericBias))
                 {
-                    advancedOptions.Preference = flag ? CharacterPreference.Numbers : CharacterPreference.Letters;
+                    advancedOptions.Preference = numericBias ? CharacterPreference.Numbers : CharacterPreference.Letters;
                 }
 
                 advancedOptions.SingleLine = (bool)propBag["SINGLELINE"];
