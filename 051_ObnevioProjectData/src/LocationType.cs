@@ -10,7 +10,7 @@ namespace Obnevio.Project.Data
         ServerDatabaseInstance = 2,
         Filepath = 3,
         FolderPath = 4,
-        // names used by the data-source UI (053) and the Runtime adapters (052)
+        // names used by the data-source UI (Obnevio.Project.Data.UI) and the adapters of Obnevio.Project.Data.Runtime
         Local = 5,
         Server = ServerDatabase,
         Filesystem = Filepath,

@@ -50,7 +50,7 @@ namespace Obnevio.Project.Data.Design
         [SRDisplayName("DataSourceType_Direct")]
         Direct,
 
-        // names used by the data-source UI (053): a DSN from the source list, a manual connection string
+        // names used by the data-source UI (Obnevio.Project.Data.UI): a DSN from the source list, a manual connection string
         [SRDisplayName("DataSourceType_Dsn")]
         SourceList = Dsn,
 
