@@ -5,7 +5,7 @@ using System.Windows.Forms;
 namespace Obnevio.UI.Wizard
 {
     // InfoPage and Header of the wizard framework, which the core library (Obnevio.UI.Wizard) lacks;
-    // the data-source pages (053) are the first to use them.
+    // the data-source pages of this assembly are the first to use them.
 
     /// <summary>
     /// A panel with a picture at its left, for a wizard's first and last pages.
