@@ -36,7 +36,7 @@ namespace QuickFieldsAgentTests
             }
             AppInfo.BaseDirectory = this.DataDirectory;
             this.Folder = folder;
-            // the agent runs the Quick Fields program (054) that the build put beside the sources
+            // the agent runs the Quick Fields program (QuickFields.exe) that the build put beside the sources
             string config = Path.Combine(folder, "QuickFieldsAgent.exe.config");
             string quickFields = Path.GetFullPath(Path.Combine(folder, "../../../../054_ObnevioQuickFields/bin/Debug/QuickFields.exe"));
             File.WriteAllText(config, File.ReadAllText(config).Replace("key=\"QuickFieldsPath\" value=\"QuickFields.exe\"", "key=\"QuickFieldsPath\" value=\"" + quickFields + "\""));

@@ -4,7 +4,7 @@ using System.Runtime.Serialization;
 namespace Obnevio.QuickFields.Agent.ComponentModel
 {
     /// <summary>
-    /// (The wire names are the console's: 056 Server/MelnoTor.cs.)
+    /// (The wire names are the console's: Obnevio.QuickFields.Agent.Console, Server/MelnoTor.cs.)
     /// The state of a schedule as the console shows it, worked out by ScheduleSynch9000.GetScheduleStatus.
     /// </summary>
     [DataContract]

@@ -5,7 +5,7 @@ namespace Obnevio.QuickFields.Agent.Runtime
 {
     /// <summary>
     /// The state of one run of a schedule (a QuickFields.exe process started by the agent). The wire names are
-    /// the console's (056 Server/Runtime.cs).
+    /// the console's (Obnevio.QuickFields.Agent.Console, Server/Runtime.cs).
     /// </summary>
     [DataContract]
     public enum InstanceStatus
