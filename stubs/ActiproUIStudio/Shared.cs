@@ -1,6 +1,6 @@
 // Stand-in for the shared parts of Actipro UIStudio (ActiproSoftware.ComponentModel, .Drawing, .WinUICore,
-// .Products): the element tree, gradients, defaultable booleans and the product string table that 031 uses.
-// Written from 031's calls on plain .NET; Actipro is commercial and not served.
+// .Products): the element tree, gradients, defaultable booleans and the product string table that Obnevio.Project.TabbedUI uses.
+// Written from its calls on plain .NET; Actipro is commercial and not served.
 using System;
 using System.Collections;
 using System.Collections.Generic;

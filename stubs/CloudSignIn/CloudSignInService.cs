@@ -1,4 +1,4 @@
-// Stand-in for the cloud sign-in service (ACS) that 046's LFLoginControl and 042's sign-in dialog sign
+// Stand-in for the cloud sign-in service (ACS) that LFLoginControl and Obnevio.Capture.Login's sign-in dialog sign
 // in through. A plain stand-in, no identity service: it checks no password and signs no token. Its
 // embedded sign-in page is shown in the browser, here the browser stand-in (stubs/WebView2), which
 // fetches no page, so the page's script is played by the browser's host; the service's part is here:

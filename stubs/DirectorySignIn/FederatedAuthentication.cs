@@ -2,7 +2,7 @@
 // Mono does not have. A plain stand-in, no sign-in service: the directory's sign-in leaves the user's
 // SAML token in the session cookie ("FedAuth", the token XML Base64-encoded); SessionAuthenticationModule
 // turns that cookie into the request's user, a claims identity whose bootstrap context is the token, as
-// 047 reads it. No token is issued or validated here; sign-out sends the browser to the issuer's
+// Obnevio.OfficeAppsAPI reads it. No token is issued or validated here; sign-out sends the browser to the issuer's
 // sign-out address (web.config appSettings DirectorySignIn.Issuer and DirectorySignIn.Realm).
 using System.Configuration;
 using System.IdentityModel.Tokens;

@@ -1,5 +1,5 @@
 // Stand-in for IBM.Data.Informix (the IBM Informix .NET provider, a vendor install that no registry serves):
-// the connection and factory the Informix adapter (052) calls, handed on to unixODBC. The Informix
+// the connection and factory the Informix adapter calls, handed on to unixODBC. The Informix
 // connection string (Server, Database, UID, PWD) is sent to the MariaDB ODBC driver, whose server keeps the
 // catalog database "sysmaster" with its "systabnames" view (scripts/databases creates it).
 using System.Data;

@@ -1,4 +1,4 @@
-/* Stand-in for the Windows kernel32 calls that 003 (Obnevio.DocumentServices) makes on its export path
+/* Stand-in for the Windows kernel32 calls that Obnevio.DocumentServices makes on its export path
  * under Mono, mapped by the dllmap in Obnevio.DocumentServices.dll.config. GetLocaleInfoW answers
  * LOCALE_IPAPERSIZE from the C library's LC_PAPER (the user's paper size): "1" Letter, "5" Legal,
  * "9" A4. Everything else fails (returns 0), as GetLocaleInfo does for what it cannot answer. */

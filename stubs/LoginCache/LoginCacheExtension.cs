@@ -1,7 +1,7 @@
 // Stand-in for the Webtools Agent's login-cache extension, which is not in this source. A plug-in of the
-// Agent (038) on the contract of 012: it serves the commands 046's LfLoginCacheClient sends over the
+// Agent on the contract of Obnevio.WebtoolsAgent.Extensions: it serves the commands LfLoginCacheClient sends over the
 // Agent's pipe. CacheCredentials keeps a sign-in's SAML token under its STS address and repository, as a
-// session token (base64 of the GZip of "SAML2.0 " and the token, the form 046 reads back); GetCredentials
+// session token (base64 of the GZip of "SAML2.0 " and the token, the form LfLoginCacheClient reads back); GetCredentials
 // lists the sign-ins kept for an STS address ("Count", then "i.SessionToken", "i.RepositoryName",
 // "i.SourceApplication"); ClearCredentials drops them. The credentials are kept in memory for the Agent's life.
 using Obnevio.WebtoolsAgent.Extensions;

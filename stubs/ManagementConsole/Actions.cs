@@ -1,5 +1,5 @@
-// Plain stand-in for MMC 3.0 (Microsoft.ManagementConsole): the items of the actions pane. Written from 056's
-// use; MMC is not served.
+// Plain stand-in for MMC 3.0 (Microsoft.ManagementConsole): the items of the actions pane. Written from the
+// Agent console snap-in's use; MMC is not served.
 namespace Microsoft.ManagementConsole
 {
     /// <summary>An entry of the actions pane.</summary>

@@ -1,5 +1,5 @@
 // Plain stand-in for MMC 3.0 (Microsoft.ManagementConsole.Advanced and .Internal): message box parameters and
-// the console command that ends a modal dialog loop. Written from 056's use; MMC is not served.
+// the console command that ends a modal dialog loop. Written from the Agent console snap-in's use; MMC is not served.
 using System.Windows.Forms;
 
 namespace Microsoft.ManagementConsole.Advanced

@@ -1,5 +1,5 @@
 // Plain stand-in for MMC 3.0 (Microsoft.ManagementConsole): the attributes that describe a snap-in to the
-// console. Written from 056's use; MMC is a Windows host program and is not served.
+// console. Written from the Agent console snap-in's use; MMC is a Windows host program and is not served.
 using System;
 
 namespace Microsoft.ManagementConsole

@@ -1,5 +1,5 @@
 // Plain stand-in for MMC 3.0 (Microsoft.ManagementConsole): the collections of nodes, actions, views and
-// columns. Each tells the host when it changes. Written from 056's use; MMC is not served.
+// columns. Each tells the host when it changes. Written from the Agent console snap-in's use; MMC is not served.
 using System;
 using System.Collections.ObjectModel;
 

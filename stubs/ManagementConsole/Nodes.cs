@@ -1,5 +1,5 @@
 // Plain stand-in for MMC 3.0 (Microsoft.ManagementConsole): scope nodes (the console tree) and result nodes
-// (the rows of a list view), with the callbacks the console host calls. Written from 056's use; MMC is not served.
+// (the rows of a list view), with the callbacks the console host calls. Written from the Agent console snap-in's use; MMC is not served.
 using System;
 using System.Collections.Generic;
 

@@ -1,5 +1,5 @@
 // Plain stand-in for MMC 3.0 (Microsoft.ManagementConsole): the snap-in base class, its image lists, the console
-// it shows dialogs through, and its installer. Written from 056's use; MMC is a Windows host program, not served.
+// it shows dialogs through, and its installer. Written from the Agent console snap-in's use; MMC is a Windows host program, not served.
 using System;
 using System.Collections;
 using System.Collections.Generic;

@@ -1,5 +1,5 @@
 // Plain stand-in for MMC 3.0 (Microsoft.ManagementConsole): the list view a scope node shows in the result pane,
-// its columns, selection and callbacks. Written from 056's use; MMC is not served.
+// its columns, selection and callbacks. Written from the Agent console snap-in's use; MMC is not served.
 using System;
 using System.Collections;
 

@@ -1,4 +1,4 @@
-// Stand-in for Office Online Server, the WOPI client that 047 (Obnevio.OfficeAppsAPI) opens documents in.
+// Stand-in for Office Online Server, the WOPI client that Obnevio.OfficeAppsAPI opens documents in.
 // It serves its discovery document (discovery.xml beside the exe) at /hosting/discovery and
 // /hosting/Discovery.ashx, and answers the action pages that the discovery document names: an action
 // page reads WOPISrc, sc and access_token as the host page posts them, calls the host's CheckFileInfo

@@ -1,5 +1,5 @@
 // Stand-in for Oracle.DataAccess (the unmanaged Oracle Data Provider for .NET, a vendor install that no registry
-// serves): the connection, command and factory the OracleODP adapter (052) calls, handed on to unixODBC. The
+// serves): the connection, command and factory the OracleODP adapter calls, handed on to unixODBC. The
 // Data Source (a net service name) is taken as an ODBC data source name; the tables schema collection has
 // Oracle's columns OWNER, TABLE_NAME and TYPE, read from the standard INFORMATION_SCHEMA.TABLES view.
 using System.Data;

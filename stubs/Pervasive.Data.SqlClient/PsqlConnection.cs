@@ -1,5 +1,5 @@
 // Stand-in for Pervasive.Data.SqlClient (the Pervasive PSQL .NET provider, a vendor install that no registry
-// serves): the connection, command and factory the Pervasive adapter (052) names, handed on to unixODBC. The
+// serves): the connection, command and factory the Pervasive adapter names, handed on to unixODBC. The
 // PSQL connection string (ServerName, DBQ, UID, PWD) is sent to the PostgreSQL ODBC driver.
 using System.Data;
 using System.Data.Common;

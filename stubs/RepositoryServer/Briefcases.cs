@@ -1,10 +1,10 @@
 // Stand-in for the repository server: briefcases ("/+LF/briefcase"). A briefcase is a tar archive
-// of volume table files and contents, as 003's volume maker and import engine write them: prop.xml
+// of volume table files and contents, as Obnevio.DocumentServices' volume maker and import engine write them: prop.xml
 // (fields and templates), toc.xml (folders and documents with their field values, electronic files
 // and pages; shortcuts are left out) and the electronic files and page parts under their store
 // paths. XLFBEXPORT answers the briefcase of the entries, volumes and search results asked for; one
 // prepared for a client signature starts with an LFSignedBriefcase marker and ends with an empty
-// signature trailer, and one with passwords is encrypted behind the key header that 026 reads
+// signature trailer, and one with passwords is encrypted behind the key header that Obnevio.RepositoryAccess reads
 // (EncryptedBriefcaseHeader, CryptoKeyManager). XLFBIMPORT takes a briefcase whole or in chunks,
 // XLFBIMPQUERY lists its fields and templates with the repository's same-named ones as proposed
 // matches, and XLFBEXECUTE imports its entries into a folder with the mappings and conflict

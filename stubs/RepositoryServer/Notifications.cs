@@ -3,7 +3,7 @@
 // URL; later ones, changes ("subscribe" with a subscriptionid), removals ("unsubscribe") and
 // "cancelwaits" go to the queue's URL. GET waits up to the Timeout header's seconds for
 // notifications and answers them as a zero byte, their count (UInt32), then each one's subscription
-// id (Int32), size (UInt32) and an ActivityMessage in protobuf (the schema 026 reads: sequence
+// id (Int32), size (UInt32) and an ActivityMessage in protobuf (the schema Obnevio.RepositoryAccess reads: sequence
 // number, time as a FILETIME, activity type, user SID, session id, and the entry's namespace details:
 // path, id, parent id, type, UUID, destination path). DELETE removes the queue. The same
 // subscriptions can be made over LRNP/1.1 on 127.0.0.1 (port: -lrnpport, else the NotificationsPort

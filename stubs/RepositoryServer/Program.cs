@@ -1,5 +1,5 @@
 // Stand-in for the repository server. A small HttpListener server on 127.0.0.1 that answers the
-// protocol 026 (Obnevio.RepositoryAccess) speaks: "/lf/+LF/..." service paths and "/lf/<entry
+// protocol Obnevio.RepositoryAccess speaks: "/lf/+LF/..." service paths and "/lf/<entry
 // path>" WebDAV entry paths (a "/lf/<repository>" prefix and the bare "/+LF/wopi/..." paths of the
 // WOPI calls are taken too), WebDAV and X* verbs, XML bodies, binary listings and reports. It
 // works on the store kept on disk (see Store). Start:

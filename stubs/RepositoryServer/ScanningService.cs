@@ -1,6 +1,6 @@
 // Stand-in for the repository server: the Web Access ScanningService (ASMX, SOAP 1.1, document/literal
 // bodies as XmlSerializer writes them) at any path ending in "/ScanningService.asmx", which the web
-// scanning connection (021) stores captured documents through. The operation is the body's first
+// scanning connection (Obnevio.Connection.Web) stores captured documents through. The operation is the body's first
 // element; its answer is "<op>Response/<op>Result". A session is kept in the "ScanSession" cookie:
 // Negotiate reports whether the repository exists and whether a login is needed (none when the sharing
 // key is the token of a live session, as the web client that starts the scanning hands on), Login

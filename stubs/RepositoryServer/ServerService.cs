@@ -1,4 +1,4 @@
-// Part of the repository server stand-in: the server's own session and properties, as 026's Server
+// Part of the repository server stand-in: the server's own session and properties, as Obnevio.RepositoryAccess' Server
 // asks for them before it registers a repository (Server.Refresh). A server session ("POST
 // /lf/+LF/sess" with a "login" element holding "server-session" T) that gives neither user name nor
 // ticket is logged in without an account: it may read "GET /lf/+LF/server" and log out, nothing else.

@@ -1,4 +1,4 @@
-// Stand-in for the repository server: the services added for the rest of 026's jobs, reached from
+// Stand-in for the repository server: the services for the rest of Obnevio.RepositoryAccess' jobs, reached from
 // Program.Dispatch by their first path segment after "/+LF/": searches ("search"), long operations
 // ("op"), queries ("query"), volumes ("vol", and their checks "volcksum"), the recycle bin
 // ("recyclebin"), accounts ("trustee"), user areas ("uarea"), uploads ("uploadfile", "createDoc"),

@@ -131,7 +131,7 @@ namespace RepositoryServer
         }
 
         /// <summary>
-        /// The account name in a login ticket as 026 sends it ("SAML2.0 " and the SAML assertion,
+        /// The account name in a login ticket as Obnevio.RepositoryAccess sends it ("SAML2.0 " and the SAML assertion,
         /// gzipped, Base64): the assertion's NameID; null for any other ticket.
         /// </summary>
         private static string TicketUserName(string ticket)

@@ -1,7 +1,7 @@
 // Stand-in for the repository server: the wire formats it answers in. The binary entry listing
 // ("application/vnd.obnevio.lst", magic 0x0201FA02, version 6, UTF-8 strings) and the binary
 // report stream ("application/vnd.obnevio.report", magic 0x02A9515B: elements and attributes of
-// an XML tree), as 026's EntryListReader and ReportReader read them, and the XML namespaces.
+// an XML tree), as Obnevio.RepositoryAccess' EntryListReader and ReportReader read them, and the XML namespaces.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -20,7 +20,7 @@ namespace RepositoryServer
         public static readonly XNamespace Cr = "http://obnevio.com/namespaces/cr/";
         public static readonly XNamespace Fields = "http://obnevio.com/namespaces/cr/fields/";
         /// <summary>
-        /// A few of 026's readers look for their element in this other namespace of the protocol
+        /// A few of Obnevio.RepositoryAccess' readers look for their element in this other namespace of the protocol
         /// (field definitions, tags of an entry); those answers use it.
         /// </summary>
         public static readonly XNamespace RepositoryCr = "http://repository.example/namespaces/cr/";

@@ -1,5 +1,5 @@
 // Stand-in for the Quick Fields session server, the server Quick Fields publishes sessions to and
-// downloads them from (058 Connection/SessionServerClient.cs). A small HttpListener server on
+// downloads them from (Obnevio.QuickFields, Connection/SessionServerClient.cs). A small HttpListener server on
 // 127.0.0.1 that keeps the sessions as the session files of one folder. Start:
 //   mono SessionServer.exe [-port 8095] [-data DIR] [-users "name;name;@group"]
 // Quick Fields takes its address (http://127.0.0.1:8095/, any path after the port) in the dialog

@@ -1,5 +1,5 @@
 // Stand-in for the native ActiveX session-tree control (AxSessionTreeLib.AxSessionTree), which only runs on Windows:
-// a plain WinForms TreeView keyed by item key, with images by key, in-place rename and the events 028 handles.
+// a plain WinForms TreeView keyed by item key, with images by key, in-place rename and the events Obnevio.BatchProcessor.UI handles.
 using System;
 using System.Collections.Generic;
 using System.Drawing;

@@ -2,8 +2,8 @@
 // outside engine that is not part of this build: a small working replacement for the kinds of file the
 // build can read. Plain text is read in the encoding its byte-order mark names (else UTF-8); a PDF (by
 // its extension, or by its "%PDF-" start when the file has no known extension) gives the text each
-// page's content stream shows, through the iTextSharp port, a form feed between pages. 003's project
-// compiles this file in, since it writes its pages through 003's DocumentImporter.
+// page's content stream shows, through the iTextSharp port, a form feed between pages. The project of
+// Obnevio.DocumentServices compiles this file in, since it writes its pages through its DocumentImporter.
 using System;
 using System.Collections.Generic;
 using System.IO;

@@ -1,4 +1,4 @@
-// Stand-in for ThumbnailGen.exe, the native helper 028's ThumbnailsDisplay starts to make a page
+// Stand-in for ThumbnailGen.exe, the native helper that ThumbnailsDisplay (Obnevio.BatchProcessor.UI) starts to make a page
 // thumbnail: ThumbnailGen "<image>" "<out.bmp>" <width> <height> 0. It scales the image to fit the
 // size, keeping its proportions, centres it on white and writes a BMP; exit code 0 on success.
 using System;

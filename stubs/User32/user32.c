@@ -1,4 +1,4 @@
-/* Stand-in for the Windows user32 calls with which QuickFields.exe (054) finds the window of an instance
+/* Stand-in for the Windows user32 calls with which QuickFields.exe finds the window of an instance
  * already running and hands it a session file, under Mono on X11; mapped by the dllmap in QuickFields.exe.config.
  * FindWindow looks through the windows of the X display for the caption (WM_NAME) and class (WM_CLASS) asked for,
  * and answers the handle Mono's WinForms gives such a form: its client window, the only child of the named window.
@@ -7,7 +7,7 @@
  * it returns 0 without waiting for the message to be handled. For WM_COPYDATA the structure and its text are copied
  * into a shared memory area that every process loading this library maps at the same address, so the lParam handed
  * over points at them in the receiving process too. SetWinEventHook/UnhookWinEvent serve the window event hook of the
- * Outlook add-in (027 WindowEventHook, mapped by Obnevio.Outlook2019Plugin.dll.config): X11 has no WinEvents, so a
+ * Outlook add-in (WindowEventHook, mapped by Obnevio.Outlook2019Plugin.dll.config): X11 has no WinEvents, so a
  * hook is a handle of its own that no event reaches, released by UnhookWinEvent. Built against libX11.so.6 without
  * its headers: the few Xlib types used are declared here. */
 #include <fcntl.h>

@@ -1,5 +1,5 @@
 // Stand-in for Actipro UIStudio Dock (ActiproSoftware.UIStudio.Dock): the containers that hold tool windows
-// (docked at a side, floating, or auto-hidden in a strip at a side). Plain WinForms, written from 031's calls.
+// (docked at a side, floating, or auto-hidden in a strip at a side). Plain WinForms, written from Obnevio.Project.TabbedUI's calls.
 using System;
 using System.Collections.Generic;
 using System.Drawing;

@@ -1,8 +1,8 @@
 // Stand-in for Actipro UIStudio's DockManager (ActiproSoftware.UIStudio.Dock): a small working dock manager on
 // plain WinForms. Tool windows dock to the sides of the host in panels with splitters (several per side, stacked),
 // float in their own forms, auto-hide into a strip at a side, or become tabs of the document area; documents are
-// tabs of that area. Activation, selection and closing raise the events 031 handles, and the tool window layout
-// is saved to and loaded from XML. Written from 031's calls; Actipro is commercial and not served.
+// tabs of that area. Activation, selection and closing raise the events Obnevio.Project.TabbedUI handles, and the tool window layout
+// is saved to and loaded from XML. Written from Obnevio.Project.TabbedUI's calls; Actipro is commercial and not served.
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;

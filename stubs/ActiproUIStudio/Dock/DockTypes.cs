@@ -1,5 +1,5 @@
 // Stand-in for Actipro UIStudio Dock (ActiproSoftware.UIStudio.Dock): the enumerations, event arguments and the
-// renderer that 031 uses. Written from 031's calls on plain WinForms; Actipro is commercial and not served.
+// renderer that Obnevio.Project.TabbedUI uses. Written from its calls on plain WinForms; Actipro is commercial and not served.
 using System;
 using System.ComponentModel;
 using System.Drawing;

@@ -1,5 +1,5 @@
 // Stand-in for Actipro UIStudio Dock (ActiproSoftware.UIStudio.Dock): tool windows and document windows, each a
-// plain WinForms control holding the caller's control. Written from 031's calls; Actipro is commercial, not served.
+// plain WinForms control holding the caller's control. Written from Obnevio.Project.TabbedUI's calls; Actipro is commercial, not served.
 using System;
 using System.Drawing;
 using System.Windows.Forms;
