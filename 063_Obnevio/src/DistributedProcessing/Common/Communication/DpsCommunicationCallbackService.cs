@@ -26,7 +26,7 @@ namespace Obnevio.DistributedProcessing.Common.Communication
         if (this.jobSourceCallback == null)
         {
           NullReferenceException nullReferenceException = new NullReferenceException("Service operation failed, as IJobSourceCallback handler was null.");
-          this.logWriter.WriteGeneralException("JobSourceCallback", (Exception) nullReferenceException, (string) null, 0, (string) null);
+          this.logWriter.WriteGeneralException("JobSourceCallback", nullReferenceException, null, 0, null);
           throw DpsFaultExceptionFactory.Create((DpsErrorCode) 13, DpsStrings.NodeNotConfiguredToDoOperationErrorMessage);
         }
         return this.jobSourceCallback;
@@ -44,7 +44,7 @@ namespace Obnevio.DistributedProcessing.Common.Communication
         if (this.dpsClientCallbackWcfService == null)
         {
           NullReferenceException nullReferenceException = new NullReferenceException("Service operation failed, as IDpsClientCallbackWcfService handler was null.");
-          this.logWriter.WriteGeneralException("DpsClientCallbackWcfService", (Exception) nullReferenceException, (string) null, 0, (string) null);
+          this.logWriter.WriteGeneralException("DpsClientCallbackWcfService", nullReferenceException, null, 0, null);
           throw DpsFaultExceptionFactory.Create((DpsErrorCode) 13, DpsStrings.NodeNotConfiguredToDoOperationErrorMessage);
         }
         return this.dpsClientCallbackWcfService;

@@ -17,12 +17,12 @@ namespace Obnevio.DistributedProcessing.Common.Communication
       this.nodeAddress = nodeAddress;
       // Without a callback, a no-op one is used, because the duplex channel factory needs a
       // callback object.
-      this.callback = callback ?? (IDpsCommunicationCallback) new NullDpsCommunicationCallback();
+      this.callback = callback ?? new NullDpsCommunicationCallback();
     }
 
     protected override ChannelFactory<IDpsCommunication> CreateChannelFactory()
     {
-      return DpsChannelFactoryFactory.CreateDuplexChannelFactory<IDpsCommunication>(this.nodeAddress, (object) this.callback);
+      return DpsChannelFactoryFactory.CreateDuplexChannelFactory<IDpsCommunication>(this.nodeAddress, this.callback);
     }
 
     /// <summary>

@@ -15,18 +15,18 @@ namespace Obnevio.DistributedProcessing.Common.Communication
   {
     public static ServiceHost CreateDpsCommunicationServiceHost(NodeAddress nodeAddress, IDpsCommunication serviceObject)
     {
-      ServiceHost serviceHost = new ServiceHost((object) serviceObject, new Uri[0]);
+      ServiceHost serviceHost = new ServiceHost(serviceObject, new Uri[0]);
       ServiceThrottlingBehavior behavior = new ServiceThrottlingBehavior();
       // Calls, instances and sessions are each capped at 500.
       behavior.MaxConcurrentCalls = 500;
       behavior.MaxConcurrentInstances = 500;
       behavior.MaxConcurrentSessions = 500;
-      serviceHost.Description.Behaviors.Add((IServiceBehavior) behavior);
+      serviceHost.Description.Behaviors.Add(behavior);
       // Exception details are placed in faults whether or not a debug behavior is already
       // configured, so remote callers see the server-side errors.
       ServiceDebugBehavior serviceDebugBehavior = serviceHost.Description.Behaviors.Find<ServiceDebugBehavior>();
       if (serviceDebugBehavior == null)
-        serviceHost.Description.Behaviors.Add((IServiceBehavior) new ServiceDebugBehavior()
+        serviceHost.Description.Behaviors.Add(new ServiceDebugBehavior()
         {
           IncludeExceptionDetailInFaults = true
         });
@@ -37,36 +37,36 @@ namespace Obnevio.DistributedProcessing.Common.Communication
       // Only the server-certificate mode needs a certificate. It is looked up by thumbprint in the
       // local machine's personal store, so that certificate must be installed there.
       if (nodeAddress.PrivacySecurityMode == PrivacySecurityMode.EncryptionWithServerCertificate)
-        serviceHost.Credentials.ServiceCertificate.SetCertificate(StoreLocation.LocalMachine, StoreName.My, X509FindType.FindByThumbprint, (object) DpsServiceHostFactory.RemoveWhiteSpace(nodeAddress.SslConfig.ServerCertificateThumbPrint));
+        serviceHost.Credentials.ServiceCertificate.SetCertificate(StoreLocation.LocalMachine, StoreName.My, X509FindType.FindByThumbprint, DpsServiceHostFactory.RemoveWhiteSpace(nodeAddress.SslConfig.ServerCertificateThumbPrint));
       return serviceHost;
     }
 
     public static ServiceHost CreateModuleHostService(IModuleHost serviceObject, string uniqueUriSuffix)
     {
-      ServiceHost serviceHost = new ServiceHost((object) serviceObject, new Uri[0]);
+      ServiceHost serviceHost = new ServiceHost(serviceObject, new Uri[0]);
       NetNamedPipeBinding instance = DpsNetNamedPipeBindingFactory.CreateNetNamedPipeBinding();
       EndpointAddress address = new EndpointAddress(DpsWcfAddressFactory.GetModuleHostServiceEndpointUri(uniqueUriSuffix));
-      ServiceEndpoint endpoint = new ServiceEndpoint(ContractDescription.GetContract(typeof (IModuleHost)), (Binding) instance, address);
+      ServiceEndpoint endpoint = new ServiceEndpoint(ContractDescription.GetContract(typeof (IModuleHost)), instance, address);
       serviceHost.AddServiceEndpoint(endpoint);
       return serviceHost;
     }
 
     public static ServiceHost CreateModuleHostCallbackService(IModuleHostCallback serviceObject)
     {
-      ServiceHost serviceHost = new ServiceHost((object) serviceObject, new Uri[0]);
+      ServiceHost serviceHost = new ServiceHost(serviceObject, new Uri[0]);
       NetNamedPipeBinding instance = DpsNetNamedPipeBindingFactory.CreateNetNamedPipeBinding();
       EndpointAddress address = new EndpointAddress(DpsWcfAddressFactory.GetModuleHostCallbackServiceEndpointUri());
-      ServiceEndpoint endpoint = new ServiceEndpoint(ContractDescription.GetContract(typeof (IModuleHostCallback)), (Binding) instance, address);
+      ServiceEndpoint endpoint = new ServiceEndpoint(ContractDescription.GetContract(typeof (IModuleHostCallback)), instance, address);
       serviceHost.AddServiceEndpoint(endpoint);
       return serviceHost;
     }
 
     public static ServiceHost CreateNodeMetaDataService(SystemConfig systemConfig, INodeMetaData serviceObject)
     {
-      ServiceHost serviceHost = new ServiceHost((object) serviceObject, new Uri[0]);
+      ServiceHost serviceHost = new ServiceHost(serviceObject, new Uri[0]);
       WSHttpBinding instance = new WSHttpBinding(SecurityMode.None);
       EndpointAddress address = new EndpointAddress(DpsWcfAddressFactory.GetNodeMetaDataServiceEndpointUri(systemConfig.ServiceConfig.NodeAddressOfLocalNode));
-      ServiceEndpoint endpoint = new ServiceEndpoint(ContractDescription.GetContract(typeof (INodeMetaData)), (Binding) instance, address);
+      ServiceEndpoint endpoint = new ServiceEndpoint(ContractDescription.GetContract(typeof (INodeMetaData)), instance, address);
       serviceHost.AddServiceEndpoint(endpoint);
       return serviceHost;
     }
