@@ -27,7 +27,7 @@ namespace Obnevio.DistributedProcessing.Common.Communication
         {
           NullReferenceException nullReferenceException = new NullReferenceException("Service operation failed, as IJobSourceCallback handler was null.");
           this.logWriter.WriteGeneralException("JobSourceCallback", nullReferenceException, null, 0, null);
-          throw DpsFaultExceptionFactory.Create((DpsErrorCode) 13, DpsStrings.NodeNotConfiguredToDoOperationErrorMessage);
+          throw DpsFaultExceptionFactory.Create(DpsErrorCode.NodeNotConfiguredToDoOperationError, DpsStrings.NodeNotConfiguredToDoOperationErrorMessage);
         }
         return this.jobSourceCallback;
       }
@@ -45,7 +45,7 @@ namespace Obnevio.DistributedProcessing.Common.Communication
         {
           NullReferenceException nullReferenceException = new NullReferenceException("Service operation failed, as IDpsClientCallbackWcfService handler was null.");
           this.logWriter.WriteGeneralException("DpsClientCallbackWcfService", nullReferenceException, null, 0, null);
-          throw DpsFaultExceptionFactory.Create((DpsErrorCode) 13, DpsStrings.NodeNotConfiguredToDoOperationErrorMessage);
+          throw DpsFaultExceptionFactory.Create(DpsErrorCode.NodeNotConfiguredToDoOperationError, DpsStrings.NodeNotConfiguredToDoOperationErrorMessage);
         }
         return this.dpsClientCallbackWcfService;
       }
