@@ -259,7 +259,7 @@ namespace Obnevio.Project.Data
                     // If the JIT inlined the caller, frame 1 may be a method further up the stack.
                     System.Reflection.MethodBase method = frame.GetMethod();
                     int fileLine = frame.GetFileLineNumber();
-                    return new InvalidOperationException(FormatErrorMessage((int)ErrorType.InvalidOperation, 9,
+                    return new InvalidOperationException(FormatErrorMessage((int)ErrorType.InvalidOperation, GenericInvalidOperationWithInfo,
                         method.ReflectedType.Name, method.Name, fileLine));
                 }
             }
@@ -267,7 +267,7 @@ namespace Obnevio.Project.Data
             {
                 // Ignore any exception.
             }
-            return new InvalidOperationException(FormatErrorMessage((int)ErrorType.InvalidOperation, 8));
+            return new InvalidOperationException(FormatErrorMessage((int)ErrorType.InvalidOperation, GenericInvalidOperation));
         }
 
 
@@ -378,7 +378,7 @@ namespace Obnevio.Project.Data
         internal static Exception NewObjectDisposedException(string objectName)
         {
             return new System.ObjectDisposedException(objectName, FormatErrorMessage(
-                ER.ErrorType.ObjectDisposed, 7, objectName));
+                ER.ErrorType.ObjectDisposed, ObjectDisposed, objectName));
         }
 
 
@@ -396,7 +396,7 @@ namespace Obnevio.Project.Data
                 index = ER.NullToString;
             }
             return new IndexOutOfRangeException(FormatErrorMessage(
-               (int)ErrorType.IndexOutOfRange, 6, index));
+               (int)ErrorType.IndexOutOfRange, IndexOutOfRange, index));
         }
 
 
@@ -413,7 +413,7 @@ namespace Obnevio.Project.Data
                 key = ER.NullToString;
             }
             return new System.Collections.Generic.KeyNotFoundException(FormatErrorMessage(
-                (int)ErrorType.KeyNotFound, 5, key));
+                (int)ErrorType.KeyNotFound, KeyNotFound, key));
         }
 
 
@@ -471,7 +471,7 @@ namespace Obnevio.Project.Data
             if (string.IsNullOrEmpty(rangeMessage))
             {
                 return new ArgumentOutOfRangeException(arg, FormatErrorMessage(
-                   ER.ErrorType.Argument, 4, arg));
+                   ER.ErrorType.Argument, ArgumentOutOfRangeDefault, arg));
             }
             return new ArgumentOutOfRangeException(arg, rangeMessage);
         }
@@ -503,7 +503,7 @@ namespace Obnevio.Project.Data
             if (string.IsNullOrEmpty(rangeMessage))
             {
                 return new ArgumentOutOfRangeException(arg, value, FormatErrorMessage(
-                    ER.ErrorType.Argument, 4, arg));
+                    ER.ErrorType.Argument, ArgumentOutOfRangeDefault, arg));
             }
             return new ArgumentOutOfRangeException(arg, value, rangeMessage);
         }
@@ -517,7 +517,7 @@ namespace Obnevio.Project.Data
         internal static Exception NewArgumentNullException(string param)
         {
             return new ArgumentNullException(FormatErrorMessage(
-                ER.ErrorType.Argument, 3, param));
+                ER.ErrorType.Argument, ArgumentNull, param));
         }
 
 
@@ -527,7 +527,7 @@ namespace Obnevio.Project.Data
         /// <returns>The constructed exception.</returns>
         internal static Exception NewNotSupportedException()
         {
-            return new System.NotSupportedException(FormatErrorMessage(ER.ErrorType.NotSupported, 1));
+            return new System.NotSupportedException(FormatErrorMessage(ER.ErrorType.NotSupported, NotSupported));
         }
 
 
@@ -537,7 +537,7 @@ namespace Obnevio.Project.Data
         /// <returns>The constructed exception.</returns>
         internal static Exception NewNotImplementedException()
         {
-            return new System.NotSupportedException(FormatErrorMessage(ER.ErrorType.NotImplemented, 2));
+            return new System.NotSupportedException(FormatErrorMessage(ER.ErrorType.NotImplemented, NotImplemented));
         }
         #endregion
 

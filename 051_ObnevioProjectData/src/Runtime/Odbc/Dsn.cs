@@ -144,16 +144,16 @@ namespace Obnevio.Project.Data.Runtime.Odbc
             {
                 if (excel == true)
                 {
-                    builder.Append(ER.FormatErrorMessage(ER.ErrorType.InvalidOperation, 870, new object[] { DSNValue, }));
+                    builder.Append(ER.FormatErrorMessage(ER.ErrorType.InvalidOperation, ER.ExcelEmptyODBCError, new object[] { DSNValue, }));
                 }
                 else
                 {
-                    builder.Append(ER.FormatErrorMessage(ER.ErrorType.InvalidOperation, 860, new object[] { DSNValue }));
+                    builder.Append(ER.FormatErrorMessage(ER.ErrorType.InvalidOperation, ER.UnknownODBCErrorFile, new object[] { DSNValue }));
                 }
             }
             else if (odbcEx != null && odbcEx.ErrorCode == -2146232009 && excel == true)
             {
-                builder.Append(ER.FormatErrorMessage(ER.ErrorType.InvalidOperation, 870, new object[] { DSNValue, }));
+                builder.Append(ER.FormatErrorMessage(ER.ErrorType.InvalidOperation, ER.ExcelEmptyODBCError, new object[] { DSNValue, }));
                 builder.AppendFormat(Errors.BracketFormat, Errors.Message, odbcEx.Message);
             }
             else
