@@ -874,7 +874,7 @@ namespace Obnevio.QuickFields.Agent.Services
                 }
                 else
                 {
-                    throw AgentErrors.NewInvalidOperationException(1);
+                    throw AgentErrors.NewInvalidOperationException(AgentErrors.NotSupported);
 
                 }
             }
@@ -892,7 +892,7 @@ namespace Obnevio.QuickFields.Agent.Services
         {
             try
             {
-                throw AgentErrors.NewInvalidOperationException(1);
+                throw AgentErrors.NewInvalidOperationException(AgentErrors.NotSupported);
             }
             catch (FaultException ex)
             {
