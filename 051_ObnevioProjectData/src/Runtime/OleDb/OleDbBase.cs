@@ -35,8 +35,7 @@ namespace Obnevio.Project.Data.Runtime.OleDb
         protected override System.Data.IDbConnection CreateConnection()
         {
             // The connection is returned closed; callers open it.
-            IDbConnection connection = new OleDbConnection(ConnectionString);
-            return connection;
+            return new OleDbConnection(ConnectionString);
         }
 
         /// <summary>
