@@ -42,8 +42,7 @@ namespace Obnevio.Project.Data.UI
         protected override Control CreateValueControl()
         {
             // Each new row receives whatever host is set at this moment.
-            var cnt = new CustomQueryEditorParameter(host);
-            return cnt;
+            return new CustomQueryEditorParameter(host);
         }
 
         /// <summary>
