@@ -170,8 +170,7 @@ namespace Obnevio.QuickFields.Agent.Services
 
         private DateTime? GetNextRunTime(DateTime time)
         {
-            var segment = this.segments.GetNextEventTime(time, /* upward search */ true);
-            return segment;
+            return this.segments.GetNextEventTime(time, /* upward search */ true);
         }
 
         private void HandleTimerTicked(object sender, ElapsedEventArgs e)

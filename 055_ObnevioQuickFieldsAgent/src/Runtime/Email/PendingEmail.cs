@@ -177,8 +177,7 @@ namespace Obnevio.QuickFields.Agent.Runtime.Email
         }
         public string GetCSS()
         {
-            string css = string.Empty;
-            return css;
+            return string.Empty;
         }
         #endregion
         #region Private Methods
