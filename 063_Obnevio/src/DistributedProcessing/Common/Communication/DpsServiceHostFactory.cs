@@ -44,9 +44,9 @@ namespace Obnevio.DistributedProcessing.Common.Communication
     public static ServiceHost CreateModuleHostService(IModuleHost serviceObject, string uniqueUriSuffix)
     {
       ServiceHost serviceHost = new ServiceHost(serviceObject, new Uri[0]);
-      NetNamedPipeBinding instance = DpsNetNamedPipeBindingFactory.CreateNetNamedPipeBinding();
+      NetNamedPipeBinding binding = DpsNetNamedPipeBindingFactory.CreateNetNamedPipeBinding();
       EndpointAddress address = new EndpointAddress(DpsWcfAddressFactory.GetModuleHostServiceEndpointUri(uniqueUriSuffix));
-      ServiceEndpoint endpoint = new ServiceEndpoint(ContractDescription.GetContract(typeof (IModuleHost)), instance, address);
+      ServiceEndpoint endpoint = new ServiceEndpoint(ContractDescription.GetContract(typeof (IModuleHost)), binding, address);
       serviceHost.AddServiceEndpoint(endpoint);
       return serviceHost;
     }
@@ -54,9 +54,9 @@ namespace Obnevio.DistributedProcessing.Common.Communication
     public static ServiceHost CreateModuleHostCallbackService(IModuleHostCallback serviceObject)
     {
       ServiceHost serviceHost = new ServiceHost(serviceObject, new Uri[0]);
-      NetNamedPipeBinding instance = DpsNetNamedPipeBindingFactory.CreateNetNamedPipeBinding();
+      NetNamedPipeBinding binding = DpsNetNamedPipeBindingFactory.CreateNetNamedPipeBinding();
       EndpointAddress address = new EndpointAddress(DpsWcfAddressFactory.GetModuleHostCallbackServiceEndpointUri());
-      ServiceEndpoint endpoint = new ServiceEndpoint(ContractDescription.GetContract(typeof (IModuleHostCallback)), instance, address);
+      ServiceEndpoint endpoint = new ServiceEndpoint(ContractDescription.GetContract(typeof (IModuleHostCallback)), binding, address);
       serviceHost.AddServiceEndpoint(endpoint);
       return serviceHost;
     }
@@ -64,9 +64,9 @@ namespace Obnevio.DistributedProcessing.Common.Communication
     public static ServiceHost CreateNodeMetaDataService(SystemConfig systemConfig, INodeMetaData serviceObject)
     {
       ServiceHost serviceHost = new ServiceHost(serviceObject, new Uri[0]);
-      WSHttpBinding instance = new WSHttpBinding(SecurityMode.None);
+      WSHttpBinding binding = new WSHttpBinding(SecurityMode.None);
       EndpointAddress address = new EndpointAddress(DpsWcfAddressFactory.GetNodeMetaDataServiceEndpointUri(systemConfig.ServiceConfig.NodeAddressOfLocalNode));
-      ServiceEndpoint endpoint = new ServiceEndpoint(ContractDescription.GetContract(typeof (INodeMetaData)), instance, address);
+      ServiceEndpoint endpoint = new ServiceEndpoint(ContractDescription.GetContract(typeof (INodeMetaData)), binding, address);
       serviceHost.AddServiceEndpoint(endpoint);
       return serviceHost;
     }
