@@ -11,10 +11,10 @@ namespace Obnevio.DistributedProcessing.Common.Communication
       // rejected, and at most 50 connections are allowed.
       return new NetNamedPipeBinding()
       {
-        MaxBufferPoolSize = 2147483647L,
+        MaxBufferPoolSize = int.MaxValue,
         MaxBufferSize = int.MaxValue,
         MaxConnections = 50,
-        MaxReceivedMessageSize = 2147483647L,
+        MaxReceivedMessageSize = int.MaxValue,
         ReaderQuotas = XmlDictionaryReaderQuotas.Max
       };
     }
