@@ -1,6 +1,6 @@
 // The part of LFSOConnector that holds its state (session, options, caches), creates it, logs it in
-// and lists the repository's volumes, classification levels and audit reasons; written from the
-// callers in LFSOConnector.cs, .2, .3, .4 and _Entry, which use these members.
+// and lists the repository's volumes, classification levels and audit reasons, for the other
+// LFSOConnector files, which use these members.
 using System;
 using System.Collections.Generic;
 using System.Globalization;

@@ -1,5 +1,5 @@
-// The part of LFSOConnector that reads form-logic lists and checks document signatures; written
-// from the callers in LFSOConnector.3.cs and .4.cs, which use these members.
+// The part of LFSOConnector that reads form-logic lists and checks document signatures, for the
+// callers in LFSOConnector.TemplatesLocksAndExport.cs and LFSOConnector.VersionsAndSignatures.cs.
 using System;
 using System.Collections.Generic;
 using System.Security.Cryptography;
