@@ -1,9 +1,9 @@
 // The connector the dialogs and the document model hold: it stands for another connector (a Web
 // Access or a direct one) and hands every call on to it, so the holders can keep and compare one
-// object while the connector behind it is created, replaced or logged in again. Written from its
-// callers in 019, 048 and 027, which wrap App.CreateConnector's result in it. A connector that is not
-// signed in is signed in on its first use, with the sign-in dialog of its kind (019's dialogs, which is
-// why the proxy is built in this assembly).
+// object while the connector behind it is created, replaced or logged in again. Its callers in
+// Obnevio.OfficePlugin.UI, Obnevio.OfficePlugin.Common and the Outlook add-in wrap App.CreateConnector's
+// result in it. A connector that is not signed in is signed in on its first use, with the sign-in dialog
+// of its kind (this assembly's dialogs, which is why the proxy is built in this assembly).
 using System;
 using System.Collections.Generic;
 using System.Windows.Forms;
