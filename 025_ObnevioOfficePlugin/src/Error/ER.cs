@@ -1,4 +1,4 @@
-// The add-in assembly's own error helper (each add-in carries one, as 048 does its own): builds the exceptions
+// The add-in assembly's own error helper (each add-in carries one, as Obnevio.OfficePlugin.Common does its own): builds the exceptions
 // its ribbon operations throw for calls they do not serve.
 using System;
 
