@@ -1,4 +1,4 @@
-// The Word 2019 document saver (033's WordSaveToObnevio creates it): saves a document locally in the chosen
+// The Word 2019 document saver (the Word 2019 WordSaveToObnevio creates it): saves a document locally in the chosen
 // format, next to the original when its folder holds a web-client ObnevioDocInfo, and hands a document opened
 // from such a folder to the add-in's ProcessWebAccessUrl.
 using System;
