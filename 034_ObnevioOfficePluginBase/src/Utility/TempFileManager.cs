@@ -1,7 +1,7 @@
 // The add-ins' list of local copies to delete (namespace Obnevio.OfficePlugin.Base.Utility, where
-// 048 and the add-ins look for it; 016 has another version in OfficeAddinMonitor).
-// Written from its callers: a downloaded copy is listed, deleted when its document closes, and
-// whatever is left is deleted when the add-in shuts down.
+// Obnevio.OfficePlugin.Common and the add-ins look for it; OfficeAddinMonitor has another version).
+// A downloaded copy is listed, deleted when its document closes, and whatever is left is deleted
+// when the add-in shuts down.
 using System;
 using System.Collections.Generic;
 using System.IO;
