@@ -1,5 +1,5 @@
 // The ribbon button pictures the add-ins ask PictureConverter for; each name is the image resource of the
-// plug-in's resources (018) that it stands for.
+// plug-in's resources (Obnevio.OfficePlugin.Resource.Properties) that it stands for.
 namespace Obnevio.OfficePlugin.Base.Utility
 {
     public enum ButtonIcons
