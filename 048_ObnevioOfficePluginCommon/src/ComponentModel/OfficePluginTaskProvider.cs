@@ -2,9 +2,9 @@
 // the work that needs the Office application (opening, closing, comparing, saving documents) to
 // the add-in through its events. The add-ins' ribbon commands call it with the document's
 // identity: it keeps the repository document (OPArtifact) of each open Office document and runs
-// the command through it, asking the user with the plug-in's dialogs. Written from its callers in
-// this part (OfficePluginTaskContext, OPArtifact) and in the add-ins (025, 030, 043), which create
-// it and subscribe to the events.
+// the command through it, asking the user with the plug-in's dialogs. Its callers are in this
+// assembly (OfficePluginTaskContext, OPArtifact) and in the Word, PowerPoint and Excel add-ins,
+// which create it and subscribe to the events.
 using System;
 using System.Collections.Generic;
 using System.IO;

@@ -2,7 +2,7 @@
 // imported by it directly): the settings an import is
 // made with, the document it creates in the repository (name, volume, security level, template,
 // fields and tags), the file it imports into it, the link to the item it came with, progress and
-// errors. Written from IOutlookImporter and the two importers, which use these members.
+// errors. IOutlookImporter and the two importers use these members.
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -1,7 +1,7 @@
 // The Outlook add-in's task provider: it imports saved e-mails and their attachments into the
-// repository through the importers of this part, and hands the repository documents the user
-// picks to the add-in to attach to the message being written. Written from its caller, 027's
-// OutlookOperationBase, which creates it, subscribes to its events and passes each item with the
+// repository through the importers of this assembly, and hands the repository documents the user
+// picks to the add-in to attach to the message being written. Its caller, the Outlook add-in's
+// OutlookOperationBase, creates it, subscribes to its events and passes each item with the
 // settings of the whole import (ImporterParam).
 using System;
 using System.Collections.Generic;
