@@ -1,7 +1,7 @@
 // The add-ins' application object of the connector library: it creates the connector for a
 // repository (Web Access or a direct repository connection), keeps the open connectors and hands
-// out the shared settings the connectors and the document model ask it for. Written from its callers
-// (WAConnector, LFSOConnector, 048's document model and importers).
+// out the shared settings the connectors and the document model ask it for (its callers:
+// WAConnector, LFSOConnector, Obnevio.OfficePlugin.Common's document model and importers).
 using System;
 using System.Collections.Generic;
 using System.IO;

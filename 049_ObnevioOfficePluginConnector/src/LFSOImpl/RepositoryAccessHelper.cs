@@ -1,5 +1,4 @@
-// Safe reads of repository entries for the direct connector (LFSOConnector, LFSOCacheManager),
-// written from its callers.
+// Safe reads of repository entries for the direct connector (LFSOConnector, LFSOCacheManager).
 using System;
 using Obnevio.RepositoryAccess;
 
