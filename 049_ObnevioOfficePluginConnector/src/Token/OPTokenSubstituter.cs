@@ -137,15 +137,15 @@ if (locale == null)
 throw new ArgumentNullException("locale");
 }
 replacedTokens = new List<KeyValuePair<string, int>>();
-StringBuilder stringBuilder = new StringBuilder();
-StringBuilder stringBuilder2 = new StringBuilder();
-StringBuilder stringBuilder3 = new StringBuilder();
-bool flag = false;
-bool flag2 = false;
-bool flag3 = false;
-char c = '\0';
-int num = 0;
-StringBuilder stringBuilder4 = new StringBuilder(input.Length);
+StringBuilder tokenName = new StringBuilder();
+StringBuilder propertyName = new StringBuilder();
+StringBuilder format = new StringBuilder();
+bool isLegacy = false;
+bool useQuotes = false;
+bool changed = false;
+char quoteChar = '\0';
+int tokenStart = 0;
+StringBuilder output = new StringBuilder(input.Length);
 ParseState parseState = ParseState.Normal;
 for (int i = 0; i < input.Length; i++)
 {
@@ -158,7 +158,7 @@ parseState = ParseState.Percent;
 }
 else
 {
-stringBuilder4.Append(input[i]);
+output.Append(input[i]);
 }
 break;
 case ParseState.Percent:
@@ -166,30 +166,30 @@ if (input[i] == '%')
 {
 if (!WillEscapeOutput)
 {
-flag3 = true;
-stringBuilder4.Append('%');
+changed = true;
+output.Append('%');
 }
 else
 {
-stringBuilder4.Append("%%");
+output.Append("%%");
 }
 parseState = ParseState.Normal;
 }
 else if (input[i] == '(')
 {
-// num marks the opening '%', so an unmatched or unfinished token can be copied back verbatim from
+// tokenStart marks the opening '%', so an unmatched or unfinished token can be copied back verbatim from
 // there.
-num = i - 1;
-stringBuilder.Length = 0;
-stringBuilder2.Length = 0;
-stringBuilder3.Length = 0;
-flag = false;
+tokenStart = i - 1;
+tokenName.Length = 0;
+propertyName.Length = 0;
+format.Length = 0;
+isLegacy = false;
 parseState = ParseState.TokenName;
 }
 else
 {
-stringBuilder4.Append('%');
-stringBuilder4.Append(input[i]);
+output.Append('%');
+output.Append(input[i]);
 parseState = ParseState.Normal;
 }
 break;
@@ -198,122 +198,122 @@ if (input[i] == ':')
 {
 parseState = ParseState.PropertyNameBegin;
 }
-else if (input[i] == ';' && !flag)
+else if (input[i] == ';' && !isLegacy)
 {
 parseState = ParseState.FormatBegin;
 }
-else if ((input[i] == '$' && flag) || (input[i] == ')' && !flag))
+else if ((input[i] == '$' && isLegacy) || (input[i] == ')' && !isLegacy))
 {
-if (stringBuilder2.Length != 0 || stringBuilder3.Length != 0)
+if (propertyName.Length != 0 || format.Length != 0)
 {
 throw new NotSupportedException();
 }
-if (ReplaceToken(locale, flag, stringBuilder.ToString(), stringBuilder2.ToString(), stringBuilder3.ToString(), stringBuilder4))
+if (ReplaceToken(locale, isLegacy, tokenName.ToString(), propertyName.ToString(), format.ToString(), output))
 {
-flag3 = true;
-replacedTokens.Add(new KeyValuePair<string, int>(input.Substring(num, i - num + 1), num));
+changed = true;
+replacedTokens.Add(new KeyValuePair<string, int>(input.Substring(tokenStart, i - tokenStart + 1), tokenStart));
 }
 else
 {
-stringBuilder4.Append(input, num, i - num + 1);
+output.Append(input, tokenStart, i - tokenStart + 1);
 }
 parseState = ParseState.Normal;
-stringBuilder.Length = 0;
+tokenName.Length = 0;
 }
 else if (input[i] == '%')
 {
 // A '%' inside a name abandons that token. The text so far is kept literally and the new '%'
 // starts over, so "%(a%(date)" gives "%(a" followed by the date.
-stringBuilder4.Append(input, num, i - num);
+output.Append(input, tokenStart, i - tokenStart);
 parseState = ParseState.Percent;
-stringBuilder.Length = 0;
+tokenName.Length = 0;
 }
 else
 {
-stringBuilder.Append(input[i]);
+tokenName.Append(input[i]);
 }
 break;
 case ParseState.FormatBegin:
-if (stringBuilder3.Length != 0 || flag)
+if (format.Length != 0 || isLegacy)
 {
 throw new NotSupportedException();
 }
 // ")" right after ";" leaves the format empty, so the locale's default format is used.
 if (input[i] == ')')
 {
-if (ReplaceToken(locale, flag, stringBuilder.ToString(), stringBuilder2.ToString(), stringBuilder3.ToString(), stringBuilder4))
+if (ReplaceToken(locale, isLegacy, tokenName.ToString(), propertyName.ToString(), format.ToString(), output))
 {
-flag3 = true;
-replacedTokens.Add(new KeyValuePair<string, int>(input.Substring(num, i - num + 1), num));
+changed = true;
+replacedTokens.Add(new KeyValuePair<string, int>(input.Substring(tokenStart, i - tokenStart + 1), tokenStart));
 }
 else
 {
-stringBuilder4.Append(input, num, i - num + 1);
+output.Append(input, tokenStart, i - tokenStart + 1);
 }
 parseState = ParseState.Normal;
-stringBuilder.Length = 0;
+tokenName.Length = 0;
 }
 else
 {
-stringBuilder3.Append(input[i]);
+format.Append(input[i]);
 parseState = ParseState.Format;
 }
 break;
 case ParseState.Format:
-if (flag || (flag2 && c == '\0'))
+if (isLegacy || (useQuotes && quoteChar == '\0'))
 {
 throw new NotSupportedException();
 }
-if (flag2 && input[i] == c)
+if (useQuotes && input[i] == quoteChar)
 {
 parseState = ParseState.FormatQuote;
 }
 else if (input[i] == ')')
 {
-if (ReplaceToken(locale, flag, stringBuilder.ToString(), stringBuilder2.ToString(), stringBuilder3.ToString(), stringBuilder4))
+if (ReplaceToken(locale, isLegacy, tokenName.ToString(), propertyName.ToString(), format.ToString(), output))
 {
-flag3 = true;
-replacedTokens.Add(new KeyValuePair<string, int>(input.Substring(num, i - num + 1), num));
+changed = true;
+replacedTokens.Add(new KeyValuePair<string, int>(input.Substring(tokenStart, i - tokenStart + 1), tokenStart));
 }
 else
 {
-stringBuilder4.Append(input, num, i - num + 1);
+output.Append(input, tokenStart, i - tokenStart + 1);
 }
 parseState = ParseState.Normal;
-stringBuilder.Length = 0;
+tokenName.Length = 0;
 }
 else
 {
-stringBuilder3.Append(input[i]);
+format.Append(input[i]);
 }
 break;
 case ParseState.FormatQuote:
-if (flag || !flag2 || c == '\0')
+if (isLegacy || !useQuotes || quoteChar == '\0')
 {
 throw new NotSupportedException();
 }
-if (input[i] == c)
+if (input[i] == quoteChar)
 {
-stringBuilder3.Append(c);
+format.Append(quoteChar);
 parseState = ParseState.Format;
 }
 else if (input[i] == ')')
 {
-if (ReplaceToken(locale, flag, stringBuilder.ToString(), stringBuilder2.ToString(), stringBuilder3.ToString(), stringBuilder4))
+if (ReplaceToken(locale, isLegacy, tokenName.ToString(), propertyName.ToString(), format.ToString(), output))
 {
-flag3 = true;
-replacedTokens.Add(new KeyValuePair<string, int>(input.Substring(num, i - num + 1), num));
+changed = true;
+replacedTokens.Add(new KeyValuePair<string, int>(input.Substring(tokenStart, i - tokenStart + 1), tokenStart));
 }
 else
 {
-stringBuilder4.Append(input, num, i - num + 1);
+output.Append(input, tokenStart, i - tokenStart + 1);
 }
 parseState = ParseState.Normal;
-stringBuilder.Length = 0;
+tokenName.Length = 0;
 }
 else
 {
-stringBuilder4.Append(input, num, i - num + 1);
+output.Append(input, tokenStart, i - tokenStart + 1);
 parseState = ParseState.Normal;
 }
 break;
@@ -321,24 +321,24 @@ break;
 }
 // When nothing was replaced or collapsed, the original input instance is returned and the built
 // output is dropped.
-if (!flag3)
+if (!changed)
 {
 return input;
 }
 // A trailing lone '%' is kept. An unterminated token is copied from its opening '%' to the end.
 if (parseState == ParseState.Percent)
 {
-stringBuilder4.Append('%');
+output.Append('%');
 }
 else if (parseState != ParseState.Normal)
 {
-if (num == 0)
+if (tokenStart == 0)
 {
 throw new NotSupportedException();
 }
-stringBuilder4.Append(input, num, input.Length - num);
+output.Append(input, tokenStart, input.Length - tokenStart);
 }
-return stringBuilder4.ToString();
+return output.ToString();
 }
 
 public object Clone()
@@ -355,7 +355,7 @@ public void RegisterSystemTokens()
 {
 for (int i = 0; i < TokenNames.Length; i++)
 {
-OPTokenDefinition oPTokenDefinition = new OPTokenDefinition
+OPTokenDefinition definition = new OPTokenDefinition
 {
 Format = OPTokenFormat.PercentSign,
 SourceLocation = OPTokenSource.SystemProperty,
@@ -363,12 +363,12 @@ SourceValue = GetSystemProperty(TokenProperties[i])
 };
 for (int j = 0; j < TokenLanguages.Length; j++)
 {
-oPTokenDefinition.AddName(TokenNames[i][j], TokenLanguages[j]);
+definition.AddName(TokenNames[i][j], TokenLanguages[j]);
 }
-tokens.Add(oPTokenDefinition);
-OPTokenDefinition oPTokenDefinition2 = (OPTokenDefinition)oPTokenDefinition.Clone();
-oPTokenDefinition2.Format = OPTokenFormat.DollarSign;
-tokens.Add(oPTokenDefinition2);
+tokens.Add(definition);
+OPTokenDefinition dollarDefinition = (OPTokenDefinition)definition.Clone();
+dollarDefinition.Format = OPTokenFormat.DollarSign;
+tokens.Add(dollarDefinition);
 }
 }
 
@@ -378,63 +378,63 @@ tokens.Add(oPTokenDefinition2);
 /// </summary>
 private bool ReplaceToken(ILfLocale locale, bool isLegacy, string token, string propName, string format, StringBuilder output)
 {
-OPTokenDefinition oPTokenDefinition = null;
+OPTokenDefinition definition = null;
 for (int i = 0; i < tokens.Count; i++)
 {
-bool flag = false;
+bool found = false;
 if (!string.IsNullOrEmpty(locale.LocaleName))
 {
-flag = FindToken(tokens[i], token, isLegacy, locale.LocaleName);
+found = FindToken(tokens[i], token, isLegacy, locale.LocaleName);
 }
-if (!flag && !string.IsNullOrEmpty(locale.TokenSpelling))
+if (!found && !string.IsNullOrEmpty(locale.TokenSpelling))
 {
-flag = FindToken(tokens[i], token, isLegacy, locale.TokenSpelling);
+found = FindToken(tokens[i], token, isLegacy, locale.TokenSpelling);
 }
-if (!flag)
+if (!found)
 {
-flag = FindToken(tokens[i], token, isLegacy, "");
+found = FindToken(tokens[i], token, isLegacy, "");
 }
-if (flag)
+if (found)
 {
-oPTokenDefinition = tokens[i];
+definition = tokens[i];
 break;
 }
 }
-if (oPTokenDefinition == null)
+if (definition == null)
 {
 return false;
 }
-object obj;
+object value;
 // The callback is used only when SourceLocation is Delegate and a callback is set; otherwise the
 // fixed SourceValue is used.
-if (oPTokenDefinition.SourceLocation == OPTokenSource.Delegate && oPTokenDefinition.CustomCallback != null)
+if (definition.SourceLocation == OPTokenSource.Delegate && definition.CustomCallback != null)
 {
-obj = oPTokenDefinition.CustomCallback(token, propName);
+value = definition.CustomCallback(token, propName);
 }
 else
 {
-obj = oPTokenDefinition.SourceValue;
+value = definition.SourceValue;
 }
 string text;
-obj ??= string.Empty;
-Type type = obj.GetType();
+value ??= string.Empty;
+Type type = value.GetType();
 // Numbers without a format use StorageLong and DateTime uses ShortDateTime; every other type uses
 // ToString and ignores the format.
 if (type == typeof(int) || type == typeof(uint) || type == typeof(short) || type == typeof(ushort) || type == typeof(float) || type == typeof(double) || type == typeof(long) || type == typeof(ulong) || type == typeof(decimal))
 {
-text = FormatInt(locale, format, obj);
+text = FormatInt(locale, format, value);
 }
 else if (type == typeof(string) || type == typeof(char) || type == typeof(Guid))
 {
-text = obj.ToString();
+text = value.ToString();
 }
 else if (type == typeof(DateTime))
 {
-text = FormatDateTime(locale, format, (DateTime)obj);
+text = FormatDateTime(locale, format, (DateTime)value);
 }
 else
 {
-text = obj.ToString();
+text = value.ToString();
 }
 if (WillEscapeOutput)
 {
@@ -453,18 +453,18 @@ private static bool FindToken(OPTokenDefinition tokenDef, string token, bool isL
 {
 if (tokenDef.DoesLocaleMatch(localeName, out var canonicalName))
 {
-bool flag = false;
+bool nameMatches = false;
 string[] names = tokenDef.GetNames(canonicalName);
-foreach (string b in names)
+foreach (string name in names)
 {
-if (string.Compare(b, token, StringComparison.OrdinalIgnoreCase) == 0)
+if (string.Compare(name, token, StringComparison.OrdinalIgnoreCase) == 0)
 {
-flag = true;
+nameMatches = true;
 break;
 }
 }
 // A DollarSign definition matches only legacy syntax, and any other format only percent syntax.
-if (flag && (tokenDef.Format == OPTokenFormat.DollarSign) == isLegacy)
+if (nameMatches && (tokenDef.Format == OPTokenFormat.DollarSign) == isLegacy)
 {
 return true;
 }
