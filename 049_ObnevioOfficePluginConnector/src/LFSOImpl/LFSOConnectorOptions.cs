@@ -965,13 +965,13 @@ namespace Obnevio.OfficePlugin.Connector.LFSOImpl
             }
 
             profileSetting = Utility.GetProfileSetting(lfdatabase, "MImportFlags");
-            bool flag = false;
+            bool indexOnImport = false;
             // A value of 0 is treated like a missing value, so both flags stay false.
             if (int.TryParse(profileSetting, NumberStyles.Integer, CultureInfo.InvariantCulture, out result) && result != 0)
             {
                 ImportFlags importFlags = (ImportFlags)result;
                 generateSearchableText = (importFlags & ImportFlags.MI_OCR) == ImportFlags.MI_OCR;
-                flag = (importFlags & ImportFlags.MI_INDEX) == ImportFlags.MI_INDEX;
+                indexOnImport = (importFlags & ImportFlags.MI_INDEX) == ImportFlags.MI_INDEX;
             }
 
             profileSetting = Utility.GetProfileSetting(lfdatabase, "MImportBreak");
@@ -991,7 +991,7 @@ namespace Obnevio.OfficePlugin.Connector.LFSOImpl
             else
             {
                 enableIndexPages = true;
-                indexPages = flag;
+                indexPages = indexOnImport;
             }
 
             profileSetting = Utility.GetProfileSetting(lfdatabase, "ImportNameConflictOption");
