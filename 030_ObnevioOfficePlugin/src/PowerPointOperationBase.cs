@@ -138,18 +138,18 @@ namespace Obnevio.OfficePlugin
             if (protocols == null)
                 throw new Exception(string.Format(Resources.CustomProperty_CouldNotAdd, name));
 
-            bool flag = false;
+            bool updated = false;
             foreach (DocumentProperty protocol in protocols)
             {
                 if (string.Compare(protocol.Name, name, true) != 0)
                     continue;
 
                 protocol.Value = value;
-                flag = true;
+                updated = true;
                 break;
             }
 
-            if (!flag)
+            if (!updated)
             {
                 // Add takes (name, link-to-content, type, value, link source). Type.Missing leaves
                 // the link source unset.
