@@ -822,15 +822,15 @@ namespace Obnevio.OfficePlugin.Connector.LFSOImpl
             {
                 // int.Parse throws when the text after the prefix isn't a number, which would stop
                 // the constructor; this parse sits outside the try block below.
-                int num = int.Parse(value.Substring(MULTIATTRIBUTE.Length));
-                System.Text.StringBuilder stringBuilder = new System.Text.StringBuilder();
-                for (int i = 0; i < num; i++)
+                int pieceCount = int.Parse(value.Substring(MULTIATTRIBUTE.Length));
+                System.Text.StringBuilder pieces = new System.Text.StringBuilder();
+                for (int i = 0; i < pieceCount; i++)
                 {
                     string key = string.Format(MULTIFORMAT, "ImportImageData", i);
-                    stringBuilder.Append(Utility.GetProfileSigning(lfdatabase, key));
+                    pieces.Append(Utility.GetProfileSigning(lfdatabase, key));
                 }
 
-                value = stringBuilder.ToString();
+                value = pieces.ToString();
             }
 
             if (!string.IsNullOrEmpty(value))
@@ -850,15 +850,15 @@ namespace Obnevio.OfficePlugin.Connector.LFSOImpl
             // Same piece layout as ImportImageData, here for the image last used when signing.
             if (value2 != null && value2.StartsWith(MULTIATTRIBUTE))
             {
-                int num2 = int.Parse(value2.Substring(MULTIATTRIBUTE.Length));
-                System.Text.StringBuilder stringBuilder2 = new System.Text.StringBuilder();
-                for (int j = 0; j < num2; j++)
+                int lastPieceCount = int.Parse(value2.Substring(MULTIATTRIBUTE.Length));
+                System.Text.StringBuilder lastPieces = new System.Text.StringBuilder();
+                for (int j = 0; j < lastPieceCount; j++)
                 {
                     string key2 = string.Format(MULTIFORMAT, "LastImageData", j);
-                    stringBuilder2.Append(Utility.GetProfileSigning(lfdatabase, key2));
+                    lastPieces.Append(Utility.GetProfileSigning(lfdatabase, key2));
                 }
 
-                value2 = stringBuilder2.ToString();
+                value2 = lastPieces.ToString();
             }
 
             if (!string.IsNullOrEmpty(value2))
@@ -1119,13 +1119,13 @@ namespace Obnevio.OfficePlugin.Connector.LFSOImpl
 
             // Ceiling division into 3000-character chunks: 3000 characters gives 1 chunk, 3001
             // gives 2, and 7500 gives 3 (3000, 3000, 1500).
-            int num = (v.Length - 1) / 3000 + 1;
-            Utility.SetProfile(lfdb, category, key, MULTIATTRIBUTE + num.ToString(CultureInfo.InvariantCulture));
-            for (int i = 0; i < num; i++)
+            int chunkCount = (v.Length - 1) / 3000 + 1;
+            Utility.SetProfile(lfdb, category, key, MULTIATTRIBUTE + chunkCount.ToString(CultureInfo.InvariantCulture));
+            for (int i = 0; i < chunkCount; i++)
             {
                 // The last chunk takes whatever remains, which can be shorter than 3000; a fixed
                 // length there would run past the end of the string.
-                if (i == num - 1)
+                if (i == chunkCount - 1)
                 {
                     Utility.SetProfile(lfdb, category, key + i.ToString(CultureInfo.InvariantCulture), v.Substring(i * 3000));
                 }
@@ -1182,15 +1182,15 @@ namespace Obnevio.OfficePlugin.Connector.LFSOImpl
                     // Pad count is the stored text's length minus the new number's length; when
                     // the new number is longer, this is zero or negative and the loop adds
                     // nothing.
-                    int num = profileSetting.Length - s.Length;
-                    System.Text.StringBuilder stringBuilder = new System.Text.StringBuilder();
-                    for (int i = 0; i < num; i++)
+                    int padCount = profileSetting.Length - s.Length;
+                    System.Text.StringBuilder padded = new System.Text.StringBuilder();
+                    for (int i = 0; i < padCount; i++)
                     {
-                        stringBuilder.Append("0");
+                        padded.Append("0");
                     }
 
-                    stringBuilder.Append(s);
-                    s = stringBuilder.ToString();
+                    padded.Append(s);
+                    s = padded.ToString();
                     profileSetting = s;
                     Utility.SetProfileSetting(lfdatabase, "AutonameCounter", profileSetting);
                 }

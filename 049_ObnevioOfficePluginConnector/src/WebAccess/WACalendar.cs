@@ -420,36 +420,36 @@ namespace Obnevio.OfficePlugin.Connector.WebAccess
                 }
                 LfDateTimeFormatInfo lfDateTimeFormatInfo = new LfDateTimeFormatInfo();
                 DateTimeFormatInfo dateTimeFormat = ci.DateTimeFormat;
-                string text = FromWinDatePattern(dateTimeFormat.ShortDatePattern);
-                string text2 = FromWinDatePattern(dateTimeFormat.LongDatePattern);
-                string text3 = FromWinTimePattern(dateTimeFormat.LongTimePattern);
-                string text4 = FromWinTimePattern(dateTimeFormat.ShortTimePattern);
+                string shortDate = FromWinDatePattern(dateTimeFormat.ShortDatePattern);
+                string longDate = FromWinDatePattern(dateTimeFormat.LongDatePattern);
+                string longTime = FromWinTimePattern(dateTimeFormat.LongTimePattern);
+                string shortTime = FromWinTimePattern(dateTimeFormat.ShortTimePattern);
                 // A combined pattern is built only when both of its parts exist; the short
                 // date-time pattern joins the short date with the long time, e.g. "M/d/yyyy" and
                 // "h:mm:ss a" give "M/d/yyyy h:mm:ss a".
-                if (!string.IsNullOrEmpty(text))
+                if (!string.IsNullOrEmpty(shortDate))
                 {
-                    lfDateTimeFormatInfo.ShortDatePattern = text;
-                    if (!string.IsNullOrEmpty(text3))
+                    lfDateTimeFormatInfo.ShortDatePattern = shortDate;
+                    if (!string.IsNullOrEmpty(longTime))
                     {
-                        lfDateTimeFormatInfo.ShortDateTimePattern = text + " " + text3;
+                        lfDateTimeFormatInfo.ShortDateTimePattern = shortDate + " " + longTime;
                     }
                 }
-                if (!string.IsNullOrEmpty(text2))
+                if (!string.IsNullOrEmpty(longDate))
                 {
-                    lfDateTimeFormatInfo.LongDatePattern = text2;
-                    if (!string.IsNullOrEmpty(text3))
+                    lfDateTimeFormatInfo.LongDatePattern = longDate;
+                    if (!string.IsNullOrEmpty(longTime))
                     {
-                        lfDateTimeFormatInfo.LongDateTimePattern = text2 + " " + text3;
+                        lfDateTimeFormatInfo.LongDateTimePattern = longDate + " " + longTime;
                     }
                 }
-                if (!string.IsNullOrEmpty(text3))
+                if (!string.IsNullOrEmpty(longTime))
                 {
-                    lfDateTimeFormatInfo.LongTimePattern = text3;
+                    lfDateTimeFormatInfo.LongTimePattern = longTime;
                 }
-                if (!string.IsNullOrEmpty(text4))
+                if (!string.IsNullOrEmpty(shortTime))
                 {
-                    lfDateTimeFormatInfo.ShortTimePattern = text4;
+                    lfDateTimeFormatInfo.ShortTimePattern = shortTime;
                 }
                 return lfDateTimeFormatInfo;
             }
