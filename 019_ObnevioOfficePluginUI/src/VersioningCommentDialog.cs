@@ -44,12 +44,8 @@ namespace Obnevio.OfficePlugin.UI
         // With the label row hidden, the comment box grows by the gap between the two boxes'
         // bottom edges. For example, with the label bottom at 120 and the comment bottom at 80,
         // the comment box gets 40 pixels taller.
-        int num = uxLabelValue.Bottom - uxCommentValue.Bottom;
-        TextBox commentTextBox = this.uxCommentValue;
-        Size size1 = this.uxCommentValue.Size;
-        Size size2 = new Size(0, num);
-        Size size3 = size1 + size2;
-        commentTextBox.Size = size3;
+        int heightGain = uxLabelValue.Bottom - uxCommentValue.Bottom;
+        this.uxCommentValue.Size = this.uxCommentValue.Size + new Size(0, heightGain);
       }
       this.initialVersion = initialVersion;
       SetRightToLeftLayout();
