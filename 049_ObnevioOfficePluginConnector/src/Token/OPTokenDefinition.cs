@@ -107,13 +107,13 @@ public object Clone()
 {
 // Each name list is copied, so renaming on the clone never reaches the original. The other
 // properties are shared as MemberwiseClone leaves them.
-OPTokenDefinition oPTokenDefinition = (OPTokenDefinition)MemberwiseClone();
-oPTokenDefinition.names = new Dictionary<string, List<string>>(names.Count);
+OPTokenDefinition clone = (OPTokenDefinition)MemberwiseClone();
+clone.names = new Dictionary<string, List<string>>(names.Count);
 foreach (KeyValuePair<string, List<string>> name in names)
 {
-oPTokenDefinition.names.Add(name.Key, new List<string>(name.Value));
+clone.names.Add(name.Key, new List<string>(name.Value));
 }
-return oPTokenDefinition;
+return clone;
 }
 
 public delegate object GetTokenValue(string tokenName, string argument);

@@ -57,15 +57,15 @@ public class OPTokenUtility
 
     private string GetCanonicalTokenName(string tokenName)
     {
-        string text = tokenName;
-        if (text.StartsWith("%"))
+        string name = tokenName;
+        if (name.StartsWith("%"))
         {
-            text = text.Substring(1, text.Length - 1);
+            name = name.Substring(1, name.Length - 1);
         }
-        if (text.StartsWith("(") && text.EndsWith(")"))
+        if (name.StartsWith("(") && name.EndsWith(")"))
         {
-            text = text.Substring(1, text.Length - 2);
+            name = name.Substring(1, name.Length - 2);
         }
-        return text;
+        return name;
     }
 }
