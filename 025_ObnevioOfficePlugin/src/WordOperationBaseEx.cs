@@ -248,7 +248,7 @@ namespace Obnevio.OfficePlugin
             {
                 // Only the .pdf entry is flagged as special, which is the second argument to
                 // GetFromExtension.
-                docSaveTypeList.Add(DocumentSaveType.GetFromExtension((string)supportedFileFormat.Key, supportedFileFormat.Key == ".pdf"));
+                docSaveTypeList.Add(DocumentSaveType.GetFromExtension(supportedFileFormat.Key, supportedFileFormat.Key == ".pdf"));
             }
 
             return this.copyTypeList = docSaveTypeList;
