@@ -187,19 +187,19 @@ namespace Obnevio.Metadata.UI
 
 		private void UpdateLayout()
 		{
-			bool flag = base.RightToLeft == RightToLeft.Yes;
-			this.uxNameTitle.Left = (flag ? (base.Width - this.uxNameTitle.Width - this.uxNameTitle.Margin.Right) : this.uxNameTitle.Margin.Left);
+			bool rightToLeft = base.RightToLeft == RightToLeft.Yes;
+			this.uxNameTitle.Left = (rightToLeft ? (base.Width - this.uxNameTitle.Width - this.uxNameTitle.Margin.Right) : this.uxNameTitle.Margin.Left);
 			// Title width plus the margins between title and text box. E.g. a title of 60 with
 			// margins 3 and 3 gives 66, so at Width 300 with an invalid name the text box is 300 -
 			// 21 - 66 = 213 wide.
-			int num = this.uxNameTitle.Width + (flag ? (this.uxNameTitle.Margin.Left + this.uxNameValue.Margin.Right) : (this.uxNameTitle.Margin.Right + this.uxNameValue.Margin.Left));
+			int titleSpace = this.uxNameTitle.Width + (rightToLeft ? (this.uxNameTitle.Margin.Left + this.uxNameValue.Margin.Right) : (this.uxNameTitle.Margin.Right + this.uxNameValue.Margin.Left));
 			// 21 is the 18-pixel button plus the 3-pixel gap. The text box gives up that width
 			// only while the name is invalid.
-			int num2 = base.IsValid ? 0 : 21;
+			int buttonSpace = base.IsValid ? 0 : 21;
 			// In right-to-left layout the text box starts just past the button space on the left;
 			// otherwise it follows the title.
-			this.uxNameValue.Left = (flag ? num2 : (this.uxNameTitle.Right + this.uxNameTitle.Margin.Right + this.uxNameValue.Margin.Left));
-			this.uxNameValue.Width = base.Width - num2 - num;
+			this.uxNameValue.Left = (rightToLeft ? buttonSpace : (this.uxNameTitle.Right + this.uxNameTitle.Margin.Right + this.uxNameValue.Margin.Left));
+			this.uxNameValue.Width = base.Width - buttonSpace - titleSpace;
 		}
 
 		private void HandleInvisibleFriendGotFocus(object sender, EventArgs e)
@@ -285,10 +285,10 @@ namespace Obnevio.Metadata.UI
 		protected override void OnMouseMove(MouseEventArgs e)
 		{
 			base.OnMouseMove(e);
-			bool flag = this.insideValidationButton;
+			bool wasInsideValidationButton = this.insideValidationButton;
 			Rectangle validationButtonBounds = this.GetValidationButtonBounds();
 			this.insideValidationButton = validationButtonBounds.Contains(e.Location);
-			if (flag != this.insideValidationButton)
+			if (wasInsideValidationButton != this.insideValidationButton)
 			{
 				base.Invalidate(validationButtonBounds);
 			}

@@ -392,11 +392,11 @@ namespace Obnevio.Metadata.UI
 			{
 				return true;
 			}
-			bool flag = Char.IsWhiteSpace(chTest);
+			bool isWhiteSpace = Char.IsWhiteSpace(chTest);
 			switch (maskChars)
 			{
 			case MaskChars.D:
-				return Char.IsDigit(chTest) || (AllowWildcards && flag);
+				return Char.IsDigit(chTest) || (AllowWildcards && isWhiteSpace);
 			case MaskChars.A:
 				return Char.IsLetter(chTest);
 			case MaskChars.C:
@@ -432,20 +432,20 @@ namespace Obnevio.Metadata.UI
 		/// </summary>
 		private static string ReplacePartOfString(string OriginalText, string NewText, TextBox textbox)
 		{
-			bool flag = true;
-			int num = Math.Min(NewText.Length, OriginalText.Length);
-			int num2 = OriginalText.Length;
-			if (textbox.SelectionStart < num2 / 2 + 1)
+			bool caretPastMiddle = true;
+			int overlap = Math.Min(NewText.Length, OriginalText.Length);
+			int originalLength = OriginalText.Length;
+			if (textbox.SelectionStart < originalLength / 2 + 1)
 			{
-				flag = false;
+				caretPastMiddle = false;
 			}
-			if (flag)
+			if (caretPastMiddle)
 			{
-				NewText += OriginalText.Substring(num, OriginalText.Length - num + 1);
+				NewText += OriginalText.Substring(overlap, OriginalText.Length - overlap + 1);
 			}
 			else
 			{
-				NewText.Insert(0, OriginalText.Substring(0, num2 - num));
+				NewText.Insert(0, OriginalText.Substring(0, originalLength - overlap));
 			}
 			return NewText;
 		}
@@ -553,7 +553,7 @@ namespace Obnevio.Metadata.UI
 					if (!string.IsNullOrEmpty(text))
 					{
 						char c = text[0];
-						bool flag = vMask[nBegin] <= 65536;
+						bool startIsLiteral = vMask[nBegin] <= 65536;
 						int j;
 						// Moves forward to the first slot the character fits. It gives up as soon
 						// as it would cross from literal slots into input slots, or the other way,
@@ -565,7 +565,7 @@ namespace Obnevio.Metadata.UI
 								nBegin = j;
 								break;
 							}
-							if (flag ^ (vMask[j] <= 65536))
+							if (startIsLiteral ^ (vMask[j] <= 65536))
 							{
 								return nBegin;
 							}
@@ -910,9 +910,9 @@ namespace Obnevio.Metadata.UI
 				base.OnKeyDown(e);
 				return;
 			}
-			bool flag = e.Control && (Keys.X == e.KeyCode || e.KeyCode == Keys.Delete);
+			bool isCut = e.Control && (Keys.X == e.KeyCode || e.KeyCode == Keys.Delete);
 			List<int> mask = this.m_Mask;
-			int num = (int)e.KeyCode;
+			int keyCode = (int)e.KeyCode;
 			DeleteCommand delCommand = DeleteCommand.None;
 			if (e.KeyCode == Keys.Back || e.KeyCode == Keys.Delete)
 			{
@@ -924,13 +924,13 @@ namespace Obnevio.Metadata.UI
 				{
 					delCommand = DeleteCommand.Forward;
 				}
-				num = 0;
+				keyCode = 0;
 			}
 			else
 			{
 				// Key codes below 47, apart from space, are navigation and editing keys and are
 				// left to the base control.
-				if (num < 47L && num != 32L)
+				if (keyCode < 47L && keyCode != 32L)
 				{
 					base.OnKeyDown(e);
 					return;
@@ -948,9 +948,9 @@ namespace Obnevio.Metadata.UI
 				array[17] = 255;
 			}
 			StringBuilder stringBuilder = new StringBuilder(64);
-			WinAPI.ToUnicode((uint)num, 0u, array, stringBuilder, 64, 0u);
+			WinAPI.ToUnicode((uint)keyCode, 0u, array, stringBuilder, 64, 0u);
 			// Ctrl chords other than Ctrl+X and Ctrl+Delete are not treated as input.
-			if (!e.Control || flag)
+			if (!e.Control || isCut)
 			{
 				List<string> list = new List<string>();
 				if (this.IsDateTime() || this.IsTime())
@@ -986,11 +986,11 @@ namespace Obnevio.Metadata.UI
 				string text2 = stringBuilder.ToString();
 				string text3 = this.m_storedvalue;
 				string selectedText = this.SelectedText;
-				int num2 = base.SelectionStart;
+				int caret = base.SelectionStart;
 				// nEnd counts characters after the selection, which is the form FormatString
 				// expects.
 				int nEnd = this.Text.Length - (this.SelectionLength + base.SelectionStart);
-				if (flag)
+				if (isCut)
 				{
 					// Ctrl+X and Ctrl+Delete copy the selection and then clear it as a forward
 					// delete.
@@ -1001,15 +1001,15 @@ namespace Obnevio.Metadata.UI
 					text2 = string.Empty;
 					delCommand = DeleteCommand.Forward;
 				}
-				num2 = LfMaskedField.FormatString(ref text3, ref text2, num2, nEnd, mask, list, delCommand, false);
+				caret = LfMaskedField.FormatString(ref text3, ref text2, caret, nEnd, mask, list, delCommand, false);
 				this.Text = text3;
 				this.m_storedvalue = text3;
 				// A backspace at position 0 leaves nBegin at -1, so the caret is clamped to 0.
-				if (num2 < 0)
+				if (caret < 0)
 				{
-					num2 = 0;
+					caret = 0;
 				}
-				this.Select(num2, 0);
+				this.Select(caret, 0);
 				e.Handled = true;
 				e.SuppressKeyPress = true;
 			}
@@ -1059,7 +1059,7 @@ namespace Obnevio.Metadata.UI
 						string dateText = this.GetDateText(result);
 						string dateTimeText = this.GetDateTimeText(result);
 						string timeText = this.GetTimeText(result);
-						bool flag = true;
+						bool pasteAccepted = true;
 						// A pasted date-only value keeps the existing time part in a date-time
 						// field. A time field ignores it.
 						if (string.Equals(text, dateText, StringComparison.CurrentCultureIgnoreCase))
@@ -1074,7 +1074,7 @@ namespace Obnevio.Metadata.UI
 							}
 							else
 							{
-								flag = false;
+								pasteAccepted = false;
 							}
 						}
 						else if (string.Equals(text, dateTimeText, StringComparison.CurrentCultureIgnoreCase))
@@ -1108,11 +1108,11 @@ namespace Obnevio.Metadata.UI
 								}
 								else
 								{
-									flag = false;
+									pasteAccepted = false;
 								}
 							}
 						}
-						if (flag)
+						if (pasteAccepted)
 						{
 							int nPos = 0;
 							base.SelectionStart = 0;

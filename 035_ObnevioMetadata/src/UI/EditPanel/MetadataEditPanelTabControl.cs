@@ -166,9 +166,9 @@ namespace Obnevio.Metadata.UI.EditPanel
         {
             if (!string.IsNullOrEmpty(this.currentCategory))
             {
-                MetadataEditPanel metadataEditPanel = null;
-                MetadataEditPanel metadataEditPanel2 = null;
-                bool flag = false;
+                MetadataEditPanel hiddenPanel = null;
+                MetadataEditPanel shownPanel = null;
+                bool suspendedLayoutHere = false;
                 if (this.container != null)
                 {
                     // Layout is suspended only if nobody else has suspended it. That way a
@@ -176,7 +176,7 @@ namespace Obnevio.Metadata.UI.EditPanel
                     if (!this.container.IsLayoutSuspended)
                     {
                         this.container.RequestSuspendLayout();
-                        flag = true;
+                        suspendedLayoutHere = true;
                     }
                     // Hiding must run before showing. Otherwise panels of the new category would
                     // be shown and then hidden again by this pass.
@@ -184,7 +184,7 @@ namespace Obnevio.Metadata.UI.EditPanel
                     {
                         if (propertiesPanel.EditPanelLocation == EditPanelLocation.Properties && this.container.IsPanelVisible(propertiesPanel))
                         {
-                            metadataEditPanel = propertiesPanel;
+                            hiddenPanel = propertiesPanel;
                             this.container.HidePanel(propertiesPanel);
                         }
                     }
@@ -194,11 +194,11 @@ namespace Obnevio.Metadata.UI.EditPanel
                         // every panel of the category is not visible at this point and gets shown.
                         if (propertiesPanel2.EditPanelLocation == EditPanelLocation.Properties && string.Compare(propertiesPanel2.Category, this.currentCategory, true) == 0 && !this.container.IsPanelVisible(propertiesPanel2))
                         {
-                            metadataEditPanel2 = propertiesPanel2;
+                            shownPanel = propertiesPanel2;
                             this.container.ShowPanel(propertiesPanel2);
                         }
                     }
-                    if (flag)
+                    if (suspendedLayoutHere)
                     {
                         this.container.RequestResumeLayout();
                         this.container.RequestLayoutUpdate();
@@ -207,7 +207,7 @@ namespace Obnevio.Metadata.UI.EditPanel
                 // Raised even without a container, with both panels null.
                 if (this.CategoryChanged != null)
                 {
-                    this.CategoryChanged(this, new ChangedEventArgs<MetadataEditPanel>(metadataEditPanel, metadataEditPanel2));
+                    this.CategoryChanged(this, new ChangedEventArgs<MetadataEditPanel>(hiddenPanel, shownPanel));
                 }
             }
         }
@@ -480,11 +480,11 @@ namespace Obnevio.Metadata.UI.EditPanel
                 // When invalid, the text skips the icon plus the margin. For example, a 100 px
                 // invalid left-to-right tab gets x = 20 and width 80; a valid one gets x = 2 and
                 // width 98.
-                int num = this.valid ? 0 : this.validationImageSize;
-                num += this.margin;
-                int x = (this.RightToLeft == RightToLeft.Yes) ? this.margin : num;
+                int textOffset = this.valid ? 0 : this.validationImageSize;
+                textOffset += this.margin;
+                int x = (this.RightToLeft == RightToLeft.Yes) ? this.margin : textOffset;
                 int y = 0;
-                int width = base.Width - num;
+                int width = base.Width - textOffset;
                 return new Rectangle(x, y, width, base.Height);
             }
 
@@ -509,15 +509,15 @@ namespace Obnevio.Metadata.UI.EditPanel
             private void PaintBackground(PaintEventArgs e)
             {
                 int x = 0;
-                int num = 0;
+                int y = 0;
                 int width = this.Bounds.Width - 1;
-                int num2 = this.Bounds.Height - 1;
+                int height = this.Bounds.Height - 1;
                 if (!base.Checked)
                 {
-                    num = 2;
-                    num2--;
+                    y = 2;
+                    height--;
                 }
-                Rectangle rectangle = new Rectangle(x, num, width, num2);
+                Rectangle rectangle = new Rectangle(x, y, width, height);
                 using (GraphicsPath graphicsPath = new GraphicsPath())
                 {
                     // The path has left, top and right edges but no bottom edge, so the tab stays
@@ -751,15 +751,15 @@ namespace Obnevio.Metadata.UI.EditPanel
                 if (toolStripButton != null)
                 {
                     int x = 0;
-                    int num = 0;
+                    int y = 0;
                     int width = toolStripButton.Bounds.Width - 1;
-                    int num2 = toolStripButton.Bounds.Height - 1;
+                    int height = toolStripButton.Bounds.Height - 1;
                     if (!toolStripButton.Checked)
                     {
-                        num = 2;
-                        num2--;
+                        y = 2;
+                        height--;
                     }
-                    Rectangle rectangle = new Rectangle(x, num, width, num2);
+                    Rectangle rectangle = new Rectangle(x, y, width, height);
                     using (GraphicsPath graphicsPath = new GraphicsPath())
                     {
                         graphicsPath.AddLine(rectangle.Left, rectangle.Bottom, rectangle.Left, rectangle.Top);
