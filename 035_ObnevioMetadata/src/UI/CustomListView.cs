@@ -167,7 +167,7 @@ namespace Obnevio.Metadata.UI
             // The buffer holds one int per column, giving column indices in display order. A zero
             // result means no order came back, and the buffer is freed on both paths.
             IntPtr order    = Marshal.AllocHGlobal(Marshal.SizeOf(typeof(int)) * this.Columns.Count);
-            IntPtr hresult  = WinAPI.SendMessage(Handle, 0x1000 + 59, new IntPtr(this.Columns.Count), order);
+            IntPtr hresult  = WinAPI.SendMessage(Handle, LV.GETCOLUMNORDERARRAY, new IntPtr(this.Columns.Count), order);
             if(hresult.ToInt32() == 0)
             {
                 Marshal.FreeHGlobal(order);
@@ -238,7 +238,7 @@ namespace Obnevio.Metadata.UI
                 subItemX += columnheader.Width;
             }
             WinAPI.RECT headerRect = new WinAPI.RECT();
-            IntPtr hwndHeader      = WinAPI.SendMessage(this.Handle, 4127, IntPtr.Zero, IntPtr.Zero);
+            IntPtr hwndHeader      = WinAPI.SendMessage(this.Handle, LV.GETHEADER, IntPtr.Zero, IntPtr.Zero);
             int headerHeight       = 0;
             // headerHeight stays 0 when there is no header handle or its rectangle cannot be read.
             if(hwndHeader.ToInt32() != 0 && WinAPI.GetWindowRect(hwndHeader.ToInt32(), out headerRect))

@@ -150,9 +150,9 @@ namespace Obnevio.Metadata.UI
 			// The button sits flush left in right-to-left layout and flush right otherwise. It
 			// starts one pixel below the text box top, e.g. a text box Top of 4 gives a button Y
 			// of 5.
-			int x = (base.RightToLeft == RightToLeft.Yes) ? 0 : (base.Width - 18);
+			int x = (base.RightToLeft == RightToLeft.Yes) ? 0 : (base.Width - validationButtonSize);
 			int top = this.uxNameValue.Top + 1;
-			return new Rectangle(x, top, 18, 18);
+			return new Rectangle(x, top, validationButtonSize, validationButtonSize);
 		}
 
 		private void ShowValidationErrors(Rectangle buttonBounds)

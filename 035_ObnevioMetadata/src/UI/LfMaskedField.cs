@@ -804,8 +804,8 @@ namespace Obnevio.Metadata.UI
 
 		protected override void WndProc(ref Message m)
 		{
-			// 770 is WM_PASTE. Pastes go through the mask only while a mask is active.
-			if (m.Msg == 770 && this.m_Mask.Count > 0)
+			// Pastes go through the mask only while a mask is active.
+			if (m.Msg == WM.PASTE && this.m_Mask.Count > 0)
 			{
 				this.ProcessPasteEvent();
 				return;
