@@ -111,41 +111,41 @@ namespace Obnevio.OfficePlugin.WebAccess.Monitor
     {
       if (string.IsNullOrEmpty(commandLine))
         return (string.Empty, string.Empty);
-      string item1;
-      string item2;
+      string fileName;
+      string commandLineArguments;
       if (commandLine.StartsWith("\""))
       {
         // Searching from index 1 skips the opening quote; for "\"C:\\a b\\x.exe\" /p" the name is
         // C:\a b\x.exe and the arguments are /p.
-        int num = commandLine.IndexOf('"', 1);
-        if (num > 0)
+        int closingQuote = commandLine.IndexOf('"', 1);
+        if (closingQuote > 0)
         {
-          item1 = commandLine.Substring(1, num - 1);
-          item2 = commandLine.Substring(num + 1).Trim();
+          fileName = commandLine.Substring(1, closingQuote - 1);
+          commandLineArguments = commandLine.Substring(closingQuote + 1).Trim();
         }
         else
         {
-          item1 = commandLine.Substring(1);
-          item2 = string.Empty;
+          fileName = commandLine.Substring(1);
+          commandLineArguments = string.Empty;
         }
       }
       else
       {
-        int num = commandLine.IndexOf(' ');
+        int firstSpace = commandLine.IndexOf(' ');
         // An unquoted line splits at the first space, so a path that contains spaces must be
         // quoted.
-        if (num > 0)
+        if (firstSpace > 0)
         {
-          item1 = commandLine.Substring(0, num);
-          item2 = commandLine.Substring(num + 1).Trim();
+          fileName = commandLine.Substring(0, firstSpace);
+          commandLineArguments = commandLine.Substring(firstSpace + 1).Trim();
         }
         else
         {
-          item1 = commandLine;
-          item2 = string.Empty;
+          fileName = commandLine;
+          commandLineArguments = string.Empty;
         }
       }
-      return (item1, item2);
+      return (fileName, commandLineArguments);
     }
 
     public static Process FindWindowByProcessNameAndTitle(

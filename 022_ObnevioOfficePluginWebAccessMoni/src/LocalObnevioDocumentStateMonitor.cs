@@ -129,15 +129,15 @@ namespace Obnevio.OfficePlugin.WebAccess.Monitor
     {
       if (this._isDisposed)
         return;
-      bool flag = false;
+      bool restartTimer = false;
       try
       {
         TimeSpan timeSpan = DateTime.UtcNow - this._DocumentDirectoriesLastModifiedUtc;
         // If the folder changed within the last second or updating is stopped, nothing is rebuilt;
-        // the flag keeps the timer running so it tries again later.
+        // restartTimer keeps the timer running so it tries again later.
         if (timeSpan < this._DocumentDirectoriesLastModifiedQuiescePeriod || !this._UpdatingLocalObnevioDocumentsState_Enabled)
         {
-          flag = true;
+          restartTimer = true;
           this.Logger.LogDebug(string.Format("{0}({1}) - {2} {3}", (object) nameof (UpdateLocalObnevioDocumentsState), (object) reason, (object) "waitForFilesystemToStabilize", (object) timeSpan));
         }
         else
@@ -145,7 +145,7 @@ namespace Obnevio.OfficePlugin.WebAccess.Monitor
           // The timer is switched off for the rebuild; the finally block decides whether to switch
           // it on again.
           this._UpdateLocalObnevioDocumentsStateTimer.Enabled = false;
-          List<LocalObnevioDocumentState> source = new List<LocalObnevioDocumentState>();
+          List<LocalObnevioDocumentState> documentStates = new List<LocalObnevioDocumentState>();
           foreach (DocumentDirectory documentDirectory in this._DocumentDirectories.Values)
           {
             LocalObnevioDocumentState obnevioDocumentState;
@@ -155,7 +155,7 @@ namespace Obnevio.OfficePlugin.WebAccess.Monitor
             }
             catch (Exception ex)
             {
-              flag = true;
+              restartTimer = true;
               try
               {
                 FileUtils.DeleteDirectory(documentDirectory.DirectoryFullName);
@@ -177,28 +177,28 @@ namespace Obnevio.OfficePlugin.WebAccess.Monitor
               }
               catch (Exception ex)
               {
-                flag = true;
+                restartTimer = true;
                 if (obnevioDocumentState.ObnevioDocInfo != null)
                   obnevioDocumentState.ObnevioDocInfo.Comment = ex.Message;
                 this.Logger.LogError(string.Format("[{0}] {1} {2}: {3}.", (object) nameof (UpdateLocalObnevioDocumentsState), (object) ex.Message, (object) "SyncState", (object) obnevioDocumentState.SyncState));
               }
             }
-            source.Add(obnevioDocumentState);
+            documentStates.Add(obnevioDocumentState);
           }
           // The list is sorted by name and then by directory, so the order is stable; a missing
           // doc info sorts by directory alone.
-          List<LocalObnevioDocumentState> list = source.OrderBy<LocalObnevioDocumentState, string>((Func<LocalObnevioDocumentState, string>) (r =>
+          List<LocalObnevioDocumentState> sortedStates = documentStates.OrderBy<LocalObnevioDocumentState, string>((Func<LocalObnevioDocumentState, string>) (r =>
           {
             return r.ObnevioDocInfo?.Name + r.DirectoryFullName;
           })).ToList<LocalObnevioDocumentState>();
-          if (!this.AreEquals((IList<LocalObnevioDocumentState>) this._LocalObnevioDocumentsState, (IList<LocalObnevioDocumentState>) list))
+          if (!this.AreEquals((IList<LocalObnevioDocumentState>) this._LocalObnevioDocumentsState, (IList<LocalObnevioDocumentState>) sortedStates))
           {
             this._DocumentsStateLastChangedUtc = DateTime.UtcNow;
-            this.HandleLocalDocumentsStateChange((IList<LocalObnevioDocumentState>) list);
+            this.HandleLocalDocumentsStateChange((IList<LocalObnevioDocumentState>) sortedStates);
           }
           // The new list is stored even when nothing changed, so the next comparison uses the
           // latest objects.
-          this._LocalObnevioDocumentsState = (IList<LocalObnevioDocumentState>) list;
+          this._LocalObnevioDocumentsState = (IList<LocalObnevioDocumentState>) sortedStates;
         }
       }
       catch (Exception ex)
@@ -206,15 +206,15 @@ namespace Obnevio.OfficePlugin.WebAccess.Monitor
         this.Logger.LogError("UpdateLocalObnevioDocumentsState Error: " + ex.Message);
         // After an unexpected error no retry is requested here; only the recent-change rule below
         // can keep the timer on.
-        flag = false;
+        restartTimer = false;
       }
       finally
       {
         // While documents exist and a change was reported in the last 20 seconds, polling goes on
         // even when nothing failed.
         if (this._LocalObnevioDocumentsState.Count > 0 && DateTime.UtcNow - this._DocumentsStateLastChangedUtc < this._MonitoringForCanBeDeletedChangesPeriod)
-          flag = true;
-        if (flag && !this._isDisposed)
+          restartTimer = true;
+        if (restartTimer && !this._isDisposed)
           this._UpdateLocalObnevioDocumentsStateTimer.Enabled = true;
       }
     }
@@ -223,10 +223,10 @@ namespace Obnevio.OfficePlugin.WebAccess.Monitor
       IList<LocalObnevioDocumentState> previous,
       IList<LocalObnevioDocumentState> current)
     {
-      string str = " >> DocumentState: ";
+      string logPrefix = " >> DocumentState: ";
       // Differing counts alone mean a change; both loops still run so every addition, change and
       // removal gets logged.
-      bool flag = previous.Count == current.Count;
+      bool areEqual = previous.Count == current.Count;
       foreach (LocalObnevioDocumentState currentDocState in (IEnumerable<LocalObnevioDocumentState>) current)
       {
         // Entries are matched by directory full name, so a document that changes in place shows as
@@ -234,26 +234,26 @@ namespace Obnevio.OfficePlugin.WebAccess.Monitor
         LocalObnevioDocumentState docState = previous.FirstOrDefault<LocalObnevioDocumentState>((Func<LocalObnevioDocumentState, bool>) (r => r.DirectoryFullName == currentDocState.DirectoryFullName));
         if (docState == null)
         {
-          this.Logger.LogInfo(string.Format("{0} Added [{1}] {2}", (object) str, (object) currentDocState.ObnevioDocInfo?.EntryId, (object) currentDocState.SyncState));
-          flag = false;
+          this.Logger.LogInfo(string.Format("{0} Added [{1}] {2}", (object) logPrefix, (object) currentDocState.ObnevioDocInfo?.EntryId, (object) currentDocState.SyncState));
+          areEqual = false;
         }
         else if (!docState.Equals(currentDocState))
         {
-          this.Logger.LogInfo(string.Format("{0} Changed [{1}] {2} --> {3}", (object) str, (object) currentDocState.ObnevioDocInfo?.EntryId, (object) docState.SyncState, (object) currentDocState.SyncState));
-          flag = false;
+          this.Logger.LogInfo(string.Format("{0} Changed [{1}] {2} --> {3}", (object) logPrefix, (object) currentDocState.ObnevioDocInfo?.EntryId, (object) docState.SyncState, (object) currentDocState.SyncState));
+          areEqual = false;
         }
       }
       foreach (LocalObnevioDocumentState prevDocState in (IEnumerable<LocalObnevioDocumentState>) previous)
       {
         if (current.FirstOrDefault<LocalObnevioDocumentState>((Func<LocalObnevioDocumentState, bool>) (r => r.DirectoryFullName == prevDocState.DirectoryFullName)) == null)
         {
-          this.Logger.LogInfo(string.Format("{0}: Removed [{1}] {2}", (object) str, (object) prevDocState.ObnevioDocInfo?.EntryId, (object) prevDocState.SyncState));
-          flag = false;
+          this.Logger.LogInfo(string.Format("{0}: Removed [{1}] {2}", (object) logPrefix, (object) prevDocState.ObnevioDocInfo?.EntryId, (object) prevDocState.SyncState));
+          areEqual = false;
         }
       }
-      if (flag)
-        this.Logger.LogInfo(str + " No Changes <<");
-      return flag;
+      if (areEqual)
+        this.Logger.LogInfo(logPrefix + " No Changes <<");
+      return areEqual;
     }
 
     private void HandleLocalDocumentsStateChange(
@@ -406,23 +406,23 @@ namespace Obnevio.OfficePlugin.WebAccess.Monitor
       {
         string fileName = Path.GetFileName(fullPath);
         FileInfo file;
-        bool flag;
+        bool added;
         // Files are keyed by name only, since the dictionary belongs to a single directory.
         if (!directoryInfo.DirectoryFiles.TryGetValue(fileName, out file))
         {
           file = new FileInfo(fullPath);
           directoryInfo.DirectoryFiles.Add(file.Name, file);
           this.Logger.LogDebug("DocumentDirectory - Added file '" + fullPath + "'");
-          flag = true;
+          added = true;
         }
         else
         {
           this.Logger.LogDebug("DocumentDirectory - Updated file '" + fullPath + "'");
           file.Refresh();
-          flag = false;
+          added = false;
         }
         directoryInfo.DirectoryFilesLastUpdatedUtc = DateTime.UtcNow;
-        return flag;
+        return added;
       }
       return false;
     }
