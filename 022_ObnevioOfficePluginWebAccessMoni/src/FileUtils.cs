@@ -57,7 +57,7 @@ namespace Obnevio.OfficePlugin.WebAccess.Monitor
         foreach (FileInfo file in files)
         {
           if (IsFileOpen(file))
-            throw new Exception(string.Format(Resources.File_0_is_being_used_by_another_process, (object) file.Name));
+            throw new Exception(string.Format(Resources.File_0_is_being_used_by_another_process, file.Name));
         }
         // Read-only or hidden attributes on files or the directory would make the recursive delete
         // fail, so they are cleared first.
@@ -70,7 +70,7 @@ namespace Obnevio.OfficePlugin.WebAccess.Monitor
       {
         // Any failure, including the in-use check, is rethrown with the directory's short name
         // added and the original exception kept as the inner one.
-        throw new Exception(string.Format(Resources.ErrorDeletingDirectory_0, (object) Path.GetFileName(path)) + " " + ex.Message, ex);
+        throw new Exception(string.Format(Resources.ErrorDeletingDirectory_0, Path.GetFileName(path)) + " " + ex.Message, ex);
       }
     }
 

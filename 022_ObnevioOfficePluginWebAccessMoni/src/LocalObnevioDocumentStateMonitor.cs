@@ -44,7 +44,7 @@ namespace Obnevio.OfficePlugin.WebAccess.Monitor
     /// </summary>
     private readonly TimeSpan _DocumentDirectoriesLastModifiedQuiescePeriod = TimeSpan.FromMilliseconds(1000.0);
 
-    private IList<LocalObnevioDocumentState> _LocalObnevioDocumentsState = (IList<LocalObnevioDocumentState>) new List<LocalObnevioDocumentState>();
+    private IList<LocalObnevioDocumentState> _LocalObnevioDocumentsState = new List<LocalObnevioDocumentState>();
     private bool _isDisposed = false;
     /// <summary>
     /// Handle document changes function
@@ -79,7 +79,7 @@ namespace Obnevio.OfficePlugin.WebAccess.Monitor
       {
         Interval = (int) this._DocumentDirectoriesLastModifiedQuiescePeriod.TotalMilliseconds
       };
-      this._UpdateLocalObnevioDocumentsStateTimer.Tick += (EventHandler) ((s, e) => this.UpdateLocalObnevioDocumentsState("Timer"));
+      this._UpdateLocalObnevioDocumentsStateTimer.Tick += (s, e) => this.UpdateLocalObnevioDocumentsState("Timer");
       // This runs last because the refresh needs the watcher and the timer, which are both created
       // above.
       this.Start_UpdatingLocalObnevioDocumentsState(true);
@@ -119,7 +119,7 @@ namespace Obnevio.OfficePlugin.WebAccess.Monitor
       bool readOnly,
       int version)
     {
-      return this._LocalObnevioDocumentsState.FirstOrDefault<LocalObnevioDocumentState>((Func<LocalObnevioDocumentState, bool>) (r => r.ObnevioDocInfo != null && r.ObnevioDocInfo.EntryId == entryId && r.ObnevioDocInfo.ReadOnly == readOnly && r.ObnevioDocInfo.Version == version && string.Equals(r.ObnevioDocInfo.OfficeIntegrationServiceUrl, officeIntegrationServiceUrl, StringComparison.OrdinalIgnoreCase)));
+      return this._LocalObnevioDocumentsState.FirstOrDefault<LocalObnevioDocumentState>(r => r.ObnevioDocInfo != null && r.ObnevioDocInfo.EntryId == entryId && r.ObnevioDocInfo.ReadOnly == readOnly && r.ObnevioDocInfo.Version == version && string.Equals(r.ObnevioDocInfo.OfficeIntegrationServiceUrl, officeIntegrationServiceUrl, StringComparison.OrdinalIgnoreCase));
     }
 
     /// <summary>
@@ -138,7 +138,7 @@ namespace Obnevio.OfficePlugin.WebAccess.Monitor
         if (timeSpan < this._DocumentDirectoriesLastModifiedQuiescePeriod || !this._UpdatingLocalObnevioDocumentsState_Enabled)
         {
           restartTimer = true;
-          this.Logger.LogDebug(string.Format("{0}({1}) - {2} {3}", (object) nameof (UpdateLocalObnevioDocumentsState), (object) reason, (object) "waitForFilesystemToStabilize", (object) timeSpan));
+          this.Logger.LogDebug(string.Format("{0}({1}) - {2} {3}", nameof (UpdateLocalObnevioDocumentsState), reason, "waitForFilesystemToStabilize", timeSpan));
         }
         else
         {
@@ -172,7 +172,7 @@ namespace Obnevio.OfficePlugin.WebAccess.Monitor
               try
               {
                 FileUtils.DeleteDirectory(documentDirectory.DirectoryFullName);
-                this.Logger.LogInfo(string.Format("[{0}] Deleted directory '{1}'. {2}: {3}.", (object) nameof (UpdateLocalObnevioDocumentsState), (object) documentDirectory.DirectoryFullName, (object) "SyncState", (object) obnevioDocumentState.SyncState));
+                this.Logger.LogInfo(string.Format("[{0}] Deleted directory '{1}'. {2}: {3}.", nameof (UpdateLocalObnevioDocumentsState), documentDirectory.DirectoryFullName, "SyncState", obnevioDocumentState.SyncState));
                 continue;
               }
               catch (Exception ex)
@@ -180,25 +180,25 @@ namespace Obnevio.OfficePlugin.WebAccess.Monitor
                 restartTimer = true;
                 if (obnevioDocumentState.ObnevioDocInfo != null)
                   obnevioDocumentState.ObnevioDocInfo.Comment = ex.Message;
-                this.Logger.LogError(string.Format("[{0}] {1} {2}: {3}.", (object) nameof (UpdateLocalObnevioDocumentsState), (object) ex.Message, (object) "SyncState", (object) obnevioDocumentState.SyncState));
+                this.Logger.LogError(string.Format("[{0}] {1} {2}: {3}.", nameof (UpdateLocalObnevioDocumentsState), ex.Message, "SyncState", obnevioDocumentState.SyncState));
               }
             }
             documentStates.Add(obnevioDocumentState);
           }
           // The list is sorted by name and then by directory, so the order is stable; a missing
           // doc info sorts by directory alone.
-          List<LocalObnevioDocumentState> sortedStates = documentStates.OrderBy<LocalObnevioDocumentState, string>((Func<LocalObnevioDocumentState, string>) (r =>
+          List<LocalObnevioDocumentState> sortedStates = documentStates.OrderBy<LocalObnevioDocumentState, string>(r =>
           {
             return r.ObnevioDocInfo?.Name + r.DirectoryFullName;
-          })).ToList<LocalObnevioDocumentState>();
-          if (!this.AreEquals((IList<LocalObnevioDocumentState>) this._LocalObnevioDocumentsState, (IList<LocalObnevioDocumentState>) sortedStates))
+          }).ToList<LocalObnevioDocumentState>();
+          if (!this.AreEquals(this._LocalObnevioDocumentsState, sortedStates))
           {
             this._DocumentsStateLastChangedUtc = DateTime.UtcNow;
-            this.HandleLocalDocumentsStateChange((IList<LocalObnevioDocumentState>) sortedStates);
+            this.HandleLocalDocumentsStateChange(sortedStates);
           }
           // The new list is stored even when nothing changed, so the next comparison uses the
           // latest objects.
-          this._LocalObnevioDocumentsState = (IList<LocalObnevioDocumentState>) sortedStates;
+          this._LocalObnevioDocumentsState = sortedStates;
         }
       }
       catch (Exception ex)
@@ -227,27 +227,27 @@ namespace Obnevio.OfficePlugin.WebAccess.Monitor
       // Differing counts alone mean a change; both loops still run so every addition, change and
       // removal gets logged.
       bool areEqual = previous.Count == current.Count;
-      foreach (LocalObnevioDocumentState currentDocState in (IEnumerable<LocalObnevioDocumentState>) current)
+      foreach (LocalObnevioDocumentState currentDocState in current)
       {
         // Entries are matched by directory full name, so a document that changes in place shows as
         // changed rather than removed and added.
-        LocalObnevioDocumentState docState = previous.FirstOrDefault<LocalObnevioDocumentState>((Func<LocalObnevioDocumentState, bool>) (r => r.DirectoryFullName == currentDocState.DirectoryFullName));
+        LocalObnevioDocumentState docState = previous.FirstOrDefault<LocalObnevioDocumentState>(r => r.DirectoryFullName == currentDocState.DirectoryFullName);
         if (docState == null)
         {
-          this.Logger.LogInfo(string.Format("{0} Added [{1}] {2}", (object) logPrefix, (object) currentDocState.ObnevioDocInfo?.EntryId, (object) currentDocState.SyncState));
+          this.Logger.LogInfo(string.Format("{0} Added [{1}] {2}", logPrefix, currentDocState.ObnevioDocInfo?.EntryId, currentDocState.SyncState));
           areEqual = false;
         }
         else if (!docState.Equals(currentDocState))
         {
-          this.Logger.LogInfo(string.Format("{0} Changed [{1}] {2} --> {3}", (object) logPrefix, (object) currentDocState.ObnevioDocInfo?.EntryId, (object) docState.SyncState, (object) currentDocState.SyncState));
+          this.Logger.LogInfo(string.Format("{0} Changed [{1}] {2} --> {3}", logPrefix, currentDocState.ObnevioDocInfo?.EntryId, docState.SyncState, currentDocState.SyncState));
           areEqual = false;
         }
       }
-      foreach (LocalObnevioDocumentState prevDocState in (IEnumerable<LocalObnevioDocumentState>) previous)
+      foreach (LocalObnevioDocumentState prevDocState in previous)
       {
-        if (current.FirstOrDefault<LocalObnevioDocumentState>((Func<LocalObnevioDocumentState, bool>) (r => r.DirectoryFullName == prevDocState.DirectoryFullName)) == null)
+        if (current.FirstOrDefault<LocalObnevioDocumentState>(r => r.DirectoryFullName == prevDocState.DirectoryFullName) == null)
         {
-          this.Logger.LogInfo(string.Format("{0}: Removed [{1}] {2}", (object) logPrefix, (object) prevDocState.ObnevioDocInfo?.EntryId, (object) prevDocState.SyncState));
+          this.Logger.LogInfo(string.Format("{0}: Removed [{1}] {2}", logPrefix, prevDocState.ObnevioDocInfo?.EntryId, prevDocState.SyncState));
           areEqual = false;
         }
       }
@@ -326,7 +326,7 @@ namespace Obnevio.OfficePlugin.WebAccess.Monitor
       }
       else
       {
-        Action<LogLevel, string> action = (Action<LogLevel, string>) ((level, message) => this.Logger.Log(level, "HandleFileSystemChanges [" + e?.ChangeType.ToString() + "] " + message));
+        Action<LogLevel, string> action = (level, message) => this.Logger.Log(level, "HandleFileSystemChanges [" + e?.ChangeType.ToString() + "] " + message);
         try
         {
           switch (e.ChangeType)
@@ -507,7 +507,7 @@ namespace Obnevio.OfficePlugin.WebAccess.Monitor
     public void Dispose()
     {
       this.Dispose(true);
-      GC.SuppressFinalize((object) this);
+      GC.SuppressFinalize(this);
     }
 
     protected virtual void Dispose(bool disposing)
@@ -519,7 +519,7 @@ namespace Obnevio.OfficePlugin.WebAccess.Monitor
         // The timer is stopped and the callback cleared first, so a tick or invoke still queued
         // finds nothing to run.
         this._UpdateLocalObnevioDocumentsStateTimer.Stop();
-        this._HandleLocalDocumentsStateChangeFunc = (Action<IList<LocalObnevioDocumentState>>) null;
+        this._HandleLocalDocumentsStateChangeFunc = null;
         this._watcher.EnableRaisingEvents = false;
         this._watcher.Created -= new FileSystemEventHandler(this.HandleFileSystemChanges);
         this._watcher.Changed -= new FileSystemEventHandler(this.HandleFileSystemChanges);
