@@ -113,7 +113,7 @@ namespace Obnevio.LoginWinFormsUserControl.Tests
     }
 
     /// <summary>
-    /// The Webtools Agent (038) as its program runs, with the extensions in its folder (the login cache,
+    /// The Webtools Agent (Obnevio.WebtoolsAgent.exe) as its program runs, with the extensions in its folder (the login cache,
     /// stubs/LoginCache). Its settings, in a registry of its own (MONO_REGISTRY_PATH), allow this test
     /// program as a client of its pipe. It is killed at the end.
     /// </summary>
