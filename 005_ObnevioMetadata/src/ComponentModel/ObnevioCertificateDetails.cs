@@ -112,7 +112,7 @@ namespace Obnevio.Metadata.ComponentModel
             X509Store x509Store = new X509Store(StoreName.My);
             x509Store.Open(OpenFlags.ReadOnly);
             X509Certificate2Collection certCol = x509Store.Certificates;
-            ObnevioCertificateDetails result2 = null;
+            ObnevioCertificateDetails result = null;
             X509Certificate2Enumerator enumerator = certCol.GetEnumerator();
             while (enumerator.MoveNext())
             {
@@ -121,7 +121,7 @@ namespace Obnevio.Metadata.ComponentModel
                 // the certificate.
                 if (cert.HasPrivateKey && cert.Thumbprint.Equals(thumbprint, StringComparison.InvariantCultureIgnoreCase))
                 {
-                    result2 = new ObnevioCertificateDetails()
+                    result = new ObnevioCertificateDetails()
                     {
                         Algorithm = cert.PublicKey.Oid.FriendlyName,
                         ExpirationOn = cert.NotAfter,
@@ -136,7 +136,7 @@ namespace Obnevio.Metadata.ComponentModel
             }
             x509Store.Close();
 
-            return result2;
+            return result;
         }
     }
 }
