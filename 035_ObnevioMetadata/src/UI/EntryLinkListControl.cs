@@ -126,13 +126,13 @@ namespace Obnevio.Metadata.UI
 			{
 				return;
 			}
-			List<ObnevioEntryLinkInfo> list = (List<ObnevioEntryLinkInfo>)base.Value;
-			List<IHasColumnObject> list2 = new List<IHasColumnObject>();
-			foreach (ObnevioEntryLinkInfo current in list)
+			List<ObnevioEntryLinkInfo> entryLinks = (List<ObnevioEntryLinkInfo>)base.Value;
+			List<IHasColumnObject> columnObjects = new List<IHasColumnObject>();
+			foreach (ObnevioEntryLinkInfo current in entryLinks)
 			{
-				list2.Add(new EntryLinkListControl.ObnevioEntryLinkInfoColumnObject(current, this.showLinkComment));
+				columnObjects.Add(new EntryLinkListControl.ObnevioEntryLinkInfoColumnObject(current, this.showLinkComment));
 			}
-			this.entryLinkViewer.FillContent(list2);
+			this.entryLinkViewer.FillContent(columnObjects);
 			// Columns are auto-sized to content only on the first load, so reloads do not reset
 			// the widths.
 			if (!this.columnResized)
@@ -141,9 +141,9 @@ namespace Obnevio.Metadata.UI
 				this.columnResized = true;
 			}
 			// E.g. 3 links put 3 into the title format; no links restore the plain title.
-			if (list.Count > 0)
+			if (entryLinks.Count > 0)
 			{
-				this.Category = string.Format(Resources.Category_Links_UpdateFormat, list.Count);
+				this.Category = string.Format(Resources.Category_Links_UpdateFormat, entryLinks.Count);
 				return;
 			}
 			this.Category = Resources.Category_Links;
