@@ -57,7 +57,7 @@ namespace Obnevio.OfficePlugin.WebAccess.Monitor
         foreach (FileInfo file in files)
         {
           if (IsFileOpen(file))
-            throw new Exception(string.Format(Resources.File_0_is_being_used_by_another_process, (object) file.Name));
+            throw new Exception(string.Format(Resources.File_0_is_being_used_by_another_process, file.Name));
         }
         // Read-only or hidden attributes on files or the directory would make the recursive delete
         // fail, so they are cleared first.
@@ -70,7 +70,7 @@ namespace Obnevio.OfficePlugin.WebAccess.Monitor
       {
         // Any failure, including the in-use check, is rethrown with the directory's short name
         // added and the original exception kept as the inner one.
-        throw new Exception(string.Format(Resources.ErrorDeletingDirectory_0, (object) Path.GetFileName(path)) + " " + ex.Message, ex);
+        throw new Exception(string.Format(Resources.ErrorDeletingDirectory_0, Path.GetFileName(path)) + " " + ex.Message, ex);
       }
     }
 
@@ -111,41 +111,41 @@ namespace Obnevio.OfficePlugin.WebAccess.Monitor
     {
       if (string.IsNullOrEmpty(commandLine))
         return (string.Empty, string.Empty);
-      string item1;
-      string item2;
+      string fileName;
+      string commandLineArguments;
       if (commandLine.StartsWith("\""))
       {
         // Searching from index 1 skips the opening quote; for "\"C:\\a b\\x.exe\" /p" the name is
         // C:\a b\x.exe and the arguments are /p.
-        int num = commandLine.IndexOf('"', 1);
-        if (num > 0)
+        int closingQuote = commandLine.IndexOf('"', 1);
+        if (closingQuote > 0)
         {
-          item1 = commandLine.Substring(1, num - 1);
-          item2 = commandLine.Substring(num + 1).Trim();
+          fileName = commandLine.Substring(1, closingQuote - 1);
+          commandLineArguments = commandLine.Substring(closingQuote + 1).Trim();
         }
         else
         {
-          item1 = commandLine.Substring(1);
-          item2 = string.Empty;
+          fileName = commandLine.Substring(1);
+          commandLineArguments = string.Empty;
         }
       }
       else
       {
-        int num = commandLine.IndexOf(' ');
+        int firstSpace = commandLine.IndexOf(' ');
         // An unquoted line splits at the first space, so a path that contains spaces must be
         // quoted.
-        if (num > 0)
+        if (firstSpace > 0)
         {
-          item1 = commandLine.Substring(0, num);
-          item2 = commandLine.Substring(num + 1).Trim();
+          fileName = commandLine.Substring(0, firstSpace);
+          commandLineArguments = commandLine.Substring(firstSpace + 1).Trim();
         }
         else
         {
-          item1 = commandLine;
-          item2 = string.Empty;
+          fileName = commandLine;
+          commandLineArguments = string.Empty;
         }
       }
-      return (item1, item2);
+      return (fileName, commandLineArguments);
     }
 
     public static Process FindWindowByProcessNameAndTitle(
