@@ -1,6 +1,6 @@
 // Script project model of the script editor framework (Obnevio.Project.Script) that Quick Fields'
 // scripting (Scripting/QF*) builds on: items, folders, documents, references, the processor that
-// changes the tree, and the entry points a compiled project offers. Members are the ones 058 calls.
+// changes the tree, and the entry points a compiled project offers. Members are the ones Quick Fields calls.
 using System;
 using System.Collections.Generic;
 using System.Reflection;

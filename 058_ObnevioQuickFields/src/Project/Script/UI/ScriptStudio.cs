@@ -1,7 +1,7 @@
 // Script editor of the script editor framework (Obnevio.Project.Script.UI): the editor window, the
 // project manager and processor that change the script tree, the document manager, the commands,
 // the settings and the ScriptManager that ties one open editor together. Quick Fields' QFScript*
-// classes derive from these; members are the ones 058 calls.
+// classes derive from these; members are the ones Quick Fields calls.
 using System;
 using System.Collections.Generic;
 using System.Linq;
