@@ -313,9 +313,9 @@ namespace Obnevio.QuickFields.ComponentModel
           {
             TagProperties tagProperties = reference.GetTagProperties(this);
             string str1 = tags.GetTagComment(tagProperties);
-            // flag marks the tag as set when the class gives a comment or a matching tag token
+            // isSet marks the tag as set when the class gives a comment or a matching tag token
             // exists. Otherwise the tag value is written as unset.
-            bool flag = str1 != null;
+            bool isSet = str1 != null;
             if (str1 == null && DocumentProperties.AssignTagTokens)
             {
               string tokenName = $"{Resources.TagTokenPrefix}.{tagProperties.Name}";
@@ -323,11 +323,11 @@ namespace Obnevio.QuickFields.ComponentModel
               {
                 string str2 = TokenParser.CreateToken(tokenName);
                 str1 = bpTokenResolver.ResolveTokens(str2);
-                flag = true;
+                isSet = true;
               }
             }
             string tagComment = bpTokenResolver.ResolveTokens(str1);
-            document.Tags.SetTagValue(tagProperties, flag, tagComment);
+            document.Tags.SetTagValue(tagProperties, isSet, tagComment);
           }
           if (DocumentProperties.Fields.HasFields)
           {
@@ -337,16 +337,16 @@ namespace Obnevio.QuickFields.ComponentModel
               string name = field1.Name;
               DocumentProperties.Fields.TryGetFieldValue(name, out values);
               object[] fieldValue = document.Fields.GetFieldValue(name);
-              bool flag = !FieldValueUtility.IsEmpty(fieldValue);
+              bool hasValue = !FieldValueUtility.IsEmpty(fieldValue);
               List<TokenParserMatch> resolveMatches = null;
               // A field that already has a value is left alone while scanning into an existing
               // document. Otherwise its value is recomputed from the class defaults.
-              if (!flag || !QFManager.Instance.SessionProcessor.ScanIntoDocument)
+              if (!hasValue || !QFManager.Instance.SessionProcessor.ScanIntoDocument)
               {
                 // If the class gives no default and the document has no value, the field falls
                 // back to a field token of the same name. This only happens when that token exists
                 // in the merged dictionary.
-                if (FieldValueUtility.IsEmpty(values) && !flag && DocumentProperties.AssignFieldTokens)
+                if (FieldValueUtility.IsEmpty(values) && !hasValue && DocumentProperties.AssignFieldTokens)
                 {
                   string tokenName = $"{Resources.FieldCustomToken}.{name}";
                   if (bpTokenResolver.IsToken(tokenName))
@@ -407,7 +407,7 @@ namespace Obnevio.QuickFields.ComponentModel
                               string str3 = string.Empty;
                               if (fieldValue != null && index < fieldValue.Length)
                                 str3 = fieldValue[index] as string;
-                              if (flag && !TokenResolver.ContainsTokens(str3))
+                              if (hasValue && !TokenResolver.ContainsTokens(str3))
                               {
                                 // Adds str3 unless it is empty on an ungrouped field. Example:
                                 // str3 "" with GroupId 0 adds nothing, and str3 "" with GroupId 2
@@ -440,17 +440,17 @@ namespace Obnevio.QuickFields.ComponentModel
                             if (replaceBlanks || field1.GroupId > 0)
                             {
                               string str4 = string.Empty;
-                              // flag1 is true when the current value at this index is still the
+                              // isUnresolvedToken is true when the current value at this index is still the
                               // same unresolved token as the default. The resolved array must then
                               // replace it rather than keep the token text.
-                              bool flag1 = IsTokenOnlyCase(fieldValue, values, index);
-                              bool flag2 = IsEachItemNullOrEmpty(fieldValue);
+                              bool isUnresolvedToken = IsTokenOnlyCase(fieldValue, values, index);
+                              bool isEmpty = IsEachItemNullOrEmpty(fieldValue);
                               if (fieldValue != null && index < fieldValue.Length)
                                 str4 = fieldValue[index] as string;
                               // The whole current value replaces the expansion only when it has
                               // real content that is not a leftover token. Otherwise the resolved
                               // array is used.
-                              if (!flag2 && !flag1 && !string.IsNullOrEmpty(str4) && !TokenResolver.ContainsTokens(str4))
+                              if (!isEmpty && !isUnresolvedToken && !string.IsNullOrEmpty(str4) && !TokenResolver.ContainsTokens(str4))
                                 objectList.AddRange(fieldValue);
                               else
                                 objectList.AddRange(strArray);
@@ -459,7 +459,7 @@ namespace Obnevio.QuickFields.ComponentModel
                               objectList.AddRange(strArray);
                           }
                         }
-                        else if (text == null && values[index] != null && !flag || objectList.Count > 0 && values[index] != null && text != string.Empty)
+                        else if (text == null && values[index] != null && !hasValue || objectList.Count > 0 && values[index] != null && text != string.Empty)
                         {
                           objectList.Add(values[index]);
                         }
@@ -494,7 +494,7 @@ namespace Obnevio.QuickFields.ComponentModel
                         else
                           objectList.Add(str);
                       }
-                      else if (text == null && obj != null && !flag)
+                      else if (text == null && obj != null && !hasValue)
                         objectList.Add(obj);
                       ++index;
                     }
@@ -518,7 +518,7 @@ namespace Obnevio.QuickFields.ComponentModel
                     }
                   }
                 }
-                else if (field1.GroupId > 0 && !flag)
+                else if (field1.GroupId > 0 && !hasValue)
                   document.Fields.SetFieldValue(name, new object[1]
                   {
                     string.Empty
@@ -553,7 +553,7 @@ namespace Obnevio.QuickFields.ComponentModel
     {
       if (values == null || values.Length == 0)
         return true;
-      bool flag = true;
+      bool allEmpty = true;
       foreach (object obj in values)
       {
         if (obj != null)
@@ -562,18 +562,18 @@ namespace Obnevio.QuickFields.ComponentModel
           {
             if (!string.IsNullOrEmpty((string) obj))
             {
-              flag = false;
+              allEmpty = false;
               break;
             }
           }
           else
           {
-            flag = false;
+            allEmpty = false;
             break;
           }
         }
       }
-      return flag;
+      return allEmpty;
     }
 
     void ISupportCreateParams.SetCreateParams(IDictionary<string, object> createParams)

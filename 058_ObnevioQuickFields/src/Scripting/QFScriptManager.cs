@@ -439,8 +439,8 @@ namespace Obnevio.QuickFields.Scripting
 
         internal bool EntryPointMethodFilter(IScriptDocument document, string methodName, bool isStatic, ScriptMethodAttributes attributes)
         {
-            bool flag = false;
-            bool flag2 = true;
+            bool hasScriptEvent = false;
+            bool isEnabled = true;
             foreach (ScriptMethodAttribute attribute in attributes)
             {
                 // Attribute names may be written with or without the Attribute suffix and with or
@@ -449,19 +449,19 @@ namespace Obnevio.QuickFields.Scripting
                 string str = attribute.Name.EndsWith("Attribute") ? attribute.Name : (attribute.Name + "Attribute");
                 if ((str == typeof(ScriptEventAttribute).FullName) || (str == typeof(ScriptEventAttribute).Name))
                 {
-                    flag = true;
+                    hasScriptEvent = true;
                     continue;
                 }
                 if ((str == typeof(ScriptEnabledAttribute).FullName) || (str == typeof(ScriptEnabledAttribute).Name))
                 {
                     // The first constructor argument of ScriptEnabled is taken as the enabled
                     // flag; a later ScriptEnabled overrides an earlier one.
-                    flag2 = (bool) attribute.Arguments[0].Value;
+                    isEnabled = (bool) attribute.Arguments[0].Value;
                 }
             }
             // A method qualifies only if it carries ScriptEvent; without a ScriptEnabled attribute
             // it counts as enabled.
-            return (flag & flag2);
+            return (hasScriptEvent & isEnabled);
         }
 
         protected virtual QFScriptEventsInitializer CreateScriptEventsInitializer() =>
