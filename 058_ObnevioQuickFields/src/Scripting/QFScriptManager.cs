@@ -477,11 +477,11 @@ namespace Obnevio.QuickFields.Scripting
             List<QFScriptEvent> list = new List<QFScriptEvent>();
             list.AddRange(initializer.DefaultEvents);
             list.AddRange(initializer.CustomEvents);
-            foreach (QFScriptEvent event2 in list)
+            foreach (QFScriptEvent scriptEvent in list)
             {
-                if (!this.InternalStore.ContainsKey(event2.EventId))
+                if (!this.InternalStore.ContainsKey(scriptEvent.EventId))
                 {
-                    this.InternalStore.Add(event2.EventId, event2);
+                    this.InternalStore.Add(scriptEvent.EventId, scriptEvent);
                 }
             }
         }
@@ -633,9 +633,9 @@ namespace Obnevio.QuickFields.Scripting
             }
             // One folder is created per registered event, using the event id as the folder key, so
             // each event gets its own folder in the default project.
-            foreach (QFScriptEvent event2 in this.InternalStore.Values)
+            foreach (QFScriptEvent scriptEvent in this.InternalStore.Values)
             {
-                ScriptFolder folder = new QFScriptFolder(event2.DisplayName, event2.EventId);
+                ScriptFolder folder = new QFScriptFolder(scriptEvent.DisplayName, scriptEvent.EventId);
                 this.ScriptProcessor.AddItem(item, folder, -1);
             }
             // The project is added to the processor last, after its references and folders are in

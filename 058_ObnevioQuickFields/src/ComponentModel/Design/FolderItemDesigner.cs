@@ -151,7 +151,7 @@ namespace Obnevio.QuickFields.ComponentModel.Design
             progressEvent = new ProgressEvent("Syncing", false, Resources.SyncingDocuments, progressBarItemList.ToArray());
             progressEvent.Show((IWin32Window) BPManager.Instance.MainForm, false);
           }
-          int num2 = 0;
+          int savedCount = 0;
           foreach (IDocument document in (BaseRevisionItem<IDocument>) folder)
           {
             // Every contained document takes the new folder name as its path and is saved, so the
@@ -167,8 +167,8 @@ namespace Obnevio.QuickFields.ComponentModel.Design
             {
               // Fraction of documents saved so far, formatted as a percent with one decimal; with
               // 4 documents, after the third this is 3 / 4 = 0.75, shown as "75.0 %".
-              float num3 = (float) ++num2 * 1f / (float) ((BaseRevisionItem<IDocument>) folder).Count;
-              progressEvent.UpdateStatus("Syncing", num2, string.Format(Resources.SyncingDocumentsCaption, (object) num3.ToString("P01")));
+              float fractionSaved = (float) ++savedCount * 1f / (float) ((BaseRevisionItem<IDocument>) folder).Count;
+              progressEvent.UpdateStatus("Syncing", savedCount, string.Format(Resources.SyncingDocumentsCaption, (object) fractionSaved.ToString("P01")));
             }
           }
         }
