@@ -281,11 +281,11 @@ namespace Obnevio.QuickFields.ComponentModel
       {
         // Merge order sets precedence: document tokens first, then the caller's tokens overwrite
         // them, then the count token always takes this class's Count.
-        TokenDictionary tokenDictionary1 = new TokenDictionary();
-        tokenDictionary1.SetTokens(document.Tokens);
-        tokenDictionary1.SetTokens(tokenDictionary);
-        tokenDictionary1[Resources.CountToken] = Count;
-        using (BPTokenResolver bpTokenResolver = new BPTokenResolver(tokenDictionary1))
+        TokenDictionary mergedTokens = new TokenDictionary();
+        mergedTokens.SetTokens(document.Tokens);
+        mergedTokens.SetTokens(tokenDictionary);
+        mergedTokens[Resources.CountToken] = Count;
+        using (BPTokenResolver bpTokenResolver = new BPTokenResolver(mergedTokens))
         {
           bpTokenResolver.CustomShouldResolveTokenCallback = new CustomResolveTokenValueCallback(ShouldResolveCustomToken);
           bpTokenResolver.UnknownTokenCallback = new StandardTokenValueCallback(ResolveUnknownTokenValue);
@@ -312,29 +312,29 @@ namespace Obnevio.QuickFields.ComponentModel
           foreach (TagReference reference in tags.References)
           {
             TagProperties tagProperties = reference.GetTagProperties(this);
-            string str1 = tags.GetTagComment(tagProperties);
+            string comment = tags.GetTagComment(tagProperties);
             // isSet marks the tag as set when the class gives a comment or a matching tag token
             // exists. Otherwise the tag value is written as unset.
-            bool isSet = str1 != null;
-            if (str1 == null && DocumentProperties.AssignTagTokens)
+            bool isSet = comment != null;
+            if (comment == null && DocumentProperties.AssignTagTokens)
             {
               string tokenName = $"{Resources.TagTokenPrefix}.{tagProperties.Name}";
               if (bpTokenResolver.IsToken(tokenName))
               {
-                string str2 = TokenParser.CreateToken(tokenName);
-                str1 = bpTokenResolver.ResolveTokens(str2);
+                string token = TokenParser.CreateToken(tokenName);
+                comment = bpTokenResolver.ResolveTokens(token);
                 isSet = true;
               }
             }
-            string tagComment = bpTokenResolver.ResolveTokens(str1);
+            string tagComment = bpTokenResolver.ResolveTokens(comment);
             document.Tags.SetTagValue(tagProperties, isSet, tagComment);
           }
           if (DocumentProperties.Fields.HasFields)
           {
-            foreach (FieldProperties field1 in DocumentProperties.Fields.GetFields(GetFieldOptions.NoBuiltIn, SortFieldMethods.None))
+            foreach (FieldProperties field in DocumentProperties.Fields.GetFields(GetFieldOptions.NoBuiltIn, SortFieldMethods.None))
             {
               object[] values = null;
-              string name = field1.Name;
+              string name = field.Name;
               DocumentProperties.Fields.TryGetFieldValue(name, out values);
               object[] fieldValue = document.Fields.GetFieldValue(name);
               bool hasValue = !FieldValueUtility.IsEmpty(fieldValue);
@@ -358,7 +358,7 @@ namespace Obnevio.QuickFields.ComponentModel
                 if (!FieldValueUtility.IsEmpty(values))
                 {
                   List<object> objectList = new List<object>();
-                  if (field1.IsMultiValued)
+                  if (field.IsMultiValued)
                   {
                     if (onStorage)
                     {
@@ -369,7 +369,7 @@ namespace Obnevio.QuickFields.ComponentModel
                       for (int index = 0; fieldValue != null && index < fieldValue.Length; ++index)
                       {
                         string text = fieldValue[index] as string;
-                        if (!string.IsNullOrWhiteSpace(text) || field1.GroupId > 0)
+                        if (!string.IsNullOrWhiteSpace(text) || field.GroupId > 0)
                         {
                           if (TokenResolver.ContainsTokens(text))
                           {
@@ -402,18 +402,18 @@ namespace Obnevio.QuickFields.ComponentModel
                             // With replaceBlanks or a grouped field, an existing non-token value
                             // at this index wins over the resolved default. An empty existing
                             // value is still kept for grouped fields so positions stay aligned.
-                            if (replaceBlanks || field1.GroupId > 0)
+                            if (replaceBlanks || field.GroupId > 0)
                             {
-                              string str3 = string.Empty;
+                              string currentValue = string.Empty;
                               if (fieldValue != null && index < fieldValue.Length)
-                                str3 = fieldValue[index] as string;
-                              if (hasValue && !TokenResolver.ContainsTokens(str3))
+                                currentValue = fieldValue[index] as string;
+                              if (hasValue && !TokenResolver.ContainsTokens(currentValue))
                               {
-                                // Adds str3 unless it is empty on an ungrouped field. Example:
-                                // str3 "" with GroupId 0 adds nothing, and str3 "" with GroupId 2
+                                // Adds currentValue unless it is empty on an ungrouped field. Example:
+                                // currentValue "" with GroupId 0 adds nothing, and currentValue "" with GroupId 2
                                 // adds "".
-                                if ((!string.IsNullOrEmpty(str3) ? 0 : (field1.GroupId <= 0 ? 1 : 0)) == 0)
-                                  objectList.Add(str3);
+                                if ((!string.IsNullOrEmpty(currentValue) ? 0 : (field.GroupId <= 0 ? 1 : 0)) == 0)
+                                  objectList.Add(currentValue);
                               }
                               else
                                 objectList.Add(str);
@@ -427,7 +427,7 @@ namespace Obnevio.QuickFields.ComponentModel
                           }
                           else
                           {
-                            if (!string.IsNullOrWhiteSpace(text) || field1.GroupId > 0)
+                            if (!string.IsNullOrWhiteSpace(text) || field.GroupId > 0)
                               objectList.Add(text);
                           }
                         }
@@ -437,20 +437,20 @@ namespace Obnevio.QuickFields.ComponentModel
                           resolveMatches = bpTokenResolver.MatchesFromLastResolve;
                           if (strArray.Length != 0)
                           {
-                            if (replaceBlanks || field1.GroupId > 0)
+                            if (replaceBlanks || field.GroupId > 0)
                             {
-                              string str4 = string.Empty;
+                              string currentValue = string.Empty;
                               // isUnresolvedToken is true when the current value at this index is still the
                               // same unresolved token as the default. The resolved array must then
                               // replace it rather than keep the token text.
                               bool isUnresolvedToken = IsTokenOnlyCase(fieldValue, values, index);
                               bool isEmpty = IsEachItemNullOrEmpty(fieldValue);
                               if (fieldValue != null && index < fieldValue.Length)
-                                str4 = fieldValue[index] as string;
+                                currentValue = fieldValue[index] as string;
                               // The whole current value replaces the expansion only when it has
                               // real content that is not a leftover token. Otherwise the resolved
                               // array is used.
-                              if (!isEmpty && !isUnresolvedToken && !string.IsNullOrEmpty(str4) && !TokenResolver.ContainsTokens(str4))
+                              if (!isEmpty && !isUnresolvedToken && !string.IsNullOrEmpty(currentValue) && !TokenResolver.ContainsTokens(currentValue))
                                 objectList.AddRange(fieldValue);
                               else
                                 objectList.AddRange(strArray);
@@ -465,7 +465,7 @@ namespace Obnevio.QuickFields.ComponentModel
                         }
                         else
                         {
-                          if (!string.IsNullOrWhiteSpace(text) || field1.GroupId > 0)
+                          if (!string.IsNullOrWhiteSpace(text) || field.GroupId > 0)
                             objectList.Add(text);
                         }
                       }
@@ -485,10 +485,10 @@ namespace Obnevio.QuickFields.ComponentModel
                         // value and only fills empty or still-tokenized positions.
                         if (replaceBlanks)
                         {
-                          string str5 = string.Empty;
+                          string currentValue = string.Empty;
                           if (fieldValue != null && index < fieldValue.Length)
-                            str5 = fieldValue[index] as string;
-                          if (string.IsNullOrEmpty(str5) || TokenResolver.ContainsTokens(str5))
+                            currentValue = fieldValue[index] as string;
+                          if (string.IsNullOrEmpty(currentValue) || TokenResolver.ContainsTokens(currentValue))
                             objectList.Add(str);
                         }
                         else
@@ -508,9 +508,9 @@ namespace Obnevio.QuickFields.ComponentModel
                       // If any token that fed this field is known to be unverified, the whole
                       // field is marked unverified. A token whose status is unknown (null) leaves
                       // the field unchanged.
-                      bool? nullable = tokenDictionary1.IsTokenVerified(tokenParserMatch.TokenName);
-                      bool? nullable1 = nullable.HasValue ? new bool?(!nullable.GetValueOrDefault()) : new bool?();
-                      if (nullable1.GetValueOrDefault())
+                      bool? verified = mergedTokens.IsTokenVerified(tokenParserMatch.TokenName);
+                      bool? unverified = verified.HasValue ? new bool?(!verified.GetValueOrDefault()) : new bool?();
+                      if (unverified.GetValueOrDefault())
                       {
                         document.Fields.SetFieldVerificationStatus(name, false);
                         break;
@@ -518,7 +518,7 @@ namespace Obnevio.QuickFields.ComponentModel
                     }
                   }
                 }
-                else if (field1.GroupId > 0 && !hasValue)
+                else if (field.GroupId > 0 && !hasValue)
                   document.Fields.SetFieldValue(name, new object[1]
                   {
                     string.Empty
