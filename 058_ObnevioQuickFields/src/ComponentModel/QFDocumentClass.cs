@@ -126,7 +126,7 @@ namespace Obnevio.QuickFields.ComponentModel
     public virtual QFDocumentProperties DocumentProperties
     {
       get => base.DocumentProperties as QFDocumentProperties;
-      set => base.DocumentProperties = (object) value;
+      set => base.DocumentProperties = value;
     }
 
     [Browsable(false)]

@@ -168,7 +168,7 @@ namespace Obnevio.QuickFields.ComponentModel.Design
               // Fraction of documents saved so far, formatted as a percent with one decimal; with
               // 4 documents, after the third this is 3 / 4 = 0.75, shown as "75.0 %".
               float fractionSaved = (float) ++savedCount * 1f / (float) ((BaseRevisionItem<IDocument>) folder).Count;
-              progressEvent.UpdateStatus("Syncing", savedCount, string.Format(Resources.SyncingDocumentsCaption, (object) fractionSaved.ToString("P01")));
+              progressEvent.UpdateStatus("Syncing", savedCount, string.Format(Resources.SyncingDocumentsCaption, fractionSaved.ToString("P01")));
             }
           }
         }

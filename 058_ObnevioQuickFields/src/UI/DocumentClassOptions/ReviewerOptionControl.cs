@@ -164,8 +164,7 @@ namespace Obnevio.QuickFields.UI.DocumentClassOptions
 			// SelectedItems while it is being enumerated.
 			User[] array = new User[uxReviewers.SelectedItems.Count];
 			uxReviewers.SelectedItems.CopyTo(array, 0);
-			User[] array2 = array;
-			foreach (User user in array2)
+			foreach (User user in array)
 			{
 				uxReviewers.Items.Remove(user);
 			}
