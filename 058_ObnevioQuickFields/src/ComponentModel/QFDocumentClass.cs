@@ -509,8 +509,7 @@ namespace Obnevio.QuickFields.ComponentModel
                       // field is marked unverified. A token whose status is unknown (null) leaves
                       // the field unchanged.
                       bool? verified = mergedTokens.IsTokenVerified(tokenParserMatch.TokenName);
-                      bool? unverified = verified.HasValue ? new bool?(!verified.GetValueOrDefault()) : new bool?();
-                      if (unverified.GetValueOrDefault())
+                      if (verified == false)
                       {
                         document.Fields.SetFieldVerificationStatus(name, false);
                         break;
