@@ -484,7 +484,7 @@ namespace Obnevio.QuickFields
                             // shows the dialog again.
                             if (sessionResults.ShouldBeMigrated)
                             {
-                                BPManager.ShowErrorBox(ER.FormatErrorMessage(ER.ErrorType.Generic, 222, sessionResults.Filepath));
+                                BPManager.ShowErrorBox(ER.FormatErrorMessage(ER.ErrorType.Generic, ER.MigrationFailed, sessionResults.Filepath));
                                 sessionOpened = false;
                                 continue;
                             }
@@ -552,7 +552,7 @@ namespace Obnevio.QuickFields
                             details.RightToLeftLayout = true;
                             details.RightToLeft = this.MainForm.RightToLeft;
                             details.ShowDetails = false;
-                            details.Text = ER.FormatErrorMessage(ER.ErrorType.Generic, 206, sessionResults.Filepath);
+                            details.Text = ER.FormatErrorMessage(ER.ErrorType.Generic, ER.CouldNotOpenSession, sessionResults.Filepath);
                             details.StartPosition = FormStartPosition.CenterParent;
                             details.ShowDialog(this.MainForm);
                         }
@@ -589,7 +589,7 @@ namespace Obnevio.QuickFields
                     {
                         // If the saved pane layout cannot be applied, the error is reported and
                         // the default arrangement is used instead.
-                        BaseProject.ShowErrorMessage(ER.NewException(221, ex));
+                        BaseProject.ShowErrorMessage(ER.NewException(ER.WindowLayoutFailedToLoad, ex));
                         this.ArrangeDefaultLayout(form);
                     }
                 }

@@ -399,7 +399,7 @@ namespace Obnevio.QuickFields
             // refused.
             if (QFManager.CurrentSession.Path == null)
             {
-                throw ER.NewInvalidOperationException(206);
+                throw ER.NewInvalidOperationException(ER.CouldNotOpenSession);
             }
 
             ScheduledTasks tasks = new ScheduledTasks();

@@ -540,7 +540,7 @@ namespace Obnevio.QuickFields
             {
                 // Any failure ends the show with an error message; the finally block still runs
                 // cleanup.
-                BaseProject.ShowErrorMessage(ER.NewException(210, ex));
+                BaseProject.ShowErrorMessage(ER.NewException(ER.SlideShowError, ex));
             }
             finally
             {

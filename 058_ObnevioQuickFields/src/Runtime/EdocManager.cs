@@ -169,7 +169,7 @@ namespace Obnevio.QuickFields.Runtime
                 {
                     // The original exception is logged, and the user sees the wrapped message that
                     // names the file.
-                    Exception newEx = ER.NewInvalidOperationException(204, ex, document.ElectronicFile, ex.Message);
+                    Exception newEx = ER.NewInvalidOperationException(ER.CouldNotOpenEdoc, ex, document.ElectronicFile, ex.Message);
                     Obnevio.Project.BaseProject.ShowErrorMessage(ex, true);
                     Obnevio.BatchProcessor.BPManager.ShowErrorBox(newEx.Message);
                 }

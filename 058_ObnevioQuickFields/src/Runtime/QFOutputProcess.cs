@@ -270,7 +270,7 @@ namespace Obnevio.QuickFields.Runtime
 			{
 				if (options.ReportBlankNames)
 				{
-					throw ER.NewException(829);
+					throw ER.NewException(ER.UnspecifiedDocumentName);
 				}
 				else
 				{

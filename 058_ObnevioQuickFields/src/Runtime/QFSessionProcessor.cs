@@ -3066,7 +3066,7 @@ namespace Obnevio.QuickFields.Runtime
 
 		protected override void ErrorReadingDocument(string documentXml)
 		{
-			Exception ex = ER.NewInvalidOperationException(828);
+			Exception ex = ER.NewInvalidOperationException(ER.ErrorReadingDocumentXml);
 			ex.Data["xml"] = documentXml;
 			AgentErrorLogger.WriteError(ex);
 

@@ -169,7 +169,7 @@ namespace Obnevio.QuickFields.Scripting
                 if (ret != null)
                     return Activator.CreateInstance(ret, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Public, null, initializationArguments, CultureInfo.InvariantCulture);
                 else
-                    throw ER.NewInvalidOperationException(825, eventId);
+                    throw ER.NewInvalidOperationException(ER.EventArgumentTypeNotFound, eventId);
             }
 
             public override object CreateScriptingEventArgumentByIndex(string eventId, int parameterIndex, params object[] initializationArguments)

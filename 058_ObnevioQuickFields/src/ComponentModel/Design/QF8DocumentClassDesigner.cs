@@ -690,7 +690,7 @@ namespace Obnevio.QuickFields.ComponentModel.Design
             // is refused.
             if (QFManager.CurrentSession.DocumentManager.HasDocumentOfClass(this.Item))
             {
-                BatchProcessor.BPManager.ShowErrorBox(ER.NewInvalidOperationException(224, new object[] { this.Item.Name }).Message);
+                BatchProcessor.BPManager.ShowErrorBox(ER.NewInvalidOperationException(ER.CouldNotDeleteDocumentClass, new object[] { this.Item.Name }).Message);
                 return false;
             }
             BatchProcessor.ComponentModel.ClassManager cm = BatchProcessor.BPManager.Instance.CurrentSession.ClassManager;

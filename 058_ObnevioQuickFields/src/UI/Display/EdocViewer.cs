@@ -173,7 +173,7 @@ namespace Obnevio.QuickFields.UI.Display
 				{
 					// No viewer exists for this file extension; the error is shown to the user and
 					// also logged.
-					Exception ex = ER.NewInvalidOperationException(205, Path.GetExtension(doc.ElectronicFile));
+					Exception ex = ER.NewInvalidOperationException(ER.NoEdocViewerForExtension, Path.GetExtension(doc.ElectronicFile));
 					BPManager.ShowErrorBox(ex.Message);
 					BaseProject.ShowErrorMessage(ex, true);
 				}
