@@ -195,7 +195,7 @@ namespace Obnevio.QuickFields.Wizards
                 this.session = BPManager.Instance.CurrentSession as QFSession;
                 if (this.session == null)
                 {
-                    throw ER.NewInvalidOperationException(101, new object[] { this.GetType(), typeof(QFSession) });
+                    throw ER.NewInvalidOperationException(ER.NoSessionFound, new object[] { this.GetType(), typeof(QFSession) });
                 }
             }
         }
