@@ -84,7 +84,7 @@ namespace Obnevio.DocumentServices
                 printerName = FindLocalSnapshotPrinter();
             }
             if (string.IsNullOrEmpty(printerName))
-                throw new Win32Exception(1797); //ERROR_UNKNOWN_PRINTER
+                throw new Win32Exception(WIN32_ERROR.ERROR_UNKNOWN_PRINTER_DRIVER);
             OpenSnapshotPrinter(printerName);
         }
 
@@ -200,10 +200,10 @@ namespace Obnevio.DocumentServices
         {
             // No shared area means PrepareBatch was not called or CompleteBatch already ran.
             if (fileMap == null)
-                throw new Win32Exception(232);  //ERROR_NO_DATA, batch context not valid
+                throw new Win32Exception(WIN32_ERROR.ERROR_NO_DATA);  // batch context not valid
             // A TimeSpan of zero waits indefinitely, as the parameter text describes.
             if (!doneEvent.WaitOne(timeout == TimeSpan.Zero ? TimeSpan.FromMilliseconds(-1) : timeout))
-                throw new Win32Exception(1460);  //ERROR_TIMEOUT
+                throw new Win32Exception(WIN32_ERROR.ERROR_TIMEOUT);
             // The event is manual-reset, so it must be reset here or the next wait would return at
             // once.
             doneEvent.Reset();
@@ -269,7 +269,7 @@ namespace Obnevio.DocumentServices
                 // error 3001 is raised.
                 mutex = new Mutex(true, SNAPSHOT_MUTEX, out newCreated);
                 if (!newCreated)
-                    throw new Win32Exception(3001);
+                    throw new Win32Exception(WIN32_ERROR.ERROR_PRINTER_DRIVER_IN_USE);
             }
 
             int size = Marshal.SizeOf(typeof(SnapshotDriverArea));
@@ -349,7 +349,7 @@ namespace Obnevio.DocumentServices
             // ERROR_INSUFFICIENT_BUFFER is the expected result.
             PrinterNativeMethods.EnumPrinters(PrinterEnumFlags.PRINTER_ENUM_LOCAL, null, 2, IntPtr.Zero, 0, ref pcbNeeded, ref cReturned);
             int lastError = Marshal.GetLastWin32Error();
-            if (lastError == 122)   //  ERROR_INSUFFICIENT_BUFFER
+            if (lastError == WIN32_ERROR.ERROR_INSUFFICIENT_BUFFER)
             {
                 PRINTER_INFO_2[] printers;
                 IntPtr _pSecD = Marshal.AllocHGlobal((int)pcbNeeded);
@@ -461,7 +461,7 @@ namespace Obnevio.DocumentServices
             int error = 0;
             IntPtr pPrinter;
             PRINTER_DEFAULTS defaults = new PRINTER_DEFAULTS();
-            defaults.DesiredAccess = 0xF000C; //PRINTER_ALL_ACCESS
+            defaults.DesiredAccess = (int)PRINTER_ACCESS.ALL;
             defaults.pDatatype = IntPtr.Zero;
             defaults.pDevMode = IntPtr.Zero;
             IntPtr defaultPtr = Marshal.AllocHGlobal(Marshal.SizeOf(typeof(PRINTER_DEFAULTS)));
@@ -471,9 +471,9 @@ namespace Obnevio.DocumentServices
             if (!PrinterNativeMethods.OpenPrinter(printerName, out pPrinter, defaultPtr))
             {
                 error = Marshal.GetLastWin32Error();
-                if (error == 5) //ERROR_ACCESS_DENIED
+                if (error == WIN32_ERROR.ERROR_ACCESS_DENIED)
                 {
-                    defaults.DesiredAccess = 0x08; //PRINTER_ACCESS_USE
+                    defaults.DesiredAccess = (int)PRINTER_ACCESS.USE;
                     Marshal.StructureToPtr(defaults, defaultPtr, true);
                     if (!PrinterNativeMethods.OpenPrinter(printerName, out pPrinter, defaultPtr))
                     {

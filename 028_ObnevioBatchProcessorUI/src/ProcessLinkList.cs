@@ -69,15 +69,15 @@ namespace Obnevio.BatchProcessor.UI
     /// </summary>
     public void UpdateHeight()
     {
-      int val1_1 = this.Image != null ? this.Image.Width : 0;
-      int width = this.host.ClientWidth - val1_1 - 6;
+      int imageWidth = this.Image != null ? this.Image.Width : 0;
+      int width = this.host.ClientWidth - imageWidth - 6;
       Size proposedSize = new Size(width, int.MaxValue);
       Size size = TextRenderer.MeasureText(this.text, this.host.LinkFont, proposedSize, this.host.LinkFlags);
       this.height = Math.Max(size.Height, this.Image != null ? this.Image.Height : 0);
       // In left-to-right layout the text starts after the indent and image; in right-to-left it is
       // right-aligned against the image, which sits on the right.
-      int num = this.host.RightToLeft == RightToLeft.No ? 6 + val1_1 : this.host.Width - val1_1 - 6 - size.Width;
-      this.textExtent = new Rectangle(num, (this.height - size.Height) / 2, size.Width, size.Height);
+      int textLeft = this.host.RightToLeft == RightToLeft.No ? 6 + imageWidth : this.host.Width - imageWidth - 6 - size.Width;
+      this.textExtent = new Rectangle(textLeft, (this.height - size.Height) / 2, size.Width, size.Height);
     }
   }
 
@@ -269,36 +269,36 @@ namespace Obnevio.BatchProcessor.UI
       // shifted up by the scroll offset. Per category the height is header + 4, then 4 + link
       // height for each link, then 8. A 15 px header with two 16 px links takes 15 + 4 + 20 + 20 +
       // 8 = 67 px.
-      int x = -this.scrollbar.Value + 4;
-      int num = this.scrollbar.Visible ? this.scrollbar.Width : 0;
+      int y = -this.scrollbar.Value + 4;
+      int scrollbarWidth = this.scrollbar.Visible ? this.scrollbar.Width : 0;
       foreach (KeyValuePair<string, SortedList<string, ProcessLink>> link in this.links)
       {
-        int num1 = this.RightToLeft == RightToLeft.No ? 0 : num;
-        this.categoryRects[link.Key] = new Rectangle(new Point(num1, x), this.categoryRects[link.Key].Size);
-        x += this.categoryRects[link.Key].Height;
-        x += 4;
+        int categoryLeft = this.RightToLeft == RightToLeft.No ? 0 : scrollbarWidth;
+        this.categoryRects[link.Key] = new Rectangle(new Point(categoryLeft, y), this.categoryRects[link.Key].Size);
+        y += this.categoryRects[link.Key].Height;
+        y += 4;
         foreach (KeyValuePair<string, ProcessLink> pair in link.Value)
         {
-          int val1 = pair.Value.Image != null ? pair.Value.Image.Width : 0;
-          x += 4;
-          int num2 = (this.RightToLeft == RightToLeft.No ? 6 + val1 : num);
+          int imageWidth = pair.Value.Image != null ? pair.Value.Image.Width : 0;
+          y += 4;
+          int linkLeft = (this.RightToLeft == RightToLeft.No ? 6 + imageWidth : scrollbarWidth);
           // Links start one indent plus the image width in from the left; in right-to-left they
           // start after a left-docked scrollbar and the image sits on the right. Rectangles are
           // always rebuilt for every link, so linkRects has an entry for each listed link after
           // this runs.
-          this.linkRects[pair.Value] = new Rectangle(num2, x, this.Width - 6 - val1 - num, pair.Value.Height);
-          x += pair.Value.Height;
+          this.linkRects[pair.Value] = new Rectangle(linkLeft, y, this.Width - 6 - imageWidth - scrollbarWidth, pair.Value.Height);
+          y += pair.Value.Height;
         }
-        x += 8;
+        y += 8;
       }
-      // x now holds the full content height, independent of the scroll offset. LargeChange equals
+      // y now holds the full content height, independent of the scroll offset. LargeChange equals
       // the client height, so the highest reachable Value is Maximum - LargeChange + 1; with 500
       // px of content in a 300 px control, Value runs from 0 to 201.
-      x += this.scrollbar.Value;
-      if (x > this.Height)
+      y += this.scrollbar.Value;
+      if (y > this.Height)
       {
         this.scrollbar.LargeChange = this.Height;
-        this.scrollbar.Maximum = x;
+        this.scrollbar.Maximum = y;
         if (!this.scrollbar.Visible)
         {
           this.scrollbar.Value = 0;
@@ -338,7 +338,7 @@ namespace Obnevio.BatchProcessor.UI
       {
         // Compared by reference, so repainting happens only when a different link object is
         // selected, and never while suspendLayout is set.
-        if ((object) this.selectedLink != (object) value)
+        if (this.selectedLink != value)
         {
           this.selectedLink = value;
           if (!this.suspendLayout)
@@ -391,7 +391,7 @@ namespace Obnevio.BatchProcessor.UI
       {
         // Tooltips are keyed by the full name of the link's Type and appear 21 px below the
         // cursor. Ids never registered with SetToolTip are ignored by Show.
-        this.ToolTip.Show(linkAtPoint.Type.FullName, (IWin32Window) this, new Point(client.X, client.Y + 21));
+        this.ToolTip.Show(linkAtPoint.Type.FullName, this, new Point(client.X, client.Y + 21));
       }
     }
 
@@ -414,8 +414,8 @@ namespace Obnevio.BatchProcessor.UI
       // With no current selection IndexOf gives -1, so forward picks the first link and backward
       // picks the second to last; with 5 links that is index 3. Order is category enumeration
       // order, then key order within each category, wrapping at both ends.
-      int num = forward ? (index + 1) % processLinkList.Count : (index - 1 + processLinkList.Count) % processLinkList.Count;
-      this.SelectedLink = processLinkList[num];
+      int nextIndex = forward ? (index + 1) % processLinkList.Count : (index - 1 + processLinkList.Count) % processLinkList.Count;
+      this.SelectedLink = processLinkList[nextIndex];
     }
 
     protected override void OnPaint(PaintEventArgs e)
@@ -433,7 +433,7 @@ namespace Obnevio.BatchProcessor.UI
         Rectangle rect = new Rectangle(this.categoryRects[link.Key].X, this.categoryRects[link.Key].Y - 4, this.categoryRects[link.Key].Width, this.categoryRects[link.Key].Height + 8);
         // The gradient rectangle starts one pixel above the fill and is one pixel taller, so the
         // first painted row does not pick up the wrapped end colour of the gradient.
-        using (Brush brush = (Brush) new LinearGradientBrush(new Rectangle(rect.X, rect.Y - 1, rect.Width, rect.Height + 1), this.categoryBackColor, this.categoryGradientColor, LinearGradientMode.Vertical))
+        using (Brush brush = new LinearGradientBrush(new Rectangle(rect.X, rect.Y - 1, rect.Width, rect.Height + 1), this.categoryBackColor, this.categoryGradientColor, LinearGradientMode.Vertical))
         {
           e.Graphics.FillRectangle(brush, rect);
         }
@@ -443,20 +443,20 @@ namespace Obnevio.BatchProcessor.UI
           // the border inside the band.
           e.Graphics.DrawRectangle(this.categoryBorderPen, new Rectangle(rect.X, rect.Y, rect.Width - 1, rect.Height - 1));
         }
-        TextRenderer.DrawText((IDeviceContext) e.Graphics, link.Key, this.categoryFont, this.categoryRects[link.Key], this.ForeColor, this.flags);
+        TextRenderer.DrawText(e.Graphics, link.Key, this.categoryFont, this.categoryRects[link.Key], this.ForeColor, this.flags);
         foreach (KeyValuePair<string, ProcessLink> pair in link.Value)
         {
-          ProcessLink link1 = pair.Value;
-          Font font = (object) this.hotTrackedLink != (object) link1 ? this.Font : this.hotLinkFont;
-          if (link1.Image != null)
+          ProcessLink processLink = pair.Value;
+          Font font = this.hotTrackedLink != processLink ? this.Font : this.hotLinkFont;
+          if (processLink.Image != null)
           {
-            int x = this.RightToLeft == RightToLeft.No ? 6 : this.Width - link1.Image.Width - 6;
-            e.Graphics.DrawImage(link1.Image, x, this.linkRects[link1].Y + (this.linkRects[link1].Height - link1.Image.Height) / 2);
-            TextRenderer.DrawText((IDeviceContext) e.Graphics, link1.Text, font, this.linkRects[link1], this.linkColor, this.flags);
+            int x = this.RightToLeft == RightToLeft.No ? 6 : this.Width - processLink.Image.Width - 6;
+            e.Graphics.DrawImage(processLink.Image, x, this.linkRects[processLink].Y + (this.linkRects[processLink].Height - processLink.Image.Height) / 2);
+            TextRenderer.DrawText(e.Graphics, processLink.Text, font, this.linkRects[processLink], this.linkColor, this.flags);
           }
           else
           {
-            TextRenderer.DrawText((IDeviceContext) e.Graphics, link1.Text, font, this.linkRects[link1], this.linkColor, this.flags);
+            TextRenderer.DrawText(e.Graphics, processLink.Text, font, this.linkRects[processLink], this.linkColor, this.flags);
           }
         }
       }
@@ -488,12 +488,12 @@ namespace Obnevio.BatchProcessor.UI
         // the old and new sizes.
         if (this.HeightChanged != null && this.previousHeight != this.Height)
         {
-          this.HeightChanged((object) this, new ChangedEventArgs<int>(this.previousHeight, this.Height));
+          this.HeightChanged(this, new ChangedEventArgs<int>(this.previousHeight, this.Height));
         }
 
         if (this.WidthChanged != null && this.previousWidth != this.Width)
         {
-          this.WidthChanged((object) this, new ChangedEventArgs<int>(this.previousWidth, this.Width));
+          this.WidthChanged(this, new ChangedEventArgs<int>(this.previousWidth, this.Width));
         }
 
         this.previousHeight = this.Height;
@@ -524,14 +524,14 @@ namespace Obnevio.BatchProcessor.UI
     {
       // Raises Click for any button; adding a process happens only on a left click that hits a
       // link.
-      base.OnClick((System.EventArgs) e);
+      base.OnClick(e);
       if (e.Button == MouseButtons.Left)
       {
         ProcessLink linkAtPoint = this.GetLinkAtPoint(e.Location);
         if (linkAtPoint != null)
         {
           this.SelectedLink = linkAtPoint;
-          BaseProject.CommandManager["Action.AddProcess"].Click(this, (object) this.SelectedLink.Type, Obnevio.Project.Design.CommandSource.Unknown);
+          BaseProject.CommandManager["Action.AddProcess"].Click(this, this.SelectedLink.Type, Obnevio.Project.Design.CommandSource.Unknown);
         }
       }
     }
@@ -539,12 +539,10 @@ namespace Obnevio.BatchProcessor.UI
     protected override void OnMouseMove(MouseEventArgs e)
     {
       base.OnMouseMove(e);
-      bool flag = false;
       ProcessLink hotTrackedLink = this.hotTrackedLink;
       this.hotTrackedLink = this.GetLinkAtPoint(e.Location);
-      flag = this.hotTrackedLink != null;
       // Both the old and the new hot link are repainted, so the font change shows on each.
-      if ((object) this.hotTrackedLink != (object) hotTrackedLink)
+      if (this.hotTrackedLink != hotTrackedLink)
       {
         if (hotTrackedLink != null)
         {
@@ -555,7 +553,7 @@ namespace Obnevio.BatchProcessor.UI
           this.Invalidate(this.linkRects[this.hotTrackedLink]);
         }
       }
-      this.Cursor = flag ? Cursors.Hand : Cursors.Default;
+      this.Cursor = this.hotTrackedLink != null ? Cursors.Hand : Cursors.Default;
       if (this.tooltipTimer == null || this.disableTooltips)
       {
         return;
@@ -563,11 +561,11 @@ namespace Obnevio.BatchProcessor.UI
 
       // Moving onto a different link or off all links hides the current tooltip and starts a new
       // delay.
-      if ((object) this.hotTrackedLink != (object) hotTrackedLink)
+      if (this.hotTrackedLink != hotTrackedLink)
       {
-        this.ToolTip.Hide((IWin32Window) this);
+        this.ToolTip.Hide(this);
       }
-      if ((object) this.hotTrackedLink != (object) hotTrackedLink)
+      if (this.hotTrackedLink != hotTrackedLink)
       {
         this.tooltipTimer.Start();
       }
@@ -593,13 +591,13 @@ namespace Obnevio.BatchProcessor.UI
       {
         ProcessLink link = this.hotTrackedLink;
         // Cleared before invalidating so the repaint draws the link in the normal font.
-        this.hotTrackedLink = (ProcessLink) null;
+        this.hotTrackedLink = null;
         this.Invalidate(this.linkRects[link]);
       }
       if (this.tooltipTimer != null)
       {
         this.tooltipTimer.Stop();
-        this.ToolTip.Hide((IWin32Window) this);
+        this.ToolTip.Hide(this);
       }
       this.Cursor = Cursors.Default;
     }
@@ -627,8 +625,8 @@ namespace Obnevio.BatchProcessor.UI
       // current item's factory and added to that item.
       if (this.SelectedLink != null)
       {
-        ProcessProxy proxy = ((ProcessList) (object) BPManager.Instance.CurrentItem).Factory.CreateProcess(this.SelectedLink.Type) as ProcessProxy;
-        BPManager.Instance.ItemProcessor.AddItem(BPManager.Instance.CurrentItem, (ISessionItem) proxy);
+        ProcessProxy proxy = ((ProcessList) BPManager.Instance.CurrentItem).Factory.CreateProcess(this.SelectedLink.Type) as ProcessProxy;
+        BPManager.Instance.ItemProcessor.AddItem(BPManager.Instance.CurrentItem, proxy);
       }
       return true;
     }
@@ -669,7 +667,7 @@ namespace Obnevio.BatchProcessor.UI
           }
         }
       }
-      return (ProcessLink) null;
+      return null;
     }
 
     /// <summary>
@@ -709,7 +707,7 @@ namespace Obnevio.BatchProcessor.UI
     {
       System.ComponentModel.ComponentResourceManager resources = new System.ComponentModel.ComponentResourceManager(typeof (ProcessLinkList));
       this.SuspendLayout();
-      resources.ApplyResources((object) this, "$this");
+      resources.ApplyResources(this, "$this");
       this.AutoScaleMode = AutoScaleMode.Font;
       this.Name = "ProcessLinkList";
       this.ResumeLayout(false);
@@ -756,7 +754,7 @@ namespace Obnevio.BatchProcessor.UI
       if (disposing && this.font != null && !this.font.IsSystemFont)
       {
         this.font.Dispose();
-        this.font = (Font) null;
+        this.font = null;
       }
       base.Dispose(disposing);
     }
@@ -840,7 +838,7 @@ namespace Obnevio.BatchProcessor.UI
       else
       {
         ProcessLinkToolTipInfo registeredToolTip = this.registeredToolTips[this.current];
-        int val1 = 0;
+        int toolTipHeight = 0;
         if (string.IsNullOrEmpty(registeredToolTip.Description))
         {
           if (!registeredToolTip.HasImage)
@@ -850,7 +848,7 @@ namespace Obnevio.BatchProcessor.UI
           }
           else
           {
-            val1 = this.padding.Top + this.ImageSize.Height + this.padding.Bottom;
+            toolTipHeight = this.padding.Top + this.ImageSize.Height + this.padding.Bottom;
           }
         }
         else
@@ -858,20 +856,20 @@ namespace Obnevio.BatchProcessor.UI
           int height = TextRenderer.MeasureText(registeredToolTip.Description, this.Font, new Size(this.ToolTipWidth - this.padding.Horizontal, int.MaxValue), this.Flags).Height;
           if (!registeredToolTip.HasImage)
           {
-            val1 = this.padding.Top + height + this.padding.Bottom;
+            toolTipHeight = this.padding.Top + height + this.padding.Bottom;
           }
           else
           {
             // With a 26 px description and a 13 px font, an entry with both images is 6 + 88 + 6 +
             // 26 + 6 = 132, plus 13 + 2 for the label row = 147 px.
-            val1 = this.padding.Top + this.ImageSize.Height + this.imageToTextSpace + height + this.padding.Bottom;
+            toolTipHeight = this.padding.Top + this.ImageSize.Height + this.imageToTextSpace + height + this.padding.Bottom;
           }
         }
         if (registeredToolTip.BeforeImage != null && registeredToolTip.AfterImage != null)
         {
-          val1 += this.Font.Height + this.headerToImageSpace;
+          toolTipHeight += this.Font.Height + this.headerToImageSpace;
         }
-        e.ToolTipSize = new Size(this.ToolTipWidth, val1);
+        e.ToolTipSize = new Size(this.ToolTipWidth, toolTipHeight);
       }
     }
 
@@ -882,12 +880,12 @@ namespace Obnevio.BatchProcessor.UI
       ProcessLinkToolTipInfo registeredToolTip = this.registeredToolTips[this.current];
       if (!registeredToolTip.HasImage)
       {
-        TextRenderer.DrawText((IDeviceContext) e.Graphics, registeredToolTip.Description, this.Font, new Rectangle(this.padding.Left, this.padding.Top, e.Bounds.Width - this.padding.Horizontal, e.Bounds.Height - this.padding.Vertical), this.ForeColor, this.Flags);
+        TextRenderer.DrawText(e.Graphics, registeredToolTip.Description, this.Font, new Rectangle(this.padding.Left, this.padding.Top, e.Bounds.Width - this.padding.Horizontal, e.Bounds.Height - this.padding.Vertical), this.ForeColor, this.Flags);
       }
       else
       {
-        bool flag = registeredToolTip.AfterImage != null && registeredToolTip.BeforeImage != null;
-        if (!flag)
+        bool hasBothImages = registeredToolTip.AfterImage != null && registeredToolTip.BeforeImage != null;
+        if (!hasBothImages)
         {
           Image image = registeredToolTip.AfterImage == null ? registeredToolTip.BeforeImage : registeredToolTip.AfterImage;
           Rectangle rectangle = new Rectangle((e.Bounds.Width - this.ImageSize.Width) / 2, this.padding.Top, this.ImageSize.Width, this.ImageSize.Height);
@@ -908,32 +906,32 @@ namespace Obnevio.BatchProcessor.UI
           // Arrow between the images: with the 13 px gap it is 6 px wide and 12 px tall, starting
           // 3 px into the gap and vertically centred on the images. In right-to-left it points
           // left.
-          int num1 = this.centerSpace / 2;
-          int num2 = num1 * 2;
-          int num3 = this.padding.Left + this.ImageSize.Width + (this.centerSpace - num1) / 2;
-          int num4 = this.padding.Top + this.Font.Height + this.headerToImageSpace + (this.ImageSize.Height - num2) / 2;
+          int arrowWidth = this.centerSpace / 2;
+          int arrowHeight = arrowWidth * 2;
+          int arrowLeft = this.padding.Left + this.ImageSize.Width + (this.centerSpace - arrowWidth) / 2;
+          int arrowTop = this.padding.Top + this.Font.Height + this.headerToImageSpace + (this.ImageSize.Height - arrowHeight) / 2;
           Point[] points = new Point[0];
           if (this.rightToLeft)
           {
             points = new Point[3]
                      {
-                       new Point(num3 + num1, num4),
-                       new Point(num3 + num1, num4 + num2),
-                       new Point(num3, num4 + num2 / 2)
+                       new Point(arrowLeft + arrowWidth, arrowTop),
+                       new Point(arrowLeft + arrowWidth, arrowTop + arrowHeight),
+                       new Point(arrowLeft, arrowTop + arrowHeight / 2)
                      };
           }
           else
           {
             points = new Point[3]
                      {
-                       new Point(num3 + 1, num4),
-                       new Point(num3 + 1, num4 + num2),
-                       new Point(num3 + num1 + 1, num4 + num2 / 2)
+                       new Point(arrowLeft + 1, arrowTop),
+                       new Point(arrowLeft + 1, arrowTop + arrowHeight),
+                       new Point(arrowLeft + arrowWidth + 1, arrowTop + arrowHeight / 2)
                      };
           }
           e.Graphics.FillPolygon(Brushes.Black, points);
-          TextRenderer.DrawText((IDeviceContext) e.Graphics, this.rightToLeft ? Resources.Process_After : Resources.Process_Before, this.Font, new Rectangle(this.padding.Left, this.padding.Top, this.ImageSize.Width, this.Font.Height), this.ForeColor, this.Flags | TextFormatFlags.EndEllipsis | TextFormatFlags.SingleLine);
-          TextRenderer.DrawText((IDeviceContext) e.Graphics, this.rightToLeft ? Resources.Process_Before : Resources.Process_After, this.Font, new Rectangle(this.padding.Left + this.ImageSize.Width + this.centerSpace, this.padding.Top, this.ImageSize.Width, this.Font.Height), this.ForeColor, this.Flags | TextFormatFlags.EndEllipsis | TextFormatFlags.SingleLine);
+          TextRenderer.DrawText(e.Graphics, this.rightToLeft ? Resources.Process_After : Resources.Process_Before, this.Font, new Rectangle(this.padding.Left, this.padding.Top, this.ImageSize.Width, this.Font.Height), this.ForeColor, this.Flags | TextFormatFlags.EndEllipsis | TextFormatFlags.SingleLine);
+          TextRenderer.DrawText(e.Graphics, this.rightToLeft ? Resources.Process_Before : Resources.Process_After, this.Font, new Rectangle(this.padding.Left + this.ImageSize.Width + this.centerSpace, this.padding.Top, this.ImageSize.Width, this.Font.Height), this.ForeColor, this.Flags | TextFormatFlags.EndEllipsis | TextFormatFlags.SingleLine);
         }
         if (string.IsNullOrEmpty(registeredToolTip.Description))
         {
@@ -942,8 +940,8 @@ namespace Obnevio.BatchProcessor.UI
 
         // The description goes below the images, and below the label row as well when both images
         // are shown.
-        int val1 = this.padding.Top + (flag ? this.Font.Height + this.headerToImageSpace : 0) + this.ImageSize.Height + this.imageToTextSpace;
-        TextRenderer.DrawText((IDeviceContext) e.Graphics, registeredToolTip.Description, this.Font, new Rectangle(this.padding.Left, val1, e.Bounds.Width - this.padding.Horizontal, e.Bounds.Height - val1), this.ForeColor, this.Flags);
+        int textTop = this.padding.Top + (hasBothImages ? this.Font.Height + this.headerToImageSpace : 0) + this.ImageSize.Height + this.imageToTextSpace;
+        TextRenderer.DrawText(e.Graphics, registeredToolTip.Description, this.Font, new Rectangle(this.padding.Left, textTop, e.Bounds.Width - this.padding.Horizontal, e.Bounds.Height - textTop), this.ForeColor, this.Flags);
       }
     }
 
@@ -989,7 +987,7 @@ namespace Obnevio.BatchProcessor.UI
         if (this.beforeImage != null)
         {
           this.beforeImage.Dispose();
-          this.beforeImage = (Image) null;
+          this.beforeImage = null;
         }
         if (this.afterImage == null)
         {
@@ -997,7 +995,7 @@ namespace Obnevio.BatchProcessor.UI
         }
 
         this.afterImage.Dispose();
-        this.afterImage = (Image) null;
+        this.afterImage = null;
       }
     }
   }

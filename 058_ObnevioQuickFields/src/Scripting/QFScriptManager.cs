@@ -439,8 +439,8 @@ namespace Obnevio.QuickFields.Scripting
 
         internal bool EntryPointMethodFilter(IScriptDocument document, string methodName, bool isStatic, ScriptMethodAttributes attributes)
         {
-            bool flag = false;
-            bool flag2 = true;
+            bool hasScriptEvent = false;
+            bool isEnabled = true;
             foreach (ScriptMethodAttribute attribute in attributes)
             {
                 // Attribute names may be written with or without the Attribute suffix and with or
@@ -449,19 +449,19 @@ namespace Obnevio.QuickFields.Scripting
                 string str = attribute.Name.EndsWith("Attribute") ? attribute.Name : (attribute.Name + "Attribute");
                 if ((str == typeof(ScriptEventAttribute).FullName) || (str == typeof(ScriptEventAttribute).Name))
                 {
-                    flag = true;
+                    hasScriptEvent = true;
                     continue;
                 }
                 if ((str == typeof(ScriptEnabledAttribute).FullName) || (str == typeof(ScriptEnabledAttribute).Name))
                 {
                     // The first constructor argument of ScriptEnabled is taken as the enabled
                     // flag; a later ScriptEnabled overrides an earlier one.
-                    flag2 = (bool) attribute.Arguments[0].Value;
+                    isEnabled = (bool) attribute.Arguments[0].Value;
                 }
             }
             // A method qualifies only if it carries ScriptEvent; without a ScriptEnabled attribute
             // it counts as enabled.
-            return (flag & flag2);
+            return (hasScriptEvent & isEnabled);
         }
 
         protected virtual QFScriptEventsInitializer CreateScriptEventsInitializer() =>
@@ -477,11 +477,11 @@ namespace Obnevio.QuickFields.Scripting
             List<QFScriptEvent> list = new List<QFScriptEvent>();
             list.AddRange(initializer.DefaultEvents);
             list.AddRange(initializer.CustomEvents);
-            foreach (QFScriptEvent event2 in list)
+            foreach (QFScriptEvent scriptEvent in list)
             {
-                if (!this.InternalStore.ContainsKey(event2.EventId))
+                if (!this.InternalStore.ContainsKey(scriptEvent.EventId))
                 {
-                    this.InternalStore.Add(event2.EventId, event2);
+                    this.InternalStore.Add(scriptEvent.EventId, scriptEvent);
                 }
             }
         }
@@ -633,9 +633,9 @@ namespace Obnevio.QuickFields.Scripting
             }
             // One folder is created per registered event, using the event id as the folder key, so
             // each event gets its own folder in the default project.
-            foreach (QFScriptEvent event2 in this.InternalStore.Values)
+            foreach (QFScriptEvent scriptEvent in this.InternalStore.Values)
             {
-                ScriptFolder folder = new QFScriptFolder(event2.DisplayName, event2.EventId);
+                ScriptFolder folder = new QFScriptFolder(scriptEvent.DisplayName, scriptEvent.EventId);
                 this.ScriptProcessor.AddItem(item, folder, -1);
             }
             // The project is added to the processor last, after its references and folders are in
