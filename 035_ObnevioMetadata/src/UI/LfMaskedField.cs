@@ -302,7 +302,6 @@ namespace Obnevio.Metadata.UI
 				return false;
 			}
             
-			string text2 = text;
 			if (this.m_internalmask.Length == 0)
 			{
 				if (this.m_Generated)
@@ -311,7 +310,7 @@ namespace Obnevio.Metadata.UI
 				}
 				this.GenerateMask();
 			}
-			return (text2 == this.m_internalmask);
+			return (text == this.m_internalmask);
 		}
 
 
@@ -644,57 +643,56 @@ namespace Obnevio.Metadata.UI
 				this.GenerateMask();
 				this.m_storedvalue = string.Empty;
 			}
-			string text2 = text;
 			if (this.m_internalmask.Length == 0)
 			{
-				this.m_storedvalue = text2;
-				return text2;
+				this.m_storedvalue = text;
+				return text;
 			}
-			else if (TokenParser.HasTokens(text2))
+			else if (TokenParser.HasTokens(text))
 			{
-				this.m_storedvalue = text2;
+				this.m_storedvalue = text;
 				this.m_TokenInserted = true;
 				this.m_Mask.Clear();
 				this.m_Generated = false;
-				return text2;
+				return text;
 			}
-			if (text2.Length == 0)
+			if (text.Length == 0)
 			{
 				this.m_storedvalue = this.m_internalmask;
 				return this.m_storedvalue;
 			}
 			int nPos = 0;
-            if (this.IsDateOrDateTimeOrTime() && !LfMaskedField.IsToken(text2))
+            if (this.IsDateOrDateTimeOrTime() && !LfMaskedField.IsToken(text))
 			{
 				DateTime result;
-				if (DateTimeUtility.TryParse(text2, CultureInfo.CurrentCulture, DateTimeStyles.None, out result))
+				if (DateTimeUtility.TryParse(text, CultureInfo.CurrentCulture, DateTimeStyles.None, out result))
 				{
 					if (this.IsDate())
 					{
-						text2 = this.GetDateText(result);
+						text = this.GetDateText(result);
 					}
 					else if (this.IsDateTime())
 					{
-						text2 = this.GetDateTimeText(result);
+						text = this.GetDateTimeText(result);
 					}
 					else
 					{
-						text2 = this.GetTimeText(result);
+						text = this.GetTimeText(result);
 					}
 					// Only the first parsed value is kept. FieldValue's setter sets
 					// actualDateFieldValue to null beforehand, so this records the value being
 					// loaded.
 					if (actualDateFieldValue == null)
 					{
-						actualDateFieldValue = text2;
+						actualDateFieldValue = text;
 					}
 				}
 				// Unparsable date text is returned as it is, and the stored value keeps the last
 				// real date.
 				this.m_storedvalue = actualDateFieldValue ?? string.Empty;
-				return text2;
+				return text;
 			}
-			this.m_storedvalue = this.InsertString(text2, ref nPos);
+			this.m_storedvalue = this.InsertString(text, ref nPos);
 			return this.m_storedvalue;
 		}
 
@@ -780,15 +778,14 @@ namespace Obnevio.Metadata.UI
 				this.m_storedvalue = this.m_internalmask;
 			}
 			string text = this.m_storedvalue;
-			string text2 = newString;
 			List<string> list = new List<string>();
 			if (this.IsDateTime() || this.IsTime())
 			{
 				LfMaskedField.GetDateTimeFormat(list);
 			}
-			for (int i = 0; i < text2.Length; i++)
+			for (int i = 0; i < newString.Length; i++)
 			{
-				string text3 = text2.Substring(i, 1);
+				string text3 = newString.Substring(i, 1);
 				nPos = LfMaskedField.FormatString(ref text, ref text3, nPos, text.Length - nPos - 1, this.m_Mask, list, DeleteCommand.None, allowWildcards);
 			}
 			return text;
@@ -832,7 +829,6 @@ namespace Obnevio.Metadata.UI
 			{
 				strText = this.FormatDateTime(strText);
 			}
-			string newString = strText;
 			string text = this.m_storedvalue;
 			int num = base.SelectionStart;
 		    this.SelectionStart = 0;
@@ -844,7 +840,7 @@ namespace Obnevio.Metadata.UI
 			{
                 num = 0;
 			}
-			text = this.InsertString(newString, false, ref num);
+			text = this.InsertString(strText, false, ref num);
 			this.SelectedText = text;
 			this.m_storedvalue = text;
 		    this.SelectionLength = 0;
@@ -1020,20 +1016,17 @@ namespace Obnevio.Metadata.UI
 		/// </summary>
 		private string GetDateText(DateTime? date)
 		{
-            DateTime? dateTime2 = date;
-            return DateTimeUtility.DateToAscii(dateTime2 != null ? dateTime2.GetValueOrDefault() : DateTime.Now);
+            return DateTimeUtility.DateToAscii(date != null ? date.GetValueOrDefault() : DateTime.Now);
         }
 
         private string GetDateTimeText(DateTime? dateTime)
 		{
-			var dateTime2 = dateTime;
-            return DateTimeUtility.DateTimeToAscii(dateTime2 != null ? dateTime2.GetValueOrDefault() : DateTime.Now);
+            return DateTimeUtility.DateTimeToAscii(dateTime != null ? dateTime.GetValueOrDefault() : DateTime.Now);
         }
 
         private string GetTimeText(DateTime? time)
 		{
-			var dateTime2 = time;
-			return DateTimeUtility.TimeToAscii(dateTime2 != null ? dateTime2.GetValueOrDefault() : DateTime.Now);
+			return DateTimeUtility.TimeToAscii(time != null ? time.GetValueOrDefault() : DateTime.Now);
         }
 
 		private void ProcessPasteEvent()
@@ -1129,7 +1122,6 @@ namespace Obnevio.Metadata.UI
 				}
 				else
 				{
-					string text3 = text;
 					string text4 = this.m_storedvalue;
 					int num = base.SelectionStart;
 					base.SelectionStart = 0;
@@ -1138,7 +1130,7 @@ namespace Obnevio.Metadata.UI
 					{
 						num = 0;
 					}
-					text4 = this.InsertString(text3, false, ref num);
+					text4 = this.InsertString(text, false, ref num);
 					this.SelectedText = text4;
 					this.m_storedvalue = text4;
                     this.SelectionLength = 0;
