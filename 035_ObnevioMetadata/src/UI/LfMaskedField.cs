@@ -481,25 +481,25 @@ namespace Obnevio.Metadata.UI
 		/// </summary>
 		private static int FormatString(ref string strString, ref string Insert, int nBegin, int nEnd, List<int> vMask, List<string> astrFormatChoices, DeleteCommand delCommand, bool AllowWildcards)
 		{
-			StringBuilder stringBuilder = new StringBuilder(strString);
-			string text = Insert;
-			int length = stringBuilder.Length;
-			int count = vMask.Count;
-			int num = 0;
+			StringBuilder result = new StringBuilder(strString);
+			string chars = Insert;
+			int nOldTextLen = result.Length;
+			int nMaskLen = vMask.Count;
+			int nDateStringChange = 0;
 			if (delCommand != DeleteCommand.None)
 			{
 				// Length minus nEnd equals nBegin only when nothing is selected. In that case a
 				// single character is removed, forward or back; a selection is cleared as a whole.
-				if (length - nEnd == nBegin)
+				if (nOldTextLen - nEnd == nBegin)
 				{
 					if (delCommand == DeleteCommand.Forward)
 					{
-						int num2 = Math.Min(length, count);
-                        for (int i = nBegin; i < num2; i++)
+						int nScanEnd = Math.Min(nOldTextLen, nMaskLen);
+                        for (int i = nBegin; i < nScanEnd; i++)
                         {
                             // Forward delete stops at the first typed character after the caret
                             // and skips the literal mask characters before it.
-                            if (TranslateChar(vMask[i])  != stringBuilder[i])
+                            if (TranslateChar(vMask[i])  != result[i])
                             {
                                 nEnd -= i - nBegin;
                                 break;
@@ -517,49 +517,49 @@ namespace Obnevio.Metadata.UI
 			{
 				// Typing past the end of the mask changes nothing, and the caret stays where it
 				// was.
-				if (nBegin >= count)
+				if (nBegin >= nMaskLen)
 				{
 					return nBegin;
 				}
 				// A literal space in the mask is stepped over unless a space itself is being
 				// typed.
-				if (vMask[nBegin] == ' ' && text.Length > 0 && text[0] != ' ')
+				if (vMask[nBegin] == ' ' && chars.Length > 0 && chars[0] != ' ')
 				{
 					nBegin++;
 				}
-				if (vMask[nBegin] == (int)MaskChars.OtherThing && text.Length > 0)
+				if (vMask[nBegin] == (int)MaskChars.OtherThing && chars.Length > 0)
 				{
-					int num3;
+					int nLeft;
 					// Counts the consecutive OtherThing slots before this one. That count is the
 					// index of the character to match in each format choice, so the first slot
 					// compares against choice[0] and the next against choice[1].
-					for (num3 = 0; vMask[nBegin - num3 - 1] == (int)MaskChars.OtherThing; num3++)
+					for (nLeft = 0; vMask[nBegin - nLeft - 1] == (int)MaskChars.OtherThing; nLeft++)
 					{
 					}
-					int count2 = astrFormatChoices.Count;
-					for (int i = 0; i < count2; i++)
+					int nNumChoices = astrFormatChoices.Count;
+					for (int i = 0; i < nNumChoices; i++)
 					{
-						if (text[0] == astrFormatChoices[i][num3])
+						if (chars[0] == astrFormatChoices[i][nLeft])
 						{
-							stringBuilder[nBegin] = text[0];
-							num++;
+							result[nBegin] = chars[0];
+							nDateStringChange++;
 						}
 					}
-					text = string.Empty;
+					chars = string.Empty;
 				}
 				else
 				{
-					if (!string.IsNullOrEmpty(text))
+					if (!string.IsNullOrEmpty(chars))
 					{
-						char c = text[0];
+						char chTest = chars[0];
 						bool startIsLiteral = vMask[nBegin] <= 65536;
 						int j;
 						// Moves forward to the first slot the character fits. It gives up as soon
 						// as it would cross from literal slots into input slots, or the other way,
 						// so a character cannot jump a whole group.
-						for (j = nBegin; j < count; j++)
+						for (j = nBegin; j < nMaskLen; j++)
 						{
-							if (IsCharValidForMask(c, vMask[j], AllowWildcards))
+							if (IsCharValidForMask(chTest, vMask[j], AllowWildcards))
 							{
 								nBegin = j;
 								break;
@@ -569,58 +569,58 @@ namespace Obnevio.Metadata.UI
 								return nBegin;
 							}
 						}
-						if (j == count)
+						if (j == nMaskLen)
 						{
 							return nBegin;
 						}
 					}
 				}
 			}
-			int length2 = text.Length;
-			int num4 = 0;
-			for (; num4 < length2; num4++)
+			int nNewLen = chars.Length;
+			int nOffset = 0;
+			for (; nOffset < nNewLen; nOffset++)
 			{
 				// The first character was already matched to its slot above; the characters after
 				// it must each fit their own slot.
-				if (num4 == 0 || IsCharValidForMask(text[num4], vMask[nBegin + num4], AllowWildcards))
+				if (nOffset == 0 || IsCharValidForMask(chars[nOffset], vMask[nBegin + nOffset], AllowWildcards))
 				{
-					if (nBegin + num4 < stringBuilder.Length)
+					if (nBegin + nOffset < result.Length)
 					{
-						stringBuilder[nBegin + num4] = text[num4];
+						result[nBegin + nOffset] = chars[nOffset];
 					}
 					else
 					{
-						stringBuilder.Append(text[num4]);
+						result.Append(chars[nOffset]);
 					}
 				}
 			}
-			// num5 is the length of the replaced range. The part not overwritten by the insert is
+			// nLen is the length of the replaced range. The part not overwritten by the insert is
 			// reset to the mask literals, or blanks, so deleted text goes back to the empty
 			// pattern.
-			int num5 = length - nBegin - nEnd;
-			num4 = Math.Max(num4, -nBegin);
-			while (num4 < num5 && nBegin + num4 < length && nBegin + num4 < count)
+			int nLen = nOldTextLen - nBegin - nEnd;
+			nOffset = Math.Max(nOffset, -nBegin);
+			while (nOffset < nLen && nBegin + nOffset < nOldTextLen && nBegin + nOffset < nMaskLen)
 			{
-				stringBuilder[nBegin + num4] = TranslateChar(vMask[nBegin + num4]);
-				num4++;
+				result[nBegin + nOffset] = TranslateChar(vMask[nBegin + nOffset]);
+				nOffset++;
 			}
-			if (num4 < num5 && nBegin + num4 < length && nBegin + num4 >= count)
+			if (nOffset < nLen && nBegin + nOffset < nOldTextLen && nBegin + nOffset >= nMaskLen)
 			{
-				stringBuilder = stringBuilder.Remove(num4 + nBegin, num5 - num4);
+				result = result.Remove(nOffset + nBegin, nLen - nOffset);
 			}
-			int length3 = stringBuilder.Length;
+			int nResultLen = result.Length;
 			// Pads a short result with the rest of the empty mask, so the text is never shorter
 			// than the mask.
-			if (length3 < count)
+			if (nResultLen < nMaskLen)
 			{
 				string emptyStringFromMask = LfMaskedField.GetEmptyStringFromMask(vMask);
-				int length4 = emptyStringFromMask.Length - length3;
-				stringBuilder.Append(emptyStringFromMask.Substring(length3, length4));
+				int nSubstringLen = emptyStringFromMask.Length - nResultLen;
+				result.Append(emptyStringFromMask.Substring(nResultLen, nSubstringLen));
 			}
-			strString = stringBuilder.ToString();
-			// num counts OtherThing matches. A character that matches several format choices moves
-			// the caret more than once.
-			return nBegin + text.Length + num;
+			strString = result.ToString();
+			// nDateStringChange counts OtherThing matches. A character that matches several format
+			// choices moves the caret more than once.
+			return nBegin + chars.Length + nDateStringChange;
 		}
 
         /// <summary>
