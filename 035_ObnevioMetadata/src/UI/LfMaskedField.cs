@@ -360,20 +360,20 @@ namespace Obnevio.Metadata.UI
 
 		public static string GetEmptyStringFromMask(List<int> mask)
 		{
-			StringBuilder stringBuilder = new StringBuilder();
+			StringBuilder builder = new StringBuilder();
 			for (int i = 0; i < mask.Count; i++)
 			{
-				int num = mask[i];
-				if (num <= 65536)
+				int maskEntry = mask[i];
+				if (maskEntry <= 65536)
 				{
-					stringBuilder.Append((char)num);
+					builder.Append((char)maskEntry);
 				}
 				else
 				{
-					stringBuilder.Append(' ');
+					builder.Append(' ');
 				}
 			}
-			return stringBuilder.ToString();
+			return builder.ToString();
 		}
 
         /// <summary>
@@ -452,10 +452,10 @@ namespace Obnevio.Metadata.UI
 		public static void MaskFromString(ref List<int> mask, string format)
 		{
             char c = '\0';
-            int i = format.Length;
-            for (int j = 0; j < i; j++)
+            int length = format.Length;
+            for (int i = 0; i < length; i++)
             {
-                c = format[j];
+                c = format[i];
                 if (c == '#')
                 {
                     mask.Add((int)MaskChars.D);
@@ -743,21 +743,21 @@ namespace Obnevio.Metadata.UI
 
 		private string GetEmptyMaskString()
 		{
-			StringBuilder stringBuilder = new StringBuilder();
+			StringBuilder strMask = new StringBuilder();
 			List<int> mask = this.m_Mask;
 			for (int i = 0; i < mask.Count; i++)
 			{
-				int num = mask[i];
-				if (num <= 65536)
+				int maskEntry = mask[i];
+				if (maskEntry <= 65536)
 				{
-					stringBuilder.Append((char)num);
+					strMask.Append((char)maskEntry);
 				}
 				else
 				{
-					stringBuilder.Append(' ');
+					strMask.Append(' ');
 				}
 			}
-			return stringBuilder.ToString();
+			return strMask.ToString();
 		}
 
 		private string InsertString(string newString, ref int nPos)
@@ -777,18 +777,18 @@ namespace Obnevio.Metadata.UI
 			{
 				this.m_storedvalue = this.m_internalmask;
 			}
-			string text = this.m_storedvalue;
-			List<string> list = new List<string>();
+			string strString = this.m_storedvalue;
+			List<string> astrFormatChoices = new List<string>();
 			if (this.IsDateTime() || this.IsTime())
 			{
-				LfMaskedField.GetDateTimeFormat(list);
+				LfMaskedField.GetDateTimeFormat(astrFormatChoices);
 			}
 			for (int i = 0; i < newString.Length; i++)
 			{
-				string text3 = newString.Substring(i, 1);
-				nPos = LfMaskedField.FormatString(ref text, ref text3, nPos, text.Length - nPos - 1, this.m_Mask, list, DeleteCommand.None, allowWildcards);
+				string strChar = newString.Substring(i, 1);
+				nPos = LfMaskedField.FormatString(ref strString, ref strChar, nPos, strString.Length - nPos - 1, this.m_Mask, astrFormatChoices, DeleteCommand.None, allowWildcards);
 			}
-			return text;
+			return strString;
 		}
 
 		public void InsertToken(string token)
