@@ -829,8 +829,7 @@ namespace Obnevio.Metadata.UI
 			{
 				strText = this.FormatDateTime(strText);
 			}
-			string text = this.m_storedvalue;
-			int num = base.SelectionStart;
+			int nDropPos = base.SelectionStart;
 		    this.SelectionStart = 0;
 		    this.SelectionLength = this.Text.Length;
 
@@ -838,14 +837,14 @@ namespace Obnevio.Metadata.UI
 			// the drop point.
 			if (this.m_storedvalue == this.m_internalmask)
 			{
-                num = 0;
+                nDropPos = 0;
 			}
-			text = this.InsertString(strText, false, ref num);
-			this.SelectedText = text;
-			this.m_storedvalue = text;
+			string strResult = this.InsertString(strText, false, ref nDropPos);
+			this.SelectedText = strResult;
+			this.m_storedvalue = strResult;
 		    this.SelectionLength = 0;
-			this.SelectionStart = num;
-			this.Select(num, 0);
+			this.SelectionStart = nDropPos;
+			this.Select(nDropPos, 0);
 		}
 
 		protected override bool ProcessDialogKey(Keys keyData)
