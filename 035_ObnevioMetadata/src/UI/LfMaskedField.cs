@@ -933,24 +933,24 @@ namespace Obnevio.Metadata.UI
 			}
 			// The keyboard state array only sets the Shift (16) and Ctrl (17) entries, so
 			// ToUnicode yields the typed character for this key alone.
-			byte[] array = new byte[256];
+			byte[] keyState = new byte[256];
 			if (e.Shift)
 			{
-				array[16] = 255;
+				keyState[16] = 255;
 			}
 			if (e.Control)
 			{
-				array[17] = 255;
+				keyState[17] = 255;
 			}
-			StringBuilder stringBuilder = new StringBuilder(64);
-			WinAPI.ToUnicode((uint)keyCode, 0u, array, stringBuilder, 64, 0u);
+			StringBuilder buffer = new StringBuilder(64);
+			WinAPI.ToUnicode((uint)keyCode, 0u, keyState, buffer, 64, 0u);
 			// Ctrl chords other than Ctrl+X and Ctrl+Delete are not treated as input.
 			if (!e.Control || isCut)
 			{
-				List<string> list = new List<string>();
+				List<string> listFormatChoices = new List<string>();
 				if (this.IsDateTime() || this.IsTime())
 				{
-					LfMaskedField.GetDateTimeFormat(list);
+					LfMaskedField.GetDateTimeFormat(listFormatChoices);
 				}
 				// Space in an empty date field fills in the current date, time or both.
 				if (this.IsDateOrDateTimeOrTime() && e.KeyCode == Keys.Space && this.IsEmpty(this.Text))
@@ -968,18 +968,18 @@ namespace Obnevio.Metadata.UI
 					{
 						newText = this.GetTimeText(null);
 					}
-                    string text = this.Text;
+                    string strText = this.Text;
 					base.SelectionStart = 0;
-					text = LfMaskedField.ReplacePartOfString(text, newText, this);
-					this.m_storedvalue = text;
-					this.actualDateFieldValue = text;
-					this.Text = text;
+					strText = LfMaskedField.ReplacePartOfString(strText, newText, this);
+					this.m_storedvalue = strText;
+					this.actualDateFieldValue = strText;
+					this.Text = strText;
 					e.Handled = true;
 					e.SuppressKeyPress = true;
 					return;
 				}
-				string text2 = stringBuilder.ToString();
-				string text3 = this.m_storedvalue;
+				string strChar = buffer.ToString();
+				string strString = this.m_storedvalue;
 				string selectedText = this.SelectedText;
 				int caret = base.SelectionStart;
 				// nEnd counts characters after the selection, which is the form FormatString
@@ -993,12 +993,12 @@ namespace Obnevio.Metadata.UI
 					{
 						Clipboard.SetText(selectedText);
 					}
-					text2 = string.Empty;
+					strChar = string.Empty;
 					delCommand = DeleteCommand.Forward;
 				}
-				caret = LfMaskedField.FormatString(ref text3, ref text2, caret, nEnd, mask, list, delCommand, false);
-				this.Text = text3;
-				this.m_storedvalue = text3;
+				caret = LfMaskedField.FormatString(ref strString, ref strChar, caret, nEnd, mask, listFormatChoices, delCommand, false);
+				this.Text = strString;
+				this.m_storedvalue = strString;
 				// A backspace at position 0 leaves nBegin at -1, so the caret is clamped to 0.
 				if (caret < 0)
 				{
@@ -1036,52 +1036,52 @@ namespace Obnevio.Metadata.UI
 			}
 			if (Clipboard.ContainsText())
 			{
-				string text = Clipboard.GetText();
-				if (LfMaskedField.IsToken(text))
+				string strText = Clipboard.GetText();
+				if (LfMaskedField.IsToken(strText))
 				{
-					this.InsertToken(text);
+					this.InsertToken(strText);
 					return;
 				}
 				if (this.IsDateOrDateTimeOrTime())
 				{
 					DateTime result;
-					if (!this.IsEmpty(text) && DateTimeUtility.TryParse(text, CultureInfo.CurrentCulture, DateTimeStyles.None, out result))
+					if (!this.IsEmpty(strText) && DateTimeUtility.TryParse(strText, CultureInfo.CurrentCulture, DateTimeStyles.None, out result))
 					{
-						string text2 = text;
+						string strInsert = strText;
 						string dateText = this.GetDateText(result);
 						string dateTimeText = this.GetDateTimeText(result);
 						string timeText = this.GetTimeText(result);
 						bool pasteAccepted = true;
 						// A pasted date-only value keeps the existing time part in a date-time
 						// field. A time field ignores it.
-						if (string.Equals(text, dateText, StringComparison.CurrentCultureIgnoreCase))
+						if (string.Equals(strText, dateText, StringComparison.CurrentCultureIgnoreCase))
 						{
 							if (this.IsDateTime())
 							{
-								text2 = dateText + " " + DateTimeUtility.ExtractTimePart(this.m_storedvalue);
+								strInsert = dateText + " " + DateTimeUtility.ExtractTimePart(this.m_storedvalue);
 							}
 							else if (this.IsDate())
 							{
-								text2 = dateText;
+								strInsert = dateText;
 							}
 							else
 							{
 								pasteAccepted = false;
 							}
 						}
-						else if (string.Equals(text, dateTimeText, StringComparison.CurrentCultureIgnoreCase))
+						else if (string.Equals(strText, dateTimeText, StringComparison.CurrentCultureIgnoreCase))
 						{
 							if (this.IsDateTime())
 							{
-								text2 = dateTimeText;
+								strInsert = dateTimeText;
 							}
 							else if (this.IsDate())
 							{
-								text2 = DateTimeUtility.ExtractDatePart(dateTimeText);
+								strInsert = DateTimeUtility.ExtractDatePart(dateTimeText);
 							}
 							else
 							{
-								text2 = DateTimeUtility.ExtractTimePart(dateTimeText);
+								strInsert = DateTimeUtility.ExtractTimePart(dateTimeText);
 							}
 						}
 						else
@@ -1090,13 +1090,13 @@ namespace Obnevio.Metadata.UI
 							// part in a date-time field and is ignored in a date field.
 							if (this.IsDateTime())
 							{
-								text2 = DateTimeUtility.ExtractDatePart(this.m_storedvalue) + " " + timeText;
+								strInsert = DateTimeUtility.ExtractDatePart(this.m_storedvalue) + " " + timeText;
 							}
 							else
 							{
 								if (this.IsTime())
 								{
-									text2 = timeText;
+									strInsert = timeText;
 								}
 								else
 								{
@@ -1109,9 +1109,9 @@ namespace Obnevio.Metadata.UI
 							int nPos = 0;
 							base.SelectionStart = 0;
 							this.SelectionLength = this.Text.Length;
-							text = this.InsertString(text2, false, ref nPos);
-							this.SelectedText = text;
-							this.m_storedvalue = text;
+							strText = this.InsertString(strInsert, false, ref nPos);
+							this.SelectedText = strText;
+							this.m_storedvalue = strText;
                             this.SelectionLength = 0;
 							base.SelectionStart = nPos;
 							this.Select(nPos, 0);
@@ -1121,20 +1121,20 @@ namespace Obnevio.Metadata.UI
 				}
 				else
 				{
-					string text4 = this.m_storedvalue;
-					int num = base.SelectionStart;
+					string strString = this.m_storedvalue;
+					int nBegin = base.SelectionStart;
 					base.SelectionStart = 0;
 					this.SelectionLength = this.Text.Length;
 					if (this.m_storedvalue == this.m_internalmask)
 					{
-						num = 0;
+						nBegin = 0;
 					}
-					text4 = this.InsertString(text, false, ref num);
-					this.SelectedText = text4;
-					this.m_storedvalue = text4;
+					strString = this.InsertString(strText, false, ref nBegin);
+					this.SelectedText = strString;
+					this.m_storedvalue = strString;
                     this.SelectionLength = 0;
-					base.SelectionStart = num;
-					this.Select(num, 0);
+					base.SelectionStart = nBegin;
+					this.Select(nBegin, 0);
 				}
 			}
 		}
