@@ -1121,7 +1121,6 @@ namespace Obnevio.Metadata.UI
 				}
 				else
 				{
-					string strString = this.m_storedvalue;
 					int nBegin = base.SelectionStart;
 					base.SelectionStart = 0;
 					this.SelectionLength = this.Text.Length;
@@ -1129,7 +1128,7 @@ namespace Obnevio.Metadata.UI
 					{
 						nBegin = 0;
 					}
-					strString = this.InsertString(strText, false, ref nBegin);
+					string strString = this.InsertString(strText, false, ref nBegin);
 					this.SelectedText = strString;
 					this.m_storedvalue = strString;
                     this.SelectionLength = 0;
