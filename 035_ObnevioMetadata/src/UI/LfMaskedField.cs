@@ -302,7 +302,6 @@ namespace Obnevio.Metadata.UI
 				return false;
 			}
             
-			string text2 = text;
 			if (this.m_internalmask.Length == 0)
 			{
 				if (this.m_Generated)
@@ -311,7 +310,7 @@ namespace Obnevio.Metadata.UI
 				}
 				this.GenerateMask();
 			}
-			return (text2 == this.m_internalmask);
+			return (text == this.m_internalmask);
 		}
 
 
@@ -361,20 +360,20 @@ namespace Obnevio.Metadata.UI
 
 		public static string GetEmptyStringFromMask(List<int> mask)
 		{
-			StringBuilder stringBuilder = new StringBuilder();
+			StringBuilder builder = new StringBuilder();
 			for (int i = 0; i < mask.Count; i++)
 			{
-				int num = mask[i];
-				if (num <= 65536)
+				int maskEntry = mask[i];
+				if (maskEntry <= 65536)
 				{
-					stringBuilder.Append((char)num);
+					builder.Append((char)maskEntry);
 				}
 				else
 				{
-					stringBuilder.Append(' ');
+					builder.Append(' ');
 				}
 			}
-			return stringBuilder.ToString();
+			return builder.ToString();
 		}
 
         /// <summary>
@@ -453,10 +452,10 @@ namespace Obnevio.Metadata.UI
 		public static void MaskFromString(ref List<int> mask, string format)
 		{
             char c = '\0';
-            int i = format.Length;
-            for (int j = 0; j < i; j++)
+            int length = format.Length;
+            for (int i = 0; i < length; i++)
             {
-                c = format[j];
+                c = format[i];
                 if (c == '#')
                 {
                     mask.Add((int)MaskChars.D);
@@ -482,25 +481,25 @@ namespace Obnevio.Metadata.UI
 		/// </summary>
 		private static int FormatString(ref string strString, ref string Insert, int nBegin, int nEnd, List<int> vMask, List<string> astrFormatChoices, DeleteCommand delCommand, bool AllowWildcards)
 		{
-			StringBuilder stringBuilder = new StringBuilder(strString);
-			string text = Insert;
-			int length = stringBuilder.Length;
-			int count = vMask.Count;
-			int num = 0;
+			StringBuilder result = new StringBuilder(strString);
+			string chars = Insert;
+			int nOldTextLen = result.Length;
+			int nMaskLen = vMask.Count;
+			int nDateStringChange = 0;
 			if (delCommand != DeleteCommand.None)
 			{
 				// Length minus nEnd equals nBegin only when nothing is selected. In that case a
 				// single character is removed, forward or back; a selection is cleared as a whole.
-				if (length - nEnd == nBegin)
+				if (nOldTextLen - nEnd == nBegin)
 				{
 					if (delCommand == DeleteCommand.Forward)
 					{
-						int num2 = Math.Min(length, count);
-                        for (int i = nBegin; i < num2; i++)
+						int nScanEnd = Math.Min(nOldTextLen, nMaskLen);
+                        for (int i = nBegin; i < nScanEnd; i++)
                         {
                             // Forward delete stops at the first typed character after the caret
                             // and skips the literal mask characters before it.
-                            if (TranslateChar(vMask[i])  != stringBuilder[i])
+                            if (TranslateChar(vMask[i])  != result[i])
                             {
                                 nEnd -= i - nBegin;
                                 break;
@@ -518,49 +517,49 @@ namespace Obnevio.Metadata.UI
 			{
 				// Typing past the end of the mask changes nothing, and the caret stays where it
 				// was.
-				if (nBegin >= count)
+				if (nBegin >= nMaskLen)
 				{
 					return nBegin;
 				}
 				// A literal space in the mask is stepped over unless a space itself is being
 				// typed.
-				if (vMask[nBegin] == ' ' && text.Length > 0 && text[0] != ' ')
+				if (vMask[nBegin] == ' ' && chars.Length > 0 && chars[0] != ' ')
 				{
 					nBegin++;
 				}
-				if (vMask[nBegin] == (int)MaskChars.OtherThing && text.Length > 0)
+				if (vMask[nBegin] == (int)MaskChars.OtherThing && chars.Length > 0)
 				{
-					int num3;
+					int nLeft;
 					// Counts the consecutive OtherThing slots before this one. That count is the
 					// index of the character to match in each format choice, so the first slot
 					// compares against choice[0] and the next against choice[1].
-					for (num3 = 0; vMask[nBegin - num3 - 1] == (int)MaskChars.OtherThing; num3++)
+					for (nLeft = 0; vMask[nBegin - nLeft - 1] == (int)MaskChars.OtherThing; nLeft++)
 					{
 					}
-					int count2 = astrFormatChoices.Count;
-					for (int i = 0; i < count2; i++)
+					int nNumChoices = astrFormatChoices.Count;
+					for (int i = 0; i < nNumChoices; i++)
 					{
-						if (text[0] == astrFormatChoices[i][num3])
+						if (chars[0] == astrFormatChoices[i][nLeft])
 						{
-							stringBuilder[nBegin] = text[0];
-							num++;
+							result[nBegin] = chars[0];
+							nDateStringChange++;
 						}
 					}
-					text = string.Empty;
+					chars = string.Empty;
 				}
 				else
 				{
-					if (!string.IsNullOrEmpty(text))
+					if (!string.IsNullOrEmpty(chars))
 					{
-						char c = text[0];
+						char chTest = chars[0];
 						bool startIsLiteral = vMask[nBegin] <= 65536;
 						int j;
 						// Moves forward to the first slot the character fits. It gives up as soon
 						// as it would cross from literal slots into input slots, or the other way,
 						// so a character cannot jump a whole group.
-						for (j = nBegin; j < count; j++)
+						for (j = nBegin; j < nMaskLen; j++)
 						{
-							if (IsCharValidForMask(c, vMask[j], AllowWildcards))
+							if (IsCharValidForMask(chTest, vMask[j], AllowWildcards))
 							{
 								nBegin = j;
 								break;
@@ -570,58 +569,58 @@ namespace Obnevio.Metadata.UI
 								return nBegin;
 							}
 						}
-						if (j == count)
+						if (j == nMaskLen)
 						{
 							return nBegin;
 						}
 					}
 				}
 			}
-			int length2 = text.Length;
-			int num4 = 0;
-			for (; num4 < length2; num4++)
+			int nNewLen = chars.Length;
+			int nOffset = 0;
+			for (; nOffset < nNewLen; nOffset++)
 			{
 				// The first character was already matched to its slot above; the characters after
 				// it must each fit their own slot.
-				if (num4 == 0 || IsCharValidForMask(text[num4], vMask[nBegin + num4], AllowWildcards))
+				if (nOffset == 0 || IsCharValidForMask(chars[nOffset], vMask[nBegin + nOffset], AllowWildcards))
 				{
-					if (nBegin + num4 < stringBuilder.Length)
+					if (nBegin + nOffset < result.Length)
 					{
-						stringBuilder[nBegin + num4] = text[num4];
+						result[nBegin + nOffset] = chars[nOffset];
 					}
 					else
 					{
-						stringBuilder.Append(text[num4]);
+						result.Append(chars[nOffset]);
 					}
 				}
 			}
-			// num5 is the length of the replaced range. The part not overwritten by the insert is
+			// nLen is the length of the replaced range. The part not overwritten by the insert is
 			// reset to the mask literals, or blanks, so deleted text goes back to the empty
 			// pattern.
-			int num5 = length - nBegin - nEnd;
-			num4 = Math.Max(num4, -nBegin);
-			while (num4 < num5 && nBegin + num4 < length && nBegin + num4 < count)
+			int nLen = nOldTextLen - nBegin - nEnd;
+			nOffset = Math.Max(nOffset, -nBegin);
+			while (nOffset < nLen && nBegin + nOffset < nOldTextLen && nBegin + nOffset < nMaskLen)
 			{
-				stringBuilder[nBegin + num4] = TranslateChar(vMask[nBegin + num4]);
-				num4++;
+				result[nBegin + nOffset] = TranslateChar(vMask[nBegin + nOffset]);
+				nOffset++;
 			}
-			if (num4 < num5 && nBegin + num4 < length && nBegin + num4 >= count)
+			if (nOffset < nLen && nBegin + nOffset < nOldTextLen && nBegin + nOffset >= nMaskLen)
 			{
-				stringBuilder = stringBuilder.Remove(num4 + nBegin, num5 - num4);
+				result = result.Remove(nOffset + nBegin, nLen - nOffset);
 			}
-			int length3 = stringBuilder.Length;
+			int nResultLen = result.Length;
 			// Pads a short result with the rest of the empty mask, so the text is never shorter
 			// than the mask.
-			if (length3 < count)
+			if (nResultLen < nMaskLen)
 			{
 				string emptyStringFromMask = LfMaskedField.GetEmptyStringFromMask(vMask);
-				int length4 = emptyStringFromMask.Length - length3;
-				stringBuilder.Append(emptyStringFromMask.Substring(length3, length4));
+				int nSubstringLen = emptyStringFromMask.Length - nResultLen;
+				result.Append(emptyStringFromMask.Substring(nResultLen, nSubstringLen));
 			}
-			strString = stringBuilder.ToString();
-			// num counts OtherThing matches. A character that matches several format choices moves
-			// the caret more than once.
-			return nBegin + text.Length + num;
+			strString = result.ToString();
+			// nDateStringChange counts OtherThing matches. A character that matches several format
+			// choices moves the caret more than once.
+			return nBegin + chars.Length + nDateStringChange;
 		}
 
         /// <summary>
@@ -644,57 +643,56 @@ namespace Obnevio.Metadata.UI
 				this.GenerateMask();
 				this.m_storedvalue = string.Empty;
 			}
-			string text2 = text;
 			if (this.m_internalmask.Length == 0)
 			{
-				this.m_storedvalue = text2;
-				return text2;
+				this.m_storedvalue = text;
+				return text;
 			}
-			else if (TokenParser.HasTokens(text2))
+			else if (TokenParser.HasTokens(text))
 			{
-				this.m_storedvalue = text2;
+				this.m_storedvalue = text;
 				this.m_TokenInserted = true;
 				this.m_Mask.Clear();
 				this.m_Generated = false;
-				return text2;
+				return text;
 			}
-			if (text2.Length == 0)
+			if (text.Length == 0)
 			{
 				this.m_storedvalue = this.m_internalmask;
 				return this.m_storedvalue;
 			}
 			int nPos = 0;
-            if (this.IsDateOrDateTimeOrTime() && !LfMaskedField.IsToken(text2))
+            if (this.IsDateOrDateTimeOrTime() && !LfMaskedField.IsToken(text))
 			{
 				DateTime result;
-				if (DateTimeUtility.TryParse(text2, CultureInfo.CurrentCulture, DateTimeStyles.None, out result))
+				if (DateTimeUtility.TryParse(text, CultureInfo.CurrentCulture, DateTimeStyles.None, out result))
 				{
 					if (this.IsDate())
 					{
-						text2 = this.GetDateText(result);
+						text = this.GetDateText(result);
 					}
 					else if (this.IsDateTime())
 					{
-						text2 = this.GetDateTimeText(result);
+						text = this.GetDateTimeText(result);
 					}
 					else
 					{
-						text2 = this.GetTimeText(result);
+						text = this.GetTimeText(result);
 					}
 					// Only the first parsed value is kept. FieldValue's setter sets
 					// actualDateFieldValue to null beforehand, so this records the value being
 					// loaded.
 					if (actualDateFieldValue == null)
 					{
-						actualDateFieldValue = text2;
+						actualDateFieldValue = text;
 					}
 				}
 				// Unparsable date text is returned as it is, and the stored value keeps the last
 				// real date.
 				this.m_storedvalue = actualDateFieldValue ?? string.Empty;
-				return text2;
+				return text;
 			}
-			this.m_storedvalue = this.InsertString(text2, ref nPos);
+			this.m_storedvalue = this.InsertString(text, ref nPos);
 			return this.m_storedvalue;
 		}
 
@@ -745,21 +743,21 @@ namespace Obnevio.Metadata.UI
 
 		private string GetEmptyMaskString()
 		{
-			StringBuilder stringBuilder = new StringBuilder();
+			StringBuilder strMask = new StringBuilder();
 			List<int> mask = this.m_Mask;
 			for (int i = 0; i < mask.Count; i++)
 			{
-				int num = mask[i];
-				if (num <= 65536)
+				int maskEntry = mask[i];
+				if (maskEntry <= 65536)
 				{
-					stringBuilder.Append((char)num);
+					strMask.Append((char)maskEntry);
 				}
 				else
 				{
-					stringBuilder.Append(' ');
+					strMask.Append(' ');
 				}
 			}
-			return stringBuilder.ToString();
+			return strMask.ToString();
 		}
 
 		private string InsertString(string newString, ref int nPos)
@@ -779,19 +777,18 @@ namespace Obnevio.Metadata.UI
 			{
 				this.m_storedvalue = this.m_internalmask;
 			}
-			string text = this.m_storedvalue;
-			string text2 = newString;
-			List<string> list = new List<string>();
+			string strString = this.m_storedvalue;
+			List<string> astrFormatChoices = new List<string>();
 			if (this.IsDateTime() || this.IsTime())
 			{
-				LfMaskedField.GetDateTimeFormat(list);
+				LfMaskedField.GetDateTimeFormat(astrFormatChoices);
 			}
-			for (int i = 0; i < text2.Length; i++)
+			for (int i = 0; i < newString.Length; i++)
 			{
-				string text3 = text2.Substring(i, 1);
-				nPos = LfMaskedField.FormatString(ref text, ref text3, nPos, text.Length - nPos - 1, this.m_Mask, list, DeleteCommand.None, allowWildcards);
+				string strChar = newString.Substring(i, 1);
+				nPos = LfMaskedField.FormatString(ref strString, ref strChar, nPos, strString.Length - nPos - 1, this.m_Mask, astrFormatChoices, DeleteCommand.None, allowWildcards);
 			}
-			return text;
+			return strString;
 		}
 
 		public void InsertToken(string token)
@@ -832,9 +829,7 @@ namespace Obnevio.Metadata.UI
 			{
 				strText = this.FormatDateTime(strText);
 			}
-			string newString = strText;
-			string text = this.m_storedvalue;
-			int num = base.SelectionStart;
+			int nDropPos = base.SelectionStart;
 		    this.SelectionStart = 0;
 		    this.SelectionLength = this.Text.Length;
 
@@ -842,14 +837,14 @@ namespace Obnevio.Metadata.UI
 			// the drop point.
 			if (this.m_storedvalue == this.m_internalmask)
 			{
-                num = 0;
+                nDropPos = 0;
 			}
-			text = this.InsertString(newString, false, ref num);
-			this.SelectedText = text;
-			this.m_storedvalue = text;
+			string strResult = this.InsertString(strText, false, ref nDropPos);
+			this.SelectedText = strResult;
+			this.m_storedvalue = strResult;
 		    this.SelectionLength = 0;
-			this.SelectionStart = num;
-			this.Select(num, 0);
+			this.SelectionStart = nDropPos;
+			this.Select(nDropPos, 0);
 		}
 
 		protected override bool ProcessDialogKey(Keys keyData)
@@ -938,24 +933,24 @@ namespace Obnevio.Metadata.UI
 			}
 			// The keyboard state array only sets the Shift (16) and Ctrl (17) entries, so
 			// ToUnicode yields the typed character for this key alone.
-			byte[] array = new byte[256];
+			byte[] keyState = new byte[256];
 			if (e.Shift)
 			{
-				array[16] = 255;
+				keyState[16] = 255;
 			}
 			if (e.Control)
 			{
-				array[17] = 255;
+				keyState[17] = 255;
 			}
-			StringBuilder stringBuilder = new StringBuilder(64);
-			WinAPI.ToUnicode((uint)keyCode, 0u, array, stringBuilder, 64, 0u);
+			StringBuilder buffer = new StringBuilder(64);
+			WinAPI.ToUnicode((uint)keyCode, 0u, keyState, buffer, 64, 0u);
 			// Ctrl chords other than Ctrl+X and Ctrl+Delete are not treated as input.
 			if (!e.Control || isCut)
 			{
-				List<string> list = new List<string>();
+				List<string> listFormatChoices = new List<string>();
 				if (this.IsDateTime() || this.IsTime())
 				{
-					LfMaskedField.GetDateTimeFormat(list);
+					LfMaskedField.GetDateTimeFormat(listFormatChoices);
 				}
 				// Space in an empty date field fills in the current date, time or both.
 				if (this.IsDateOrDateTimeOrTime() && e.KeyCode == Keys.Space && this.IsEmpty(this.Text))
@@ -973,18 +968,18 @@ namespace Obnevio.Metadata.UI
 					{
 						newText = this.GetTimeText(null);
 					}
-                    string text = this.Text;
+                    string strText = this.Text;
 					base.SelectionStart = 0;
-					text = LfMaskedField.ReplacePartOfString(text, newText, this);
-					this.m_storedvalue = text;
-					this.actualDateFieldValue = text;
-					this.Text = text;
+					strText = LfMaskedField.ReplacePartOfString(strText, newText, this);
+					this.m_storedvalue = strText;
+					this.actualDateFieldValue = strText;
+					this.Text = strText;
 					e.Handled = true;
 					e.SuppressKeyPress = true;
 					return;
 				}
-				string text2 = stringBuilder.ToString();
-				string text3 = this.m_storedvalue;
+				string strChar = buffer.ToString();
+				string strString = this.m_storedvalue;
 				string selectedText = this.SelectedText;
 				int caret = base.SelectionStart;
 				// nEnd counts characters after the selection, which is the form FormatString
@@ -998,12 +993,12 @@ namespace Obnevio.Metadata.UI
 					{
 						Clipboard.SetText(selectedText);
 					}
-					text2 = string.Empty;
+					strChar = string.Empty;
 					delCommand = DeleteCommand.Forward;
 				}
-				caret = LfMaskedField.FormatString(ref text3, ref text2, caret, nEnd, mask, list, delCommand, false);
-				this.Text = text3;
-				this.m_storedvalue = text3;
+				caret = LfMaskedField.FormatString(ref strString, ref strChar, caret, nEnd, mask, listFormatChoices, delCommand, false);
+				this.Text = strString;
+				this.m_storedvalue = strString;
 				// A backspace at position 0 leaves nBegin at -1, so the caret is clamped to 0.
 				if (caret < 0)
 				{
@@ -1020,20 +1015,17 @@ namespace Obnevio.Metadata.UI
 		/// </summary>
 		private string GetDateText(DateTime? date)
 		{
-            DateTime? dateTime2 = date;
-            return DateTimeUtility.DateToAscii(dateTime2 != null ? dateTime2.GetValueOrDefault() : DateTime.Now);
+            return DateTimeUtility.DateToAscii(date != null ? date.GetValueOrDefault() : DateTime.Now);
         }
 
         private string GetDateTimeText(DateTime? dateTime)
 		{
-			var dateTime2 = dateTime;
-            return DateTimeUtility.DateTimeToAscii(dateTime2 != null ? dateTime2.GetValueOrDefault() : DateTime.Now);
+            return DateTimeUtility.DateTimeToAscii(dateTime != null ? dateTime.GetValueOrDefault() : DateTime.Now);
         }
 
         private string GetTimeText(DateTime? time)
 		{
-			var dateTime2 = time;
-			return DateTimeUtility.TimeToAscii(dateTime2 != null ? dateTime2.GetValueOrDefault() : DateTime.Now);
+			return DateTimeUtility.TimeToAscii(time != null ? time.GetValueOrDefault() : DateTime.Now);
         }
 
 		private void ProcessPasteEvent()
@@ -1044,52 +1036,52 @@ namespace Obnevio.Metadata.UI
 			}
 			if (Clipboard.ContainsText())
 			{
-				string text = Clipboard.GetText();
-				if (LfMaskedField.IsToken(text))
+				string strText = Clipboard.GetText();
+				if (LfMaskedField.IsToken(strText))
 				{
-					this.InsertToken(text);
+					this.InsertToken(strText);
 					return;
 				}
 				if (this.IsDateOrDateTimeOrTime())
 				{
 					DateTime result;
-					if (!this.IsEmpty(text) && DateTimeUtility.TryParse(text, CultureInfo.CurrentCulture, DateTimeStyles.None, out result))
+					if (!this.IsEmpty(strText) && DateTimeUtility.TryParse(strText, CultureInfo.CurrentCulture, DateTimeStyles.None, out result))
 					{
-						string text2 = text;
+						string strInsert = strText;
 						string dateText = this.GetDateText(result);
 						string dateTimeText = this.GetDateTimeText(result);
 						string timeText = this.GetTimeText(result);
 						bool pasteAccepted = true;
 						// A pasted date-only value keeps the existing time part in a date-time
 						// field. A time field ignores it.
-						if (string.Equals(text, dateText, StringComparison.CurrentCultureIgnoreCase))
+						if (string.Equals(strText, dateText, StringComparison.CurrentCultureIgnoreCase))
 						{
 							if (this.IsDateTime())
 							{
-								text2 = dateText + " " + DateTimeUtility.ExtractTimePart(this.m_storedvalue);
+								strInsert = dateText + " " + DateTimeUtility.ExtractTimePart(this.m_storedvalue);
 							}
 							else if (this.IsDate())
 							{
-								text2 = dateText;
+								strInsert = dateText;
 							}
 							else
 							{
 								pasteAccepted = false;
 							}
 						}
-						else if (string.Equals(text, dateTimeText, StringComparison.CurrentCultureIgnoreCase))
+						else if (string.Equals(strText, dateTimeText, StringComparison.CurrentCultureIgnoreCase))
 						{
 							if (this.IsDateTime())
 							{
-								text2 = dateTimeText;
+								strInsert = dateTimeText;
 							}
 							else if (this.IsDate())
 							{
-								text2 = DateTimeUtility.ExtractDatePart(dateTimeText);
+								strInsert = DateTimeUtility.ExtractDatePart(dateTimeText);
 							}
 							else
 							{
-								text2 = DateTimeUtility.ExtractTimePart(dateTimeText);
+								strInsert = DateTimeUtility.ExtractTimePart(dateTimeText);
 							}
 						}
 						else
@@ -1098,13 +1090,13 @@ namespace Obnevio.Metadata.UI
 							// part in a date-time field and is ignored in a date field.
 							if (this.IsDateTime())
 							{
-								text2 = DateTimeUtility.ExtractDatePart(this.m_storedvalue) + " " + timeText;
+								strInsert = DateTimeUtility.ExtractDatePart(this.m_storedvalue) + " " + timeText;
 							}
 							else
 							{
 								if (this.IsTime())
 								{
-									text2 = timeText;
+									strInsert = timeText;
 								}
 								else
 								{
@@ -1117,9 +1109,9 @@ namespace Obnevio.Metadata.UI
 							int nPos = 0;
 							base.SelectionStart = 0;
 							this.SelectionLength = this.Text.Length;
-							text = this.InsertString(text2, false, ref nPos);
-							this.SelectedText = text;
-							this.m_storedvalue = text;
+							strText = this.InsertString(strInsert, false, ref nPos);
+							this.SelectedText = strText;
+							this.m_storedvalue = strText;
                             this.SelectionLength = 0;
 							base.SelectionStart = nPos;
 							this.Select(nPos, 0);
@@ -1129,21 +1121,19 @@ namespace Obnevio.Metadata.UI
 				}
 				else
 				{
-					string text3 = text;
-					string text4 = this.m_storedvalue;
-					int num = base.SelectionStart;
+					int nBegin = base.SelectionStart;
 					base.SelectionStart = 0;
 					this.SelectionLength = this.Text.Length;
 					if (this.m_storedvalue == this.m_internalmask)
 					{
-						num = 0;
+						nBegin = 0;
 					}
-					text4 = this.InsertString(text3, false, ref num);
-					this.SelectedText = text4;
-					this.m_storedvalue = text4;
+					string strString = this.InsertString(strText, false, ref nBegin);
+					this.SelectedText = strString;
+					this.m_storedvalue = strString;
                     this.SelectionLength = 0;
-					base.SelectionStart = num;
-					this.Select(num, 0);
+					base.SelectionStart = nBegin;
+					this.Select(nBegin, 0);
 				}
 			}
 		}
