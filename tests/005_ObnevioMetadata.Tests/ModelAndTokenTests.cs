@@ -58,4 +58,11 @@ public class ModelAndTokenTests
             Thread.CurrentThread.CurrentUICulture = uiCulture;
         }
     }
+
+    [Fact]
+    public void DateWithAFormatThatIsNotADateFormat_IsNotFormatted()
+    {
+        string formatted;
+        Assert.False(TokenFormatter.DefaultFormatter.TryFormatValue(null, new DateTime(2024, 5, 15), "Q", out formatted));
+    }
 }

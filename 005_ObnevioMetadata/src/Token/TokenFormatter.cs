@@ -223,10 +223,18 @@ namespace Obnevio.Metadata.Token
         /// <returns>True if the formatted value was changed; otherwise false.</returns>
         protected virtual bool TryFormatDateTimeValue(TokenParserMatch parserMatch, DateTime dateTime, string format, out string formattedValue)
         {
-            // Not guarded: an invalid format throws FormatException out of TryFormatValue instead
-            // of returning false.
-            formattedValue = dateTime.ToString(format, GetDateTimeFormatProvider(parserMatch, dateTime, format));
-            return true;
+            try
+            {
+                formattedValue = dateTime.ToString(format, GetDateTimeFormatProvider(parserMatch, dateTime, format));
+                return true;
+            }
+            catch (FormatException exception)
+            {
+                // A format that is not a date format, such as "Q", is reported as not formatted.
+                formattedValue = string.Empty;
+                BaseProject.TraceDebugError(exception);
+                return false;
+            }
         }
 
         /// <summary>
