@@ -343,18 +343,18 @@ namespace Obnevio.Metadata.UI
 						drgevent.Effect = drgevent.AllowedEffect;
 
 					// caclulate charindex of char that is near to mouse position
+					Point mousePos = Control.MousePosition;
+					mousePos = this.PointToClient(mousePos);
+					int tmpIndex = dragIndex;
+					dragIndex = GetCharIndexFromPosition(mousePos);
+					// if pointer was near the end of text (below last line)
+					// GetCharIndex... gives the position of last char in last line.
+					// correct position;
+					if (dragIndex == Text.Length - 1 && mousePos.X > textExtent[textExtent.Count - 1])
+						dragIndex = Text.Length;
+
 					if (DrawDragMark)
 					{
-						Point mousePos = Control.MousePosition;
-						mousePos = this.PointToClient(mousePos);
-						int tmpIndex = dragIndex;
-						dragIndex = GetCharIndexFromPosition(mousePos);
-						// if pointer was near the end of text (below last line)
-						// GetCharIndex... gives the position of last char in last line.
-						// correct position;
-						if (dragIndex == Text.Length - 1 && mousePos.X > textExtent[textExtent.Count - 1])
-							dragIndex = Text.Length;
-
 						if (tmpIndex != dragIndex)
 							this.Invalidate(); // remove last marker;
 
