@@ -324,6 +324,21 @@ public class MetadataDialogTests
     }
 
     [Fact]
+    public void ListField_PlainEnter_RaisesEnterKeyPressedAndKeepsTheText()
+    {
+        using (var field = new LfListField())
+        {
+            bool raised = false;
+            field.EnterKeyPressed += (s, e) => raised = true;
+            field.Text = "Open";
+            field.SelectionStart = 2;
+            typeof(TextBox).GetMethod("ProcessDialogKey", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).Invoke(field.TextBox, new object[] { Keys.Return });
+            Assert.True(raised);
+            Assert.Equal("Open", field.Text);
+        }
+    }
+
+    [Fact]
     public void DragDropTextBox_WithoutTheDragMark_DropsWhereThePointerIs()
     {
         using (var form = new Form())

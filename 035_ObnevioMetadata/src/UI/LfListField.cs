@@ -188,7 +188,7 @@ namespace Obnevio.Metadata.UI
                     this.eatEnter = false;
                     return true;
                 }
-                else if (keyData != Keys.Return && isEnterKey)
+                else if (isEnterKey)
                 {
                     OnEnterKeyPressed(keyData);
                     return true;
