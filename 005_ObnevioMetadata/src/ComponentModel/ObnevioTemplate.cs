@@ -16,8 +16,7 @@ namespace Obnevio.Metadata.ComponentModel
         /// </summary>
         public bool EmptyTemplate
         {
-            // Id -1 marks the placeholder template made by the parameterless constructor's
-            // callers.
+            // Id -1 marks the placeholder template made by the parameterless constructor.
             get
             {
                 return this.Id == -1;
@@ -83,7 +82,7 @@ namespace Obnevio.Metadata.ComponentModel
         /// </summary>
         public ObnevioTemplate()
         {
-            // The Id stays 0 here, so EmptyTemplate is false unless a caller sets Id to -1.
+            // The base constructor has set Id to -1, so this placeholder is an empty template.
             this.Name = NoTemplateName;
         }
 
