@@ -76,6 +76,8 @@ namespace Obnevio.BatchProcessor.UI
                 typeToImage.Add(OutputMessageType.Warning, warningIcon.ToBitmap());
             using (Icon messageIcon = new Icon(Resources.MessageIcon, 16, 16))
                 typeToImage.Add(OutputMessageType.Information, messageIcon.ToBitmap());
+            using (Icon tokenIcon = new Icon(Resources.TokenIcon, 16, 16))
+                typeToImage.Add(OutputMessageType.Token, tokenIcon.ToBitmap());
 
             // Compare maps icon cell values back through this dictionary. The keys must be the
             // same bitmap instances stored in typeToImage, because Image lookups match by
@@ -83,17 +85,20 @@ namespace Obnevio.BatchProcessor.UI
             imageToType.Add(typeToImage[OutputMessageType.Error], OutputMessageType.Error);
             imageToType.Add(typeToImage[OutputMessageType.Warning], OutputMessageType.Warning);
             imageToType.Add(typeToImage[OutputMessageType.Information], OutputMessageType.Information);
+            imageToType.Add(typeToImage[OutputMessageType.Token], OutputMessageType.Token);
 
             // ProcessQueue and UpdateButtonText index this dictionary directly. Any message type
             // that reaches them needs an entry, or the indexer throws KeyNotFoundException.
             messageCountsByType.Add(OutputMessageType.Error, 0);
             messageCountsByType.Add(OutputMessageType.Warning, 0);
             messageCountsByType.Add(OutputMessageType.Information, 0);
+            messageCountsByType.Add(OutputMessageType.Token, 0);
 
             // update button images
             ErrorsButton.Image = typeToImage[OutputMessageType.Error];
             WarningsButton.Image = typeToImage[OutputMessageType.Warning];
             MessagesButton.Image = typeToImage[OutputMessageType.Information];
+            TokensButton.Image = typeToImage[OutputMessageType.Token];
             UpdateButtonText();
 
             // initialize the sorts
@@ -410,6 +415,7 @@ namespace Obnevio.BatchProcessor.UI
             UpdateButtonText(OutputMessageType.Error);
             UpdateButtonText(OutputMessageType.Warning);
             UpdateButtonText(OutputMessageType.Information);
+            UpdateButtonText(OutputMessageType.Token);
         }
 
         private void UpdateButtonText(OutputMessageType messageType)
