@@ -46,6 +46,8 @@ namespace Obnevio.BatchProcessor.UI
         /// </summary>
         private int heightWithoutLabel = 173;
 
+        bool updatingControls = false;
+
         #region Constructors
 
         /// <summary>
@@ -174,11 +176,13 @@ namespace Obnevio.BatchProcessor.UI
                 // would be infinite recursion
                 if (!this.EnumWithDataEquals(this.EnumValue, value))
                 {
+                    // Checking a radio button raises its CheckedChanged; the flag keeps it from
+                    // saving the old numbers with the new mode before the numbers below are applied.
+                    updatingControls = true;
+
                     switch (value.EnumValue)
                     {
                         case ImageSizing.Manual:
-                            // Checking a radio button raises its CheckedChanged, which saves the
-                            // control state before the numbers below are applied.
                             this.rbManual.Checked = true;
                             break;
                         case ImageSizing.Percentage:
@@ -196,6 +200,8 @@ namespace Obnevio.BatchProcessor.UI
                     this.nudHeight.Value = ((System.Drawing.Size)value.EnumData[0]).Height;
                     this.nudPercentage.Value = (int)value.EnumData[1];
                     this.nudDPI.Value = (int)value.EnumData[2];
+
+                    updatingControls = false;
                 }
             }
         }
@@ -487,7 +493,7 @@ namespace Obnevio.BatchProcessor.UI
             // Unchecking the previous radio button also raises CheckedChanged, so only the newly
             // checked one saves, giving one save per mode switch. Only the checked mode's inputs
             // and reset links stay enabled.
-            if (rbManual.Checked)
+            if (rbManual.Checked && !updatingControls)
             {
                 Save();
             }
@@ -499,7 +505,7 @@ namespace Obnevio.BatchProcessor.UI
 
         private void rbPercentage_CheckedChanged(object sender, EventArgs e)
         {
-            if (rbPercentage.Checked)
+            if (rbPercentage.Checked && !updatingControls)
             {
                 Save();
             }
@@ -509,7 +515,7 @@ namespace Obnevio.BatchProcessor.UI
 
         private void rbDPI_CheckedChanged(object sender, EventArgs e)
         {
-            if (rbDPI.Checked)
+            if (rbDPI.Checked && !updatingControls)
             {
                 Save();
             }
