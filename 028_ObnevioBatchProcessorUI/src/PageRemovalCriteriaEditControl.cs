@@ -22,6 +22,8 @@ namespace Obnevio.BatchProcessor.UI
         private Obnevio.UI.LfNumericUpDown nudSize;
         private System.Windows.Forms.Label bytesLabel;
 
+        bool updatingControls = false;
+
         /// <summary>
         /// Constructor for PageRemovalCriteriaEditControl
         /// </summary>
@@ -110,13 +112,16 @@ namespace Obnevio.BatchProcessor.UI
                 // inactive number is therefore not applied, and that box keeps its old content.
                 if (!this.EnumWithDataEquals(this.EnumValue, value))
                 {
+                    // Checking a radio button runs its CheckedChanged handler; the flag keeps it
+                    // from saving the old numbers with the new criterion before the numbers below
+                    // are assigned.
+                    updatingControls = true;
+
                     // An unlisted criterion leaves the radio buttons as they are but still copies
                     // both numbers.
                     switch (value.EnumValue)
                     {
                         case RemovalCriteria.FromPageCount:  // 0 
-                            // Checking a radio button runs its CheckedChanged handler, which saves
-                            // before the numbers below are assigned.
                             this.rbPage.Checked = true;
                             break;
 
@@ -129,6 +134,8 @@ namespace Obnevio.BatchProcessor.UI
                     // Minimum and Maximum.
                     this.nudPage.Value = value.EnumData.First;
                     this.nudSize.Value = value.EnumData.Second;
+
+                    updatingControls = false;
                 }
             }
         }
@@ -254,7 +261,7 @@ namespace Obnevio.BatchProcessor.UI
         /// </summary>
         private void rbPage_CheckedChanged(object sender, EventArgs e)
         {
-            if (this.rbPage.Checked)
+            if (this.rbPage.Checked && !this.updatingControls)
             {
                 this.Save();
             }
@@ -263,7 +270,7 @@ namespace Obnevio.BatchProcessor.UI
 
         private void rbSize_CheckedChanged(object sender, EventArgs e)
         {
-            if (this.rbSize.Checked)
+            if (this.rbSize.Checked && !this.updatingControls)
             {
                 this.Save();
             }
