@@ -188,12 +188,12 @@ namespace Obnevio.BatchProcessor.UI.Conditions
             switch (this.RightToLeft)
             {
                 case RightToLeft.No:
-                    this.vScrollBar1.Left = 0;
+                    this.vScrollBar1.Left = this.Width - this.vScrollBar1.Width;
                     this.vScrollBar1.Anchor = AnchorStyles.Top | AnchorStyles.Bottom | AnchorStyles.Right;
                     break;
 
                 default:
-                    this.vScrollBar1.Left = this.Width - this.vScrollBar1.Width;
+                    this.vScrollBar1.Left = 0;
                     this.vScrollBar1.Anchor = AnchorStyles.Top | AnchorStyles.Bottom | AnchorStyles.Left;
                     break;
             }
