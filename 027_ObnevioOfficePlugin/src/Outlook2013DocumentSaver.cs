@@ -463,6 +463,11 @@ namespace Obnevio.OfficePlugin
                             SaveInspectorAttachments(true);
                             break;
                         }
+                    case "configureArchiveButton":
+                        {
+                            HandleConfigureArchive();
+                            break;
+                        }
                     case "attachButton":
                         {
                             HandleAttachLfDocument();

@@ -1691,6 +1691,18 @@ namespace Obnevio.OfficePlugin
             taskProvider.ShowAbout(string.Empty);
         }
 
+        /// <summary>
+        /// Shows the e-mail archive profiles; their folder buttons pick Outlook folders.
+        /// </summary>
+        protected void HandleConfigureArchive()
+        {
+            using (ArchiveEmailProfileDialog dialog = new ArchiveEmailProfileDialog())
+            {
+                dialog.PickupOutlookFolder += TaskProvider_PickupOutlookFolder;
+                dialog.ShowDialog();
+            }
+        }
+
         protected void HandleInlineAttachLfDocument()
         {
             try

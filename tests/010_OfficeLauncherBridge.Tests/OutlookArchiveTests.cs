@@ -128,6 +128,55 @@ namespace OfficeLauncherBridge.Tests
                 Assert.Equal("The budget for 2027 is approved.", text.ReadToEnd().Trim());
         }
 
+        /// <summary>Clicks the last shown window (a Mono control) of the name, once it is there, while Outlook runs.</summary>
+        private static void Click(Process outlook, string name)
+        {
+            for (int waited = 0; waited < 60 && !outlook.HasExited; waited++)
+            {
+                var search = Process.Start(new ProcessStartInfo("xdotool", "search --onlyvisible --name \"^" + name + "$\"") { UseShellExecute = false, RedirectStandardOutput = true, RedirectStandardError = true });
+                string[] windows = search.StandardOutput.ReadToEnd().Split(new[] { '\n' }, StringSplitOptions.RemoveEmptyEntries);
+                search.WaitForExit();
+                if (windows.Length > 0)
+                {
+                    Process.Start(new ProcessStartInfo("xdotool", "mousemove --window " + windows.Last() + " 4 4 click 1") { UseShellExecute = false }).WaitForExit();
+                    System.Threading.Thread.Sleep(1000);
+                    return;
+                }
+                System.Threading.Thread.Sleep(500);
+            }
+        }
+
+        [Fact]
+        public void ConfigureArchiveKeepsANewProfileWithTheOutlookFoldersPicked()
+        {
+            string home = Path.Combine(Path.GetTempPath(), "outlook-" + Guid.NewGuid().ToString("N"));
+            string plugin = Path.Combine(home, ".mono/registry/CurrentUser/software/obnevio/lfofficeplugin");
+            Register(Path.Combine(plugin, "profile/ipdatabase/repo"), "repo", "127.0.0.1", "Port", server.Port, "IsValid", 1);
+            string mail = Path.Combine(home, "approval.txt");
+            File.WriteAllText(mail, "Budget approval\nApproved.");
+            string bridge = Path.Combine(Path.GetDirectoryName(typeof(Bridge).Assembly.Location), "OfficeLauncherBridge.dll");
+            var start = new ProcessStartInfo("mono", string.Format("\"{0}\" Outlook \"{1}\" OfficeLauncherBridge.Bridge \"{2}\" configureArchiveButton",
+                Path.Combine(BridgeTests.Root, "stubs/Office/OfficeHost/bin/Debug/OfficeHost.exe"), bridge, mail))
+            { UseShellExecute = false, RedirectStandardOutput = true };
+            start.EnvironmentVariables["HOME"] = home;
+            using (Process outlook = Process.Start(start))
+            {
+                var output = outlook.StandardOutput.ReadToEndAsync();
+                // Add in the profiles dialog; in the new profile the three Outlook folders picked, then its OK and the profiles' OK
+                foreach (string button in new[] { "Add", "Bn Monitor", "Bn Processed", "Bn Error Folder", "OK", "OK" })
+                    Click(outlook, button);
+                bool exited = outlook.WaitForExit(30000);
+                if (!exited)
+                    outlook.Kill();
+                Assert.True(exited && outlook.ExitCode == 0, output.Result);
+            }
+            var values = XElement.Load(Path.Combine(plugin, "profile/autoarchive/new profile/values.xml")).Elements().ToDictionary(v => (string)v.Attribute("name"), v => v.Value);
+            Directory.Delete(home, true);
+            Assert.Equal("repo", values["Repository"]);
+            Assert.Equal("\\\\" + Environment.UserName + "\\Inbox", values["MonitorPath"]);
+            Assert.Equal(values["MonitorPath"], values["ErrorFolder"]);
+        }
+
         [Fact]
         public void ASecondRunSignsInThroughWebAccessAgainWithTheRegistrationTheFirstKept()
         {
