@@ -57,9 +57,13 @@ namespace Obnevio.UI
 
         protected override void OnRenderToolStripBackground(ToolStripRenderEventArgs e)
         {
-            // Background painting requires the Tag to implement ITitleBarRendererSupportable; a
-            // Tag of another type makes this cast throw.
-            ITitleBarRendererSupportable toolStrip = (ITitleBarRendererSupportable)e.ToolStrip.Tag;
+            ITitleBarRendererSupportable toolStrip = e.ToolStrip.Tag as ITitleBarRendererSupportable;
+            if (toolStrip == null)
+            {
+                // Strips without the interface get the system background.
+                base.OnRenderToolStripBackground(e);
+                return;
+            }
             Color backColor = toolStrip.BackColor;
             Color gradientColor = toolStrip.GradientColor;
             LinearGradientMode gradientMode = toolStrip.GradientMode;
