@@ -165,11 +165,14 @@ namespace Obnevio.WebAccess.ClientLib
 				return "";
 			}
 
-			// The suffix length is removed without checking that WAURL ends with this path; IsWeb
-			// only proves WAURL is non-empty. A URL shorter than the suffix makes Substring throw
-			// ArgumentOutOfRangeException, and any other URL loses its last 42 characters
-			// regardless of content.
+			// The service path is removed only when WAURL ends with it; a URL without it is
+			// already the web server and is returned unchanged.
 			string crossPlatformWebSeviceMethod = "App_Services/OfficeIntegrationService.asmx";
+			if (!WAURL.EndsWith(crossPlatformWebSeviceMethod, StringComparison.OrdinalIgnoreCase))
+			{
+				return WAURL;
+			}
+
 			return WAURL.Substring(0, WAURL.Length - crossPlatformWebSeviceMethod.Length);
 		}
 
