@@ -198,6 +198,34 @@ namespace Obnevio.BatchProcessor.Tests
             Assert.Same(group, ((IConditionNode)child).Parent);
         }
 
+        public sealed class OMRCondition : CompositeConditionEx
+        {
+        }
+
+        [Fact]
+        public void AConditionGroupReadsBackOnlyItsOwnConditionClasses()
+        {
+            CompositeConditionEx group = new CompositeConditionEx();
+            group.Add(new CompositeConditionEx());
+            group.Add(new OMRCondition());
+            System.Text.StringBuilder xml = new System.Text.StringBuilder();
+            using (System.Xml.XmlWriter writer = System.Xml.XmlWriter.Create(xml))
+            {
+                writer.WriteStartElement("Condition");
+                group.WriteXml(writer);
+                writer.WriteEndElement();
+            }
+
+            CompositeConditionEx read = new CompositeConditionEx();
+            using (System.Xml.XmlReader reader = System.Xml.XmlReader.Create(new StringReader(xml.ToString())))
+            {
+                reader.MoveToContent();
+                read.ReadXml(reader);
+            }
+
+            Assert.IsType<CompositeConditionEx>(Assert.Single(read));
+        }
+
         [Fact]
         public void ThePageDesignerFollowsTheCurrentPage()
         {

@@ -33,9 +33,9 @@ namespace Obnevio.BatchProcessor.ComponentModel.Conditions
         public CompositeConditionEx()
         {
             conditions = new NoisyList<IConditionNode>();
-            // ReadXml matches these against Type.Name, which has no namespace. Any class with one
-            // of these simple names is accepted, whatever namespace or assembly it comes from.
-            conditionWhitelist = new List<string> { "CompositeConditionEx", "ConditionEx", "IdentificationCondition", "OperatorCondition", "ProcessTokenCondition", "TokenCondition", "AutoOMRCondition", "OMRCondition" };
+            // ReadXml matches these against the type's full name and assembly name, the form the
+            // saved Type attribute is cut to, so only these condition classes are accepted.
+            conditionWhitelist = new List<string> { "Obnevio.BatchProcessor.ComponentModel.Conditions.CompositeConditionEx, Obnevio.BatchProcessor", "Obnevio.BatchProcessor.ComponentModel.Conditions.ConditionEx, Obnevio.BatchProcessor", "Obnevio.BatchProcessor.ComponentModel.Conditions.IdentificationCondition, Obnevio.BatchProcessor", "Obnevio.BatchProcessor.ComponentModel.Conditions.OperatorCondition, Obnevio.BatchProcessor", "Obnevio.BatchProcessor.ComponentModel.Conditions.ProcessTokenCondition, Obnevio.BatchProcessor", "Obnevio.BatchProcessor.ComponentModel.Conditions.TokenCondition, Obnevio.BatchProcessor", "Obnevio.QuickFields.Processes.Proxies.AutoFindOMRProcessProxy+AutoOMRCondition, Obnevio.QuickFields.Processes", "Obnevio.QuickFields.Processes.Proxies.OMRProcessProxy+OMRCondition, Obnevio.QuickFields.Processes" };
 
             // These handlers relay the list's change notifications as this node's own Condition*
             // events, with this node as the sender.
@@ -637,7 +637,7 @@ namespace Obnevio.BatchProcessor.ComponentModel.Conditions
 
         private Type ReturnValidTypeOrNull(Type typeToCheck)
         {
-            if (!conditionWhitelist.Contains(typeToCheck.Name))
+            if (!conditionWhitelist.Contains(typeToCheck.FullName + ", " + typeToCheck.Assembly.GetName().Name))
             {
                 return null;
             }
