@@ -110,7 +110,8 @@ public class SessionSecuritySettings : ICloneable
     {
         if (reader.Name == "security")
         {
-            XmlUtility.GetAttributeAsInt32(reader, "bits");
+            int bits = XmlUtility.GetAttributeAsInt32(reader, "bits");
+            string hash = reader.GetAttribute("hash");
 
             this.operatorRights = XmlUtility.GetAttributeAsEnum<OperatorRightsSetting>(reader, "rights");
 
@@ -155,6 +156,10 @@ public class SessionSecuritySettings : ICloneable
                     reader.Read();
                 }
             }
+
+            // rights that do not match the hash saved with them were not saved by the program; the default rights are kept instead
+            if (!String.Equals(hash, CalculateSecurityHash(bits)))
+                this.operatorRights = QFSettings.OperatorRightsSetting.ScanSettings;
             reader.ReadEndElement();
         }
 
@@ -257,13 +262,14 @@ public class SessionSecuritySettings : ICloneable
             buffer = BitConverter.GetBytes((Int32)this.operatorRights);
             stream.Write(buffer, 0, buffer.Length);
 
-            if (sessionPassword != null)
+            // a password that is not in use is not saved, so it is left out of the hash
+            if (this.useSessionPassword && sessionPassword != null)
                 buffer = BitConverter.GetBytes(this.sessionPassword.GetHashCode());
             else
                 buffer = BitConverter.GetBytes(bits.GetHashCode());
             stream.Write(buffer, 0, buffer.Length);
 
-            if (adminPassword != null)
+            if (this.useAdminPassword && adminPassword != null)
                 buffer = BitConverter.GetBytes(this.adminPassword.GetHashCode());
             else
                 buffer = BitConverter.GetBytes(bits.GetHashCode());
