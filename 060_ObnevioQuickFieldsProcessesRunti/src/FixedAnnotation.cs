@@ -776,7 +776,7 @@ namespace Obnevio.QuickFields.Processes.Runtime
                 xmlWriter.WriteStartElement("ConnectionString", source.ManualConnectionStringCipher);
                 xmlWriter.WriteStartElement("AdapaterType", source.DsnType.ToString());
                 xmlWriter.WriteStartElement("HostName", source.HostName);
-                xmlWriter.WriteStartElement("Password", source.Password);
+                xmlWriter.WriteStartElement("Password", source.PasswordCipher);
                 xmlWriter.WriteStartElement("User", source.UserName);
 
                 xmlWriter.WriteStartElement("Criteria", null);

@@ -160,7 +160,7 @@ namespace Obnevio.QuickFields.Processes.Runtime
         xmlWriter.WriteStartElement("ConnectionString", this.source.ManualConnectionStringCipher);
         xmlWriter.WriteStartElement("AdapaterType", this.source.DsnType.ToString());
         xmlWriter.WriteStartElement("HostName", this.source.HostName);
-        xmlWriter.WriteStartElement("Password", this.source.Password);
+        xmlWriter.WriteStartElement("Password", this.source.PasswordCipher);
         xmlWriter.WriteStartElement("User", this.source.UserName);
 
         xmlWriter.WriteStartElement("Criteria", null);
