@@ -124,7 +124,8 @@ namespace Obnevio.QuickFields.ComponentModel
                     {
                         remoteId = reader.ReadElementContentAsInt();
                     }
-                    string extension = reader.ReadElementString("Extension");
+                    // only the extension is taken, so the sample file stays in the sample folder
+                    string extension = Path.GetExtension(reader.ReadElementString("Extension"));
                     string name = reader.ReadElementString("Name");
                     string filePath = reader.GetAttribute("FilePath");
                     // With no FilePath attribute and content present, the file data is embedded as

@@ -381,7 +381,8 @@ namespace Obnevio.QuickFields.Processes.Proxies
                     }
                     catch { }
                 }
-                string ext = reader.ReadElementContentAsString();
+                // only the extension is taken, so the image file stays in the master form folder
+                string ext = Path.GetExtension(reader.ReadElementContentAsString());
                 string filePath = reader.GetAttribute("FilePath");
                 if (!String.IsNullOrEmpty(filePath))
                 {
