@@ -194,4 +194,14 @@ public class FieldsViewerTests
             Assert.Equal("b", dialog.Controls["uxTestBox"].Controls["uxResultValue"].Text);
         }
     }
+
+    [Fact]
+    public void TokenFormatter_DateWithAFormatThatIsNotADateFormat_IsNotFormatted()
+    {
+        Type formatterType = typeof(FieldsCollectionViewer).Assembly.GetType("Obnevio.FieldsViewer.Controls.TokenFormatter");
+        object formatter = formatterType.GetProperty("DefaultFormatter", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null);
+        var args = new object[] { null, new DateTime(2024, 5, 15), "Q", null };
+        Assert.False((bool)formatterType.GetMethod("TryFormatValue").Invoke(formatter, args));
+    }
+
 }

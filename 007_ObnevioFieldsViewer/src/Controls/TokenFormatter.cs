@@ -205,10 +205,18 @@ namespace Obnevio.FieldsViewer.Controls
             out string formattedValue
         )
         {
-            // A null provider makes ToString use the current culture, and an invalid format throws
-            // to the caller.
-            formattedValue = dateTime.ToString(format, GetDateTimeFormatProvider(parserMatch, dateTime, format));
-            return true;
+            // A null provider makes ToString use the current culture. A format that is not a date
+            // format, such as "Q", is reported as not formatted.
+            try
+            {
+                formattedValue = dateTime.ToString(format, GetDateTimeFormatProvider(parserMatch, dateTime, format));
+                return true;
+            }
+            catch (FormatException)
+            {
+                formattedValue = string.Empty;
+                return false;
+            }
         }
 
         protected virtual bool TryFormatValueLastChance(
