@@ -204,4 +204,28 @@ public class FieldsViewerTests
         Assert.False((bool)formatterType.GetMethod("TryFormatValue").Invoke(formatter, args));
     }
 
+    [Fact]
+    public void DragDropTextBox_WithoutTheDragMark_DropsWhereThePointerIs()
+    {
+        Type boxType = typeof(FieldsCollectionViewer).Assembly.GetType("Obnevio.FieldsViewer.Controls.DragDropTextBox");
+        using (var form = new Form())
+        {
+            var box = (TextBox)Activator.CreateInstance(boxType, true);
+            box.Text = "abcdef";
+            box.Width = 200;
+            boxType.GetProperty("DrawDragMark").SetValue(box, false);
+            form.Controls.Add(box);
+            form.Show();
+            Application.DoEvents();
+            box.Select(0, 0);
+            var data = new DataObject("X");
+            Cursor.Position = box.PointToScreen(new System.Drawing.Point(1, 2));
+            Invoke(box, "OnDragEnter", new DragEventArgs(data, 0, 0, 0, DragDropEffects.Copy, DragDropEffects.Copy));
+            System.Drawing.Point at = box.GetPositionFromCharIndex(4);
+            Cursor.Position = box.PointToScreen(new System.Drawing.Point(at.X + 1, at.Y + 2));
+            Invoke(box, "OnDragOver", new DragEventArgs(data, 0, 0, 0, DragDropEffects.Copy, DragDropEffects.Copy));
+            Invoke(box, "OnDragDrop", new DragEventArgs(data, 0, 0, 0, DragDropEffects.Copy, DragDropEffects.Copy));
+            Assert.Equal("abcdXef", box.Text);
+        }
+    }
 }

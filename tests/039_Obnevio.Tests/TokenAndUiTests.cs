@@ -192,4 +192,26 @@ public class TokenAndUiTests
             Assert.Equal("Hi %(Name)", box.TokenValue);
         }
     }
+
+    [Fact]
+    public void DragDropTextBoxWithoutTheDragMarkDropsWhereThePointerIs()
+    {
+        using (Form form = new Form())
+        {
+            DragDropTextBox box = new DragDropTextBox { Text = "abcdef", DrawDragMark = false, Width = 200 };
+            form.Controls.Add(box);
+            form.Show();
+            Application.DoEvents();
+            box.Select(0, 0);
+            DataObject data = new DataObject("X");
+            System.Reflection.BindingFlags flags = System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic;
+            Cursor.Position = box.PointToScreen(new System.Drawing.Point(1, 2));
+            typeof(DragDropTextBox).GetMethod("OnDragEnter", flags).Invoke(box, new object[] { new DragEventArgs(data, 0, 0, 0, DragDropEffects.Copy, DragDropEffects.Copy) });
+            System.Drawing.Point at = box.GetPositionFromCharIndex(4);
+            Cursor.Position = box.PointToScreen(new System.Drawing.Point(at.X + 1, at.Y + 2));
+            typeof(DragDropTextBox).GetMethod("OnDragOver", flags).Invoke(box, new object[] { new DragEventArgs(data, 0, 0, 0, DragDropEffects.Copy, DragDropEffects.Copy) });
+            typeof(DragDropTextBox).GetMethod("OnDragDrop", flags).Invoke(box, new object[] { new DragEventArgs(data, 0, 0, 0, DragDropEffects.Copy, DragDropEffects.Copy) });
+            Assert.Equal("abcdXef", box.Text);
+        }
+    }
 }

@@ -509,23 +509,23 @@ namespace Obnevio.FieldsViewer.Controls
           drgevent.Effect = drgevent.AllowedEffect;
         }
 
+        Point position = Control.MousePosition;
+        position = this.PointToClient(position);
+        int previousDragIndex = dragIndex;
+        dragIndex = this.GetCharIndexFromPosition(position);
+
+        // GetCharIndexFromPosition never returns an index past the last character, so a pointer
+        // to the right of the last line's width is treated as the end of the text.
+        if (dragIndex == Text.Length - 1)
+        {
+          if (position.X > textExtent[textExtent.Count - 1])
+          {
+            dragIndex = Text.Length;
+          }
+        }
+
         if (DrawDragMark)
         {
-          Point position = Control.MousePosition;
-          position = this.PointToClient(position);
-          int previousDragIndex = dragIndex;
-          dragIndex = this.GetCharIndexFromPosition(position);
-
-          // GetCharIndexFromPosition never returns an index past the last character, so a pointer
-          // to the right of the last line's width is treated as the end of the text.
-          if (dragIndex == Text.Length - 1)
-          {
-            if (position.X > textExtent[textExtent.Count - 1])
-            {
-              dragIndex = Text.Length;
-            }
-          }
-
           if (previousDragIndex != dragIndex)
           {
             Invalidate();      // redraw if we are at a different drop index

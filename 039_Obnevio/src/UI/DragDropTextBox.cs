@@ -393,19 +393,19 @@ namespace Obnevio.UI
                     drgevent.Effect = drgevent.AllowedEffect;
                 }
 
+                Point pt = Control.MousePosition;
+                pt = this.PointToClient(pt);
+                int oldDragIndex = this.dragIndex;
+                this.dragIndex = this.GetCharIndexFromPosition(pt);
+
+                // if the mouse is at the end of the text, use the end marker instead
+                if (this.dragIndex == this.Text.Length - 1 && pt.X > this.textExtent[this.textExtent.Count - 1])
+                {
+                    this.dragIndex = this.Text.Length;
+                }
+
                 if (this.DrawDragMark == true)
                 {
-                    Point pt = Control.MousePosition;
-                    pt = this.PointToClient(pt);
-                    int oldDragIndex = this.dragIndex;
-                    this.dragIndex = this.GetCharIndexFromPosition(pt);
-
-                    // if the mouse is at the end of the text, use the end marker instead
-                    if (this.dragIndex == this.Text.Length - 1 && pt.X > this.textExtent[this.textExtent.Count - 1])
-                    {
-                        this.dragIndex = this.Text.Length;
-                    }
-
                     // The marker is drawn only here, never in OnPaint. Invalidating when the index
                     // moves erases the old marker.
                     if (oldDragIndex != this.dragIndex)
@@ -462,8 +462,7 @@ namespace Obnevio.UI
 
             if (IsDataValid(drgevent.Data))
             {
-                // Inserts at the index from the last DragOver. When DrawDragMark is false, the
-                // index stays the one set in OnDragEnter.
+                // Inserts at the index from the last DragOver, or from OnDragEnter if none came.
                 this.InsertDragText(GetData(drgevent.Data), this.dragIndex);
             }
 
