@@ -346,6 +346,9 @@ namespace Obnevio.OfficePlugin
                     case "saveAttachToDefaultButtonRead":
                         SaveInspectorAttachments(true);
                         break;
+                    case "configureArchiveButton":
+                        HandleConfigureArchive();
+                        break;
                     case "attachButton":
                         HandleAttachLfDocument();
                         break;
