@@ -327,10 +327,10 @@ namespace Obnevio.RepositoryAccess
 				throw new ArgumentNullException("session");
 			}
 
-			string annQueryArg = (SessionHelper.GetLFVersion(session) >= LfVersion.WebAccess8_5) ? itemId.ToString() : "all";
-
+			// The item ID goes to every server version, as in AnnotationBase.Save: "all" here would
+			// delete every annotation on the page.
 			HttpUrl url = Entry.GetUri(entryId);
-			url.InsertQuery("ann", annQueryArg);
+			url.InsertQuery("ann", itemId);
 			url.InsertQuery("pg", pageNumber);
 			url.InsertQuery("l", 0);
 			DeleteFromServer(url, String.Empty, session);

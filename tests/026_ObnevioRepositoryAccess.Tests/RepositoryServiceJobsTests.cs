@@ -141,6 +141,20 @@ namespace Obnevio.RepositoryAccess.Tests
         }
 
         [Fact]
+        public void Annotation_DeletedFromAnOlderServer_LeavesTheOtherAnnotationsOfThePage()
+        {
+            int id = DocumentWithPageText("Pruned", "text");
+            long pageId = Document.GetDocumentInfo(id, session).GetPageInfo(1).PageId;
+            NoteAnnotation note = new NoteAnnotation(id, pageId, session) { Text = "drop me" };
+            note.Save();
+            new RedactionAnnotation(id, pageId, session).Save();
+            // The session as one logged in to a server of version 8.2.
+            typeof(Session).GetProperty("ServerVersionNumber").SetValue(session, 820);
+            Annotation.Delete(id, 1, note.ItemId, session);
+            Assert.Equal(new[] { "Redaction" }, Annotation.GetForPage(id, 1, session).Select(a => a.AnnotationType.ToString()));
+        }
+
+        [Fact]
         public void Repository_Refresh_ReadsTheRepositoryDescription()
         {
             Repository repository = new Repository(session);
