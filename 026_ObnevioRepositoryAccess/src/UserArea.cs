@@ -199,9 +199,8 @@ namespace Obnevio.RepositoryAccess
                 throw new ArgumentNullException("session");
             }
 
-            // The area is looked up by name only; sid is checked for null above but is not passed
-            // on here.
-            UserAreaInfo obj = new UserAreaInfo(userAreaName, session);
+            // The area is looked up by name among the areas that sid owns.
+            UserAreaInfo obj = new UserAreaInfo(userAreaName, sid, session);
             obj.Refresh(false);
             return obj;
         }

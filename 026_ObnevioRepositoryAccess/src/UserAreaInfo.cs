@@ -133,6 +133,12 @@ namespace Obnevio.RepositoryAccess
             this.name = userAreaName;
         }
 
+        internal UserAreaInfo(string userAreaName, LFSecurityIdentifier sid, ISession session)
+            : this(userAreaName, session)
+        {
+            owner = sid;
+        }
+
         /// <summary>
         /// Initializes a new instance of the <see cref="UserAreaInfo"/> class that is a copy of
         /// another.

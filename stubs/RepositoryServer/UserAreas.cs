@@ -1,7 +1,8 @@
 // Stand-in for the repository server: user areas ("/+LF/uarea"), a user's named lists of entries
 // with a comment and free data. POST creates ("Overwrite: F") or changes one (adding and removing
-// entries), GET reads one or lists the session's own (all with "listall", another's with "sid"),
-// DELETE removes one, XREPORT lists its entries like a folder.
+// entries), GET reads one (by name among the session's own, or another's with "sid") or lists the
+// session's own (all with "listall", another's with "sid"), DELETE removes one, XREPORT lists its
+// entries like a folder.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -36,7 +37,7 @@ namespace RepositoryServer
         {
             string sid = c.Session.Account.Sid;
             int id;
-            UserAreaDef area = rest.Count > 1 ? Store.Data.UserAreas.FirstOrDefault(a => a.OwnerSid == sid && a.Name == rest[1])
+            UserAreaDef area = rest.Count > 1 ? Store.Data.UserAreas.FirstOrDefault(a => a.OwnerSid == (c.Query["sid"] ?? sid) && a.Name == rest[1])
                 : int.TryParse(c.Query["id"], NumberStyles.Integer, CultureInfo.InvariantCulture, out id) ? Store.Data.UserAreas.FirstOrDefault(a => a.Id == id) : null;
             bool named = rest.Count > 1 || c.Query["id"] != null;
             if (area != null && area.OwnerSid != sid && !string.Equals(c.Session.Account.Name, "admin", StringComparison.OrdinalIgnoreCase))

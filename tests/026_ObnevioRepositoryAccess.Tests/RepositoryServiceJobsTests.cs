@@ -273,6 +273,17 @@ namespace Obnevio.RepositoryAccess.Tests
         }
 
         [Fact]
+        public void UserArea_ReadByNameForAnotherOwner_IsThatOwnersArea()
+        {
+            AccountInfo clerk = Account.Create(new UserInfo { Name = "owner" + folder.Id, Password = "pw" }, false, session);
+            Session clerkSession = new Session();
+            clerkSession.LogIn(clerk.Name, "pw", new RepositoryRegistration("127.0.0.1:" + server.Port, "REPO"));
+            UserAreaInfo clerkArea = UserArea.Create(new UserAreaInfo { Name = "Desk" + folder.Id }, clerkSession);
+            UserArea.Create(new UserAreaInfo { Name = "Desk" + folder.Id }, session);
+            Assert.Equal(clerkArea.Id, UserArea.GetInfo("Desk" + folder.Id, clerk.LFSid, session).Id);
+        }
+
+        [Fact]
         public void Upload_BecomesTheElectronicFileOfANewDocument()
         {
             Obnevio.RepositoryAccess.Upload.UploadFileInfo upload = new Obnevio.RepositoryAccess.Upload.UploadFileInfo("text/plain", session);
