@@ -439,7 +439,7 @@ namespace Obnevio.RepositoryAccess
             }
             set
             {
-                if (value != this.lfOwnerSid.ToSid())
+                if (value != this.LFOwnerSid.ToSid())
                 {
                     this.NotePropertyModified(EntryProperties.Owner);
                     this.lfOwnerSid = LFSecurityIdentifier.ToLFSid(value);

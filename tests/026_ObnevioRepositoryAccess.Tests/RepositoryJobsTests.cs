@@ -291,6 +291,17 @@ namespace Obnevio.RepositoryAccess.Tests
         }
 
         [Fact]
+        public void Entry_WithoutOwner_TakesTheOwnerSet()
+        {
+            // The root folder is reported with no owner SID.
+            AccountInfo clerk = Account.Create(new UserInfo { Name = "owner" + unique, Password = "pw" }, false, session);
+            FolderInfo root = Folder.GetRootFolder(session);
+            root.OwnerSid = clerk.LFSid.ToSid();
+            root.Save();
+            Assert.Equal(clerk.LFSid.Value, Folder.GetRootFolder(session).OwnerSid.Value);
+        }
+
+        [Fact]
         public void LockedEntry_IsRefusedToAnotherSession_UntilUnlocked()
         {
             int id = Document.Create(NewFolder(), "Doc", EntryNameOption.None, session);
