@@ -141,6 +141,20 @@ namespace Obnevio.RepositoryAccess.Tests
         }
 
         [Fact]
+        public void Annotation_DeletedFromAnOlderServer_LeavesTheOtherAnnotationsOfThePage()
+        {
+            int id = DocumentWithPageText("Pruned", "text");
+            long pageId = Document.GetDocumentInfo(id, session).GetPageInfo(1).PageId;
+            NoteAnnotation note = new NoteAnnotation(id, pageId, session) { Text = "drop me" };
+            note.Save();
+            new RedactionAnnotation(id, pageId, session).Save();
+            // The session as one logged in to a server of version 8.2.
+            typeof(Session).GetProperty("ServerVersionNumber").SetValue(session, 820);
+            Annotation.Delete(id, 1, note.ItemId, session);
+            Assert.Equal(new[] { "Redaction" }, Annotation.GetForPage(id, 1, session).Select(a => a.AnnotationType.ToString()));
+        }
+
+        [Fact]
         public void Repository_Refresh_ReadsTheRepositoryDescription()
         {
             Repository repository = new Repository(session);
@@ -256,6 +270,17 @@ namespace Obnevio.RepositoryAccess.Tests
                 Assert.Equal(1, listing.RowCount);
                 Assert.Equal("Two", listing.GetDatumAsString(1, SystemColumn.Name));
             }
+        }
+
+        [Fact]
+        public void UserArea_ReadByNameForAnotherOwner_IsThatOwnersArea()
+        {
+            AccountInfo clerk = Account.Create(new UserInfo { Name = "owner" + folder.Id, Password = "pw" }, false, session);
+            Session clerkSession = new Session();
+            clerkSession.LogIn(clerk.Name, "pw", new RepositoryRegistration("127.0.0.1:" + server.Port, "REPO"));
+            UserAreaInfo clerkArea = UserArea.Create(new UserAreaInfo { Name = "Desk" + folder.Id }, clerkSession);
+            UserArea.Create(new UserAreaInfo { Name = "Desk" + folder.Id }, session);
+            Assert.Equal(clerkArea.Id, UserArea.GetInfo("Desk" + folder.Id, clerk.LFSid, session).Id);
         }
 
         [Fact]
