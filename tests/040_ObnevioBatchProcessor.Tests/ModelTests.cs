@@ -186,6 +186,21 @@ namespace Obnevio.BatchProcessor.Tests
         }
 
         [Fact]
+        public void FieldsAreComparedByTheirTemplates()
+        {
+            BPFields invoice = new BPFields();
+            invoice.Template = new TemplateProperties(4, "Invoice");
+            BPFields sameInvoice = new BPFields();
+            sameInvoice.Template = new TemplateProperties(4, "Invoice");
+            BPFields receipt = new BPFields();
+            receipt.Template = new TemplateProperties(5, "Receipt");
+
+            Assert.Equal(0, invoice.CompareTo(sameInvoice));
+            Assert.True(invoice.CompareTo(receipt) < 0);
+            Assert.True(receipt.CompareTo(invoice) > 0);
+        }
+
+        [Fact]
         public void AConditionGroupCopiesItsConditionsIntoANewList()
         {
             CompositeConditionEx group = new CompositeConditionEx();

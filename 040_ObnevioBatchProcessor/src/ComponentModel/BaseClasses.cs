@@ -1166,7 +1166,7 @@ namespace Obnevio.BatchProcessor.ComponentModel
         public int CompareTo(object obj)
         {
             if (obj is BPFields)
-                return CompareTo((BPFields)obj);
+                return Template.CompareTo(((BPFields)obj).Template);
             else
                 return 0;
 
