@@ -555,9 +555,9 @@ namespace Obnevio.BatchProcessor
           break;
         case "Action.StoreItem":
           // A document can be stored only when it is valid and no store is in progress. Folders
-          // and repositories are allowed even during a store. This reads CurrentItem without a
-          // null check.
-          e.Enabled = ((!BPManager.Instance.SessionProcessor.IsStoring && BPManager.Instance.CurrentItem.ItemType == SessionItemType.Document && ((IDocument)BPManager.Instance.CurrentItem).IsValid)
+          // and repositories are allowed even during a store. With no current item it stays
+          // disabled.
+          e.Enabled = BPManager.Instance.CurrentItem != null && ((!BPManager.Instance.SessionProcessor.IsStoring && BPManager.Instance.CurrentItem.ItemType == SessionItemType.Document && ((IDocument)BPManager.Instance.CurrentItem).IsValid)
                        || BPManager.Instance.CurrentItem.ItemType == SessionItemType.Folder || BPManager.Instance.CurrentItem.ItemType == SessionItemType.Repository);
           break;
         case "Action.AddProcess":
@@ -569,8 +569,7 @@ namespace Obnevio.BatchProcessor
                        && !BPManager.Instance.SessionProcessor.IsStoring;
           break;
         case "Action.TestProcess":
-          // This also reads CurrentItem without a null check.
-          e.Enabled = BPManager.Instance.CurrentItem.ItemType == SessionItemType.Process;
+          e.Enabled = BPManager.Instance.CurrentItem != null && BPManager.Instance.CurrentItem.ItemType == SessionItemType.Process;
           break;
       }
     }

@@ -257,5 +257,33 @@ namespace Obnevio.BatchProcessor.Tests
             BPManager.Instance.CurrentPage = second;
             Assert.Same(second, BPManager.Instance.CurrentPageDesigner.Item);
         }
+
+        /// <summary>The action commands as a menu refreshes their state.</summary>
+        public sealed class ActionCommands : BPCommands
+        {
+            public ActionCommands()
+                : base(System.Windows.Forms.RightToLeft.No)
+            {
+            }
+
+            public bool IsEnabled(string id)
+            {
+                Project.Command command = new Project.Command();
+                command.ID = id;
+                ActionItemUpdated(null, command);
+                return command.Enabled;
+            }
+        }
+
+        [Fact]
+        public void StoreAndTestCommandsAreDisabledWhileNoItemIsSelected()
+        {
+            TestHost.Start();
+            BPManager.Instance.CurrentItem = null;
+            ActionCommands commands = new ActionCommands();
+
+            Assert.False(commands.IsEnabled("Action.StoreItem"));
+            Assert.False(commands.IsEnabled("Action.TestProcess"));
+        }
     }
 }
