@@ -5,6 +5,7 @@ using System.IO;
 using Obnevio.BatchProcessor.ComponentModel;
 using Obnevio.BatchProcessor.ComponentModel.Annotations;
 using Obnevio.BatchProcessor.ComponentModel.Conditions;
+using Obnevio.BatchProcessor.ComponentModel.Design;
 using Xunit;
 
 namespace Obnevio.BatchProcessor.Tests
@@ -284,6 +285,40 @@ namespace Obnevio.BatchProcessor.Tests
 
             Assert.False(commands.IsEnabled("Action.StoreItem"));
             Assert.False(commands.IsEnabled("Action.TestProcess"));
+        }
+
+        [System.ComponentModel.Designer(typeof(ZoneDesigner), typeof(AnnotationCollectionDesigner))]
+        public sealed class RegionZones : ZoneCollection
+        {
+        }
+
+        public sealed class DeletingZoneMenu : ZoneContextMenu
+        {
+            public DeletingZoneMenu(ZoneCollection zones, Zone zone, ZoneDesigner designer)
+                : base(null, zones, zone, designer)
+            {
+            }
+
+            public void Delete()
+            {
+                DeleteZoneClicked(this, null);
+            }
+        }
+
+        [Fact]
+        public void DeletingAZoneFromItsMenuTakesItOutOfTheCollection()
+        {
+            TestHost.Start();
+            RegionZones zones = new RegionZones();
+            Zone first = new Zone(new Point(0, 0), new Size(10, 10), "First");
+            Zone second = new Zone(new Point(10, 0), new Size(10, 10), "Second");
+            zones.Add(first);
+            zones.Add(second);
+            ZoneDesigner designer = (ZoneDesigner)AnnotationCollectionDesigner.CreateAnnotationDesigner(zones, null);
+
+            new DeletingZoneMenu(zones, second, designer).Delete();
+
+            Assert.Same(first, Assert.Single(zones));
         }
     }
 }

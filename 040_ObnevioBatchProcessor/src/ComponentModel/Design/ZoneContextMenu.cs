@@ -140,7 +140,9 @@ namespace Obnevio.BatchProcessor.ComponentModel.Design
 
 		protected virtual void DeleteZoneClicked(object sender, Obnevio.CommandClickedArgs args)
 		{
-			// Removal is left to the designer, which handles the notification.
+			// The zone leaves the collection first; the designer's notification then records the
+			// removal.
+			this.collection.Remove(this.Zone);
 			designer.NotifyAnnotationRemoved(this, this.Zone);
 		}
 	}
