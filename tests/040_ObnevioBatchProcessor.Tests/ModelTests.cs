@@ -320,5 +320,41 @@ namespace Obnevio.BatchProcessor.Tests
 
             Assert.Same(first, Assert.Single(zones));
         }
+
+        /// <summary>A process whose designer records the name each update sees.</summary>
+        [System.ComponentModel.Designer(typeof(UpdateRecorder), typeof(BPItemDesigner))]
+        public sealed class StampProcess : ProcessProxy
+        {
+            public readonly List<string> UpdatedNames = new List<string>();
+
+            public StampProcess(string name)
+                : base("Plugins.Stamp")
+            {
+                Name = name;
+            }
+        }
+
+        public sealed class UpdateRecorder : BPItemDesigner
+        {
+            protected override void OnUpdate(string property)
+            {
+                StampProcess process = (StampProcess)Item;
+                process.UpdatedNames.Add(process.Name);
+            }
+        }
+
+        [Fact]
+        public void AProcessAddedUnderATakenNameIsUpdatedUnderItsNewName()
+        {
+            TestHost.Start();
+            ProcessList processes = new ProcessList("Processes");
+            processes.Add(new StampProcess("Stamp"));
+            StampProcess second = new StampProcess("Stamp");
+
+            processes.Add(second);
+
+            Assert.Equal("Stamp (1)", second.Name);
+            Assert.Equal(new[] { "Stamp (1)" }, second.UpdatedNames.ToArray());
+        }
     }
 }

@@ -307,15 +307,14 @@ namespace Obnevio.BatchProcessor.ComponentModel
                 }
                 newName = string.Format("{0} ({1})", oldName, ++count);
             }
-            // BPManager.UpdateItem is called before the Name is assigned below.
+            // Assigned even when unchanged; the Name setter raises no change when the value is
+            // equal.
+            newProc.Name = newName;
             if (count != 0)
             {
                 // need to update the items name, in the event a render needs the tokens updated.
                 Obnevio.BatchProcessor.BPManager.UpdateItem(item);
             }
-            // Assigned even when unchanged; the Name setter raises no change when the value is
-            // equal.
-            newProc.Name = newName;
         }
 
         /// <summary>

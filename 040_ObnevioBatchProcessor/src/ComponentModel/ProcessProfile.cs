@@ -369,14 +369,12 @@ namespace Obnevio.BatchProcessor.ComponentModel
                 newName = appendText;
             }
 
+            proxy.Name = newName;
+
             if (i != 0)
             {
-                // UpdateItem is called before the new name is assigned.
                 BPManager.UpdateItem(item);
             }
-
-
-            proxy.Name = newName;
 
         }
 
