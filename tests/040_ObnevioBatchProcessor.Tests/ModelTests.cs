@@ -326,11 +326,18 @@ namespace Obnevio.BatchProcessor.Tests
         public sealed class StampProcess : ProcessProxy
         {
             public readonly List<string> UpdatedNames = new List<string>();
+            public int Disposals;
 
             public StampProcess(string name)
                 : base("Plugins.Stamp")
             {
                 Name = name;
+            }
+
+            protected override void Dispose(bool disposing)
+            {
+                Disposals++;
+                base.Dispose(disposing);
             }
         }
 
@@ -355,6 +362,17 @@ namespace Obnevio.BatchProcessor.Tests
 
             Assert.Equal("Stamp (1)", second.Name);
             Assert.Equal(new[] { "Stamp (1)" }, second.UpdatedNames.ToArray());
+        }
+
+        [Fact]
+        public void DeletingAProcessDisposesItOnce()
+        {
+            TestHost.Start();
+            StampProcess process = new StampProcess("Stamp");
+
+            Assert.True(new Runtime.ItemProcessor().DeleteItem(process));
+
+            Assert.Equal(1, process.Disposals);
         }
     }
 }

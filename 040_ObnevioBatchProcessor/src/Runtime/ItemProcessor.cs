@@ -245,11 +245,11 @@ namespace Obnevio.BatchProcessor.Runtime
                 return false;
 
             // The && chain short-circuits. The processor's own CanDeleteItem veto is checked
-            // before the designer's, and OnDeleteItem runs only if both allow the delete.
+            // before the designer's, and OnDeleteItem runs only if both allow the delete; it runs
+            // the post-delete cleanup itself.
             IBPDesigner designer = BPItemDesigner.CreateItemDesigner(item);
             if ((CanDeleteItem(item)) && (designer.CanDeleteItem()) && OnDeleteItem(item, designer))
             {
-                OnAfterDeleteItem(item);
                 return true;
             }
 
@@ -257,7 +257,7 @@ namespace Obnevio.BatchProcessor.Runtime
         }
 
         /// <summary>
-        /// Called by <see cref="DeleteItem"/> after an item is deleted.
+        /// Called by <see cref="OnDeleteItem"/> and <see cref="OnDeleteRevisionItem"/> after an item is deleted.
         /// </summary>
         /// <param name="item">The item that was deleted.  This argument must not be <see langword="null"/>.</param>
         protected virtual void OnAfterDeleteItem(ISessionItem item)
@@ -291,8 +291,7 @@ namespace Obnevio.BatchProcessor.Runtime
                 return OnDeleteRevisionItem(item, designer);
             else if (designer.DeleteItem())
             {
-                // Post-delete cleanup runs here once the designer reports success, and DeleteItem
-                // runs OnAfterDeleteItem again when this returns true.
+                // Post-delete cleanup runs here, once, when the designer reports success.
                 OnAfterDeleteItem(item);
                 return true;
             }
