@@ -55,6 +55,17 @@ namespace Obnevio.BatchProcessor.Tests
         }
 
         [Fact]
+        public void ATokenThatKeepsItsValuesUniqueIsComparedByItsValueType()
+        {
+            TokenConditionDefinition lines = new TokenConditionDefinition("Lines", "%(Lines)", TokenType.String | TokenType.MultiValued | TokenType.MultiValuedDefaultUnique);
+            TokenEvaluator evaluator = new TokenEvaluator();
+
+            Assert.Equal(TokenType.String, lines.TokenType);
+            Assert.True(lines.IsMultiValued);
+            Assert.True(evaluator.EvaluateToken(lines, new[] { "one", "two" }, ConditionOperator.Equal, new List<object> { "two" }));
+        }
+
+        [Fact]
         public void SavedAnnotationFileLoadsTheSameAnnotations()
         {
             string file = Path.Combine(TestHost.TempFolder("annotations"), "page1.bxa");

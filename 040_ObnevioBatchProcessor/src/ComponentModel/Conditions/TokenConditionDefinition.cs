@@ -100,11 +100,12 @@ namespace Obnevio.BatchProcessor.ComponentModel.Conditions
                 }
 
                 TokenType tokenTypeWithoutModifiers = tokenType & ~TokenType.MultiValued;
-                // MultiValuedDefaultUnique is removed only for the display name, so it stays in
-                // the stored tokenType.
+                // MultiValuedDefaultUnique is removed from the stored type as well, so the
+                // evaluator sees the plain type.
                 tokenTypeWithoutModifiers &= ~TokenType.MultiValuedDefaultUnique;
-                // oldValue may still carry flag bits, so this comparison can also be true when
-                // only the flags changed; the display name is simply recomputed.
+                tokenType &= ~TokenType.MultiValuedDefaultUnique;
+                // oldValue is the type stored before, so the display name is recomputed only when
+                // the stored type changes.
                 if (oldValue != tokenTypeWithoutModifiers)
                 {
                     tokenTypeDisplayName = AttributeHelper.GetEnumDisplayName(tokenTypeWithoutModifiers);
