@@ -5,6 +5,7 @@ using System.IO;
 using Obnevio.BatchProcessor.ComponentModel;
 using Obnevio.BatchProcessor.ComponentModel.Annotations;
 using Obnevio.BatchProcessor.ComponentModel.Conditions;
+using Obnevio.BatchProcessor.ComponentModel.Design;
 using Xunit;
 
 namespace Obnevio.BatchProcessor.Tests
@@ -51,6 +52,17 @@ namespace Obnevio.BatchProcessor.Tests
             Assert.True(evaluator.EvaluateToken(vendor, new[] { "Acme Corp" }, ConditionOperator.StartsWith, new List<object> { "Acme" }));
             Assert.False(evaluator.EvaluateToken(vendor, new[] { "Globex" }, ConditionOperator.StartsWith, new List<object> { "Acme" }));
             Assert.True(evaluator.EvaluateToken(vendor, new[] { "INV-2024-17" }, ConditionOperator.MatchRegex, new List<object> { @"^INV-\d{4}-\d+$" }));
+        }
+
+        [Fact]
+        public void ATokenThatKeepsItsValuesUniqueIsComparedByItsValueType()
+        {
+            TokenConditionDefinition lines = new TokenConditionDefinition("Lines", "%(Lines)", TokenType.String | TokenType.MultiValued | TokenType.MultiValuedDefaultUnique);
+            TokenEvaluator evaluator = new TokenEvaluator();
+
+            Assert.Equal(TokenType.String, lines.TokenType);
+            Assert.True(lines.IsMultiValued);
+            Assert.True(evaluator.EvaluateToken(lines, new[] { "one", "two" }, ConditionOperator.Equal, new List<object> { "two" }));
         }
 
         [Fact]
@@ -186,6 +198,21 @@ namespace Obnevio.BatchProcessor.Tests
         }
 
         [Fact]
+        public void FieldsAreComparedByTheirTemplates()
+        {
+            BPFields invoice = new BPFields();
+            invoice.Template = new TemplateProperties(4, "Invoice");
+            BPFields sameInvoice = new BPFields();
+            sameInvoice.Template = new TemplateProperties(4, "Invoice");
+            BPFields receipt = new BPFields();
+            receipt.Template = new TemplateProperties(5, "Receipt");
+
+            Assert.Equal(0, invoice.CompareTo(sameInvoice));
+            Assert.True(invoice.CompareTo(receipt) < 0);
+            Assert.True(receipt.CompareTo(invoice) > 0);
+        }
+
+        [Fact]
         public void AConditionGroupCopiesItsConditionsIntoANewList()
         {
             CompositeConditionEx group = new CompositeConditionEx();
@@ -241,6 +268,122 @@ namespace Obnevio.BatchProcessor.Tests
             Assert.Same(first, BPManager.Instance.CurrentPageDesigner.Item);
             BPManager.Instance.CurrentPage = second;
             Assert.Same(second, BPManager.Instance.CurrentPageDesigner.Item);
+        }
+
+        /// <summary>The action commands as a menu refreshes their state.</summary>
+        public sealed class ActionCommands : BPCommands
+        {
+            public ActionCommands()
+                : base(System.Windows.Forms.RightToLeft.No)
+            {
+            }
+
+            public bool IsEnabled(string id)
+            {
+                Project.Command command = new Project.Command();
+                command.ID = id;
+                ActionItemUpdated(null, command);
+                return command.Enabled;
+            }
+        }
+
+        [Fact]
+        public void StoreAndTestCommandsAreDisabledWhileNoItemIsSelected()
+        {
+            TestHost.Start();
+            BPManager.Instance.CurrentItem = null;
+            ActionCommands commands = new ActionCommands();
+
+            Assert.False(commands.IsEnabled("Action.StoreItem"));
+            Assert.False(commands.IsEnabled("Action.TestProcess"));
+        }
+
+        [System.ComponentModel.Designer(typeof(ZoneDesigner), typeof(AnnotationCollectionDesigner))]
+        public sealed class RegionZones : ZoneCollection
+        {
+        }
+
+        public sealed class DeletingZoneMenu : ZoneContextMenu
+        {
+            public DeletingZoneMenu(ZoneCollection zones, Zone zone, ZoneDesigner designer)
+                : base(null, zones, zone, designer)
+            {
+            }
+
+            public void Delete()
+            {
+                DeleteZoneClicked(this, null);
+            }
+        }
+
+        [Fact]
+        public void DeletingAZoneFromItsMenuTakesItOutOfTheCollection()
+        {
+            TestHost.Start();
+            RegionZones zones = new RegionZones();
+            Zone first = new Zone(new Point(0, 0), new Size(10, 10), "First");
+            Zone second = new Zone(new Point(10, 0), new Size(10, 10), "Second");
+            zones.Add(first);
+            zones.Add(second);
+            ZoneDesigner designer = (ZoneDesigner)AnnotationCollectionDesigner.CreateAnnotationDesigner(zones, null);
+
+            new DeletingZoneMenu(zones, second, designer).Delete();
+
+            Assert.Same(first, Assert.Single(zones));
+        }
+
+        /// <summary>A process whose designer records the name each update sees.</summary>
+        [System.ComponentModel.Designer(typeof(UpdateRecorder), typeof(BPItemDesigner))]
+        public sealed class StampProcess : ProcessProxy
+        {
+            public readonly List<string> UpdatedNames = new List<string>();
+            public int Disposals;
+
+            public StampProcess(string name)
+                : base("Plugins.Stamp")
+            {
+                Name = name;
+            }
+
+            protected override void Dispose(bool disposing)
+            {
+                Disposals++;
+                base.Dispose(disposing);
+            }
+        }
+
+        public sealed class UpdateRecorder : BPItemDesigner
+        {
+            protected override void OnUpdate(string property)
+            {
+                StampProcess process = (StampProcess)Item;
+                process.UpdatedNames.Add(process.Name);
+            }
+        }
+
+        [Fact]
+        public void AProcessAddedUnderATakenNameIsUpdatedUnderItsNewName()
+        {
+            TestHost.Start();
+            ProcessList processes = new ProcessList("Processes");
+            processes.Add(new StampProcess("Stamp"));
+            StampProcess second = new StampProcess("Stamp");
+
+            processes.Add(second);
+
+            Assert.Equal("Stamp (1)", second.Name);
+            Assert.Equal(new[] { "Stamp (1)" }, second.UpdatedNames.ToArray());
+        }
+
+        [Fact]
+        public void DeletingAProcessDisposesItOnce()
+        {
+            TestHost.Start();
+            StampProcess process = new StampProcess("Stamp");
+
+            Assert.True(new Runtime.ItemProcessor().DeleteItem(process));
+
+            Assert.Equal(1, process.Disposals);
         }
     }
 }
