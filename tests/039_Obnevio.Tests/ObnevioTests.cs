@@ -203,6 +203,15 @@ public class CollectionAndUndoTests
     }
 
     [Fact]
+    public void DataNeverStoredReadsAsNull()
+    {
+        Obnevio.ComponentModel.IDataStore store = new Obnevio.ComponentModel.GenericDataStore("Test");
+        store.SetData("Stored", 1);
+        Assert.Null(store.GetData("Never stored"));
+        Assert.Equal(1, store.GetData("Stored"));
+    }
+
+    [Fact]
     public void EqualPairsAndTuplesAreOneKey()
     {
         HashSet<object> keys = new HashSet<object>

@@ -58,7 +58,10 @@ namespace Obnevio.ComponentModel
 
         public object GetData(string dataId)
         {
-            return internalDataStore[dataId];
+            // A name that was never stored gives null, as IDataStore promises.
+            object value;
+            internalDataStore.TryGetValue(dataId, out value);
+            return value;
         }
 
         public void SetData(string dataId, object value)
