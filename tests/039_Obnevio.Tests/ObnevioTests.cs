@@ -203,6 +203,15 @@ public class CollectionAndUndoTests
     }
 
     [Fact]
+    public void UndoWithNothingToUndoLeavesTheDocumentInItsOriginalState()
+    {
+        UndoSystem<string> undo = new UndoSystem<string>(true);
+        undo.Undo();
+        undo.Undo(2);
+        Assert.True(undo.InOriginalState());
+    }
+
+    [Fact]
     public void DataNeverStoredReadsAsNull()
     {
         Obnevio.ComponentModel.IDataStore store = new Obnevio.ComponentModel.GenericDataStore("Test");

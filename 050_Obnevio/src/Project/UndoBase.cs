@@ -153,10 +153,14 @@ namespace Obnevio.Project
         /// </summary>
         public void Undo()
         {
+            bool undone = CanUndo();
             PerformUndoWrapper2(false);
-            // Decremented even when nothing was undone, so repeated Undo on an empty stack drives
-            // undoDifference below zero.
-            undoDifference--;
+            // Decremented only when a transaction was undone, so Undo on an empty stack leaves
+            // undoDifference as it is.
+            if (undone)
+            {
+                undoDifference--;
+            }
         }
 
         /// <summary>
@@ -170,9 +174,13 @@ namespace Obnevio.Project
             for (int i = 0; i < count; i++)
             {
                 // Each step adds null once the undo stack runs out. With count 3 and one
-                // transaction, the result is [name, null, null], and undoDifference drops by 3.
+                // transaction, the result is [name, null, null], and undoDifference drops by 1.
+                bool undone = CanUndo();
                 names.Add(PerformUndoWrapper2(false));
-                undoDifference--;
+                if (undone)
+                {
+                    undoDifference--;
+                }
             }
             return names.ToArray();
         }
