@@ -277,6 +277,16 @@ public class DialogTests
     }
 
     [Fact]
+    public void AProgressEventIsKnownByTheKeyItWasMadeWith()
+    {
+        ProgressBarItem[] items = { new ProgressBarItem { Key = "Step", Caption = "Step", Maximum = 3, Step = 1 } };
+        using (ProgressEvent progress = new ProgressEvent("Work", true, "Working", items))
+        {
+            Assert.Equal("Work", progress.Key);
+        }
+    }
+
+    [Fact]
     public void RemoveOnACommandWithoutKeysRemovesNothing()
     {
         Command command = new Command { ID = "Test.NoKeys" };

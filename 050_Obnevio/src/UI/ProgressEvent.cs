@@ -15,7 +15,7 @@ namespace Obnevio.UI
         private Form dialog;
         /// <summary>
         /// Every instance gets a unique key unless one is assigned; the constructor's key argument
-        /// names the dialog only and does not set this field.
+        /// sets it and also names the dialog.
         /// </summary>
         private string key = Guid.NewGuid().ToString();
 
@@ -32,6 +32,7 @@ namespace Obnevio.UI
         /// <param name="items">The items to display on the ProgressBar dialog.</param>
         public ProgressEvent(string key, bool canCancel, string caption, ProgressBarItem[] items)
         {
+            this.key = key;
             // Reading Dialog creates the form on first use through the virtual
             // CreateProgressDialog.
             this.Dialog.Name = key;
