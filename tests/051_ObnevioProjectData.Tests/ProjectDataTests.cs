@@ -168,6 +168,27 @@ namespace Obnevio.Project.Data.Tests
         }
     }
 
+    public class DataSourceDesignerTests
+    {
+        public class OptionsDialog
+        {
+        }
+
+        [DataSourceDesigner(false, LocationType.Filepath, OtherOptionsDialog = "Obnevio.Project.Data.Tests.DataSourceDesignerTests+OptionsDialog, 051_ObnevioProjectData.Tests")]
+        public class AdapterWithOtherOptions
+        {
+        }
+
+        [Fact]
+        public void AnAdapterWhoseDesignerAttributeNamesAnOtherOptionsDialogSupportsOtherOptions()
+        {
+            DataSourceDesigner designer = DataSourceDesigner.Create(typeof(AdapterWithOtherOptions));
+            Assert.IsType<DataSourceAttributeDesigner>(designer);
+            Assert.True(designer.SupportsOtherOptions);
+            Assert.Equal(typeof(OptionsDialog), designer.OtherOptionsType);
+        }
+    }
+
     public class OdbcDiscoveryTests
     {
         [Fact]

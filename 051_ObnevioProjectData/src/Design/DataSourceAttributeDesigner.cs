@@ -17,6 +17,7 @@ namespace Obnevio.Project.Data.Design
         public DataSourceAttributeDesigner(DataSourceDesignerAttribute attribute)
         {
             this.attribute = attribute;
+            this.OtherOptionsTypeString = attribute.OtherOptionsDialog;
         }
 
         public override LocationType LocationSetupRequired
