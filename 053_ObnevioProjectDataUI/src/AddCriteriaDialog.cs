@@ -259,7 +259,8 @@ namespace Obnevio.Project.Data.UI
 		{
 			List<ControlWithTokens.TokenListMenuItem> allowedTokens = new List<ControlWithTokens.TokenListMenuItem>();
 			// The menu starts empty and handlers fill the list they are given. With no subscriber
-			// the menu has no tokens, and Cancel throws away whatever handlers added.
+			// the menu keeps the tokens the dialog was given, and Cancel throws away whatever
+			// handlers added.
 			if (this.BeforeShowTokenMenu != null)
 			{
 				ShowingTokenListEventArgs args = new ShowingTokenListEventArgs(allowedTokens);
@@ -269,6 +270,10 @@ namespace Obnevio.Project.Data.UI
 					allowedTokens = new List<ControlWithTokens.TokenListMenuItem>();
 				}
 
+			}
+			else
+			{
+				allowedTokens.AddRange(this.uxValueTokens.Tokens);
 			}
 			return allowedTokens.ToArray();
 		}

@@ -1,5 +1,7 @@
+using System.Collections.Generic;
 using System.Linq;
 using System.Windows.Forms;
+using Obnevio.UI;
 using Obnevio.Project.Data.UI.Pages;
 using Obnevio.UI.Wizard;
 using Xunit;
@@ -59,6 +61,21 @@ namespace Obnevio.Project.Data.UI.Tests
                 control.AllowCustomQuery = false;
                 Assert.False(control.Controls.Find("uxLookupType", true).Single().Visible);
                 Assert.True(control.Height < height);
+            }
+        }
+
+        [Fact]
+        public void TheTokenMenuOffersTheTokensTheCriteriaDialogWasGiven()
+        {
+            List<ControlWithTokens.TokenListMenuItem> tokens = new List<ControlWithTokens.TokenListMenuItem> { new ControlWithTokens.TokenListMenuItem("City", "City") };
+            using (AddCriteriaDialog dialog = new AddCriteriaDialog(null, null, (ColumnCollection)null, tokens, tokens))
+            {
+                dialog.Show();
+                Application.DoEvents();
+                ControlWithTokens valueTokens = (ControlWithTokens)dialog.Controls.Find("uxValueTokens", true).Single();
+                valueTokens.TokenButton.PerformClick();
+                Application.DoEvents();
+                Assert.Equal(tokens, valueTokens.Tokens);
             }
         }
 
