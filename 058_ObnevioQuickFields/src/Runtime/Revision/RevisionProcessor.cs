@@ -329,19 +329,19 @@ namespace Obnevio.QuickFields.Runtime.Revision
 					changed = true;
 				}
 				this.PostProcessFieldChangedEvent( startTime, documentClass, lastEvent, hadProcesses );
-				// Verification marks are applied after values, in commit order, so a later
-				// transaction's mark for the same field replaces an earlier one.
-				foreach ( FieldValueTransaction transaction in transactions )
+			}
+			// Verification marks are applied after values, in commit order, so a later
+			// transaction's mark for the same field replaces an earlier one. They are applied
+			// even when no field changed, that is, when lastEvent is null.
+			foreach ( FieldValueTransaction transaction in transactions )
+			{
+				if ( transaction.HasVerificationMap )
 				{
-					if ( transaction.HasVerificationMap )
+					foreach ( string fieldName in transaction.FieldVerificationMarkMap.Keys )
 					{
-						foreach ( string fieldName in transaction.FieldVerificationMarkMap.Keys )
-						{
-							documentProperties.Fields.FieldValueStore.SetVerificationMark( fieldName, transaction.FieldVerificationMarkMap[ fieldName ] );
-						}
+						documentProperties.Fields.FieldValueStore.SetVerificationMark( fieldName, transaction.FieldVerificationMarkMap[ fieldName ] );
 					}
 				}
-
 			}
            
 			return changed;
