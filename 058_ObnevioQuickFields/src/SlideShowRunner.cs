@@ -218,9 +218,9 @@ namespace Obnevio.QuickFields
             {
                 if (BPManager.Instance.Navigator.CanNavigatePage(true))
                 {
-                    // BeginInvoke is asynchronous, so the page read next may still be the old,
-                    // null page, which leaves startDocument unset.
-                    BPManager.Instance.MainForm.BeginInvoke(new VoidDelegate(NavigatePage));
+                    // Invoke waits until the UI thread has navigated, so the page read next is
+                    // the one navigated to.
+                    BPManager.Instance.MainForm.Invoke(new VoidDelegate(NavigatePage));
 
                     Page page = BPManager.Instance.CurrentPage;
                     if (page != null && page.Parent != null)

@@ -1,0 +1,135 @@
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.Reflection;
+using System.Threading;
+using System.Windows.Forms;
+using Obnevio.BatchProcessor;
+using Obnevio.BatchProcessor.ComponentModel;
+using Obnevio.BatchProcessor.Runtime;
+using Obnevio.Project.TabbedUI;
+using Obnevio.QuickFields.ComponentModel;
+using Obnevio.UI;
+using Xunit;
+
+namespace Obnevio.QuickFields.Tests
+{
+    public class SlideShowTests
+    {
+        private sealed class ShellForm : TabbedUIForm
+        {
+        }
+
+        private sealed class ShellApplication : BPApplication
+        {
+            internal static ShellForm Shell;
+
+            public override AbstractUIForm Form
+            {
+                get { return Shell; }
+            }
+        }
+
+        /// <summary>Goes page by page through one document, as the revision navigator does.</summary>
+        private sealed class DocumentNavigator : IRevisionNavigator
+        {
+            private readonly Document document;
+            public readonly List<Page> Visited = new List<Page>();
+
+            public DocumentNavigator(Document document)
+            {
+                this.document = document;
+            }
+
+            public bool CanNavigatePage(bool forward)
+            {
+                Page page = BPManager.Instance.CurrentPage;
+                return page == null || document.IndexOf(page) < ((ICollection<Page>)document).Count - 1;
+            }
+
+            public void NavigatePage(bool forward)
+            {
+                Page page = BPManager.Instance.CurrentPage;
+                GotoPage(((IList<Page>)document)[page == null ? 0 : document.IndexOf(page) + 1]);
+            }
+
+            public void GotoPage(Page page)
+            {
+                Visited.Add(page);
+                BPManager.Instance.CurrentPage = page;
+            }
+
+            public bool CanNavigateDocument(bool forward, bool invalid) { return false; }
+            public void NavigateDocument(bool forward, bool invalid) { }
+            public IRevisionItem GetNextDocument(IRevisionItem item) { return null; }
+            public IRevisionItem GetPreviousDocument(IRevisionItem item) { return null; }
+        }
+
+        [Fact]
+        public void ASlideShowStartedWithNoPageOpenStartsAtTheFirstPageAndShowsTheDocument()
+        {
+            Document document = new Document();
+            Page first = new Page();
+            Page second = new Page();
+            document.Add(first);
+            document.Add(second);
+            DocumentNavigator navigator = new DocumentNavigator(document);
+            QFSession session = new QFSession(Guid.NewGuid());
+            session.SlideShowSettings.SlideShowFrequency = 0.1M;
+            List<string> errors = new List<string>();
+            EventHandler<ErrorEventArgs> showError = (sender, e) => errors.Add(e.Exception != null ? e.Exception.ToString() : e.Message);
+
+            FieldInfo application = typeof(BPApplication).GetField("instance", BindingFlags.NonPublic | BindingFlags.Static);
+            object previousApplication = application.GetValue(null);
+            ISession previousSession = BPManager.Instance.CurrentSession;
+            IRevisionNavigator previousNavigator = BPManager.Instance.Navigator;
+            Obnevio.UI.Viewer.IViewer previousViewer = BPManager.Instance.ItemViewer;
+            Page previousPage = BPManager.Instance.CurrentPage;
+            RtlMessageBox.EngageSilentMode((owner, text, caption, buttons, icon) => DialogResult.OK);
+            Obnevio.Project.BaseProject.ShowError += showError;
+            ShellApplication.Shell = new ShellForm();
+            BPApplication.CreateInstance(typeof(ShellApplication), null);
+            SlideShowRunner runner = new SlideShowRunner();
+            try
+            {
+                ShellApplication.Shell.Show();
+                BPManager.Instance.CurrentSession = session;
+                BPManager.Instance.Navigator = navigator;
+                BPManager.Instance.ItemViewer = new Obnevio.UI.Viewer.Viewer();
+                BPManager.Instance.CurrentPage = null;
+
+                // the show runs on its own thread; this one plays the program's UI thread
+                runner.StartSlideShow();
+                Stopwatch waited = Stopwatch.StartNew();
+                while (navigator.Visited.Count < 2 && waited.Elapsed < TimeSpan.FromSeconds(10))
+                {
+                    Application.DoEvents();
+                    Thread.Sleep(10);
+                }
+                runner.StopSlideShow();
+                // the show's thread ends after its current slide
+                waited.Restart();
+                while (waited.Elapsed < TimeSpan.FromMilliseconds(500))
+                {
+                    Application.DoEvents();
+                    Thread.Sleep(10);
+                }
+            }
+            finally
+            {
+                BPManager.Instance.CurrentPage = previousPage;
+                BPManager.Instance.ItemViewer = previousViewer;
+                BPManager.Instance.Navigator = previousNavigator;
+                BPManager.Instance.CurrentSession = previousSession;
+                ShellApplication.Shell.Close();
+                ShellApplication.Shell.Dispose();
+                application.SetValue(null, previousApplication);
+                Obnevio.Project.BaseProject.ShowError -= showError;
+                RtlMessageBox.DisengageSilentMode();
+            }
+
+            Assert.Empty(errors);
+            Assert.Equal(new[] { first, second }, navigator.Visited);
+        }
+    }
+}
