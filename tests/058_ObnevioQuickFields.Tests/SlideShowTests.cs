@@ -1,13 +1,10 @@
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
-using System.Reflection;
 using System.Threading;
 using System.Windows.Forms;
 using Obnevio.BatchProcessor;
 using Obnevio.BatchProcessor.ComponentModel;
-using Obnevio.BatchProcessor.Runtime;
-using Obnevio.Project.TabbedUI;
 using Obnevio.QuickFields.ComponentModel;
 using Obnevio.UI;
 using Xunit;
@@ -16,20 +13,6 @@ namespace Obnevio.QuickFields.Tests
 {
     public class SlideShowTests
     {
-        private sealed class ShellForm : TabbedUIForm
-        {
-        }
-
-        private sealed class ShellApplication : BPApplication
-        {
-            internal static ShellForm Shell;
-
-            public override AbstractUIForm Form
-            {
-                get { return Shell; }
-            }
-        }
-
         /// <summary>Goes page by page through one document, as the revision navigator does.</summary>
         private sealed class DocumentNavigator : IRevisionNavigator
         {
@@ -79,20 +62,16 @@ namespace Obnevio.QuickFields.Tests
             List<string> errors = new List<string>();
             EventHandler<ErrorEventArgs> showError = (sender, e) => errors.Add(e.Exception != null ? e.Exception.ToString() : e.Message);
 
-            FieldInfo application = typeof(BPApplication).GetField("instance", BindingFlags.NonPublic | BindingFlags.Static);
-            object previousApplication = application.GetValue(null);
             ISession previousSession = BPManager.Instance.CurrentSession;
             IRevisionNavigator previousNavigator = BPManager.Instance.Navigator;
             Obnevio.UI.Viewer.IViewer previousViewer = BPManager.Instance.ItemViewer;
             Page previousPage = BPManager.Instance.CurrentPage;
             RtlMessageBox.EngageSilentMode((owner, text, caption, buttons, icon) => DialogResult.OK);
             Obnevio.Project.BaseProject.ShowError += showError;
-            ShellApplication.Shell = new ShellForm();
-            BPApplication.CreateInstance(typeof(ShellApplication), null);
+            ProgramWindow window = new ProgramWindow();
             SlideShowRunner runner = new SlideShowRunner();
             try
             {
-                ShellApplication.Shell.Show();
                 BPManager.Instance.CurrentSession = session;
                 BPManager.Instance.Navigator = navigator;
                 BPManager.Instance.ItemViewer = new Obnevio.UI.Viewer.Viewer();
@@ -121,9 +100,8 @@ namespace Obnevio.QuickFields.Tests
                 BPManager.Instance.ItemViewer = previousViewer;
                 BPManager.Instance.Navigator = previousNavigator;
                 BPManager.Instance.CurrentSession = previousSession;
-                ShellApplication.Shell.Close();
-                ShellApplication.Shell.Dispose();
-                application.SetValue(null, previousApplication);
+                window.Close();
+                window.Dispose();
                 Obnevio.Project.BaseProject.ShowError -= showError;
                 RtlMessageBox.DisengageSilentMode();
             }

@@ -126,28 +126,35 @@ namespace Obnevio.QuickFields.Runtime
                 pages.AddRange(pagesToRun);
             }
 
-            foreach (Page page in pages)
+            try
             {
-                foreach (ProcessProxy process in processes)
+                foreach (Page page in pages)
                 {
-                    if (process.Enabled)
+                    foreach (ProcessProxy process in processes)
                     {
-                        OnRunProcess(process, page, false);
+                        if (process.Enabled)
+                        {
+                            OnRunProcess(process, page, false);
+                        }
+                        // The step is taken for every process, enabled or not, which does not match
+                        // the count of enabled processes above.
+                        if (showStatus)
+                        {
+                            BPManager.Instance.StatusBar.StepStatusEvent();
+                        }
                     }
-                    // The step is taken for every process, enabled or not, which does not match
-                    // the count of enabled processes above.
-                    if (showStatus)
-                    {
-                        BPManager.Instance.StatusBar.StepStatusEvent();
-                    }
+                    // The thumbnail is refreshed once per page, after all its processes.
+                    if (BPManager.Instance.ThumbnailViewer != null) BPManager.Instance.ThumbnailViewer.UpdatePage(page);
                 }
-                // The thumbnail is refreshed once per page, after all its processes.
-                if (BPManager.Instance.ThumbnailViewer != null) BPManager.Instance.ThumbnailViewer.UpdatePage(page);
             }
-            if (showStatus)
+            finally
             {
-                BPManager.Instance.StatusBar.StopStatusEvent();
-                BPManager.Instance.SessionProcessor.IgnoreProgressEvents = false;
+                // Also when a process throws, so progress events are not left ignored.
+                if (showStatus)
+                {
+                    BPManager.Instance.StatusBar.StopStatusEvent();
+                    BPManager.Instance.SessionProcessor.IgnoreProgressEvents = false;
+                }
             }
         }
 

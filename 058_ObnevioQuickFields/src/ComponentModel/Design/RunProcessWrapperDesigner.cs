@@ -66,10 +66,12 @@ namespace Obnevio.QuickFields.ComponentModel.Design
 					BPManager.Instance.StatusBar.StartStatusEvent(string.Format(Resources.RunningProcess, name), 0, ((System.Collections.Generic.ICollection<Page>)wrapper.Document).Count, 1, false);
 				}
 
-				// If RunProxy throws, only the cursor is restored; the status event and
-				// IgnoreProgressEvents are left as they were.
+				// If RunProxy throws, the status event is still stopped and progress events
+				// are no longer ignored.
 				wrapper.RunProxy();
-
+			}
+			finally
+			{
 				if (BPManager.Instance.StatusBar != null)
 				{
 					// Pending UI messages are processed so the status bar draws its final state
@@ -78,9 +80,6 @@ namespace Obnevio.QuickFields.ComponentModel.Design
 					BPManager.Instance.StatusBar.StopStatusEvent();
 					BPManager.Instance.SessionProcessor.IgnoreProgressEvents = false;
 				}
-			}
-			finally
-			{
 				Cursor.Current = Cursors.Default;
 			}
 
