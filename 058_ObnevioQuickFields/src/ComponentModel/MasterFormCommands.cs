@@ -263,10 +263,32 @@ namespace Obnevio.QuickFields.ComponentModel
             // disabling them otherwise.
             IMasterFormContainerDesigner designer = BPManager.Instance.CurrentItemDesigner as IMasterFormContainerDesigner;
             MasterForm form;
-            // Add and Remove share this handler but have no case here, so clicking them does
-            // nothing unless a derived class handles them in OnMasterFormCommandClicked.
             switch (args.Command.ID)
             {
+                case "Process.AddMasterForm":
+                    // A default form of the designer's type is added to the current item and shown.
+                    form = designer.CreateDefaultForm(true);
+                    ((IMasterFormContainer)BPManager.Instance.CurrentItem).MasterForms.Add(form);
+                    designer.SelectedMasterForm = form;
+                    designer.ShowMasterForm(form);
+                    BPManager.Instance.ItemProcessor.UpdateItem(form.Parent);
+                    break;
+
+                case "Process.RemoveMasterForm":
+                    // The selected form is removed; as in the master form list, the form after it,
+                    // or else the one before it, is selected next. With none selected, nothing is
+                    // removed.
+                    MasterFormContainer forms = ((IMasterFormContainer)BPManager.Instance.CurrentItem).MasterForms;
+                    int index = forms.SelectedIndex;
+                    if (index != -1)
+                    {
+                        forms.RemoveAt(index);
+                        forms.SelectedIndex = index < forms.Count ? index : index - 1;
+                        designer.ShowMasterForm(designer.SelectedMasterForm);
+                        BPManager.Instance.ItemProcessor.UpdateItem(BPManager.Instance.CurrentItem);
+                    }
+                    break;
+
                 case "Process.ImportMasterForm":
                     form = designer.SelectedMasterForm;
                     if (MasterFormManager.ImportMasterForm(form, designer))
