@@ -282,6 +282,17 @@ namespace Obnevio.QuickFields.Processes.Tests
             Assert.Equal(new[] { "Q1.Yes", "Q1.No", "Q2.A", "Q2.B" }, read.GetTokens().Select(t => t.Name).ToArray());
         }
 
+        [Fact]
+        public void AutoMarkProcessKeepsItsMasterFormsWhenItsFormContainerIsSetBackToItself()
+        {
+            AutoFindOMRProcessProxy proxy = new AutoFindOMRProcessProxy();
+            MasterForm form = proxy.FormContainer.Single();
+
+            proxy.SetProperty("FormContainer", proxy.GetProperty("FormContainer"));
+
+            Assert.Same(form, proxy.FormContainer.Single());
+        }
+
         static ZoneCollection MarkZones(params string[] names)
         {
             ZoneCollection zones = new ZoneCollection(null, new AutoOMRZoneTemplate("AutoOMRTest"));

@@ -275,8 +275,11 @@ namespace Obnevio.QuickFields.Processes.Proxies
         {
             if (propertyName == "FormContainer")
             {
-                this.formContainer.Clear();
-                this.formContainer.AddRange((MasterFormContainer)value);
+                if (value != this.formContainer)
+                {
+                    this.formContainer.Clear();
+                    this.formContainer.AddRange((MasterFormContainer)value);
+                }
             }
             else base.SetProperty(propertyName, value);
         }
