@@ -143,6 +143,21 @@ namespace Obnevio.QuickFields.Processes.Tests
         }
 
         [Fact]
+        public void AutoAnnotationTypeKeepsTheColoursOfAValueOfAnotherType()
+        {
+            using (AutoAnnotationTypeEditControl control = new AutoAnnotationTypeEditControl())
+            {
+                control.Value = new AnnotationTypeInformation { Type = AnnotationTypeEnum.Highlight, HighlightColor = Color.Orange, RedactionColor = Color.White, UnderlineColor = Color.Green };
+
+                AnnotationTypeInformation saved = (AnnotationTypeInformation)control.Value;
+                Assert.Equal(AnnotationTypeEnum.Highlight, saved.Type);
+                Assert.Equal(Color.Orange.ToArgb(), saved.HighlightColor.ToArgb());
+                Assert.Equal(Color.White.ToArgb(), saved.RedactionColor.ToArgb());
+                Assert.Equal(Color.Green.ToArgb(), saved.UnderlineColor.ToArgb());
+            }
+        }
+
+        [Fact]
         public void TemplateFilterForDocumentsWithoutATemplateLoadsSelectedAndSavesTheSameChoice()
         {
             using (TemplateFilter filter = new TemplateFilter())

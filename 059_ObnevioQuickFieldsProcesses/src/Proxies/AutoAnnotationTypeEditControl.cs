@@ -147,11 +147,16 @@ namespace Obnevio.QuickFields.Processes.Proxies
 
             if (info != null)
             {
+                this.uxSampleHighlight.BackColor = info.HighlightColor;
+                this.uxSampleRedaction.BackColor = info.RedactionColor;
+                this.uxSampleStrikeOut.BackColor = info.StrikeOutColor;
+                this.uxSampleUnderline.BackColor = info.UnderlineColor;
+
                 if (info.Type == AnnotationTypeEnum.Highlight)
                 {
                     // Setting Checked raises that button's CheckedChanged handler, which calls
                     // Save using the sample colours shown at that moment. The stored colours are
-                    // applied only after that.
+                    // therefore applied first.
                     this.highlightButton.Checked = true;
                 }
                 else if (info.Type == AnnotationTypeEnum.Strikeout)
@@ -168,11 +173,6 @@ namespace Obnevio.QuickFields.Processes.Proxies
                     // button.
                     this.redactionButton.Checked = true;
                 }
-
-                this.uxSampleHighlight.BackColor = info.HighlightColor;
-                this.uxSampleRedaction.BackColor = info.RedactionColor;
-                this.uxSampleStrikeOut.BackColor = info.StrikeOutColor;
-                this.uxSampleUnderline.BackColor = info.UnderlineColor;
             }
         }
 
