@@ -1,7 +1,10 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.ServiceModel;
+using System.Threading;
+using System.Threading.Tasks;
 using Obnevio.DistributedProcessing.Common.FileShare;
 using Obnevio.DistributedProcessing.Common.Node;
 using Obnevio.DistributedProcessing.InternalCommon.Utilities;
@@ -74,6 +77,45 @@ namespace Obnevio.DistributedProcessing.Common.Tests
             Assert.True(fileHost.PullFileChunk(transfer, 1).EndOfFileReached);
             // The end of the file closed the session.
             Assert.Throws<ArgumentException>(() => fileHost.PullFileChunk(transfer, 2));
+        }
+
+        [Fact]
+        public void TwoPullsOfTheSameChunkAtOnceNeverServeTheNextChunkUnderItsOffset()
+        {
+            Directory.CreateDirectory(directory);
+            var share = new BufferedFileHostService(new TempDirectory(directory, "share"));
+            IBufferedFileHost fileHost = share;
+            var content = new byte[4 * 1024 * 1024];
+            new Random(7).NextBytes(content);
+            string path = Path.Combine(directory, "scan.tif");
+            File.WriteAllBytes(path, content);
+            HostedFileId fileId = share.HostFile(path);
+
+            for (int attempt = 0; attempt < 20; attempt++)
+            {
+                FileTransferId transfer = fileHost.CreatePullFileTransferSession(fileId);
+                var start = new Barrier(2);
+                var served = new List<FileChunk>();
+                Task[] pulls = Enumerable.Range(0, 2).Select(i => Task.Factory.StartNew(() =>
+                {
+                    start.SignalAndWait();
+                    try
+                    {
+                        FileChunk chunk = fileHost.PullFileChunk(transfer, 0);
+                        lock (served)
+                            served.Add(chunk);
+                    }
+                    catch (InvalidOperationException)
+                    {
+                    }
+                }, TaskCreationOptions.LongRunning)).ToArray();
+                Assert.True(Task.WaitAll(pulls, TimeSpan.FromSeconds(10)));
+
+                // Only one of the two gets chunk 0; the other is told it is out of order.
+                FileChunk first = Assert.Single(served);
+                Assert.Equal(content.Take(first.NumDataBytes), first.Data.Take(first.NumDataBytes));
+                fileHost.ClosePullFileTransferSession(transfer);
+            }
         }
 
         [Fact]

@@ -98,13 +98,13 @@ namespace Obnevio.DistributedProcessing.Common.FileShare
                     throw new System.ArgumentException(string.Format("File transfer session, {0}, could not be found.", fileTransferId));
 
                 var fileTransferSession = fileTransferSessions[fileTransferId];
-                // Chunks must be requested in order: 0, 1, 2, and so on. Asking for chunk 3 while
-                // at chunk 2 throws instead of seeking in the file.
-                if (chunkOffset != fileTransferSession.NextChunkToBeProcessedOffset)
-                    throw new InvalidOperationException(string.Format("Trying to get file chunk {0}, when currently at chunk {1}.", chunkOffset, fileTransferSession.NextChunkToBeProcessedOffset));
-
                 lock (fileTransferSession.ObjectLock)
                 {
+                    // Chunks must be requested in order: 0, 1, 2, and so on. Asking for chunk 3 while
+                    // at chunk 2 throws instead of seeking in the file.
+                    if (chunkOffset != fileTransferSession.NextChunkToBeProcessedOffset)
+                        throw new InvalidOperationException(string.Format("Trying to get file chunk {0}, when currently at chunk {1}.", chunkOffset, fileTransferSession.NextChunkToBeProcessedOffset));
+
                     bytesRead = fileTransferSession.FileStream.Read(chunkData, 0, maxBytesInChunkData);
                     fileTransferSession.TimeLastUsed = DateTime.Now;
                     fileTransferSession.NextChunkToBeProcessedOffset++;
