@@ -7,6 +7,7 @@ using Obnevio.DistributedProcessing.Common.Config;
 using Obnevio.DistributedProcessing.Common.Config.SecurityConfigFile;
 using Obnevio.DistributedProcessing.Common.Logging;
 using Obnevio.DistributedProcessing.Common.Utilities;
+using Obnevio.DistributedProcessing.InternalCommon;
 
 namespace Obnevio.DistributedProcessing.Common.Security
 {
@@ -31,6 +32,7 @@ namespace Obnevio.DistributedProcessing.Common.Security
 
         public CustomUserStore()
         {
+            this.singleThreadCustomUserStore = new SingleThreadCustomUserStore(DccPaths.CustomUserStoreFile);
         }
         #endregion
 
