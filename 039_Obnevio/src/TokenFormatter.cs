@@ -268,14 +268,14 @@ namespace Obnevio
         {
             try
             {
-                // Handle the standard D format, and # and 0 formats with an H in it, as being representative of Int32 and don't format any further digits with 
+                // Handle the standard D format, and # and 0 formats with an H and no decimal point in it, as being representative of Int32 and don't format any further digits with 
                 // the normal numeric format provider.
                 if (Regex.IsMatch(format, @"^D\d*$"))
                 {
                     formattedValue = decimal.ToInt32(value).ToString(format, this.GetNumericFormatProvider(parserMatch, value, format));
                     return true;
                 }
-                else if (format.Contains("H"))
+                else if (format.Contains("H") && !format.Contains("."))
                 {
                     formattedValue = decimal.ToInt32(value).ToString(format, this.GetNumericFormatProvider(parserMatch, value, format));
                     return true;

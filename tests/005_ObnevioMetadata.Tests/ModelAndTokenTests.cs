@@ -65,4 +65,12 @@ public class ModelAndTokenTests
         string formatted;
         Assert.False(TokenFormatter.DefaultFormatter.TryFormatValue(null, new DateTime(2024, 5, 15), "Q", out formatted));
     }
+
+    [Fact]
+    public void DecimalWithAFormatWhoseTextHoldsAnH_KeepsItsFraction()
+    {
+        string formatted;
+        Assert.True(TokenFormatter.DefaultFormatter.TryFormatValue(null, 12.5m, "0.00 HKD", out formatted));
+        Assert.Equal("12.50 HKD", formatted);
+    }
 }

@@ -205,6 +205,16 @@ public class FieldsViewerTests
     }
 
     [Fact]
+    public void TokenFormatter_DecimalWithAFormatWhoseTextHoldsAnH_KeepsItsFraction()
+    {
+        Type formatterType = typeof(FieldsCollectionViewer).Assembly.GetType("Obnevio.FieldsViewer.Controls.TokenFormatter");
+        object formatter = formatterType.GetProperty("DefaultFormatter", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null);
+        var args = new object[] { null, 12.5m, "0.00 HKD", null };
+        Assert.True((bool)formatterType.GetMethod("TryFormatValue").Invoke(formatter, args));
+        Assert.Equal("12.50 HKD", args[3]);
+    }
+
+    [Fact]
     public void DragDropTextBox_WithoutTheDragMark_DropsWhereThePointerIs()
     {
         Type boxType = typeof(FieldsCollectionViewer).Assembly.GetType("Obnevio.FieldsViewer.Controls.DragDropTextBox");

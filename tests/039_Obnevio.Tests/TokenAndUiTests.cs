@@ -22,6 +22,7 @@ public class TokenAndUiTests
     [InlineData("%(Name#@Split(/,)@#)-%(N)", "a-7|b-7|c-7")]
     [InlineData("http://%(N)", "http://7")]
     [InlineData("%(Price#\"0.00 USD\"#)", "12.50 USD")]
+    [InlineData("%(Price#\"0.00 HKD\"#)", "12.50 HKD")]
     [InlineData("%(Items#[]#)", "x||y")]
     public void TokensResolveOnPlainInput(string text, string expected)
     {

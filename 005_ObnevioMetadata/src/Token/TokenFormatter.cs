@@ -96,9 +96,10 @@ namespace Obnevio.Metadata.Token
                     return true;
                 }
 
-                // Same integer path for any format containing "H". The check is case-sensitive, so
-                // "d" and "h" fall through to decimal formatting.
-                if (format.Contains("H"))
+                // Same integer path for a format containing "H" that has no decimal point, such as
+                // "#H"; a format with fraction digits, such as "0.00 HKD", keeps them. The check is
+                // case-sensitive, so "d" and "h" fall through to decimal formatting.
+                if (format.Contains("H") && !format.Contains("."))
                 {
                     formattedValue = Decimal.ToInt32(value).ToString(format, GetNumericFormatProvider(parserMatch, value, format));
                     return true;

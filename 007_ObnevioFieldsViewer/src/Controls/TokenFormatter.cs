@@ -86,14 +86,14 @@ namespace Obnevio.FieldsViewer.Controls
         {
             try
             {
-                // The D and H formats need an integer, so the value is converted to Int32 first. A
-                // fraction is truncated, and a value out of range throws, which the catch turns
-                // into false.
+                // The D format and H formats without a decimal point need an integer, so the value
+                // is converted to Int32 first. A fraction is truncated, and a value out of range
+                // throws, which the catch turns into false.
                 if (System.Text.RegularExpressions.Regex.IsMatch(format, @"^D\d*$"))
                 {
                     formattedValue = decimal.ToInt32(value).ToString(format, GetNumericFormatProvider(parserMatch, value, format));
                 }
-                else if (format.Contains("H"))
+                else if (format.Contains("H") && !format.Contains("."))
                 {
                     formattedValue = decimal.ToInt32(value).ToString(format, GetNumericFormatProvider(parserMatch, value, format));
                 }
