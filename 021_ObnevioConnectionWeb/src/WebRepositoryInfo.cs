@@ -258,11 +258,6 @@ namespace Obnevio.Connection.Web
                 {
                     TemplateProperties loadTemplate = s.RetrieveFullTemplate(template);
                     loadTemplate.IsInitialized = true;
-                    // The template is cached before its list values and parent ids are filled in;
-                    // those are set on the same object afterwards, so the cached copy sees them,
-                    // but an exception while loading lists leaves a partly filled template in the
-                    // cache.
-                    store.SetData(templateName, loadTemplate);
 
                     if (loadTemplate.ContainsFormFields())
                     {
@@ -278,7 +273,7 @@ namespace Obnevio.Connection.Web
                                 // if not, use default field values
                                 initStore[field.Name] = new object[] { field.DefaultValue };
                             // Add throws on a duplicate field name, so a template with two fields
-                            // of the same name fails here after it has already been cached.
+                            // of the same name fails here and is not cached.
                             fName2Fields.Add(field.Name, field);
                         }
                         // assume single value for initial field value
@@ -320,6 +315,9 @@ namespace Obnevio.Connection.Web
                         }
                     }
 
+                    // The template is cached only once its list values and parent ids are filled
+                    // in, so an exception while loading lists leaves nothing in the cache.
+                    store.SetData(templateName, loadTemplate);
                     return loadTemplate;
                 }
             }

@@ -99,6 +99,105 @@ namespace Obnevio.Connection.Web.Tests
         public override Version Version { get { return new Version(10, 0, 0, 0); } }
     }
 
+    /// <summary>
+    /// Stands between the connection and a stand-in: passes every request on, marks each field of a
+    /// full template a form field, and answers the form-field list query, which the stand-in does not
+    /// offer, with the vendors Acme and Globex from the second query on (the stand-in refuses the first).
+    /// </summary>
+    internal sealed class FormFieldProxy : IDisposable
+    {
+        private readonly HttpListener listener = new HttpListener();
+        private readonly string target;
+        private int queries;
+
+        public FormFieldProxy(string serverUrl)
+        {
+            Uri server = new Uri(serverUrl);
+            target = server.GetLeftPart(UriPartial.Authority);
+            TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
+            probe.Start();
+            int port = ((IPEndPoint)probe.LocalEndpoint).Port;
+            probe.Stop();
+            listener.Prefixes.Add("http://127.0.0.1:" + port + "/");
+            listener.Start();
+            Url = "http://127.0.0.1:" + port + server.PathAndQuery;
+            new System.Threading.Thread(Serve) { IsBackground = true }.Start();
+        }
+
+        public string Url { get; private set; }
+
+        private void Serve()
+        {
+            while (listener.IsListening)
+            {
+                HttpListenerContext context;
+                try
+                {
+                    context = listener.GetContext();
+                }
+                catch (Exception)
+                {
+                    return;
+                }
+                string body = new StreamReader(context.Request.InputStream).ReadToEnd();
+                if (body.Contains("GetQueryResult") && queries++ > 0)
+                {
+                    Answer(context.Response, 200, "text/xml; charset=utf-8", null,
+                        "<soap:Envelope xmlns:soap=\"http://schemas.xmlsoap.org/soap/envelope/\" xmlns:xsi=\"http://www.w3.org/2001/XMLSchema-instance\" xmlns:xsd=\"http://www.w3.org/2001/XMLSchema\"><soap:Body>"
+                        + "<GetQueryResultResponse xmlns=\"http://www.obnevio.com/webservices/webaccess8/\"><GetQueryResultResult><Success>true</Success><Result><ScanningFieldValue>"
+                        + "<FieldName>Vendor</FieldName><FieldValue><anyType xsi:type=\"xsd:string\">Acme</anyType><anyType xsi:type=\"xsd:string\">Globex</anyType></FieldValue>"
+                        + "</ScanningFieldValue></Result></GetQueryResultResult></GetQueryResultResponse></soap:Body></soap:Envelope>");
+                    continue;
+                }
+                HttpWebRequest request = (HttpWebRequest)WebRequest.Create(target + context.Request.RawUrl);
+                request.Method = context.Request.HttpMethod;
+                foreach (string header in new[] { "SOAPAction", "Cookie", "X-LF-Session" })
+                    if (context.Request.Headers[header] != null)
+                        request.Headers[header] = context.Request.Headers[header];
+                if (context.Request.HttpMethod != "GET")
+                {
+                    request.ContentType = context.Request.ContentType;
+                    byte[] data = Encoding.UTF8.GetBytes(body);
+                    using (System.IO.Stream stream = request.GetRequestStream())
+                        stream.Write(data, 0, data.Length);
+                }
+                HttpWebResponse response;
+                try
+                {
+                    response = (HttpWebResponse)request.GetResponse();
+                }
+                catch (WebException e)
+                {
+                    response = (HttpWebResponse)e.Response;
+                }
+                using (response)
+                {
+                    string answer = new StreamReader(response.GetResponseStream()).ReadToEnd();
+                    if (answer.Contains("RetrieveFullTemplateResponse"))
+                        answer = answer.Replace("<IsFormField>false</IsFormField>", "<IsFormField>true</IsFormField>");
+                    Answer(context.Response, (int)response.StatusCode, response.ContentType, response.Headers.GetValues("Set-Cookie"), answer);
+                }
+            }
+        }
+
+        private static void Answer(HttpListenerResponse response, int status, string contentType, string[] cookies, string body)
+        {
+            response.StatusCode = status;
+            response.ContentType = contentType;
+            foreach (string cookie in cookies ?? new string[0])
+                response.AppendHeader("Set-Cookie", cookie);
+            byte[] data = Encoding.UTF8.GetBytes(body);
+            response.ContentLength64 = data.Length;
+            response.OutputStream.Write(data, 0, data.Length);
+            response.Close();
+        }
+
+        public void Dispose()
+        {
+            listener.Close();
+        }
+    }
+
     public class WebScanningTests : IClassFixture<ScanningServerProcess>
     {
         private readonly ScanningServerProcess server;
@@ -238,6 +337,44 @@ namespace Obnevio.Connection.Web.Tests
                 // The session of the login serves the repository's operations.
                 using (IRepositoryInfoProvider repository = factory.CreateRepositoryInformationProvider(null))
                     Assert.Contains(repository.Templates, t => t.Name == "Invoice");
+            }
+        }
+
+        /// <summary>
+        /// A full template whose form-field lists fail to load, here refused by the server, is loaded
+        /// again on the next call, which then gets its lists.
+        /// </summary>
+        [Fact]
+        public void FullTemplate_WhoseListsFailedToLoad_IsLoadedAgainOnTheNextCall()
+        {
+            using (ScanningServerProcess ownServer = new ScanningServerProcess())
+            using (FormFieldProxy proxy = new FormFieldProxy(ownServer.Url))
+            {
+                string templateName = "Order" + Guid.NewGuid().ToString("N");
+                using (WebClient web = new WebClient())
+                {
+                    web.Headers["X-LF-Session"] = ownServer.WebSessionToken;
+                    web.Headers["Overwrite"] = "F";
+                    web.UploadString(new Uri(new Uri(ownServer.Url), "/lf/+LF/pset"), "PUT",
+                        "<pset name=\"" + templateName + "\"><properties><prop name=\"Vendor\"/></properties></pset>");
+                }
+                PropertyBag properties = new PropertyBag();
+                properties["StandardMode"] = true;
+                properties["Repository"] = "REPO";
+                properties["Url"] = proxy.Url;
+                properties["User"] = "admin";
+                properties["SessionId"] = ownServer.WebSessionToken;
+                IConnectionFactory factory;
+                using (TrustTheHostWhenAsked())
+                    factory = WebManager.RegisterWebConnection(null, properties);
+
+                using (IRepositoryInfoProvider repository = factory.CreateRepositoryInformationProvider(null))
+                {
+                    TemplateProperties order = repository.Templates.Single(t => t.Name == templateName);
+                    Assert.ThrowsAny<Exception>(() => repository.RetrieveFullTemplate(order, true, true));
+                    TemplateProperties loaded = repository.RetrieveFullTemplate(order, true, true);
+                    Assert.Equal(new[] { "Acme", "Globex" }, loaded["Vendor"].ListValues.ToArray());
+                }
             }
         }
 
