@@ -1011,6 +1011,7 @@ namespace Obnevio.RepositoryAccess
             if (!IsPropertyModified(EntryProperties.Owner))
             {
                 this.owner = newInfo.owner;
+                this.lfOwnerSid = newInfo.lfOwnerSid;
             }
             if (!IsPropertyModified(EntryProperties.Template))
             {
@@ -1040,7 +1041,6 @@ namespace Obnevio.RepositoryAccess
             recordFolderId_ = newInfo.recordFolderId_;
             elecSize = newInfo.elecSize;
             Creator = newInfo.Creator;
-            lfOwnerSid = newInfo.lfOwnerSid;
             checkedOutBy = newInfo.checkedOutBy;
             currentVer = newInfo.currentVer;
             isCheckedOut = newInfo.isCheckedOut;

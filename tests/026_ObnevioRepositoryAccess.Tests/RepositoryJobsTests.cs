@@ -302,6 +302,18 @@ namespace Obnevio.RepositoryAccess.Tests
         }
 
         [Fact]
+        public void OwnerSet_KeepsThroughARefreshThatKeepsChanges_AndIsSaved()
+        {
+            AccountInfo clerk = Account.Create(new UserInfo { Name = "keeper" + unique, Password = "pw" }, false, session);
+            FolderInfo folder = NewFolder();
+            folder.OwnerSid = clerk.LFSid.ToSid();
+            folder.Refresh(true);
+            Assert.Equal(clerk.LFSid.Value, folder.OwnerSid.Value);
+            folder.Save();
+            Assert.Equal(clerk.LFSid.Value, Folder.GetFolderInfo(folder.Id, session).OwnerSid.Value);
+        }
+
+        [Fact]
         public void LockedEntry_IsRefusedToAnotherSession_UntilUnlocked()
         {
             int id = Document.Create(NewFolder(), "Doc", EntryNameOption.None, session);
