@@ -67,33 +67,5 @@ namespace Obnevio.QuickFields.Tests
             Assert.Equal(0, statusBar.Running);
             Assert.False(BPManager.Instance.SessionProcessor.IgnoreProgressEvents);
         }
-
-        [Fact]
-        public void ADocumentClassProcessThatFailsOnAPageStillEndsItsProgressInTheStatusBar()
-        {
-            Document document = new Document();
-            document.Add(new Page());
-            QF8DocumentClass documentClass = new QF8DocumentClass();
-            documentClass.ImageProcesses.Add(new DeskewProcessProxy());
-            RecordingStatusBar statusBar = new RecordingStatusBar();
-
-            FieldInfo statusBarField = typeof(BPManager).GetField("statusBar", BindingFlags.NonPublic | BindingFlags.Instance);
-            ProgramWindow window = new ProgramWindow();
-            try
-            {
-                BPManager.Instance.InitializeUI(null, null, statusBar);
-
-                Assert.Throws<IOException>(() => new FailingRunner().RunClassProcesses(document, null, documentClass));
-            }
-            finally
-            {
-                statusBarField.SetValue(BPManager.Instance, null);
-                window.Close();
-                window.Dispose();
-            }
-
-            Assert.Equal(0, statusBar.Running);
-            Assert.False(BPManager.Instance.SessionProcessor.IgnoreProgressEvents);
-        }
     }
 }

@@ -126,35 +126,28 @@ namespace Obnevio.QuickFields.Runtime
                 pages.AddRange(pagesToRun);
             }
 
-            try
+            foreach (Page page in pages)
             {
-                foreach (Page page in pages)
+                foreach (ProcessProxy process in processes)
                 {
-                    foreach (ProcessProxy process in processes)
+                    if (process.Enabled)
                     {
-                        if (process.Enabled)
-                        {
-                            OnRunProcess(process, page, false);
-                        }
-                        // The step is taken for every process, enabled or not, which does not match
-                        // the count of enabled processes above.
-                        if (showStatus)
-                        {
-                            BPManager.Instance.StatusBar.StepStatusEvent();
-                        }
+                        OnRunProcess(process, page, false);
                     }
-                    // The thumbnail is refreshed once per page, after all its processes.
-                    if (BPManager.Instance.ThumbnailViewer != null) BPManager.Instance.ThumbnailViewer.UpdatePage(page);
+                    // The step is taken for every process, enabled or not, which does not match
+                    // the count of enabled processes above.
+                    if (showStatus)
+                    {
+                        BPManager.Instance.StatusBar.StepStatusEvent();
+                    }
                 }
+                // The thumbnail is refreshed once per page, after all its processes.
+                if (BPManager.Instance.ThumbnailViewer != null) BPManager.Instance.ThumbnailViewer.UpdatePage(page);
             }
-            finally
+            if (showStatus)
             {
-                // Also when a process throws, so progress events are not left ignored.
-                if (showStatus)
-                {
-                    BPManager.Instance.StatusBar.StopStatusEvent();
-                    BPManager.Instance.SessionProcessor.IgnoreProgressEvents = false;
-                }
+                BPManager.Instance.StatusBar.StopStatusEvent();
+                BPManager.Instance.SessionProcessor.IgnoreProgressEvents = false;
             }
         }
 
