@@ -203,6 +203,24 @@ public class CollectionAndUndoTests
     }
 
     [Fact]
+    public void UndoWithNothingToUndoLeavesTheDocumentInItsOriginalState()
+    {
+        UndoSystem<string> undo = new UndoSystem<string>(true);
+        undo.Undo();
+        undo.Undo(2);
+        Assert.True(undo.InOriginalState());
+    }
+
+    [Fact]
+    public void DataNeverStoredReadsAsNull()
+    {
+        Obnevio.ComponentModel.IDataStore store = new Obnevio.ComponentModel.GenericDataStore("Test");
+        store.SetData("Stored", 1);
+        Assert.Null(store.GetData("Never stored"));
+        Assert.Equal(1, store.GetData("Stored"));
+    }
+
+    [Fact]
     public void EqualPairsAndTuplesAreOneKey()
     {
         HashSet<object> keys = new HashSet<object>
@@ -255,6 +273,16 @@ public class DialogTests
             Application.DoEvents();
             Assert.False(progress.IsProgressShowing);
             Assert.False(progress.IsCancelled);
+        }
+    }
+
+    [Fact]
+    public void AProgressEventIsKnownByTheKeyItWasMadeWith()
+    {
+        ProgressBarItem[] items = { new ProgressBarItem { Key = "Step", Caption = "Step", Maximum = 3, Step = 1 } };
+        using (ProgressEvent progress = new ProgressEvent("Work", true, "Working", items))
+        {
+            Assert.Equal("Work", progress.Key);
         }
     }
 
