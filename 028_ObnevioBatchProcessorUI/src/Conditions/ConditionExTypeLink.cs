@@ -272,7 +272,7 @@ namespace Obnevio.BatchProcessor.UI.Conditions
                         List<Obnevio.Collections.Display<string>> names = method.Invoke(null, new object[] { host.Provider }) as List<Obnevio.Collections.Display<string>>;
                         if (names != null)
                         {
-                            foreach (Display<string> name in names)
+                            foreach (Obnevio.Collections.Display<string> name in names)
                             {
                                 CreateConditionMenuItem(name.Value, name.DisplayValue, conditionType, typeCategory, typeInstructions, typeSecondaryInstructions);
                             }
