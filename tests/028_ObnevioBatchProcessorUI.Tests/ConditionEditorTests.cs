@@ -64,6 +64,37 @@ namespace Obnevio.BatchProcessor.UI.Tests
             }
         }
 
+        /// <summary>A condition a process offers once for each of its zones.</summary>
+        [MultipleConditionInstances]
+        public sealed class ZoneCondition : OperatorCondition
+        {
+            public override string PublishTypeName
+            {
+                get { return "Zone"; }
+            }
+
+            public static List<Obnevio.Collections.Display<string>> GetConditionInstances(IServiceProvider provider)
+            {
+                return new List<Obnevio.Collections.Display<string>> { new Obnevio.Collections.Display<string>("Header", "Header zone"), new Obnevio.Collections.Display<string>("Footer", "Footer zone") };
+            }
+        }
+
+        private sealed class ZoneConditionFactory : IConditionExFactory
+        {
+            public IEnumerable<Type> ConditionTypes
+            {
+                get { return new Type[] { typeof(ZoneCondition) }; }
+            }
+
+            public ConditionEx CreateBlankCondition() { return new ZoneCondition(); }
+
+            public ConditionEx CreateCondition(Type conditionType, ConditionEx blankCondition) { return new ZoneCondition(); }
+
+            public CompositeConditionEx CreateRootCondition() { return new CompositeConditionEx(); }
+
+            public CompositeConditionEx CreateCompositeCondition() { return new CompositeConditionEx(); }
+        }
+
         private static IEnumerable<Control> Descendants(Control control)
         {
             foreach (Control child in control.Controls)
@@ -113,6 +144,22 @@ namespace Obnevio.BatchProcessor.UI.Tests
                 Assert.Equal(new object[] { DayOfWeek.Monday }, scanDay.Value.ToArray());
                 scanDay.OperatorValue = ConditionOperator.IsEmpty;
                 Assert.Empty(scanDay.Value);
+            }
+        }
+
+        [Fact]
+        public void ATypeLinkMadeWithAFactoryOfferingAZoneForEachInstanceListsTheZonesInItsPanel()
+        {
+            ConditionExTypeLink typeLink = new ConditionExTypeLink(new ZoneConditionFactory());
+            using (ConditionExLinkPanel panel = new ConditionExLinkPanel())
+            {
+                panel.Controls.Add(typeLink);
+
+                List<string> zones = new List<string>();
+                foreach (ToolStripItem item in typeLink.DropDownMenu.Items)
+                    zones.Add(item.Text);
+                zones.Sort();
+                Assert.Equal(new[] { "Footer zone", "Header zone" }, zones);
             }
         }
     }

@@ -37,7 +37,8 @@ namespace Obnevio.BatchProcessor.UI.Conditions
 
         public ConditionExTypeLink(IConditionExFactory factory) : this()
         {
-            Factory = factory;
+            // The menus are built once the link has its host panel, see OnParentChanged.
+            this.factory = factory;
         }
         #endregion
 
@@ -685,6 +686,7 @@ namespace Obnevio.BatchProcessor.UI.Conditions
                 host = (ConditionExLinkPanel)Parent;
                 ContextMenu = host.ContextMenu;
                 ContextMenuStrip = host.ContextMenuStrip;
+                RefreshMenus();
             }
         }
         public void Initialize(IServiceProvider provider, object value)
