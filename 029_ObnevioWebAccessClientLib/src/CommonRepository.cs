@@ -182,9 +182,7 @@ namespace Obnevio.WebAccess.ClientLib
 		/// <returns>CommonRepository.</returns>
 		public CommonRepository Clone()
 		{
-			// Only the listed properties are copied; SharingKey, ProcessId, UseDefaultRepository
-			// and ViewMode keep their defaults in the copy, so the clone can differ in
-			// IsValidRepository.
+			// Every setting is copied, so the clone answers IsValidRepository as this instance does.
 			return new CommonRepository
 			{
 				ServerName = ServerName,
@@ -195,7 +193,11 @@ namespace Obnevio.WebAccess.ClientLib
 				UseWindows = UseWindows,
 				waUrl = waUrl,
 				AutoLogin = AutoLogin,
-				EncryptedPassword = EncryptedPassword
+				EncryptedPassword = EncryptedPassword,
+				UseDefaultRepository = UseDefaultRepository,
+				SharingKey = SharingKey,
+				ProcessId = ProcessId,
+				ViewMode = ViewMode
 			};
 		}
 

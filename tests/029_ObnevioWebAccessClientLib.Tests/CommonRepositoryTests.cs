@@ -11,4 +11,11 @@ public class CommonRepositoryTests
     {
         Assert.Equal(expected, new CommonRepository { Name = "Contracts", WAURL = waUrl }.GetWebServer());
     }
+
+    [Fact]
+    public void ACloneOfASharedRepositoryKeepsItsSettings()
+    {
+        CommonRepository copy = new CommonRepository { ServerName = "srv", UseDefaultRepository = true, SharingKey = "k-1042", ProcessId = 7, ViewMode = true }.Clone();
+        Assert.Equal(new object[] { true, "k-1042", 7, true }, new object[] { copy.UseDefaultRepository, copy.SharingKey, copy.ProcessId, copy.ViewMode });
+    }
 }
