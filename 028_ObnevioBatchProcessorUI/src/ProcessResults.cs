@@ -191,13 +191,14 @@ namespace Obnevio.BatchProcessor.UI
             try
             {
                 // The flag keeps a tick that arrives while a pass is still running from starting a
-                // nested pass. Exceptions are reported here rather than thrown, so the timer keeps
-                // firing.
+                // nested pass. Exceptions are reported here rather than thrown, and the flag is
+                // cleared, so the timer keeps firing and later ticks drain the queue again.
                 if (!processingQueue && messagesToAdd.Count > 0)
                     ProcessQueue();
             }
             catch (Exception ex)
             {
+                processingQueue = false;
                 BaseProject.ShowErrorMessage(ex);
             }
         }

@@ -33,5 +33,28 @@ namespace Obnevio.BatchProcessor.UI.Tests
                 Assert.NotNull(grid.Rows[0].Cells[0].Value);
             }
         }
+
+        [Fact]
+        public void AMessageThatFailsInOnePassDoesNotStopTheMessagesAfterIt()
+        {
+            using (Form form = new Form())
+            {
+                ProcessResults results = new ProcessResults();
+                form.Controls.Add(results);
+                form.Show();
+
+                // a type the view has no count for fails its pass
+                results.AddMessage(new OutputMessage("Zone OCR", OutputMessageType.ProcessName));
+                results.AddMessage(new OutputMessage("Page 1 of Invoice 1 was read.", OutputMessageType.Information));
+
+                DateTime until = DateTime.Now.AddSeconds(5);
+                while (results.OutputMessage.Count < 2 && DateTime.Now < until)
+                {
+                    Application.DoEvents();
+                    System.Threading.Thread.Sleep(20);
+                }
+                Assert.Contains(results.OutputMessage, message => message.Type == OutputMessageType.Information);
+            }
+        }
     }
 }
