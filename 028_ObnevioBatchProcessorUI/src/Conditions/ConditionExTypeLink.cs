@@ -37,7 +37,8 @@ namespace Obnevio.BatchProcessor.UI.Conditions
 
         public ConditionExTypeLink(IConditionExFactory factory) : this()
         {
-            Factory = factory;
+            // The menus are built once the link has its host panel, see OnParentChanged.
+            this.factory = factory;
         }
         #endregion
 
@@ -272,7 +273,7 @@ namespace Obnevio.BatchProcessor.UI.Conditions
                         List<Obnevio.Collections.Display<string>> names = method.Invoke(null, new object[] { host.Provider }) as List<Obnevio.Collections.Display<string>>;
                         if (names != null)
                         {
-                            foreach (Display<string> name in names)
+                            foreach (Obnevio.Collections.Display<string> name in names)
                             {
                                 CreateConditionMenuItem(name.Value, name.DisplayValue, conditionType, typeCategory, typeInstructions, typeSecondaryInstructions);
                             }
@@ -685,6 +686,7 @@ namespace Obnevio.BatchProcessor.UI.Conditions
                 host = (ConditionExLinkPanel)Parent;
                 ContextMenu = host.ContextMenu;
                 ContextMenuStrip = host.ContextMenuStrip;
+                RefreshMenus();
             }
         }
         public void Initialize(IServiceProvider provider, object value)
