@@ -80,3 +80,21 @@ class GeneralService : IGeneralService
     public ObnevioGeneral UpdateGeneralFromParentEntryFullPath(string path) { return new ObnevioGeneral(); }
     public string GetCandidateName(string name) { return name; }
 }
+
+class TagService : IMetadataService, IServiceProvider
+{
+    public List<ObnevioTag> Tags = new List<ObnevioTag>();
+    public object GetService(Type type) { return type == typeof(IMetadataService) ? this : null; }
+    public bool OperationVisible(MetadataOperation op) { return true; }
+    public bool OperationEnabled(MetadataOperation op) { return true; }
+    public bool FieldEnabled(ObnevioField field, bool insideTemplate) { return true; }
+    public bool FieldVisible(ObnevioField field, bool insideTemplate) { return true; }
+    public ObnevioTemplateField ReloadTemplateField() { return null; }
+    public ICollection<ObnevioTemplate> GetAllTemplates() { return new ObnevioTemplate[0]; }
+    public ICollection<ObnevioField> GetAllFields() { return new ObnevioField[0]; }
+    public ICollection<ObnevioTag> GetAllTags() { return Tags; }
+    public ICollection<ObnevioField> GetFields(string[] names) { return new ObnevioField[0]; }
+    public ICollection<ObnevioField> GetFullTemplateFields(int id, out Dictionary<string, int> groups, out List<string> required) { groups = null; required = null; return new ObnevioField[0]; }
+    public IDictionary<int, IList<string>> GetFormFieldsNeedUpdate(int id, int field, bool first, IDictionary<string, object[]> values, object[] previous) { return null; }
+    public ObnevioTag CreateNewTag(string name, string description) { return null; }
+}

@@ -277,6 +277,19 @@ public class MetadataDialogTests
     }
 
     [Fact]
+    public void TagsPage_ValueOfAnotherItem_TicksItsTagsAndSavesThem()
+    {
+        var service = new TagService { Tags = { new ObnevioTag(1, "Draft"), new ObnevioTag(2, "Final") } };
+        using (var page = new TagsEditControl { Provider = service })
+        {
+            page.Value = new List<ObnevioTag> { service.Tags[0] };
+            page.Value = new List<ObnevioTag> { service.Tags[1] };
+            page.SaveValue();
+            Assert.Equal(new[] { service.Tags[1] }, (ICollection<ObnevioTag>)page.Value);
+        }
+    }
+
+    [Fact]
     public void MaskedDateField_CtrlXWithNothingSelected_KeepsTheBlankDate()
     {
         using (var field = new LfMaskedField { FieldType = ObnevioFieldType.Date })

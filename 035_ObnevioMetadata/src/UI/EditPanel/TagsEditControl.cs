@@ -264,8 +264,8 @@ namespace Obnevio.Metadata.UI.EditPanel
       base.OnValueChanged(e);
       LoadValue();
 
-      // The category title shows the tag count. Rows are built only on the first successful load,
-      // so later Value changes update only this title.
+      // The category title shows the tag count. Rows are built only on the first successful load;
+      // later Value changes re-tick them and update this title.
       if (Tags != null && Tags.Count > 0)
       {
         this.Category = string.Format(Metadata.UI.Properties.Resources.Category_Tags_UpdateFormat, this.Tags.Count);
@@ -376,6 +376,17 @@ namespace Obnevio.Metadata.UI.EditPanel
         uxTags.CellContentClick += uxTags_CellContentClick;
         uxTags.CellValueChanged += uxTags_CellValueChanged;
         loaded = true;
+      }
+      else
+      {
+        // A later Value (e.g. another item's) re-ticks the rows. The handler is detached so the
+        // re-ticking neither changes TagValue nor saves a half-ticked grid over the new Value.
+        this.uxTags.CellValueChanged -= uxTags_CellValueChanged;
+        foreach (DataGridViewRow row in uxTags.Rows)
+        {
+          row.Cells[SelectIndex].Value = this.Tags != null && this.Tags.Contains(row.Tag as ObnevioTag);
+        }
+        this.uxTags.CellValueChanged += uxTags_CellValueChanged;
       }
     }
 
