@@ -266,6 +266,16 @@ public class MetadataDialogTests
     }
 
     [Fact]
+    public void GeneralPage_ClassificationDisabledUnderALevel0Parent_KeepsTheStoredLevel()
+    {
+        var general = new ObnevioGeneral { ParentClassificationLevel = 0, ClassificationLevel = new ObnevioClassificationLevel(2, "Secret") };
+        using (MetadataDialog dialog = Show(new MetadataProperty { General = general }, ObnevioMetadataPages.GENERAL, ObnevioMetadataPage.GENERAL, true, new GeneralService()))
+        {
+            Assert.Equal(2, general.ClassificationLevel.Level);
+        }
+    }
+
+    [Fact]
     public void TagsPage_ValueClearedToNoTags_ShowsThePlainTitle()
     {
         using (var page = new TagsEditControl())

@@ -78,7 +78,8 @@ namespace Obnevio.Metadata.UI
             this.uxGeneratePages.CheckedChanged += uxGeneratePages_CheckedChanged;
 
             // Setting SelectedIndex in LoadValue can raise these handlers, which writes the item
-            // chosen there straight back into GeneralValue.
+            // chosen there straight back into GeneralValue (the classification only while its
+            // combo is enabled).
             this.uxVolumeValue.SelectedIndexChanged += uxVolume_SelectedIndexChanged;
             this.uxClassificationValue.SelectedIndexChanged += uxClassification_SelectedIndexChanged;
         }
@@ -156,7 +157,12 @@ namespace Obnevio.Metadata.UI
         /// <param name="e">The event data.</param>
         private void uxClassification_SelectedIndexChanged(object sender, EventArgs e)
         {
-            this.GeneralValue.ClassificationLevel = uxClassificationValue.SelectedItem as ObnevioClassificationLevel;
+            // A disabled combo only shows the default level that LoadValue selects; the stored
+            // level is kept.
+            if (this.uxClassificationValue.Enabled)
+            {
+                this.GeneralValue.ClassificationLevel = uxClassificationValue.SelectedItem as ObnevioClassificationLevel;
+            }
         }
 
         /// <summary>
