@@ -266,6 +266,16 @@ public class MetadataDialogTests
     }
 
     [Fact]
+    public void GeneralPage_ClassificationDisabledUnderALevel0Parent_KeepsTheStoredLevel()
+    {
+        var general = new ObnevioGeneral { ParentClassificationLevel = 0, ClassificationLevel = new ObnevioClassificationLevel(2, "Secret") };
+        using (MetadataDialog dialog = Show(new MetadataProperty { General = general }, ObnevioMetadataPages.GENERAL, ObnevioMetadataPage.GENERAL, true, new GeneralService()))
+        {
+            Assert.Equal(2, general.ClassificationLevel.Level);
+        }
+    }
+
+    [Fact]
     public void TagsPage_ValueClearedToNoTags_ShowsThePlainTitle()
     {
         using (var page = new TagsEditControl())
@@ -273,6 +283,19 @@ public class MetadataDialogTests
             page.Value = new List<ObnevioTag> { new ObnevioTag(1, "Draft") };
             page.Value = null;
             Assert.Equal("Tags", page.Category);
+        }
+    }
+
+    [Fact]
+    public void TagsPage_ValueOfAnotherItem_TicksItsTagsAndSavesThem()
+    {
+        var service = new TagService { Tags = { new ObnevioTag(1, "Draft"), new ObnevioTag(2, "Final") } };
+        using (var page = new TagsEditControl { Provider = service })
+        {
+            page.Value = new List<ObnevioTag> { service.Tags[0] };
+            page.Value = new List<ObnevioTag> { service.Tags[1] };
+            page.SaveValue();
+            Assert.Equal(new[] { service.Tags[1] }, (ICollection<ObnevioTag>)page.Value);
         }
     }
 
