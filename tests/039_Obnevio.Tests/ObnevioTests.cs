@@ -137,6 +137,21 @@ public class SerializationTests
     }
 
     [Fact]
+    public void TripleDesTextDecryptsWithTheDefaultKeyWhenNoKeyIsGiven()
+    {
+        string cipher;
+        using (System.Security.Cryptography.MD5 md5 = System.Security.Cryptography.MD5.Create())
+        using (System.Security.Cryptography.TripleDES des = System.Security.Cryptography.TripleDES.Create())
+        {
+            des.Key = md5.ComputeHash(Encoding.UTF8.GetBytes(Obnevio.Encryption.LfEncryptionProvider.AES_KEY));
+            des.Mode = System.Security.Cryptography.CipherMode.ECB;
+            byte[] clear = Encoding.UTF8.GetBytes("pa55 word");
+            cipher = Convert.ToBase64String(des.CreateEncryptor().TransformFinalBlock(clear, 0, clear.Length));
+        }
+        Assert.Equal("pa55 word", Obnevio.Encryption.LfEncryptionProvider.Decrypt(cipher, null, true, Obnevio.Encryption.EncryptionAlgorithm.TripleDES, true));
+    }
+
+    [Fact]
     public void SecureStringValueIsTheClearTextAndEqualValuesHashAlike()
     {
         SecureString secret = new SecureString("pa55 word");

@@ -187,6 +187,7 @@ namespace Obnevio.Encryption
         /// <returns>Decrypted string.</returns>
         private static string DecryptTripleDES(string cipherString, bool useMD5, string key, bool retry = true, bool useBase64Convert = true)
         {
+            key = string.IsNullOrEmpty(key) ? AES_KEY : key;
             try
             {
                 var hash = ComputeHash(key, useMD5, true, useBase64Convert);
