@@ -458,6 +458,16 @@ public class ProjectSettingsTests
     }
 
     [Fact]
+    public void ProviderLoadedFromTheConfigurationIsFoundByItsName()
+    {
+        ActiveDirectoryProvider provider = new ActiveDirectoryProvider();
+        Obnevio.Configuration.UserProviderSection section = new Obnevio.Configuration.UserProviderSection();
+        section.UserProviders.Add(new Obnevio.Configuration.UserProviderElement { ProviderName = provider.Name, Type = typeof(ActiveDirectoryProvider) });
+        UserFactory.LoadConfigurationProviders(section);
+        Assert.IsType<ActiveDirectoryProvider>(UserFactory.GetProvider(provider.Name));
+    }
+
+    [Fact]
     public void ShownErrorsAreReportedWithTheirException()
     {
         List<Exception> reported = new List<Exception>();

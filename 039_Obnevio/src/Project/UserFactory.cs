@@ -10,8 +10,7 @@ namespace Obnevio.Project
     public static class UserFactory
     {
         /// <summary>
-        /// Keyed by QualifiedName when loaded from configuration, but by Name in Add and Remove, so
-        /// those two may not match entries that were loaded.
+        /// Keyed by Name, the name the configuration keeps each provider under.
         /// </summary>
         private static Dictionary<string, IUserProvider> providers;
         private static List<IUserProvider> addlProviders;
@@ -114,14 +113,14 @@ namespace Obnevio.Project
                     // One object can be both a provider and a factory, and then it adds itself and
                     // its products.
                     if (provider != null)
-                        dictionary.Add(provider.QualifiedName, provider);
+                        dictionary.Add(provider.Name, provider);
                     
                     IUserProviderFactory providerFactory = o as IUserProviderFactory;
                     
                     if (providerFactory != null)
                     {
                         foreach (IUserProvider providerFromFactory in providerFactory.Providers)
-                            dictionary.Add(providerFromFactory.QualifiedName, providerFromFactory);
+                            dictionary.Add(providerFromFactory.Name, providerFromFactory);
                     }
                 }
                 catch
