@@ -808,7 +808,7 @@ namespace Obnevio
 				{
 					continue;
 				}
-				else if (double.TryParse(elementString, out elementAsDouble) || double.TryParse(elementString, NumberStyles.Any, CultureInfo.InvariantCulture, out elementAsDouble))
+				else if (double.TryParse(elementString, NumberStyles.Float, CultureInfo.CurrentCulture, out elementAsDouble) || double.TryParse(elementString, NumberStyles.Any, CultureInfo.InvariantCulture, out elementAsDouble) || double.TryParse(elementString, out elementAsDouble))
 				{
 					sumTotal += elementAsDouble;
 					divisor++;

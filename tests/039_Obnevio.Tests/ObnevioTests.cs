@@ -67,6 +67,30 @@ public class TokenEngineTests
         }
     }
 
+    private class BuiltInFunctionator : TokenFunctionator
+    {
+        protected override Obnevio.Project.Tokens.TokenFunctionEvaluator GetEvaluator(TokenFunctionMatch tokenFunction)
+        {
+            return null;
+        }
+    }
+
+    [Fact]
+    public void BuiltInSumOfDotDecimalTextsWhereTheCultureWritesACommaDecimalAddsTheirValues()
+    {
+        System.Globalization.CultureInfo culture = System.Threading.Thread.CurrentThread.CurrentCulture;
+        System.Threading.Thread.CurrentThread.CurrentCulture = new System.Globalization.CultureInfo("de-DE");
+        try
+        {
+            TokenParserMatch match = TokenParser.RetrieveTokens("%(Nums#@Sum@#)").Single();
+            Assert.Equal(4d, new BuiltInFunctionator().TryRunFunction(match, new List<object> { "1.5", "2.5" }).Result);
+        }
+        finally
+        {
+            System.Threading.Thread.CurrentThread.CurrentCulture = culture;
+        }
+    }
+
     [Fact]
     public void UnfinishedTokenIsLeftAsTextAndReportsCodedErrors()
     {
