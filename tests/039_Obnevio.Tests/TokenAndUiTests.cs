@@ -163,6 +163,20 @@ public class TokenAndUiTests
     }
 
     [Fact]
+    public void ProgressControlGivenNoValueLeavesTheValueItShowedBefore()
+    {
+        DataGridViewProgressInformation shown = new DataGridViewProgressInformation { Progress = 50, Status = "Half" };
+        using (Control control = (Control)System.Activator.CreateInstance(typeof(DataGridViewProgressInformation).Assembly.GetType("Obnevio.UI.DataGridViewBackgroundProgressControl")))
+        {
+            System.Reflection.PropertyInfo value = control.GetType().GetProperty("Value");
+            value.SetValue(control, shown);
+            value.SetValue(control, null);
+        }
+        Assert.Equal(50, shown.Progress);
+        Assert.Equal("Half", shown.Status);
+    }
+
+    [Fact]
     public void CheckedItemsReplaceTheTextOfTheTokenListBox()
     {
         using (Form form = new Form())

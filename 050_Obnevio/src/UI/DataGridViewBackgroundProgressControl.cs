@@ -41,12 +41,12 @@ namespace Obnevio.UI
                 }
                 else
                 {
-                    // Setting null resets the object held before, which may be the same instance
-                    // the cell still holds, so the cell loses its progress and status too.
+                    // Setting null swaps the object held before for a blank one (progress -1, no
+                    // status); the old one may be the instance a cell still holds, so it is left
+                    // as it is.
                     if (this.currentValue != null)
                     {
-                        this.currentValue.Progress = -1.0F;
-                        this.currentValue.Status = null;
+                        this.currentValue = new DataGridViewProgressInformation();
                     }
                     Text = null;
                 }
