@@ -103,7 +103,7 @@ namespace Obnevio
         /// same entry.
         /// </summary>
         private static string currentCalendarType = SupportedCalendars.Default.ToString();
-        private static Calendar defaultCalendar = new GregorianCalendar(GregorianCalendarTypes.USEnglish);
+        private static Calendar defaultCalendar = new GregorianCalendar();
         private static Calendar currentCalendar;
         /// <summary>
         /// This initializer reads defaultCalendar, so it must stay below that field. Static field
