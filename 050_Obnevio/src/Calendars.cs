@@ -608,12 +608,14 @@ namespace Obnevio
             try
             {
                 DateTime date;
-                if (DateTime.TryParse(value,lfCulture,DateTimeStyles.None,out date))
+                int fromMonth;
+                int fromDay;
+                if (TryParseCalendarDate(value, convertFromCalendar, out date, out fromMonth, out fromDay))
                 {
                     // The input is parsed through lfCulture's Gregorian calendar. Its year, month
                     // and day numbers are then read as components of the source calendar, which
                     // gives the real instant.
-                    date=convertFromCalendar.ToDateTime(date.Year, date.Month, date.Day, date.Hour, date.Minute, date.Second, date.Millisecond);
+                    date=convertFromCalendar.ToDateTime(date.Year, fromMonth, fromDay, date.Hour, date.Minute, date.Second, date.Millisecond);
 
                     // The instant is broken back into the target calendar's own year, month, day
                     // and time numbers.
@@ -658,6 +660,50 @@ namespace Obnevio
             }
             // Reached only when the input did not parse.
             return value;
+        }
+        /// <summary>
+        /// Parses a date text in lfCulture's format and gives its month and day numbers as written.
+        /// A date of the calendar whose month or day the Gregorian calendar lacks, such as day 30
+        /// of month 2 or month 13, is parsed with 01 in their place, the way ConvertDateString
+        /// writes them as literal text; numbers the calendar lacks too do not parse.
+        /// </summary>
+        private static bool TryParseCalendarDate(string value, Calendar calendar, out DateTime date, out int month, out int day)
+        {
+            month = 0;
+            day = 0;
+            if (DateTime.TryParse(value, lfCulture, DateTimeStyles.None, out date))
+            {
+                month = date.Month;
+                day = date.Day;
+                return true;
+            }
+            if (value == null)
+            {
+                return false;
+            }
+            string separator = lfCulture.DateTimeFormat.DateSeparator;
+            string[] fields = lfCulture.DateTimeFormat.ShortDatePattern.Split(new string[] { separator, "/" }, StringSplitOptions.None);
+            string[] parts = value.Trim().Split(new string[] { separator }, fields.Length, StringSplitOptions.None);
+            for (int i = 0; i < fields.Length && i < parts.Length; i++)
+            {
+                // The last field may be followed by the time.
+                string number = parts[i].Split(' ')[0];
+                int n;
+                if ((fields[i].StartsWith("M") || fields[i].StartsWith("d")) && int.TryParse(number, NumberStyles.None, CultureInfo.InvariantCulture, out n))
+                {
+                    if (fields[i].StartsWith("M"))
+                    {
+                        month = n;
+                    }
+                    else
+                    {
+                        day = n;
+                    }
+                    parts[i] = "01" + parts[i].Substring(number.Length);
+                }
+            }
+            return month > 0 && day > 0 && DateTime.TryParse(string.Join(separator, parts), lfCulture, DateTimeStyles.None, out date)
+                && month <= calendar.GetMonthsInYear(date.Year) && day <= calendar.GetDaysInMonth(date.Year, month);
         }
         /// <summary>
         /// Formats the time part based on the culture indicated

@@ -112,6 +112,16 @@ public class TokenAndUiTests
     }
 
     [Fact]
+    public void PersianDateWhoseDayFebruaryLacksConvertsBackToGregorian()
+    {
+        string gregorian = new System.DateTime(2024, 5, 19).ToString(Calendars.Culture.DateTimeFormat.ShortDatePattern, Calendars.Culture);
+        string persian = Calendars.ConvertDateString(gregorian, Calendars.SupportedCalendars.Gregorian, Calendars.SupportedCalendars.Persian);
+        Assert.Contains("02", persian);
+        Assert.Contains("30", persian);
+        Assert.Equal(gregorian, Calendars.ConvertDateString(persian, Calendars.SupportedCalendars.Persian, Calendars.SupportedCalendars.Gregorian));
+    }
+
+    [Fact]
     public void SavedLocationOfACentredFormIsRestored()
     {
         StringWriter text = new StringWriter();
