@@ -67,6 +67,30 @@ public class TokenEngineTests
         }
     }
 
+    private class BuiltInFunctionator : TokenFunctionator
+    {
+        protected override Obnevio.Project.Tokens.TokenFunctionEvaluator GetEvaluator(TokenFunctionMatch tokenFunction)
+        {
+            return null;
+        }
+    }
+
+    [Fact]
+    public void BuiltInSumOfDotDecimalTextsWhereTheCultureWritesACommaDecimalAddsTheirValues()
+    {
+        System.Globalization.CultureInfo culture = System.Threading.Thread.CurrentThread.CurrentCulture;
+        System.Threading.Thread.CurrentThread.CurrentCulture = new System.Globalization.CultureInfo("de-DE");
+        try
+        {
+            TokenParserMatch match = TokenParser.RetrieveTokens("%(Nums#@Sum@#)").Single();
+            Assert.Equal(4d, new BuiltInFunctionator().TryRunFunction(match, new List<object> { "1.5", "2.5" }).Result);
+        }
+        finally
+        {
+            System.Threading.Thread.CurrentThread.CurrentCulture = culture;
+        }
+    }
+
     [Fact]
     public void UnfinishedTokenIsLeftAsTextAndReportsCodedErrors()
     {
@@ -134,6 +158,21 @@ public class SerializationTests
         Assert.Equal(secret.Cipher, read.Cipher);
         Assert.Equal("pa55 word", read.Decrypt());
         Assert.NotEqual(secret.Cipher, new SecureString("pa55 word").Cipher);
+    }
+
+    [Fact]
+    public void TripleDesTextDecryptsWithTheDefaultKeyWhenNoKeyIsGiven()
+    {
+        string cipher;
+        using (System.Security.Cryptography.MD5 md5 = System.Security.Cryptography.MD5.Create())
+        using (System.Security.Cryptography.TripleDES des = System.Security.Cryptography.TripleDES.Create())
+        {
+            des.Key = md5.ComputeHash(Encoding.UTF8.GetBytes(Obnevio.Encryption.LfEncryptionProvider.AES_KEY));
+            des.Mode = System.Security.Cryptography.CipherMode.ECB;
+            byte[] clear = Encoding.UTF8.GetBytes("pa55 word");
+            cipher = Convert.ToBase64String(des.CreateEncryptor().TransformFinalBlock(clear, 0, clear.Length));
+        }
+        Assert.Equal("pa55 word", Obnevio.Encryption.LfEncryptionProvider.Decrypt(cipher, null, true, Obnevio.Encryption.EncryptionAlgorithm.TripleDES, true));
     }
 
     [Fact]
@@ -440,6 +479,16 @@ public class ProjectSettingsTests
 
         Assert.Equal(new Pair<DayOfWeek, int>(DayOfWeek.Friday, 150), next.ApplicationOptions["Zoom"]);
         Assert.Equal("kept", next.ApplicationOptions["After"]);
+    }
+
+    [Fact]
+    public void ProviderLoadedFromTheConfigurationIsFoundByItsName()
+    {
+        ActiveDirectoryProvider provider = new ActiveDirectoryProvider();
+        Obnevio.Configuration.UserProviderSection section = new Obnevio.Configuration.UserProviderSection();
+        section.UserProviders.Add(new Obnevio.Configuration.UserProviderElement { ProviderName = provider.Name, Type = typeof(ActiveDirectoryProvider) });
+        UserFactory.LoadConfigurationProviders(section);
+        Assert.IsType<ActiveDirectoryProvider>(UserFactory.GetProvider(provider.Name));
     }
 
     [Fact]

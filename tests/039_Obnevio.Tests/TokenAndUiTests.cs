@@ -112,6 +112,16 @@ public class TokenAndUiTests
     }
 
     [Fact]
+    public void PersianDateWhoseDayFebruaryLacksConvertsBackToGregorian()
+    {
+        string gregorian = new System.DateTime(2024, 5, 19).ToString(Calendars.Culture.DateTimeFormat.ShortDatePattern, Calendars.Culture);
+        string persian = Calendars.ConvertDateString(gregorian, Calendars.SupportedCalendars.Gregorian, Calendars.SupportedCalendars.Persian);
+        Assert.Contains("02", persian);
+        Assert.Contains("30", persian);
+        Assert.Equal(gregorian, Calendars.ConvertDateString(persian, Calendars.SupportedCalendars.Persian, Calendars.SupportedCalendars.Gregorian));
+    }
+
+    [Fact]
     public void SavedLocationOfACentredFormIsRestored()
     {
         StringWriter text = new StringWriter();
@@ -160,6 +170,20 @@ public class TokenAndUiTests
         {
             Assert.Equal(System.DayOfWeek.Sunday, control.Value.DayOfWeek);
         }
+    }
+
+    [Fact]
+    public void ProgressControlGivenNoValueLeavesTheValueItShowedBefore()
+    {
+        DataGridViewProgressInformation shown = new DataGridViewProgressInformation { Progress = 50, Status = "Half" };
+        using (Control control = (Control)System.Activator.CreateInstance(typeof(DataGridViewProgressInformation).Assembly.GetType("Obnevio.UI.DataGridViewBackgroundProgressControl")))
+        {
+            System.Reflection.PropertyInfo value = control.GetType().GetProperty("Value");
+            value.SetValue(control, shown);
+            value.SetValue(control, null);
+        }
+        Assert.Equal(50, shown.Progress);
+        Assert.Equal("Half", shown.Status);
     }
 
     [Fact]
