@@ -55,6 +55,15 @@ namespace Obnevio.BatchProcessor.Tests
         }
 
         [Fact]
+        public void RegexConditionsOnNumbersIgnoreCaseUnlessCaseSensitiveAsOnStrings()
+        {
+            Assert.True(ConditionEvaluator.EvaluateString("1E+20", ConditionOperator.MatchRegex, new List<object> { "e" }));
+            Assert.True(ConditionEvaluator.EvaluateDouble(1e20, ConditionOperator.MatchRegex, new List<object> { "e" }));
+            Assert.True(ConditionEvaluator.EvaluateFloat(1e20f, ConditionOperator.MatchRegex, new List<object> { "e" }));
+            Assert.False(ConditionEvaluator.EvaluateDouble(1e20, ConditionOperator.MatchRegex, ConditionModifiers.CaseSensitive, new List<object> { "e" }));
+        }
+
+        [Fact]
         public void ATokenThatKeepsItsValuesUniqueIsComparedByItsValueType()
         {
             TokenConditionDefinition lines = new TokenConditionDefinition("Lines", "%(Lines)", TokenType.String | TokenType.MultiValued | TokenType.MultiValuedDefaultUnique);

@@ -605,11 +605,11 @@ namespace Obnevio.BatchProcessor.ComponentModel.Conditions
 						// Both the value and the pattern use current-culture text. For example,
 						// 1.5 may render as "1,5" under a culture that uses a comma, so patterns
 						// must expect that separator.
-						return RegExUtility.IsMatch(value.ToString(), Convert.ToString(conditionValue[0]), !((modifiers & ConditionModifiers.CaseSensitive) == ConditionModifiers.CaseSensitive));
+						return RegExUtility.IsMatch(value.ToString(), Convert.ToString(conditionValue[0]), (modifiers & ConditionModifiers.CaseSensitive) == ConditionModifiers.CaseSensitive);
 					}
 				case ConditionOperator.DoesNotMatchRegex:
 					{
-						return !RegExUtility.IsMatch(value.ToString(), Convert.ToString(conditionValue[0]), !((modifiers & ConditionModifiers.CaseSensitive) == ConditionModifiers.CaseSensitive));
+						return !RegExUtility.IsMatch(value.ToString(), Convert.ToString(conditionValue[0]), (modifiers & ConditionModifiers.CaseSensitive) == ConditionModifiers.CaseSensitive);
 					}
 				default:
 					throw ER.NewInvalidOperationException(ER.UnknownConditionOperator, op);
@@ -810,12 +810,11 @@ namespace Obnevio.BatchProcessor.ComponentModel.Conditions
 
 				case ConditionOperator.MatchRegex:
 					// This uses Regex directly rather than RegExUtility. The option is IgnoreCase
-					// only when the CaseSensitive flag is set, so the default None gives a
-					// case-sensitive match. That is the reverse of the double and date-time
-					// overloads.
-					return Regex.IsMatch(value.ToString(), Convert.ToString(conditionValue[0]), ((modifiers & ConditionModifiers.CaseSensitive) == ConditionModifiers.CaseSensitive ? RegexOptions.IgnoreCase : RegexOptions.None));
+					// unless the CaseSensitive flag is set, so the default None ignores case, as in
+					// the string, double and date-time overloads.
+					return Regex.IsMatch(value.ToString(), Convert.ToString(conditionValue[0]), ((modifiers & ConditionModifiers.CaseSensitive) == ConditionModifiers.CaseSensitive ? RegexOptions.None : RegexOptions.IgnoreCase));
 				case ConditionOperator.DoesNotMatchRegex:
-					return !Regex.IsMatch(value.ToString(), Convert.ToString(conditionValue[0]), ((modifiers & ConditionModifiers.CaseSensitive) == ConditionModifiers.CaseSensitive ? RegexOptions.IgnoreCase : RegexOptions.None));
+					return !Regex.IsMatch(value.ToString(), Convert.ToString(conditionValue[0]), ((modifiers & ConditionModifiers.CaseSensitive) == ConditionModifiers.CaseSensitive ? RegexOptions.None : RegexOptions.IgnoreCase));
 
 				default:
 					throw ER.NewInvalidOperationException(ER.UnknownConditionOperator, op);
@@ -1067,11 +1066,11 @@ namespace Obnevio.BatchProcessor.ComponentModel.Conditions
 					{
 						// The value is rendered with the current culture's default date and time
 						// pattern, so a pattern must fit that culture's format.
-						return RegExUtility.IsMatch(value.ToString(), Convert.ToString(conditionValue[0]), !((modifiers & ConditionModifiers.CaseSensitive) == ConditionModifiers.CaseSensitive));
+						return RegExUtility.IsMatch(value.ToString(), Convert.ToString(conditionValue[0]), (modifiers & ConditionModifiers.CaseSensitive) == ConditionModifiers.CaseSensitive);
 					}
 				case ConditionOperator.DoesNotMatchRegex:
 					{
-						return !RegExUtility.IsMatch(value.ToString(), Convert.ToString(conditionValue[0]), !((modifiers & ConditionModifiers.CaseSensitive) == ConditionModifiers.CaseSensitive));
+						return !RegExUtility.IsMatch(value.ToString(), Convert.ToString(conditionValue[0]), (modifiers & ConditionModifiers.CaseSensitive) == ConditionModifiers.CaseSensitive);
 					}
 				default:
 					throw ER.NewInvalidOperationException(ER.UnknownConditionOperator, op);
