@@ -166,6 +166,26 @@ namespace Obnevio.Project.Data.Tests
                 Assert.EndsWith("[Method]", thrown.Message);
             }
         }
+
+        /// <summary>One of the ODBC adapters, reaching the MariaDB data source.</summary>
+        public sealed class MariaDbOdbcAdapter : Obnevio.Project.Data.Runtime.Odbc.Informix
+        {
+            public MariaDbOdbcAdapter()
+            {
+                ConnectionString = string.Format("DSN=ObnevioMariaDB;UID={0};PWD={1}", TestDatabases.User, TestDatabases.Password);
+            }
+        }
+
+        [Fact]
+        public void AMissingTableIsNotReportedAsADataTypeMismatch()
+        {
+            TestDatabases.Start();
+            using (MariaDbOdbcAdapter adapter = new MariaDbOdbcAdapter())
+            {
+                adapter.InitializeCommand(new Criteria { Table = new Table("no_such_table") }, null);
+                Assert.IsType<OdbcException>(Record.Exception(() => adapter.ExecuteAllResults()));
+            }
+        }
     }
 
     public class DataSourceDesignerTests

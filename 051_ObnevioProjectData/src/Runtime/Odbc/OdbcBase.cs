@@ -41,14 +41,15 @@ namespace Obnevio.Project.Data.Runtime.Odbc
 
         protected override bool HandleException(string method, IDbConnection connection, Exception exception, out Exception newException)
         {
-            // Only ODBC errors with this one code are rewrapped; everything else, including other
-            // ODBC codes, falls through to the base handling.
+            // Only ODBC errors with this one SQLSTATE are rewrapped; everything else, including other
+            // ODBC errors, falls through to the base handling.
             if (exception is OdbcException)
             {
                 OdbcException odbcException = (OdbcException)exception;
 
-                // 0x80131937 - System.Data.Odbc.OdbcException
-                if (odbcException.ErrorCode == -2146232009)
+                // SQLSTATE 22018 - invalid character value for cast (every OdbcException has the
+                // same ErrorCode, 0x80131937, so it cannot tell the errors apart)
+                if (odbcException.Errors.Count > 0 && odbcException.Errors[0].SQLState == "22018")
                 {
                     // Data type mismatch in stored procedure
                     newException = new DataTypeMismatchException(odbcException.Message, odbcException.ErrorCode, odbcException);
