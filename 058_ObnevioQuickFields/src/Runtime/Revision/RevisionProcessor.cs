@@ -395,14 +395,14 @@ namespace Obnevio.QuickFields.Runtime.Revision
 				object[] nextToLastValueObj = ( nextToLastEvent != null ) ? nextToLastEvent.GetCurrentValue( changedFieldName ).Value.ToArray() : null;
 				object[] currentValueObj = fieldEvent.GetCurrentValue( changedFieldName ).Value.ToArray();
 				eventQueue.Enqueue( new FieldValueChanged( changedFieldName, oldValueObj, currentValueObj ) );
-				// Notifies the viewer only when the value really differs. The pair is built with
-				// the edited field's properties even when changedFieldName names another field.
+				// Notifies the viewer only when the value really differs, with the properties of
+				// the field that changed, which need not be the edited one.
 				if ( (BPManager.Instance.CurrentItemDesigner != null) && ( FieldValueUtility.FieldValueDiffers( oldValueObj, currentValueObj ) ) )
 				{
 					((IPropertyViewerItemDesigner)BPManager.Instance.CurrentItemDesigner).OnPropertyChanged(
 						"Fields",
-						new Pair<FieldProperties, object[]>(field, oldValueObj),
-						new Pair<FieldProperties, object[]>( field, currentValueObj ) );
+						new Pair<FieldProperties, object[]>(document.Fields.FindField( changedFieldName ), oldValueObj),
+						new Pair<FieldProperties, object[]>( document.Fields.FindField( changedFieldName ), currentValueObj ) );
 				}
 			}
 			transactions = new List<FieldValueTransaction>( fieldEvent.CommitedTransactions );
