@@ -379,9 +379,9 @@ namespace Obnevio.QuickFields
                 {
                     if (currentLoopCount < loopCount)
                     {
-                        // Navigation runs asynchronously on the UI thread, so the increment below
-                        // reads CurrentPage before the jump has happened.
-                        BPManager.Instance.MainForm.BeginInvoke(
+                        // Invoke waits until the UI thread has navigated, so the increment below
+                        // reads the page jumped to.
+                        BPManager.Instance.MainForm.Invoke(
                               new GotoPageDelegate(GotoPage), ((System.Collections.Generic.IList<Page>)doc)[0]);
                         CheckLoopIncrement();
                         return true;
@@ -401,7 +401,7 @@ namespace Obnevio.QuickFields
             // Try to go to the next page in the document
             if (BPManager.Instance.Navigator.CanNavigatePage(true))
             {
-                BPManager.Instance.MainForm.BeginInvoke(new VoidDelegate(NavigatePage));
+                BPManager.Instance.MainForm.Invoke(new VoidDelegate(NavigatePage));
 
                 CheckLoopIncrement();
 
@@ -421,7 +421,7 @@ namespace Obnevio.QuickFields
                         // This jumps to the first page of the first document in the first folder,
                         // not to the document that follows the current one.
                         Page nextPage = repository[0][0][0];
-                        BPManager.Instance.MainForm.BeginInvoke(new GotoPageDelegate(GotoPage), nextPage);
+                        BPManager.Instance.MainForm.Invoke(new GotoPageDelegate(GotoPage), nextPage);
                         CheckLoopIncrement();
                         return true;
                     }

@@ -48,17 +48,12 @@ namespace Obnevio.QuickFields.Tests
             public IRevisionItem GetPreviousDocument(IRevisionItem item) { return null; }
         }
 
-        [Fact]
-        public void ASlideShowStartedWithNoPageOpenStartsAtTheFirstPageAndShowsTheDocument()
+        /// <summary>
+        /// Runs a slide show from the open page, with this thread as the program's UI thread, until
+        /// the navigator has gone to two pages; returns the errors the show reported.
+        /// </summary>
+        private static List<string> RunSlideShow(DocumentNavigator navigator, QFSession session, Page openPage)
         {
-            Document document = new Document();
-            Page first = new Page();
-            Page second = new Page();
-            document.Add(first);
-            document.Add(second);
-            DocumentNavigator navigator = new DocumentNavigator(document);
-            QFSession session = new QFSession(Guid.NewGuid());
-            session.SlideShowSettings.SlideShowFrequency = 0.1M;
             List<string> errors = new List<string>();
             EventHandler<ErrorEventArgs> showError = (sender, e) => errors.Add(e.Exception != null ? e.Exception.ToString() : e.Message);
 
@@ -75,7 +70,7 @@ namespace Obnevio.QuickFields.Tests
                 BPManager.Instance.CurrentSession = session;
                 BPManager.Instance.Navigator = navigator;
                 BPManager.Instance.ItemViewer = new Obnevio.UI.Viewer.Viewer();
-                BPManager.Instance.CurrentPage = null;
+                BPManager.Instance.CurrentPage = openPage;
 
                 // the show runs on its own thread; this one plays the program's UI thread
                 runner.StartSlideShow();
@@ -105,9 +100,46 @@ namespace Obnevio.QuickFields.Tests
                 Obnevio.Project.BaseProject.ShowError -= showError;
                 RtlMessageBox.DisengageSilentMode();
             }
+            return errors;
+        }
+
+        [Fact]
+        public void ASlideShowStartedWithNoPageOpenStartsAtTheFirstPageAndShowsTheDocument()
+        {
+            Document document = new Document();
+            Page first = new Page();
+            Page second = new Page();
+            document.Add(first);
+            document.Add(second);
+            DocumentNavigator navigator = new DocumentNavigator(document);
+            QFSession session = new QFSession(Guid.NewGuid());
+            session.SlideShowSettings.SlideShowFrequency = 0.1M;
+
+            List<string> errors = RunSlideShow(navigator, session, null);
 
             Assert.Empty(errors);
             Assert.Equal(new[] { first, second }, navigator.Visited);
+        }
+
+        [Fact]
+        public void ASlideShowLoopingOnceGoesBackToTheFirstPageAfterTheLast()
+        {
+            Document document = new Document();
+            Page first = new Page();
+            Page second = new Page();
+            document.Add(first);
+            document.Add(second);
+            DocumentNavigator navigator = new DocumentNavigator(document);
+            QFSession session = new QFSession(Guid.NewGuid());
+            session.SlideShowSettings.SlideShowFrequency = 0.1M;
+            session.SlideShowSettings.SlideShowEnd = QFSettings.SlideShowEndOption.Loop;
+            session.SlideShowSettings.SlideShowLoopCount = 1;
+            session.SlideShowSettings.SlideShowLoopStop = true;
+
+            List<string> errors = RunSlideShow(navigator, session, first);
+
+            Assert.Empty(errors);
+            Assert.Equal(new[] { second, first }, navigator.Visited);
         }
     }
 }
