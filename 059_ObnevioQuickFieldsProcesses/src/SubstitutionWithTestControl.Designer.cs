@@ -80,7 +80,7 @@ namespace Obnevio.QuickFields.Processes.UI
       resources.ApplyResources(this.uxMatchCase, "uxMatchCase");
       this.uxMatchCase.Name = "uxMatchCase";
       this.uxMatchCase.UseVisualStyleBackColor = true;
-      this.uxMatchCase.CheckedChanged += new System.EventHandler(this.HandleTestInformationChanged);
+      this.uxMatchCase.CheckedChanged += new System.EventHandler(this.HandleValueChanged);
       this.uxMatchCase.TextChanged += new System.EventHandler(this.HandleTestInformationChanged);
       // 
       // uxTestBox

@@ -102,6 +102,20 @@ namespace Obnevio.QuickFields.Processes.Tests
         }
 
         [Fact]
+        public void SubstitutionControlTellsItsOwnerWhenMatchCaseIsToggled()
+        {
+            using (SubstitutionWithTestControl control = new SubstitutionWithTestControl())
+            {
+                int changes = 0;
+                control.ValueChanged += (sender, e) => changes++;
+
+                control.MatchCase = !control.MatchCase;
+
+                Assert.Equal(1, changes);
+            }
+        }
+
+        [Fact]
         public void PublicStampDialogSelectsTheListedStampWithTheSameIdAndAsksForAMissingImage()
         {
             using (PublicStampForm form = new PublicStampForm())
