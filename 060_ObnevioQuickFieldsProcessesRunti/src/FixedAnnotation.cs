@@ -559,15 +559,45 @@ namespace Obnevio.QuickFields.Processes.Runtime
                 }
                 else
                     xmlMarkup.WriteStartElement("Type", "Redaction");
+                xmlMarkup.WriteEndElement();
 
+                // Each element is closed after its value and written in the order LoadProperties
+                // reads them, so every setting it reads comes back on reload.
                 xmlMarkup.WriteStartElement("Color", ColorToString(color));
+                xmlMarkup.WriteEndElement();
+
+                xmlMarkup.WriteStartElement("TextBoxLineColor", ColorToString(textboxLineColor));
+                xmlMarkup.WriteEndElement();
 
                 xmlMarkup.WriteStartElement("Text", text);
+                xmlMarkup.WriteEndElement();
+
+                xmlMarkup.WriteStartElement("FontSize", fontSize.ToString());
+                xmlMarkup.WriteEndElement();
+                xmlMarkup.WriteStartElement("TextBoxLineStyle", textboxLineStyle.ToString());
+                xmlMarkup.WriteEndElement();
+                xmlMarkup.WriteStartElement("TextBoxLineThickness", textboxLineThickness.ToString());
+                xmlMarkup.WriteEndElement();
+                xmlMarkup.WriteStartElement("TextBoxOpacity", textboxOpacity.ToString());
+                xmlMarkup.WriteEndElement();
+                xmlMarkup.WriteStartElement("Rotation", rotation.ToString());
+                xmlMarkup.WriteEndElement();
 
                 xmlMarkup.WriteStartElement("StampId", stampId.ToString());
+                xmlMarkup.WriteEndElement();
+
+                if (customStampInfo != null)
+                    xmlMarkup.WriteNode(customStampInfo.SaveXml());
+
+                xmlMarkup.WriteStartElement("StampName", stampName);
+                xmlMarkup.WriteEndElement();
+
+                xmlMarkup.WriteStartElement("AnnotationProtection", protection.ToString());
+                xmlMarkup.WriteEndElement();
 
                 ZoneManager.SaveProperties(xmlMarkup);
 
+                xmlMarkup.WriteEndElement();
             }
             // throw a COM exception since unhandled exceptions crash BPServer
             catch (Exception e)
