@@ -412,13 +412,36 @@ namespace Obnevio.QuickFields.Processes.Runtime
         }
         else
           xmlMarkup.WriteStartElement("Type", "Redaction");
+        xmlMarkup.WriteEndElement();
 
-        // Only type, color, text, stamp id and zones are written; the other settings loaded above
-        // are not saved here.
+        // Every setting loaded above is written, each element closed after its value and in the
+        // order LoadProperties reads them.
         xmlMarkup.WriteStartElement("Color", ColorToString(this.color));
+        xmlMarkup.WriteEndElement();
+        xmlMarkup.WriteStartElement("TextBoxLineColor", ColorToString(this.textboxLineColor));
+        xmlMarkup.WriteEndElement();
         xmlMarkup.WriteStartElement("Text", this.text);
+        xmlMarkup.WriteEndElement();
+        xmlMarkup.WriteStartElement("FontSize", this.fontSize.ToString());
+        xmlMarkup.WriteEndElement();
+        xmlMarkup.WriteStartElement("TextBoxLineStyle", this.textboxLineStyle.ToString());
+        xmlMarkup.WriteEndElement();
+        xmlMarkup.WriteStartElement("TextBoxLineThickness", this.textboxLineThickness.ToString());
+        xmlMarkup.WriteEndElement();
+        xmlMarkup.WriteStartElement("TextBoxOpacity", this.textboxOpacity.ToString());
+        xmlMarkup.WriteEndElement();
+        xmlMarkup.WriteStartElement("Rotation", this.rotation.ToString());
+        xmlMarkup.WriteEndElement();
         xmlMarkup.WriteStartElement("StampId", this.stampId.ToString());
+        xmlMarkup.WriteEndElement();
+        if (this.customStampInfo != null)
+          xmlMarkup.WriteNode(this.customStampInfo.SaveXml());
+        xmlMarkup.WriteStartElement("StampName", this.stampName);
+        xmlMarkup.WriteEndElement();
+        xmlMarkup.WriteStartElement("AnnotationProtection", this.protection.ToString());
+        xmlMarkup.WriteEndElement();
         ZoneManager.SaveProperties(xmlMarkup);
+        xmlMarkup.WriteEndElement();
       }
       catch (Exception ex)
       {
