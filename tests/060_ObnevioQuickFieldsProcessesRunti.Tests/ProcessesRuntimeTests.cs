@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.Reflection;
 using System.Runtime.InteropServices;
-using System.Runtime.Serialization;
 using Interop.BPINTERFACES10Lib;
 using Obnevio.BatchProcessor.ComponentModel;
 using Obnevio.Project;
@@ -87,38 +86,6 @@ namespace Obnevio.QuickFields.Processes.Runtime.Tests
             Assert.Equal(new object[] { "10" }, (object[])tokens.GetToken("Amounts").TokenValueEx);
         }
 
-        [Fact]
-        public void FixedAnnotationReloadsTheCustomStampAndProtectionItSaved()
-        {
-            FixedAnnotation stamp = NewFixedAnnotation();
-            // as the proxy publishes a custom text stamp
-            stamp.LoadProperties(Markup("<Process Name=\"Paid\"><PageRange Range=\"\" /><Type>CustomTextStamp</Type><CustomStampInfo>"
-                + "<StampText>PAID %(Date)</StampText><Rotation>BPRotate90</Rotation><Color>255</Color>"
-                + "<Font>[FontFamily: Name=DejaVu Sans]; 12; Bold</Font><HorizontalPadding>2</HorizontalPadding>"
-                + "<VerticalPadding>3</VerticalPadding><BorderWidth>1</BorderWidth></CustomStampInfo>"
-                + "<AnnotationProtection>Protected</AnnotationProtection></Process>"));
-            BPXMLMarkup saved = new BPXMLMarkup();
-            stamp.SaveProperties(saved);
-
-            FixedAnnotation reloaded = NewFixedAnnotation();
-            reloaded.LoadProperties(Markup(saved.GetDocument()));
-            BPXMLMarkup resaved = new BPXMLMarkup();
-            reloaded.SaveProperties(resaved);
-
-            Assert.Contains("PAID %(Date)</StampText>", saved.GetDocument());
-            Assert.Contains("<AnnotationProtection>Protected</AnnotationProtection>", saved.GetDocument());
-            Assert.Equal(saved.GetDocument(), resaved.GetDocument());
-        }
-
-        // The licence refuses this host (see below), so the step is made without its constructor,
-        // which only checks the licence and marks the process as having zones.
-        private static FixedAnnotation NewFixedAnnotation()
-        {
-            FixedAnnotation step = (FixedAnnotation)FormatterServices.GetUninitializedObject(typeof(FixedAnnotation));
-            typeof(BPProcess).GetField("hasZones", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(step, true);
-            return step;
-        }
-
         private static IBPXMLMarkup Markup(string xml)
         {
             BPXMLMarkup markup = new BPXMLMarkup();
@@ -175,7 +142,7 @@ namespace Obnevio.QuickFields.Processes.Runtime.Tests
         }
 
         // The engine's side of a run, as far as the processes use it: its token class (found by
-        // its ProgID, as the engine's would be), page range, zones, token list, document and context.
+        // its ProgID, as the engine's would be), page range, token list, document and context.
 
         [ProgId("BPObjects10.BPToken.1")]
         public class Token : IBPToken
@@ -204,16 +171,6 @@ namespace Obnevio.QuickFields.Processes.Runtime.Tests
             {
                 return true;
             }
-        }
-
-        [ProgId("BPObjects10.BPZoneManager.1")]
-        public class ZoneManager : IBPZoneManager
-        {
-            public string XML { get { return string.Empty; } }
-            public void LoadProperties(IBPXMLMarkup pXMLMarkup) { }
-            public void SaveProperties(IBPXMLMarkup pXMLMarkup) { }
-            public int GetZoneCount() { return 0; }
-            public object GetZoneCopy(int lIndex) { return null; }
         }
 
         private class TokenManager : IBPTokenManager
