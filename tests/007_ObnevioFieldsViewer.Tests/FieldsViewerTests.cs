@@ -171,6 +171,30 @@ public class FieldsViewerTests
     }
 
     [Fact]
+    public void RegexTest_DisplayingAllGroups_ShowsEveryMatch()
+    {
+        Type hostType = typeof(FieldsCollectionViewer).Assembly.GetType("Obnevio.FieldsViewer.Controls.ControlWithRegularExpressions");
+        var host = (UserControl)Activator.CreateInstance(hostType, true);
+        hostType.GetProperty("InputControl").SetValue(host, new TextBox { Text = @"\d" });
+        hostType.GetProperty("RegexTestDisplaysAllGroups").SetValue(host, true);
+        using (var answer = new Timer { Interval = 100 })
+        {
+            // Types the test value into the test dialog and presses OK, as the user would.
+            answer.Tick += (sender, e) =>
+            {
+                foreach (Form dialog in Application.OpenForms.Cast<Form>().Where(f => f.GetType().Name == "RegexInputDialog").ToList())
+                {
+                    dialog.Controls["uxTestValue"].Text = "a1 b2";
+                    ((Button)dialog.Controls["uxOK"]).PerformClick();
+                }
+            };
+            answer.Start();
+            hostType.GetMethod("btnTest_Click", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(host, new object[] { null, EventArgs.Empty });
+        }
+        Assert.Equal("12", host.Controls["lblTestResults"].Text);
+    }
+
+    [Fact]
     public void TokenEditor_BuildsTheIndexedToken_AndResolvesTheTestValues()
     {
         Type dialogType = typeof(FieldsCollectionViewer).Assembly.GetType("Obnevio.FieldsViewer.Controls.TokenEditorDialog");

@@ -941,10 +941,11 @@ namespace Obnevio.FieldsViewer.Controls
                     String inputValue = inputDialog.TestValue.Replace(Environment.NewLine, "\n");
                     
                     // RegexTestDisplaysAllMatches selects ExtractAll, which also receives
-                    // RegexTestDisplaysMultiValued; otherwise Extract runs.
+                    // RegexTestDisplaysMultiValued; otherwise Extract runs, taking every match when
+                    // RegexTestDisplaysAllGroups is set.
                     if (!this.displayReallyAllMatches)
                     {
-                        value = RegExUtility.Extract(inputValue, inputDialog.Regex, false, this.RegexTestIsCaseSensitive, this.ShowMatchGroupsInTestResult);
+                        value = RegExUtility.Extract(inputValue, inputDialog.Regex, this.displayAllMatches, this.RegexTestIsCaseSensitive, this.ShowMatchGroupsInTestResult);
                     }
                     else
                     {

@@ -947,10 +947,11 @@ namespace Obnevio.UI
                     String inputValue = inputDialog.TestValue.Replace(Environment.NewLine, "\n");
                     
                     // RegexTestDisplaysAllMatches selects ExtractAll, which also receives
-                    // RegexTestDisplaysMultiValued; otherwise Extract runs.
+                    // RegexTestDisplaysMultiValued; otherwise Extract runs, taking every match when
+                    // RegexTestDisplaysAllGroups is set.
                     if (!this.displayReallyAllMatches)
                     {
-                        value = RegExUtility.Extract(inputValue, inputDialog.Regex, false, this.RegexTestIsCaseSensitive, this.ShowMatchGroupsInTestResult, this.RegexTestUsesSingleLine);
+                        value = RegExUtility.Extract(inputValue, inputDialog.Regex, this.displayAllMatches, this.RegexTestIsCaseSensitive, this.ShowMatchGroupsInTestResult, this.RegexTestUsesSingleLine);
                     }
                     else
                     {
