@@ -239,6 +239,17 @@ public class FieldsViewerTests
     }
 
     [Fact]
+    public void TokenFormatter_NumericStringThatAlsoReadsAsADate_IsFormattedAsANumber()
+    {
+        Type formatterType = typeof(FieldsCollectionViewer).Assembly.GetType("Obnevio.FieldsViewer.Controls.TokenFormatter");
+        object formatter = formatterType.GetProperty("DefaultFormatter", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null);
+        string number = 12.5m.ToString(System.Globalization.CultureInfo.CurrentCulture);
+        var args = new object[] { null, number, "0.00", null };
+        Assert.True((bool)formatterType.GetMethod("TryFormatValue").Invoke(formatter, args));
+        Assert.Equal(12.5m.ToString("0.00"), args[3]);
+    }
+
+    [Fact]
     public void DragDropTextBox_WithoutTheDragMark_DropsWhereThePointerIs()
     {
         Type boxType = typeof(FieldsCollectionViewer).Assembly.GetType("Obnevio.FieldsViewer.Controls.DragDropTextBox");

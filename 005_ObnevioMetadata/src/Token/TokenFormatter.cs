@@ -52,9 +52,11 @@ namespace Obnevio.Metadata.Token
 
             decimal numericValue;
             DateTime dateTimeValue;
-            // Dates are tried before numbers, so a string that parses as both is formatted as a
-            // date, and a numeric string is only treated as a number when no date parse succeeds.
-            if (ConvertToDateTimeValue(value, out dateTimeValue))
+            // Dates are tried before numbers, except for a string that reads as a plain number in
+            // the current culture (no group separators, so a date such as 15.05.2024 is not one),
+            // which is formatted as a number.
+            if (!(value is string && Decimal.TryParse((string)value, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.CurrentCulture, out numericValue))
+                && ConvertToDateTimeValue(value, out dateTimeValue))
             {
                 valueHasBeenFormatted = TryFormatDateTimeValue(parserMatch, dateTimeValue, format, out formattedValue);
             }

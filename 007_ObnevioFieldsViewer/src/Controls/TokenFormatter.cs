@@ -57,9 +57,11 @@ namespace Obnevio.FieldsViewer.Controls
             // Get the formatted value.
             decimal numericValue;
             DateTime dateTimeValue;
-            // A value that parses as a date is never formatted as a number, so date-like strings
-            // always take the date path.
-            if (ConvertToDateTimeValue(value, out dateTimeValue))
+            // A string that reads as a plain number in the current culture (no group separators,
+            // so a date such as 15.05.2024 is not one) is formatted as a number; any other value
+            // that parses as a date takes the date path.
+            if (!(value is string && decimal.TryParse((string)value, NumberStyles.Float, CultureInfo.CurrentCulture, out numericValue))
+                && ConvertToDateTimeValue(value, out dateTimeValue))
             {
                 result = TryFormatDateTimeValue(parserMatch, dateTimeValue, format, out formattedValue);
             }
