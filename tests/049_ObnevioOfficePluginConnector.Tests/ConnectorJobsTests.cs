@@ -77,6 +77,25 @@ namespace Obnevio.OfficePlugin.Connector.Tests
         }
 
         [Fact]
+        public void DirectConnector_TextExtractionFromAnUnsupportedFile_KeepsThePages()
+        {
+            IOPConnector connector = App.Instance.CreateConnector(new RepositoryAdapter { Name = "REPO", ServerName = "127.0.0.1", Port = server.Port });
+            connector.Login("admin", "admin");
+            CommonEntry document = connector.CreateEntry(new CommonEntry { Name = "Text" + unique, EntryType = CommonEntryType.Document, Parent = new CommonEntry { Path = "\\" } }, CommonCreateEntryOptions.None);
+            string text = Path.Combine(Path.GetTempPath(), unique + ".txt");
+            File.WriteAllText(text, "page text");
+            connector.ImportDocument(document.Id, ImportFileType.IMPORT_FILE_TYPE_TXT, text);
+            connector.TextEtraction(document.Id, Path.Combine(Path.GetTempPath(), unique + ".xyz"), Path.Combine(Path.GetTempPath(), unique + "-none.txt"));
+            connector.LogOut();
+
+            Session session = new Session();
+            session.LogIn("admin", "admin", new RepositoryRegistration("127.0.0.1:" + server.Port, "REPO"));
+            using (DocumentInfo info = Document.GetDocumentInfo(document.Id, session))
+                Assert.Equal(1, info.PageCount);
+            session.LogOut();
+        }
+
+        [Fact]
         public void WebAccessConnector_LogsInBrowsesCreatesWithMetadataAndChecksOutAndIn()
         {
             IOPConnector connector = App.Instance.CreateConnector(new RepositoryAdapter { Name = "REPO", WAURL = "http://127.0.0.1:" + server.Port + "/WebAccess/OfficeIntegrationService.asmx" });

@@ -761,9 +761,14 @@ namespace Obnevio.OfficePlugin.Connector.LFSOImpl
                 {
                     if (TextExtractor.IsExtractorAvailable())
                     {
-                        // Pages are cleared only once an extractor is known to be available. This
-                        // happens before the extension check, so an unsupported extension still
-                        // leaves the document with no pages.
+                        var textExtractor = TextExtractor.LoadExtractor();
+                        if (!textExtractor.IsExtensionSupported(extension))
+                        {
+                            return;
+                        }
+
+                        // Pages are cleared only once an extractor is known to be available and
+                        // to read the extension, so an unsupported extension keeps the pages.
                         try
                         {
                             var now = DateTime.UtcNow;
@@ -774,11 +779,6 @@ namespace Obnevio.OfficePlugin.Connector.LFSOImpl
                         {
                         }
 
-                        var textExtractor = TextExtractor.LoadExtractor();
-                        if (!textExtractor.IsExtensionSupported(extension))
-                        {
-                            return;
-                        }
                         textExtractor.OverwriteText = true;
                         textExtractor.PagePosition = 1;
                         textExtractor.ExtractFrom(document);
