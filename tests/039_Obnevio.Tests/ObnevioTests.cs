@@ -250,6 +250,32 @@ public class CollectionAndUndoTests
         Assert.True(undo.InOriginalState());
     }
 
+    private class DepthUndo : UndoBase
+    {
+        protected override void PerformUndo(UndoAction action, bool redo)
+        {
+        }
+
+        public static string NamesAfterPushes(int maxDepth, int pushes)
+        {
+            UndoStack stack = new UndoStack();
+            stack.MaxDepth = maxDepth;
+            for (int i = 1; i <= pushes; i++)
+            {
+                UndoTransaction transaction = new UndoTransaction("Edit " + i);
+                transaction.Push(new UndoAction("Edit", i));
+                stack.Push(transaction);
+            }
+            return string.Join(",", stack.Select(t => t.Name));
+        }
+    }
+
+    [Fact]
+    public void PushingPastTheMaxDepthDropsTheOldestTransaction()
+    {
+        Assert.Equal("Edit 3,Edit 2", DepthUndo.NamesAfterPushes(2, 3));
+    }
+
     [Fact]
     public void DataNeverStoredReadsAsNull()
     {

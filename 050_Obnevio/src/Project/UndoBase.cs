@@ -765,6 +765,9 @@ namespace Obnevio.Project
                 if (item != null && item.Count > 0)
                 {
                     this.AddFirst(item);
+                    // past a positive MaxDepth the oldest transactions drop off the back, as when it is set
+                    while (maxDepth > 0 && this.Count > maxDepth)
+                        this.RemoveLast();
                 }
             }
 
