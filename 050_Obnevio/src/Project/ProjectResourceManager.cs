@@ -84,9 +84,10 @@ namespace Obnevio.Project
             // closing all images previously extracted by this object.
             foreach (WeakReference wi in m_Icons.Values)
             {
-                if (wi.IsAlive)
+                Image image = wi.Target as Image;
+                if (image != null)
                 {
-                    ((Image)wi.Target).Dispose();
+                    image.Dispose();
                 }
             }
 
@@ -96,9 +97,10 @@ namespace Obnevio.Project
             // closing all the images previously extracted by this object
             foreach (WeakReference wi in m_Images.Values)
             {
-                if (wi.IsAlive)
+                Image image = wi.Target as Image;
+                if (image != null)
                 {
-                    ((Image)wi.Target).Dispose();
+                    image.Dispose();
                 }
             }
             m_Images.Clear();
