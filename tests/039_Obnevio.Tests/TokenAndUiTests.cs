@@ -239,4 +239,16 @@ public class TokenAndUiTests
             Assert.Equal("abcdXef", box.Text);
         }
     }
+
+    [Fact]
+    public void TokenCellEditBegunWithoutSelectAllOpensNoTokenPicker()
+    {
+        using (DataGridViewControlWithTokens control = new DataGridViewControlWithTokens())
+        {
+            bool pickerShown = false;
+            control.ShowingMenu += (sender, e) => { pickerShown = true; e.Cancel = true; };
+            control.PrepareEditingControlForEdit(false);
+            Assert.False(pickerShown);
+        }
+    }
 }

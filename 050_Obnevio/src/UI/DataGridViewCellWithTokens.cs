@@ -184,13 +184,15 @@ namespace Obnevio.UI
 
             if (e.ColumnIndex == this.ColumnIndex && e.RowIndex == this.RowIndex)
             {
-                // A click that starts inside the button passes false to BeginEdit. The editing
-                // control takes that as a request to open the token picker and not to select the
-                // text.
+                // A click that starts inside the button passes false to BeginEdit, so the text is
+                // not selected, and opens the token picker once that click has begun the edit.
                 bool intraCell = !ButtonBounds.Contains(mouseDownLoc);
 
                 // Select entire cell value unless they click on the button
-                this.DataGridView.BeginEdit(intraCell);
+                if (!this.DataGridView.IsCurrentCellInEditMode && this.DataGridView.BeginEdit(intraCell) && !intraCell)
+                {
+                    ((DataGridViewControlWithTokens)this.DataGridView.EditingControl).TokenButton.PerformClick();
+                }
             }
         }
 

@@ -126,8 +126,8 @@ namespace Obnevio.UI
         }
 
         /// <summary>
-        /// selectAll comes from BeginEdit in the cell's OnClick. False means the click began on the
-        /// button, so the token picker opens in place of text selection.
+        /// selectAll comes from BeginEdit. False, as with F2 or a click on the cell's button, leaves
+        /// the text unselected; the cell opens the token picker itself after a button click.
         /// </summary>
         public void PrepareEditingControlForEdit(bool selectAll)
         {
@@ -138,7 +138,7 @@ namespace Obnevio.UI
             }
             else
             {
-                this.TokenButton.PerformClick();
+                uxTextbox.Focus();
                 return;
             }
             
