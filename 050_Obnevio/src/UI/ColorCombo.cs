@@ -405,11 +405,11 @@ namespace Obnevio.UI
 						//remove the previous custom color if there was one 
                         if(this.customColorHasBeenAdded)
 						{
-							// The previous custom colour sits just before the "more" label, at
-							// Count − 2, and is replaced rather than kept.
-							this.Items.RemoveAt(this.Items.Count - 2);
+							// The previous custom colour is the last of Colors, just before the "more"
+							// label at Count − 2 in Items, and is replaced rather than kept.
+							this.Colors.RemoveAt(this.Colors.Count - 1);
 						}
-						this.Items.Insert(this.Items.Count - 1, colStore);
+						this.Colors.Add(colStore);
 						// After inserting before the last row, the new colour is at Count − 2.
 						this.SelectedIndex = this.Items.Count - 2;
 						this.customColorHasBeenAdded = true;
