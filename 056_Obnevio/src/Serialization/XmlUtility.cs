@@ -217,7 +217,7 @@ namespace Obnevio.Serialization
 			try
 			{
 				string dtString = reader.ReadElementContentAsString();
-				return DateTime.Parse(dtString, CultureInfo.InvariantCulture, DateTimeStyles.AssumeUniversal);
+				return DateTime.Parse(dtString, CultureInfo.InvariantCulture, DateTimeStyles.AssumeUniversal | DateTimeStyles.AdjustToUniversal);
 			}
 			catch (Exception error)
 			{
