@@ -1747,14 +1747,13 @@ namespace Obnevio.RepositoryAccess
                 }
 
                 // Access requests the ACL together with the current user's rights.
-                // CurrentUserRights requests the rights alone, but only when it is the only flag
-                // set; combined with Owner but not Access, no rights are requested.
+                // CurrentUserRights without Access requests the rights alone.
                 if ((includeSections & LFRightsSections.Access) != 0)
                 {
                     writer.WriteElementString("acl", "DAV:", "");
                     writer.WriteElementString("D", "current-user-privilege-set", "DAV:", "");
                 }
-                else if (includeSections == LFRightsSections.CurrentUserRights)
+                else if ((includeSections & LFRightsSections.CurrentUserRights) != 0)
                 {
                     writer.WriteElementString("D", "current-user-privilege-set", "DAV:", "");
                 }

@@ -122,6 +122,15 @@ namespace Obnevio.RepositoryAccess.Tests
         }
 
         [Fact]
+        public void Security_ReadWithOwnerAndCurrentUserRights_HasTheRights()
+        {
+            int id = DocumentWithPageText("Owned", "own words");
+            EntrySecurity security = new EntrySecurity();
+            ObnevioObjectSecurity.GetSecurityFromServer(security, Entry.GetUri(id), LFRightsSections.Owner | LFRightsSections.CurrentUserRights, session);
+            Assert.Equal(Entry.GetEffectiveRights(id, session), security.EffectiveRights);
+        }
+
+        [Fact]
         public void Account_Created_KeepsItsTemporaryPasswordLimit_AndHasNoTags()
         {
             AccountInfo created = Account.Create(new UserInfo { Name = "temp" + folder.Id, Password = "pw", TemporaryPasswordAgeLimit = 3 }, false, session);
