@@ -50,6 +50,12 @@ namespace Obnevio.RepositoryAccess
                 {
                     ch = reservedChar;
                     reservedChar = -1;
+                    // A supplementary character held back goes through the surrogate pair path below.
+                    if (ch > char.MaxValue)
+                    {
+                        lhs = Char.ConvertFromUtf32(ch)[0];
+                        ch = Char.ConvertFromUtf32(ch)[1];
+                    }
                 }
                 else
                 {
@@ -129,17 +135,26 @@ namespace Obnevio.RepositoryAccess
                     if (lhs != '\0')
                     {
                         // If a high surrogate is not followed by a low surrogate, the word ends
-                        // there. Both characters are dropped and not held back.
+                        // there. The lone high surrogate is dropped and the next character held back.
                         if (!Char.IsLowSurrogate((char)ch))
+                        {
                             // The next string is not UTF32 character.
+                            reservedChar = ch;
                             break;
+                        }
                         ch = Char.ConvertToUtf32(lhs, (char)ch);
                         // A supplementary character that is CJK, or is not a letter or digit, ends
-                        // the word and is not added.
+                        // the word and is held back for the next read; a letter or digit is added.
                         if (ProtocolUtil.IsCJKExtensionChar(ch) || !Char.IsLetterOrDigit(Char.ConvertFromUtf32(ch), 0))
+                        {
+                            reservedChar = ch;
                             break;
+                        }
                         else
+                        {
                             lhs = '\0';
+                            builder.Append(Char.ConvertFromUtf32(ch));
+                        }
                     }
                     else
                     {
@@ -154,9 +169,10 @@ namespace Obnevio.RepositoryAccess
                     }
                 }
                 // Position already counts the character that ended the word, so the last character
-                // of the word sits two back, or one back when the input ended the word. Example: word "ab" read from offset 0, then a space
+                // of the word sits two back, or one back when the input ended the word, and one
+                // more back when a high surrogate came first. Example: word "ab" read from offset 0, then a space
                 // is read and Position is 3, so end is 1.
-                end = (ch == -1 && lhs == '\0') ? Position - 1 : Position - 2;
+                end = Position - (ch == -1 ? 1 : 2) - (lhs == '\0' ? 0 : 1);
             }
             else
             {

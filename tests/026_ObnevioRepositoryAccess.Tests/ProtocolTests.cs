@@ -206,6 +206,18 @@ namespace Obnevio.RepositoryAccess.Tests
         }
 
         [Fact]
+        public void WordsReader_WordEndedByASupplementaryCjkCharacterOrALoneHighSurrogate_LosesNoWord()
+        {
+            WordsReader words = new WordsReader(new StringReader("ab\U00020000cd\uD800x"));
+            Assert.Equal(1, words.Read().EndPosition);
+            PageTextWord cjk = words.Read();
+            Assert.Equal("\U00020000", cjk.Text);
+            Assert.Equal(2, cjk.StartPosition);
+            Assert.Equal(5, words.Read().EndPosition);
+            Assert.Equal("x", words.Read().Text);
+        }
+
+        [Fact]
         public void TextLinker_RangeEndingOnAWordsFirstCharacter_CoversThatWord()
         {
             MemoryStream locations = new MemoryStream();
