@@ -801,23 +801,17 @@ namespace Obnevio.QuickFields.Processes.Runtime
         {
             try
             {
-                // The element order here must match what SourceInformation and Criteria read in
-                // LoadProperties.
-                xmlWriter.WriteStartElement("ConnectionString", source.ManualConnectionStringCipher);
-                xmlWriter.WriteStartElement("AdapaterType", source.DsnType.ToString());
-                xmlWriter.WriteStartElement("HostName", source.HostName);
-                xmlWriter.WriteStartElement("Password", source.PasswordCipher);
-                xmlWriter.WriteStartElement("User", source.UserName);
+                // The element order here must match what ReadBaseProperties, SourceInformation and
+                // Criteria read in LoadProperties.
+                xmlWriter.WriteStartElement("Process", string.Empty);
+                xmlWriter.WriteAttribute("Name", Name);
+                xmlWriter.WriteStartElement("PageRange", string.Empty);
+                xmlWriter.WriteAttribute("PageRange", PageRange.Range);
+                xmlWriter.WriteEndElement();
 
-                xmlWriter.WriteStartElement("Criteria", null);
-                foreach (Criterion crit in criteria)
-                {
-                    xmlWriter.WriteStartElement("Criterion", null);
-                    xmlWriter.WriteAttribute("ColumnName", crit.Column.Name);
-                    xmlWriter.WriteAttribute("Value", crit.Value);
-                    xmlWriter.WriteEndElement();
-                }
-                xmlWriter.WriteEndElement();                
+                xmlWriter.WriteNode(source.SaveXml());
+                xmlWriter.WriteNode(criteria.SaveXml());
+                xmlWriter.WriteEndElement();
             }
             catch (Exception ex)
             {

@@ -8,6 +8,7 @@ using Obnevio.Base;
 using Obnevio.Collections;
 using Obnevio.Project.Data;
 using Obnevio.Project.Data.Runtime;
+using Obnevio.Serialization;
 using BPINTERFACES81Lib;
 
 namespace Obnevio.QuickFields.Processes.Runtime
@@ -156,21 +157,16 @@ namespace Obnevio.QuickFields.Processes.Runtime
     {
       try
       {
-        // The connection string is written in its stored encrypted form.
-        xmlWriter.WriteStartElement("ConnectionString", this.source.ManualConnectionStringCipher);
-        xmlWriter.WriteStartElement("AdapaterType", this.source.DsnType.ToString());
-        xmlWriter.WriteStartElement("HostName", this.source.HostName);
-        xmlWriter.WriteStartElement("Password", this.source.PasswordCipher);
-        xmlWriter.WriteStartElement("User", this.source.UserName);
+        // Written as LoadProperties reads it: the Process element with the base properties, then
+        // the source (its secrets in their stored encrypted form) and the criteria.
+        xmlWriter.WriteStartElement("Process", string.Empty);
+        xmlWriter.WriteAttribute("Name", this.Name);
+        xmlWriter.WriteStartElement("PageRange", string.Empty);
+        xmlWriter.WriteAttribute("PageRange", this.PageRange.Range);
+        xmlWriter.WriteEndElement();
 
-        xmlWriter.WriteStartElement("Criteria", null);
-        foreach (Criterion criterion in this.criteria)
-        {
-          xmlWriter.WriteStartElement("Criterion", null);
-          xmlWriter.WriteAttribute("ColumnName", criterion.Column.Name);
-          xmlWriter.WriteAttribute("Value", criterion.Value);
-          xmlWriter.WriteEndElement();
-        }
+        xmlWriter.WriteNode(this.source.SaveXml());
+        xmlWriter.WriteNode(this.criteria.SaveXml());
         xmlWriter.WriteEndElement();
       }
       catch (Exception ex)
