@@ -1,5 +1,8 @@
+using System;
 using System.Linq;
+using System.Runtime.CompilerServices;
 using System.Windows.Forms;
+using Obnevio.BatchProcessor.ComponentModel.Conditions;
 using Obnevio.BatchProcessor.UI.Conditions;
 using Xunit;
 
@@ -24,6 +27,30 @@ namespace Obnevio.BatchProcessor.UI.Tests
                 viewer.RightToLeft = RightToLeft.No;
                 Assert.Equal(viewer.Width, scrollBar.Right);
             }
+        }
+
+        [Fact]
+        public void AReplacedExpressionIsNoLongerHeldByTheViewer()
+        {
+            using (ConditionExViewer viewer = new ConditionExViewer())
+            {
+                WeakReference replaced = ShowAndReplace(viewer);
+                GC.Collect();
+                GC.WaitForPendingFinalizers();
+                GC.Collect();
+
+                Assert.False(replaced.IsAlive);
+                GC.KeepAlive(viewer);
+            }
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private static WeakReference ShowAndReplace(ConditionExViewer viewer)
+        {
+            CompositeConditionEx first = new CompositeConditionEx();
+            viewer.Condition = first;
+            viewer.Condition = new CompositeConditionEx();
+            return new WeakReference(first);
         }
     }
 }

@@ -320,7 +320,9 @@ namespace Obnevio.BatchProcessor.UI.Conditions
                 {
                     this.condition = value;
                     // Labels are rebuilt from scratch for each new expression. An unchanged value
-                    // skips all of this.
+                    // skips all of this. The old labels stop listening to the host's font first.
+                    foreach (ConditionLabel l in this.labels)
+                        this.FontChanged -= new EventHandler(l.Host_FontChanged);
                     this.labels.Clear();
 
                     // Determine virtual width and height of this viewer.
@@ -506,7 +508,7 @@ namespace Obnevio.BatchProcessor.UI.Conditions
                 this.host.FontChanged += new EventHandler(this.Host_FontChanged);
             }
 
-            private void Host_FontChanged(object sender, EventArgs e)
+            public void Host_FontChanged(object sender, EventArgs e)
             {
                 this.UpdateWidth();
             }
