@@ -237,8 +237,8 @@ namespace Obnevio.QuickFields.Scripting
 
         /// <summary>
         /// Writes the layout that LoadSessionScripts reads. An expanded state that is not recorded
-        /// is written as true, the same default the loader uses. Any exception ends the write
-        /// without being reported, and elements already written stay in the output.
+        /// is written as true, the same default the loader uses. Any exception ends the write and
+        /// is passed on to the caller.
         /// </summary>
         internal static void SaveSessionScripts(XmlWriter writer, IScriptProject project, Dictionary<string, bool> expandedStates, List<string> openDocuments)
         {
@@ -270,12 +270,13 @@ namespace Obnevio.QuickFields.Scripting
                 writer.WriteEndElement(); // </Project>
 
                 // The loader accepts this element either empty or holding a document key.
-                writer.WriteElementString("CurrentDocument", ScriptManager.Instance.DocumentManager != null && ScriptManager.Instance.DocumentManager.CurrentDocument != null ? ScriptManager.Instance.DocumentManager.CurrentDocument.Key : string.Empty);
+                writer.WriteElementString("CurrentDocument", ScriptManager.Exists && ScriptManager.Instance.DocumentManager != null && ScriptManager.Instance.DocumentManager.CurrentDocument != null ? ScriptManager.Instance.DocumentManager.CurrentDocument.Key : string.Empty);
 
                 writer.WriteEndElement(); // </Scripting>
             }
             catch
             {
+                throw;
             }
         }
 
