@@ -514,7 +514,9 @@ namespace Obnevio.QuickFields
                     BPManager.Instance.MainForm.BeginInvoke(new SetZoomDelegate(SetZoom), zoomFit);
                 }
                 
-                while (!cancelSlideShow)
+                // A show stopped and started again before its delay ended has been replaced by the
+                // new start's thread, and ends here instead of running on beside it.
+                while (!cancelSlideShow && slideShowThread == Thread.CurrentThread)
                 {
                     SlideShowItem slideShowItem = GetNextSlideShowItem();
                     if (slideShowItem == null)
@@ -544,8 +546,12 @@ namespace Obnevio.QuickFields
             }
             finally
             {
-                CleanUp();
-                IsSlideShowRunning = false;
+                // The form and the running flag belong to the thread that replaced this one.
+                if (slideShowThread == Thread.CurrentThread)
+                {
+                    CleanUp();
+                    IsSlideShowRunning = false;
+                }
             }
         }
 

@@ -18,6 +18,8 @@ namespace Obnevio.QuickFields.Tests
         {
             private readonly Document document;
             public readonly List<Page> Visited = new List<Page>();
+            /// <summary>The threads that asked whether a next page exists, in turn.</summary>
+            public readonly List<Thread> Askers = new List<Thread>();
 
             public DocumentNavigator(Document document)
             {
@@ -26,6 +28,10 @@ namespace Obnevio.QuickFields.Tests
 
             public bool CanNavigatePage(bool forward)
             {
+                lock (Askers)
+                {
+                    Askers.Add(Thread.CurrentThread);
+                }
                 Page page = BPManager.Instance.CurrentPage;
                 return page == null || document.IndexOf(page) < ((ICollection<Page>)document).Count - 1;
             }
@@ -50,9 +56,10 @@ namespace Obnevio.QuickFields.Tests
 
         /// <summary>
         /// Runs a slide show from the open page, with this thread as the program's UI thread, until
-        /// the navigator has gone to two pages; returns the errors the show reported.
+        /// the navigator has gone to two pages; returns the errors the show reported. With restart,
+        /// the show is stopped and started again after the first page, and runs to a third.
         /// </summary>
-        private static List<string> RunSlideShow(DocumentNavigator navigator, QFSession session, Page openPage)
+        private static List<string> RunSlideShow(DocumentNavigator navigator, QFSession session, Page openPage, bool restart = false)
         {
             List<string> errors = new List<string>();
             EventHandler<ErrorEventArgs> showError = (sender, e) => errors.Add(e.Exception != null ? e.Exception.ToString() : e.Message);
@@ -75,10 +82,22 @@ namespace Obnevio.QuickFields.Tests
                 // the show runs on its own thread; this one plays the program's UI thread
                 runner.StartSlideShow();
                 Stopwatch waited = Stopwatch.StartNew();
-                while (navigator.Visited.Count < 2 && waited.Elapsed < TimeSpan.FromSeconds(10))
+                while (navigator.Visited.Count < (restart ? 1 : 2) && waited.Elapsed < TimeSpan.FromSeconds(10))
                 {
                     Application.DoEvents();
                     Thread.Sleep(10);
+                }
+                if (restart)
+                {
+                    // stopped and started again while the first page's delay runs
+                    runner.StopSlideShow();
+                    runner.StartSlideShow();
+                    waited.Restart();
+                    while (navigator.Visited.Count < 3 && waited.Elapsed < TimeSpan.FromSeconds(10))
+                    {
+                        Application.DoEvents();
+                        Thread.Sleep(10);
+                    }
                 }
                 runner.StopSlideShow();
                 // the show's thread ends after its current slide
@@ -140,6 +159,27 @@ namespace Obnevio.QuickFields.Tests
 
             Assert.Empty(errors);
             Assert.Equal(new[] { second, first }, navigator.Visited);
+        }
+
+        [Fact]
+        public void ASlideShowStoppedAndStartedAgainWithinItsDelayRunsOnOneThread()
+        {
+            Document document = new Document();
+            Page[] pages = { new Page(), new Page(), new Page(), new Page(), new Page() };
+            foreach (Page page in pages)
+            {
+                document.Add(page);
+            }
+            DocumentNavigator navigator = new DocumentNavigator(document);
+            QFSession session = new QFSession(Guid.NewGuid());
+            session.SlideShowSettings.SlideShowFrequency = 0.3M;
+
+            List<string> errors = RunSlideShow(navigator, session, null, true);
+
+            Assert.Empty(errors);
+            // the first show's thread asked once, for the first page, and no more after the restart
+            Assert.Single(navigator.Askers, navigator.Askers[0]);
+            Assert.Equal(new[] { pages[0], pages[1], pages[2] }, navigator.Visited);
         }
     }
 }
